@@ -1,0 +1,12 @@
+namespace TradingPlatform.PresentationLayer.Plugins
+{
+    public enum NativeWindowState
+    {
+        /// <summary>
+        /// Window state mirrored to and from the native window.
+        /// </summary>
+        Normal,
+        Minimized,
+        Maximized,
+    }
+}

@@ -1,0 +1,11 @@
+namespace TradingPlatform.PresentationLayer.Plugins
+{
+    public enum PluginType
+    {
+        /// <summary>
+        /// Panel plugins differ from the Other kind.
+        /// </summary>
+        Panel,
+        Other,
+    }
+}

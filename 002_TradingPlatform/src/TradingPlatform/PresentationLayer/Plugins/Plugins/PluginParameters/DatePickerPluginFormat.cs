@@ -1,0 +1,20 @@
+using System;
+using System.Numerics;
+
+namespace TradingPlatform.PresentationLayer.Plugins.Plugins.PluginParameters;
+
+/// <summary>
+/// Indicates DatePicker selection mode
+/// </summary>
+public enum DatePickerPluginFormat
+{
+    /// <summary>
+    /// Exclude time and allow only date selection
+    /// </summary>
+    Date,
+
+    /// <summary>
+    /// Include time and allow date/time selection
+    /// </summary>
+    DateTime,
+}

@@ -1,0 +1,29 @@
+namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers;
+
+public abstract partial class TemplateViewController : ViewController, ILocalizable
+{
+    private readonly string templateName;
+    protected readonly string parentId;
+    /// <summary>
+    /// Static, so it is shared by every template controller in the process.
+    /// </summary>
+    private static long instanceCounter;
+
+    protected string TemplateName => templateName;
+
+    protected virtual HtmlInsertPosition HtmlInsertPosition => HtmlInsertPosition.BeforeEnd;
+
+    /// <summary>
+    /// The template markup is inserted before base initialization so child elements exist when
+    /// handlers are attached.
+    /// </summary>
+    protected override void OnInitialize()
+    {
+        BindedObject.InsertTemplate(TemplateName, ElementId, parentId, HtmlInsertPosition);
+        base.OnInitialize();
+    }
+
+    public virtual void Localize()
+    {
+    }
+}

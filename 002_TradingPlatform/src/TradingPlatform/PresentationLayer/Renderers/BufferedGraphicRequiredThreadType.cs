@@ -1,0 +1,12 @@
+namespace TradingPlatform.PresentationLayer.Renderers
+{
+    public enum BufferedGraphicRequiredThreadType
+    {
+        /// <summary>
+        /// Thread the buffered graphics are drawn on.
+        /// </summary>
+        ChartsThread,
+        SeparateThreadIfAvailable,
+        LowPriority
+    }
+}

@@ -1,0 +1,14 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Chart
+{
+    public enum ChartHistoryRangeMode
+    {
+        /// <summary>
+        /// How the history range is chosen.
+        /// </summary>
+        Last,
+
+        Custom,
+
+        LastFromLeftBorder,
+    }
+}

@@ -1,0 +1,10 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Chart
+{
+    /// <summary>
+    /// Only one zoom type is defined.
+    /// </summary>
+    public enum ChartWindowZoomType
+    {
+        Common
+    }
+}

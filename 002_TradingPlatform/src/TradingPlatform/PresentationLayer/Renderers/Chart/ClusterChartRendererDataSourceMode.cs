@@ -1,0 +1,14 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Chart
+{
+    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
+
+    /// <summary>
+    /// Whether cells show one data source, two sources, or an imbalance view.
+    /// </summary>
+    public enum ClusterChartRendererDataSourceMode
+    {
+        Single,
+        Double,
+        ImbalanceView
+    }
+}

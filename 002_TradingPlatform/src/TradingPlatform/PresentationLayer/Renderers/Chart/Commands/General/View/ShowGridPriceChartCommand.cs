@@ -1,0 +1,112 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.View
+{
+    /// <summary>
+    /// Command for show \ hide <see cref="ChartPriceScaleRenderer"/> object. Responsible for show \ hide grid on price scale.
+    /// </summary>
+    public class ShowGridPriceChartCommand : IChartCommand
+    {
+        /// <summary>
+        /// The grid flag lives in the chart's price-scale settings, not on a renderer object.
+        /// </summary>
+        private Chart chart;
+
+        /// <summary>
+        /// Gets the current status of the command.
+        /// </summary>
+        /// <value>
+        /// <see langword="true" />, if renderer visible; otherwise, <see langword="false" />.
+        /// </value>
+        public bool IsActive => chart?.priceScaleRendererSettings?.ScaleGridVisibility == true;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ShowGridPriceChartCommand" /> class.
+        /// </summary>
+        /// <param name="chart">The <see cref="Chart" />.</param>
+        public ShowGridPriceChartCommand(Chart chart)
+        {
+            this.chart = chart;
+        }
+
+        /// <summary>
+        /// Gets a value indicating whether this <see cref="IChartCommand" /> is visible.
+        /// </summary>
+        /// <value>
+        ///   <c>true</c> if visible; otherwise, <c>false</c>.
+        /// </value>
+        public bool Visible => chart?.priceScaleRendererSettings != null && (chart is not TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow.DomSurfaceChart);
+
+        /// <summary>
+        /// Gets a value indicating whether this <see cref="IChartCommand" /> is enabled.
+        /// </summary>
+        /// <value>
+        ///   <c>true</c> if enabled; otherwise, <c>false</c>.
+        /// </value>
+        public bool Enabled => chart != null;
+
+        /// <summary>
+        /// Gets the visual name.
+        /// </summary>
+        /// <value>
+        /// The visual name.
+        /// </value>
+        public string VisualName => strings.ShowGridOnPriceScale;
+
+        /// <summary>
+        /// Executes this instance.
+        /// </summary>
+        public void Execute()
+        {
+            // A flip of the stored flag. Running it twice restores the original value, which is
+            // what Undo and Redo rely on.
+            chart.priceScaleRendererSettings.ScaleGridVisibility = !chart.priceScaleRendererSettings.ScaleGridVisibility;
+        }
+
+        /// <summary>
+        /// Determines whether this instance can undo.
+        /// </summary>
+        /// <returns>
+        ///   <c>true</c> if this instance can undo; otherwise, <c>false</c>.
+        /// </returns>
+        public bool CanUndo()
+        {
+            // Refused while the chart is being disposed.
+            return chart != null && !chart.GoingToDispose;
+        }
+
+        /// <summary>
+        /// Unexecute command.
+        /// </summary>
+        public void Undo()
+        {
+            Execute();
+        }
+
+        /// <summary>
+        /// Determines whether this instance can redo.
+        /// </summary>
+        /// <returns>
+        ///   <c>true</c> if this instance can redo; otherwise, <c>false</c>.
+        /// </returns>
+        public bool CanRedo()
+        {
+            return chart != null && !chart.GoingToDispose;
+        }
+
+        /// <summary>
+        /// Re-execute command.
+        /// </summary>
+        public void Redo()
+        {
+            Execute();
+        }
+
+        /// <summary>
+        /// Releases unmanaged and - optionally - managed resources.
+        /// </summary>
+        public void Dispose()
+        {
+            // After this, CanUndo and CanRedo return false.
+            chart = null;
+        }
+    }
+}

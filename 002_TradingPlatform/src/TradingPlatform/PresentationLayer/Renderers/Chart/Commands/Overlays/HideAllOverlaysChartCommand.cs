@@ -1,0 +1,40 @@
+using System;
+using System.Linq;
+using TradingPlatform.PresentationLayer.Plugins;
+
+namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Overlays;
+
+/// <summary>
+/// Hides every overlay on the chart.
+/// </summary>
+public class HideAllOverlaysChartCommand : IChartCommand, IDisposable
+{
+	private Chart _chart;
+
+	public bool Visible => _chart != null;
+
+	/// <summary>
+	/// Enabled only while at least one overlay is still visible, so an empty chart disables it.
+	/// </summary>
+	public bool Enabled => _chart?.Overlays.Any((ChartOverlay a) => a.MainPriceRenderer.Visible) ?? false;
+
+	public string VisualName => j.ll.건걟();
+
+	public HideAllOverlaysChartCommand(Chart chart)
+	{
+		_chart = chart;
+	}
+
+	public void Execute()
+	{
+		foreach (ChartOverlay overlay in _chart.Overlays)
+		{
+			overlay.MainPriceRenderer.Visible = false;
+		}
+	}
+
+	public void Dispose()
+	{
+		_chart = null;
+	}
+}

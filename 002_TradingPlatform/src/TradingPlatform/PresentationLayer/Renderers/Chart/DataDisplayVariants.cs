@@ -1,0 +1,15 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Chart
+{
+    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
+
+    /// <summary>
+    /// How values are shown: price, percent, both, or nothing.
+    /// </summary>
+    public enum DataDisplayVariants
+    {
+        None,
+        Price,
+        Percent,
+        PricePercent
+    }
+}

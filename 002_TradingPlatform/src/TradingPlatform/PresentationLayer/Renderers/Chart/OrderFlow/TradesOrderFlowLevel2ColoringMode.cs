@@ -1,0 +1,16 @@
+using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
+
+namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
+{
+    /// <summary>
+    /// Coloring scheme: one color, two colors, or a heatmap.
+    /// </summary>
+    public enum TradesOrderFlowLevel2ColoringMode
+    {
+        Monochrome,
+
+        Bichrome,
+
+        Heatmap
+    }
+}

@@ -1,0 +1,16 @@
+using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
+
+namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
+{
+    /// <summary>
+    /// Shape used to draw each trade.
+    /// </summary>
+    public enum TradesOrderFlowRendererStyle
+    {
+        Donut,
+
+        Bars,
+
+        Circle
+    }
+}

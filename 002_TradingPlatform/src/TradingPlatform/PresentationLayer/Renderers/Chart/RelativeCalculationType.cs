@@ -1,0 +1,16 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Chart
+{
+    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
+
+    /// <summary>
+    /// Base point that relative values count from; the Custom values take a user value or date.
+    /// </summary>
+    public enum RelativeCalculationType
+    {
+        BeginOfTheScreen,
+        BeginOfTheData,
+        BeginOfTheDay,
+        CustomValue,
+        CustomDate
+    }
+}

@@ -1,0 +1,13 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
+{
+    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
+
+    /// <summary>
+    /// Initial balance is drawn as an area or as a bar.
+    /// </summary>
+    public enum TPOChartInitialBalanceStyle
+    {
+        Area,
+        Bar
+    }
+}

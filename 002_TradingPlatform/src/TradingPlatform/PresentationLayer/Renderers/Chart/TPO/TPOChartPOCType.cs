@@ -1,0 +1,14 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
+{
+    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
+
+    /// <summary>
+    /// Whether the POC is shown as final or migrating, or hidden.
+    /// </summary>
+    public enum TPOChartPOCType
+    {
+        None,
+        Final,
+        Migrating
+    }
+}

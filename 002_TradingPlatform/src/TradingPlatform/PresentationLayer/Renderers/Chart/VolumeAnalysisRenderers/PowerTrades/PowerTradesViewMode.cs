@@ -1,0 +1,20 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Chart.VolumeAnalysisRenderers.PowerTrades
+{
+    using System.ComponentModel;
+    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
+
+    /// <summary>
+    /// View mode; None shows no view, and the Description text is the label shown.
+    /// </summary>
+    public enum PowerTradesViewMode
+    {
+        [Description("Full")]
+        Full,
+        [Description("Table result")]
+        TableResult,
+        [Description("Market depth")]
+        MarketDepth,
+        [Description("None")]
+        None
+    }
+}

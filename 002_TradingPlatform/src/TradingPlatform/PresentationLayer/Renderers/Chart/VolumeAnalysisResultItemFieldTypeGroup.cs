@@ -1,0 +1,16 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Chart
+{
+    /// <summary>
+    /// Group of data, represents changes in different part of market
+    /// </summary>
+    public enum VolumeAnalysisResultItemFieldTypeGroup
+    {
+        /// <summary>
+        /// Default group when nothing has been set.
+        /// </summary>
+        Undefined,
+        Volume,         //only volume changes
+        Trade,          //only trade count changes
+        Delta,          //delta changes
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using TradingPlatform.PresentationLayer.Plugins;
+
+namespace TradingPlatform.PresentationLayer.Renderers
+{
+    public interface IRenderer : IThemeChanged
+    {
+        /// <summary>
+        /// Raised after the renderer size changes.
+        /// </summary>
+        event Action Resize;
+    }
+}

@@ -1,0 +1,16 @@
+using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
+
+namespace TradingPlatform.PresentationLayer.Renderers.LadderView
+{
+    /// <summary>
+    /// Price the scalper centers on.
+    /// </summary>
+    public enum ScalperAutoCenterType
+    {
+        Center,
+
+        Bid,
+
+        Ask
+    }
+}

@@ -1,0 +1,92 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer.Renderers;
+using TradingPlatform.PresentationLayer.Renderers.LadderView;
+using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
+using Platform.Renderers.LadderView.Model;
+using  j;
+
+namespace TradingPlatform.PresentationLayer.Renderers.Scalper.RowFormatters
+{
+  /// <summary>
+  /// Ladder column that draws one price per row for the ask or the bid side.
+  /// </summary>
+  internal class ScalperPriceColumn : ScalperColumnBase
+  {
+    private StringFormat priceFormat;
+    private Color priceFontColor;
+    private Brush priceFontBrush;
+
+    private Color PriceFontColor
+    {
+      get => this.priceFontColor;
+      set
+      {
+        this.priceFontColor = value;
+        this.priceFontBrush = (Brush) new SolidBrush(this.priceFontColor);
+      }
+    }
+
+    public ScalperPriceColumn(
+      ScalperGeneralSettings generalSettings,
+      MDDataModel dataModel,
+      ScalperDataItemType type)
+      : base(generalSettings, dataModel, type)
+    {
+    }
+
+    public override void Draw(Graphics gr)
+    {
+      if (!this.Visible)
+        return;
+      base.Draw(gr);
+      // previous supplies the row height and the symbol; without it, nothing beyond the base
+      // drawing is painted.
+      if (this.previous == null)
+        return;
+      // Any type other than Ask reads the bid items.
+      System.Collections.Generic.List<MDDataItem> list = this.dataType == ScalperDataItemType.Ask ? this.dataModel.AskItems : this.dataModel.BidItems;
+      for (int index = 0; index < list.Count; ++index)
+      {
+        MDDataItem mdDataItem = list[index];
+        // Rows of another type keep their slot, because y comes from the list index.
+        if (mdDataItem.Type == this.dataType)
+        {
+          // Row top = column top + index × row height; for example, index 3 with 18 px rows sits
+          // 54 px down.
+          int y = this.Rectangle.Y + index * this.previous.Tick_HeightPixel;
+          Rectangle rect = new Rectangle(this.Rectangle.X, y, this.Rectangle.Width, this.previous.Tick_HeightPixel);
+          SolidBrush solidBrush = new SolidBrush(mdDataItem.BackColor);
+          gr.FillRectangle((Brush) solidBrush, rect);
+          if (this.settings.GridType == GridType.Horizontal)
+            gr.DrawLine(mdDataItem.separatorPen, rect.X, rect.Bottom - 1, rect.Right, rect.Bottom - 1);
+          Brush brush = (Brush) new SolidBrush(mdDataItem.FontColor);
+          string str = this.previous.Symbol.FormatPrice(mdDataItem.Price);
+          gr.DrawString(str, this.settings.MainTextFont, brush, (RectangleF) rect, this.priceFormat);
+        }
+      }
+    }
+
+    public override void OnThemeChanged()
+    {
+      base.OnThemeChanged();
+      // priceFormat is only built here, so OnThemeChanged must run before Draw.
+      this.priceFormat = new StringFormat()
+      {
+        Alignment = StringAlignment.Center,
+        LineAlignment = StringAlignment.Center,
+        Trimming = StringTrimming.EllipsisWord,
+        FormatFlags = StringFormatFlags.NoWrap
+      };
+      this.PriceFontColor = ThemeManager.Instance.CurrentTheme.SecondaryBackColor;
+    }
+
+    public override void Localize()
+    {
+      base.Localize();
+      // The header text depends on which side the column shows.
+      this.HeaderText = this.dataType == ScalperDataItemType.Ask ? loc._(ll.걹겝(), (string) null, ll.걹걲()) : loc._(ll.걹걚(), (string) null, ll.걹걲());
+    }
+  }
+}

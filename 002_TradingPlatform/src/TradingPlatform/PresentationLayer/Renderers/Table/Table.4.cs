@@ -1,0 +1,164 @@
+using System;
+using TradingPlatform.BusinessLayer;
+
+namespace TradingPlatform.PresentationLayer.Renderers.Table;
+
+public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefinitionProvider
+{
+	/// <summary>
+	/// Adds a row for item and returns it; returns null for a null item or for an invisible row
+	/// dropped under the Stream limit. A duplicate ItemId disposes the incoming item and returns
+	/// the existing row.
+	/// </summary>
+	public TableRow AddItem(TableItem item)
+	{
+		if (item == null)
+		{
+			return null;
+		}
+		count++;
+		if (겫겠.TryGetValue(item.ItemId, out var tableRow))
+		{
+			if (!겫건)
+			{
+				NeedUpdateInfo = true;
+				걠건.IsDirty = true;
+			}
+			item.Dispose();
+			return tableRow;
+		}
+		lock (겫겠)
+		{
+			tableRow = new TableRow(item, this);
+			try
+			{
+				겅(tableRow, 겫걃);
+			}
+			catch
+			{ }
+			tableRow.FillRowByItem(item);
+
+			// The row cap applies only when ungrouped; at the limit one row is evicted from the
+			// end opposite to where new rows go.
+			if (fGroupIndex == -1 && 겫걝 > 0)
+			{
+				if (!tableRow.Visible && RowAddingBehavior == TableRowAddingBehavior.Stream)
+				{
+					return null;
+				}
+				int num = UseVisibleRowsForRowsLimit ? GetRowsCount(TableRowType.VisibleByFilter) : 겫겓.Count;
+				if (겫걝 > 0 && num >= 겫걝)
+				{
+					TableRow row = AddToEnd ? FirstVisibleRow : LastVisibleRow;
+					겫겠.Remove(row.item.ItemId);
+					겫겓.Remove(row);
+					this.걤(row.item.ItemId);
+					row.Dispose();
+				}
+			}
+			// The id map is updated before list insertion so lookups and duplicate checks see the
+			// new row.
+			겫겠[item.ItemId] = tableRow;
+			if (fGroupIndex == -1)
+			{
+				if (AddToEnd)
+				{
+					겫겓.Add(tableRow);
+				}
+				else
+				{
+					겫겓.Insert(0, tableRow);
+				}
+			}
+			if (fGroupIndex != -1)
+			{
+				string text = tableRow.cells[fGroupIndex].FormattedValue;
+				if (text == null)
+				{
+					text = string.Empty;
+				}
+				if (걠걺.TryGetValue(text, out var value))
+				{
+					// Children go after their group row, sorted among the rows that follow it.
+					InsertRowSorted(tableRow, 겫겓.IndexOf(value) + 1);
+					value.ChildRows.Add(tableRow);
+					tableRow.VisibleByGrouping = value.Expanded;
+				}
+				else
+				{
+					value = new TableGroupRow(this)
+					{
+						GroupValue = text
+					};
+					걠걺[text] = value;
+					if (DefaultExpandGroupRow)
+					{
+						value.Expand();
+					}
+					int num2 = InsertRowSorted(value, 0);
+					겫겓.Insert(num2 + 1, tableRow);
+					value.ChildRows.Add(tableRow);
+					tableRow.VisibleByGrouping = value.Expanded;
+				}
+			}
+		}
+
+		if (UseSticking && 겫걞 != null)
+		{
+			// Searches from the last known index; if the pinned row is gone, pinning is cleared.
+			int index = 겫겓.IndexOf(겫걞, 겫걨);
+			if (index == -1)
+			{
+				겫걞 = null;
+				겫걨 = 0;
+			}
+			else if (this.겅(ref index))
+			{
+				겫걨 = index;
+				겫걫 = index;
+			}
+		}
+		if (!겫건)
+		{
+			NeedUpdateInfo = true;
+			걠건.IsDirty = true;
+		}
+		if (AutoSort && SortIndex != -1)
+		{
+			needResort = true;
+		}
+		return tableRow;
+	}
+
+	public TableRow FindRow(string itemId)
+	{
+		겫겠.TryGetValue(itemId, out var value);
+		return value;
+	}
+
+	private int InsertRowSorted(TableRow row, int startIndex)
+	{
+		if (겫겓.Count == 0)
+		{
+			겫겓.Insert(0, row);
+			return 0;
+		}
+		겅.걚 comparer = new 겅.걚(this);
+		int num = 0;
+		if (startIndex > 0)
+		{
+			num = startIndex;
+		}
+		for (int i = num; i < 겫겓.Count; i++)
+		{
+			if (comparer.Compare(row, 겫겓[i]) < 0)
+			{
+				겫겓.Insert(i, row);
+				return i;
+			}
+		}
+		// No larger row found: inserts at startIndex, not at the end.
+		겫겓.Insert(startIndex, row);
+		return startIndex;
+	}
+}

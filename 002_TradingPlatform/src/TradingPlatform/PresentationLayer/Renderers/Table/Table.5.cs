@@ -1,0 +1,802 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.DataBinding.Extensions;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Plugins.Resources;
+
+namespace TradingPlatform.PresentationLayer.Renderers.Table
+{
+    public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefinitionProvider
+    {
+        /// <summary>
+        /// The checkbox path passes -1 as bestBidOrAskPrice.
+        /// </summary>
+        public delegate void EditItemHandler(Table table, TableItem item, int fieldIndex, object newValue, double bestBidOrAskPrice);
+        public delegate void ButtonClickedItemHandler(TableItem item, int fieldIndex);
+        public delegate void QuickTableBeforeScrollingHandler(Table sender, QuickTableScrollingParams Params);
+
+        public event Func<TableGroupRow, int, bool> AllowGroupRowEditingInfo
+        {
+            add { 겫겯 += value; }
+            remove { 겫겯 -= value; }
+        }
+
+        public event Func<TableGroupRow, int, object> GetValueForGroupRowEditingInfo
+        {
+            add { 겫겐 += value; }
+            remove { 겫겐 -= value; }
+        }
+
+        public event EditItemHandler AfterEditItem
+        {
+            add { 겫겒 += value; }
+            remove { 겫겒 -= value; }
+        }
+
+        public event ButtonClickedItemHandler AfterButtonItem
+        {
+            add { 걠겅 += value; }
+            remove { 걠겅 -= value; }
+        }
+
+        public event Action<TableGroupRow, int> AfterGroupRowButtonItem
+        {
+            add { 걠걼 += value; }
+            remove { 걠걼 -= value; }
+        }
+
+        public event Func<TableCell, TableRow, object> ProcessCellValueBeforeEdit
+        {
+            add { 걠걤 += value; }
+            remove { 걠걤 -= value; }
+        }
+
+        public bool IsEditing {
+            get
+            { return 겫거; }
+            set {
+                겫거 = value;
+            }
+        }
+
+        private void DrawEditingButton(Graphics g, TableEditingInfo info, Rectangle buttonRect, bool isSelected, Font font, string text, StringFormat format, Rectangle drawRect)
+        {
+            bool isHovered = buttonRect.Contains(겫걦);
+
+            // Glyph-only buttons draw just the icon, in the custom glyph style or the default, and
+            // skip the button body. In both paths disabled wins over hovered, and hovered wins
+            // over normal.
+            if (info.OnlyImageForButton)
+            {
+                TableItemStyle glyphStyle = info.CustomGlyphButtonStyle ?? 걠걮;
+                Color glyphColor;
+                if (isSelected)
+                {
+                    if (info.IsDisabled)
+                        glyphColor = glyphStyle.SelectedFontDisabled;
+                    else if (isHovered)
+                        glyphColor = glyphStyle.SelectedFontHovered;
+                    else
+                        glyphColor = glyphStyle.SelectedFontNormal;
+                }
+                else
+                {
+                    if (info.IsDisabled)
+                        glyphColor = glyphStyle.FontDisabled;
+                    else if (isHovered)
+                        glyphColor = glyphStyle.FontHovered;
+                    else
+                        glyphColor = glyphStyle.FontNormal;
+                }
+                g.DrawString(info.ButtonGlyph, Fonts.IconsFont12, new SolidBrush(glyphColor), buttonRect, StringFormatCenterCenter);
+                return;
+            }
+
+            TableButtonItemStyle style;
+            switch (info.ButtonColor)
+            {
+                case TableEditingInfoButtonColor.Buy:
+                    style = 걠걢;
+                    break;
+                case TableEditingInfoButtonColor.Sell:
+                    style = 걠겍;
+                    break;
+                case TableEditingInfoButtonColor.Warning:
+                    style = 걠겨;
+                    break;
+                default:
+                    style = 걠겋;
+                    break;
+            }
+
+            Color backColor;
+            Color borderColor;
+            Color foreColor;
+            // Selected colours apply only when selection is enabled. The glyph-only path above
+            // uses isSelected alone.
+            if (isSelected && TableSelectionType != TableSelectionType.None)
+            {
+                if (info.IsDisabled)
+                {
+                    backColor = style.SelectedBackGroundColorDisabled;
+                    borderColor = style.SelectedBorderColorDisabled;
+                    foreColor = style.SelectedFontDisabled;
+                }
+                else if (isHovered)
+                {
+                    backColor = style.SelectedBackGroundColorHover;
+                    borderColor = style.SelectedBorderColorHover;
+                    foreColor = style.SelectedFontHovered;
+                }
+                else
+                {
+                    backColor = style.SelectedBackGroundColorNormal;
+                    borderColor = style.SelectedBorderColorNormal;
+                    foreColor = style.SelectedFontNormal;
+                }
+            }
+            else
+            {
+                if (info.IsDisabled)
+                {
+                    backColor = style.BackGroundColorDisabled;
+                    borderColor = style.BorderColorDisabled;
+                    foreColor = style.FontDisabled;
+                }
+                else if (isHovered)
+                {
+                    backColor = style.BackGroundColorHover;
+                    borderColor = style.BorderColorHover;
+                    foreColor = style.FontHovered;
+                }
+                else
+                {
+                    backColor = style.BackGroundColorNormal;
+                    borderColor = style.BorderColorNormal;
+                    foreColor = style.FontNormal;
+                }
+            }
+            GraphToolsRender.DrawButton(g, drawRect, text, font, new SolidBrush(backColor), new Pen(borderColor), foreColor, format, 1);
+        }
+
+        public static void PaintCheckBox(Graphics g, Rectangle checkBoxPosition, bool enabled, CheckState checkState, bool SellHovered, bool DrawCheckBoxAsRadioButton)
+        {
+            if (!DrawCheckBoxAsRadioButton)
+                GraphToolsRender.PaintCheckBox(g, checkBoxPosition, checkState);
+        }
+
+        /// <summary>
+        /// Both hooks allow everything by default, and overrides can veto.
+        /// </summary>
+        protected virtual bool IsSwitchingColumnsValid(int index1, int index2)
+        {
+            return true;
+        }
+
+        protected virtual bool IsResizingColumnAllowed(int columnIndex)
+        {
+            return true;
+        }
+
+        public int GetRowsCount(TableRowType rowType)
+        {
+            var res = 0;
+            // The counts differ by flag. Visible needs all three flags, VisibleByFilter only
+            // Visible, and Displayed only IsDisplayed. CountFiltered skips group rows and ignores
+            // VisibleByGrouping. Any other type gives 0.
+            if (rowType == TableRowType.Visible)
+            {
+                for (int i = 0; i < 겫겓.Count; i++)
+                {
+                    if (겫겓[i].Visible && 겫겓[i].VisibleByGrouping && 겫겓[i].VisibleBySearching)
+                        ++res;
+                }
+            }
+            else if (rowType == TableRowType.VisibleByFilter)
+            {
+                for (int i = 0; i < 겫겓.Count; i++)
+                {
+                    if (겫겓[i].Visible)
+                        ++res;
+                }
+            }
+            else if (rowType == TableRowType.Displayed)
+            {
+                for (int i = 0; i < 겫겓.Count; i++)
+                {
+                    if (겫겓[i].IsDisplayed)
+                        ++res;
+                }
+            }
+            else if (rowType == TableRowType.CountFiltered)
+            {
+                for (int i = 0; i < 겫겓.Count; i++)
+                {
+                    if (!(겫겓[i] is TableGroupRow) && 겫겓[i].Visible && 겫겓[i].VisibleBySearching)
+                        ++res;
+                }
+            }
+            return res;
+        }
+
+        public bool NoDataMode
+        {
+            get
+            {
+                return 겫겙;
+            }
+            set
+            {
+                겫겙 = value;
+            }
+        }
+        private void RecalcStartingRow()
+        {
+            // Integer division truncates: 410 / 20 gives 20, or 19 when 겫겸 is set. 겫겷 must not be
+            // zero.
+            겫검 = 겫걽 / 겫겷 - (겫겸 ? 1 : 0);
+            AdjustStartingRow();
+        }
+
+        public void CallColumnVisibleChanged(int index)
+        {
+            겫겨?.Invoke(this, index);
+        }
+
+        public void EndEdit(object applyObj)
+        {
+            // Only a bool argument changes 겫겣.
+            if (applyObj is bool apply)
+                겫겣 = apply;
+
+            // The editor window is closed only when 겫걄 holds a Plugin.
+            Plugin plugin = 겫걄 as Plugin;
+            if (plugin != null)
+                plugin.Window.Close(PluginClosingContext.Unknown);
+
+            IsEditing = false;
+        }
+
+        public Renderer BeginEdit(TableEditingInfo info, TableCell cell, TableRow row)
+        {
+            // Set before the control type is known, so a later EndEdit with a non-bool argument
+            // leaves it true.
+            겫겣 = true;
+
+            if (info != null && info.ControlType == ControlType.EditPlugin)
+            {
+                SettingItem settingItem = info.GetSettingItem();
+                // The pop-up opens at the cell's top-left in screen coordinates, two pixels
+                // higher, at least 70 wide and 30 high.
+                Point location = PointToScreen(cell.DisplayRectangle.X, cell.DisplayRectangle.Y);
+                location.Y -= 2;
+
+                // A ProcessCellValueBeforeEdit handler replaces the raw cell value given to the
+                // editor.
+                if (걠걤 != null)
+                    settingItem.Value = 걠걤.Invoke(cell, row);
+                else
+                    settingItem.Value = cell.Value;
+
+                // The editor is opened through an application command. Applied values come back
+                // through OnEditPluginValueApplied, never through the return value, which is null
+                // on every path.
+                Application.Instance.SendCommand(new ApplicationCommandOpenPlugin
+                {
+                    Name = j.ll.걳걱(),
+                    Parameters = new PluginParameters()
+                        .Add(j.ll.걉(), settingItem)
+                        .Add(j.ll.겵(), location)
+                        .Add(j.ll.겕겥(), new Size(Math.Max(cell.DisplayRectangle.Width, 70), 30))
+                        .Add(j.ll.걼겓(), new Action<object>(value => OnEditPluginValueApplied(value, info, cell, row))),
+                    CommandCallback = plugin => OnEditPluginOpened(plugin, info, cell, row)
+                });
+            }
+
+            if (info == null)
+                return null;
+
+            if (info.ControlType == ControlType.CheckBox)
+            {
+                // The handler gets the negated current value and -1 as the price. cell.Value must
+                // be a bool or the cast throws.
+                겫겒?.Invoke(this, row.item, row.cells.IndexOf(cell), !(bool)cell.Value, -1);
+                info.TryExecuteCommand(new TableCommandParameters(this, row, cell.Value));
+                return null;
+            }
+
+            if (info.ControlType == ControlType.Link)
+            {
+                // A link click counts only inside an active zone, meaning ActiveZone is not -1.
+                if (cell.QuickTableEditingInfo.ActiveZone != -1)
+                {
+                    걠겅?.Invoke(row.item, row.cells.IndexOf(cell));
+                    info.TryExecuteCommand(new TableCommandParameters(this, row, row?.item?.DataObject));
+                }
+                return null;
+            }
+
+            if (info.ControlType == ControlType.Button)
+            {
+                // Buttons react only when IsDrawControl is set, and IsButtonEditItem is raised
+                // only on that path.
+                if (info.IsDrawControl)
+                {
+                    걠겅?.Invoke(row.item, row.cells.IndexOf(cell));
+                    info.TryExecuteCommand(new TableCommandParameters(this, row, row?.item?.DataObject));
+                    IsButtonEditItem = true;
+                }
+                return null;
+            }
+
+            return null;
+        }
+
+        public Renderer BeginEditGroupRow(TableEditingInfo info, int index, TableGroupRow row)
+        {
+            if (info == null)
+                return null;
+
+            // Checkbox and button both raise AfterGroupRowButtonItem and run the command with a
+            // null value.
+            if (info.ControlType == ControlType.CheckBox)
+            {
+                if (info.IsDrawControl)
+                {
+                    걠걼?.Invoke(row, index);
+                    info.TryExecuteCommand(new TableCommandParameters(this, row, null));
+                }
+                return null;
+            }
+
+            if (info.ControlType == ControlType.Button)
+            {
+                if (info.IsDrawControl)
+                {
+                    걠걼?.Invoke(row, index);
+                    info.TryExecuteCommand(new TableCommandParameters(this, row, null));
+                    IsButtonEditItem = true;
+                }
+                return null;
+            }
+
+            return null;
+        }
+
+        public void ClearAll()
+        {
+            겫겠 = new Dictionary<string, TableRow>();
+            if (IsEditing)
+                EndEdit(false);
+            // Drawing is suspended while rows are disposed. An exception from disposal is ignored,
+            // so clearing and the state resets below still run.
+            SuspendDrawing = true;
+            try
+            {
+                for (int i = 0; i < 겫겓.Count; i++)
+                {
+                    겫겓[i].Dispose();
+                }
+            }
+            catch
+            {
+            }
+            if (alerts != null)
+            { alerts.ClearCache(); }
+            겫겓.Clear();
+            겫걫 = 0;
+            걠걺.Clear();
+            겫겺.Clear();
+            SuspendDrawing = false;
+            걠건.IsDirty = true;
+            NeedUpdateInfo = true;
+            LastMouseDownInfo = null;
+            겫걞 = null;
+            겫걨 = 0;
+            겫겜?.Invoke();
+        }
+
+        public virtual void UpdateHeaderContextMenu()
+        {
+            try
+            {
+                HeaderContextMenu.Items.Clear();
+
+                // Sorting a copy orders the menu by TableColumnInMenuComparer without reordering
+                // the columns themselves.
+                List<TableColumn> sortedByColumnMenu = new List<TableColumn>(columns);
+                sortedByColumnMenu.Sort(new TableColumnInMenuComparer());
+
+                for (int i = 0; i < sortedByColumnMenu.Count; i++)
+                {
+                    if (!sortedByColumnMenu[i].Hidden && sortedByColumnMenu[i].VisibleInHeaderContextMenu)
+                    {
+                        var item = new NativeMenuItem
+                        {
+                            Text = sortedByColumnMenu[i].HeaderText,
+                            Tag = sortedByColumnMenu[i],
+                            IsCheckable = true,
+                            Checked = sortedByColumnMenu[i].Visible,
+                            Action = HeaderContextMenu_ItemClicked,
+                            ClickType = NativeMenuClickType.Classic
+                        };
+
+                        // A separator precedes each column that starts a group.
+                        if (sortedByColumnMenu[i].beginGroup)
+                            HeaderContextMenu.Items.Add(new NativeMenuSeparator());
+
+                        HeaderContextMenu.Items.Add(item);
+                    }
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        protected virtual void HeaderContextMenu_ItemClicked(NativeMenuItem item)
+        {
+            if (item == null)
+                return;
+
+            // The count reads the visible field and skips hidden columns. When one such column is
+            // left and its item arrives unchecked, the tick is restored, so the table keeps at
+            // least one visible column.
+            int countOfVisibleColumn = Enumerable.Where(Enumerable.Where(columns, i => i.visible), c => !c.Hidden).Count();
+            if (countOfVisibleColumn == 1 && !item.Checked)
+            {
+                item.Checked = true;
+                return;
+            }
+
+            if (item.Tag != null)
+            {
+                TableColumn column = item.Tag as TableColumn;
+                if (column != null)
+                {
+                    // The column is flipped from its own field, and the item is then synced to it.
+                    column.Visible = !(column.visible);
+                    item.Checked = column.Visible;
+                    걠건.IsDirty = true;
+                }
+            }
+        }
+
+        public event QuickTableBeforeScrollingHandler BeforeScrollingRow
+        {
+            add { 걠겱 += value; }
+            remove { 걠겱 -= value; }
+        }
+
+        public void Initialize(TableItem item, object app)
+        {
+            AssociatedItem = item;
+            // ClearAll runs first, so existing rows are disposed before columns are rebuilt. With
+            // a null item the method stops after clearing, and ColumnDefinitions keeps its
+            // previous array.
+            this.ClearAll();
+            겫걂.Clear();
+
+            if (item == null)
+                return;
+
+            int columnNumber = item.ColumnCount;
+            ColumnDefinitions = new TableColumnDefinition[columnNumber];
+            for (int i = 0; i < columnNumber; i++)
+            {
+                var column = new TableColumn(this);
+                TableColumnDefinition definition = item.GetColumnDefinition(i);
+                ColumnDefinitions[i] = definition;
+                if (definition != null)
+                {
+                    column.beginGroup = definition.BeginGroup;
+                    column.MenuIndex = definition.MenuIndex;
+                    column.HeaderText = definition.HeaderText;
+                    column.HeaderKey = definition.HeaderKey;
+                    column.FormulaKey = definition.FormulaKey;
+                    column.Width = definition.Width;
+                    column.visible = definition.Visible;
+                    column.Hidden = definition.Hidden;
+                    column.ToolTipHeaderText = definition.HeaderToolTip;
+                    column.ShowTotal = definition.ShowTotal;
+                    column.EmptyValue = definition.EmptyValue;
+
+                    // Numeric types sort numerically and are right-aligned. DateTime sorts by date
+                    // with the default alignment, and every other type sorts as text.
+                    switch (definition.ColumnType)
+                    {
+                        case TableComparingType.Double:
+                        case TableComparingType.Int:
+                        case TableComparingType.Long:
+                            column.SortRule = AdvancedDataGridViewTextBoxColumnSortRule.Numeric;
+                            column.ContentAlignment = DataGridViewContentAlignment.MiddleRight;
+                            break;
+                        case TableComparingType.DateTime:
+                            column.SortRule = AdvancedDataGridViewTextBoxColumnSortRule.Date;
+                            break;
+                        default:
+                            column.SortRule = AdvancedDataGridViewTextBoxColumnSortRule.Text;
+                            break;
+                    }
+                }
+                // Columns start in definition order.
+                column.DisplayIndex = i;
+                column.AllowGrouping = definition.AllowGrouping;
+                column.AutoGenerated = definition.AutoGenerated;
+                겫걂.Add(column);
+            }
+            // Runs once, after all columns exist.
+            this.UpdateForceUpdateColumns();
+            this.UpdateSortedColumns();
+            this.UpdateHeaderContextMenu();
+        }
+
+        public void EnsureVisibleRow(TableRow row)
+        {
+            if (row == null)
+                return;
+
+            // A row that is not the last one and is already in 겫겺 needs no scrolling.
+            if (겫겓.IndexOf(row) != 겫겓.Count - 1
+                && 겫겺.Contains(row))
+                return;
+
+            TableGroupRow group = null;
+            int visibleIndex = 0;
+            // visibleIndex counts rows that are Visible and VisibleByGrouping up to and including
+            // the target, so newIndex is the target's zero-based position among them. group ends
+            // as the last group row met on the way, which may be the row itself. A row not in the
+            // list lets the loop run to the end.
+            for (int i = 0; i < 겫겓.Count; ++i)
+            {
+                if (겫겓[i] is TableGroupRow)
+                    group = (TableGroupRow)겫겓[i];
+                if (겫겓[i].Visible && 겫겓[i].VisibleByGrouping)
+                    ++visibleIndex;
+
+                if (겫겓[i] == row)
+                    break;
+            }
+
+            if (visibleIndex == -1)
+                return;
+
+            int newIndex = visibleIndex - 1;
+            if (fGroupIndex == -1)
+            {
+                if (newIndex < 겫걫)
+                {
+                    QuickTableScrollingParams Params = null;
+                    // A BeforeScrollingRow handler can set Processed to take over the scroll. With
+                    // no handler attached, ?.Invoke does not evaluate its argument, so Params
+                    // stays null and the default scroll below runs.
+                    걠겱?.Invoke(this, Params = new QuickTableScrollingParams(direction: true));
+                    if (Params == null || !Params.Processed)
+                    {
+                        int Index = newIndex;
+                        if (CheckIndex(ref Index))
+                        {
+                            겫걫 = Index;
+                            걠건.IsDirty = true;
+                        }
+                    }
+                }
+                else
+                {
+                    QuickTableScrollingParams Params = null;
+                    걠겱?.Invoke(this, Params = new QuickTableScrollingParams(direction: false));
+                    if (Params == null || !Params.Processed)
+                    {
+                        // Puts the row at the bottom of the view before CheckIndex clamps it. With
+                        // newIndex 30 and 겫검 10 this gives 21, or 22 when !겫겈 && 겫겖 holds.
+                        int Index = newIndex - 겫검 + (!겫겈 && 겫겖 ? 2 : 1);
+                        if (CheckIndex(ref Index))
+                        {
+                            겫걫 = Index;
+                            걠건.IsDirty = true;
+                        }
+                    }
+                }
+            }
+            else
+            {
+                int Index = newIndex;
+                if (Index < 겫걫)
+                {
+                    if (CheckIndex(ref Index))
+                    {
+                        겫걫 = Index;
+                        걠건.IsDirty = true;
+                    }
+                }
+                else
+                {
+                    Index++;
+                    // Reduces to Index - 겫검. With newIndex 30 and 겫검 10, Index becomes 31 and the
+                    // new start 21.
+                    int newStartingRow = 겫걫 + (Index - 겫걫 - 겫검);
+                    if (CheckIndex(ref newStartingRow))
+                    {
+                        겫걫 = newStartingRow;
+                        걠건.IsDirty = true;
+                    }
+                }
+                // A collapsed group holding the row is expanded so the row can show. This happens
+                // only when fGroupIndex is not -1.
+                if (group != null && !group.Expanded)
+                {
+                    group.Toggle();
+                    걠건.IsDirty = true;
+                }
+            }
+        }
+
+        private bool CheckIndex(ref int index)
+        {
+            int footerDelta = (!겫겈 && 겫겖) ? 1 : 0;
+            int bufferedDelta = footerDelta;
+            if (겫걅)
+            {
+                bufferedDelta++;
+            }
+
+            // Caps the start so index + 겫검 never exceeds 겫걇 + bufferedDelta. With 겫걇 = 100, one
+            // delta and 겫검 = 20, any larger index becomes 81. The floor at zero runs after the
+            // cap, so the result is 0 when 겫검 exceeds the cap.
+            if (index + 겫검 >= 겫걇 + bufferedDelta)
+            {
+                index = 겫걇 + bufferedDelta - 겫검;
+            }
+            if (index < 0)
+            {
+                index = 0;
+            }
+
+            // The clamped value is written back through ref even when false is returned. True
+            // means only that it differs from 겫걫.
+            if (겫걫 != index)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        private void AdjustSortingItems()
+        {
+            if (겫걢.Count == 0)
+                return;
+            // An empty 겫겠 clears every key in 겫걢 at once.
+            if (겫겠.Count == 0)
+            {
+                겫걢.Clear();
+            }
+            else
+            {
+                // Keys are collected first and removed afterwards, because removing inside the
+                // index loop would skip entries. Remove drops only the first matching key.
+                List<string> l_sortingAux = new List<string>();
+                for (int i = 0; i < 겫걢.Count; i++)
+                {
+                    if (!겫겠.ContainsKey(겫걢[i]))
+                    {
+                        l_sortingAux.Add(겫걢[i]);
+                    }
+                }
+                for (int i = 0; i < l_sortingAux.Count; i++)
+                {
+                    겫걢.Remove(l_sortingAux[i]);
+                }
+            }
+            if (!겫걘)
+            {
+                ApplyFormatting();
+            }
+        }
+
+        public void Resort()
+        {
+            try
+            {
+                // Nothing is sorted while SortIndex is -1 or 겫건 is set.
+                if (SortIndex == -1 || 겫건)
+                    return;
+                lock (겫겠)
+                {
+                    // Sorts a copy and then swaps the list reference. If sorting throws, the list
+                    // keeps its old order but the table is still marked dirty. List.Sort is
+                    // unstable, so rows that compare equal may change places.
+                    List<TableRow> newlstRowItems = new List<TableRow>(겫겓.ToArray());
+                    newlstRowItems.Sort(new TableRowComparer(this));
+                    겫겓 = newlstRowItems;
+                }
+            }
+            catch
+            {
+            }
+            걠건.IsDirty = true;
+        }
+
+        public int GroupIndex
+        {
+            get
+            {
+                return fGroupIndex;
+            }
+            set
+            {
+                // Force-update columns are refreshed on every set, even when the value is
+                // unchanged.
+                fGroupIndex = value;
+                this.UpdateForceUpdateColumns();
+            }
+        }
+
+        public void FillNewVisibleColumn(int index, bool checkAlert)
+        {
+            for (int i = 0; i < 겫겓.Count; i++)
+            {
+                var row = 겫겓[i];
+
+                // Group rows are skipped, and only the given column index is refilled.
+                if (row is TableGroupRow)
+                    continue;
+
+                row.FillRowByItem(row.item, new int[] { index }, checkAlert);
+            }
+        }
+
+        private int CalculateTotalWidth(Graphics g)
+        {
+            int columnsWidth = 0;
+            try
+            {
+                for (int i = 0; i < 겫걂.Count; i++)
+                {
+                    TableColumn column = 겫걂[i];
+                    if (!column.Hidden && column.visible)
+                    {
+                        // Each width is measured text plus 20 pixels, taking the largest of the
+                        // header and the visible non-group rows. A 60-pixel header and a 95-pixel
+                        // cell give 115. Cells are read by the column's index in 겫걂.
+                        int columnWidth = (int)g.MeasureString(column.HeaderText, (column.Font != null) ? column.Font : Font).Width + 20;
+                        if (겫겓.Count > 0)
+                        {
+                            for (int j = 0; j < 겫겓.Count; j++)
+                            {
+                                TableRow item = 겫겓[j];
+                                if (item is TableGroupRow || !item.Visible)
+                                    continue;
+
+                                int itemLength = (int)g.MeasureString(item.cells[i].FormattedValue, (column.Font != null) ? column.Font : Font).Width + 20;
+                                if (itemLength > columnWidth)
+                                {
+                                    columnWidth = itemLength;
+                                }
+                            }
+                        }
+                        column.Width = columnWidth;
+                        columnsWidth += (int)column.Width;
+                    }
+                }
+                걠건.IsDirty = true;
+            }
+            catch
+            {
+            }
+            // Reset even when measuring throws, in which case the sum covers only the columns done
+            // so far.
+            겫걌 = false;
+            return columnsWidth;
+        }
+
+        public void AutoWidth()
+        {
+            // Only sets flags; no column width changes in this method.
+            걠걩 = true;
+            걠건.IsDirty = true;
+        }
+    }
+}

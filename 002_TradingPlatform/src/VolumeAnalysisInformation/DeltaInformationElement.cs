@@ -1,0 +1,21 @@
+using ChartMouseDragging;
+using Localization;
+using RectangleInformation;
+using TradingPlatform.BusinessLayer;
+
+namespace VolumeAnalysisInformation;
+
+class DeltaInformationElement : VolumeAnalysisInformationElement {
+    protected override string  LabelText => LocalizedStrings.DeltaLabel();
+
+    protected override VolumeAnalysisField VolumeAnalysisField => VolumeAnalysisField.Delta;
+
+    public DeltaInformationElement(RectangleInformationSettings settings) : base(settings)
+    {
+    }
+
+    /// <summary>
+    /// A bar with no volume analysis data returns null, which the base class counts as 0.
+    /// </summary>
+    protected override double? GetFieldValue(VolumeAnalysisData volumeAnalysisData) => volumeAnalysisData?.Total?.Delta;
+}

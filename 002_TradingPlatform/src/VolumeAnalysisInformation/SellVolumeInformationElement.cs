@@ -1,0 +1,21 @@
+using ChartMouseDragging;
+using Localization;
+using RectangleInformation;
+using TradingPlatform.BusinessLayer;
+
+namespace VolumeAnalysisInformation;
+
+class SellVolumeInformationElement : VolumeAnalysisInformationElement {
+    protected override string LabelText => LocalizedStrings.SellVolumeLabel();
+
+    protected override VolumeAnalysisField VolumeAnalysisField => VolumeAnalysisField.SellVolume;
+
+    public SellVolumeInformationElement(RectangleInformationSettings settings) : base(settings)
+    {
+    }
+
+    /// <summary>
+    /// A bar with no volume analysis data returns null, which the base class counts as 0.
+    /// </summary>
+    protected override double? GetFieldValue(VolumeAnalysisData volumeAnalysisData) => volumeAnalysisData?.Total?.SellVolume;
+}

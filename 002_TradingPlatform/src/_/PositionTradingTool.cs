@@ -1,0 +1,396 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Chart;
+using TradingPlatform.BusinessLayer.Utils;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Renderers.Chart;
+using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.Controls;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Trading;
+using TradingPlatform.PresentationLayer.Renderers.LadderView;
+
+namespace 겱
+{
+    internal class PositionTradingTool : 걤.걤걘
+    {
+        public readonly TradingPlatform.BusinessLayer.Position Position;
+        private string confirmationParameters;
+        private string shortsTitle;
+        private string longsTitle;
+        private string ticksTitle;
+
+        private TradingObjectControl PositionController => this.tradingObjectController;
+
+        public override double Price => this.Position.OpenPrice;
+
+        public override bool Visible
+        {
+            get
+            {
+                // Visible is false when there is no renderer.
+                return myRenderer is { ShowPositions: true };
+            }
+        }
+
+        protected override bool AllowTP
+        {
+            get
+            {
+                // SL and TP handles are offered only when orders are shown and the trading rules
+                // allow that order for this position.
+                if (!this.myRenderer.ShowOrders)
+                    return false;
+                TradingOperationResult tradingOperationResult = TradingOperations.IsOrderTpAllowed(new TradingOperationParameters()
+                {
+                    Position = this.Position
+                });
+                return tradingOperationResult.Status == TradingOperationStatus.Allowed;
+            }
+        }
+
+        protected override bool AllowSL
+        {
+            get
+            {
+                if (!this.myRenderer.ShowOrders)
+                    return false;
+                TradingOperationResult tradingOperationResult = TradingOperations.IsOrderSlAllowed(new TradingOperationParameters()
+                {
+                    Position = this.Position
+                });
+                return tradingOperationResult.Status == TradingOperationStatus.Allowed;
+            }
+        }
+
+        protected override bool AllowCancelOrder
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        protected override bool AllowModify
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        protected override bool AllowClosePosition
+        {
+            get
+            {
+                if ((TradingObject)this.Position == null)
+                    return false;
+                TradingOperationResult tradingOperationResult = TradingOperations.IsAllowed(TradingOperation.ClosePosition, new TradingOperationParameters()
+                {
+                    Position = this.Position
+                });
+                return tradingOperationResult.Status == TradingOperationStatus.Allowed;
+            }
+        }
+
+        /// <summary>
+        /// Presence here is judged only by a non-null order on the position.
+        /// </summary>
+        protected override bool AlreadyHasTP => (this.Position.TakeProfit != null);
+
+        protected override bool AlreadyHasSL => (this.Position.StopLoss != null);
+
+        public override double SlTpComparePrice => this.Position.CurrentPrice;
+
+        public PositionTradingTool(TradingPlatform.BusinessLayer.Position position, IGetOrderParameters getOrderParameters, ChartTradingToolsRenderer renderer, 걤.걤겨 toolSettings, SlTpTradingToolStyle style) : base(position, getOrderParameters, renderer, toolSettings, style)
+        {
+            Position = position;
+            tradingObjectController = new 겱겈(Position, myRenderer, toolSettings, style);
+            tradingObjectController.OnClose += (this.걼);
+            Updated();
+        }
+
+        public override string ID
+        {
+            get
+            {
+                return ((TradingObject) Position)?.Id ?? "Unknown tool";
+            }
+        }
+
+        /// <summary>
+        /// The first line reads Long with net PnL when it exists. Otherwise it reads Short and
+        /// falls back to gross PnL. In tick mode, gross ticks are shown. The list holds quantity,
+        /// the PnL text and the entry price, in that order.
+        /// </summary>
+        public override List<string> DescriptionText()
+        {
+            PnLItem pnl = Position.NetPnL;
+            string strName = longsTitle + " ";
+
+            // If gross PnL is also null, the PnL text stays empty in PnL mode.
+            if (pnl == null)
+            {
+                strName = shortsTitle + " ";
+                pnl = Position.GrossPnL;
+            }
+
+            string strPrice = string.Empty;
+            if (myRenderer.PnLType == PnLType.PnL)
+            {
+                if (pnl != null)
+                    strPrice = strName + pnl.Format();
+            }
+            else
+            {
+                strPrice = Position.GrossPnLTicks + " " + ticksTitle;
+            }
+
+            return new List<string>() 
+                { Position.Symbol.FormatQuantity(Position.Quantity, TradingPlatform.PresentationLayer.Renderers.Chart.Chart.DisplayQuantityInLots), strPrice, Position.Symbol.FormatPrice(Position.OpenPrice)};
+        }
+        /// <summary>
+        /// The anchor point is placed at the open time and open price, so the line follows the
+        /// entry. The side decides the control's buy or sell look.
+        /// </summary>
+        public override void Updated()
+        {
+            if ((TradingObject) Position == null)
+                return;
+            tradingObjectController.IsBuy = (Position.Side == Side.Buy);
+            dataCacheTool.Points[0][0] = Position.OpenTime.Ticks;
+            dataCacheTool.Points[0][1] = Price;
+        }
+
+        public override void Draw(Graphics gr, ChartWindow window, ChartRendererDrawingAdvancedParams param)
+        {
+            if (!myRenderer.ShowPositions)
+                return;
+            base.Draw(gr, window, param);
+        }
+
+        /// <summary>
+        /// Only a drag of the SL or TP handle on a non-error control opens a confirmation; a body
+        /// drag, a plain click or error mode falls through to the base handler. ProcessMouseUp
+        /// always runs afterwards, even when the catch path was taken.
+        /// </summary>
+        public override void ProcessMoveFinish()
+        {
+            try
+            {
+                // reset draw
+                reset = 건;
+
+                // msg
+                confirmationParameters = string.Empty;
+
+                // control:
+                겳갿 = ((TradingToolViewBase.OrderToolSelection)(object)겚갽).MouseDownHover;
+
+                // Error mode
+                if (tradingObjectController.ErrorMode)
+                {
+                    base.ProcessMoveFinish();
+
+                    겳걗 = false;
+                    겳겭 = false;
+                    겳걀 = false;
+                    ResetMouse();
+                    return;
+                }
+
+                cancel = 겇;
+
+                Symbol symbol = Position.Symbol;
+                // A protective order closes the position, so it goes on the opposite side: a Buy
+                // position gets a Sell stop or limit, and a Sell position gets a Buy one.
+                Side side = Position.Side == Side.Buy ? Side.Sell : Side.Buy;
+                
+                // positions
+                if (tradingObjectController.IsMouseCaptured || PositionController.IsSlCaptureMouse || PositionController.IsTpCaptureMouse)
+                {
+                    // sl
+                    if (PositionController.IsSlCaptureMouse)
+                    {
+                        // The dragged price is snapped to the symbol's tick size before it is
+                        // shown in the confirmation or sent. The text and the order therefore
+                        // carry the same value.
+                        PositionController.CurrentSLPrice = symbol.RoundPriceToTickSize(PositionController.CurrentSLPrice);
+
+                        // The first order type on the connection that is a Stop and carries the
+                        // CloseOrder usage bit is used. If none matches, or the connection or its
+                        // lists are missing, OrderTypeId stays null.
+                        OrderType orderType = Core.Instance.Connections[Position.ConnectionId]?.BusinessObjects?.OrderTypes?.FirstOrDefault((_ff => _ff.Behavior == OrderTypeBehavior.Stop && ((_ff.Usage & OrderTypeUsage.CloseOrder) == OrderTypeUsage.CloseOrder)));
+
+                        orderParameters = new PlaceOrderRequestParameters()
+                        {
+                            Account = Position.Account,
+                            Symbol = Position.Symbol,
+                            PositionId = Position.Id,
+                            OrderTypeId = orderType?.Id,
+                            Quantity = Position.Quantity,
+                            Side = side,
+                            TriggerPrice = PositionController.CurrentSLPrice,
+                            SendingSource = myRenderer.걧겼.SendingSource,
+                        };
+
+                        Order tp = Position.TakeProfit;
+                        string strTp = string.Empty;
+
+                        if (tp != null)
+                            strTp = "\n" +
+                                    symbol.FormatPrice(tp.Price);
+
+                        // The confirmation shows the new SL trigger and, when a TP already exists,
+                        // its price on an extra line so the user sees both levels.
+                        confirmationParameters = "\n" +
+                               symbol.FormatPrice(orderParameters.TriggerPrice) +
+                               "\n" +
+                               strTp;
+
+                        Application.Instance.Notifications.ShowConfirmation(GetConfirmationMessageText(), new MessageBoxCallback(OnConfirmationCallback), "ConfirmButtonText");
+                        // The SL flag is set only after the confirmation is requested. The
+                        // callback relies on it to know which kind of order orderParameters holds.
+                        겳걗 = true;
+                    }
+                    // tp
+                    else if (PositionController.IsTpCaptureMouse)
+                    {
+                        PositionController.CurrentTPPrice = symbol.RoundPriceToTickSize(PositionController.CurrentTPPrice);
+
+                        // This is the same lookup as for SL, but it needs Limit behaviour. The TP
+                        // price goes in Price rather than TriggerPrice.
+                        OrderType orderType = Core.Instance.Connections[Position.ConnectionId]?.BusinessObjects?.OrderTypes?.FirstOrDefault((_ff => _ff.Behavior == OrderTypeBehavior.Limit && ((_ff.Usage & OrderTypeUsage.CloseOrder) == OrderTypeUsage.CloseOrder)));
+
+                        orderParameters = new PlaceOrderRequestParameters()
+                        {
+                            Account = Position.Account,
+                            Symbol = Position.Symbol,
+                            PositionId = Position.Id,
+                            OrderTypeId = orderType?.Id,
+                            Quantity = Position.Quantity,
+                            Side = side,
+                            Price = PositionController.CurrentTPPrice,
+                            SendingSource = myRenderer.걧겼.SendingSource
+                        };
+
+                        Order sl = Position.StopLoss;
+
+                        string strSl = string.Empty;
+
+                        if (sl != null)
+                        {
+                            // A trailing stop has no fixed trigger, so its offset is shown in
+                            // ticks in place of a price.
+                            bool trailingStop = sl.OrderType.Behavior == OrderTypeBehavior.TrailingStop;
+
+                            string strLabel = trailingStop ? "TrailingStopLabel" : "StopLoss";
+                            string strValue = trailingStop ? symbol.FormatOffset(sl.TrailOffset, OffsetMeasureUnits.Ticks) : symbol.FormatPrice(sl.TriggerPrice);
+
+                            strSl = strLabel + ": " + strValue;
+                        }
+                        
+                        confirmationParameters = strSl +
+                            "\n" +
+                            symbol.FormatPrice(PositionController.CurrentTPPrice);
+                        Application.Instance.Notifications.ShowConfirmation(GetConfirmationMessageText(), new MessageBoxCallback(OnConfirmationCallback), "ConfirmButtonText");
+                        겳겭 = true;
+                    }
+                }
+                else
+                {
+                    base.ProcessMoveFinish();
+                }
+            }
+            catch
+            {
+                겛();
+                base.ProcessMoveFinish();
+            }
+
+            PositionController.ProcessMouseUp();
+        }
+
+        protected override string GetConfirmationMessageText()
+        {
+            // The Id falls back to "Unknown", but the Symbol and Account casts do not check for
+            // null.
+            return "Id: " + (((TradingObject) Position)?.Id ?? "Unknown") + "\nSymbol: " + ((TradingObject)Position).Symbol + "\nParameters: " + confirmationParameters + "\nAccount: " + ((TradingObject)Position).Account + "\n";
+        }
+
+        internal override NativeCursors 겹(ChartMouseNativeEventArgs mouseEvent)
+        {
+            // While a drag is active, only the captured handle counts. Otherwise, hover decides.
+            // In both cases the HSplit cursor shows only if the operation is allowed and the
+            // control is not in error mode.
+            if (this.PositionController.IsSlCaptureMouse && 겚겎.걪걮 || this.PositionController.IsSlHovered && !겚겎.걪걮 )
+                if (this.AllowSL && !this.PositionController.ErrorMode)
+                    return NativeCursors.HSplit;
+            if (this.PositionController.IsTpCaptureMouse && 겚겎.걪걮 || this.PositionController.IsTpHovered && !겚겎.걪걮 )
+                if (this.AllowTP && !this.PositionController.ErrorMode)
+                    return NativeCursors.HSplit;
+            return NativeCursors.None;
+        }
+
+        internal override string 걉(ChartMouseNativeEventArgs a)
+        {
+            string result = string.Empty;
+            // The Info area gets fixed help text; every other hover area uses the base text.
+            if (((TradingToolViewBase.OrderToolSelection)(object)겚갽).CurrentHover == TradingToolViewBase.ToolSelectionType.Info)
+                result = "Info";
+            else
+            {
+                result = null;
+            }
+            if (!string.IsNullOrEmpty(result))
+                return result;
+            return base.걉(a);
+        }
+
+        /// <summary>
+        ///  close trade
+        /// </summary>
+        protected override void 걉()
+        {
+            겳걀 = true;
+            myRenderer.Chart.CommandProcessor.ExecuteCommand(new ClosePositionChartCommand(Position));
+            겳걀 = false;
+        }
+
+        /// <summary>
+        /// When trading is locked, the button shows the lock message and does not run the chart
+        /// trading action.
+        /// </summary>
+        protected override void 겹()
+        {
+            if (Utils.LockTrading)
+                ShowLockTradingMessage();
+            else
+                겳걦.ChartVisualTrading(겳걶, ChartTradingOperation.ActionButton);
+        }
+
+        /// <summary>
+        /// A move starts only once the vertical distance from the mouse-down point reaches
+        /// MinDistanceForStartMoving. AllowModify is always false, so only the SL and TP handles
+        /// can be dragged.
+        /// </summary>
+        public override bool CheckMinDistanceForStartMoving(int x, int y)
+        {
+            if(Utils.LockTrading) return false;
+
+            if(!Utils.LockTrading && ((PositionController.IsHovered && AllowModify) || (PositionController.IsSlCaptureMouse && AllowSL) || (PositionController.IsTpCaptureMouse && AllowTP)))
+                return Math.Abs(겚겎.걪걥 - y) >= MinDistanceForStartMoving;
+            
+            return false;
+        }
+
+        public override void Localize()
+        {
+            base.Localize();
+            longsTitle = TradingPlatform.BusinessLayer.loc._("workspaceLongsOnlyTitle", (string) null, "Long");
+            shortsTitle = TradingPlatform.BusinessLayer.loc._("shortsOnlyTitle", (string) null, "Short");
+            ticksTitle = TradingPlatform.BusinessLayer.loc._("ticksHeader", (string) null, "Ticks");
+        }
+    }
+}
