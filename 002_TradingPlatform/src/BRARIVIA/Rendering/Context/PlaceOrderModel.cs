@@ -1,0 +1,6 @@
+namespace BRARIVIA.Rendering.Context
+{
+    public class PlaceOrderModel
+    {
+    }
+}

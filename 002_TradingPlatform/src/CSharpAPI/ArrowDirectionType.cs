@@ -1,0 +1,6 @@
+namespace CSharpAPI
+{
+    public enum ArrowDirectionType
+    {
+    }
+}

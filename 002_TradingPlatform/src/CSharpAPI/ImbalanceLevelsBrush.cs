@@ -1,0 +1,6 @@
+namespace CSharpAPI
+{
+    public class ImbalanceLevelsBrush
+    {
+    }
+}

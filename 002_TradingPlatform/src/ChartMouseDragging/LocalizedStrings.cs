@@ -1,0 +1,6 @@
+namespace ChartMouseDragging
+{
+    public static class LocalizedStrings
+    {
+    }
+}

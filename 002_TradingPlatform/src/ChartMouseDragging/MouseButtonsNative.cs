@@ -1,0 +1,6 @@
+namespace ChartMouseDragging
+{
+    public enum MouseButtonsNative
+    {
+    }
+}

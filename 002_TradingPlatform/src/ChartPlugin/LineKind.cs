@@ -1,0 +1,6 @@
+namespace ChartPlugin
+{
+    public class LineKind
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ChartTemplates
+{
+    public interface IRenamable
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ChartTemplates
+{
+    public class Renamable
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ChartToolViews
+{
+    public class PatternDataCacheTool
+    {
+    }
+}

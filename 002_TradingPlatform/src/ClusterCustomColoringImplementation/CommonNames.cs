@@ -1,0 +1,6 @@
+namespace ClusterCustomColoringImplementation
+{
+    public static class CommonNames
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ClusterCustomColoringImplementation
+{
+    public enum CustomLevelType
+    {
+    }
+}

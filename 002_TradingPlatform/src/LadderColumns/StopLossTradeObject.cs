@@ -1,0 +1,6 @@
+namespace LadderColumns
+{
+    public class StopLossTradeObject
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Mitano.C_M.AlgoLab.Presentation
+{
+    public enum ExpressionOperandSide
+    {
+    }
+}

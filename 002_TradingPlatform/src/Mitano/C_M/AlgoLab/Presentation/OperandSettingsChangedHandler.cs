@@ -1,0 +1,4 @@
+namespace Mitano.C_M.AlgoLab.Presentation
+{
+    public delegate void OperandSettingsChangedHandler();
+}

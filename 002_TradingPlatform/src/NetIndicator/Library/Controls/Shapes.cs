@@ -1,0 +1,6 @@
+namespace NetIndicator.Library.Controls
+{
+    public class Shapes
+    {
+    }
+}

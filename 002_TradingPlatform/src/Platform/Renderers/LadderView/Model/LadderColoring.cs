@@ -1,0 +1,6 @@
+namespace Platform.Renderers.LadderView.Model
+{
+    public class LadderColoring
+    {
+    }
+}

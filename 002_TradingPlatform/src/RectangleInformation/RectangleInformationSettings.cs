@@ -1,0 +1,6 @@
+namespace RectangleInformation
+{
+    public class RectangleInformationSettings
+    {
+    }
+}

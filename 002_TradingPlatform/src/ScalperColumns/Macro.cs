@@ -1,0 +1,6 @@
+namespace ScalperColumns
+{
+    public static class Macro
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ScalperColumns
+{
+    public class SeparatorColumnBase
+    {
+    }
+}

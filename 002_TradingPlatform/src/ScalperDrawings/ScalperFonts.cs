@@ -1,0 +1,6 @@
+namespace ScalperDrawings
+{
+    public static class ScalperFonts
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ScalperElements
+{
+    public class InfoRendererBase
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ScalperToolGroups
+{
+    public class GroupToolBase<T>
+    {
+    }
+}

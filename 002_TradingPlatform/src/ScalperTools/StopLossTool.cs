@@ -1,0 +1,6 @@
+namespace ScalperTools
+{
+    public class StopLossTool
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ScalperTools
+{
+    public enum ToolDrawStyle
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Exporting
+{
+    public class ColumnValueType
+    {
+    }
+}

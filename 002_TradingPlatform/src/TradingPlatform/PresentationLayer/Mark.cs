@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer
+{
+    public class Mark
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.Chart.Plates
+{
+    public static class PlateStrings
+    {
+    }
+}

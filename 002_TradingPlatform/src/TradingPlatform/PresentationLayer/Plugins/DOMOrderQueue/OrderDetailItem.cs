@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.DOMOrderQueue
+{
+    public class OrderDetailItem
+    {
+    }
+}

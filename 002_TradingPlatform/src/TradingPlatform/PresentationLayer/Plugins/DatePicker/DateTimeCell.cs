@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.DatePicker
+{
+    public class DateTimeCell
+    {
+    }
+}

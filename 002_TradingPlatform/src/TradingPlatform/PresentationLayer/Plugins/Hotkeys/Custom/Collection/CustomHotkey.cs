@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom.Collection
+{
+    public class CustomHotkey
+    {
+    }
+}

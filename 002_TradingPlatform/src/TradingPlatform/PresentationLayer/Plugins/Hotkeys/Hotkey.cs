@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.Hotkeys
+{
+    public class Hotkey
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins
+{
+    public interface IBinaryExpression
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.LiquidityAnalysisLite.Data
+{
+    public class LiquidityItemData
+    {
+    }
+}

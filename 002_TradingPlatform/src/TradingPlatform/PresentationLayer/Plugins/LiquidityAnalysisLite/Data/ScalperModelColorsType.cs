@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.LiquidityAnalysisLite.Data
+{
+    public enum ScalperModelColorsType
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.Model.Columns
+{
+    public enum PluginTypeEnum
+    {
+    }
+}

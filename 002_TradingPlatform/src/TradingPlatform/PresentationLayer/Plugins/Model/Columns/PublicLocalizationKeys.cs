@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.Model.Columns
+{
+    public static class PublicLocalizationKeys
+    {
+    }
+}

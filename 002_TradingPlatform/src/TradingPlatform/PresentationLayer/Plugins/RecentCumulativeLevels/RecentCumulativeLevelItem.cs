@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.RecentCumulativeLevels
+{
+    public class RecentCumulativeLevelItem
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools
+{
+    public class PositionObject
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.Model
+{
+    public class Chart
+    {
+    }
+}

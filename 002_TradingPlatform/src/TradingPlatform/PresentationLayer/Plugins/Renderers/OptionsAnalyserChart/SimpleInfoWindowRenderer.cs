@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.Renderers.OptionsAnalyserChart
+{
+    public class SimpleInfoWindowRenderer
+    {
+    }
+}

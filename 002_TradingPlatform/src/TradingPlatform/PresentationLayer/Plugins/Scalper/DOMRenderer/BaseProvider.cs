@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.Scalper.DOMRenderer
+{
+    public class BaseProvider
+    {
+    }
+}

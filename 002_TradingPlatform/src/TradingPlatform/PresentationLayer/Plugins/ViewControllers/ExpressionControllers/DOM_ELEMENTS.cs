@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.ExpressionControllers
+{
+    public static class DOM_ELEMENTS
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
+{
+    public class LongDecimalConverter
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableFilterControllers
+{
+    public class TelegramMessageActionTemplateViewController
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins___ClassBuilder.Controls
+{
+    public class PnlAlertsContainer
+    {
+    }
+}

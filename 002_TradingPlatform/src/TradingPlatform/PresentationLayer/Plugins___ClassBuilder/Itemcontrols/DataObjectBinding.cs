@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins___ClassBuilder.Itemcontrols
+{
+    public static class DataObjectBinding
+    {
+    }
+}

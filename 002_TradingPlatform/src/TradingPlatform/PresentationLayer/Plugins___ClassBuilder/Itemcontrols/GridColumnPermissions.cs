@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Plugins___ClassBuilder.Itemcontrols
+{
+    public enum GridColumnPermissions
+    {
+    }
+}

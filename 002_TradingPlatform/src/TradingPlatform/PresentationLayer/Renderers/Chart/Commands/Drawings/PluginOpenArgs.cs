@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings
+{
+    public static class PluginOpenArgs
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General
+{
+    public static class strings
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Trading
+{
+    public class CancelBracketChartCommand
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Chart
+{
+    public static class Messages
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
+{
+    public static class KeysConverter
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Internals
+{
+    public class BarMarkInfo
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Renderers.LadderView.Model
+{
+    public class CalculationResult
+    {
+    }
+}

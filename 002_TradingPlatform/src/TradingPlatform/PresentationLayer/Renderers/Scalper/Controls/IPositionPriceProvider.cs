@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
+{
+    public interface IPositionPriceProvider
+    {
+    }
+}

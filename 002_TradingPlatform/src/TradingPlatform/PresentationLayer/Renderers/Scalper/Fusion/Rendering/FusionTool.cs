@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Fusion.Rendering
+{
+    public class FusionTool
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Fusion.Trading
+{
+    public enum FusionDragState
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Scalper
+{
+    public static class Texts
+    {
+    }
+}

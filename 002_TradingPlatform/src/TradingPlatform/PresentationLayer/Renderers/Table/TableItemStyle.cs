@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Table
+{
+    public class TableItemStyle
+    {
+    }
+}

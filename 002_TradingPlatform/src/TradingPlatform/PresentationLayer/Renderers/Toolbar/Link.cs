@@ -1,0 +1,6 @@
+namespace TradingPlatform.PresentationLayer.Renderers.Toolbar
+{
+    public static class Link
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace 겅
+{
+    public static class 걈
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace 걤
+{
+    public static class 걢겡
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace 걤
+{
+    public class 걤겦
+    {
+    }
+}

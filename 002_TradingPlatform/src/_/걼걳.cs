@@ -1,0 +1,6 @@
+namespace 걤
+{
+    public interface 걼걳
+    {
+    }
+}

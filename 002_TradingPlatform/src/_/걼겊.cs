@@ -1,0 +1,6 @@
+namespace 걼
+{
+    public static class 걼겊
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace 걼
+{
+    public class 걼겍
+    {
+    }
+}

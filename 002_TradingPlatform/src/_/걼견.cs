@@ -1,0 +1,6 @@
+namespace 걼
+{
+    public interface 걼견
+    {
+    }
+}

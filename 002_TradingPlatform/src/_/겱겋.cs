@@ -1,0 +1,6 @@
+namespace 겱
+{
+    public class 겱겋
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Тулы
+{
+    public class HorizontalChannelDataCacheTool
+    {
+    }
+}
