@@ -2,5 +2,11 @@ namespace CSharpAPI
 {
     public enum ArrowDirectionType
     {
+        None,
+        Up,
+        Down,
+        Right,
+        Left,
+        Both
     }
 }

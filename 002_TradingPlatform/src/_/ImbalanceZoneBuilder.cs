@@ -9,16 +9,16 @@ namespace 걼
     /// </summary>
     internal class ImbalanceZoneBuilder
     {
-        public List<걼겗> Zones
+        public List<BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle> Zones
         {
             get { return zones; }
             private set { zones = value; }
         }
 
-        public ImbalanceZoneBuilder(걼걊 config)
+        public ImbalanceZoneBuilder(CSharpAPI.ImbalanceCluster config)
         {
             this.config = config;
-            Zones = new List<걼겗>();
+            Zones = new List<BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle>();
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace 걼
                     }
                     if (currentSellZone == null)
                     {
-                        currentSellZone = new 걼겗
+                        currentSellZone = new BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle
                         {
                             Type = 걼겊.걹겉,
                             LeftTime = time,
@@ -72,7 +72,7 @@ namespace 걼
                     }
                     if (currentBuyZone == null)
                     {
-                        currentBuyZone = new 걼겗
+                        currentBuyZone = new BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle
                         {
                             Type = 걼겊.걹걆,
                             LeftTime = time,
@@ -120,15 +120,15 @@ namespace 걼
 
         private int counter;
 
-        private 걼걊 config;
+        private CSharpAPI.ImbalanceCluster config;
 
-        private List<걼겗> zones;
+        private List<BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle> zones;
 
-        private 걼겗 currentBuyZone;
+        private BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle currentBuyZone;
 
         private int buyLevelsCount;
 
-        private 걼겗 currentSellZone;
+        private BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle currentSellZone;
 
         private int sellLevelsCount;
     }

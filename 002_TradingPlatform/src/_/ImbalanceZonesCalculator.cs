@@ -12,13 +12,13 @@ namespace 걼
     /// </summary>
     internal class ImbalanceZonesCalculator
     {
-        public List<걼겗> HistoryZones
+        public List<BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle> HistoryZones
         {
             get { return historyZones; }
             private set { historyZones = value; }
         }
 
-        public List<걼겗> RealTimeZones
+        public List<BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle> RealTimeZones
         {
             get { return realTimeZones; }
             private set { realTimeZones = value; }
@@ -30,11 +30,11 @@ namespace 걼
             private set { isFullUpdated = value; }
         }
 
-        public ImbalanceZonesCalculator(걼걊 config)
+        public ImbalanceZonesCalculator(CSharpAPI.ImbalanceCluster config)
         {
             this.config = config;
-            HistoryZones = new List<걼겗>();
-            RealTimeZones = new List<걼겗>();
+            HistoryZones = new List<BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle>();
+            RealTimeZones = new List<BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle>();
             BarsCache = new Dictionary<long, ImbalanceBarData>();
         }
 
@@ -67,7 +67,7 @@ namespace 걼
                     if (isHistory || isNewBar)
                     {
                         int movedCount = 0;
-                        foreach (걼겗 zone in RealTimeZones)
+                        foreach (BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle zone in RealTimeZones)
                         {
                             HistoryZones.Add(zone);
                             // Trims while moving zones, then once more after the loop, so history
@@ -205,7 +205,7 @@ namespace 걼
                     bool isBullish = close > open;
                     bool isDoji = close == open;
 
-                    foreach (걼겗 zone in HistoryZones)
+                    foreach (BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle zone in HistoryZones)
                     {
                         if (zone.IsFinished)
                         {
@@ -278,13 +278,13 @@ namespace 걼
 
         private const int MaxHistoryZonesCount = 1000;
 
-        private readonly 걼걊 config;
+        private readonly CSharpAPI.ImbalanceCluster config;
 
         public Dictionary<long, ImbalanceBarData> BarsCache;
 
-        private List<걼겗> historyZones;
+        private List<BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle> historyZones;
 
-        private List<걼겗> realTimeZones;
+        private List<BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle> realTimeZones;
 
         private bool isFullUpdated;
 

@@ -31,7 +31,7 @@ namespace 걤
 
         private 걼.걼걾 vwapRenderer;
 
-        private 걼.걼겘 vwapTool;
+        private CustomVwapDataCacheTool vwapTool;
 
         private Pen borderPen;
 
@@ -77,7 +77,7 @@ namespace 걤
         {
             // The tool must be this VWAP type; another type leaves the field null and the next
             // line throws.
-            vwapTool = dataCacheTool as 걼.걼겘;
+            vwapTool = dataCacheTool as CustomVwapDataCacheTool;
             vwapRenderer = new 걼.걼걾(vwapTool.VWAPSettings);
             vwapRenderer.Settings.걹겵 = dataCacheTool.Pen;
             stringFormat = new StringFormat
@@ -87,7 +87,7 @@ namespace 걤
             };
 
             // Registers for reload requests from the tool so a reload runs on the next Draw.
-            vwapTool.겅(OnReloadRequested);
+            vwapTool.RequiredSettingsChanged += OnReloadRequested;
 
             OnThemeChanged();
         }

@@ -1,8 +1,10 @@
+using TradingPlatform.BusinessLayer;
+
 namespace BotTraderUltra.FootprintIndicator.DataStructures;
 
 internal class FootprintRectangle
 {
-	public ConnectionType Type { get; set; }
+	public HistoricalItemCandleSlice.HistoricalCandleSliceType Type { get; set; }
 	public bool IsFinished { get; set; }
 	public long LeftTime { get; set; }
 	public long RightTime { get; set; }

@@ -64,7 +64,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.AccountPerformanceChart
             // Windows are laid out before the scroller is swapped for xscale and before the scales
             // are attached, so this first layout runs with no price scale renderers.
             this.windowsContainer.LayoutWindows();
-            ((EvnorixSeriesChartWindowContainer)this.windowsContainer).scrollerRenderer = this.xscale;
+            ((SeriesChartWindowContainer)this.windowsContainer).scrollerRenderer = this.xscale;
 
             // SetSerie must run before the scales are built, because each scale's scaler is made
             // from DiagramSeries.
@@ -104,7 +104,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.AccountPerformanceChart
 
         protected override SeriesChartWindowContainer WindowContainerFactory()
         {
-            return new EvnorixSeriesChartWindowContainer();
+            return new SeriesChartWindowContainer();
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // exists.
             priceScaleRenderer.Window = this.MainWindow;
             priceScaleRendererLeft.Window = this.MainWindow;
-            this.drawingSettingsToolbarRenderer = new ChartDrawingSettingsToolbarRenderer(this);
+            this.MainToolbarRenderer = new ChartDrawingSettingsToolbarRenderer(this);
             this.mainPriceRenderer = new ChartMainPriceRenderer(this);
             this.mainPriceRenderer.cashSettings = cashItemSeriesSettings;
 
@@ -100,20 +100,20 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // Renderers in MainThreadRenderers and mainThreadRenderers are drawn in
             // OnMainThreadDrawing, separately from the bitmap renderers.
             this.MainWindow.MainThreadRenderers.Add(this.InfoWindowRenderer);
-            this.volumeIndicatorHelper = new Indicators.Volumes.VolumeIndicatorHelper(this.GetOrderParametersObject);
-            this.MainWindow.MainThreadRenderers.Add(this.volumeIndicatorHelper);
+            this.auxiliaryRenderer = new ChartAuxiliaryRenderer(this.GetOrderParametersObject);
+            this.MainWindow.MainThreadRenderers.Add(this.auxiliaryRenderer);
 
-            this.mainThreadRenderers.Add(this.crossHairRenderer = new ChartCrossHairRenderer(this));
+            this.renderersList.Add(this.crossHairRenderer = new ChartCrossHairRenderer(this));
             this.SelectionRenderer = new ChartSelectionRenderer(this);
-            this.mainThreadRenderers.Add(this.drawingSettingsToolbarRenderer);
-            this.mainThreadRenderers.Add(this.QuickOERenderer);
-            this.mainThreadRenderers.Add(this.EventTradingRenderer = new ChartEventTradingRenderer(this));
+            this.renderersList.Add(this.MainToolbarRenderer);
+            this.renderersList.Add(this.QuickOERenderer);
+            this.renderersList.Add(this.EventTradingRenderer = new ChartEventTradingRenderer(this));
             if (this.EndofBarRenderer != null)
-                this.mainThreadRenderers.Add(this.EndofBarRenderer);
-            this.mainThreadRenderers.Add(this.SelectionRenderer);
+                this.renderersList.Add(this.EndofBarRenderer);
+            this.renderersList.Add(this.SelectionRenderer);
             // The preview renderer is added last, so it draws above the other main-thread
             // renderers and is asked last for a context menu.
-            this.mainThreadRenderers.Add(this.PreviewRenderer);
+            this.renderersList.Add(this.PreviewRenderer);
         }
 
         protected virtual ChartSpreadRenderer InitializeSpreadRenderer()
@@ -451,7 +451,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         // An empty color falls back to the theme color. A partly transparent color
                         // first needs an opaque fill underneath so that older content does not
                         // show through.
-                        Color clr1 = this.BackgroundColor1, clr2 = this.BackgroundColor2;
+                        Color clr1 = this.TopColor, clr2 = this.BottomColor;
                         bool needDrawMainBack = false;
                         if (clr1.IsEmpty)
                         {
@@ -562,7 +562,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 // Each status label shown takes the next slot, so labels added later stack below
                 // it.
-                if (this.drawDataService.HasDataDelay)
+                if (this.dataLatencyObserver.HasDataDelay)
                 {
                     this.DrawDelayedDataMessage(gr, statusPositionIndex);
                     statusPositionIndex++;
@@ -603,8 +603,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             try
             {
-                Rectangle keyBoardRect = this.GetStatusRect(this.drawDataService.FormattedMessage, gr, positionIndex);
-                this.DrawKeyBoardTradingStatusLabel(gr, keyBoardRect, this.drawDataService.FormattedMessage, ThemeManager.Instance.CurrentTheme.DangerColor);
+                Rectangle keyBoardRect = this.GetStatusRect(this.dataLatencyObserver.FormattedMessage, gr, positionIndex);
+                this.DrawKeyBoardTradingStatusLabel(gr, keyBoardRect, this.dataLatencyObserver.FormattedMessage, ThemeManager.Instance.CurrentTheme.DangerColor);
             }
             catch
             { }
@@ -658,14 +658,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 // DateTime.MaxValue means no tooltip is on screen. The first draw starts a 3
                 // second display window.
-                if (this.tradingTooltipLastMessageDrawTime == DateTime.MaxValue)
+                if (this.earliestEndTime == DateTime.MaxValue)
                 {
-                    this.tradingTooltipLastMessageDrawTime = DateTime.UtcNow;
+                    this.earliestEndTime = DateTime.UtcNow;
                 }
 
                 // Tooltips disappear 3 seconds after they first appear. In reduce-only mode they
                 // are always shown.
-                if (((DateTime.UtcNow - this.tradingTooltipLastMessageDrawTime).TotalSeconds < 3) ||
+                if (((DateTime.UtcNow - this.earliestEndTime).TotalSeconds < 3) ||
                      this.ReduceOnlyMode)
                 {
                     foreach (var tooltip in tooltips)
@@ -693,7 +693,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             else
             {
                 // With no tooltips the timer resets, so the next tooltip gets a new 3 seconds.
-                this.tradingTooltipLastMessageDrawTime = DateTime.MaxValue;
+                this.earliestEndTime = DateTime.MaxValue;
             }
         }
 
@@ -724,7 +724,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 // Keeps the last bar plus the right-offset bar count in view. Example: 500 bars
                 // and an offset of 5 give i1 = 504.
-                this.MainWindow.i1 = this.MainCashItemSeries.Count - 1 + this.GetRightOffsetBarsCount();
+                this.MainWindow.i1 = this.MainCashItemSeries.Count - 1 + this.GetMarginRightBars();
             }
         }
 
@@ -740,9 +740,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 }
 
                 object advancedParams = this.GetAdvancedParamsForRenderer(gr);
-                for (int i = 0; i < this.mainThreadRenderers.Count; i++)
+                for (int i = 0; i < this.renderersList.Count; i++)
                 {
-                    this.mainThreadRenderers[i].Draw(gr, this.HoverWindow, this.windowsContainer, advancedParams);
+                    this.renderersList[i].Draw(gr, this.HoverWindow, this.windowsContainer, advancedParams);
                 }
             }
             catch
@@ -761,7 +761,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         public override void Dispose()
         {
-            BusinessLayer.Core.Instance.Licences.LicenceRulesUpdated -= this.Chart_LicenceRulesUpdated;
+            BusinessLayer.Core.Instance.Licences.LicenceRulesUpdated -= this.OnCoreLicencesLicenceRulesUpdated;
 
 
             try
@@ -773,7 +773,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 BusinessLayer.Core.Instance.Loggers.Log(ex);
             }
             this.cashItem?.historicalData?.Dispose();
-            this.drawDataService.Dispose();
+            this.dataLatencyObserver.Dispose();
             this.calculationTokenSource?.Cancel();
             this.realTimeToken?.Cancel();
             this.ToolsRenderer?.Dispose();
@@ -782,7 +782,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             (this.Drawings as IDisposable)?.Dispose();
 
             if (this.Model != null)
-                this.UnsubscribeFromModelEvents(this.Model.Symbol);
+                this.UnsubscribeInstrument(this.Model.Symbol);
 
             this.VolumeAnalysisRenderersSet.Dispose();
 
@@ -811,7 +811,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 this.EventTradingRenderer = null;
             }
 
-            this.mainThreadRenderers.Clear();
+            this.renderersList.Clear();
 
             this.NewToolStrategy = null;
 
@@ -833,8 +833,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 this.Controller = null;
             }
-            TradingPlatform.BusinessLayer.Core.Instance.Indicators.ScriptUpdated -= this.Indicators_ScriptUpdated;
-            ChartCrossHairSynchronizer.Instance.Updated -= this.Instance_Updated;
+            TradingPlatform.BusinessLayer.Core.Instance.Indicators.ScriptUpdated -= this.Indicator_SettingsChanged;
+            ChartCrossHairSynchronizer.Instance.Updated -= this.OnChartCrossHairSynchronizerStateChanged;
             base.Dispose();
         }
 
@@ -846,9 +846,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // correct data only the default chart menu is offered.
             if (this.HasCorrectData)
             {
-                for (int i = 0; i < this.mainThreadRenderers.Count; i++)
+                for (int i = 0; i < this.renderersList.Count; i++)
                 {
-                    res = this.mainThreadRenderers[i].GetContextMenu(e, chart);
+                    res = this.renderersList[i].GetContextMenu(e, chart);
 
                     if (res != null)
                     {
@@ -889,7 +889,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
             else if (this.LoadingNow)
             {
-                this.DrawNoData(gr, TradingPlatform.BusinessLayer.Localization.g106 /* Loading data from server: */ + (this.dataLoadingStatus?.ProgressValue ?? 0f).ToString("F2", CultureInfo.DefaultThreadCurrentUICulture), string.Format(TradingPlatform.BusinessLayer.Localization.g107 /* Please, wait until all data will be loaded from NerveCenter{0} */, Environment.NewLine));
+                this.DrawNoData(gr, TradingPlatform.BusinessLayer.Localization.g106 /* Loading data from server: */ + (this.progressInfo?.ProgressValue ?? 0f).ToString("F2", CultureInfo.DefaultThreadCurrentUICulture), string.Format(TradingPlatform.BusinessLayer.Localization.g107 /* Please, wait until all data will be loaded from NerveCenter{0} */, Environment.NewLine));
             }
             else
             {
@@ -919,7 +919,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // LoadingNow stays true for the whole reload. The finally block always clears it,
                 // even on cancel or error.
                 this.LoadingNow = true;
-                this.dataLoadingStatus = parameters.ProgressInfo as HistoryRequestParametersProgressInfo;
+                this.progressInfo = parameters.ProgressInfo as HistoryRequestParametersProgressInfo;
                 this.cashItem.Reload(parameters);
 
                 // A cancelled request stops before the cash item is replaced. The finally block
@@ -938,7 +938,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     o.MainPriceRenderer.InvalidState = true;
                 }
 
-                this.SetDataLoadingStatus(this.cashItem.historicalData, parameters);
+                this.AssignIndicatorInstances(this.cashItem.historicalData, parameters);
 
                 if (this.NewToolStrategy?.CurrentTool != null)
                 {
@@ -961,7 +961,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // reload PowerTrades if loading successful
                 if(mode == LoadingHistoryMode.Success)
                 { 
-                    this.TicksLoadFinished?.Invoke(); 
+                    this.historyLoaded?.Invoke(); 
                     
                     if (this.PowerTradesRenderer.Visible)
                     {
@@ -979,8 +979,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 this.LoadingNow = false;
                 // Progress is cleared only if it still belongs to this request, so progress set by
                 // a newer load is kept.
-                if (this.dataLoadingStatus == parameters.ProgressInfo)
-                    this.dataLoadingStatus = null;
+                if (this.progressInfo == parameters.ProgressInfo)
+                    this.progressInfo = null;
             }
         }
 

@@ -102,7 +102,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		/// <summary>
 		/// List of overlays
 		/// </summary>
-		public List<ChartOverlay> Overlays => this.overlays;
+		public List<ChartOverlay> Overlays => this.allIndicatorsOverlays;
 
 		/// <summary>
 		/// Active overlay that received mouse down event
@@ -160,7 +160,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 					this.UpdateOverlays();
 				}
 
-				this.IsDirty = true;
+				this.bg.IsDirty = true;
 			}
 			catch (Exception ex)
 			{
@@ -192,7 +192,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			// Removing an overlay frees a licence slot, so an overlay that was disallowed earlier
 			// may become allowed.
 			this.TryUpdateOverlaysAllowance();
-			this.IsDirty = true;
+			this.bg.IsDirty = true;
 		}
 
 		/// <summary>
@@ -214,9 +214,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		{
 			// A new reload cancels any reload still in progress, so only the latest pass keeps
 			// applying changes to overlays.
-			this.reloadOverlaysCancellationTokenSource?.Cancel();
-			this.reloadOverlaysCancellationTokenSource = new CancellationTokenSource();
-			CancellationToken token = this.reloadOverlaysCancellationTokenSource.Token;
+			this.redrawCancellation?.Cancel();
+			this.redrawCancellation = new CancellationTokenSource();
+			CancellationToken token = this.redrawCancellation.Token;
 			foreach (ChartOverlay overlay in this.Overlays)
 			{
 				if (token.IsCancellationRequested)
@@ -292,13 +292,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 					// The cursor's horizontal travel in pixels is divided by the pixel width of
 					// one bar to give bars moved. Example: 200 px wide with i1OneWidth 50 gives 4
 					// px per bar, so a 20 px drag scrolls by 5 bars.
-					double firstVisibleItemXOffset = (double)(e.Location.X - this.MouseLocationBegin.X) /
+					double firstVisibleItemXOffset = (double)(e.Location.X - this.mouseDownPoint.X) /
 													(this.MainWindow.ClientRectangle.Width / this.MainWindow.i1OneWidth);
 
 					// Offsets are taken from the state saved at mouse down (i1Begin,
 					// MouseLocationBegin), not from the previous move, so rounding never
 					// accumulates across moves.
-					this.CheckAndSeti1((int)Math.Round(this.i1Begin - firstVisibleItemXOffset));
+					this.CheckAndSeti1((int)Math.Round(this.mouseDownBarIndex - firstVisibleItemXOffset));
 
 					var window = this.FocusedOverlay != null ? this.FocusedOverlay.Window : this.HoverWindow;
 
@@ -307,16 +307,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 						// The price scale only pans when the drag began in the same window it is
 						// over now. This stops a drag that crosses into another window from
 						// shifting that window's scale.
-						if ((this.FocusedOverlay != null ? this.FocusedOverlay.Window : this.GetWindowByPoint(this.MouseLocationBegin)) == window)
+						if ((this.FocusedOverlay != null ? this.FocusedOverlay.Window : this.GetWindowByPoint(this.mouseDownPoint)) == window)
 						{
 							// Vertical travel is converted to price units. Example: 100 px tall
 							// showing a range of 10 gives 10 px per unit, so a 30 px drag shifts
 							// both bounds by 3. Dragging down raises the bounds, which moves the
 							// drawn prices down with the cursor.
-							double offsetY = (e.Location.Y - this.MouseLocationBegin.Y)
+							double offsetY = (e.Location.Y - this.mouseDownPoint.Y)
 								 / (window.ClientRectangle.Height / (window.FmaxFloatY - window.FminFloatY));
 
-							window.SetMinMaxScale(this.fmaxBeginPosition + offsetY, this.fminBeginPosition + offsetY, this.cashItemSeriesSettings.DataType == ChartCashItemSeriesDataType.Log ? this.cashItemSeriesSettings.logDataConverter : null, false);
+							window.SetMinMaxScale(this.mouseDownPrice + offsetY, this.mouseDownTime + offsetY, this.cashItemSeriesSettings.DataType == ChartCashItemSeriesDataType.Log ? this.cashItemSeriesSettings.logDataConverter : null, false);
 						}
 					}
 
@@ -334,7 +334,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 				{
 					// Every track renderer receives the move. Only the last one's result is kept,
 					// so an earlier renderer returning true does not stop base handling.
-					foreach (ChartBaseRenderer renderer in this.trackMouseRenderers)
+					foreach (ChartBaseRenderer renderer in this.renderersList)
 						result = renderer.ProcessMouseMove(e);
 				}
 
@@ -389,7 +389,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		/// <param name="e">Event arguments</param>
 		public override bool ProcessMouseDown(ChartMouseNativeEventArgs e)
 		{
-			this.MouseLocationBegin = e.Location;
+			this.mouseDownPoint = e.Location;
 
 			if (e.Button == NativeMouseButtons.Right)
 				this.MouseRightButtonPressed = true;
@@ -398,7 +398,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 			// For mouse down, the first renderer that handles the event stops the chain and the
 			// base handler.
-			foreach (ChartBaseRenderer renderer in this.trackMouseRenderers)
+			foreach (ChartBaseRenderer renderer in this.renderersList)
 			{
 				cancel = renderer.ProcessMouseDown(e);
 				if (cancel)
@@ -435,9 +435,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 				{
 					// The starting bar index and vertical bounds are saved here. Panning in
 					// ProcessMouseMove is computed relative to these values.
-					this.i1Begin = this.MainWindow.i1;
-					this.fmaxBeginPosition = window.FmaxFloatY;
-					this.fminBeginPosition = window.FminFloatY;
+					this.mouseDownBarIndex = this.MainWindow.i1;
+					this.mouseDownPrice = window.FmaxFloatY;
+					this.mouseDownTime = window.FminFloatY;
 					this.MouseState = ChartMouseState.Moving;
 					cancel = true;
 					captureMouse = true;
@@ -458,7 +458,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		{
 			bool cancel = false;
 
-			foreach (ChartBaseRenderer renderer in this.trackMouseRenderers)
+			foreach (ChartBaseRenderer renderer in this.renderersList)
 			{
 				cancel = renderer.ProcessMouseClick(e);
 				if (cancel)
@@ -481,7 +481,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 			// For mouse up, every renderer is always called, so each one can finish its drag. The
 			// last renderer's result decides whether base handling runs.
-			foreach (ChartBaseRenderer renderer in this.trackMouseRenderers)
+			foreach (ChartBaseRenderer renderer in this.renderersList)
 				cancel = renderer.ProcessMouseUp(e);
 
 			if (!cancel)
@@ -491,7 +491,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			// event.
 			this.MouseRightButtonPressed = false;
 			this.MouseState = ChartMouseState.None;
-			this.IsDirty = true;
+			this.bg.IsDirty = true;
 			this.NativeControl.ReleaseMouseCapture();
 
 			return cancel;
@@ -506,7 +506,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			base.ProcessMouseLeave(e);
 			this.lastMouseMoveArgs = null;
 
-			foreach (var renderer in this.trackMouseRenderers)
+			foreach (var renderer in this.renderersList)
 				renderer.ProcessMouseLeave(e);
 
 			// Leaving this chart clears the shared crosshair in every synchronized chart.
@@ -521,7 +521,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		{
 			base.ProcessMouseEnter(e);
 
-			foreach (var renderer in this.trackMouseRenderers)
+			foreach (var renderer in this.renderersList)
 				renderer.ProcessMouseEnter(e);
 		}
 
@@ -592,7 +592,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		public void NewQuote(Symbol instrument, MessageQuote quote)
 		{
 			this.RedrawBuffer();
-			this.alertsCache?.ProcessQuote(instrument, quote);
+			this.alertsToolsCache?.ProcessQuote(instrument, quote);
 		}
 
 		private void SubscribeInstrument(Symbol instrument)
@@ -622,7 +622,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		/// </summary>
 		public virtual void TickAsync()
 		{
-			this.IsDirty = true;
+			this.bg.IsDirty = true;
 
 			this.ToolsRenderer?.TickAsync();
 
@@ -643,9 +643,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		{
 			// Any earlier load is cancelled before the null check. A refresh with no instrument
 			// therefore still stops a pending load.
-			this.currentChartLoadingChartCTS?.Cancel();
-			this.currentChartLoadingChartCTS = new CancellationTokenSource();
-			CancellationToken ct = this.currentChartLoadingChartCTS.Token;
+			this.historyLoadingCancellation?.Cancel();
+			this.historyLoadingCancellation = new CancellationTokenSource();
+			CancellationToken ct = this.historyLoadingCancellation.Token;
 
 			if (this.Instrument == null)
 				return;
@@ -661,9 +661,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 			Task.Factory.StartNew(() =>
 			{
-				// The result is assigned from a worker thread, so the CashItem setter runs off the
-				// UI thread.
-				this.CashItem = Core.Instance.LoadCash(param);
+				// The history loads on a worker thread, off the UI thread.
+				this.LoadDataToCashItemInternal(param);
 			}, ct);
 		}
 
@@ -682,7 +681,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		/// </summary>
 		public void TrackCursorInvert()
 		{
-			foreach (var renderer in this.trackMouseRenderers)
+			foreach (var renderer in this.renderersList)
 			{
 				if (renderer is ChartCrossHairRenderer crossHairRenderer)
 				{
@@ -728,7 +727,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 							}
 						}
 
-						foreach (var renderer in this.trackMouseRenderers)
+						foreach (var renderer in this.renderersList)
 						{
 							if (renderer is IInstrumentableRenderer instrumentableRenderer)
 							{
@@ -762,7 +761,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 							}
 						}
 
-						foreach (var renderer in this.trackMouseRenderers)
+						foreach (var renderer in this.renderersList)
 						{
 							if (renderer is IAccountableRenderer accountableRenderer)
 							{
@@ -787,7 +786,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		/// </summary>
 		public override NativeCursors GetCursor(ChartMouseNativeEventArgs e)
 		{
-			var renderers = this.trackMouseRenderers;
+			var renderers = this.renderersList;
 
 			for (int i = 0; i < renderers.Count; i++)
 			{
@@ -809,7 +808,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		{
 			string tooltip = null;
 
-			foreach (var renderer in this.trackMouseRenderers)
+			foreach (var renderer in this.renderersList)
 			{
 				tooltip = renderer.UpdateTooltip(e);
 				if (tooltip != null)

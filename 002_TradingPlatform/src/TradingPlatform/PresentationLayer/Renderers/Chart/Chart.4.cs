@@ -250,7 +250,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 }
 
                 // Price scale settings
-                generalSettings.Add(new SettingItemGroup(Str.PriceScale, priceScaleRenderer.Settings, 0));
+                generalSettings.Add(new SettingItemGroup(Str.PriceScale, MainWindow.PriceScaleRenderer.Settings, 0));
                 // The price-scale renderer's items go into a named group, but the price- and
                 // time-scale settings objects are added flat. The setter mirrors this: it reads
                 // the group for the renderer and passes the full list to the settings objects.
@@ -259,9 +259,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // Time scale settings
                 generalSettings.AddRange(timeScaleRendererSettings.Settings);
 
-                generalSettings.Add(GetCrossHairSettings());
-                generalSettings.Add(GetQuickSearchSettings());
-                generalSettings.Add(GetCashItemRendererSettings());
+                generalSettings.Add(GetWindows());
+                generalSettings.Add(GetOverlays());
+                generalSettings.Add(GetIndicatorsSettings());
 
                 if (Drawings is DrawingsCollection drawingsCollection)
                 {
@@ -342,17 +342,17 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // is unwrapped before the cast.
                 if (settings.TryGetValue("ChartMouseWheelActionBasic", out var settingItemMouseWheel))
                 {
-                    this.Utils.ChartMouseWheelAction = (ChartMouseWheelAction)((SelectItem)settingItemMouseWheel.Value).Value;
+                    Utils.ChartMouseWheelAction = (ChartMouseWheelAction)((SelectItem)settingItemMouseWheel.Value).Value;
                 }
 
                 if (settings.TryGetValue("ChartMouseWheelActionIfCTRL", out settingItemMouseWheel))
                 {
-                    this.Utils.ChartMouseWheelActionCTRL = (ChartMouseWheelAction)((SelectItem)settingItemMouseWheel.Value).Value;
+                    Utils.ChartMouseWheelActionCTRL = (ChartMouseWheelAction)((SelectItem)settingItemMouseWheel.Value).Value;
                 }
 
                 if (settings.TryGetValue("ChartMouseWheelActionIfSHIFT", out settingItemMouseWheel))
                 {
-                    this.Utils.ChartMouseWheelActionShift = (ChartMouseWheelAction)((SelectItem)settingItemMouseWheel.Value).Value;
+                    Utils.ChartMouseWheelActionShift = (ChartMouseWheelAction)((SelectItem)settingItemMouseWheel.Value).Value;
                 }
 
                 if (settings.TryGetValue("DefaultDrawingAvailability", out var settingDefDrawingMode))
@@ -445,28 +445,28 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 // Overlays and indicators are added on top of those already on the chart. Loading
                 // the same list twice may therefore add them twice.
-                List<ChartOverlay> overlays = GetOverlays(settings);
+                List<ChartOverlay> overlays = CreateOverlays(settings);
 
                 foreach (ChartOverlay overlay in overlays)
                 {
-                    this.AddOverlaySymbol(overlay, refreshChartWindows: true, autoWindowScale: true);
+                    this.AddOverlaySymbol(overlay, callUpdateOverlays: true, isRestored: true);
                 }
 
-                List<IndicatorSettings> indicators = GetIndicators(settings);
+                IList<IndicatorRenderersData> indicators = SetAddedIndicators(settings);
 
-                foreach (IndicatorSettings indicator in indicators)
+                foreach (IndicatorRenderersData indicator in indicators)
                 {
-                    this.AddIndicator(indicator.Indicator, false, indicator.IndicatorRendererParameters, refreshChartWindows: true, autoWindowScale: true);
+                    this.AddIndicator(indicator.Indicator, false, indicator.IndicatorRendererParameters, isRestored: true, visible: true);
                 }
 
-                FillCrosshairSettingsItems(settings);
+                SetWindows(settings);
 
                 if (this.Drawings is DrawingsCollection drawingsCollection)
                 {
                     drawingsCollection.LoadDrawings(settings);
                 }
 
-                this.CashItemRenderer.Reinitialize();
+                this.alertsToolsCache.Reinitialize();
 
                 // A renderer or the model may ask for a full reload while its settings are
                 // applied. Otherwise a plain repaint is enough.
@@ -487,7 +487,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 if (settings.TryGetValue(Str.PriceScale, out SettingItem settingItem))
                 {
-                    this.priceScaleRenderer.Settings = (List<SettingItem>)settingItem.Value;
+                    this.MainWindow.PriceScaleRenderer.Settings = (List<SettingItem>)settingItem.Value;
                 }
 
                 if (settings.TryGetValue(Str.VolumeAnalysis, out settingItem))
@@ -500,7 +500,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 this.windowsContainer.LayoutWindows();
 
                 // Raised last, once every part of the chart has its new settings.
-                this.ChartUpdated?.InvokeSafely(this, new ChartEventArgs()
+                this.settingsChanged?.InvokeSafely(this, new ChartEventArgs()
                 {
                     Account = Account
                 });

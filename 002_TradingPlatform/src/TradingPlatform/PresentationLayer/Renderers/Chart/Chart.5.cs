@@ -15,15 +15,15 @@ using TradingPlatform.PresentationLayer.Renderers.Chart.Helper;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 
-public partial class Chart : ChartBase, ICustomizable, IScrollableChart, ICrosshairable, IMvcView<Plugins.Renderers.Chart.MVC.Model.Chart>, IChart
+public partial class Chart : ChartBase, ICustomizable, IScrollableChart, ICrosshairable, IMvcView<ModelDataType>, IChart
 {
     /// <summary>
     /// Bottom color of the chart background
     /// </summary>
     public Color BottomColor
     {
-        get => 걽겁;
-        set => 걽겁 = value;
+        get => backColor;
+        set => backColor = value;
     }
 
     /// <summary>
@@ -31,8 +31,8 @@ public partial class Chart : ChartBase, ICustomizable, IScrollableChart, ICrossh
     /// </summary>
     public Color TopColor
     {
-        get => 걽겏;
-        set => 걽겏 = value;
+        get => foreColor;
+        set => foreColor = value;
     }
 
     /// <summary>
@@ -40,8 +40,8 @@ public partial class Chart : ChartBase, ICustomizable, IScrollableChart, ICrossh
     /// </summary>
     public DrawingAvailability DefaultDrawingAvailability
     {
-        get => 걽겤;
-        set => 걽겤 = value;
+        get => drawingAvailability;
+        set => drawingAvailability = value;
     }
 
     /// <summary>

@@ -231,7 +231,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             } // for windows
 
-            this.걽겗?.Invoke();
+            this.indicatorsOverlaysChanged?.Invoke();
         }
 
 

@@ -69,75 +69,75 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     EvnorixChartTradingToolsRenderer.MouseTradeEnabled = value;
                 else
                     EvnorixChartTradingToolsRenderer.MouseTradeEnabled = false;
-                걽겑?.Invoke();
+                onChartLoaded?.Invoke();
             }
         }
         #endregion MouseTradingEntities
 
         #region BusinessLayerRequests
-        public event System.Action MouseTradingEnabledChanged { add { 걽겑 += value; } remove { 걽겑 -= value; } }
+        public event System.Action MouseTradingEnabledChanged { add { onChartLoaded += value; } remove { onChartLoaded -= value; } }
 
-        public event System.Action SymbolChangingRequested { add { 걽갿 += value; } remove { 걽갿 -= value; } }
-        public event System.Action AggregationChangingRequested { add { 걽걐 += value; } remove { 걽걐 -= value; } }
-        public event System.Action IndicatorLookupRequested { add { 걽겟 += value; } remove { 걽겟 -= value; } }
+        public event System.Action SymbolChangingRequested { add { onSymbolChanged += value; } remove { onSymbolChanged -= value; } }
+        public event System.Action AggregationChangingRequested { add { onChartCleared += value; } remove { onChartCleared -= value; } }
+        public event System.Action IndicatorLookupRequested { add { onHistoryLoadStarted += value; } remove { onHistoryLoadStarted -= value; } }
 
-        public event System.Action<string> SettingsRequested { add { 걽겼 += value; } remove { 걽겼 -= value; } }
-        public event System.Action<string> VASettingsRequested { add { 걽걣 += value; } remove { 걽걣 -= value; } }
+        public event System.Action<string> SettingsRequested { add { onStatusMessage += value; } remove { onStatusMessage -= value; } }
+        public event System.Action<string> VASettingsRequested { add { onErrorMessage += value; } remove { onErrorMessage -= value; } }
 
-        public event System.Action ObjectManagerRequested { add { 걽걂 += value; } remove { 걽걂 -= value; } }
+        public event System.Action ObjectManagerRequested { add { onDrawingsChanged += value; } remove { onDrawingsChanged -= value; } }
 
-        public event System.Action ShowToolbarRequested { add { 걽겧 += value; } remove { 걽겧 -= value; } }
-        public event System.Action ShowTradingToolbarRequested { add { 걽겸 += value; } remove { 걽겸 -= value; } }
-        public event System.Action ShowObjectsToolbarRequested { add { 걽겴 += value; } remove { 걽겴 -= value; } }
-        public event System.Action ShowVAToolbarRequested { add { 걽겷 += value; } remove { 걽겷 -= value; } }
-        public event System.Action ShowTimeSalesRequested { add { 걽겄 += value; } remove { 걽겄 -= value; } }
-        public event System.Action<bool> OnTimeAndSalesAllowBarSelectChanged { add { 걽걱 += value; } remove { 걽걱 -= value; } }
-        public event System.Action<bool, bool> OnPowerTradesVisibilityChanged { add { 걽걙 += value; } remove { 걽걙 -= value; } }
+        public event System.Action ShowToolbarRequested { add { onLayoutChanged += value; } remove { onLayoutChanged -= value; } }
+        public event System.Action ShowTradingToolbarRequested { add { onAccountUpdated += value; } remove { onAccountUpdated -= value; } }
+        public event System.Action ShowObjectsToolbarRequested { add { onSelectionChanged += value; } remove { onSelectionChanged -= value; } }
+        public event System.Action ShowVAToolbarRequested { add { onHistoryLoadFinished += value; } remove { onHistoryLoadFinished -= value; } }
+        public event System.Action ShowTimeSalesRequested { add { onScrollChanged += value; } remove { onScrollChanged -= value; } }
+        public event System.Action<bool> OnTimeAndSalesAllowBarSelectChanged { add { onKeyboardTradingChanged += value; } remove { onKeyboardTradingChanged -= value; } }
+        public event System.Action<bool, bool> OnPowerTradesVisibilityChanged { add { onPowerTradesVisibilityChanged += value; } remove { onPowerTradesVisibilityChanged -= value; } }
 
-        public event System.Action<ShowToolBarStatusEventArgs> ShowToolbarStatusRequested { add { 걽겘 += value; } remove { 걽겘 -= value; } }
-        public event System.Action<ShowToolBarStatusEventArgs> ShowVAToolbarStatusRequested { add { 걽걟 += value; } remove { 걽걟 -= value; } }
-        public event System.Action<ShowToolBarStatusEventArgs> ShowTimeSalesStatusRequested { add { 걽걘 += value; } remove { 걽걘 -= value; } }
-        public event System.Action<ShowToolBarStatusEventArgs> ShowTradingToolbarStatusRequested { add { 걽겞 += value; } remove { 걽겞 -= value; } }
-        public event System.Action<ShowToolBarStatusEventArgs> ShowObjectsToolbarStatusRequested { add { 걽겡 += value; } remove { 걽겡 -= value; } }
+        public event System.Action<ShowToolBarStatusEventArgs> ShowToolbarStatusRequested { add { onShowMainToolbar += value; } remove { onShowMainToolbar -= value; } }
+        public event System.Action<ShowToolBarStatusEventArgs> ShowVAToolbarStatusRequested { add { onShowAnalysisToolbar += value; } remove { onShowAnalysisToolbar -= value; } }
+        public event System.Action<ShowToolBarStatusEventArgs> ShowTimeSalesStatusRequested { add { onShowSettingsToolbar += value; } remove { onShowSettingsToolbar -= value; } }
+        public event System.Action<ShowToolBarStatusEventArgs> ShowTradingToolbarStatusRequested { add { onShowTradingToolbar += value; } remove { onShowTradingToolbar -= value; } }
+        public event System.Action<ShowToolBarStatusEventArgs> ShowObjectsToolbarStatusRequested { add { onShowDrawingToolbar += value; } remove { onShowDrawingToolbar -= value; } }
 
 
         /// <summary>
         /// Occurs when range changing requested.
         /// </summary>
-        public event System.Action OnRangeChanged { add { 걽걸 += value; } remove { 걽걸 -= value; } }
+        public event System.Action OnRangeChanged { add { onZoomChanged += value; } remove { onZoomChanged -= value; } }
 
         /// <summary>
         /// Occurs when export screen requested.
         /// </summary>
-        public event System.Action ExportScreenRequested { add { 걽걜 += value; } remove { 걽걜 -= value; } }
+        public event System.Action ExportScreenRequested { add { onRedrawRequested += value; } remove { onRedrawRequested -= value; } }
 
         #endregion BusinessLayerRequests
 
         public void CallOnTimeAndSalesAllowBarSelectChanged(bool state)
         {
-            걽걱?.Invoke(state);
+            onKeyboardTradingChanged?.Invoke(state);
         }
         public void CallOnPowerTradesVisibilityChanged(bool state, bool clear = true)
         {
-            걽걙?.Invoke(state, clear);
+            onPowerTradesVisibilityChanged?.Invoke(state, clear);
         }
-        public void CallOnRangeChanged() => 걽걸?.Invoke();
-        public void CallObjectManagerRequested() => 걽걂?.Invoke();
-        public void CallSymbolChangingRequested() => 걽갿?.Invoke();
-        public void CallAggregationChangingRequested() => 걽걐?.Invoke();
-        public void CallIndicatorLookupRequested() => 걽겟?.Invoke();
+        public void CallOnRangeChanged() => onZoomChanged?.Invoke();
+        public void CallObjectManagerRequested() => onDrawingsChanged?.Invoke();
+        public void CallSymbolChangingRequested() => onSymbolChanged?.Invoke();
+        public void CallAggregationChangingRequested() => onChartCleared?.Invoke();
+        public void CallIndicatorLookupRequested() => onHistoryLoadStarted?.Invoke();
         /// <summary>
         /// The group name picks the settings section to open; it defaults to "View".
         /// </summary>
-        public void CallSettingsRequested(string group = "View") => 걽겼?.Invoke(group);
-        public void CallVASettingsRequested(string group = "General") => 걽걣?.Invoke(group);
-        public void CallShowToolbarRequested() => 걽겧?.Invoke();
+        public void CallSettingsRequested(string group = "View") => onStatusMessage?.Invoke(group);
+        public void CallVASettingsRequested(string group = "General") => onErrorMessage?.Invoke(group);
+        public void CallShowToolbarRequested() => onLayoutChanged?.Invoke();
 
-        internal void CallShowTradingToolbarRequested() => 걽겸?.Invoke();
-        internal void CallShowObjectsToolbarRequested() => 걽겴?.Invoke();
-        public void CallShowVAToolbarRequested() => 걽겷?.Invoke();
+        internal void CallShowTradingToolbarRequested() => onAccountUpdated?.Invoke();
+        internal void CallShowObjectsToolbarRequested() => onSelectionChanged?.Invoke();
+        public void CallShowVAToolbarRequested() => onHistoryLoadFinished?.Invoke();
 
-        public void CallShowTimeSalesRequested() => 걽겄?.Invoke();
+        public void CallShowTimeSalesRequested() => onScrollChanged?.Invoke();
 
         /// <summary>
         /// Unlike the other raisers, the status raisers call the event with no null check and need
@@ -147,45 +147,45 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public bool CallShowTollbarStatusRequested()
         {
             ShowToolBarStatusEventArgs args = new ShowToolBarStatusEventArgs();
-            걽겘.Invoke(args);
+            onShowMainToolbar.Invoke(args);
 
             return args.Status;
         }
         public bool CallShowVATollbarStatusRequested()
         {
             ShowToolBarStatusEventArgs args = new ShowToolBarStatusEventArgs();
-            걽걟.Invoke(args);
+            onShowAnalysisToolbar.Invoke(args);
 
             return args.Status;
         }
         internal bool CallShowTradingToolbarStatusRequested()
         {
             ShowToolBarStatusEventArgs args = new ShowToolBarStatusEventArgs();
-            걽겞.Invoke(args);
+            onShowTradingToolbar.Invoke(args);
 
             return args.Status;
         }
         internal bool CallShowObjectsToolbarStatusRequested()
         {
             ShowToolBarStatusEventArgs args = new ShowToolBarStatusEventArgs();
-            걽겡.Invoke(args);
+            onShowDrawingToolbar.Invoke(args);
 
             return args.Status;
         }
         public bool CallShowTimeSalesStatusRequested()
         {
             ShowToolBarStatusEventArgs args = new ShowToolBarStatusEventArgs();
-            걽걘.Invoke(args);
+            onShowSettingsToolbar.Invoke(args);
 
             return args.Status;
         }
-        public void CallExportScreenRequested() => 걽걜?.Invoke();
+        public void CallExportScreenRequested() => onRedrawRequested?.Invoke();
 
         protected override bool NeedDisplayContextMenu(NativeMouseEventArgs e)
         {
             // The context menu opens only when the pointer has moved no more than 5 pixels on each
             // axis from the stored point, so a right-button drag does not open it.
-            return Math.Abs(e.X - 걽걈.X) <= 5 && Math.Abs(e.Y - 걽걈.Y) <= 5 && base.NeedDisplayContextMenu(e);
+            return Math.Abs(e.X - mouseDownPoint.X) <= 5 && Math.Abs(e.Y - mouseDownPoint.Y) <= 5 && base.NeedDisplayContextMenu(e);
         }
 
         public void UpdateTradingStatus()
@@ -252,7 +252,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             // Runs once for each change of aggregation name, so a scale mode the user picks later
             // is not overwritten by every later call.
-            if (걽걊 == Model?.Aggregation?.Name)
+            if (templateName == Model?.Aggregation?.Name)
                 return;
 
             // Point-and-figure charts are held in manual scaling, together with their overlays, so
@@ -275,9 +275,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 foreach (var overlay in Overlays)
                     overlay.Window.ScaleBehavior = ChartWindowScaleBehavior.Auto;
             }
-            걽걊 = Model?.Aggregation?.Name;
+            templateName = Model?.Aggregation?.Name;
         }
 
-        public VolumeAnalysisRenderersSet VolumeAnalysisRenderersSet { get => 걽결; set => 걽결 = value; }
+        public VolumeAnalysisRenderersSet VolumeAnalysisRenderersSet { get => volumeAnalysisRenderers; set => volumeAnalysisRenderers = value; }
     }
 }

@@ -542,7 +542,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 {
                     // The last visible index is the last bar index plus the margin in bars. For
                     // example, 500 bars with a 10-bar margin gives 499 + 10 = 509.
-                    CheckAndSeti1(MainCashItemSeries.Count - 1 + GetBarMargins());
+                    CheckAndSeti1(MainCashItemSeries.Count - 1 + GetMarginRightBars());
                 }
             }
         }
@@ -689,13 +689,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             this.commandProcessor = new ChartCommandProcessor();
             this.alertsToolsCache = new AlertsToolsCache(this);
             this.dataCacheToolsManagers = new DataCacheToolsManagers(this);
-            this.NewToolStrategy = new NewToolStrategy(this.GetDrawingTool, this);
+            this.NewToolStrategy = new NewToolStrategy(this.CreateDataCacheTool, this);
             
             this.PowerTradesSettingsManager = new PowerTradesPresetSettingsManager(this);
             this.priceScaleRendererSettings = new ChartPriceScaleRendererSettings();
             this.timeScaleRendererSettings = new ChartTimeScaleRendererSettings();
             this.VolumeProfileSelectedDock = DockStyle.Right;
-            this.CreateToolsCache();
+            this.InitializeRenderers();
             this.OnThemeChanged();
             // Goes through the property so renderers in the main window get the snap mode. The
             // setter returns early when the value is unchanged, so it only does work if the field
@@ -715,7 +715,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             // These subscriptions are to process-wide singletons, so they keep this chart
             // reachable until they are removed.
-            Core.Instance.Indicators.ScriptUpdated += Scripts_ScriptUpdated;
+            Core.Instance.Indicators.ScriptUpdated += Indicator_SettingsChanged;
             ChartCrossHairSynchronizer.Instance.Updated += OnChartCrossHairSynchronizerStateChanged;
             Core.Instance.Licences.LicenceRulesUpdated += OnCoreLicencesLicenceRulesUpdated;
         }

@@ -9,6 +9,8 @@ using System.Threading.Tasks;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.VolumeAnalysis;
+using TradingPlatform.PresentationLayer.Plugins.VolumeAnalysis;
+using CSharpAPI;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
@@ -50,9 +52,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         private Color clusterVolumeSchemeSourceColor;
         private Color clusterTradesSchemeSourceColor;
         private ClusterCustomColorModel clusterCustomColorModel;
-        private ImbalancePropertiesSettings imbalancePropertiesSettings;
+        private ImbalanceCluster imbalancePropertiesSettings;
         private readonly ImbalanceZoneManager imbalanceZoneManager;
-        private readonly VolumeAnalysisDataSourceManager _VolumeAnalysisDataSourceManager;
+        private readonly VolumeAnalysisStatisticsContext _VolumeAnalysisDataSourceManager;
         private bool imbalanceZonesEnabled = false;
         private VolumeProfileHistogramSettings histogramSettings = new VolumeProfileHistogramSettings();
         private VolumeProfileHistogramRenderer histogramRenderer = new VolumeProfileHistogramRenderer();
@@ -328,12 +330,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             _sfCenterCenter.Trimming = StringTrimming.EllipsisCharacter;
             _sfCenterCenter.FormatFlags = StringFormatFlags.NoWrap;
 
-            imbalancePropertiesSettings = new ImbalancePropertiesSettings();
+            imbalancePropertiesSettings = new ImbalanceCluster();
             // Any imbalance setting change requests a full zone reload on the next Update.
-            imbalancePropertiesSettings.SubscribeOnChanged(OnImbalanceSettingsChanged);
+            imbalancePropertiesSettings.SettingsUpdated += OnImbalanceSettingsChanged;
             imbalanceZoneManager = new ImbalanceZoneManager(imbalancePropertiesSettings);
             ImbalancePOCType = PocHighlightType.Default;
-            _VolumeAnalysisDataSourceManager = new VolumeAnalysisDataSourceManager() { CalculationMode = VolumeAnalysisCalculationMode.Default };
+            _VolumeAnalysisDataSourceManager = new VolumeAnalysisStatisticsContext() { CalculationMode = VolumeAnalysisCalculationMode.Default };
             HightLightMaxi = true;
             HistogramSettings.HighlightMaxValue = HightLightMaxi;
             HistogramSettings.ShowPOCRay = false;
@@ -479,7 +481,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // With one-tick time bars, the open/close body strokes are not drawn.
             bool syncVolume = ci != null && ci.historicalData.Aggregation.Name == RendererStrings.TimeAggregationName() && ci.historicalData.Period == Period.TICK1;
 
-            List<StripePath> stripePaths = new List<StripePath>();
+            List<VolumeAnalysisDataCacheBarDeltaBorder> stripePaths = new List<VolumeAnalysisDataCacheBarDeltaBorder>();
 
             if (DataSourceMode == ClusterChartRendererDataSourceMode.ImbalanceView)
             {
@@ -493,7 +495,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     long firstTime = chartScreenData[0].Time;
                     long lastTime = chartScreenData[chartScreenData.Count - 1].Time;
                     int zonePadding = lineWeight / 2;
-                    foreach (ImbalanceZone zone in imbalanceZoneManager.HistoryZones)
+                    foreach (BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle zone in imbalanceZoneManager.HistoryZones)
                     {
                         // Draw only zones that overlap both the visible price range and the
                         // visible time span.
@@ -502,7 +504,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                             DrawZone(gr, window, zone, barW, zonePadding, bottom);
                         }
                     }
-                    foreach (ImbalanceZone zone in imbalanceZoneManager.RealTimeZones)
+                    foreach (BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle zone in imbalanceZoneManager.RealTimeZones)
                     {
                         if (!(zone.BottomPrice > window.FmaxFloatY) && !(zone.TopPrice < window.FminFloatY) && zone.RightTime >= firstTime && zone.LeftTime <= lastTime)
                         {
@@ -539,7 +541,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 {
                     // A bar only gets imbalance data in ImbalanceView when the manager has an
                     // entry for its time.
-                    ClusterBarCacheItem cci = DataSourceMode == ClusterChartRendererDataSourceMode.ImbalanceView && imbalanceZoneManager.ZonesCrossIndex.ContainsKey(chartScreenData[i].Time) ? imbalanceZoneManager.ZonesCrossIndex[chartScreenData[i].Time] : null;
+                    걼.ImbalanceBarData cci = DataSourceMode == ClusterChartRendererDataSourceMode.ImbalanceView && imbalanceZoneManager.ZonesCrossIndex.ContainsKey(chartScreenData[i].Time) ? imbalanceZoneManager.ZonesCrossIndex[chartScreenData[i].Time] : null;
                     DrawClusterBar(gr, window, barW, tickHeight, x, cacheItem.BarCacheItem, fontBar, cashItemSeries, cci, close, open, fontHeight);
                 }
                 if (!syncVolume)
@@ -554,7 +556,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                     if (bull)
                     {
-                        stripePaths.Add(new StripePath()
+                        stripePaths.Add(new VolumeAnalysisDataCacheBarDeltaBorder()
                         {
                             FallenBar = true,
                             x = imbalanceEnd,
@@ -565,7 +567,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     }
                     else if (bear)
                     {
-                        stripePaths.Add(new StripePath()
+                        stripePaths.Add(new VolumeAnalysisDataCacheBarDeltaBorder()
                         {
                             GownBar = true,
                             x = imbalanceEnd,
@@ -577,7 +579,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     else if (equal)
                     {
                         // A bar with no body still gets a one-tick-high mark centred on the close.
-                        stripePaths.Add(new StripePath()
+                        stripePaths.Add(new VolumeAnalysisDataCacheBarDeltaBorder()
                         {
                             WickBar = true,
                             x = imbalanceEnd,
@@ -590,7 +592,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 curX -= scX;
             }
             // Body lines are drawn after all clusters, so later bars' fills cannot cover them.
-            foreach (StripePath stripePath in stripePaths)
+            foreach (VolumeAnalysisDataCacheBarDeltaBorder stripePath in stripePaths)
             {
                 if (stripePath.FallenBar)
                 {
@@ -608,7 +610,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
 
-        private void DrawClusterBar(Graphics cluster, ChartWindow window, int scX, float tickheight, float x, BarCacheItem barCacheItem, Font fontBar, ChartCashItemSeries cashItemSeries, ClusterBarCacheItem clusterBarCacheItem, double close, double open, int fontHeight)
+        private void DrawClusterBar(Graphics cluster, ChartWindow window, int scX, float tickheight, float x, BarCacheItem barCacheItem, Font fontBar, ChartCashItemSeries cashItemSeries, 걼.ImbalanceBarData clusterBarCacheItem, double close, double open, int fontHeight)
         {
             int lineWeight = (int)Math.Round(tickheight);
             Rectangle tickWindow = window.ClientRectangle;
@@ -817,11 +819,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                                 }
 
                                 //Divergence
-                                if (imbalancePropertiesSettings.ArrowDirection != WarningDirection.None && scX > 5)
+                                if (imbalancePropertiesSettings.ArrowDirection != ArrowDirectionType.None && scX > 5)
                                 {
                                     switch (imbalancePropertiesSettings.ArrowDirection)
                                     {
-                                        case WarningDirection.Up:
+                                        case ArrowDirectionType.Up:
                                             if ((barCacheItem.VolumeAnalysisData.Total.Delta < 0 && open > close))
                                             {
                                                 cluster.DrawString(RendererStrings.BuyArrowIcon(), TradingPlatform.PresentationLayer.Plugins.Resources.Fonts.IconsFont10, imbalancePropertiesSettings.BuyDeltaBrush, x + scX / 2, yTop -= fontHeight, Utils.StringFormatCenterCenter);
@@ -835,7 +837,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                                                 cluster.DrawString(RendererStrings.NeutralArrowIcon(), TradingPlatform.PresentationLayer.Plugins.Resources.Fonts.IconsFont10, (Brush)clusterMultiModeBrush, x + scX / 2, yTop -= fontHeight, Utils.StringFormatCenterCenter);
                                             }
                                             break;
-                                        case WarningDirection.Down:
+                                        case ArrowDirectionType.Down:
                                             if ((barCacheItem.VolumeAnalysisData.Total.Delta < 0 && open < close))
                                             {
                                                 cluster.DrawString(RendererStrings.BuyArrowIcon(), TradingPlatform.PresentationLayer.Plugins.Resources.Fonts.IconsFont10, imbalancePropertiesSettings.BuyDeltaBrush, x + scX / 2, yTop -= fontHeight, Utils.StringFormatCenterCenter);
@@ -1103,7 +1105,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
         }
 
-        private void DrawZone(Graphics gr, ChartWindow window, ImbalanceZone imbalanceZone, double d, int textPadding, int bottom)
+        private void DrawZone(Graphics gr, ChartWindow window, BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle imbalanceZone, double d, int textPadding, int bottom)
         {
             // The zone is padded by half a row on each side so it covers the full level rows, not
             // just their centres.
@@ -1196,7 +1198,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // its update.
             if (BackGround == ClusterChartRendererBackGround.Custom)
             {
-                _VolumeAnalysisDataSourceManager?.Update();
+                _VolumeAnalysisDataSourceManager?.Refresh();
             }
         }
 
@@ -1325,7 +1327,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // A negative delta is scaled against the sell-side maximum and a positive one
                 // against the overall maximum. This keeps both signs on a comparable scale.
                 case VolumeAnalysisField.Delta when value < 0:
-                    return _VolumeAnalysisDataSourceManager.GetSellDeltaMaxValue(field, utcTimeTicks);
+                    return _VolumeAnalysisDataSourceManager.GetMinValue(field, utcTimeTicks);
                 default:
                     return _VolumeAnalysisDataSourceManager.GetMaxValue(field, utcTimeTicks);
             }
@@ -1612,7 +1614,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     MultipleRelationCondition = MultipleRelationCondition.And
                 };
                 SettingItemRelationVisibility customModeColorvisibilityRelation = new SettingItemRelationVisibility(RendererStrings.BackgroundSettingName(), new object[] { custom });
-                items.AddRange(_VolumeAnalysisDataSourceManager.GetSettingItems(customModeColorvisibilityRelation, chartSeriesDataSettingsSeparatorGroup));
+                items.AddRange(_VolumeAnalysisDataSourceManager.CreateSettings(customModeColorvisibilityRelation, chartSeriesDataSettingsSeparatorGroup));
                 items.AddRange(clusterCustomColorModel.GetSettingItems(nonDeltaRelationVisibility, deltaRelationVisibility, customModeColorvisibilityRelation, chartSeriesDataSettingsSeparatorGroup));
 
                 imbalancePropertiesSettings.ImbalanceLevelsSeparatorGroup = new T.SettingItemSeparatorGroup(string.Empty, 25);

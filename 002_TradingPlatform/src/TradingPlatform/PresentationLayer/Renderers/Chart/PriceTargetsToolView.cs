@@ -86,7 +86,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             // The lines are taken from stored prices. Clamped targets use the clamped screen Y
             // instead, so the drawing matches the 16-pixel gap.
-            PointsHolder pointsHolder = new PointsHolder
+            걼.PriceTargetLines pointsHolder = new 걼.PriceTargetLines
             {
                 MiddleLineStart = new PointF(minX, (float)ww.CoordinatesConverter.GetChartY(dataCacheTool.Points[0][1])),
                 MiddleLineEnd = new PointF(maxX, (float)ww.CoordinatesConverter.GetChartY(dataCacheTool.Points[0][1])),

@@ -6,6 +6,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
     using System.Drawing.Drawing2D;
     using TradingPlatform.BusinessLayer;
     using TradingPlatform.PresentationLayer.Renderers.Chart;
+    using TradingPlatform.PresentationLayer.Plugins.VolumeProfile;
 
     /// <summary>
     /// Renders volume profile histogram.
@@ -133,14 +134,14 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
 
                 var font = VolumeAnalysisUtils.GetFont(int.MaxValue, h, false);
 
-                var volumeAnalysisDataInfos = new VolumeAnalysisDataInfo[histogramsParameters.Length];
+                var volumeAnalysisDataInfos = new VolumeAnalysisProfileData[histogramsParameters.Length];
                 // All histograms are scaled against one shared maximum, so that bar widths can be
                 // compared across the profiles drawn in one call.
                 var maxItemAmongAllHistograms = double.MinValue;
 
                 for (var h1i = 0; h1i < histogramsParameters.Length; h1i++)
                 {
-                    volumeAnalysisDataInfos[h1i] = VolumeAnalysisDataInfo.Create(
+                    volumeAnalysisDataInfos[h1i] = VolumeAnalysisProfileData.Load(
                         histogramsParameters[h1i].VolumeAnalysisData,
                         histogramsParameters[h1i].Settings.Field,
                         true,
@@ -167,7 +168,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
                     var valueAreaBottomItemIndex = maxItemIndex;
                     if (settings.ShowValueArea)
                     {
-                        var indexes = volumeAnalysisDataInfos[h1i].GetValueAreaIndexes(settings.ValueAreaPerc);
+                        var indexes = volumeAnalysisDataInfos[h1i].Limit(settings.ValueAreaPerc);
                         valueAreaBottomItemIndex = indexes.BottomPriceIndex;
                         valueAreaTopItemIndex = indexes.TopPriceIndex;
                     }

@@ -1,6 +1,0 @@
-namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.Model
-{
-    public class Chart
-    {
-    }
-}
