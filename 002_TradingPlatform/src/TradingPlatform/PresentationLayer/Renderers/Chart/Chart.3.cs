@@ -810,7 +810,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 			foreach (var renderer in this.renderersList)
 			{
-				tooltip = renderer.UpdateTooltip(e);
+				tooltip = renderer.GetTooltip(e);
 				if (tooltip != null)
 					break;
 			}

@@ -398,7 +398,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                     if (renderersSettingsHolder.TryGetValue(Str.IndicatorsUseInAutoScale, out settingCashItemRenderer))
                     {
-                        this.MainWindow.indicatorRendererSettings.UseInAutoScale = (bool)settingCashItemRenderer.Value;
+                        this.MainWindow.IndicatorStorageRenderer.UseInAutoScale = (bool)settingCashItemRenderer.Value;
                     }
 
                     if (renderersSettingsHolder.TryGetValue(Str.OrdersUseInAutoScale, out settingCashItemRenderer))

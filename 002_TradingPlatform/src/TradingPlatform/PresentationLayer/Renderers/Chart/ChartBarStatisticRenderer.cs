@@ -632,9 +632,9 @@ public class ChartBarStatisticRenderer : VolumeAnalysisBaseRenderer, IChartDocka
 
         base.Localize();
     }
-    internal override string GetDblClickBarSessionDateTimeStr(ChartMouseNativeEventArgs e)
+    internal override string GetTooltip(ChartMouseNativeEventArgs e)
     {
-        return base.GetDblClickBarSessionDateTimeStr(e);
+        return base.GetTooltip(e);
     }
 
     private int GetHeight()
@@ -763,7 +763,7 @@ public class ChartBarStatisticRenderer : VolumeAnalysisBaseRenderer, IChartDocka
         }
     }
 
-    internal override void SetVisible(bool newIsVisible)
+    internal override void ApplyVisibilityShowVolumeProfile(bool newIsVisible)
     {
         // Visibility goes through a chart command rather than setting Visible directly.
         chart.CommandProcessor.ExecuteCommand(new SetTimeStatisticsVisibilityChartCommand(chart, newIsVisible));

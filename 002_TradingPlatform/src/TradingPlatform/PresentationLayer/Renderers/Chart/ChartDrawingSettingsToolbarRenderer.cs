@@ -486,7 +486,7 @@ public class ChartDrawingSettingsToolbarRenderer : ChartBaseRenderer
     /// </summary>
     /// <param name="a">The mouse event arguments.</param>
     /// <returns>The tooltip text.</returns>
-    internal override string GetToolTip(ChartMouseNativeEventArgs a) => this.activeToolTip ?? base.GetToolTip(a);
+    internal override string GetTooltip(ChartMouseNativeEventArgs a) => this.activeToolTip ?? base.GetTooltip(a);
 
     /// <summary>
     /// Gets the cursor for the specified mouse position.

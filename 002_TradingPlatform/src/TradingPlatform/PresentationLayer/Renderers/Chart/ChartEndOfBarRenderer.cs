@@ -414,14 +414,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             return base.ProcessMouseMove(e);
         }
 
-        internal override NativeCursors OnMouseEvents(TradingPlatform.BusinessLayer.Chart.ChartMouseNativeEventArgs eventArgs)
+        internal override NativeCursors GetCursor(TradingPlatform.BusinessLayer.Chart.ChartMouseNativeEventArgs eventArgs)
         {
             if (SystemZone.Box.Contains(eventArgs.Location))
                 return NativeCursors.SizeAll;
             else if (FullRectangle.Contains(eventArgs.Location))
                 return NativeCursors.Default;
 
-            return base.OnMouseEvents(eventArgs);
+            return base.GetCursor(eventArgs);
         }
 
         /// <summary>

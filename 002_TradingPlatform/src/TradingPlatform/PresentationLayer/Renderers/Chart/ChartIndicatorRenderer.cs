@@ -114,11 +114,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 if (chart.windowsContainer.Windows.Count <= this.WindowsNumber)
                     return false;
 
-                return chart.windowsContainer.Windows[this.WindowsNumber].indicatorRendererSettings.UseInAutoScale;
+                return chart.windowsContainer.Windows[this.WindowsNumber].IndicatorStorageRenderer.UseInAutoScale;
             }
             set
             {
-                chart.windowsContainer.Windows[this.WindowsNumber].indicatorRendererSettings.UseInAutoScale = value;
+                chart.windowsContainer.Windows[this.WindowsNumber].IndicatorStorageRenderer.UseInAutoScale = value;
             }
         }
 

@@ -457,7 +457,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     gr.DrawRectangle(this.PriceScaleSettings.scaleAxisPen, this.AutoScaleRect);
 
                     // wbPaddingWIP holds the text for the current behaviour; GetPreferredWidth and
-                    // GetTooltipText read it, so it must be refreshed here on every draw.
+                    // GetTooltip read it, so it must be refreshed here on every draw.
                     this.wbPaddingWIP = window.ScaleBehavior switch
                     {
                         ChartWindowScaleBehavior.Auto => this.wbPaddingAuto,
@@ -1078,7 +1078,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// <summary>Gets tooltip text associated with region pointed by mouse.</summary>
         /// <param name="e">Mouse event parameters.</param>
         /// <returns>Tooltip text.</returns>
-        internal override string GetTooltipText(ChartMouseNativeEventArgs e)
+        internal override string GetTooltip(ChartMouseNativeEventArgs e)
         {
             if (this.Window.Collapsed)
             {

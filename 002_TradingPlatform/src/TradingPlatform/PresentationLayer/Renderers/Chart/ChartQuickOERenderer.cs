@@ -374,7 +374,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			return base.ProcessMouseMove(e);
 		}
 
-		internal override NativeCursors GetCursorType(ChartMouseNativeEventArgs a)
+		internal override NativeCursors GetCursor(ChartMouseNativeEventArgs a)
 		{
 			if (this.TitleButton.Bounds.Contains(a.Location))
 			{
@@ -384,7 +384,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			{
 				return NativeCursors.Default;
 			}
-			return base.GetCursorType(a);
+			return base.GetCursor(a);
 		}
 
 		public override bool ProcessMouseUp(ChartMouseNativeEventArgs e)

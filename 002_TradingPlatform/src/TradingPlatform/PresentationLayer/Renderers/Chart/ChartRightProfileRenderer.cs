@@ -62,7 +62,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			base.DrawProfile(gr, window, windowsContainer, X0, X1);
 		}
 
-		internal override void SetRendererVisibility(bool visible)
+		internal override void ApplyVisibilityShowVolumeProfile(bool visible)
 		{
 			// Visibility goes through the chart command processor instead of being set directly.
 			this.chart.CommandProcessor.ExecuteCommand(new SetRightProfileVisibilityChartCommand(this.chart, visible));

@@ -734,7 +734,7 @@ public class ChartStepProfileRenderer : VolumeAnalysisBaseRenderer
     /// Sets renderer visibility.
     /// </summary>
     /// <param name="visibility">Visibility value.</param>
-    protected internal override void SetVisibility(bool visibility)
+    internal override void ApplyVisibilityShowVolumeProfile(bool visibility)
     {
         this.ChartCommand.Visibility = visibility;
         // Visibility goes through a clone of the chart command, so the change is handled by the

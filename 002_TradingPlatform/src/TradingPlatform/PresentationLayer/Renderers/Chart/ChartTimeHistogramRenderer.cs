@@ -144,7 +144,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
         }
 
-        internal override void ExecuteVolumeAnalysisVisibilityCommand(bool visible)
+        internal override void ApplyVisibilityShowVolumeProfile(bool visible)
         {
             _docChart.CommandProcessor.ExecuteCommand(new SetTimeHistogramVisibilityChartCommand(_docChart, visible));
         }

@@ -1117,7 +1117,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             SpointsConvertor = ScreenPointsConverterFactory.GetScreenPointsConverter(useSnap);
         }
         
-        internal override NativeCursors GetNativeCursors(ChartMouseNativeEventArgs a)
+        internal override NativeCursors GetCursor(ChartMouseNativeEventArgs a)
         {
             // No cursor is offered while the chart lacks correct data, even over a tool.
             if (!this.Chart.HasCorrectData)

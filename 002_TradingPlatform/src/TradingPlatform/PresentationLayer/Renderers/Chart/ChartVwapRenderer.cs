@@ -302,7 +302,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             CalculateHistory();
         }
 
-        internal override void SetVisibilityInCommand(bool isVisible)
+        internal override void ApplyVisibilityShowVolumeProfile(bool isVisible)
         {
             ChartCommand.Visibility = isVisible;
             // A clone is executed so the processor gets its own command object, not the instance

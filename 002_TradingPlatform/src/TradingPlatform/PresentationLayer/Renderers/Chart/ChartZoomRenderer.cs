@@ -160,7 +160,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             _zoomOutButton?.ThemeChanged();
         }
 
-        internal override string GetToolTip(ChartMouseNativeEventArgs a)
+        internal override string GetTooltip(ChartMouseNativeEventArgs a)
         {
             if (!Visible)
                 return null;

@@ -813,7 +813,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
             return base.ProcessMouseUp(e);
         }
 
-        internal override NativeCursors GetCursorType(ChartMouseNativeEventArgs a)
+        internal override NativeCursors GetCursor(ChartMouseNativeEventArgs a)
         {
             // The split cursor shows while dragging and whenever the pointer hovers a handle, so
             // users can see where a drag will start.
@@ -839,7 +839,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
                 }
                 
             }
-            return base.GetCursorType(a);
+            return base.GetCursor(a);
         }
 
         // there is no else one method, check if exists, when we need to dradd to right

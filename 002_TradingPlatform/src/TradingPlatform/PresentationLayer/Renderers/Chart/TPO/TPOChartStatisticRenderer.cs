@@ -975,7 +975,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
             }
 	    }
 
-        internal override void SetTimeStatisticsVisibility(bool visibility)
+        internal override void ApplyVisibilityShowVolumeProfile(bool visibility)
         {
             chart.CommandProcessor.ExecuteCommand(new SetTimeStatisticsVisibilityChartCommand(chart, visibility));
         }

@@ -18,7 +18,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Pri
         /// <value>
         /// <see langword="true" />, if renderer visible; otherwise, <see langword="false" />.
         /// </value>
-        public bool IsActive => priceScaleRenderer.Window?.indicatorRendererSettings?.UseInAutoScale == true;
+        public bool IsActive => priceScaleRenderer.Window?.IndicatorStorageRenderer?.UseInAutoScale == true;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="FitIndicatorsChartCommand" /> class.
@@ -63,7 +63,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Pri
         public void Execute()
         {
             // Changes the indicator settings of the renderer's own window, not the whole chart.
-            priceScaleRenderer.Window.indicatorRendererSettings.UseInAutoScale = !priceScaleRenderer.Window.indicatorRendererSettings.UseInAutoScale;
+            priceScaleRenderer.Window.IndicatorStorageRenderer.UseInAutoScale = !priceScaleRenderer.Window.IndicatorStorageRenderer.UseInAutoScale;
         }
 
         /// <summary>
