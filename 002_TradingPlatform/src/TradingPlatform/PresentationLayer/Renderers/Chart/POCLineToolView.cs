@@ -8,7 +8,6 @@ using TradingPlatform.PresentationLayer.Plugins.Plugins.Forms.BaseForms;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.PresentationLayer.Plugins.Localization;
-using TradingPlatform.PresentationLayer.Plugins.Plugins.PluginParameters;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins.Forms.CommonForms;
 using CommandLine;

@@ -1,7 +1,7 @@
 using System;
 using System.Numerics;
 
-namespace TradingPlatform.PresentationLayer.Plugins.Plugins.PluginParameters;
+namespace TradingPlatform.PresentationLayer.Plugins;
 
 /// <summary>
 /// Indicates DatePicker selection mode
