@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
+using static TradingPlatform.PresentationLayer.Plugins.Resources;
 using TradingPlatform.PresentationLayer.Renderers;
 
 namespace 걼

@@ -8,7 +8,6 @@ namespace TradingPlatform.PresentationLayer.Renderers
 	using TradingPlatform.BusinessLayer.DataBinding;
     using TradingPlatform.PresentationLayer.Renderers.Chart;
     using TradingPlatform.PresentationLayer.Plugins;
-    using TradingPlatform.PresentationLayer.Plugins.Resources;
 
 
     /// <summary>
@@ -96,9 +95,9 @@ namespace TradingPlatform.PresentationLayer.Renderers
             this._commonMenuItems = new List<NativeMenuItem>();
             this._mainContextMenu = new NativeContextMenu(new NativeMenuItem[0]);
 
-            this._noDataFont = Fonts.UbuntuMedium18;
-            this._noDataCommentFont = Fonts.UbuntuMedium12;
-            this._noDataGlyphFont = Fonts.NoDataFont72;
+            this._noDataFont = Resources.Fonts.UbuntuMedium18;
+            this._noDataCommentFont = Resources.Fonts.UbuntuMedium12;
+            this._noDataGlyphFont = Resources.Fonts.NoDataFont72;
         }
 
         #region Methods

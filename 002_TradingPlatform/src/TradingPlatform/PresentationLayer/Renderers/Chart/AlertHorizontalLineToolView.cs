@@ -4,7 +4,6 @@ using System.Linq;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Layout;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

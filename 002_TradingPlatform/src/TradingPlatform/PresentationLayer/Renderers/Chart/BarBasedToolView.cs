@@ -6,7 +6,6 @@ using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Layout.Settings;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 using TradingPlatform.PresentationLayer.Plugins.Visuals;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart

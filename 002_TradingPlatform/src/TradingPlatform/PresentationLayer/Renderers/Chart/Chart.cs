@@ -18,7 +18,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     using PresentationLayer.Plugins.Renderers.Chart;
     using PresentationLayer.Plugins;
     using PresentationLayer.Plugins.Renderers;
-    using PresentationLayer.Plugins.Resources;
     using PresentationLayer.Plugins.Renderers.Chart.MVC;
     using PresentationLayer.Renderers.Chart.VolumeAnalysisRenderers.PowerTrades;
     using PresentationLayer.Renderers.LadderView;
@@ -793,7 +792,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 this.VolumeAnalysisRenderersSet?.OnThemeChanged();
                 PowerTradesSettingsManager?.OnThemeChanged();
 
-                EvnorixChartFont = new Font(Fonts.Regular9F, FontStyle.Regular);
+                EvnorixChartFont = new Font(Resources.Fonts.Regular9F, FontStyle.Regular);
                 windowbg = ThemeManager.Instance.CurrentTheme.GetBitmap(nameof(ChartWindow));
                 // Top and bottom colours are only overwritten when layouts are being reset;
                 // otherwise the user's chosen gradient colours survive a theme change.

@@ -10,7 +10,6 @@ using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Controls;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Plugin;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.VolumeAnalysis;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Extensions;
 using static TradingPlatform.PresentationLayer.Renderers.Chart.ChartRendererSettingNames;
@@ -552,7 +551,7 @@ public class ChartBarStatisticRenderer : VolumeAnalysisBaseRenderer, IChartDocka
         HoverLineColor = ThemeManager.Instance.CurrentTheme.SecondaryTextColor;
         DefaultCellColor = ThemeManager.Instance.CurrentTheme.MiddleBackColor;
 
-        valueFont = Fonts.TableDefault;
+        valueFont = Resources.Fonts.TableDefault;
         HeaderGridColor = ThemeManager.Instance.CurrentTheme.PrimaryBackColor;
         HeaderBackColor = ThemeManager.Instance.CurrentTheme.SecondaryBackColor;
 

@@ -10,7 +10,6 @@ using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings;
 using TradingPlatform.PresentationLayer.Renderers.Chart.DrawingToolbarHelper;
 
@@ -312,7 +311,7 @@ public class ChartDrawingSettingsToolbarRenderer : ChartBaseRenderer
             var rect2 = elementRect;
             // The text is lifted 2 pixels, a vertical nudge for the font.
             rect2.Y -= 2;
-            gr.DrawString(target.Text, Fonts.UbuntuMedium10, new SolidBrush(Color.White), rect2, Utils.StringFormatCenterCenter);
+            gr.DrawString(target.Text, Resources.Fonts.UbuntuMedium10, new SolidBrush(Color.White), rect2, Utils.StringFormatCenterCenter);
 
             y += ContextMenuItemHeight + ToolbarContainerSpace;
             // Registered per item so a mouse down over it can apply that value.

@@ -15,7 +15,6 @@ using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 
 using static TradingPlatform.BusinessLayer.loc;
 using System.Web;
@@ -523,7 +522,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         // collapssed button
                         if (item.Collapsed)
                         {
-                            gr.DrawZone(item.Rectangle, 10, $"{currentstrikes_gridtitle}...", _secondaryBackBrush, borderColor, textStringFormat: Utils.StringFormatCenterCenter, fontOverride: Fonts.ChartIconsFont12);
+                            gr.DrawZone(item.Rectangle, 10, $"{currentstrikes_gridtitle}...", _secondaryBackBrush, borderColor, textStringFormat: Utils.StringFormatCenterCenter, fontOverride: Resources.Fonts.ChartIconsFont12);
 
                             if (item == _hoveredItem)
                             {
@@ -566,7 +565,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                             int zoneHeight = 30;
 
                             //show/hide expanded view button
-                            gr.DrawZone(item.Rectangle, 10, $"{currentstrikes_gridtitle}...", _secondaryBackBrush, borderColor, textStringFormat: Utils.StringFormatCenterCenter, fontOverride: Fonts.ChartIconsFont12);
+                            gr.DrawZone(item.Rectangle, 10, $"{currentstrikes_gridtitle}...", _secondaryBackBrush, borderColor, textStringFormat: Utils.StringFormatCenterCenter, fontOverride: Resources.Fonts.ChartIconsFont12);
 
                             item.generalZone.Rectangle.X = rc.Right - 300 - 25;
                             item.generalZone.Rectangle.Y = itemScreenY;
@@ -716,7 +715,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                                     item.YesCloseZone.Rectangle.Y = item.generalZone.Rectangle.Y + 3 * zoneHeight + 4; //20 is close button size
                                     item.YesCloseZone.Rectangle.Width = 20;
                                     item.YesCloseZone.Rectangle.Height = 20;
-                                    gr.DrawZone(item.YesCloseZone.Rectangle, 4, "r", _secondaryBackBrush, isHovered ? _buyBrush.Color : _borderColor, textStringFormat: Utils.StringFormatCenterCenter, fontOverride: Fonts.ChartIconsFont12);
+                                    gr.DrawZone(item.YesCloseZone.Rectangle, 4, "r", _secondaryBackBrush, isHovered ? _buyBrush.Color : _borderColor, textStringFormat: Utils.StringFormatCenterCenter, fontOverride: Resources.Fonts.ChartIconsFont12);
 
                                     item.YesPnLZone.Rectangle.X = item.generalZone.Rectangle.X + yesQuoteWidth - 15;
                                     item.YesPnLZone.Rectangle.Y = item.generalZone.Rectangle.Y + 3 * zoneHeight;
@@ -764,7 +763,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                                     item.NoCloseZone.Rectangle.Y = item.generalZone.Rectangle.Y + 3 * zoneHeight + 4; //20 is close button size
                                     item.NoCloseZone.Rectangle.Width = 20;
                                     item.NoCloseZone.Rectangle.Height = 20;
-                                    gr.DrawZone(item.NoCloseZone.Rectangle, 4, "r", _secondaryBackBrush, isHovered ? _sellBrush.Color : _borderColor, textStringFormat: Utils.StringFormatCenterCenter, fontOverride: Fonts.ChartIconsFont12);
+                                    gr.DrawZone(item.NoCloseZone.Rectangle, 4, "r", _secondaryBackBrush, isHovered ? _sellBrush.Color : _borderColor, textStringFormat: Utils.StringFormatCenterCenter, fontOverride: Resources.Fonts.ChartIconsFont12);
 
                                     // The put's profit-and-loss box is anchored to the popup's
                                     // right edge and is 90 pixels wide, 75 + 15.

@@ -7,7 +7,6 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 using static TradingPlatform.PresentationLayer.Plugins.ChartDrawingHelper;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
@@ -798,7 +797,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                     // Icons are drawn at fixed offsets from the value so that the upper icon sits
                     // above the point and the lower icon sits below it.
-                    gr.DrawString(iconString, Fonts.ToolsIconsFont24, new SolidBrush(marker.Color), (int)x - 16, (int)upperY - 12 - 20);
+                    gr.DrawString(iconString, Resources.Fonts.ToolsIconsFont24, new SolidBrush(marker.Color), (int)x - 16, (int)upperY - 12 - 20);
                 }
 
                 if (marker.BottomIcon != IndicatorLineMarkerIconType.None)
@@ -819,7 +818,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                             break;
                     }
 
-                    gr.DrawString(iconString, Fonts.ToolsIconsFont24, new SolidBrush(marker.Color), (int)x - 16, (int)bottomY + 8);
+                    gr.DrawString(iconString, Resources.Fonts.ToolsIconsFont24, new SolidBrush(marker.Color), (int)x - 16, (int)bottomY + 8);
                 }
             }
             catch { }

@@ -5,7 +5,6 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 
@@ -88,7 +87,7 @@ public class ChartPreviewRenderer : ChartBaseRenderer
 		if (Utils.ResetLayouts)
 		{
 			priceRenderer.ThemeChanged(applyToTable);
-			titleFont = Fonts.Regular1125F;
+			titleFont = Resources.Fonts.Regular1125F;
 			textBrush = new SolidBrush(ThemeManager.Instance.CurrentTheme.PrimaryTextColor);
 			borderPen = new Pen(ThemeManager.Instance.CurrentTheme.PrimaryBackColor);
 			titleRectangle.Height = titleFont.Height;

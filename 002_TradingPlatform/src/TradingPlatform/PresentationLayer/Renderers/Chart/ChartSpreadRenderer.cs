@@ -4,7 +4,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     using System.Collections.Generic;
     using System.Linq;
     using System.Drawing;
-    using TradingPlatform.PresentationLayer.Plugins.Resources;
+    using static TradingPlatform.PresentationLayer.Plugins.Resources;
     using TradingPlatform.BusinessLayer;
     using TradingPlatform.BusinessLayer.Utils;
     using TradingPlatform.PresentationLayer.Utils;

@@ -8,7 +8,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     using TradingPlatform.BusinessLayer;
     using TradingPlatform.BusinessLayer.Chart;
     using TradingPlatform.BusinessLayer.Utils;
-    using TradingPlatform.PresentationLayer.Plugins.Resources;
+    using static TradingPlatform.PresentationLayer.Plugins.Resources;
 
     public abstract class DataCacheTool : ICloneable, IDrawing, ICustomizable, ISaveAsTemplate, ISetAsDefault, IDisposable
     {

@@ -21,7 +21,6 @@ using TradingPlatform.PresentationLayer.Plugins.Drawing.Renderers;
 using TradingPlatform.PresentationLayer.Plugins.UI.Controls;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Layers;
 using TradingPlatform.PresentationLayer.Plugins.Enums;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
@@ -474,7 +473,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             infoWindowLastTicksTable?.ThemeChanged();
 
             // A theme change resets the font to the default and overrides any user font.
-            MainFont = Fonts.InfoWindowDefault;
+            MainFont = Resources.Fonts.InfoWindowDefault;
         }
 
         public override void Dispose()

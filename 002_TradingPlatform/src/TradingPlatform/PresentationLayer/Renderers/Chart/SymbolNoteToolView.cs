@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Drawing.Drawing2D;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
+using static TradingPlatform.PresentationLayer.Plugins.Resources;
 using ChartToolCommon;
 
 

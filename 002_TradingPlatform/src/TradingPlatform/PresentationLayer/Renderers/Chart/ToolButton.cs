@@ -2,9 +2,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 
 using System.Drawing;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
+using static TradingPlatform.PresentationLayer.Plugins.Resources;
 using TradingPlatform.PresentationLayer.Renderers.Chart.DrawingToolbarHelper;
-using Fonts = TradingPlatform.PresentationLayer.Plugins.Resources.Fonts;
 
 /// <summary>
 /// Represents a button in the chart drawing settings toolbar.

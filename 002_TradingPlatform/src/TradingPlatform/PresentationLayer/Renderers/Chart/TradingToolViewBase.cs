@@ -8,7 +8,6 @@ using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.Controls;
-using static TradingPlatform.PresentationLayer.Plugins.Resources;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
@@ -63,8 +62,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         static TradingToolViewBase()
         {
-            tradeFont = Fonts.Regular9F;
-            IconsFont = Fonts.IconsFont10;
+            tradeFont = Resources.Fonts.Regular9F;
+            IconsFont = Resources.Fonts.IconsFont10;
             Instance_ThemeChanged();
             ThemeManager.Instance.ThemeChanged += Instance_ThemeChanged;
         }

@@ -8,7 +8,6 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 using TradingPlatform.PresentationLayer.Renderers.Table;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Table
@@ -513,7 +512,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                 Font = font;
                                 // The glyph font follows the new font size, so icon buttons scale
                                 // with the text.
-                                GlyphsFont = new Font(Fonts.IconsFont9.FontFamily, Font.Size);//need correct for iconic letter-buttons
+                                GlyphsFont = new Font(Resources.Fonts.IconsFont9.FontFamily, Font.Size);//need correct for iconic letter-buttons
                             }
                         }
 

@@ -6,7 +6,6 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Toolbar
 {
@@ -220,7 +219,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Toolbar
             };
             textLabel = new ToolBarRendererLabelItem
             {
-                Font = new Font(Fonts.UbuntuBold, 8),
+                Font = new Font(Resources.Fonts.UbuntuBold, 8),
                 Padding = 5
             };
             simulationItem = new ToolBarRendererGenericSimulationItem

@@ -1,6 +1,6 @@
 using System.Drawing;
 using TradingPlatform.BusinessLayer.Native;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
+using static TradingPlatform.PresentationLayer.Plugins.Resources;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Toolbar
 {

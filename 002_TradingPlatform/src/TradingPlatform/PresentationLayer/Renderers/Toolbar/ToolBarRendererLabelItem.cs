@@ -1,6 +1,5 @@
 using System.Drawing;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Toolbar
 {
@@ -18,7 +17,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Toolbar
         public Font Font
         {
             get; set;
-        } = new Font(Fonts.UbuntuBold, 8, FontStyle.Bold);
+        } = new Font(Resources.Fonts.UbuntuBold, 8, FontStyle.Bold);
         public Color ForeColor
         {
             get
@@ -52,7 +51,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Toolbar
         public ToolBarRendererLabelItem()
         {
             // This replaces the initializer font, so the bold-style default is never used.
-            Font = Fonts.UbuntuBold8;
+            Font = Resources.Fonts.UbuntuBold8;
             OnThemeChanged();
         }
         public override void CalcClientRectangle(int x, int y, Graphics gr)

@@ -5,7 +5,6 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Native;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using Color = System.Drawing.Color;

@@ -3,7 +3,6 @@ using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Scalper;
 using TradingPlatform.PresentationLayer.Utils;
@@ -134,8 +133,8 @@ public class PositionInfoItem : ICustomizable, ILocalizable
             Trimming = StringTrimming.EllipsisCharacter,
             FormatFlags = StringFormatFlags.NoWrap
         };
-        _captionFont = new Font(Fonts.GetFontByFamilyName(Fonts.ScalperFont), 9, GraphicsUnit.Pixel);
-        _textFont = Fonts.UbuntuBold12;
+        _captionFont = new Font(Resources.Fonts.GetFontByFamilyName(Resources.Fonts.ScalperFont), 9, GraphicsUnit.Pixel);
+        _textFont = Resources.Fonts.UbuntuBold12;
         ThemeChanged(true);
         Localize();
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.Controls;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 
@@ -132,13 +131,13 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.
         {
             base.Initialize();
 
-            typeController.Font = Fonts.UbuntuMedium10;
+            typeController.Font = Resources.Fonts.UbuntuMedium10;
             typeController.Text = isSl ? LocalizedStrings.StopLossCaption() : LocalizedStrings.TakeProfitCaption();
             // A press on the type button toggles the collapsed state through the base handler.
             typeController.OnMouseDown += GlyphButton_OnClick;
             typeController.TextYCorrection = -2;
 
-            slTypeController.Font = Fonts.IconsFont10;
+            slTypeController.Font = Resources.Fonts.IconsFont10;
             slTypeController.Text = LocalizedStrings.CloseGlyph();
             slTypeController.EdgeFilter = RectangleEdgeFilter.TopRight | RectangleEdgeFilter.BottomRight;
             slTypeController.TextXCorrection = 1;
@@ -146,13 +145,13 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.
             slTypeController.DrawTextOnHover = true;
             slTypeController.OnMouseDown += CloseGlyphButton_OnClick;
 
-            cancelController.Font = Fonts.UbuntuBold10;
+            cancelController.Font = Resources.Fonts.UbuntuBold10;
             cancelController.stringFormat.Alignment = System.Drawing.StringAlignment.Far;
             cancelController.TextYCorrection = -2;
-            executionController.Font = Fonts.UbuntuBold10;
+            executionController.Font = Resources.Fonts.UbuntuBold10;
             executionController.stringFormat.Alignment = System.Drawing.StringAlignment.Far;
             executionController.TextYCorrection = -2;
-            qtyController.Font = Fonts.UbuntuRegular10;
+            qtyController.Font = Resources.Fonts.UbuntuRegular10;
             qtyController.stringFormat.Alignment = System.Drawing.StringAlignment.Near;
             qtyController.TextYCorrection = -2;
 
@@ -203,7 +202,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.
             if (typeIn)
             {
                 typeController.TextYCorrection = 1;
-                typeController.Font = Fonts.IconsFont10;
+                typeController.Font = Resources.Fonts.IconsFont10;
                 typeController.Text = IsCollapsed ? LocalizedStrings.UncollapseGlyph() : LocalizedStrings.CollapseGlyph();
                 typeController.IsHovered = true;
             }
@@ -316,7 +315,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.
         {
             typeController.TextYCorrection = -2;
             IsBodyHovered = false;
-            typeController.Font = Fonts.UbuntuMedium10;
+            typeController.Font = Resources.Fonts.UbuntuMedium10;
             typeController.Text = IsSl ? LocalizedStrings.StopLossCaption() : LocalizedStrings.TakeProfitCaption();
             typeController.IsHovered = cancelController.IsHovered = executionController.IsHovered = qtyController.IsHovered = close.IsHovered = slTypeController.IsHovered = false;
         }

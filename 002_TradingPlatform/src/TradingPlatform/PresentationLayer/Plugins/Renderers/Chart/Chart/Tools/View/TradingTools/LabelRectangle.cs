@@ -1,7 +1,6 @@
 using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.Controls;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 
@@ -42,7 +41,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.
         {
             base.Initialize();
 
-            infoController.Font = Fonts.UbuntuRegular11;
+            infoController.Font = Resources.Fonts.UbuntuRegular11;
             infoController.TextYCorrection = -2;
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 
@@ -185,22 +184,22 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.
 
     private void InitializeControls()
     {
-      this.collapsedButton.Font = Fonts.UbuntuMedium10;
+      this.collapsedButton.Font = Resources.Fonts.UbuntuMedium10;
       this.collapsedButton.Text = this.isSl ? j.ll.걤겈() : j.ll.걤걻();
       this.collapsedButton.TextYCorrection = this.isSl ? -1 : -1;
       this.collapsedButton.TextXCorrection = this.isSl ? 0 : 0;
       this.labelButton.Text = this.isSl ? j.ll.걤겈() : j.ll.걤걻();
-      this.labelButton.Font = Fonts.UbuntuMedium10;
+      this.labelButton.Font = Resources.Fonts.UbuntuMedium10;
       this.labelButton.TextXCorrection = -1;
       this.labelButton.TextYCorrection = this.isSl ? -2 : -2;
       this.labelButton.EdgeFilter = RectangleEdgeFilter.TopLeft | RectangleEdgeFilter.BottomLeft;
-      this.descriptionRectangle.Font = Fonts.UbuntuBold10;
+      this.descriptionRectangle.Font = Resources.Fonts.UbuntuBold10;
       this.descriptionRectangle.EdgeFilter = RectangleEdgeFilter.TopRight | RectangleEdgeFilter.BottomRight;
       this.descriptionRectangle.TextYCorrection = -2;
-      this.priceRectangle.Font = Fonts.UbuntuMedium10;
+      this.priceRectangle.Font = Resources.Fonts.UbuntuMedium10;
       this.priceRectangle.TextYCorrection = -2;
       this.priceRectangle.EdgeFilter = RectangleEdgeFilter.All;
-      this.pnlRectangle.Font = Fonts.UbuntuMedium10;
+      this.pnlRectangle.Font = Resources.Fonts.UbuntuMedium10;
       this.pnlRectangle.TextAlignment = StringAlignment.Far;
       this.pnlRectangle.TextYCorrection = -2;
       this.pnlRectangle.EdgeFilter = RectangleEdgeFilter.TopLeft | RectangleEdgeFilter.BottomLeft;
