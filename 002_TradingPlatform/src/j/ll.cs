@@ -415,9 +415,10 @@ namespace j
         public static string 걤걂() { return ll.cache[350] ?? ll.Decode(350, 8089, 12); }
         public static string 걤겧() { return ll.cache[351] ?? ll.Decode(351, 8101, 14); }
         /// <summary>
-        /// The last entry ends at byte 8115 + 12 = 8127. Data must therefore hold at least 8127
-        /// bytes, and cache at least 353 slots (indices 0 to 352). Adding an entry means growing
-        /// both, and the new entry should start at 8127 to keep the ranges contiguous.
+        /// The last entry of this piece ends at byte 8115 + 12 = 8127; the entries of ll.2.cs go on
+        /// from there, up to byte 589563 and index 1372. Data must therefore hold at least 589563
+        /// bytes, and cache at least 1373 slots (indices 0 to 1372). Adding an entry means growing
+        /// both, and the new entry should start at 589563 to keep the ranges contiguous.
         /// </summary>
         public static string 걤겸() { return ll.cache[352] ?? ll.Decode(352, 8115, 12); }
 
