@@ -205,7 +205,7 @@ internal class OrderTool : ScalperTrading.TradingToolBase
 			{
 				return other;
 			}
-			ScalperGroups.OrderGroupTool orderGroupTool = new ScalperGroups.OrderGroupTool(Scalper);
+			ScalperToolGroups.OrderGroupTool orderGroupTool = new ScalperToolGroups.OrderGroupTool(Scalper);
 			((ScalperCore.ScalperTool)orderGroupTool).Combine(other);
 			((ScalperCore.ScalperTool)orderGroupTool).Combine(this);
 			orderGroupTool.OnThemeChanged();

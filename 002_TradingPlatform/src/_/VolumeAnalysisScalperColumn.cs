@@ -13,6 +13,7 @@ namespace 겱
 	using v = TradingPlatform.PresentationLayer.Renderers.Scalper.Model.DOMDataModelBase;
 	using TradingPlatform.BusinessLayer.Utils;
 	using c = TradingPlatform.BusinessLayer.Utils.DateTimeRange;
+	using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
 
 	class VolumeAnalysisScalperColumn : ScalperColumnBase
 	{

@@ -1,4 +1,6 @@
+using System;
 using System.Drawing;
+using System.IO;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Renderers;
 

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding;

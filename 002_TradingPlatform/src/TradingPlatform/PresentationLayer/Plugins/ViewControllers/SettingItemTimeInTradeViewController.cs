@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemViewControllers;
 
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {

@@ -1,3 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.BusinessLayer;
 namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 
 class PLRendererStyle : TradingToolBaseStyle

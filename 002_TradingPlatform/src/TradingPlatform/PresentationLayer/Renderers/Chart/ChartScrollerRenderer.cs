@@ -216,7 +216,7 @@ public class ChartScrollerRenderer : ChartBaseRenderer
 			return false;
 		}
 		// Scrolling happens only when the wheel action set for the held modifier is Zoom.
-		if ((Utils.ChartMouseWheelAction == ChartMouseWheelActions.Zoom && modifierKeys.ModifierKeys == NativeModifierKeys.None) || (Utils.ChartMouseWheelActionCTRL == ChartMouseWheelActions.Zoom && modifierKeys.ModifierKeys == NativeModifierKeys.Control) || (Utils.ChartMouseWheelActionShift == ChartMouseWheelActions.Zoom && modifierKeys.ModifierKeys == NativeModifierKeys.Shift))
+		if ((Utils.ChartMouseWheelAction == ChartMouseWheelAction.Zoom && modifierKeys.ModifierKeys == NativeModifierKeys.None) || (Utils.ChartMouseWheelActionCTRL == ChartMouseWheelAction.Zoom && modifierKeys.ModifierKeys == NativeModifierKeys.Control) || (Utils.ChartMouseWheelActionShift == ChartMouseWheelAction.Zoom && modifierKeys.ModifierKeys == NativeModifierKeys.Shift))
 		{
 			double shift = CalcShiftByWheel(e.Delta);
 			chart.CheckAndSeti1(shift);

@@ -10,6 +10,7 @@ using TradingPlatform.PresentationLayer.Renderers.Chart.VolumeAnalysisRenderers.
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.Model;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Utils;
+using TradingPlatform.PresentationLayer.Plugins;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

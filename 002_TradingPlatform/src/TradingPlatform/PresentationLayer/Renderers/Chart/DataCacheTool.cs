@@ -9,6 +9,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     using TradingPlatform.BusinessLayer.Chart;
     using TradingPlatform.BusinessLayer.Utils;
     using static TradingPlatform.PresentationLayer.Plugins.Resources;
+    using ChartTemplates;
+    using ChartTemplates.Managers;
 
     public abstract class DataCacheTool : ICloneable, IDrawing, ICustomizable, ISaveAsTemplate, ISetAsDefault, IDisposable
     {

@@ -1,3 +1,4 @@
+using System;
 using TradingPlatform.BusinessLayer;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart;

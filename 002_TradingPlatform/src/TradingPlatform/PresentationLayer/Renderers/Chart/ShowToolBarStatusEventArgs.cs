@@ -1,3 +1,4 @@
+using System;
 namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 
 /// <summary>

@@ -3,6 +3,7 @@ using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
+using Forms = System.Windows.Forms;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Toolbar;
 

@@ -17,9 +17,9 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
 		protected override BusinessLayer.Utils.FibonacciLevelOptions CreateNewFibonacciLevel()
 		{
 			 BusinessLayer.Utils.FibonacciLevelOptions fibonacciLevelOptions = new BusinessLayer.Utils.IxvevioFibonacciLevelOptions(){
-				Line= new BusinessLayer.Utils.ColorStyleWidth(Renderers.ThemeManager.Instance.CurrentTheme.WarningColor, BusinessLayer.LineStyle.Solid, 2),
+				Line= new BusinessLayer.Utils.ColorStyleWidth(PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.WarningColor, BusinessLayer.LineStyle.Solid, 2),
 				CaptionFont = base.defaultFont,
-				CaptionFontColor = Renderers.ThemeManager.Instance.CurrentTheme.WarningColor
+				CaptionFontColor = PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.WarningColor
 			};
 			return fibonacciLevelOptions;
 		}

@@ -294,13 +294,13 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableFilterC
                     settingsHolder = new SettingsHolder(CloseNegativePositionsAction.DefaultSettings);
                     break;
                 case TableAlertActionCodes.ClosePositivePositionsAction:
-                    settingsHolder = new SettingsHolder(ClosePositivePositionsAction.DefaultSettings);
+                    settingsHolder = new SettingsHolder(ClosePositivePositionAction.DefaultSettings);
                     break;
                 case TableAlertActionCodes.CloseLongPositionsAction:
                     settingsHolder = new SettingsHolder(CloseLongPositionsAction.DefaultSettings);
                     break;
                 case TableAlertActionCodes.CloseShortPositionsAction:
-                    settingsHolder = new SettingsHolder(CloseShortPositionsAction.DefaultSettings);
+                    settingsHolder = new SettingsHolder(CloseShortPositionAction.DefaultSettings);
                     break;
                 case TableAlertActionCodes.PlaceOrderAction:
                     settingsHolder = new SettingsHolder(PlaceOrderAction.DefaultSettings);

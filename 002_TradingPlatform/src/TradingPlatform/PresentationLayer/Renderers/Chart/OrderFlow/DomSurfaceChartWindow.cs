@@ -1,4 +1,5 @@
 using System;
+using TradingPlatform.BusinessLayer;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
 {

@@ -4,7 +4,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
     {
         public DomSurfaceMarketDepthDataRenderer marketDepthDataRenderer;
 
-        public DomSurfaceChartWindowsContainer(TradingPlatform.PresentationLayer.Chart chart)
+        public DomSurfaceChartWindowsContainer(TradingPlatform.PresentationLayer.Renderers.Chart.Chart chart)
             : base(chart)
         {
         }

@@ -11,6 +11,7 @@ using TradingPlatform.PresentationLayer.Renderers.LadderView.Renderers.PositionI
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Renderers.Level2Renderers.Renderers.VolumeAnalysisRenderers;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Internals;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
 {

@@ -1,4 +1,4 @@
-using TradingPlatform.PresentationLayer.Utility.Localization;
+using j;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.VolumeAnalysis
 {

@@ -1,7 +1,7 @@
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow;
 using TradingPlatform.PresentationLayer.Renderers.Chart.TPO;
-using TradingPlatform.PresentationLayer.Utility.Localization;
+using j;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.VolumeAnalysis
 {

@@ -1,5 +1,5 @@
 using TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow;
-using TradingPlatform.PresentationLayer.Utility.Localization;
+using j;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.VolumeAnalysis
 {

@@ -6,7 +6,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.LadderView.Presentation.Le
     using System.Linq;
     using TradingPlatform.BusinessLayer;
     using Renderers;
-    using Renderers.LadderView.Model;
+    using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
     using Plugins;
 
     /// <summary>
