@@ -1,5 +1,4 @@
 using System;
-using Localization;
 using RectangleInformation;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 

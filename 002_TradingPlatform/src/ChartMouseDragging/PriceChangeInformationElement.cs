@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Localization;
 using RectangleInformation;
 
 namespace ChartMouseDragging;

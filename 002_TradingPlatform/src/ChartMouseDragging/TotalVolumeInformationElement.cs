@@ -1,4 +1,3 @@
-using Localization;
 using RectangleInformation;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Renderers.Chart;

@@ -1,5 +1,4 @@
 using System.Globalization;
-using Localization;
 using RectangleInformation;
 using TradingPlatform.BusinessLayer;
 

@@ -11,7 +11,6 @@ namespace ChartStatistics
     using Font = System.Drawing.Font;
     using Size = System.Drawing.Size;
     using TradingPlatform.BusinessLayer;
-    using TradingPlatform.PresentationLayer.Drawings;
     using TradingPlatform.PresentationLayer.Renderers.Chart;
 
     #endregion

@@ -1,6 +1,5 @@
 using System.Drawing;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
-using Localization;
 using ChartToolCommon;
 
 namespace ChartToolViews

@@ -10,7 +10,6 @@ using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
 using TradingPlatform.PresentationLayer.Renderers.Scalper;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
-using ScalperLevels;
 
 namespace ScalperColumns
 {

@@ -1,4 +1,3 @@
-using ScalperStrings;
 
 using System;
 
@@ -30,7 +29,6 @@ using TradingPlatform.PresentationLayer.Renderers.Scalper;
 
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 
-using ScalperBases;
 
 using ScalperElements;
 

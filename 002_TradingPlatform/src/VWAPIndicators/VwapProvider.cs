@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.Abstractions;
 
 internal class VwapProvider : IDisposable
 {

@@ -1,5 +1,4 @@
 using ChartMouseDragging;
-using Localization;
 using RectangleInformation;
 using TradingPlatform.BusinessLayer;
 

@@ -7,7 +7,6 @@ namespace 걤
 	using System.Linq;
 	using TradingPlatform.BusinessLayer;
 	using TradingPlatform.BusinessLayer.Chart;
-	using TradingPlatform.BusinessLayer.LocalOrders;
 	using TradingPlatform.BusinessLayer.Native;
 	using TradingPlatform.PresentationLayer;
 	using TradingPlatform.PresentationLayer.Plugins;

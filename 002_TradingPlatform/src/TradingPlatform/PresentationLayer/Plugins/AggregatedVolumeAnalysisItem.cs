@@ -1,7 +1,6 @@
 using System;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
-using TradingPlatform.Core;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 
 namespace TradingPlatform.PresentationLayer.Plugins

@@ -6,7 +6,6 @@ namespace TradingPlatform.PresentationLayer.Plugins
     using System.Drawing.Drawing2D;
     using System.Linq;
     using TradingPlatform.BusinessLayer;
-    using TradingPlatform.BusinessLayer.Abstractions;
     using TradingPlatform.BusinessLayer.Chart;
     using TradingPlatform.PresentationLayer.Renderers.Chart;
     using TradingPlatform.PresentationLayer.Renderers.Chart.VolumeAnalysisRenderers.VWAPRenreder;

@@ -2,7 +2,6 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {
     using BusinessLayer;
     using BusinessLayer.DataBinding;
-    using BusinessLayer.DataBinding.Converters;
 
     using PresentationLayer.Plugins;
     using PresentationLayer.Plugins.ViewControllers;

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Linq;
 using TradingPlatform.BusinessLayer.Chart;
-using TradingPlatform.BusinessLayer.Layout;
 using TradingPlatform.PresentationLayer.Plugins;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart

@@ -5,8 +5,6 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Layout.Settings;
-using TradingPlatform.PresentationLayer.Plugins.Visuals;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

@@ -12,13 +12,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 	using TradingPlatform.BusinessLayer;
 	using TradingPlatform.BusinessLayer.Chart;
 	using TradingPlatform.BusinessLayer.Native;
-	using TradingPlatform.PresentationLayer.Charts.Renderers.DrawingTools;
 	using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.View;
-	using TradingPlatform.PresentationLayer.Statements.Measurement;
-	using TradingPlatform.PresentationLayer.Utils;
 	using TradingPlatform.BusinessLayer.Utils;
-	using TradingPlatform.BusinessLayer.Utils.Extensions;
-	using TradingPlatform.PresentationLayer.Panels;
 	using TradingPlatform.PresentationLayer.Plugins;
 
 	/// <summary>

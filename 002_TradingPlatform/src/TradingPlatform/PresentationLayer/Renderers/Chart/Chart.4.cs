@@ -2,13 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
-using TradingPlatform.BusinessLayer.Chart.IndicatorParameter;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.View;
-using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Renderers.Chart;
-using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Types;
-using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Types.Chart.DisplayMode;
-using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Utils;
-using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Utils.Command;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Price_scale;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart

@@ -7,11 +7,8 @@ using System.Threading.Tasks;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Utils;
-using TradingPlatform.BusinessLayer.Utils.Extensions;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.View;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Context;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Helper;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 

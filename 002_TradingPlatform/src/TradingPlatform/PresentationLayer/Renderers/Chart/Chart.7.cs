@@ -1,21 +1,15 @@
-using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.Attributes;
-using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.Properties;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.View;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Backtesting;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.View;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.ViewModels;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Overlays;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.Localization;
 using TradingPlatform.PresentationLayer.Plugins;
 using System.Linq;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Indicators;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.VolumeAnalysis;
-using TradingPlatform.BusinessLayer.Chart.Requests;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Extensions;
 

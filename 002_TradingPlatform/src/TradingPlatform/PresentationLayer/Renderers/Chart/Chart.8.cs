@@ -3,21 +3,12 @@ using System.Collections.Concurrent;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
-using TradingPlatform.BusinessLayer.ChartObjectSerializer;
-using TradingPlatform.BusinessLayer.ChartObjects;
-using TradingPlatform.BusinessLayer.ChartObjects.Common;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.QuickTables;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.View;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Buttons;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Scaling;
-using TradingPlatform.PresentationLayer.Renderers.Chart.ContextMenu;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Extensions;
-using TradingPlatform.PresentationLayer.Renderers.Chart.JsonModel;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Windows;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

@@ -9,12 +9,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     using System.Linq;
     using System.Threading;
     using System.Xml.Linq;
-    using BrokerInterfaces;
     using BusinessLayer;
     using BusinessLayer.Chart;
-    using PresentationLayer.Chart;
     using PresentationLayer.Plugins.Renderers.Chart.MVC.View;
-    using PresentationLayer.ToolsToValue;
     using PresentationLayer.Plugins.Renderers.Chart;
     using PresentationLayer.Plugins;
     using PresentationLayer.Plugins.Renderers;

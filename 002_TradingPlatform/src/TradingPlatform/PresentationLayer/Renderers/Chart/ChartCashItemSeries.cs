@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Volume_Analisys;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

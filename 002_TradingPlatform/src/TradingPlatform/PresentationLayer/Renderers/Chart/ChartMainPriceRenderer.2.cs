@@ -7,7 +7,6 @@ using TradingPlatform.BusinessLayer;
 using System.Windows.Input;
 using ChartAccountPosition = TradingPlatform.PresentationLayer.Renderers.Chart.Pointers.ChartAccountPosition;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.BusinessLayer.Chart.ObjectModels;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

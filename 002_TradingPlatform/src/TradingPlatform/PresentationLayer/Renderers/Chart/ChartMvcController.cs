@@ -1,6 +1,5 @@
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
-using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.Command;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.Controller;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart

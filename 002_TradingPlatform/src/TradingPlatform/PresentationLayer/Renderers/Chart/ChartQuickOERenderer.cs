@@ -10,7 +10,6 @@ using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.View;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Extensions;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
-using TradingPlatform.PresentationLayer.Utils;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

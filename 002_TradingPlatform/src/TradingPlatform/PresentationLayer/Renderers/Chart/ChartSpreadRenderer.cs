@@ -7,7 +7,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     using static TradingPlatform.PresentationLayer.Plugins.Resources;
     using TradingPlatform.BusinessLayer;
     using TradingPlatform.BusinessLayer.Utils;
-    using TradingPlatform.PresentationLayer.Utils;
 
     /// <summary>
     /// Class contained renderer methods for spread visual layer.

@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.History;
 using TradingPlatform.BusinessLayer.Utils;
-using TradingPlatform.BusinessLayer.VolumeAnalysis;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.VolumeAnalysis;
 

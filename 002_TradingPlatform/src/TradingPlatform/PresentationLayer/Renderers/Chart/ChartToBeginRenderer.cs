@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Native;
 using static TradingPlatform.PresentationLayer.Plugins.Resources;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Drawings;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
 using TradingPlatform.PresentationLayer.Renderers.Chart.InfoWindow;
 

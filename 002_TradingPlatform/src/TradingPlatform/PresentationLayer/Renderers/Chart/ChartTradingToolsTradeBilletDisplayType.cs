@@ -1,6 +1,5 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
-    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
 
     /// <summary>
     /// Whether a trade billet shows only a marker or a marker with a label.

@@ -5,7 +5,6 @@ using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Renderers.Chart.InfoWindow;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Scalers;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

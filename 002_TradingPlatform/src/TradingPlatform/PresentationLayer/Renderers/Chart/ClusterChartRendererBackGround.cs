@@ -1,6 +1,5 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
-    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
 
     /// <summary>
     /// Background fill of cluster cells; None leaves it empty and Custom uses user settings.

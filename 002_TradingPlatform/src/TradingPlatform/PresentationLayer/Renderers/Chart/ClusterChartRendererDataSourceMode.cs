@@ -1,6 +1,5 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
-    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
 
     /// <summary>
     /// Whether cells show one data source, two sources, or an imbalance view.

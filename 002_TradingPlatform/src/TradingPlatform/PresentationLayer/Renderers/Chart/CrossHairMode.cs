@@ -1,6 +1,5 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
-    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
 
     /// <summary>
     /// Crosshair style; None hides it.

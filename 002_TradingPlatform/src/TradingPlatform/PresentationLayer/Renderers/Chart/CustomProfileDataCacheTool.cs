@@ -5,8 +5,6 @@ using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Utils;
-using TradingPlatform.BusinessLayer.Visualization;
-using TradingPlatform.BusinessLayer.Localization;
 using System.Linq;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils;
 

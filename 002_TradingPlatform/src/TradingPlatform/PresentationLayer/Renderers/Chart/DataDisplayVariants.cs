@@ -1,6 +1,5 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
-    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
 
     /// <summary>
     /// How values are shown: price, percent, both, or nothing.

@@ -1,6 +1,5 @@
 using System.Drawing;
 using TradingPlatform.BusinessLayer.Utils;
-using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

@@ -5,22 +5,12 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
-using TradingPlatform.BusinessLayer.Databank;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.BusinessLayer.Utils;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Indicators;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.InfoWindow;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Controls;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Custom_Objects.InfoWindow.MenuItems;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Extensions;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Handlers;
 using TradingPlatform.PresentationLayer.Renderers.Chart.InfoWindow;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Controls.Interfaces;
-using TradingPlatform.PresentationLayer.Plugins.Drawing.Renderers;
-using TradingPlatform.PresentationLayer.Plugins.UI.Controls;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Layers;
-using TradingPlatform.PresentationLayer.Plugins.Enums;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

@@ -3,7 +3,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     using System;
     using TradingPlatform.BusinessLayer;
     using TradingPlatform.BusinessLayer.Chart;
-    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
 
     /// <summary>
     /// Model setting that changed and has to be applied.

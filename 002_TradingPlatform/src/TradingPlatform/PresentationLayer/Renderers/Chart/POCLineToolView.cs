@@ -4,16 +4,11 @@ using System.Drawing;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Plugins.Forms.BaseForms;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.BusinessLayer.Chart;
-using TradingPlatform.PresentationLayer.Plugins.Localization;
 using TradingPlatform.BusinessLayer.Utils;
-using TradingPlatform.PresentationLayer.Plugins.Forms.CommonForms;
-using CommandLine;
 using TimeZone = TradingPlatform.BusinessLayer.TimeZone;
 using Application = TradingPlatform.PresentationLayer.Plugins.Application;
-using EvlanoUtils;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

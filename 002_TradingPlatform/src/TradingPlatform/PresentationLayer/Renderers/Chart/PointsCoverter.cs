@@ -2,7 +2,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 
 using System;
 using System.Drawing;
-using Indicators.Helper;
 
 /// <summary>
 /// Converts between screen pixels and data using bar indices. i1 is the first visible bar at the

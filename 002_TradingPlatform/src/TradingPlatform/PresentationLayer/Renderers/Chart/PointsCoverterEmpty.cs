@@ -1,7 +1,6 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 
 using System;
-using Indicators.Helper;
 
 /// <summary>
 /// Identity converter: data and screen coordinates are the same numbers.

@@ -2,7 +2,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 
 using System;
 using System.Drawing;
-using Indicators.Helper;
 
 /// <summary>
 /// Variant where i1 is the bar at the right edge of the window.

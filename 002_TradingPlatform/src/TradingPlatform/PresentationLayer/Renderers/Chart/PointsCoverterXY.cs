@@ -1,7 +1,6 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 
 using System;
-using Indicators.Helper;
 
 /// <summary>
 /// Converter for XY plots with linear scales on both axes, not bar indices.

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using TradingPlatform.BusinessLayer;
-using EvlanoUtils;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

@@ -4,7 +4,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     using System.Drawing;
     using System;
     using System.Drawing.Drawing2D;
-    using PriceMarkerTools;
     using System.Linq;
 
     public class PriceMarkerToolView : ToolView

@@ -3,7 +3,6 @@ using TradingPlatform.PresentationLayer.Renderers.Chart;
 using System.Linq;
 using System.Drawing.Drawing2D;
 using ChartToolCommon;
-using Localization;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

@@ -3,7 +3,6 @@ using System.Drawing;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Properties;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
-using TradingPlatform.PresentationLayer.Properties;
-using TradingPlatform.BusinessLayer.Exceptions;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 
-using TradingPlatform.PresentationLayer.Properties;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.PresentationLayer.Chart.Dialog;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.BusinessLayer.Exceptions;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

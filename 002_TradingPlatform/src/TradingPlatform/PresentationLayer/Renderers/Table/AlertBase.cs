@@ -7,7 +7,6 @@ using System.Xml;
 using System.Xml.Serialization;
 
 using TradingPlatform.BusinessLayer;
-using System.Text.Json.Serialization;
 using System.ComponentModel;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Table

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using System.IO;
 using System.Xml.Serialization;
-using System.Text.Json.Serialization;
 
 using TradingPlatform.BusinessLayer;
 

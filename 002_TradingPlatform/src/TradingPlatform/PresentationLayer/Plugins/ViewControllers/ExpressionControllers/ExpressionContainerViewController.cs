@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.PresentationLayer.Plugins.TemplateControllers;
-using TradingPlatform.PresentationLayer.Plugins.Templates.Menus;
-using TradingPlatform.PresentationLayer.Plugins.ViewControllers.ExpressionControllers.ExpressionBuilder;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.ExpressionControllers

@@ -4,7 +4,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
     using System.Drawing;
     using System.Linq;
     using TradingPlatform.BusinessLayer;
-    using Utils;
 
     /// <summary>
     /// Settings for DOM surface renderer

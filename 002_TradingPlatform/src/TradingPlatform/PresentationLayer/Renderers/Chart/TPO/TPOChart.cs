@@ -8,13 +8,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
 	using TradingPlatform.BusinessLayer.Native;
 	using TradingPlatform.BusinessLayer.Utils;
 	using TradingPlatform.BusinessLayer.Chart;
-	using TradingPlatform.PresentationLayer.ChartSettings;
-	using TradingPlatform.PresentationLayer.IndicatorGUIObjects;
 	using TradingPlatform.PresentationLayer.Plugins;
 	using TradingPlatform.PresentationLayer.Plugins.Renderers.OptionsAnalyserChart;
 	using TradingPlatform.PresentationLayer.Renderers.Chart;
-	using TradingPlatform.PresentationLayer.Renderers.Chart.Native;
-	using TradingPlatform.PresentationLayer.Renderers.Chart.Volumes;
 	using TradingPlatform.PresentationLayer.Renderers.LadderView;
 	using System.Linq;
 

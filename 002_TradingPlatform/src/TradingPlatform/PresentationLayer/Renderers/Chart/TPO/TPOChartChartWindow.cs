@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
-using TradingPlatform.PresentationLayer.Graphics;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
 {

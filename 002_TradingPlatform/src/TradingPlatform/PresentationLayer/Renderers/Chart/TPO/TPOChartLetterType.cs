@@ -1,7 +1,6 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
 {
     using System;
-    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
 
     /// <summary>
     /// Bit flags that can be combined, e.g. OpenOfBar | Halfback is 17. New members need unused

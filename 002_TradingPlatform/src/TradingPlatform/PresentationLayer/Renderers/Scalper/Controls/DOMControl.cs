@@ -9,8 +9,6 @@ using TradingPlatform.PresentationLayer.Plugins.Renderers.LadderView.Model;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Renderers.PositionIfoRenderer;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
-using TradingPlatform.PresentationLayer.Renderers.Scalper.Renderers;
-using TradingPlatform.PresentationLayer.Renderers.Scalper.Renderers.Level2Renderers.Renderers.VolumeAnalysisRenderers;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Internals;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls

@@ -8,10 +8,6 @@ using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Renderers.PositionIfoRenderer;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
-using TradingPlatform.PresentationLayer.Renderers.Scalper.Renderers;
-using MarketDepthColumns;
-using MarketDepthHeader;
-using ScalperEvents;
 using ScalperLayout;
 using CursorsNative = TradingPlatform.PresentationLayer.Plugins.NativeCursors;
 

@@ -3,7 +3,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings;
 using System.Collections.Generic;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.Abstractions;
 using TradingPlatform.BusinessLayer.Chart;
 
 /// <summary>

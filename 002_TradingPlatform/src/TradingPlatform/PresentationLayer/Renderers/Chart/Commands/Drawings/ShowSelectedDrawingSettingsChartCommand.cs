@@ -5,7 +5,6 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Renderers.Chart.MainRendering.ChartTools;
 
 /// <summary>
 /// Show selected drawing settings command.

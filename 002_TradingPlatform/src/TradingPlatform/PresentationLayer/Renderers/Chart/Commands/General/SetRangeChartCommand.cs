@@ -2,7 +2,6 @@ using System;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow;
 using TradingPlatform.PresentationLayer.Renderers.Chart.TPO;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Utils;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General
 {

@@ -1,4 +1,3 @@
-using TradingPlatform.PresentationLayer.Renderers.Chart.Utils;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General
 {

@@ -1,7 +1,6 @@
 using System;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Trading;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Trading;
 

@@ -1,5 +1,4 @@
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.Utils.Extensions;
 using TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow;
 using TradingPlatform.PresentationLayer.Renderers.Chart.TPO;
 using j;

@@ -5,7 +5,6 @@ using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Scalper;
-using TradingPlatform.PresentationLayer.Utils;
 
 namespace TradingPlatform.PresentationLayer.Renderers.LadderView.Renderers.PositionIfoRenderer;
 

@@ -1,7 +1,6 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.View
 {
     using System.Linq;
-    using CommandLine;
 
     /// <summary>
     /// Command for show \ hide <see cref="ChartDayHighLowRenderer"/> object.

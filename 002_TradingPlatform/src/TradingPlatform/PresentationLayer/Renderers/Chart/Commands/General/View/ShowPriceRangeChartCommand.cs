@@ -1,7 +1,6 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.View
 {
     using System.Linq;
-    using CommandLine;
 
     /// <summary>
     /// Command for show \ hide price limits on <see cref="ChartDayHighLowRenderer"/> object.
