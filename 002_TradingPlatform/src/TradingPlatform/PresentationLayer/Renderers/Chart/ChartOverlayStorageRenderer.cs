@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
-using TradingPlatform.BusinessLayer.History;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
 

@@ -15,21 +15,6 @@ using TradingPlatform.PresentationLayer.Renderers.Chart.Extensions;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
-    #region enum ChartPriceScaleRendererAlignment
-
-    /// <summary>Specifies alignment of chart's price scale.</summary>
-    /// <category>Graphics</category>
-    public enum ChartPriceScaleRendererAlignment
-    {
-        /// <summary>Left-aligned price scale.</summary>
-        Left,
-
-        /// <summary>Right-aligned price scale.</summary>
-        Right
-    }
-
-    #endregion
-
     /// <summary>Provides chart's price scale render.</summary>
     /// <category>Graphics</category>
     public class ChartPriceScaleRenderer : ChartNumberScaleRenderer, ILifeless

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.History;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.VolumeAnalysis;

@@ -188,13 +188,4 @@ namespace TradingPlatform.PresentationLayer.Renderers.Tree
 
     /// <summary>Node mouse handler</summary>
     public delegate void TreeNodeMouseHandler(object sender, TreeNodeMouseEventArgs ev);
-
-	#region TreeNodeRenaming
-
-    /// <summary>
-    /// Node renaming event
-    /// </summary>
-    public delegate void TreeRenameNodeHandler(TreeNode node, string newtext);
-
-	#endregion
 }
