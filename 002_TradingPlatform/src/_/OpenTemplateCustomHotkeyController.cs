@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom.Collection;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;

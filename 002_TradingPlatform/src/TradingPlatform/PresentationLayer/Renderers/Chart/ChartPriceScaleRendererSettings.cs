@@ -58,7 +58,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 var separatorGroup = new SettingItemSeparatorGroup(loc._(str.grid), 30);
 
                 var generalSettingsItemsList = new List<SettingItem>();
-                generalSettingsItemsList.Add(new SettingItemLineOptions(str.gridLines, new Utils.LineOptions { Color = ScaleGridColor, LineStyle = ScaleGridStyle, Width = ScaleGridWidth, Enabled = ScaleGridVisibility }, 0)
+                generalSettingsItemsList.Add(new SettingItemLineOptions(str.gridLines, new BusinessLayer.Utils.LineOptions { Color = ScaleGridColor, LineStyle = ScaleGridStyle, Width = ScaleGridWidth, Enabled = ScaleGridVisibility }, 0)
                 {
                     SeparatorGroup = separatorGroup, Text = loc._(str.yAxisGrid)
                 });
@@ -94,7 +94,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     if (groupSettingsHolder.TryGetValue(str.gridLines, out var gridLinesItem))
                     {
                         // A grid-lines value of another type is skipped without error.
-                        if (gridLinesItem.Value is Utils.LineOptions gridOptions)
+                        if (gridLinesItem.Value is BusinessLayer.Utils.LineOptions gridOptions)
                         {
                             ScaleGridWidth = gridOptions.Width;
                             ScaleGridColor = gridOptions.Color;
@@ -113,7 +113,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     // Highlight settings are only read here, never written by the getter.
                     if (groupSettingsHolder.TryGetValue(str.highlightGridSettings, out gridLinesItem))
                     {
-                        var gridOptions = (Utils.LineOptions)gridLinesItem.Value;
+                        var gridOptions = (BusinessLayer.Utils.LineOptions)gridLinesItem.Value;
                         GridPriceHLColor = gridOptions.Color;
                         GridPriceHighlightStyle = gridOptions.LineStyle;
                         GridPriceHLWidth = gridOptions.Width;
