@@ -11,13 +11,14 @@ using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
+using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
 
     /// <summary>
     /// Draws, for each ladder row, the profit or loss the matching open position would have if
     /// closed at that row's price. It draws only when the account or the symbol uses hedging
     /// netting, so one tracked position is enough.
     /// </summary>
-    internal class PositionPnLColumn : LadderColumnBase
+    internal class PositionPnLColumn : ScalperColumnBase
     {
         private bool isAccountHedging;
 
@@ -273,7 +274,7 @@ using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
                     gr.FillRectangle(brush2, rectangle);
                 }
 
-                gr.DrawString(text, font, brush, rectangle, base.TextFormat);
+                gr.DrawString(text, font, brush, rectangle, contentFormat);
             }
         }
 

@@ -14,10 +14,11 @@ using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.Scalper;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
+using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
 
 namespace LadderColumns
 {
-    abstract class TradeObjectsColumnBase : LadderColumnBase, IShowInSpread, ITradeObjectsOwner
+    abstract class TradeObjectsColumnBase : ScalperColumnBase, IShowInSpread, ITradeObjectsOwner
     {
         private const int ScrollMarginTicks = 2;
 

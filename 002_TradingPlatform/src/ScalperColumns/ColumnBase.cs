@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using Platform.Renderers.LadderView.Model;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
+using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
 
 namespace ScalperColumns // ColumnBase.cs
 {
     /// <summary>
     /// Represents a column for a trading ladder
     /// </summary>
-    internal class ColumnBase : LadderColumnBase
+    internal class ColumnBase : ScalperColumnBase
     {
         /// <summary>
         /// Specifies whether column is bid, ask or something other

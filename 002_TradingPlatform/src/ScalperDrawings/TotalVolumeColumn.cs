@@ -3,6 +3,8 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
+using TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2;
+using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
 
 namespace ScalperDrawings
 {
@@ -10,9 +12,9 @@ namespace ScalperDrawings
     {
         private System.Drawing.Font customFont;
         private System.Drawing.StringFormat stringFormat;
-        private readonly List<ScalperDrawing> drawings;
+        private readonly List<ScalperColumnBase> drawings;
 
-        public TotalVolumeColumn(ScalperGeneralSettings generalSettings, Level2ModelBase model, List<ScalperDrawing> drawings)
+        public TotalVolumeColumn(ScalperGeneralSettings generalSettings, Level2ModelBase model, List<ScalperColumnBase> drawings)
             : base(generalSettings, model)
         {
             this.drawings = drawings;
@@ -25,21 +27,21 @@ namespace ScalperDrawings
             base.Draw(gr);
             // The base drawing still runs when there is no data source; only the markers are
             // skipped.
-            if (this.DataSource == null)
+            if (this.Model == null)
                 return;
             // With no custom font set, the shared main text font is used.
-            System.Drawing.Font font = this.customFont ?? ScalperFonts.MainTextFont;
+            System.Drawing.Font font = this.customFont ?? this.GeneralSettings.MainTextFont;
             // The whole column is painted once before the markers, so highlight fills drawn later
             // sit on top of it.
             gr.FillRectangle((System.Drawing.Brush)this.backBrush, this.Rectangle);
             for (int index = 0; index < this.drawings.Count; ++index)
             {
-                ScalperDrawing drawingBase = this.drawings[index];
+                ScalperColumnBase drawingBase = this.drawings[index];
                 // Hidden markers and markers of other drawing types are skipped. A marker with
                 // empty text draws nothing, not even its highlight.
                 if (drawingBase.Visible)
                 {
-                    TotalVolumeDrawing totalVolumeDrawing = drawingBase as TotalVolumeDrawing;
+                    TotalColumnBase totalVolumeDrawing = drawingBase as TotalColumnBase;
                     if (totalVolumeDrawing != null)
                     {
                         string totalText = totalVolumeDrawing.TotalText;
@@ -62,12 +64,12 @@ namespace ScalperDrawings
                                 // threshold.
                                 if (totalValue >= totalVolumeDrawing.TotalFilterValue)
                                 {
-                                    brush1 = (System.Drawing.Brush)totalVolumeDrawing.TotalFilterForeBrush;
+                                    brush1 = (System.Drawing.Brush)totalVolumeDrawing.TotalFilterTextBrush;
                                     backgroundBrush = (System.Drawing.Brush)totalVolumeDrawing.TotalFilterBackBrush;
                                 }
                                 else if (totalValue < totalVolumeDrawing.TotalFilterLessValue)
                                 {
-                                    brush1 = (System.Drawing.Brush)totalVolumeDrawing.TotalFilterLessForeBrush;
+                                    brush1 = (System.Drawing.Brush)totalVolumeDrawing.TotalFilterLessTextBrush;
                                     backgroundBrush = (System.Drawing.Brush)totalVolumeDrawing.TotalFilterLessBackBrush;
                                 }
                             }

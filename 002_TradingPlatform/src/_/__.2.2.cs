@@ -9,6 +9,7 @@ using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
 using TradingPlatform.PresentationLayer.Renderers.Scalper;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 using ll = j.ll;
+using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
 
 namespace 겱
 {
@@ -16,7 +17,7 @@ namespace 겱
 	/// Draws one quantity per price row, with a background from the coloring mode and, on the
 	/// last-traded row, colors that follow trade direction.
 	/// </summary>
-	internal abstract class 겱겳 : 겱겺
+	internal abstract class 겱겳 : ScalperColumnBase
 	{
 		private readonly DOMDataModelBase scalperModel;
 
@@ -89,22 +90,22 @@ namespace 겱
 			levelBackColor = new ColorResource();
 			levelTextColor = new ColorResource();
 			// Stays null when the model is not a DOMDataModelBase.
-			scalperModel = base.견겓 as DOMDataModelBase;
+			scalperModel = base.model as DOMDataModelBase;
 			this.displayAllLevels = displayAllLevels;
 		}
 
 		public override void Draw(Graphics gr)
 		{
 			base.Draw(gr);
-			if (!Visible || base.견겓 == null)
+			if (!Visible || base.model == null)
 			{
 				return;
 			}
-			Font font = Font ?? 걠겦.MainTextFont;
+			Font font = Font ?? GeneralSettings.MainTextFont;
 			ColorResource colorResource = null;
 			// All three rectangles share the row height, and only their Y changes per row inside
 			// the loop.
-			cellRect.Height = (textRect.Height = base.견겓.Tick_HeightPixel);
+			cellRect.Height = (textRect.Height = base.model.Tick_HeightPixel);
 			cellRect.X = Rectangle.X;
 			cellRect.Width = Rectangle.Width;
 			// Text is inset 2 px on each side, and the border 1 px, so the border stroke lies
@@ -120,9 +121,9 @@ namespace 겱
 			{
 				double num2 = double.MaxValue;
 				double num3 = double.MinValue;
-				for (int i = 0; i < base.견겓.Items.Count; i++)
+				for (int i = 0; i < base.model.Items.Count; i++)
 				{
-					ScalperDataItemBase scalperDataItemBase = base.견겓.Items[i];
+					ScalperDataItemBase scalperDataItemBase = base.model.Items[i];
 					double num4 = 걼(scalperDataItemBase.Price);
 					// True only for NaN, which is kept out of the minimum and maximum.
 					if (!(num4 >= 0.0) && !(num4 <= 0.0))
@@ -143,9 +144,9 @@ namespace 겱
 				// zero.
 				num = ((num3 == num2) ? num3 : (num3 - num2));
 			}
-			for (int j = 0; j < base.견겓.Items.Count; j++)
+			for (int j = 0; j < base.model.Items.Count; j++)
 			{
-				ScalperDataItemBase scalperDataItemBase2 = base.견겓.Items[j];
+				ScalperDataItemBase scalperDataItemBase2 = base.model.Items[j];
 				bool flag = scalperDataItemBase2.AdditionalType.HasFlag(ScalperDataItemAdditionalType.Last);
 				// Unless all levels are shown, only the last-traded row is drawn.
 				if (!displayAllLevels && !flag)
@@ -161,7 +162,7 @@ namespace 겱
 				Brush brush = null;
 				// Row index times row height from the column top. With 18 px rows, row 3 starts 54
 				// px down.
-				int num6 = j * base.견겓.Tick_HeightPixel + Rectangle.Y;
+				int num6 = j * base.model.Tick_HeightPixel + Rectangle.Y;
 				cellRect.Y = num6;
 				textRect.Y = num6;
 				ColorResource textColor = new ColorResource(((SolidBrush)TextBrush).Color);
@@ -223,11 +224,11 @@ namespace 겱
 					borderRect.Y = textRect.Y + 1;
 					gr.DrawRectangle(colorResource.Pen, borderRect);
 				}
-				text = 걠겦.FormattedValueProvider.FormatQuantity(num5, base.견겓.Symbol, ScalperRendererBase.DisplayQuantityInLots);
-				gr.DrawString(text, font, textColor.Brush, this.textRect, 겢겫);
+				text = GeneralSettings.FormattedValueProvider.FormatQuantity(num5, base.model.Symbol, ScalperRendererBase.DisplayQuantityInLots);
+				gr.DrawString(text, font, textColor.Brush, this.textRect, contentFormat);
 				int val = (int)gr.MeasureString(text, font).Width;
 				// The required width only grows, to the widest text seen plus 6 px of padding.
-				겢걧 = Math.Max(겢걧, val + 6);
+				contentWidth = Math.Max(contentWidth, val + 6);
 				// Only the gradient brush is created per row here. Direction and solid brushes
 				// belong to their ColorResource and must not be disposed.
 				if (!(this.HighlightLastTrade && flag2) && ColoringMode == global::겅.걙.걎겏)

@@ -13,6 +13,7 @@ namespace 걼
 	using TradingPlatform.PresentationLayer.Renderers.Scalper;
 	using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 	using 걱 = 겱;
+	using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
 
 	/// Renders the header.
 	internal class 걼걄 : ScalperRendererBase
@@ -21,7 +22,7 @@ namespace 걼
 		/// Column order in this list is the display order; reordering by drag rewrites it and
 		/// renumbers each column's 겢걫 index.
 		/// </summary>
-		public List<걱.겱겺> 견겢;
+		public List<ScalperColumnBase> 견겢;
 		private bool allowSetColumnsVisibility;
 		private SolidBrush loadingOnBrush;
 		private SolidBrush loadingOffBrush;
@@ -31,14 +32,14 @@ namespace 걼
 		private StringFormat textFormat;
 		private bool isResizing;
 		private bool isDragging;
-		private 걱.겱겺 activeColumn;
+		private ScalperColumnBase activeColumn;
 		private int resizeStartWidth;
 		private int resizeStartRight;
 		private readonly ScalperGeneralSettings generalSettings;
 		private double dragOffset;
 		private Point mouseLocation;
 		private Point mouseDownLocation;
-		private 걱.겱겺 targetColumn;
+		private ScalperColumnBase targetColumn;
 		private Action columnsVisibilitySet;
 
 		public bool AllowSetColumnsVisibility
@@ -132,7 +133,7 @@ namespace 걼
 		{
 			this.GridColor = new ColorResource();
 			this.generalSettings = generalSettings;
-			this.견겢 = new List<걱.겱겺>();
+			this.견겢 = new List<ScalperColumnBase>();
 
 			this.OnThemeChanged();
 		}
@@ -156,7 +157,7 @@ namespace 걼
 				// sharing this Graphics are unaffected.
 				gr.SmoothingMode = SmoothingMode.HighQuality;
 
-				foreach (걱.겱겺 column in this.견겢)
+				foreach (ScalperColumnBase column in this.견겢)
 				{
 					if (!column.Visible) continue;
 
@@ -271,14 +272,14 @@ namespace 걼
 			if (!this.Rectangle.Contains(e.Location) || this.isResizing || e.Button != MouseButtons.Left)
 				return base.ProcessMouseDown(e);
 
-			// A double click on a resize edge calls 건 on that column instead of starting a resize.
+			// A double click on a resize edge calls ResizeToContent on that column instead of starting a resize.
 			if (e.Clicks > 1)
 			{
 				var etalonColumn = this.GetResizableColumn(e);
 				if (etalonColumn == null)
 					return base.ProcessMouseDown(e);
 
-				etalonColumn.건();
+				etalonColumn.ResizeToContent();
 				return true;
 			}
 
@@ -315,7 +316,7 @@ namespace 걼
 
 				var delta = etalonX - this.resizeStartRight;
 
-				this.activeColumn.겅(new 겅.격(this.activeColumn, this.resizeStartWidth + delta));
+				this.activeColumn.ShowResizeColumn(new ScalperColumnResizeHandlerArgs(this.activeColumn, this.resizeStartWidth + delta));
 
 				return true;
 			}
@@ -393,7 +394,7 @@ namespace 걼
 		/// <inheritdoc/>
 		public override string GetToolTip(Point mouseCoords)
 		{
-			foreach (걱.겱겺 column in this.견겢)
+			foreach (ScalperColumnBase column in this.견겢)
 			{
 				if (!column.Visible) continue;
 
@@ -413,12 +414,12 @@ namespace 걼
 			if (this.isResizing)
 				return NativeCursors.VSplit;
 
-			걱.겱겺 column = null;
+			ScalperColumnBase column = null;
 			// The split cursor shows only over edges of columns that allow resizing and are not
 			// temporarily blocked.
-			foreach (걱.겱겺 eachColumn in this.견겢.Where(a => a.겢걁 && !a.ResizeTempDisabled))
+			foreach (ScalperColumnBase eachColumn in this.견겢.Where(a => a.AllowResize && !a.ResizeTempDisabled))
 			{
-				if (!eachColumn.겱(location.X)) continue;
+				if (!eachColumn.CheckResizeCursorState(location.X)) continue;
 
 				column = eachColumn;
 				break;
@@ -443,7 +444,7 @@ namespace 걼
 			var currentColumn = this.GetColumnAt(e.Location);
 			if (currentColumn != null)
 			{
-				var columnMenu = currentColumn.겇();
+				var columnMenu = currentColumn.GetColumnPopupMenu();
 				if (columnMenu != null)
 				{
 					result.AddRange(columnMenu.ToArray());
@@ -451,7 +452,7 @@ namespace 걼
 				}
 			}
 
-			foreach (걱.겱겺 column in this.견겢)
+			foreach (ScalperColumnBase column in this.견겢)
 			{
 				// Columns outside visibility management or hidden entirely get no menu entry;
 				// separators become menu separators.
@@ -497,9 +498,9 @@ namespace 걼
 		/// Only visible columns are hit; the rectangle is stretched to this strip's height so any Y
 		/// in the strip matches.
 		/// </summary>
-		private 걱.겱겺 GetColumnAt(Point point)
+		private ScalperColumnBase GetColumnAt(Point point)
 		{
-			foreach (걱.겱겺 column in this.견겢)
+			foreach (ScalperColumnBase column in this.견겢)
 			{
 				var columnRect = column.Rectangle;
 				columnRect.Height = this.Rectangle.Height;
@@ -516,6 +517,6 @@ namespace 걼
 		/// First visible, resizable, not temporarily blocked column whose 겱 test accepts the mouse
 		/// X; null when none.
 		/// </summary>
-		private 걱.겱겺 GetResizableColumn(ScalperMouseNativeEventArgs args) => this.견겢.Where(c => c.Visible).Where(c => c.겢걁).Where(c => !c.ResizeTempDisabled).Where(c => c.겱(args.X)).FirstOrDefault();
+		private ScalperColumnBase GetResizableColumn(ScalperMouseNativeEventArgs args) => this.견겢.Where(c => c.Visible).Where(c => c.AllowResize).Where(c => !c.ResizeTempDisabled).Where(c => c.CheckResizeCursorState(args.X)).FirstOrDefault();
 	}
 }

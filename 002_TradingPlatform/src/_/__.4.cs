@@ -11,10 +11,11 @@ using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
+using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
 
 namespace 겱
 {
-	internal sealed class 겱것 : 겱겺
+	internal sealed class 겱것 : ScalperColumnBase
 	{
 		#region Abbreviations
 
@@ -703,7 +704,7 @@ namespace 겱
 		/// </summary>
 		public 겱것(ScalperGeneralSettings settings, Level2ModelBase data, IModifierKeys keys, 겅.겴 mouseInfo, 겅.겷 positionInfo) : base(settings, data, keys)
 		{
-			domModel = 견겓 as DOMDataModelBase;
+			domModel = model as DOMDataModelBase;
 			this.mouseInfo = mouseInfo;
 			this.positionInfo = positionInfo;
 
@@ -771,21 +772,21 @@ namespace 겱
 		public override void Draw(Graphics gr)
 		{
 			base.Draw(gr);
-			if(견겓 == null || !Visible)
+			if(model == null || !Visible)
 			{
 				return;
 			}
-			var font = Font ?? 걠겦.MainTextFont;
-			for(int i = 0; i < 견겓.Items.Count; i++)
+			var font = Font ?? GeneralSettings.MainTextFont;
+			for(int i = 0; i < model.Items.Count; i++)
 			{
-				var item = 견겓.Items[i];
-				int y = Rectangle.Y + i * 견겓.Tick_HeightPixel;
-				var rect = new Rectangle(Rectangle.X, y, Rectangle.Width, 견겓.Tick_HeightPixel);
-				string priceString = 견겓.Symbol.FormatPrice(item.Price, (DOMDataModelBase) 견겓);
+				var item = model.Items[i];
+				int y = Rectangle.Y + i * model.Tick_HeightPixel;
+				var rect = new Rectangle(Rectangle.X, y, Rectangle.Width, model.Tick_HeightPixel);
+				string priceString = model.Symbol.FormatPrice(item.Price, (DOMDataModelBase) model);
 				int textWidth = (int) gr.MeasureString(priceString, font).Width;
 				// The column's minimum width grows to fit the widest price seen plus 6 px of
 				// padding. Nothing here ever shrinks it.
-				겢걧 = Math.Max(겢걧, textWidth + 6);
+				contentWidth = Math.Max(contentWidth, textWidth + 6);
 				var textBrush = TextBrush;
 				Brush backBrush = null;
 				Pen backPen = LastBracketColor.Pen;
@@ -793,7 +794,7 @@ namespace 겱
 				// before. The order is day zone, then spread, then marked, then
 				// bid/ask/high/low/VWAP, then last trade. So a marked price that is also best bid
 				// is drawn in bid colours.
-				if(DayHighLowZoneVisible && item.Price >= 견겓.CurrentLow && item.Price <= 견겓.CurrentHigh)
+				if(DayHighLowZoneVisible && item.Price >= model.CurrentLow && item.Price <= model.CurrentHigh)
 				{
 					if(dayHighLowZoneBackBrush != null)
 					{
@@ -960,7 +961,7 @@ namespace 겱
 				{
 					gr.FillRectangle(backBrush, rect);
 				}
-				gr.DrawString(priceString, font, textBrush, rect, 겢겫);
+				gr.DrawString(priceString, font, textBrush, rect, contentFormat);
 				if(string.IsNullOrEmpty(additionalText) == false)
 				{
 					int additionalWidth = (int) gr.MeasureString(additionalText, font).Width;
@@ -1080,7 +1081,7 @@ namespace 겱
 		public override void Localize()
 		{
 			base.Localize();
-			겢걫 = loc._(j.ll.겙(), null, j.ll.걪겉());
+			HeaderText = loc._(j.ll.겙(), null, j.ll.걪겉());
 		}
 
 		public override System.Collections.Generic.IList<SettingItem> Settings
@@ -1560,11 +1561,11 @@ namespace 겱
 			}
 		}
 
-		public override System.Collections.Generic.IEnumerable<NativeMenuItem> 겇()
+		public override System.Collections.Generic.IEnumerable<NativeMenuItem> GetColumnPopupMenu()
 		{
 			// A null base menu is replaced with an empty list, so the separator and "remove all"
 			// entry are always present.
-			var items = base.겇()?.ToList();
+			var items = base.GetColumnPopupMenu()?.ToList();
 			if(items == null)
 			{
 				items = new System.Collections.Generic.List<NativeMenuItem>();
@@ -1619,7 +1620,7 @@ namespace 겱
 			}
 			// Drag scrolling is only armed when auto-centering is off. Otherwise the recentering
 			// would fight the drag, so the click is handed to the base class instead.
-			if(((DOMDataModelBase)견겓).AutoCenteringMode != AutoCenteringMode.AutoCentering)
+			if(((DOMDataModelBase)model).AutoCenteringMode != AutoCenteringMode.AutoCentering)
 			{
 				// Mouse capture keeps move events arriving after the cursor leaves the column.
 				// This lets a drag continue past its edge until mouse up.
@@ -1641,7 +1642,7 @@ namespace 겱
 
 		public override bool ProcessMouseMove(ScalperMouseNativeEventArgs e)
 		{
-			((DOMDataModelBase)견겓).PauseScrollAnimation = Rectangle.Contains(e.Location);
+			((DOMDataModelBase)model).PauseScrollAnimation = Rectangle.Contains(e.Location);
 			if(isMouseDown)
 			{
 				// The drag compares row indices, not raw pixels, so movement within one row does
@@ -1649,15 +1650,15 @@ namespace 겱
 				// been crossed. For example, with 20 px rows, a move from y=105 to y=118 stays in
 				// the same row and is ignored, but a move on to y=126 crosses one row and scrolls
 				// by 1.
-				int mouseDownIndex = ((DOMDataModelBase)견겓).PixelToIndex(Rectangle.Y, lastMouseMoveEvent.Y);
-				int mouseCurrentIndex = ((DOMDataModelBase)견겓).PixelToIndex(Rectangle.Y, e.Y);
+				int mouseDownIndex = ((DOMDataModelBase)model).PixelToIndex(Rectangle.Y, lastMouseMoveEvent.Y);
+				int mouseCurrentIndex = ((DOMDataModelBase)model).PixelToIndex(Rectangle.Y, e.Y);
 				int diffIndex = mouseCurrentIndex - mouseDownIndex;
 				// A positive difference means the cursor has moved down. Moving the anchor to this
 				// event means the next move only scrolls by the new rows crossed, not by the total
 				// distance from the first press.
 				if(diffIndex > 0)
 				{
-					견겓.걼(Math.Abs(diffIndex));
+					model.ScrollDown(Math.Abs(diffIndex));
 					e.NeedRecalculateItems = true;
 					e.NeedRedraw = true;
 					lastMouseMoveEvent = e;
@@ -1665,7 +1666,7 @@ namespace 겱
 				}
 				else if(diffIndex < 0)
 				{
-					견겓.겅(Math.Abs(diffIndex));
+					model.ScrollUp(Math.Abs(diffIndex));
 					e.NeedRecalculateItems = true;
 					e.NeedRedraw = true;
 					lastMouseMoveEvent = e;

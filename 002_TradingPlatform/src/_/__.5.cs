@@ -31,9 +31,9 @@ namespace 겱
 			ColoringMode = global::겅.걙.걎겏;
 		}
 
-		public override IEnumerable<NativeMenuItem> 겇()
+		public override IEnumerable<NativeMenuItem> GetColumnPopupMenu()
 		{
-			IEnumerable<NativeMenuItem> enumerable = base.겇();
+			IEnumerable<NativeMenuItem> enumerable = base.GetColumnPopupMenu();
 			// A null result from the base menu becomes an empty list, so the two actions below are
 			// always offered, after any base items.
 			List<NativeMenuItem> list = ((enumerable != null) ? enumerable.ToList() : null) ?? new List<NativeMenuItem>();

@@ -11,11 +11,12 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
     using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
     using j;
     using 겱;
+    using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
 
     /// <summary>
     /// Колонка комментариев
     /// </summary>
-    internal class CommentColumn : 겱겺
+    internal class CommentColumn : ScalperColumnBase
     {
         private readonly INativeControl nativeControl;
 
@@ -118,16 +119,16 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
         {
             base.Draw(gr);
 
-            if (견겓 == null || !Visible)
+            if (model == null || !Visible)
                 return;
 
-            var font = Font ?? 걠겦.MainTextFont;
+            var font = Font ?? GeneralSettings.MainTextFont;
             var textBrush = commentTextBrush ?? TextBrush;
 
             Rectangle centerRectangle = new Rectangle
             {
                 X = Rectangle.X,
-                Height = 견겓.Tick_HeightPixel,
+                Height = model.Tick_HeightPixel,
                 Width = Rectangle.Width,
             };
 
@@ -144,11 +145,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
             // the text gets the padding.
             centerRectangle.X += 2;
 
-            for (int PriceIndex = 0; PriceIndex < 견겓.Items.Count; PriceIndex++)
+            for (int PriceIndex = 0; PriceIndex < model.Items.Count; PriceIndex++)
             {
-                var priceItem = 견겓.Items[PriceIndex];
+                var priceItem = model.Items[PriceIndex];
 
-                centerRectangle.Y = Rectangle.Y + PriceIndex * 견겓.Tick_HeightPixel;
+                centerRectangle.Y = Rectangle.Y + PriceIndex * model.Tick_HeightPixel;
                 hoverRectangle.Y = centerRectangle.Y + 1;
 
                 // Exact equality works because MouseOnPrice is taken from the same price grid;
@@ -170,7 +171,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
                         gr.FillRectangle(commentBackBrush, centerRectangle); // Заливка комментария
                     }
 
-                    gr.DrawString(val, font, textBrush, centerRectangle, 겢겫);
+                    gr.DrawString(val, font, textBrush, centerRectangle, contentFormat);
                 }
             }
         }
@@ -178,7 +179,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
         {
             base.Localize();
 
-            겢걫 = loc._(ll.걪것(), null, ll.걪겳()); // Комментарии
+            HeaderText = loc._(ll.걪것(), null, ll.걪겳()); // Комментарии
         }
         public override void OnThemeChanged()
         {
@@ -227,9 +228,9 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
         /// <summary>
         /// Контекстное меню.
         /// </summary>
-        public override IEnumerable<NativeMenuItem> 겇()
+        public override IEnumerable<NativeMenuItem> GetColumnPopupMenu()
         {
-            var result = base.겇()?.ToList() ?? new List<NativeMenuItem>();
+            var result = base.GetColumnPopupMenu()?.ToList() ?? new List<NativeMenuItem>();
 
             result.Add(new NativeMenuSeparator());
             result.Add(new NativeMenuItem {
@@ -268,7 +269,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
             var Price = domModel.PixelToPrice(Rectangle.Y, e.Y);
 
             // Строка под курсором
-            var hoverRect = new Rectangle(Rectangle.X, domModel.PriceToPixel(Rectangle.Top, Price), Rectangle.Width, 견겓.Tick_HeightPixel);
+            var hoverRect = new Rectangle(Rectangle.X, domModel.PriceToPixel(Rectangle.Top, Price), Rectangle.Width, model.Tick_HeightPixel);
             var locationInSceen = nativeControl.PointToScreen(hoverRect.X, hoverRect.Y);
 
             // Настройки комментария
@@ -289,7 +290,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
                                     .Add(ll.겕겥(), new Size(hoverRect.Width, 30))
                                     .Add(ll.걼겓(), (Action<object>)(commentText =>
                                     {
-                                        if (견겓.Symbol != null)
+                                        if (model.Symbol != null)
                                             symbolComments.겅(Price, commentText.ToString());
                                     })),
             });
@@ -313,15 +314,15 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
         }
         public void LoadSymbolComments()
         {
-            if (견겓?.Symbol == null)
+            if (model?.Symbol == null)
                 return;
 
             global::겅.결 commentBySymbol;
 
             // Creates an empty comment store the first time a symbol is seen, so each symbol has
             // exactly one store in the cache.
-            if (!CommentCache.CacheBySymbol.TryGetValue(견겓.Symbol, out commentBySymbol))
-                CommentCache.CacheBySymbol[견겓.Symbol] = commentBySymbol = new global::겅.결();
+            if (!CommentCache.CacheBySymbol.TryGetValue(model.Symbol, out commentBySymbol))
+                CommentCache.CacheBySymbol[model.Symbol] = commentBySymbol = new global::겅.결();
 
             symbolComments = commentBySymbol;
 

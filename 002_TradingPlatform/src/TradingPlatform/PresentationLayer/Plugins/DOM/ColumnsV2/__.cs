@@ -11,11 +11,12 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
     using TradingPlatform.PresentationLayer.Plugins;
     using j;
     using 겱;
+    using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
 
     /// <summary>
     /// Базовый столбец с фильтрацией крупных ордеров.
     /// </summary>
-    internal abstract class TotalColumnBase : 겱겺
+    internal abstract class TotalColumnBase : ScalperColumnBase
     {
         #region Фильтрация крупных ордеров
         #region Фоновые цвета
@@ -315,7 +316,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
     /// <summary>
     /// Класс визуального отображения сетки DOM.
     /// </summary>
-    internal class CGrid : 걼.걼겣
+    internal class CGrid : global::TradingPlatform.PresentationLayer.Renderers.Scalper.RendererObjects.Level2RendererBase
     {
         private Color GridColor
         {
@@ -338,7 +339,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
         /// <summary>
         /// Столбцы для заливки.
         /// </summary>
-        public System.Collections.Generic.List<겱겺> Columns = new System.Collections.Generic.List<겱겺>();
+        public System.Collections.Generic.List<ScalperColumnBase> Columns = new System.Collections.Generic.List<ScalperColumnBase>();
 
         /// <summary>
         /// Defaults to the mode that also enables both the vertical and the horizontal branches in
@@ -375,11 +376,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
             // Горизонтальная разделительная сетка для строк
             if (Mode == global::겅.걅.걎걋 || Mode == global::겅.걅.걎겫) // Горизонтальная сетка
             {
-                for (var i = 0; i < 견겓.ItemsCount; i++)
+                for (var i = 0; i < level2Model.ItemsCount; i++)
                 {
                     // Row lines are spaced one tick height apart; with a tick height of 20 the
                     // line for row 3 sits 60 pixels below the top.
-                    var y = Rectangle.Y + i * 견겓.Tick_HeightPixel;
+                    var y = Rectangle.Y + i * level2Model.Tick_HeightPixel;
                     gr.DrawLine(gridPen, Rectangle.Left, y, Rectangle.Right, y);
                 }
             }

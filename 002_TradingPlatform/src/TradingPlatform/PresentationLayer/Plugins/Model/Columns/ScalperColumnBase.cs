@@ -13,7 +13,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Model.Columns
     /// The base abstract class for scalper column. It implement basic functionality we need for any scalper column.
     /// </summary>
     /// <remarks>Use this class as base one.</remarks>
-    abstract class ScalperColumnBase : ColumnBase
+    abstract class ScalperColumnBase : ScalperColumns.ScalperColumn
     {
         /// <summary>
         /// Half-width in pixels of the grab zone around the right edge, so a hit spans Right-3 to
@@ -279,11 +279,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.Model.Columns
             // Down and Up arrow keys; a zero delta changes nothing but is still handled.
             if (e.Delta < 0)
             {
-                this.model.IncreaseOffset(ticksToScroll);
+                this.model.ScrollUp(ticksToScroll);
             }
             else if (e.Delta > 0)
             {
-                this.model.DecreaseOffset(ticksToScroll);
+                this.model.ScrollDown(ticksToScroll);
             }
             return true;
         }
@@ -292,12 +292,12 @@ namespace TradingPlatform.PresentationLayer.Plugins.Model.Columns
         {
             if (e.Key == NativeKey.Up)
             {
-                this.model.DecreaseOffset(1);
+                this.model.ScrollDown(1);
                 return true;
             }
             if (e.Key == NativeKey.Down)
             {
-                this.model.IncreaseOffset(1);
+                this.model.ScrollUp(1);
                 return true;
             }
             return base.ProcessKeyDown(e);

@@ -1,6 +1,0 @@
-namespace ScalperDrawings
-{
-    public class ScalperDrawing
-    {
-    }
-}

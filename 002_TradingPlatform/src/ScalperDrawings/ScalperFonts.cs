@@ -1,6 +1,0 @@
-namespace ScalperDrawings
-{
-    public static class ScalperFonts
-    {
-    }
-}
