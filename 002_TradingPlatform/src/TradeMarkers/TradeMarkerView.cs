@@ -35,7 +35,7 @@ namespace TradeMarkers
         private const string SellMarkerAltGlyph = "\uE93A";
         private Brush shadowBrush;
         private Action clickHandlers;
-        private readonly 걼겸 markerSettings;
+        private readonly ChartTradesDisplaySettings markerSettings;
         /// <summary>
         /// Set only by UpdateScreenPoints once markerX, markerY and the selection point are
         /// computed. It is cleared again when the trade leaves the visible range.
@@ -47,7 +47,7 @@ namespace TradeMarkers
           Dictionary<int, List<TradeMarkerView>> buyMarkers,
           Dictionary<int, List<TradeMarkerView>> sellMarkers,
           ChartTradingToolsRenderer renderer,
-          걼겸 markerSettings)
+          ChartTradesDisplaySettings markerSettings)
         {
             this.trade = trade;
             this.markerSettings = markerSettings;

@@ -10,7 +10,7 @@ using 걤;
 /// Base for entries whose value is edited from a button. Subclasses override OnButtonClick; the
 /// default does nothing.
 /// </summary>
-internal abstract class ButtonCustomHotkeyController : 걤걜
+internal abstract class ButtonCustomHotkeyController : CustomHotkeyItemViewController
 {
 
     protected readonly ButtonViewController _ButtonViewController;

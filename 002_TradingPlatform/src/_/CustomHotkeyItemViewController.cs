@@ -5,7 +5,7 @@ using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 
 namespace 걤
 {
-    internal class CustomHotkeyItemViewController : 걤겓
+    internal class CustomHotkeyItemViewController : HotkeyViewController
     {
         internal const string StrategyType = "strategy";
 
@@ -77,11 +77,11 @@ namespace 걤
             BindedObject.AddEventHandler(ElementId + j.ll.갾걖(), j.ll.걺걤(), OnHtmlChanged, true);
         }
 
-        protected override void 겅(string a)
+        protected override void SubscribeClick(string a)
         {
-            // The base subscription gets a suffixed id, and 걼 adds the same suffix, so subscribe
+            // The base subscription gets a suffixed id, and UnsubscribeClick adds the same suffix, so subscribe
             // and unsubscribe stay paired.
-            base.겅(a + j.ll.걬겻());
+            base.SubscribeClick(a + j.ll.걬겻());
         }
 
         protected override void UnsubscribeEvents()
@@ -94,9 +94,9 @@ namespace 걤
             BindedObject.RemoveEventHandler(ElementId + j.ll.갾걖(), j.ll.걺걤(), OnHtmlChanged);
         }
 
-        protected override void 걼(string a)
+        protected override void UnsubscribeClick(string a)
         {
-            base.걼(a + j.ll.걬겻());
+            base.UnsubscribeClick(a + j.ll.걬겻());
         }
 
         public override void Dispose()

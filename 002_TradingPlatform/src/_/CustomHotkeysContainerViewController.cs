@@ -22,9 +22,9 @@ namespace 걤
         protected readonly ButtonViewController _AddButtonViewController;
         protected readonly ButtonViewController _CollapseButtonViewController;
 
-        public event Action<걤걜> OnAddCustomHotkey;
+        public event Action<CustomHotkeyItemViewController> OnAddCustomHotkey;
 
-        public event Action<걤걜> OnRemoveCustomHotkey;
+        public event Action<CustomHotkeyItemViewController> OnRemoveCustomHotkey;
 
         /// <summary>
         /// The nullable state starts unset, so the first assignment in the constructor always
@@ -68,8 +68,8 @@ namespace 걤
             }
         }
 
-        private List<걤걜> _Controllers;
-        internal List<걤걜> Controllers
+        private List<CustomHotkeyItemViewController> _Controllers;
+        internal List<CustomHotkeyItemViewController> Controllers
         {
             get => _Controllers;
             private set => _Controllers = value;
@@ -78,7 +78,7 @@ namespace 걤
         public CustomHotkeysContainerViewController(IHtmlBindable bindedObject, CustomHotkeysContainer customHotkeysContainer, string elementId = default) : base(bindedObject, j.ll.걬걣(), elementId)
         {
             _CustomHotkeysContainer = customHotkeysContainer;
-            Controllers = new List<걤걜>();
+            Controllers = new List<CustomHotkeyItemViewController>();
             _DescriptionLabelViewController = new LabelViewController(bindedObject, ElementId + j.ll.걬걂());
             _ControlsLabelViewController = new LabelViewController(bindedObject, ElementId + j.ll.걬겧());
             _AddButtonViewController = new ButtonViewController(bindedObject, ElementId + j.ll.걬겸());
@@ -237,13 +237,13 @@ namespace 걤
             _CustomHotkeysContainer.겅(customHotkeyInformation);
         }
 
-        private bool RemoveCustomHotkeyController(걤걜 controller)
+        private bool RemoveCustomHotkeyController(CustomHotkeyItemViewController controller)
         {
             if (controller == null)
             {
                 return false;
             }
-            controller.걼(OnCustomHotkeySelected);
+            controller.Selected -= OnCustomHotkeySelected;
             controller.Dispose();
             return true;
         }
@@ -259,11 +259,11 @@ namespace 걤
             IsEmpty = _CustomHotkeysContainer.IsEmpty;
         }
 
-        private 걤걜 CreateController(CustomHotkeyInformation customHotkeyInformation)
+        private CustomHotkeyItemViewController CreateController(CustomHotkeyInformation customHotkeyInformation)
         {
             // Every child gets the same derived element id.
             var elementId = ElementId + j.ll.걬걙();
-            걤걜 controller = null;
+            CustomHotkeyItemViewController controller = null;
             // Each case also needs the matching information subtype. A type/subtype mismatch falls
             // through to the generic controller below.
             switch (customHotkeyInformation.HotkeyType)
@@ -271,7 +271,7 @@ namespace 걤
                 case CustomHotkeysType.RunStrategy:
                     if (customHotkeyInformation is RunStrategyCustomHotkeyInformation runStrategyInformation)
                     {
-                        controller = new 걼.걼걓(BindedObject, runStrategyInformation, elementId);
+                        controller = new 걼.RunStrategyCustomHotkeyController(BindedObject, runStrategyInformation, elementId);
                     }
                     break;
                 case CustomHotkeysType.ChangeSymbol:
@@ -283,7 +283,7 @@ namespace 걤
                 case CustomHotkeysType.OpenTemplate:
                     if (customHotkeyInformation is OpenTemplateCustomHotkeyInformation openTemplateInformation)
                     {
-                        controller = new 겱.겱겊(BindedObject, openTemplateInformation, elementId);
+                        controller = new 겱.OpenTemplateCustomHotkeyController(BindedObject, openTemplateInformation, elementId);
                     }
                     break;
                 case CustomHotkeysType.AddIndicator:
@@ -304,7 +304,7 @@ namespace 걤
                 case CustomHotkeysType.OpenSellOEPlugin:
                     if (customHotkeyInformation is OpenPluginCustomHotkeyInformation openPluginInformation)
                     {
-                        controller = new 겱.겱겥(BindedObject, openPluginInformation, elementId);
+                        controller = new 겱.OpenPluginCustomHotkeyController(BindedObject, openPluginInformation, elementId);
                     }
                     break;
                 case CustomHotkeysType.ApplyAggregation:
@@ -316,24 +316,24 @@ namespace 걤
                 case CustomHotkeysType.PlaceCustomOrder:
                     if (customHotkeyInformation is PlaceOrderCustomHotkeyInformation placeOrderInformation)
                     {
-                        controller = new 겱.겱걕(BindedObject, placeOrderInformation, elementId);
+                        controller = new 겱.PlaceOrderCustomHotkeyController(BindedObject, placeOrderInformation, elementId);
                     }
                     break;
                 case CustomHotkeysType.ApplyDrawingTool:
                     if (customHotkeyInformation is ApplyDrawingToolCustomHotkeyInformation applyDrawingToolInformation)
                     {
-                        controller = new 겱.겱겗(BindedObject, applyDrawingToolInformation, elementId);
+                        controller = new 겱.DrawingToolCustomHotkeyController(BindedObject, applyDrawingToolInformation, elementId);
                     }
                     break;
             }
             // Unhandled types or mismatched information still get a generic entry, so every hotkey
             // has a row and the rest of the method never sees null.
-            controller ??= new 걤걜(BindedObject, customHotkeyInformation, j.ll.걬겘(), elementId);
+            controller ??= new CustomHotkeyItemViewController(BindedObject, customHotkeyInformation, j.ll.걬겘(), elementId);
             controller.Initialize();
             controller.Populate();
             // The selection callback is attached last, after initialize and populate.
             // RemoveCustomHotkeyController detaches it before dispose.
-            controller.겅(OnCustomHotkeySelected);
+            controller.Selected += OnCustomHotkeySelected;
             return controller;
         }
 

@@ -11,7 +11,7 @@ namespace 겱
     /// <summary>
     /// Row for a shortcut that applies a chart drawing tool, picked from a grouped context menu.
     /// </summary>
-    internal class DrawingToolCustomHotkeyController : 걤.걤걜
+    internal class DrawingToolCustomHotkeyController : 걤.CustomHotkeyItemViewController
     {
         public DrawingType? SelectedDrawingTool
         {
@@ -34,7 +34,7 @@ namespace 겱
 
                 drawingToolInformation.SelectedTool = value;
 
-                겱();
+                UpdateWarning();
             }
         }
 

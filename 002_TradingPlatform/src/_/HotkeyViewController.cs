@@ -26,11 +26,11 @@ namespace 걤
 
         private HotkeyInformation hotkeyInformation;
 
-        private readonly List<걤겠> modifierControllers;
+        private readonly List<HotkeyModifierTemplateViewController> modifierControllers;
 
-        private 걤겶 keyController;
+        private HotkeyKeyViewController keyController;
 
-        private readonly 걤겳 emptyKeyController;
+        private readonly EmptyHotkeysViewController emptyKeyController;
 
         private bool isActive;
 
@@ -74,10 +74,10 @@ namespace 걤
             : base(bindedObject, templateName, parentId)
         {
             HotkeyInformation = hotkeyInformation;
-            modifierControllers = new List<걤겠>();
+            modifierControllers = new List<HotkeyModifierTemplateViewController>();
             // Created once here, unlike the modifier and key controllers, which are rebuilt on
             // every populate.
-            emptyKeyController = new 걤겳(bindedObject, j.ll.걬걝(), ParentId);
+            emptyKeyController = new EmptyHotkeysViewController(bindedObject, j.ll.걬걝(), ParentId);
         }
 
         protected override void OnInitialize()
@@ -126,20 +126,20 @@ namespace 걤
             // were set in, so Ctrl+Shift+K always renders as Control, Shift, K.
             if (HotkeyInformation.Modifiers.HasFlag(NativeModifierKeys.Control))
             {
-                modifierControllers.Add(new 걤겠(BindedObject, NativeModifierKeys.Control, j.ll.걬겜(), ParentId));
+                modifierControllers.Add(new HotkeyModifierTemplateViewController(BindedObject, NativeModifierKeys.Control, j.ll.걬겜(), ParentId));
             }
 
             if (HotkeyInformation.Modifiers.HasFlag(NativeModifierKeys.Alt))
             {
-                modifierControllers.Add(new 걤겠(BindedObject, NativeModifierKeys.Alt, j.ll.걬겜(), ParentId));
+                modifierControllers.Add(new HotkeyModifierTemplateViewController(BindedObject, NativeModifierKeys.Alt, j.ll.걬겜(), ParentId));
             }
 
             if (HotkeyInformation.Modifiers.HasFlag(NativeModifierKeys.Shift))
             {
-                modifierControllers.Add(new 걤겠(BindedObject, NativeModifierKeys.Shift, j.ll.걬겜(), ParentId));
+                modifierControllers.Add(new HotkeyModifierTemplateViewController(BindedObject, NativeModifierKeys.Shift, j.ll.걬겜(), ParentId));
             }
 
-            keyController = new 걤겶(BindedObject, HotkeyInformation.Key, j.ll.걬겪(), ParentId);
+            keyController = new HotkeyKeyViewController(BindedObject, HotkeyInformation.Key, j.ll.걬겪(), ParentId);
 
             // Modifiers are rendered before the key so the key appears last in the container.
             foreach (var component in modifierControllers)

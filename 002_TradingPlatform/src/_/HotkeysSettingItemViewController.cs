@@ -22,16 +22,16 @@ namespace 걤
 
         private const int AltKeyCode = 18;
 
-        private readonly List<걤겓> hotkeyControllers;
+        private readonly List<HotkeyViewController> hotkeyControllers;
         private readonly List<TemplateViewController> separatorControllers;
-        private 걤겓 activeController;
+        private HotkeyViewController activeController;
         private readonly CustomHotkeysContainer customHotkeysContainer;
         private bool isKeySequenceStarted;
         private readonly Dictionary<int, bool> pressedKeys;
         private NativeModifierKeys currentModifiers;
         private NativeKey previousKey;
         private NativeModifierKeys previousModifiers;
-        private 걤것 customHotkeysController;
+        private CustomHotkeysContainerViewController customHotkeysController;
 
         internal bool HasCustomHotkeys => customHotkeysContainer != null;
 
@@ -210,7 +210,7 @@ namespace 걤
 
         public HotkeysSettingItemViewController(IHtmlBindable bindedObject, SettingItem settingItem, string name = null) : base(bindedObject, settingItem, j.ll.갾갽(), name)
         {
-            hotkeyControllers = new List<걤겓>();
+            hotkeyControllers = new List<HotkeyViewController>();
             
             separatorControllers = new List<TemplateViewController>();
             
@@ -233,7 +233,7 @@ namespace 걤
             base.OnInitialize();
             if (HasCustomHotkeys)
             {
-                customHotkeysController = new 걤것(BindedObject, customHotkeysContainer, mz);
+                customHotkeysController = new CustomHotkeysContainerViewController(BindedObject, customHotkeysContainer, mz);
                 customHotkeysController.Initialize();
             }
         }
@@ -275,9 +275,9 @@ namespace 걤
                 separatorControllers.Add(separatorTemplateViewController);
                 foreach (var hotkeyInformation in orderedHotkeyList)
                 {
-                    var hotkeyTemplateViewController = new 걤겓(BindedObject, hotkeyInformation, j.ll.갾겎(), null);
-                    hotkeyTemplateViewController.겅(OnHotkeyActivated);
-                    hotkeyTemplateViewController.걤(OnHotkeyClearRequested);
+                    var hotkeyTemplateViewController = new HotkeyViewController(BindedObject, hotkeyInformation, j.ll.갾겎(), null);
+                    hotkeyTemplateViewController.Clicked += OnHotkeyActivated;
+                    hotkeyTemplateViewController.ActionClicked += OnHotkeyClearRequested;
                     hotkeyTemplateViewController.Initialize();
                     hotkeyTemplateViewController.Populate();
                     hotkeyControllers.Add(hotkeyTemplateViewController);
@@ -288,7 +288,7 @@ namespace 걤
             if (HasCustomHotkeys)
             {
                 customHotkeysController.Populate();
-                foreach (걤걜 hotkey in customHotkeysController.Controllers)
+                foreach (CustomHotkeyItemViewController hotkey in customHotkeysController.Controllers)
                 {
                     OnCustomHotkeyTemplateViewControllerAdded(hotkey);
                 }
@@ -305,8 +305,8 @@ namespace 걤
             BindedObject.AddEventHandler(j.ll.갾겁(), "hotkeys_focused", FocusLostHandler, true);
             if (HasCustomHotkeys)
             {
-                customHotkeysController.겅(OnCustomHotkeyTemplateViewControllerAdded);
-                customHotkeysController.걤(OnCustomHotkeyTemplateViewControllerRemoved);
+                customHotkeysController.OnAddCustomHotkey += OnCustomHotkeyTemplateViewControllerAdded;
+                customHotkeysController.OnRemoveCustomHotkey += OnCustomHotkeyTemplateViewControllerRemoved;
             }
         }
 
@@ -318,8 +318,8 @@ namespace 걤
             BindedObject.RemoveEventHandler(j.ll.갾겁(), "hotkeys_focused", FocusLostHandler);
             if (HasCustomHotkeys)
             {
-                customHotkeysController.걼(OnCustomHotkeyTemplateViewControllerAdded);
-                customHotkeysController.겱(OnCustomHotkeyTemplateViewControllerRemoved);
+                customHotkeysController.OnAddCustomHotkey -= OnCustomHotkeyTemplateViewControllerAdded;
+                customHotkeysController.OnRemoveCustomHotkey -= OnCustomHotkeyTemplateViewControllerRemoved;
             }
         }
 
@@ -339,8 +339,8 @@ namespace 걤
             activeController = null;
             foreach (var controller in hotkeyControllers)
             {
-                controller.걼(OnHotkeyActivated);
-                controller.겱(OnHotkeyClearRequested);
+                controller.Clicked -= OnHotkeyActivated;
+                controller.ActionClicked -= OnHotkeyClearRequested;
                 controller.Dispose();
             }
             hotkeyControllers.Clear();
@@ -452,7 +452,7 @@ namespace 걤
             DeactivateActiveHotkey();
         }
 
-        private void OnHotkeyClearRequested(걤겓 controller)
+        private void OnHotkeyClearRequested(HotkeyViewController controller)
         {
             controller.HotkeyInformation.Key = NativeKey.Unknown;
             controller.HotkeyInformation.Modifiers = NativeModifierKeys.None;
@@ -460,7 +460,7 @@ namespace 걤
             OnValueChanged(null);
         }
 
-        private void OnHotkeyActivated(걤겓 controller)
+        private void OnHotkeyActivated(HotkeyViewController controller)
         {
             activeController = controller;
             // Clearing this makes the next key-down reset the modifiers for the newly active row.
@@ -526,27 +526,26 @@ namespace 걤
             activeController = null;
         }
 
-        private void OnCustomHotkeyTemplateViewControllerAdded(걤걜 controller)
+        private void OnCustomHotkeyTemplateViewControllerAdded(CustomHotkeyItemViewController controller)
         {
-            ((걤겓)controller).겅(OnHotkeyActivated);
-            controller.걤(OnHotkeyClearRequested);
-            // Here the same subscribe method takes a handler without arguments, which ends editing
-            // of the active row.
-            controller.겅(DeactivateActiveHotkey);
+            ((HotkeyViewController)controller).Clicked += OnHotkeyActivated;
+            controller.ActionClicked += OnHotkeyClearRequested;
+            // Here the row's Changed event ends editing of the active row.
+            controller.Changed += DeactivateActiveHotkey;
             hotkeyControllers.Add(controller);
         }
 
-        private void OnCustomHotkeyTemplateViewControllerRemoved(걤걜 controller)
+        private void OnCustomHotkeyTemplateViewControllerRemoved(CustomHotkeyItemViewController controller)
         {
-            ((걤겓)controller).걼(OnHotkeyActivated);
-            controller.겱(OnHotkeyClearRequested);
-            controller.걼(DeactivateActiveHotkey);
+            ((HotkeyViewController)controller).Clicked -= OnHotkeyActivated;
+            controller.ActionClicked -= OnHotkeyClearRequested;
+            controller.Changed -= DeactivateActiveHotkey;
             // Handlers are removed before the row leaves the list so a removed custom row raises
             // no more events here.
             hotkeyControllers.Remove(controller);
         }
 
-        private 걤겓 FindHotkeyController(NativeKey key, NativeModifierKeys modifiers, 걤겓 sourceController = null)
+        private HotkeyViewController FindHotkeyController(NativeKey key, NativeModifierKeys modifiers, HotkeyViewController sourceController = null)
         {
             foreach (var hotkeyTemplateViewController in hotkeyControllers)
             {

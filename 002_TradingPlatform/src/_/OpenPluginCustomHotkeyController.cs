@@ -11,7 +11,7 @@ namespace 겱
     /// Row for a shortcut that opens a panel, chosen from a grouped context menu built from the
     /// available plugins.
     /// </summary>
-    internal class OpenPluginCustomHotkeyController : 걤.걤걜
+    internal class OpenPluginCustomHotkeyController : 걤.CustomHotkeyItemViewController
     {
         internal IPluginInfoBase SelectedPlugin
         {
@@ -36,7 +36,7 @@ namespace 겱
                 // persists with the shortcut.
                 openPluginInformation.SelectedPlugin = value;
 
-                겱();
+                UpdateWarning();
             }
         }
 

@@ -8,7 +8,7 @@ namespace 겱
     /// Row for a shortcut that opens a template, chosen from a drop-down of available plugins keyed
     /// by name.
     /// </summary>
-    internal class OpenTemplateCustomHotkeyController : 걤.걤걜
+    internal class OpenTemplateCustomHotkeyController : 걤.CustomHotkeyItemViewController
     {
         private readonly OpenTemplateCustomHotkeyInformation openTemplateInformation;
 
@@ -88,7 +88,7 @@ namespace 겱
                 openTemplateInformation.SelectedPlugin = plugin;
             }
 
-            겱();
+            UpdateWarning();
         }
 
         private void PopulateDropDown()

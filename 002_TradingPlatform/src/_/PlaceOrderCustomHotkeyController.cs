@@ -9,7 +9,7 @@ namespace 겱
     /// Row for a shortcut that places a prepared order; its settings button opens an order-entry
     /// panel to edit the request.
     /// </summary>
-    internal class PlaceOrderCustomHotkeyController : 걤.걤걜
+    internal class PlaceOrderCustomHotkeyController : 걤.CustomHotkeyItemViewController
     {
         private readonly PlaceOrderCustomHotkeyInformation placeOrderInformation;
 
@@ -25,7 +25,7 @@ namespace 겱
 
             // The settings button is always available here, since an order request can always be
             // edited.
-            겶걆.Enabled = true;
+            settingsButton.Enabled = true;
         }
 
         protected override void 겅(object sender, EventArgs e)
@@ -45,7 +45,7 @@ namespace 겱
             // The returned parameters are wrapped in a new request object that replaces the stored
             // one.
             placeOrderInformation.PlaceOrderRequest = new PlaceOrderRequestParameters(parameters);
-            겱();
+            UpdateWarning();
         }
     }
 }

@@ -9,7 +9,7 @@ namespace 겱
     /// Row for a shortcut that runs a script chosen through a lookup; subclasses must set
     /// lookupController in their constructor.
     /// </summary>
-    internal class ScriptInfoCustomHotkeyController<TLookupController, TScriptInfo, THotkeyInformation> : 걤.걤걜 where TLookupController : ScriptInfoLookupViewController<TScriptInfo>
+    internal class ScriptInfoCustomHotkeyController<TLookupController, TScriptInfo, THotkeyInformation> : 걤.CustomHotkeyItemViewController where TLookupController : ScriptInfoLookupViewController<TScriptInfo>
 
             where TScriptInfo : ScriptInfo
 
@@ -70,20 +70,20 @@ namespace 겱
         /// With a script chosen, its name is wrapped between two fixed strings; otherwise the base
         /// text is used.
         /// </summary>
-        protected override string 걼()
+        protected override string GetSettingsTitle()
         {
             var scriptName = scriptHotkeyInformation.ScriptInfo != null ? scriptHotkeyInformation.ScriptInfo.Name : null;
 
-            return scriptHotkeyInformation.ScriptInfo != null ? j.ll.겵걇() + scriptName + j.ll.걪걤() : base.걼();
+            return scriptHotkeyInformation.ScriptInfo != null ? j.ll.겵걇() + scriptName + j.ll.걪걤() : base.GetSettingsTitle();
         }
 
         private void OnLookupValueChanged(ViewController viewController)
         {
             scriptHotkeyInformation.ScriptInfo = lookupController.SelectedScriptInfo;
             // The settings button is enabled only when the chosen script has settings to edit.
-            겶걆.Enabled = scriptHotkeyInformation.HasSettings;
+            settingsButton.Enabled = scriptHotkeyInformation.HasSettings;
 
-            겱();
+            UpdateWarning();
         }
     }
 }

@@ -58,7 +58,7 @@ namespace 걤
 
 		private bool isStopLoss;
 
-		private 겱.겱걉 slTpView;
+		private global::TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.JoinedSlTpTradingObject slTpView;
 
 		private readonly SlTpTradingToolStyle toolStyle;
 
@@ -322,9 +322,9 @@ namespace 걤
 			{
 				tradingToolViewBase = myRenderer.겅(slTpOrder.PositionId, typeof(겱.겱걾));
 			}
-			slTpView = new 겱.겱걉(isStopLoss, myRenderer, parentOrder, this.slTpOrder, defaultStyle);
+			slTpView = new global::TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.JoinedSlTpTradingObject(isStopLoss, myRenderer, parentOrder, this.slTpOrder, defaultStyle);
 			slTpView.OnClose += OnRemoveButtonClick;
-			slTpView.겅(new EventHandler<EventArgs>(OnTrailingButtonClick));
+			slTpView.OnTrailingStopClick += new EventHandler<EventArgs>(OnTrailingButtonClick);
 			if (tradingToolViewBase != null)
 			{
 				slTpView.IsCollapsed = tradingToolViewBase.Collapsed;
@@ -408,10 +408,10 @@ namespace 걤
 						gr.SmoothingMode = SmoothingMode.AntiAlias;
 						List<string> text = DescriptionText();
 						slTpView.Location = iconRect.Location;
-						slTpView.겅(text);
+						slTpView.SetTexts(text);
 						slTpView.IsTrailingStop = isTrailingStop;
 						slTpView.AllowTrailingStop = AllowTS;
-						slTpView.겅(gr, window);
+						slTpView.Draw(gr, window);
 						gr.SmoothingMode = smoothingMode;
 					}
 					// A collapsed tool shows its scale marker only while hovered, or during

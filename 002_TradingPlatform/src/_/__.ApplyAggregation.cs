@@ -47,14 +47,14 @@ internal class ApplyAggregationCustomHotkeyController : ButtonCustomHotkeyContro
     }
 
     /// <summary>
-    /// Shared by populate and the picker callback; it writes both values back before 겱() and then
+    /// Shared by populate and the picker callback; it writes both values back before UpdateWarning() and then
     /// refreshes the button text.
     /// </summary>
     private void ApplyTimeFrame(TradingPlatform.BusinessLayer.HistoryAggregation aggregation, DateTimeRange range)
     {
         this._CustomHotkeyInformation.Aggregation = aggregation;
         this._CustomHotkeyInformation.Range = range;
-        this.겱();
+        this.UpdateWarning();
         this._ButtonViewController.Text = $"{aggregation}";
     }
 }

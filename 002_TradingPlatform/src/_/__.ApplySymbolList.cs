@@ -12,7 +12,7 @@ using 걤;
 /// <summary>
 /// Entry editor that binds a hotkey to one symbol list picked from a drop-down keyed by list name.
 /// </summary>
-internal class ApplySymbolListCustomHotkeyController : 걤걜
+internal class ApplySymbolListCustomHotkeyController : CustomHotkeyItemViewController
 {
 
     private readonly ApplySymbolListCustomHotkeyInformation _CustomHotkeyInformation;
@@ -75,7 +75,7 @@ internal class ApplySymbolListCustomHotkeyController : 걤걜
     }
 
     /// <summary>
-    /// An unknown or empty selection keeps the previous list, but 겱() is still called in that case.
+    /// An unknown or empty selection keeps the previous list, but UpdateWarning() is still called in that case.
     /// </summary>
     private void DropDown_OnValueChanged(ViewController viewController)
     {
@@ -85,7 +85,7 @@ internal class ApplySymbolListCustomHotkeyController : 걤걜
         {
             _CustomHotkeyInformation.SelectedSymbolList = value;
         }
-        this.겱();
+        this.UpdateWarning();
     }
 
     /// <summary>

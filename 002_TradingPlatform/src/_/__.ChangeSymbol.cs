@@ -8,7 +8,7 @@ using 걤;
 /// <summary>
 /// Entry editor that binds a hotkey to one instrument chosen through a symbol lookup.
 /// </summary>
-internal class ChangeSymbolCustomHotkeyController : 걤걜
+internal class ChangeSymbolCustomHotkeyController : CustomHotkeyItemViewController
 {
 
     private readonly ChangeSymbolCustomHotkeyInformation _CustomHotkeyInformation;
@@ -58,11 +58,11 @@ internal class ChangeSymbolCustomHotkeyController : 걤걜
     }
 
     /// <summary>
-    /// Every lookup change is copied straight into the hotkey information, then 겱() runs.
+    /// Every lookup change is copied straight into the hotkey information, then UpdateWarning() runs.
     /// </summary>
     private void SymbolLookup_OnValueChanged(ViewController viewController)
     {
         _CustomHotkeyInformation.Symbol = _SymbolLookupViewController.SelectedSymbol;
-        this.겱();
+        this.UpdateWarning();
     }
 }

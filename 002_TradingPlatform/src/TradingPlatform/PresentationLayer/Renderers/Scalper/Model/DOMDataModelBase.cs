@@ -108,7 +108,7 @@ public class DOMDataModelBase : Level2ModelBase
 
     private bool noQuote;
 
-    private readonly ScalperHighLowBySessionData _highLowBySessionData;
+    private readonly SessionLevels.SessionHighLowTracker _highLowBySessionData;
 
     private readonly VWAPScalperDataModel _vwapScalperDataModel;
 
@@ -839,7 +839,7 @@ public class DOMDataModelBase : Level2ModelBase
             }
             _vwapScalperDataModel.Instrument = value;
             _highLowBySessionData.Symbol = value;
-            _highLowBySessionData.CalculateExtremes();
+            _highLowBySessionData.Refresh();
             _recentCumulativeLevelsCache.CurrentSymbol = value;
             LiquidityChangesCache.CurrentSymbol = value;
         }
@@ -895,7 +895,7 @@ public class DOMDataModelBase : Level2ModelBase
         set
         {
             _highLowBySessionData.Enable = value;
-            _highLowBySessionData.CalculateExtremes();
+            _highLowBySessionData.Refresh();
         }
     }
 
@@ -908,7 +908,7 @@ public class DOMDataModelBase : Level2ModelBase
         set
         {
             _highLowBySessionData.HistoryType = value;
-            _highLowBySessionData.CalculateExtremes();
+            _highLowBySessionData.Refresh();
         }
     }
 
@@ -925,7 +925,7 @@ public class DOMDataModelBase : Level2ModelBase
         _useSymbolSessionsContainer = true;
         Core.Instance.CustomSessions.Updated += OnCustomSessionsUpdated;
         Core.Instance.CustomSessions.Assignments.Updated += OnCustomSessionAssignmentsUpdated;
-        _highLowBySessionData = new ScalperHighLowBySessionData();
+        _highLowBySessionData = new SessionLevels.SessionHighLowTracker();
         RecentCumulativeLevelsCache = new ScalperRecentCumulativeLevelsCache(this, _deltaCalculationType);
         LiquidityChangesCache = new ScalperLiquidityChangesCache(this);
         _vwapScalperDataModel = new VWAPScalperDataModel(this);
@@ -2058,7 +2058,7 @@ public class DOMDataModelBase : Level2ModelBase
 
     private void CalculateScaledItems()
     {
-        _highLowBySessionData.CalculateExtremes();
+        _highLowBySessionData.Refresh();
         SessionChangedField?.InvokeSafely();
     }
 
