@@ -1,0 +1,7 @@
+// Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+namespace TradingPlatform.BusinessLayer
+{
+    public interface IInstrumentProvider
+    {
+    }
+}
