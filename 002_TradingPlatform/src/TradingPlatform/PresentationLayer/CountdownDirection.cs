@@ -2,5 +2,7 @@ namespace TradingPlatform.PresentationLayer
 {
     public enum CountdownDirection
     {
+        Left,
+        Right,
     }
 }

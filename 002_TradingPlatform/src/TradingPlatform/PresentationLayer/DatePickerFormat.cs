@@ -2,5 +2,10 @@ namespace TradingPlatform.PresentationLayer
 {
     public enum DatePickerFormat
     {
+        Date,
+        Time,
+        LongTime,
+        DateTime,
+        LongDateTime,
     }
 }

@@ -2,5 +2,6 @@ namespace TradingPlatform.PresentationLayer.Plugins
 {
     public static class ElementIds
     {
+        public const string DIV_SETTINGS_CONTENT = "DIV_SETTINGS_CONTENT";
     }
 }

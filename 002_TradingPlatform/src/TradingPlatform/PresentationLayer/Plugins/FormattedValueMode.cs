@@ -1,6 +1,9 @@
 namespace TradingPlatform.PresentationLayer.Plugins
 {
-    public class FormattedValueMode
+    public enum FormattedValueMode
     {
+        Default,
+        RoundTo,
+        Abbreviate,
     }
 }

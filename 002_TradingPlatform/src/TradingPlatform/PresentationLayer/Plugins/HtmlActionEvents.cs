@@ -2,5 +2,6 @@ namespace TradingPlatform.PresentationLayer.Plugins
 {
     public static class HtmlActionEvents
     {
+        public const string Click = "click";
     }
 }

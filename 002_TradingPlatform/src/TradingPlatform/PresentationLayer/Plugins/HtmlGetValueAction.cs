@@ -1,6 +1,13 @@
 namespace TradingPlatform.PresentationLayer.Plugins
 {
-    public class HtmlGetValueAction
+    /// <summary>
+    /// What IHtmlBindable.GetHtmlValue reads from the page.
+    /// </summary>
+    public enum HtmlGetValueAction
     {
+        GetWindowSize,
+        GetElementScreenRectangle,
+        IsElementExists,
+        IsAnyInputFocused,
     }
 }

@@ -2,5 +2,8 @@ namespace TradingPlatform.PresentationLayer.Plugins
 {
     public enum IconType
     {
+        None,
+        Copy,
+        Delete,
     }
 }

@@ -2,5 +2,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
 {
     public enum ManualChangesApplyingType
     {
+        Immediately,
+        Deferred,
     }
 }

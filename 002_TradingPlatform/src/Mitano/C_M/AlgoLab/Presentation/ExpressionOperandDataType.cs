@@ -2,5 +2,8 @@ namespace Mitano.C_M.AlgoLab.Presentation
 {
     public enum ExpressionOperandDataType
     {
+        String,
+        Number,
+        DateTime,
     }
 }

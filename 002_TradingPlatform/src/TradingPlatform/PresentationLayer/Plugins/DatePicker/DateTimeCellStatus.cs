@@ -2,5 +2,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DatePicker
 {
     public enum DateTimeCellStatus
     {
+        Normal,
+        Selected,
     }
 }

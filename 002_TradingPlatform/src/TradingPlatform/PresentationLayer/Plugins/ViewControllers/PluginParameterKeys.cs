@@ -2,5 +2,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {
     public static class PluginParameterKeys
     {
+        public const string IndicatorLookupCallback = "IndicatorLookupCallback";
+        public const string NativeContextmenu = "NativeContextmenu";
     }
 }

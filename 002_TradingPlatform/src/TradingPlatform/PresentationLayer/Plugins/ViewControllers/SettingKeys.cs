@@ -2,5 +2,6 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {
     public static class SettingKeys
     {
+        public const string OnlyDisplayNetworkTimeout = "OnlyDisplayNetworkTimeout";
     }
 }

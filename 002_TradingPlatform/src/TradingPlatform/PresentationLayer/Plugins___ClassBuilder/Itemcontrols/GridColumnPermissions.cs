@@ -2,5 +2,7 @@ namespace TradingPlatform.PresentationLayer.Plugins___ClassBuilder.Itemcontrols
 {
     public enum GridColumnPermissions
     {
+        Read,
+        Edit,
     }
 }

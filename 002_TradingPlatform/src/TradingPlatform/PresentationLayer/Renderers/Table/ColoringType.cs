@@ -1,6 +1,10 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Table
 {
-    public enum ColoringType
+    /// <summary>
+    /// Values of TableCell.LastColoring: above zero the value went up, below zero down, zero none.
+    /// </summary>
+    public static class ColoringType
     {
+        public const int None = 0;
     }
 }

@@ -220,7 +220,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             Color backcolor = System.Drawing.Color.Empty, forecolor = System.Drawing.Color.Empty;
             if (recolor)
             {
-                if (this.table.columns[columnIndex].colouringMode == BusinessLayer.ColouringModes.TransientColouringValue)
+                if (this.table.columns[columnIndex].colouringMode == ColouringModes.TransientColouringValue)
                 {
                     // Reusing the stored direction means a recolor does not need the previous
                     // value, which may be gone.
@@ -237,7 +237,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     else
                         ColorCellsImplementation(this.cells[columnIndex], this.table.columns[columnIndex], value, out backcolor, out forecolor);
                 }
-                else if (this.table.columns[columnIndex].colouringMode == BusinessLayer.ColouringModes.TransientColouringMovements)
+                else if (this.table.columns[columnIndex].colouringMode == ColouringModes.TransientColouringMovements)
                 {
                     if (this.cells[columnIndex].LastColoring > 0)
                     {
@@ -256,9 +256,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // Reset first so a movement with no change (value equals prevValue) leaves the
                 // cell with no direction.
                 this.cells[columnIndex].LastColoring = 0;
-                if (this.table.columns[columnIndex].colouringMode == BusinessLayer.ColouringModes.TransientColouringValue)
+                if (this.table.columns[columnIndex].colouringMode == ColouringModes.TransientColouringValue)
                     ColorCellsImplementation(this.cells[columnIndex], this.table.columns[columnIndex], value, out backcolor, out forecolor);
-                else if (this.table.columns[columnIndex].colouringMode == BusinessLayer.ColouringModes.TransientColouringMovements)
+                else if (this.table.columns[columnIndex].colouringMode == ColouringModes.TransientColouringMovements)
                 {
                     // Movement mode compares against the previous value: 5 then 7 is up, 7 then 5
                     // is down, 7 then 7 leaves the colours as they were.
@@ -377,11 +377,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     if (cells[columnIndex].EmptyValue)
                     {
                         cells[columnIndex].EmptyValue = false;
-                        if (this.table.columns[columnIndex].colouringMode == BusinessLayer.ColouringModes.TransientColouringMovements)
+                        if (this.table.columns[columnIndex].colouringMode == ColouringModes.TransientColouringMovements)
                             changed = false;
                     }
 
-                    if (this.table.columns[columnIndex].colouringMode != BusinessLayer.ColouringModes.None && changed)
+                    if (this.table.columns[columnIndex].colouringMode != ColouringModes.None && changed)
                     {
                         switch (table.ColumnDefinitions[columnIndex].ColumnType)
                         {
