@@ -22,13 +22,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             try
             {
-                if (겫걢.Count > 0)
+                if (Selected.Count > 0)
                 {
-                    // The first and last entries of 겫걢 are mapped through 겫겠 to positions in 겫겓.
+                    // The first and last entries of Selected are mapped through m_TableRows to positions in rows.
                     // The anchor is therefore the insertion order of the ids, not their order on
                     // screen.
-                    var firstSelected = 겫겓.IndexOf(겫겠[겫걢[0]]);
-                    var lastSelected = 겫겓.IndexOf(겫겠[겫걢[겫걢.Count - 1]]);
+                    var firstSelected = rows.IndexOf(m_TableRows[Selected[0]]);
+                    var lastSelected = rows.IndexOf(m_TableRows[Selected[Selected.Count - 1]]);
                     var lastSelectedIndex = lastSelected;
                     var deselected = false;
 
@@ -38,9 +38,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     // case no new row is added on this key press.
                     if (NativeControl.ModifierKeys == BusinessLayer.NativeModifierKeys.Control && ((up && firstSelected < lastSelected) || (!up && firstSelected > lastSelected)))
                     {
-                        if (겫걢.Contains(겫겓[lastSelected].item.ItemId))
+                        if (Selected.Contains(rows[lastSelected].item.ItemId))
                         {
-                            겫걢.Remove(겫겓[lastSelected].item.ItemId);
+                            Selected.Remove(rows[lastSelected].item.ItemId);
                             deselected = true;
                         }
                     }
@@ -51,15 +51,15 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         // Rows that are hidden, not selectable, collapsed by grouping or filtered
                         // by search are skipped. If none remains in that direction, the index runs
                         // past the end and nothing is added.
-                        while ((up && lastSelectedIndex >= 0) || (!up && lastSelectedIndex < 겫겓.Count))
+                        while ((up && lastSelectedIndex >= 0) || (!up && lastSelectedIndex < rows.Count))
                         {
-                            if (겫겓[lastSelectedIndex].item != null && 겫겓[lastSelectedIndex].Visible && 겫겓[lastSelectedIndex].Selectable && 겫겓[lastSelectedIndex].VisibleByGrouping && 겫겓[lastSelectedIndex].VisibleBySearching)
+                            if (rows[lastSelectedIndex].item != null && rows[lastSelectedIndex].Visible && rows[lastSelectedIndex].Selectable && rows[lastSelectedIndex].VisibleByGrouping && rows[lastSelectedIndex].VisibleBySearching)
                             {
                                 // Without Control the move replaces the selection. With Control it
                                 // adds to the selection.
                                 if (NativeControl.ModifierKeys != BusinessLayer.NativeModifierKeys.Control)
-                                    겫걢.Clear();
-                                겫걢.Add(겫겓[lastSelectedIndex].item.ItemId);
+                                    Selected.Clear();
+                                Selected.Add(rows[lastSelectedIndex].item.ItemId);
                                 break;
                             }
                             lastSelectedIndex += up ? -1 : 1;
@@ -68,18 +68,18 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     DoSelectionChanged();
                     // The guard is needed because the scan can leave the index at -1 or Count when
                     // no eligible row was found.
-                    if (lastSelectedIndex >= 0 && lastSelectedIndex < 겫겓.Count)
-                        EnsureVisibleRow(겫겓[lastSelectedIndex]);
-                    걠건.IsDirty = true;
+                    if (lastSelectedIndex >= 0 && lastSelectedIndex < rows.Count)
+                        EnsureVisibleRow(rows[lastSelectedIndex]);
+                    Buffer.IsDirty = true;
                 }
             }
             catch { }
         }
         public void SelectRow(string itemId)
         {
-            // Selecting an id that is already in 겫걢 is a no-op, so there is no repaint and no
+            // Selecting an id that is already in Selected is a no-op, so there is no repaint and no
             // selection event for duplicates.
-            if (겫걢 == null || 겫걢.Contains(itemId))
+            if (Selected == null || Selected.Contains(itemId))
                 return;
             var row = FindRow(itemId);
             if (row == null)
@@ -89,9 +89,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // In single-line mode the previous selection is replaced. Otherwise the row is
                 // added to it.
                 if (this.TableSelectionType == TableSelectionType.OnlyOneSelectedLine)
-                    겫걢.Clear();
-                겫걢.Add(itemId);
-                걠건.IsDirty = true;
+                    Selected.Clear();
+                Selected.Add(itemId);
+                Buffer.IsDirty = true;
                 DoSelectionChanged();
             }
         }
@@ -99,17 +99,17 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             try
             {
-                겫걢.Clear();
-                for (var i = 0; i < 겫겓.Count; i++)
+                Selected.Clear();
+                for (var i = 0; i < rows.Count; i++)
                 {
                     // Group header rows are never put into the selection.
-                    if (겫겓[i] is TableGroupRow)
+                    if (rows[i] is TableGroupRow)
                         continue;
-                    if (겫겓[i].Visible && 겫겓[i].VisibleByGrouping && 겫겓[i].VisibleBySearching)
-                        겫걢.Add(겫겓[i].item.ItemId);
+                    if (rows[i].Visible && rows[i].VisibleByGrouping && rows[i].VisibleBySearching)
+                        Selected.Add(rows[i].item.ItemId);
                 }
                 DoSelectionChanged();
-                걠건.IsDirty = true;
+                Buffer.IsDirty = true;
             }
             catch { }
         }
@@ -117,9 +117,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             try
             {
-                겫걢.Clear();
+                Selected.Clear();
                 DoSelectionChanged();
-                걠건.IsDirty = true;
+                Buffer.IsDirty = true;
             }
             catch { }
         }
@@ -128,7 +128,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             // Arrow navigation and Shift+A select-all are only handled when the selection type is
             // not OnlyOneSelectedLine. Copy and Delete below apply in every mode.
-            if (겫걏 != TableSelectionType.OnlyOneSelectedLine)
+            if (_selectionType != TableSelectionType.OnlyOneSelectedLine)
             {
                 if (keyData.Key == BusinessLayer.NativeKey.Up)
                 {
@@ -205,37 +205,37 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             //copy to clipboard
             var selectedItems = new List<string>();
             // Rows are walked in RowsArray order, so the copied lines follow display order rather
-            // than the order in which ids were added to 겫걢.
+            // than the order in which ids were added to Selected.
             foreach (TableRow row in RowsArray)
                 if (row.item != null)
-                    if (겫걢.Contains(row.item.ItemId))
+                    if (Selected.Contains(row.item.ItemId))
                         selectedItems.Add(row.item.ItemId);
 
             var sb = new StringBuilder();
 
             foreach (string itemId in selectedItems)
             {
-                foreach (var col in 겫걂)
+                foreach (var col in Columns)
                 {
                     // Only visible columns are copied. Each value is followed by the same
                     // separator, so every line also ends with one before the newline.
                     if (col.Visible)
                     {
-                        var cell = 겫겠[itemId].item.GetCellValue(col.Index, true);
+                        var cell = m_TableRows[itemId].item.GetCellValue(col.Index, true);
                         sb.Append(cell.Item2 + j.ll.겱겁());
                     }
                 }
                 sb.Append(Environment.NewLine);
             }
             if (sb != null && sb.Length > 0)
-                 겫걊.SetTextToClipboard(sb.ToString());
+                 clipboardManager.SetTextToClipboard(sb.ToString());
         }
 
         #endregion
 
         #region Support properties & methods
 
-        public TableMonitoringNewColumns MonitoringNewColumns { get => 겫걙; set => 겫걙 = value; }
+        public TableMonitoringNewColumns MonitoringNewColumns { get => _monitoringNewColumns; set => _monitoringNewColumns = value; }
 
         /// <summary>
         /// Applies the alert trigger.
@@ -250,9 +250,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             {
                 try
                 {
-                    for (var i = 0; i < 겫겓.Count; i++)
+                    for (var i = 0; i < rows.Count; i++)
                     {
-                        var row = 겫겓[i];
+                        var row = rows[i];
                         if (row is TableGroupRow)
                             continue;
                         if (row.item != null)
@@ -288,7 +288,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         // Columns referenced by enabled alert conditions are collected once each.
                         // Indexes at or beyond the column count are ignored so the lookup below
                         // stays in range.
-                        if (!colIndex.Contains(((TableAlertCondition)conditions[z]).ColumnIndex) && ((TableAlertCondition)conditions[z]).ColumnIndex < 겫걂.Count)
+                        if (!colIndex.Contains(((TableAlertCondition)conditions[z]).ColumnIndex) && ((TableAlertCondition)conditions[z]).ColumnIndex < Columns.Count)
                             colIndex.Add(((TableAlertCondition)conditions[z]).ColumnIndex);
                     }
                 }
@@ -306,8 +306,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 TableRow[] rows;
                 // A snapshot is taken under the lock, so CheckAlerts runs without holding it and
                 // rows added meanwhile are checked on a later pass.
-                lock (겫겠)
-                    rows = 겫겠.Values.ToArray();
+                lock (m_TableRows)
+                    rows = m_TableRows.Values.ToArray();
                 for (var i = 0; i < rows.Length; i++)
                     alerts.CheckAlerts(rows[i].item, this);
             }
@@ -323,10 +323,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             try
             {
-                lock (겫겠)
+                lock (m_TableRows)
                 {
                     var needRemove = new List<TableRow>();
-                    foreach (var row in 겫겠.Values)
+                    foreach (var row in m_TableRows.Values)
                     {
                         var item = row.item;
                         var show = item.Visible && item.AdditionVisibility;
@@ -340,8 +340,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
                     foreach (var row in needRemove)
                     {
-                        겫겠.Remove(row.item.ItemId);
-                        겫겓.Remove(row);
+                        m_TableRows.Remove(row.item.ItemId);
+                        rows.Remove(row);
                         row.Dispose();
                     }
                 }
@@ -354,8 +354,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         public void SetRowsVisibility(bool visible)
         {
-            lock (겫겠)
-                foreach (var row in 겫겠.Values)
+            lock (m_TableRows)
+                foreach (var row in m_TableRows.Values)
                 {
                     if (!row.SkipAlertFilter)
                     {
@@ -384,13 +384,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 for (var i = 0; i < filters.Count; i++)
                 {
                     var cond = (TableAlertCondition)filters[i];
-                    if (!colIndex.Contains(cond.ColumnIndex) && cond.ColumnIndex < 겫걂.Count)
+                    if (!colIndex.Contains(cond.ColumnIndex) && cond.ColumnIndex < Columns.Count)
                         colIndex.Add(cond.ColumnIndex);
                 }
                 // The filter glyph is enabled only on columns that appear in a condition, and only
                 // while the filter alert is enabled.
-                for (int i = 0; i < 겫걂.Count; i++)
-                    겫걂[i].UseFiltering = colIndex.Contains(i) && filterAlert.Enabled;
+                for (int i = 0; i < Columns.Count; i++)
+                    Columns[i].UseFiltering = colIndex.Contains(i) && filterAlert.Enabled;
                 for (var i = 0; i < colIndex.Count; i++)
                 {
                     if (!columns[colIndex[i]].visible)
@@ -400,9 +400,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
                 #region Filter execution
                 var cnt = 0;
-                lock (겫겠)
+                lock (m_TableRows)
                 {
-                    foreach (var it in 겫겠.Values)
+                    foreach (var it in m_TableRows.Values)
                     {
                         if (!it.SkipAlertFilter)
                         {
@@ -417,8 +417,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 ApplyRowsVisibility();
                 ProcessGroupRowsVisibility();
                 NeedUpdateInfo = true;
-                겫겻 = new Action<Table>(CheckCurrentScrollBar);
-                걠건.IsDirty = true;
+                tableUpdatedAction = new Action<Table>(CheckCurrentScrollBar);
+                Buffer.IsDirty = true;
                 UpdateForceUpdateColumns();
                 #endregion
             }
@@ -466,7 +466,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         public System.Collections.Hashtable GetTableDictionary()
         {
             var retVal = new System.Collections.Hashtable();
-            var cnt = 겫걂.Count;
+            var cnt = Columns.Count;
             for (var i = 0; i < cnt; i++)
                 retVal[i] = new System.Collections.Hashtable();
             var sortableCols = new Dictionary<int, bool>();
@@ -480,9 +480,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 else if (ColumnDefinitions[i].ColumnType == TableComparingType.DateTime)
                     retVal[i] = TableComparingType.DateTime;
             }
-            lock (겫겠)
+            lock (m_TableRows)
             {
-                foreach (var row in 겫겠.Values)
+                foreach (var row in m_TableRows.Values)
                 {
                     // Rows hidden by the filter itself are included, so the value list still
                     // offers values that the current filter excludes.
@@ -508,7 +508,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         /// <param name="columnIndex">Index of the column.</param>
         public System.Collections.Hashtable TextBoxColumn_ValuesNeeded(int columnIndex)
         {
-            var column = 겫걂[columnIndex];
+            var column = Columns[columnIndex];
             var retVal = new System.Collections.Hashtable();
             var dict = GetTableDictionary();
             switch (column.SortRule)
@@ -571,16 +571,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             try
             {
-                for (int i = 0; i < 겫겓.Count; i++)
+                for (int i = 0; i < rows.Count; i++)
                 {
-                    if (겫겓[i] is TableGroupRow || 겫겓[i].Visible == false)
+                    if (rows[i] is TableGroupRow || rows[i].Visible == false)
                         continue;
-                    for (int z = 0; z < 겫걷.Count; z++)
+                    for (int z = 0; z < _updateColouringColumns.Count; z++)
                     {
-                        var highlightColumnIndex = 겫걷[z];
-                        if (!겫걂[highlightColumnIndex].visible)
+                        var highlightColumnIndex = _updateColouringColumns[z];
+                        if (!Columns[highlightColumnIndex].visible)
                             continue;
-                        var cell = 겫겓[i].cells[highlightColumnIndex];
+                        var cell = rows[i].cells[highlightColumnIndex];
 
                         // Each highlighted cell counts down one per tick while ColoringOccured is
                         // above zero. At zero it restores the recover colours and goes to -1, so a
@@ -610,7 +610,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 return;
             var needRedraw = false;
 
-            if (겫걷.Count > 0)
+            if (_updateColouringColumns.Count > 0)
             {
                 UpdateHighlightedCells();
                 needRedraw = true;
@@ -636,21 +636,21 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             if (forceUpdateColumns.Count > 0)
             {
                 var columnArray = forceUpdateColumns.ToArray();
-                for (var i = 0; i < 겫겓.Count; i++)
+                for (var i = 0; i < rows.Count; i++)
                 {
-                    if (겫겓[i] is TableGroupRow)
+                    if (rows[i] is TableGroupRow)
                         continue;
-                    if (겫겓[i].IsInvisibleDirty)
+                    if (rows[i].IsInvisibleDirty)
                     {
-                        겫겓[i].FillRowByItem(겫겓[i].item, columnArray, true);
-                        겫겓[i].IsInvisibleDirty = false;
+                        rows[i].FillRowByItem(rows[i].item, columnArray, true);
+                        rows[i].IsInvisibleDirty = false;
                     }
                 }
             }
 
-            if (겫걙.Active && 겫걙.HasNewColumns)
+            if (_monitoringNewColumns.Active && _monitoringNewColumns.HasNewColumns)
             {
-                var newColumns = 겫걙.GetNewColumns();
+                var newColumns = _monitoringNewColumns.GetNewColumns();
                 for (var i = 0; i < newColumns.Length; i++)
                 {
                     FillNewVisibleColumn(newColumns[i], true);
@@ -668,7 +668,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 if (겫겘 > 5)
                 {
                     겫겘 = 0;
-                    if (needResort && !겫건 && 겫겓.Count > 0)
+                    if (needResort && !겫건 && rows.Count > 0)
                     {
                         // The flag is cleared before the push so that changes arriving while the
                         // queued Resort runs set it again and get picked up on a later tick
@@ -681,7 +681,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             if (InfoLabelTickCounter > 0)
                 InfoLabelTickCounter--;
             if (needRedraw)
-                걠건.IsDirty = true;
+                Buffer.IsDirty = true;
         }
         /// <summary>
         /// Handles processes that should be executed async after timer tick (or excuted with any other regularity)
@@ -701,7 +701,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             {
                 if (needRedraw)
                 {
-                    걠건.IsDirty = true;
+                    Buffer.IsDirty = true;
                 }
                 return;
             }
@@ -709,11 +709,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             {
                 // Group counters are rebuilt from zero for every existing group each tick, so
                 // groups that have disappeared drop out and new ones start clean.
-                var hasGroups = 걠걺.Count > 0;
+                var hasGroups = m_GroupRows.Count > 0;
                 for (var i = 0; i < 겫걿.Count; i++)
                 {
                     var actual = 겫걿[i];
-                    var col = 겫걂[actual];
+                    var col = Columns[actual];
                     col.TempTotalValue = 0;
                     col.TempAbsTotalValue = 0;
                     col.TempTotalCount = 0;
@@ -722,7 +722,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         col.groupTotalCount.Clear();
                         col.groupTotalValue.Clear();
                         col.groupAbsTotalValue.Clear();
-                        foreach (var grp in 걠걺)
+                        foreach (var grp in m_GroupRows)
                         {
                             col.groupTotalCount[grp.Key] = 0;
                             col.groupTotalValue[grp.Key] = 0;
@@ -731,18 +731,18 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     }
                 }
                 // When the grouping column holds ints, the group id is refined from the value,
-                // which GetGroupId handles.
+                // which GetGroupValueText handles.
                 var refineGroupValue = hasGroups && fGroupIndex != -1 && ColumnDefinitions[fGroupIndex].ColumnType == TableComparingType.Int;
-                for (var i = 0; i < 겫겓.Count; i++)
+                for (var i = 0; i < rows.Count; i++)
                 {
-                    if (겫겓[i] is TableGroupRow)
+                    if (rows[i] is TableGroupRow)
                         continue;
-                    if (겫겓[i].Visible)
+                    if (rows[i].Visible)
                     {
                         for (var k = 0; k < 겫걿.Count; k++)
                         {
                             var actual = 겫걿[k];
-                            var col = 겫걂[actual];
+                            var col = Columns[actual];
                             if (col.visible)
                             {
                                 // The count covers every visible row, including rows whose value
@@ -756,11 +756,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                     // mismatch throws, and the catch below abandons the whole
                                     // tick's totals.
                                     if (ColumnDefinitions[actual].ColumnType == TableComparingType.Double)
-                                        valueToAdd = (double)겫겓[i].cells[actual].Value;
+                                        valueToAdd = (double)rows[i].cells[actual].Value;
                                     else if (ColumnDefinitions[actual].ColumnType == TableComparingType.Int)
-                                        valueToAdd = (int)겫겓[i].cells[actual].Value;
+                                        valueToAdd = (int)rows[i].cells[actual].Value;
                                     else if (ColumnDefinitions[actual].ColumnType == TableComparingType.Long)
-                                        valueToAdd = (long)겫겓[i].cells[actual].Value;
+                                        valueToAdd = (long)rows[i].cells[actual].Value;
 
                                     // NaN and the column's EmptyValue are left out of the sums.
                                     // For example, with values 5, -3 and NaN, the sum is 2, the
@@ -773,7 +773,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                 }
                                 if (hasGroups)
                                 {
-                                    var groupId = GetGroupId(겫겓[i], refineGroupValue);
+                                    var groupId = GetGroupValueText(rows[i], refineGroupValue);
                                     // Rows whose group id is not among the groups are not counted
                                     // in any group total.
                                     if (col.groupTotalCount.ContainsKey(groupId))
@@ -794,17 +794,17 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 for (var j = 0; j < 겫걿.Count; j++)
                 {
                     var actual = 겫걿[j];
-                    var col = 겫걂[actual];
+                    var col = Columns[actual];
                     FormatCalcTotal(col, out col.TotalValue, out col.FormattedTotalValue, col.TempTotalCount, col.TempTotalValue, col.TempAbsTotalValue, null);
                 }
                 if (hasGroups)
                 {
-                    foreach (var grp in 걠걺)
+                    foreach (var grp in m_GroupRows)
                     {
                         for (var j = 0; j < 겫걿.Count; j++)
                         {
                             var actual = 겫걿[j];
-                            var col = 겫걂[actual];
+                            var col = Columns[actual];
                             double totalValue;
                             FormatCalcTotal(col, out totalValue, out grp.Value.cells[actual].FormattedValue, col.groupTotalCount[grp.Key], col.groupTotalValue[grp.Key], col.groupAbsTotalValue[grp.Key], grp.Value);
                             grp.Value.cells[actual].Value = totalValue;
@@ -812,7 +812,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     }
                 }
                 needRedraw = true;
-                걠건.IsDirty = true;
+                Buffer.IsDirty = true;
             }
             catch { }
         }
@@ -821,25 +821,25 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             add
             {
-                TableFormatTotalHandler handler = 겫걟;
+                TableFormatTotalHandler handler = formatTotalHandler;
                 TableFormatTotalHandler assumed;
                 do
                 {
                     assumed = handler;
                     TableFormatTotalHandler newTableFormatTotal = (TableFormatTotalHandler)Delegate.Combine(assumed, value);
-                    handler = Interlocked.CompareExchange<TableFormatTotalHandler>(ref 겫걟, newTableFormatTotal, assumed);
+                    handler = Interlocked.CompareExchange<TableFormatTotalHandler>(ref formatTotalHandler, newTableFormatTotal, assumed);
                 }
                 while ((object)handler != (object)assumed);
             }
             remove
             {
-                TableFormatTotalHandler handler = 겫걟;
+                TableFormatTotalHandler handler = formatTotalHandler;
                 TableFormatTotalHandler assumed;
                 do
                 {
                     assumed = handler;
                     TableFormatTotalHandler newTableFormatTotal = (TableFormatTotalHandler)Delegate.Remove(assumed, value);
-                    handler = Interlocked.CompareExchange<TableFormatTotalHandler>(ref 겫걟, newTableFormatTotal, assumed);
+                    handler = Interlocked.CompareExchange<TableFormatTotalHandler>(ref formatTotalHandler, newTableFormatTotal, assumed);
                 }
                 while ((object)handler != (object)assumed);
             }
@@ -859,7 +859,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     totalValue = (double)(decimal)totalValueCount;
                     // A TableFormatTotal subscriber can supply the text. A null result falls back
                     // to the built-in int or non-int format.
-                    var ev = 겫걟?.Invoke(totalValue, col.Index, group);
+                    var ev = formatTotalHandler?.Invoke(totalValue, col.Index, group);
                     if (ev != null)
                         fmt = ev;
                     else if (ColumnDefinitions[col.Index].ColumnType != TableComparingType.Int)
@@ -947,12 +947,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             // The flag is set before anything is released, so code checking it can stop touching
             // the disposed state.
             겫걘 = true;
-            if (걠건 != null)
-                걠건.Dispose();
+            if (Buffer != null)
+                Buffer.Dispose();
             ClearAll();
-            for (int i = 0; i < 겫걂.Count; i++)
-                겫걂[i].Dispose();
-            겫걂.Clear();
+            for (int i = 0; i < Columns.Count; i++)
+                Columns[i].Dispose();
+            Columns.Clear();
             RightClickHandler = null;
             base.Dispose();
         }
@@ -1018,25 +1018,25 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             add
             {
-                ProcessCursorHandler handler = 겫결;
+                ProcessCursorHandler handler = processCursorHandler;
                 ProcessCursorHandler assumed;
                 do
                 {
                     assumed = handler;
                     ProcessCursorHandler newProcessCursor = (ProcessCursorHandler)Delegate.Combine(assumed, value);
-                    handler = Interlocked.CompareExchange(ref 겫결, newProcessCursor, assumed);
+                    handler = Interlocked.CompareExchange(ref processCursorHandler, newProcessCursor, assumed);
                 }
                 while ((object)handler != (object)assumed);
             }
             remove
             {
-                ProcessCursorHandler handler = 겫결;
+                ProcessCursorHandler handler = processCursorHandler;
                 ProcessCursorHandler assumed;
                 do
                 {
                     assumed = handler;
                     ProcessCursorHandler newProcessCursor = (ProcessCursorHandler)Delegate.Remove(assumed, value);
-                    handler = Interlocked.CompareExchange(ref 겫결, newProcessCursor, assumed);
+                    handler = Interlocked.CompareExchange(ref processCursorHandler, newProcessCursor, assumed);
                 }
                 while ((object)handler != (object)assumed);
             }
@@ -1046,9 +1046,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             try
             {
-                for (var i = 0; i < 겫겓.Count; i++)
+                for (var i = 0; i < rows.Count; i++)
                 {
-                    var row = 겫겓[i];
+                    var row = rows[i];
                     if (row is TableGroupRow)
                         continue;
                     // The item is re-read for every row. Cells are refilled only when fullUpdate
@@ -1059,7 +1059,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     if (customRowAction != null)
                         customRowAction(row);
                 }
-                걠건.IsDirty = true;
+                Buffer.IsDirty = true;
             }
             catch { }
         }
@@ -1068,32 +1068,32 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             add
             {
-                ClickCheckBoxInHeaderHandler handler = 겫겔;
+                ClickCheckBoxInHeaderHandler handler = clickCheckBoxInHeaderHandler;
                 ClickCheckBoxInHeaderHandler assumed;
                 do
                 {
                     assumed = handler;
                     ClickCheckBoxInHeaderHandler newClickCheckBoxInHeader = (ClickCheckBoxInHeaderHandler)Delegate.Combine(assumed, value);
-                    handler = Interlocked.CompareExchange(ref 겫겔, newClickCheckBoxInHeader, assumed);
+                    handler = Interlocked.CompareExchange(ref clickCheckBoxInHeaderHandler, newClickCheckBoxInHeader, assumed);
                 }
                 while ((object)handler != (object)assumed);
             }
             remove
             {
-                ClickCheckBoxInHeaderHandler handler = 겫겔;
+                ClickCheckBoxInHeaderHandler handler = clickCheckBoxInHeaderHandler;
                 ClickCheckBoxInHeaderHandler assumed;
                 do
                 {
                     assumed = handler;
                     ClickCheckBoxInHeaderHandler newClickCheckBoxInHeader = (ClickCheckBoxInHeaderHandler)Delegate.Remove(assumed, value);
-                    handler = Interlocked.CompareExchange(ref 겫겔, newClickCheckBoxInHeader, assumed);
+                    handler = Interlocked.CompareExchange(ref clickCheckBoxInHeaderHandler, newClickCheckBoxInHeader, assumed);
                 }
                 while ((object)handler != (object)assumed);
             }
         }
         private void OnClickCheckBoxInHeader(int columnIndex)
         {
-            겫겔?.Invoke(this, columnIndex);
+            clickCheckBoxInHeaderHandler?.Invoke(this, columnIndex);
         }
 
         #endregion

@@ -19,43 +19,43 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             if (e.Button == NativeMouseButtons.Left
                 && AllowColumnsReordering
-                && !(mouseDownPoint.IsEmpty) && !isMouseLocationAtDown)
+                && !(lastMouseDownPoint.IsEmpty) && !isMouseLocationAtDown)
             {
                 // The pointer must move more than 5 px on either axis before a header press
                 // becomes a column drag. Smaller jitter stays a click, which OnMouseUp handles as
                 // sort or checkbox.
-                if (Math.Abs(mouseDownPoint.X - e.Location.X) > 5 || Math.Abs(mouseDownPoint.Y - e.Location.Y) > 5)
+                if (Math.Abs(lastMouseDownPoint.X - e.Location.X) > 5 || Math.Abs(lastMouseDownPoint.Y - e.Location.Y) > 5)
                 {
-                    TableHitTestInfo info = HitTest(mouseDownPoint);
+                    TableHitTestInfo info = HitTest(lastMouseDownPoint);
 
-                    if (!ReadOnly && info.Zone == TableZone.Header && activeTableMovingType == TableMovingType.None)
+                    if (!ReadOnly && info.Zone == TableZone.Header && movingType == TableMovingType.None)
                     {
                         // Setting this makes the drag start only once per press. It also stops
                         // OnMouseUp treating the release as a header click.
                         isMouseLocationAtDown = true;
-                        activeTableMovingType = TableMovingType.ColumnMoving;
+                        movingType = TableMovingType.ColumnMoving;
                         ActiveColumnIndex = HitTest(e.Location).ColumnIndex;
                         if (ActiveColumnIndex != -1)
                         {
-                            mouseDownPos = calcColumns[ActiveColumnIndex].HeaderDisplayRect.Left - mouseDownPoint.X;
+                            mouseDownPos = Columns[ActiveColumnIndex].HeaderDisplayRect.Left - lastMouseDownPoint.X;
                         }
                     }
                 }
             }
             string tooltip = null;
-            var prev = lastMousePoint;
-            lastMousePoint = e.Location;
+            var prev = lastMouseLocation;
+            lastMouseLocation = e.Location;
             lastMoveTestInfo = HitTest(e.Location);
             TableCell tooltipCell = null;
-            if (verticalScrollArea.Contains(e.Location))
+            if (verticalScrollRectangle.Contains(e.Location))
             {
-                vScrollBar.AnimateScrollShow(255);
+                _scrollPanelAnimation.AnimateScrollShow(255);
             }
-            else if (vScrollBar.CurrentScrollTransparency > 128 && !mouseOverVScroll)
+            else if (_scrollPanelAnimation.CurrentScrollTransparency > 128 && !mouseOverVScroll)
             {
-                vScrollBar.AnimateScrollHide(128);
+                _scrollPanelAnimation.AnimateScrollHide(128);
             }
-            if (activeTableMovingType == TableMovingType.VerticalScroll)
+            if (movingType == TableMovingType.VerticalScroll)
             {
                 // mouseDownPos was captured at press time as firstScrolledRow minus this same
                 // ratio term. Rows therefore move in proportion to pointer travel and do not jump
@@ -69,19 +69,19 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         CheckStick(ind);
                     }
                     firstScrolledRow = ind;
-                    _rendererCanvas.IsDirty = true;
+                    Buffer.IsDirty = true;
                 }
             }
-            else if (activeTableMovingType == TableMovingType.HorizontalScroll)
+            else if (movingType == TableMovingType.HorizontalScroll)
             {
-                changeVScrollLeft(lastMousePoint.X - prev.X);
+                changeVScrollLeft(lastMouseLocation.X - prev.X);
             }
-            else if (!ReadOnly && activeTableMovingType == TableMovingType.ColumnResize && ActiveColumnIndex != -1)
+            else if (!ReadOnly && movingType == TableMovingType.ColumnResize && ActiveColumnIndex != -1)
             {
                 // The pixel delta is divided by fScale so widths stay in unscaled units. A 6 px
                 // move at fScale 1.5 widens the column by 4.
                 double change = (int)Math.Round((double)(e.X - prev.X))/fScale;
-                double newW = change + calcColumns[ActiveColumnIndex].Width;
+                double newW = change + Columns[ActiveColumnIndex].Width;
                 // Columns never get narrower than 7.
                 if (newW < 7)
                     newW = 7;
@@ -92,17 +92,17 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     ApplyNewColumnWidth(ActiveColumnIndex, newW, change);
                 }
             }
-            else if (!ReadOnly && activeTableMovingType == TableMovingType.ColumnMoving && ActiveColumnIndex != -1)
+            else if (!ReadOnly && movingType == TableMovingType.ColumnMoving && ActiveColumnIndex != -1)
             {
                 // While a column is being dragged only a repaint is needed. The reorder itself
                 // happens on mouse up.
-                _rendererCanvas.IsDirty = true;
+                Buffer.IsDirty = true;
             }
-            else if (!ReadOnly && activeTableMovingType == TableMovingType.RowMoving && (e.X < 0 || e.Y < 0 || e.X >= _rendererCanvas.Width || e.Y >= _rendererCanvas.Height))
+            else if (!ReadOnly && movingType == TableMovingType.RowMoving && (e.X < 0 || e.Y < 0 || e.X >= Buffer.Width || e.Y >= Buffer.Height))
             {
                 // The moving type is reset first, so leaving the canvas starts the external
                 // drag-drop only once.
-                activeTableMovingType = TableMovingType.None;
+                movingType = TableMovingType.None;
                 TableRow row = GetRowFromMouseDownInfo();
 
                 if (row != null && !(row is TableGroupRow))
@@ -125,7 +125,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                             // row move only when reordering is allowed and AutoSort is off.
                             // Otherwise the row is handed to drag-drop.
                             if (AllowRowsReordering && !AutoSort)
-                                activeTableMovingType = TableMovingType.RowMoving;
+                                movingType = TableMovingType.RowMoving;
                             else
                                 CallOnDoDragDrop(row.item);
                         }
@@ -146,7 +146,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             else
             {
                 bool resizeCursorHandled = false;
-                if (hitTestInfo.Zone == TableZone.HeaderGrid || activeTableMovingType == TableMovingType.ColumnResize || (resizeColumnType == TableResizeColumnType.Grid && hitTestInfo.Zone == TableZone.Grid))
+                if (hitTestInfo.Zone == TableZone.HeaderGrid || movingType == TableMovingType.ColumnResize || (resizeColumnType == TableResizeColumnType.Grid && hitTestInfo.Zone == TableZone.Grid))
                 {
                     // With Autosize on, the column recorded in lastMouseResizeColumnIndex gets no
                     // resize cursor. OnMouseDown refuses to resize it in the same way.
@@ -169,7 +169,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 {
                     if (hitTestInfo.Zone == TableZone.Header && hitTestInfo.ColumnIndex != -1)
                     {
-                        tooltip = calcColumns[hitTestInfo.ColumnIndex].ToolTipHeaderText;
+                        tooltip = Columns[hitTestInfo.ColumnIndex].ToolTipHeaderText;
                     }
                     else
                     {
@@ -185,8 +185,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                 // Tooltip priority is: the full value when it does not fit the
                                 // cell, then the cell's own ToolTip, then the column's
                                 // ToolTipCellText, then the column renderer.
-                                TableCell c = calcRows[hitTestInfo.RowIndex].cells[hitTestInfo.ColumnIndex];
-                                TableColumn col = columns.Count > hitTestInfo.ColumnIndex && hitTestInfo.ColumnIndex != -1 ? calcColumns[hitTestInfo.ColumnIndex] : null;
+                                TableCell c = rows[hitTestInfo.RowIndex].cells[hitTestInfo.ColumnIndex];
+                                TableColumn col = columns.Count > hitTestInfo.ColumnIndex && hitTestInfo.ColumnIndex != -1 ? Columns[hitTestInfo.ColumnIndex] : null;
                                 string ttText = col?.ToolTipCellText;
                                 if (ShowTooltipForCell && !(c.ValueFittedInRectangle))
                                 {
@@ -194,21 +194,21 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                     // The previous tooltip is cleared when the pointer reaches a
                                     // different cell, so old text is not shown while the new one
                                     // is set at the end.
-                                    if (this.cell != c)
+                                    if (this.hoveredCell != c)
                                         SetToolTip(string.Empty);
                                     tooltipCell = c;
                                 }
                                 else if (!(string.IsNullOrEmpty(c.ToolTip)) || !(string.IsNullOrEmpty(ttText)))
                                 {
                                     tooltip = !(String.IsNullOrEmpty(c.ToolTip)) ? c.ToolTip : ttText;
-                                    if (this.cell != c)
+                                    if (this.hoveredCell != c)
                                         SetToolTip(string.Empty);
                                     tooltipCell = c;
                                 }
                                 else if (col.QuickTableColumnRenderer != null)
                                 {
-                                    tooltip = col.QuickTableColumnRenderer.GetToolTip(calcRows[hitTestInfo.RowIndex]);
-                                    if (this.cell != c)
+                                    tooltip = col.QuickTableColumnRenderer.GetToolTip(rows[hitTestInfo.RowIndex]);
+                                    if (this.hoveredCell != c)
                                         SetToolTip(string.Empty);
                                     tooltipCell = c;
                                 }
@@ -220,31 +220,31 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
             // This stays null when no cell tooltip applies, so the next cell entered counts as a
             // change.
-            this.cell = tooltipCell;
+            this.hoveredCell = tooltipCell;
 
             // queryCursor gets the final say over the cursor chosen above.
-            if (queryCursor != null)
+            if (processCursorHandler != null)
             {
-                newCursor = queryCursor.Invoke(this, e.Location, newCursor, hitTestInfo);
+                newCursor = processCursorHandler.Invoke(this, e.Location, newCursor, hitTestInfo);
             }
             // With AllowCustomCursor set, the cursor is never changed here.
             if (Cursor != newCursor && !AllowCustomCursor)
                 Cursor = newCursor;
 
             // Crossing the header boundary repaints, for the header hover look.
-            if (headerGrid.Contains(prev) != headerGrid.Contains(lastMousePoint))
+            if (headerRectangle.Contains(prev) != headerRectangle.Contains(lastMouseLocation))
             {
-                _rendererCanvas.IsDirty = true;
+                Buffer.IsDirty = true;
             }
             else
             {
-                TableColumn column = columns.Count > hitTestInfo.ColumnIndex && hitTestInfo.ColumnIndex != -1 ? calcColumns[hitTestInfo.ColumnIndex] : null;
+                TableColumn column = columns.Count > hitTestInfo.ColumnIndex && hitTestInfo.ColumnIndex != -1 ? Columns[hitTestInfo.ColumnIndex] : null;
                 TableHitTestInfo prevHitTestInfo = HitTest(prev);
                 if (lastMoveTestInfo != null)
                 {
                     if (prevHitTestInfo.Zone != lastMoveTestInfo.Zone || prevHitTestInfo.ColumnIndex != lastMoveTestInfo.ColumnIndex || prevHitTestInfo.RowIndex != lastMoveTestInfo.RowIndex)
                     {
-                        _rendererCanvas.IsDirty = true;
+                        Buffer.IsDirty = true;
                     }
                 }
 
@@ -252,22 +252,22 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 {
                     if (prevHitTestInfo.RowIndex != lastMoveTestInfo.RowIndex)
                     {
-                        _rendererCanvas.IsDirty = true;
+                        Buffer.IsDirty = true;
                     }
                 }
                 if (column != null)
                 {
                     // Hovering the sort glyph is tracked as a flag, so a repaint happens only on
                     // entering or leaving it.
-                    if (!hoveredOnColumnSorting && column.SortingRect.Contains(lastMousePoint))
+                    if (!hoveredOnColumnSorting && column.SortingRect.Contains(lastMouseLocation))
                     {
                         hoveredOnColumnSorting = true;
-                        _rendererCanvas.IsDirty = true;
+                        Buffer.IsDirty = true;
                     }
-                    else if (hoveredOnColumnSorting && !column.SortingRect.Contains(lastMousePoint))
+                    else if (hoveredOnColumnSorting && !column.SortingRect.Contains(lastMouseLocation))
                     {
                         hoveredOnColumnSorting = false;
-                        _rendererCanvas.IsDirty = true;
+                        Buffer.IsDirty = true;
                     }
                 }
             }
@@ -282,9 +282,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             // This returns null unless the press was on a body cell whose row index is still
             // inside calcRows.
             if (LastMouseDownInfo != null && LastMouseDownInfo.Zone == TableZone.Table && LastMouseDownInfo.RowIndex != -1 && LastMouseDownInfo.ColumnIndex != -1
-                && LastMouseDownInfo.RowIndex < calcRows.Count)
+                && LastMouseDownInfo.RowIndex < rows.Count)
             {
-                return calcRows[LastMouseDownInfo.RowIndex];
+                return rows[LastMouseDownInfo.RowIndex];
             }
             return null;
         }
@@ -303,13 +303,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
             // The header state is copied to every row with an item, including rows hidden by
             // grouping or filters.
-            for (var i = 0; i < calcRows.Count; i++)
+            for (var i = 0; i < rows.Count; i++)
             {
-                if (calcRows[i].item != null)
-                    calcRows[i].item.CheckedState = checkState;
+                if (rows[i].item != null)
+                    rows[i].item.CheckedState = checkState;
             }
-            _rendererCanvas.IsDirty = true;
-            OnCheckBoxChanged(index);
+            Buffer.IsDirty = true;
+            OnClickCheckBoxInHeader(index);
             UpdateAllItems(true); 
         }
 
@@ -332,18 +332,18 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 cols[i].DisplayIndex = i;
             }
             UpdateSortedColumns();
-            _rendererCanvas.IsDirty = true;
-            ColumnSwitched?.Invoke(this, column1.index);
+            Buffer.IsDirty = true;
+            ColumnDisplayIndexChangedHandler?.Invoke(this, column1.index);
         }
 
         protected virtual void ApplyNewColumnWidth(int ActiveColumnIndex, double newW, double change)
         {
-            calcColumns[ActiveColumnIndex].Width = newW;
+            Columns[ActiveColumnIndex].Width = newW;
 
             // CorrectColumnsWidth receives the delta, not the new width.
             CorrectColumnsWidth(change);
-            ColumnResized?.Invoke(this, ActiveColumnIndex);
-            _rendererCanvas.IsDirty = true;
+            ColumnWidthChangedHandler?.Invoke(this, ActiveColumnIndex);
+            Buffer.IsDirty = true;
         }
 
         protected void OnMouseUp(NativeMouseEventArgs e)
@@ -369,7 +369,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                             // This is true when right-clicking a row that is already selected. It
                             // lets FireMouseDownEvent keep an existing multi-selection instead of
                             // clearing it.
-                            bool pressedOnDownedItem = info.Zone == TableZone.Table && info.RowIndex != -1 && !info.GroupedRow && SelectedIndexes.Contains(calcRows[info.RowIndex].item.ItemId);
+                            bool pressedOnDownedItem = info.Zone == TableZone.Table && info.RowIndex != -1 && !info.GroupedRow && Selected.Contains(rows[info.RowIndex].item.ItemId);
                             FireMouseDownEvent(info, e, pressedOnDownedItem);
                             FireSelectEvent();
                             this.ShowMainRendererMenu(new Point(screenLocation.X, screenLocation.Y));
@@ -379,12 +379,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
                 // A header release counts as a click only if the drag threshold in OnMouseMove was
                 // never crossed.
-                if (e.Button == NativeMouseButtons.Left && !isMouseLocationAtDown && !ReadOnly && HitTest(mouseDownPoint).Zone == TableZone.Header && activeTableMovingType == TableMovingType.None && ActiveColumnIndex != -1)
+                if (e.Button == NativeMouseButtons.Left && !isMouseLocationAtDown && !ReadOnly && HitTest(lastMouseDownPoint).Zone == TableZone.Header && movingType == TableMovingType.None && ActiveColumnIndex != -1)
                 {
 
-                    if (columns.Count > 0 && ActiveColumnIndex!=-1 && calcColumns[ActiveColumnIndex].ShowCheckBoxInHeader && calcColumns[ActiveColumnIndex].CheckBoxInHeaderRect.Contains(e.Location))
+                    if (columns.Count > 0 && ActiveColumnIndex!=-1 && Columns[ActiveColumnIndex].ShowCheckBoxInHeader && Columns[ActiveColumnIndex].CheckBoxInHeaderRect.Contains(e.Location))
                     {
-                        calcColumns[ActiveColumnIndex].CheckBoxInHeaderState = calcColumns[ActiveColumnIndex].CheckBoxInHeaderState == CheckState.Checked ? CheckState.Unchecked : CheckState.Checked;
+                        Columns[ActiveColumnIndex].CheckBoxInHeaderState = Columns[ActiveColumnIndex].CheckBoxInHeaderState == CheckState.Checked ? CheckState.Unchecked : CheckState.Checked;
                         rendererCanvas_CheckBoxClick(ActiveColumnIndex);
                     }
                     else if (AllowSorting && !LockSorting && (ActiveColumnIndex == -1 || columns[ActiveColumnIndex].UseSorting))
@@ -413,7 +413,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         resortActionBuffer.Push(Resort);
                     }
                 }
-                else if (activeTableMovingType == TableMovingType.ColumnMoving && ActiveColumnIndex != -1 && lastMoveTestInfo != null && lastMoveTestInfo.ColumnIndex != -1)
+                else if (movingType == TableMovingType.ColumnMoving && ActiveColumnIndex != -1 && lastMoveTestInfo != null && lastMoveTestInfo.ColumnIndex != -1)
                 {
                     if (lastMoveTestInfo.ColumnIndex != ActiveColumnIndex && IsSwitchingColumnsValid(lastMoveTestInfo.ColumnIndex, ActiveColumnIndex))
                     {
@@ -422,27 +422,27 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         // immediate left neighbour inserts before it. Otherwise the half of the
                         // target header decides. With a target header at Left 200 and Width 80, a
                         // release at x 230 inserts before it and x 250 inserts after it.
-                        if (columns[lastMoveTestInfo.ColumnIndex].DisplayIndex - calcColumns[ActiveColumnIndex].DisplayIndex != 1)
+                        if (columns[lastMoveTestInfo.ColumnIndex].DisplayIndex - Columns[ActiveColumnIndex].DisplayIndex != 1)
                         {
-                            if (columns[lastMoveTestInfo.ColumnIndex].DisplayIndex - calcColumns[ActiveColumnIndex].DisplayIndex == -1)
+                            if (columns[lastMoveTestInfo.ColumnIndex].DisplayIndex - Columns[ActiveColumnIndex].DisplayIndex == -1)
                             {
                                 prev = true;
                             }
-                            else if (e.X - calcColumns[lastMoveTestInfo.ColumnIndex].HeaderDisplayRect.Left < calcColumns[lastMoveTestInfo.ColumnIndex].HeaderDisplayRect.Width / 2)
+                            else if (e.X - Columns[lastMoveTestInfo.ColumnIndex].HeaderDisplayRect.Left < Columns[lastMoveTestInfo.ColumnIndex].HeaderDisplayRect.Width / 2)
                             {
                                 prev = true;
                             }
                         }
-                        this.SwitchDisplayIndex(columns[ActiveColumnIndex], calcColumns[lastMoveTestInfo.ColumnIndex], prev);
+                        this.SwitchDisplayIndex(columns[ActiveColumnIndex], Columns[lastMoveTestInfo.ColumnIndex], prev);
                     }
                 }
-                else if (activeTableMovingType == TableMovingType.RowMoving && ActiveRowIndex != -1 && lastMoveTestInfo != null && lastMoveTestInfo.RowIndex != -1 && IsMovingRowValid(ActiveRowIndex, lastMoveTestInfo.RowIndex))
+                else if (movingType == TableMovingType.RowMoving && ActiveRowIndex != -1 && lastMoveTestInfo != null && lastMoveTestInfo.RowIndex != -1 && IsMovingRowValid(ActiveRowIndex, lastMoveTestInfo.RowIndex))
                 {
                     // The move edits calcRows directly, and the sort column is then cleared
                     // because the order no longer follows it.
-                    TableRow source = calcRows[ActiveRowIndex];
-                    calcRows.Remove(source);
-                    calcRows.Insert(lastMoveTestInfo.RowIndex, source);
+                    TableRow source = rows[ActiveRowIndex];
+                    rows.Remove(source);
+                    rows.Insert(lastMoveTestInfo.RowIndex, source);
                     SortIndex = -1;
                 }
             }
@@ -454,8 +454,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 mouseHasMoved = false;
                 NativeControl.ReleaseMouseCapture();
                 LastMouseDownInfo = null;
-                activeTableMovingType = TableMovingType.None;
-                _rendererCanvas.IsDirty = true;
+                movingType = TableMovingType.None;
+                Buffer.IsDirty = true;
                 mouseOverHScroll = false;
                 mouseOverVScroll = false;
             }
@@ -468,18 +468,18 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 if (a < 0 || b < 0)
                     return false;
 
-                if (a >= calcRows.Count || b >= calcRows.Count)
+                if (a >= rows.Count || b >= rows.Count)
                     return false;
 
                 if (GroupIndex != -1)
                 {
-                    if (calcRows[a] is TableGroupRow || calcRows[b] is TableGroupRow)
+                    if (rows[a] is TableGroupRow || rows[b] is TableGroupRow)
                         return false;
 
                     // Rows may move only within one group. Both rows must give the same
-                    // GroupComparer key, and group header rows cannot move or be targets.
+                    // GetGroupValueText key, and group header rows cannot move or be targets.
                     bool useIntGroupComparer = ColumnDefinitions[fGroupIndex].ColumnType == TableComparingType.Int;
-                    if (GroupComparer(calcRows[a], useIntGroupComparer) != GroupComparer(calcRows[b], useIntGroupComparer))
+                    if (GetGroupValueText(rows[a], useIntGroupComparer) != GetGroupValueText(rows[b], useIntGroupComparer))
                         return false;
                 }
 
@@ -497,17 +497,17 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             get
             {
-                return sType;
+                return _selectionType;
             }
             set
             {
-                sType = value;
+                _selectionType = value;
             }
         }
 
         private void FireSelectEvent()
         {
-            TableRowSelected?.Invoke(this, null);
+            SelectionChangedHandler?.Invoke(this, null);
         }
 
         protected void OnMouseDown(NativeMouseEventArgs e)
@@ -517,7 +517,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             if (e.Clicks != 1)
                 return;
 
-            if (activeTableMovingType == TableMovingType.ColumnMoving && e.Button == NativeMouseButtons.Middle)
+            if (movingType == TableMovingType.ColumnMoving && e.Button == NativeMouseButtons.Middle)
             {
                 return;
             }
@@ -526,8 +526,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
             try
             {
-                mouseDownPoint = e.Location;
-                lastMousePoint = mouseDownPoint;
+                lastMouseDownPoint = e.Location;
+                lastMouseLocation = lastMouseDownPoint;
                 TableHitTestInfo hitTestInfo = HitTest(e.Location);
                 LastMouseDownInfo = hitTestInfo;
 
@@ -541,7 +541,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     if (hitTestInfo.Zone == TableZone.VerticalScrollActiveZone)
                     {
                         mouseOverVScroll = true;
-                        activeTableMovingType = TableMovingType.VerticalScroll;
+                        movingType = TableMovingType.VerticalScroll;
                         // This stores the offset that OnMouseMove adds back, so the grab point on
                         // the thumb stays fixed during the drag.
                         mouseDownPos = firstScrolledRow - (totalCount * e.Y / (verticalScrollTop - verticalScrollBottom));
@@ -557,7 +557,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                 CheckStick(ind);
                             }
                             firstScrolledRow = ind;
-                            _rendererCanvas.IsDirty = true;
+                            Buffer.IsDirty = true;
                         }
                     }
                     else if (hitTestInfo.Zone == TableZone.VerticalScroll)
@@ -582,17 +582,17 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                 CheckStick(ind);
                             }
                             firstScrolledRow = ind;
-                            _rendererCanvas.IsDirty = true;
+                            Buffer.IsDirty = true;
                         }
                         // After the jump the press continues as a thumb drag, starting from the
                         // new position.
-                        activeTableMovingType = TableMovingType.VerticalScroll;
+                        movingType = TableMovingType.VerticalScroll;
                         mouseDownPos = firstScrolledRow - totalCount * e.Y / (verticalScrollTop - verticalScrollBottom);
                     }
                     else if (hitTestInfo.Zone == TableZone.HorizontalScrollActiveZone)
                     {
                         mouseOverHScroll = true;
-                        activeTableMovingType = TableMovingType.HorizontalScroll;
+                        movingType = TableMovingType.HorizontalScroll;
                         NativeControl.CaptureMouse();
                     }
                     else if (hitTestInfo.Zone == TableZone.HorizontalScroll)
@@ -608,12 +608,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         {
                             if (IsResizingColumnAllowed(hitTestInfo.ColumnIndex) && !(lastMouseResizeColumnIndex == hitTestInfo.ColumnIndex && Autosize))
                             {
-                                activeTableMovingType = TableMovingType.ColumnResize;
+                                movingType = TableMovingType.ColumnResize;
                                 ActiveColumnIndex = hitTestInfo.ColumnIndex;
                                 if (ActiveColumnIndex != -1)
                                 {
                                     // mouseDownPos holds the starting width during a resize.
-                                    mouseDownPos = calcColumns[ActiveColumnIndex].Width;
+                                    mouseDownPos = Columns[ActiveColumnIndex].Width;
                                 }
                                 NativeControl.CaptureMouse();
                             }
@@ -624,20 +624,20 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         if (!ReadOnly && hitTestInfo.Zone == TableZone.HeaderFilter && !LockFilter && AllowFilter)
                         {
                             var screenLocation = NativeControl.PointToScreen(e.X, e.Y);
-                            calcColumns[hitTestInfo.ColumnIndex].ShowFilterMenu(new Point(screenLocation.X, screenLocation.Y));
+                            Columns[hitTestInfo.ColumnIndex].ShowFilterMenu(new Point(screenLocation.X, screenLocation.Y));
                         }
                         else
                         {
                             // A press on the sort glyph only marks and repaints. The sort itself
                             // happens on release.
-                            if (AllowSorting && hitTestInfo.ColumnIndex != -1 && e.Button == NativeMouseButtons.Left && calcColumns[hitTestInfo.ColumnIndex].SortingRect.Contains(e.X, e.Y))
+                            if (AllowSorting && hitTestInfo.ColumnIndex != -1 && e.Button == NativeMouseButtons.Left && Columns[hitTestInfo.ColumnIndex].SortingRect.Contains(e.X, e.Y))
                             {
                                 mouseHasMoved = true;
-                                _rendererCanvas.IsDirty = true;
+                                Buffer.IsDirty = true;
                             }
                             else
                             {
-                                activeTableMovingType = TableMovingType.None;
+                                movingType = TableMovingType.None;
                                 if (ReadOnly)
                                 {
                                     return;
@@ -648,7 +648,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                     // dragged outside the canvas.
                                     NativeControl.CaptureMouse();
                                     FireMouseDownEvent(hitTestInfo, e);
-                                    _rendererCanvas.IsDirty = true;
+                                    Buffer.IsDirty = true;
                                     FireSelectEvent();
                                 }
                             }
@@ -667,7 +667,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             if (hitTestInfo.RowIndex != -1)
             {
-                if (calcRows[hitTestInfo.RowIndex] is TableGroupRow row && AllowCollapseGroupRows)
+                if (rows[hitTestInfo.RowIndex] is TableGroupRow row && AllowCollapseGroupRows)
                 {
                     TableEditingInfo editingInfo = null;
                     // A left click on a group row cell listed in GroupRowCellsEditingInfo starts
@@ -687,9 +687,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         this.BeginEditGroupRow(editingInfo, hitTestInfo.ColumnIndex, row);
                         return;
                     }
-                    if (sType != TableSelectionType.AlwaysSelect)
-                        SelectedIndexes.Clear();
-                    TableGroupRow gRow = (TableGroupRow)calcRows[hitTestInfo.RowIndex];
+                    if (_selectionType != TableSelectionType.AlwaysSelect)
+                        Selected.Clear();
+                    TableGroupRow gRow = (TableGroupRow)rows[hitTestInfo.RowIndex];
                     if (e.Button == NativeMouseButtons.Right)
                     {
                         // A right click on a group row selects all its children, except in
@@ -715,16 +715,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     }
                     // Expanding or collapsing changes the row count, so the scroll bar is
                     // rechecked when idle.
-                    actionWhenIdle = CheckCurrentScrollBar;
+                    tableUpdatedAction = CheckCurrentScrollBar;
                     return;
                 }
 
-                if (calcRows[hitTestInfo.RowIndex].Selectable)
+                if (rows[hitTestInfo.RowIndex].Selectable)
                 {
                     if (uncheckCheckedLineByClickOnIt)
                     {
-                        var check = hitTestInfo.RowIndex >= 0 && calcRows[hitTestInfo.RowIndex].item != null && SelectedIndexes.Contains(calcRows[hitTestInfo.RowIndex].item.ItemId);
-                        var onlyCheckedState = sType == TableSelectionType.OnlyOneSelectedLine;
+                        var check = hitTestInfo.RowIndex >= 0 && rows[hitTestInfo.RowIndex].item != null && Selected.Contains(rows[hitTestInfo.RowIndex].item.ItemId);
+                        var onlyCheckedState = _selectionType == TableSelectionType.OnlyOneSelectedLine;
                         // && binds tighter than ||, so this reads as (neither Ctrl nor Shift) or
                         // single-line mode. Single-line mode therefore always takes the clearing
                         // path, whatever modifiers are held.
@@ -733,31 +733,31 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                             // Clicking the only selected row keeps it selected here, so the
                             // Contains branch below removes it. This makes a plain click toggle
                             // that row off.
-                            if (SelectedIndexes.Count > 1 || !check)
+                            if (Selected.Count > 1 || !check)
                             {
-                                SelectedIndexes.Clear();
+                                Selected.Clear();
                             }
                         }
                     }
                     else
-                        if (NativeControl.ModifierKeys != NativeModifierKeys.Control && NativeControl.ModifierKeys != NativeModifierKeys.Shift || sType == TableSelectionType.OnlyOneSelectedLine)
+                        if (NativeControl.ModifierKeys != NativeModifierKeys.Control && NativeControl.ModifierKeys != NativeModifierKeys.Shift || _selectionType == TableSelectionType.OnlyOneSelectedLine)
                     {
                         // pressedOnDownedItem is true only for a right click on an already
                         // selected row, coming from OnMouseUp. That click leaves the selection as
                         // it is.
                         if (!pressedOnDownedItem)
-                            SelectedIndexes.Clear();
+                            Selected.Clear();
                     }
 
                     // The modifier tests use equality, so Ctrl+Shift matches neither the Control
                     // nor the Shift rule. The range anchor is SelectedIndexes[0], the first id
                     // still selected after the clearing above.
-                    if (NativeControl.ModifierKeys == NativeModifierKeys.Shift && SelectedIndexes.Count > 0)
+                    if (NativeControl.ModifierKeys == NativeModifierKeys.Shift && Selected.Count > 0)
                     {
-                        int _prev = calcRows.IndexOf(rowsViewDictionary[SelectedIndexes[0]]);
+                        int _prev = rows.IndexOf(m_TableRows[Selected[0]]);
                         if (_prev != -1)
                         {
-                            SelectedIndexes.Clear();
+                            Selected.Clear();
                             int boo = hitTestInfo.RowIndex;
                             int add = boo > _prev ? 1 : -1;
                             // The walk includes both ends. With the anchor at row 3 and a click on
@@ -766,41 +766,41 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                             // skipped.
                             while (boo + add != _prev)
                             {
-                                if (calcRows[_prev].item != null && calcRows[_prev].Visible && calcRows[_prev].Selectable && calcRows[_prev].VisibleByGrouping && calcRows[_prev].VisibleBySearching)
-                                    SelectedIndexes.Add(calcRows[_prev].item.ItemId);
+                                if (rows[_prev].item != null && rows[_prev].Visible && rows[_prev].Selectable && rows[_prev].VisibleByGrouping && rows[_prev].VisibleBySearching)
+                                    Selected.Add(rows[_prev].item.ItemId);
                                 _prev += add;
                             }
                         }
                     }
-                    else if (SelectedIndexes.Contains(calcRows[hitTestInfo.RowIndex].item.ItemId))
+                    else if (Selected.Contains(rows[hitTestInfo.RowIndex].item.ItemId))
                     {
                         if (!pressedOnDownedItem)
-                            SelectedIndexes.Remove(calcRows[hitTestInfo.RowIndex].item.ItemId);
+                            Selected.Remove(rows[hitTestInfo.RowIndex].item.ItemId);
                     }
                     else
                     {
-                        SelectedIndexes.Add(calcRows[hitTestInfo.RowIndex].item.ItemId);
+                        Selected.Add(rows[hitTestInfo.RowIndex].item.ItemId);
                     }
-                    RowClick?.Invoke(this, hitTestInfo.ColumnIndex, hitTestInfo.RowIndex);
+                    CellClickedHandler?.Invoke(this, hitTestInfo.ColumnIndex, hitTestInfo.RowIndex);
                     // A left click on an editable cell in a visible column starts editing. The
                     // editing zone is chosen from the click point.
                     if (hitTestInfo.ColumnIndex != -1 && e.Button == NativeMouseButtons.Left)
                     {
-                        TableCell cell = calcRows[hitTestInfo.RowIndex].cells[hitTestInfo.ColumnIndex];
+                        TableCell cell = rows[hitTestInfo.RowIndex].cells[hitTestInfo.ColumnIndex];
                         if (!ReadOnly && !cell.ReadOnly && (cell.QuickTableEditingInfo != null) && columns[hitTestInfo.ColumnIndex].visible)
                         {
                             Point pt = new Point(e.X, e.Y);
                             int zone = cell.QuickTableEditingInfo.GetZone(pt);
                             cell.QuickTableEditingInfo.ActiveZone = zone;
-                            this.BeginEdit(cell.QuickTableEditingInfo, cell, calcRows[hitTestInfo.RowIndex]);
+                            this.BeginEdit(cell.QuickTableEditingInfo, cell, rows[hitTestInfo.RowIndex]);
                             return;
                         }
                     }
                 }
             }
-            else if (sType != TableSelectionType.AlwaysSelect)
+            else if (_selectionType != TableSelectionType.AlwaysSelect)
             {
-                SelectedIndexes.Clear();
+                Selected.Clear();
             }
             
         }
@@ -816,14 +816,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             TableHitTestInfo hitTestInfo = new TableHitTestInfo();
             try
             {
-                if (headerGrid.Contains(pt))
+                if (headerRectangle.Contains(pt))
                 {
                     hitTestInfo.Zone = TableZone.Header;
-                    for (int i = 0; i < calcColumns.Count; i++)
+                    for (int i = 0; i < Columns.Count; i++)
                     {
                         if (columns[i].visible && !columns[i].Hidden)
                         {
-                            if (calcColumns[i].HeaderDisplayRect.Contains(pt))
+                            if (Columns[i].HeaderDisplayRect.Contains(pt))
                             {
                                 hitTestInfo.ColumnIndex = i;
                                 // The filter glyph takes priority over the border zones.
@@ -853,7 +853,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         {
                             hitTestInfo.Zone = TableZone.VerticalScrollActiveZone;
                         }
-                        else if (verticalScrollArea.Contains(pt))
+                        else if (verticalScrollRectangle.Contains(pt))
                         {
                             hitTestInfo.Zone = TableZone.VerticalScroll;
                         }
@@ -868,7 +868,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     {
                         hitTestInfo.Zone = TableZone.HorizontalScrollActiveZone;
                     }
-                    else if (horizontalScrollArea.Contains(pt))
+                    else if (horizontalScrollRectangle.Contains(pt))
                     {
                         hitTestInfo.Zone = TableZone.HorizontalScroll;
                     }
@@ -876,14 +876,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
                 if (hitTestInfo.Zone == TableZone.Table)
                 {
-                    for (int i = 0; i < calcColumns.Count; i++)
+                    for (int i = 0; i < Columns.Count; i++)
                     {
-                        if (columns[i].visible && !columns[i].Hidden && pt.X >= calcColumns[i].HeaderDisplayRect.Left && pt.X <= calcColumns[i].HeaderDisplayRect.Right)
+                        if (columns[i].visible && !columns[i].Hidden && pt.X >= Columns[i].HeaderDisplayRect.Left && pt.X <= Columns[i].HeaderDisplayRect.Right)
                         {
                             hitTestInfo.ColumnIndex = i;
                             // In Grid resize mode, a point less than 4 px from a column's right
                             // edge in the body is reported as Grid and not Table.
-                            if (resizeColumnType != TableResizeColumnType.Grid || Math.Abs(pt.X - calcColumns[i].HeaderDisplayRect.Right) >= 4)
+                            if (resizeColumnType != TableResizeColumnType.Grid || Math.Abs(pt.X - Columns[i].HeaderDisplayRect.Right) >= 4)
                                 break;
                             hitTestInfo.Zone = TableZone.Grid;
                             break;
@@ -891,12 +891,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     }
                     // The search starts at the first scrolled row. The first row that is visible,
                     // not grouped away, not filtered by search and contains the point wins.
-                    for (int i = GetFirstScrolledRow(); i < calcRows.Count; i++)
+                    for (int i = GetFirstScrolledRow(); i < rows.Count; i++)
                     {
-                        if (calcRows[i].Visible && calcRows[i].VisibleByGrouping && calcRows[i].VisibleBySearching && calcRows[i].DisplayRectangle.Contains(pt))
+                        if (rows[i].Visible && rows[i].VisibleByGrouping && rows[i].VisibleBySearching && rows[i].DisplayRectangle.Contains(pt))
                         {
                             hitTestInfo.RowIndex = i;
-                            hitTestInfo.GroupedRow = calcRows[i] is TableGroupRow;
+                            hitTestInfo.GroupedRow = rows[i] is TableGroupRow;
                             break;
                         }
                     }
@@ -934,7 +934,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // assignment, so both fields keep their old values.
                 if (UseSticking && newfScr > 0)
                 {
-                    stickItem = calcRows[newfScr];
+                    stickItem = rows[newfScr];
                     stickIndex = newfScr;
                 }
                 else
@@ -970,7 +970,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             if (fLS != fLastScrolledColumn)
             {
                 fLastScrolledColumn = fLS;
-                _rendererCanvas.IsDirty = true;
+                Buffer.IsDirty = true;
             }
         }
 
@@ -991,13 +991,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 {
                     // This uses the same lock as RemoveItem, so the dictionary and calcRows change
                     // together.
-                    lock (rowsViewDictionary)
+                    lock (m_TableRows)
                     {
                         while (cnt > fRowsLimit)
                         {
                             TableRow temp = LastVisibleRow;
-                            rowsViewDictionary.Remove(temp.item.ItemId);
-                            calcRows.Remove(LastVisibleRow);
+                            m_TableRows.Remove(temp.item.ItemId);
+                            rows.Remove(LastVisibleRow);
                             temp.Dispose();
                             cnt--;
                         }
@@ -1009,18 +1009,18 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         /// <summary>
         /// This returns the first row whose Visible flag is set, or null.
         /// </summary>
-        private TableRow FirstVisibleRow => calcRows.FirstOrDefault(r => r.Visible);
+        private TableRow FirstVisibleRow => rows.FirstOrDefault(r => r.Visible);
 
         private TableRow LastVisibleRow
         {
             get
             {
                 // This returns the last row whose Visible flag is set, or null.
-                for (int i = this.calcRows.Count - 1; i >= 0; i--)
+                for (int i = this.rows.Count - 1; i >= 0; i--)
                 {
-                    if (this.calcRows[i].Visible)
+                    if (this.rows[i].Visible)
                     {
-                        return this.calcRows[i];
+                        return this.rows[i];
                     }
                 }
                 return null;
@@ -1034,12 +1034,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         public TableRow RemoveItem(string id)
         {
             TableRow tempRow = null;
-            lock (rowsViewDictionary)
+            lock (m_TableRows)
             {
-                if (rowsViewDictionary.TryGetValue(id, out tempRow))
+                if (m_TableRows.TryGetValue(id, out tempRow))
                 {
-                    rowsViewDictionary.Remove(id);
-                    calcRows.Remove(tempRow);
+                    m_TableRows.Remove(id);
+                    rows.Remove(tempRow);
 
                     if (fGroupIndex != -1)
                     {
@@ -1047,14 +1047,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         // mapped to an empty key. A group left with no children is removed and
                         // disposed.
                         string fGroupValue = tempRow.cells[fGroupIndex].FormattedValue ?? string.Empty;
-                        if (rowsInGroup.TryGetValue(fGroupValue, out TableGroupRow gRow))
+                        if (m_GroupRows.TryGetValue(fGroupValue, out TableGroupRow gRow))
                         {
                             gRow.ChildRows.Remove(tempRow);
                             if (gRow.ChildRows.Count == 0)
                             {
-                                calcRows.Remove(gRow);
+                                rows.Remove(gRow);
                                 gRow.Dispose();
-                                rowsInGroup.Remove(fGroupValue);
+                                m_GroupRows.Remove(fGroupValue);
                             }
                         }
                     }
@@ -1063,13 +1063,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     // for each row.
                     if (!isClearing)
                     {
-                        if (SelectedIndexes.Contains(id))
+                        if (Selected.Contains(id))
                         {
-                            SelectedIndexes.Remove(id);
+                            Selected.Remove(id);
                             FireSelectEvent();
                         }
-                        actionWhenIdle = CheckCurrentScrollBar;
-                        _rendererCanvas.IsDirty = true;
+                        tableUpdatedAction = CheckCurrentScrollBar;
+                        Buffer.IsDirty = true;
                         NeedUpdateInfo = true;
                     }
 

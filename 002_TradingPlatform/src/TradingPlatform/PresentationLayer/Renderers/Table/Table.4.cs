@@ -17,17 +17,17 @@ public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefini
 			return null;
 		}
 		count++;
-		if (겫겠.TryGetValue(item.ItemId, out var tableRow))
+		if (m_TableRows.TryGetValue(item.ItemId, out var tableRow))
 		{
 			if (!겫건)
 			{
 				NeedUpdateInfo = true;
-				걠건.IsDirty = true;
+				Buffer.IsDirty = true;
 			}
 			item.Dispose();
 			return tableRow;
 		}
-		lock (겫겠)
+		lock (m_TableRows)
 		{
 			tableRow = new TableRow(item, this);
 			try
@@ -46,28 +46,28 @@ public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefini
 				{
 					return null;
 				}
-				int num = UseVisibleRowsForRowsLimit ? GetRowsCount(TableRowType.VisibleByFilter) : 겫겓.Count;
+				int num = UseVisibleRowsForRowsLimit ? GetRowsCount(TableRowType.VisibleByFilter) : rows.Count;
 				if (겫걝 > 0 && num >= 겫걝)
 				{
 					TableRow row = AddToEnd ? FirstVisibleRow : LastVisibleRow;
-					겫겠.Remove(row.item.ItemId);
-					겫겓.Remove(row);
+					m_TableRows.Remove(row.item.ItemId);
+					rows.Remove(row);
 					this.걤(row.item.ItemId);
 					row.Dispose();
 				}
 			}
 			// The id map is updated before list insertion so lookups and duplicate checks see the
 			// new row.
-			겫겠[item.ItemId] = tableRow;
+			m_TableRows[item.ItemId] = tableRow;
 			if (fGroupIndex == -1)
 			{
 				if (AddToEnd)
 				{
-					겫겓.Add(tableRow);
+					rows.Add(tableRow);
 				}
 				else
 				{
-					겫겓.Insert(0, tableRow);
+					rows.Insert(0, tableRow);
 				}
 			}
 			if (fGroupIndex != -1)
@@ -77,10 +77,10 @@ public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefini
 				{
 					text = string.Empty;
 				}
-				if (걠걺.TryGetValue(text, out var value))
+				if (m_GroupRows.TryGetValue(text, out var value))
 				{
 					// Children go after their group row, sorted among the rows that follow it.
-					InsertRowSorted(tableRow, 겫겓.IndexOf(value) + 1);
+					InsertRowSorted(tableRow, rows.IndexOf(value) + 1);
 					value.ChildRows.Add(tableRow);
 					tableRow.VisibleByGrouping = value.Expanded;
 				}
@@ -90,13 +90,13 @@ public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefini
 					{
 						GroupValue = text
 					};
-					걠걺[text] = value;
+					m_GroupRows[text] = value;
 					if (DefaultExpandGroupRow)
 					{
 						value.Expand();
 					}
 					int num2 = InsertRowSorted(value, 0);
-					겫겓.Insert(num2 + 1, tableRow);
+					rows.Insert(num2 + 1, tableRow);
 					value.ChildRows.Add(tableRow);
 					tableRow.VisibleByGrouping = value.Expanded;
 				}
@@ -106,7 +106,7 @@ public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefini
 		if (UseSticking && 겫걞 != null)
 		{
 			// Searches from the last known index; if the pinned row is gone, pinning is cleared.
-			int index = 겫겓.IndexOf(겫걞, 겫걨);
+			int index = rows.IndexOf(겫걞, 겫걨);
 			if (index == -1)
 			{
 				겫걞 = null;
@@ -121,7 +121,7 @@ public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefini
 		if (!겫건)
 		{
 			NeedUpdateInfo = true;
-			걠건.IsDirty = true;
+			Buffer.IsDirty = true;
 		}
 		if (AutoSort && SortIndex != -1)
 		{
@@ -132,15 +132,15 @@ public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefini
 
 	public TableRow FindRow(string itemId)
 	{
-		겫겠.TryGetValue(itemId, out var value);
+		m_TableRows.TryGetValue(itemId, out var value);
 		return value;
 	}
 
 	private int InsertRowSorted(TableRow row, int startIndex)
 	{
-		if (겫겓.Count == 0)
+		if (rows.Count == 0)
 		{
-			겫겓.Insert(0, row);
+			rows.Insert(0, row);
 			return 0;
 		}
 		겅.걚 comparer = new 겅.걚(this);
@@ -149,16 +149,16 @@ public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefini
 		{
 			num = startIndex;
 		}
-		for (int i = num; i < 겫겓.Count; i++)
+		for (int i = num; i < rows.Count; i++)
 		{
-			if (comparer.Compare(row, 겫겓[i]) < 0)
+			if (comparer.Compare(row, rows[i]) < 0)
 			{
-				겫겓.Insert(i, row);
+				rows.Insert(i, row);
 				return i;
 			}
 		}
 		// No larger row found: inserts at startIndex, not at the end.
-		겫겓.Insert(startIndex, row);
+		rows.Insert(startIndex, row);
 		return startIndex;
 	}
 }

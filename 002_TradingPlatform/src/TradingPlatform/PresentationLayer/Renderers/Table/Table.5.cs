@@ -20,38 +20,38 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         public event Func<TableGroupRow, int, bool> AllowGroupRowEditingInfo
         {
-            add { 겫겯 += value; }
-            remove { 겫겯 -= value; }
+            add { groupRowFilter += value; }
+            remove { groupRowFilter -= value; }
         }
 
         public event Func<TableGroupRow, int, object> GetValueForGroupRowEditingInfo
         {
-            add { 겫겐 += value; }
-            remove { 겫겐 -= value; }
+            add { groupRowValueSelector += value; }
+            remove { groupRowValueSelector -= value; }
         }
 
         public event EditItemHandler AfterEditItem
         {
-            add { 겫겒 += value; }
-            remove { 겫겒 -= value; }
+            add { editItemHandler += value; }
+            remove { editItemHandler -= value; }
         }
 
         public event ButtonClickedItemHandler AfterButtonItem
         {
-            add { 걠겅 += value; }
-            remove { 걠겅 -= value; }
+            add { buttonClickedItemHandler += value; }
+            remove { buttonClickedItemHandler -= value; }
         }
 
         public event Action<TableGroupRow, int> AfterGroupRowButtonItem
         {
-            add { 걠걼 += value; }
-            remove { 걠걼 -= value; }
+            add { groupRowCreatedAction += value; }
+            remove { groupRowCreatedAction -= value; }
         }
 
         public event Func<TableCell, TableRow, object> ProcessCellValueBeforeEdit
         {
-            add { 걠걤 += value; }
-            remove { 걠걤 -= value; }
+            add { cellTooltipSelector += value; }
+            remove { cellTooltipSelector -= value; }
         }
 
         public bool IsEditing {
@@ -64,14 +64,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         private void DrawEditingButton(Graphics g, TableEditingInfo info, Rectangle buttonRect, bool isSelected, Font font, string text, StringFormat format, Rectangle drawRect)
         {
-            bool isHovered = buttonRect.Contains(겫걦);
+            bool isHovered = buttonRect.Contains(lastMouseLocation);
 
             // Glyph-only buttons draw just the icon, in the custom glyph style or the default, and
             // skip the button body. In both paths disabled wins over hovered, and hovered wins
             // over normal.
             if (info.OnlyImageForButton)
             {
-                TableItemStyle glyphStyle = info.CustomGlyphButtonStyle ?? 걠걮;
+                TableItemStyle glyphStyle = info.CustomGlyphButtonStyle ?? defaultSelectButtonStyle;
                 Color glyphColor;
                 if (isSelected)
                 {
@@ -99,16 +99,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             switch (info.ButtonColor)
             {
                 case TableEditingInfoButtonColor.Buy:
-                    style = 걠걢;
+                    style = buyButtonStyle;
                     break;
                 case TableEditingInfoButtonColor.Sell:
-                    style = 걠겍;
+                    style = sellButtonStyle;
                     break;
                 case TableEditingInfoButtonColor.Warning:
-                    style = 걠겨;
+                    style = warningButtonStyle;
                     break;
                 default:
-                    style = 걠겋;
+                    style = defaultButtonStyle;
                     break;
             }
 
@@ -189,33 +189,33 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             // VisibleByGrouping. Any other type gives 0.
             if (rowType == TableRowType.Visible)
             {
-                for (int i = 0; i < 겫겓.Count; i++)
+                for (int i = 0; i < rows.Count; i++)
                 {
-                    if (겫겓[i].Visible && 겫겓[i].VisibleByGrouping && 겫겓[i].VisibleBySearching)
+                    if (rows[i].Visible && rows[i].VisibleByGrouping && rows[i].VisibleBySearching)
                         ++res;
                 }
             }
             else if (rowType == TableRowType.VisibleByFilter)
             {
-                for (int i = 0; i < 겫겓.Count; i++)
+                for (int i = 0; i < rows.Count; i++)
                 {
-                    if (겫겓[i].Visible)
+                    if (rows[i].Visible)
                         ++res;
                 }
             }
             else if (rowType == TableRowType.Displayed)
             {
-                for (int i = 0; i < 겫겓.Count; i++)
+                for (int i = 0; i < rows.Count; i++)
                 {
-                    if (겫겓[i].IsDisplayed)
+                    if (rows[i].IsDisplayed)
                         ++res;
                 }
             }
             else if (rowType == TableRowType.CountFiltered)
             {
-                for (int i = 0; i < 겫겓.Count; i++)
+                for (int i = 0; i < rows.Count; i++)
                 {
-                    if (!(겫겓[i] is TableGroupRow) && 겫겓[i].Visible && 겫겓[i].VisibleBySearching)
+                    if (!(rows[i] is TableGroupRow) && rows[i].Visible && rows[i].VisibleBySearching)
                         ++res;
                 }
             }
@@ -237,13 +237,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             // Integer division truncates: 410 / 20 gives 20, or 19 when 겫겸 is set. 겫겷 must not be
             // zero.
-            겫검 = 겫걽 / 겫겷 - (겫겸 ? 1 : 0);
+            겫검 = Height / 겫겷 - (겫겸 ? 1 : 0);
             AdjustStartingRow();
         }
 
         public void CallColumnVisibleChanged(int index)
         {
-            겫겨?.Invoke(this, index);
+            ColumnVisibleChangedHandler?.Invoke(this, index);
         }
 
         public void EndEdit(object applyObj)
@@ -276,8 +276,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
                 // A ProcessCellValueBeforeEdit handler replaces the raw cell value given to the
                 // editor.
-                if (걠걤 != null)
-                    settingItem.Value = 걠걤.Invoke(cell, row);
+                if (cellTooltipSelector != null)
+                    settingItem.Value = cellTooltipSelector.Invoke(cell, row);
                 else
                     settingItem.Value = cell.Value;
 
@@ -303,7 +303,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             {
                 // The handler gets the negated current value and -1 as the price. cell.Value must
                 // be a bool or the cast throws.
-                겫겒?.Invoke(this, row.item, row.cells.IndexOf(cell), !(bool)cell.Value, -1);
+                editItemHandler?.Invoke(this, row.item, row.cells.IndexOf(cell), !(bool)cell.Value, -1);
                 info.TryExecuteCommand(new TableCommandParameters(this, row, cell.Value));
                 return null;
             }
@@ -313,7 +313,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // A link click counts only inside an active zone, meaning ActiveZone is not -1.
                 if (cell.QuickTableEditingInfo.ActiveZone != -1)
                 {
-                    걠겅?.Invoke(row.item, row.cells.IndexOf(cell));
+                    buttonClickedItemHandler?.Invoke(row.item, row.cells.IndexOf(cell));
                     info.TryExecuteCommand(new TableCommandParameters(this, row, row?.item?.DataObject));
                 }
                 return null;
@@ -325,7 +325,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // only on that path.
                 if (info.IsDrawControl)
                 {
-                    걠겅?.Invoke(row.item, row.cells.IndexOf(cell));
+                    buttonClickedItemHandler?.Invoke(row.item, row.cells.IndexOf(cell));
                     info.TryExecuteCommand(new TableCommandParameters(this, row, row?.item?.DataObject));
                     IsButtonEditItem = true;
                 }
@@ -346,7 +346,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             {
                 if (info.IsDrawControl)
                 {
-                    걠걼?.Invoke(row, index);
+                    groupRowCreatedAction?.Invoke(row, index);
                     info.TryExecuteCommand(new TableCommandParameters(this, row, null));
                 }
                 return null;
@@ -356,7 +356,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             {
                 if (info.IsDrawControl)
                 {
-                    걠걼?.Invoke(row, index);
+                    groupRowCreatedAction?.Invoke(row, index);
                     info.TryExecuteCommand(new TableCommandParameters(this, row, null));
                     IsButtonEditItem = true;
                 }
@@ -368,7 +368,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         public void ClearAll()
         {
-            겫겠 = new Dictionary<string, TableRow>();
+            m_TableRows = new Dictionary<string, TableRow>();
             if (IsEditing)
                 EndEdit(false);
             // Drawing is suspended while rows are disposed. An exception from disposal is ignored,
@@ -376,9 +376,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             SuspendDrawing = true;
             try
             {
-                for (int i = 0; i < 겫겓.Count; i++)
+                for (int i = 0; i < rows.Count; i++)
                 {
-                    겫겓[i].Dispose();
+                    rows[i].Dispose();
                 }
             }
             catch
@@ -386,12 +386,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             }
             if (alerts != null)
             { alerts.ClearCache(); }
-            겫겓.Clear();
+            rows.Clear();
             겫걫 = 0;
-            걠걺.Clear();
+            m_GroupRows.Clear();
             겫겺.Clear();
             SuspendDrawing = false;
-            걠건.IsDirty = true;
+            Buffer.IsDirty = true;
             NeedUpdateInfo = true;
             LastMouseDownInfo = null;
             겫걞 = null;
@@ -460,15 +460,15 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     // The column is flipped from its own field, and the item is then synced to it.
                     column.Visible = !(column.visible);
                     item.Checked = column.Visible;
-                    걠건.IsDirty = true;
+                    Buffer.IsDirty = true;
                 }
             }
         }
 
         public event QuickTableBeforeScrollingHandler BeforeScrollingRow
         {
-            add { 걠겱 += value; }
-            remove { 걠겱 -= value; }
+            add { beforeScrollingHandler += value; }
+            remove { beforeScrollingHandler -= value; }
         }
 
         public void Initialize(TableItem item, object app)
@@ -478,7 +478,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             // a null item the method stops after clearing, and ColumnDefinitions keeps its
             // previous array.
             this.ClearAll();
-            겫걂.Clear();
+            Columns.Clear();
 
             if (item == null)
                 return;
@@ -526,7 +526,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 column.DisplayIndex = i;
                 column.AllowGrouping = definition.AllowGrouping;
                 column.AutoGenerated = definition.AutoGenerated;
-                겫걂.Add(column);
+                Columns.Add(column);
             }
             // Runs once, after all columns exist.
             this.UpdateForceUpdateColumns();
@@ -540,7 +540,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 return;
 
             // A row that is not the last one and is already in 겫겺 needs no scrolling.
-            if (겫겓.IndexOf(row) != 겫겓.Count - 1
+            if (rows.IndexOf(row) != rows.Count - 1
                 && 겫겺.Contains(row))
                 return;
 
@@ -550,14 +550,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             // the target, so newIndex is the target's zero-based position among them. group ends
             // as the last group row met on the way, which may be the row itself. A row not in the
             // list lets the loop run to the end.
-            for (int i = 0; i < 겫겓.Count; ++i)
+            for (int i = 0; i < rows.Count; ++i)
             {
-                if (겫겓[i] is TableGroupRow)
-                    group = (TableGroupRow)겫겓[i];
-                if (겫겓[i].Visible && 겫겓[i].VisibleByGrouping)
+                if (rows[i] is TableGroupRow)
+                    group = (TableGroupRow)rows[i];
+                if (rows[i].Visible && rows[i].VisibleByGrouping)
                     ++visibleIndex;
 
-                if (겫겓[i] == row)
+                if (rows[i] == row)
                     break;
             }
 
@@ -573,21 +573,21 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     // A BeforeScrollingRow handler can set Processed to take over the scroll. With
                     // no handler attached, ?.Invoke does not evaluate its argument, so Params
                     // stays null and the default scroll below runs.
-                    걠겱?.Invoke(this, Params = new QuickTableScrollingParams(direction: true));
+                    beforeScrollingHandler?.Invoke(this, Params = new QuickTableScrollingParams(direction: true));
                     if (Params == null || !Params.Processed)
                     {
                         int Index = newIndex;
                         if (CheckIndex(ref Index))
                         {
                             겫걫 = Index;
-                            걠건.IsDirty = true;
+                            Buffer.IsDirty = true;
                         }
                     }
                 }
                 else
                 {
                     QuickTableScrollingParams Params = null;
-                    걠겱?.Invoke(this, Params = new QuickTableScrollingParams(direction: false));
+                    beforeScrollingHandler?.Invoke(this, Params = new QuickTableScrollingParams(direction: false));
                     if (Params == null || !Params.Processed)
                     {
                         // Puts the row at the bottom of the view before CheckIndex clamps it. With
@@ -596,7 +596,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         if (CheckIndex(ref Index))
                         {
                             겫걫 = Index;
-                            걠건.IsDirty = true;
+                            Buffer.IsDirty = true;
                         }
                     }
                 }
@@ -609,7 +609,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     if (CheckIndex(ref Index))
                     {
                         겫걫 = Index;
-                        걠건.IsDirty = true;
+                        Buffer.IsDirty = true;
                     }
                 }
                 else
@@ -621,7 +621,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     if (CheckIndex(ref newStartingRow))
                     {
                         겫걫 = newStartingRow;
-                        걠건.IsDirty = true;
+                        Buffer.IsDirty = true;
                     }
                 }
                 // A collapsed group holding the row is expanded so the row can show. This happens
@@ -629,7 +629,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 if (group != null && !group.Expanded)
                 {
                     group.Toggle();
-                    걠건.IsDirty = true;
+                    Buffer.IsDirty = true;
                 }
             }
         }
@@ -666,28 +666,28 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         private void AdjustSortingItems()
         {
-            if (겫걢.Count == 0)
+            if (Selected.Count == 0)
                 return;
-            // An empty 겫겠 clears every key in 겫걢 at once.
-            if (겫겠.Count == 0)
+            // An empty m_TableRows clears every key in Selected at once.
+            if (m_TableRows.Count == 0)
             {
-                겫걢.Clear();
+                Selected.Clear();
             }
             else
             {
                 // Keys are collected first and removed afterwards, because removing inside the
                 // index loop would skip entries. Remove drops only the first matching key.
                 List<string> l_sortingAux = new List<string>();
-                for (int i = 0; i < 겫걢.Count; i++)
+                for (int i = 0; i < Selected.Count; i++)
                 {
-                    if (!겫겠.ContainsKey(겫걢[i]))
+                    if (!m_TableRows.ContainsKey(Selected[i]))
                     {
-                        l_sortingAux.Add(겫걢[i]);
+                        l_sortingAux.Add(Selected[i]);
                     }
                 }
                 for (int i = 0; i < l_sortingAux.Count; i++)
                 {
-                    겫걢.Remove(l_sortingAux[i]);
+                    Selected.Remove(l_sortingAux[i]);
                 }
             }
             if (!겫걘)
@@ -703,20 +703,20 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // Nothing is sorted while SortIndex is -1 or 겫건 is set.
                 if (SortIndex == -1 || 겫건)
                     return;
-                lock (겫겠)
+                lock (m_TableRows)
                 {
                     // Sorts a copy and then swaps the list reference. If sorting throws, the list
                     // keeps its old order but the table is still marked dirty. List.Sort is
                     // unstable, so rows that compare equal may change places.
-                    List<TableRow> newlstRowItems = new List<TableRow>(겫겓.ToArray());
+                    List<TableRow> newlstRowItems = new List<TableRow>(rows.ToArray());
                     newlstRowItems.Sort(new TableRowComparer(this));
-                    겫겓 = newlstRowItems;
+                    rows = newlstRowItems;
                 }
             }
             catch
             {
             }
-            걠건.IsDirty = true;
+            Buffer.IsDirty = true;
         }
 
         public int GroupIndex
@@ -736,9 +736,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         public void FillNewVisibleColumn(int index, bool checkAlert)
         {
-            for (int i = 0; i < 겫겓.Count; i++)
+            for (int i = 0; i < rows.Count; i++)
             {
-                var row = 겫겓[i];
+                var row = rows[i];
 
                 // Group rows are skipped, and only the given column index is refilled.
                 if (row is TableGroupRow)
@@ -753,20 +753,20 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             int columnsWidth = 0;
             try
             {
-                for (int i = 0; i < 겫걂.Count; i++)
+                for (int i = 0; i < Columns.Count; i++)
                 {
-                    TableColumn column = 겫걂[i];
+                    TableColumn column = Columns[i];
                     if (!column.Hidden && column.visible)
                     {
                         // Each width is measured text plus 20 pixels, taking the largest of the
                         // header and the visible non-group rows. A 60-pixel header and a 95-pixel
-                        // cell give 115. Cells are read by the column's index in 겫걂.
+                        // cell give 115. Cells are read by the column's index in Columns.
                         int columnWidth = (int)g.MeasureString(column.HeaderText, (column.Font != null) ? column.Font : Font).Width + 20;
-                        if (겫겓.Count > 0)
+                        if (rows.Count > 0)
                         {
-                            for (int j = 0; j < 겫겓.Count; j++)
+                            for (int j = 0; j < rows.Count; j++)
                             {
-                                TableRow item = 겫겓[j];
+                                TableRow item = rows[j];
                                 if (item is TableGroupRow || !item.Visible)
                                     continue;
 
@@ -781,7 +781,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         columnsWidth += (int)column.Width;
                     }
                 }
-                걠건.IsDirty = true;
+                Buffer.IsDirty = true;
             }
             catch
             {
@@ -796,7 +796,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             // Only sets flags; no column width changes in this method.
             걠걩 = true;
-            걠건.IsDirty = true;
+            Buffer.IsDirty = true;
         }
     }
 }

@@ -78,7 +78,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
           // Rows with no value in the group column are gathered under the name of the Null
           // resource key rather than under null. Null cannot be a dictionary key.
-          string rowGroupValue = GetRowValueByGroupIndex(row, isIntType);
+          string rowGroupValue = GetGroupValueText(row, isIntType);
           rowGroupValue = rowGroupValue ?? nameof(Strings.Null);
 
           // A header row is inserted into the flat list directly before the first child of each
@@ -118,7 +118,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
       finally
       {
         // Runs whether the regroup succeeded, returned early or failed.
-        _buff.IsDirty = true;
+        Buffer.IsDirty = true;
       }
     }
 
@@ -187,12 +187,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
     /// </summary>
     public int GroupRowsCount => m_GroupRows?.Count ?? 0;
 
-    public static readonly StringFormat StringFormatCenterCenter = new()
-    {
-      Alignment = StringAlignment.Center,
-      LineAlignment = StringAlignment.Center
-    };
-
     private static readonly ActionBufferedProcessor _actionProcessor;
 
     /// <summary>
@@ -238,7 +232,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         }
 
         if (changed)
-          _buff.IsDirty = true;
+          Buffer.IsDirty = true;
       }
       catch
       {
@@ -591,9 +585,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
       hoverEffectDelays = new List<string>();
 
       DisposeItemOnRemove = true;
-      _clipboardManager = clipboardManager;
+      clipboardManager = clipboardManager;
       AddMouseActions(native);
-      tableManualScrollAnimationRenderer = new ScrollAnimationRenderer(RefreshBuffer);
+      _scrollPanelAnimation = new ScrollAnimationRenderer(SetDirty);
 
       ShowGrid = TableGridType.Horizontal;
       stringFormatTop = new StringFormat
@@ -636,9 +630,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
       // from failing.
       OnThemeChanged();
 
-      // The buffer redraws through DrawAndDrawInButton on a low-priority thread, so drawing may
+      // The buffer redraws through 걼 on a low-priority thread, so drawing may
       // happen off the caller's thread.
-      _buff = new BufferedGraphic(DrawAndDrawInButton, Refresh, native.DisposeImage, native.IsDisplayed, BufferedGraphicRequiredThreadType.LowPriority);
+      Buffer = new BufferedGraphic(걼, Refresh, native.DisposeImage, native.IsDisplayed, BufferedGraphicRequiredThreadType.LowPriority);
 
       SelectedForeColor = ThemeManager.Instance.CurrentTheme.AccentTextColor;
       SelectedBackColor = ThemeManager.Instance.CurrentTheme.AccentColor;
@@ -646,8 +640,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
       // The filter alert and the search alert are added to the alert list here, so later code can
       // rely on both existing.
       CreateFilterIfNotExists();
-      CreateSearchAlertIfNotExists();
-      alerts.CreateNewSearchAlert = CreateSearchTableAlert;
+      AddSearchAlert();
+      alerts.CreateNewSearchAlert = GetNativeSearchAlert;
     }
 
     /// <summary>
@@ -703,8 +697,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
     public virtual Color BackColor
     {
-      get => BackgroundColor;
-      set => BackgroundColor = value;
+      get => TableBackColor;
+      set => TableBackColor = value;
     }
 
     /// <summary>
@@ -881,8 +875,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         if (Width > 0 && Height > 0)
         {
-          _buff.Resize(Width, Height);
-          _buff.IsDirty = true;
+          Buffer.Resize(Width, Height);
+          Buffer.IsDirty = true;
         }
 
         UpdateVisibleCache();
@@ -900,15 +894,15 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
     public void BGIsDirty()
     {
-      if (_buff != null)
-        _buff.IsDirty = true;
+      if (Buffer != null)
+        Buffer.IsDirty = true;
     }
 
     /// <summary>
     /// Returns the last image drawn by the buffer, which may lag behind the current state until the
     /// buffer redraws.
     /// </summary>
-    public override IntPtr Render() => _buff.CurrentImage;
+    public override IntPtr Render() => Buffer.CurrentImage;
 
     /// <summary>
     ///   Adds mouse action on the nativeControl
@@ -926,14 +920,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
     private void OnTableMouseLeaveNative(NativeMouseEventArgs args)
     {
-      tableManualScrollAnimationRenderer.AnimateScrollHide();
+      _scrollPanelAnimation.AnimateScrollHide();
     }
 
     private void OnTableMouseEnterNative(NativeMouseEventArgs args)
     {
       // The scrollbar fades in to at most half opacity (128 of 255) while the mouse is over the
       // table.
-      tableManualScrollAnimationRenderer.AnimateScrollShow(maxOpacity: 128);
+      _scrollPanelAnimation.AnimateScrollShow(maxOpacity: 128);
     }
 
     private void OnTableMouseWheelNative(NativeMouseEventArgs args)
@@ -956,7 +950,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
       // Internal handling runs first, so subscribers see the table state after the click has been
       // processed.
       OnMouseDown(args);
-      OnTableMouseDown?.Invoke(this, args);
+      NativeMouseEventHandler?.Invoke(this, args);
     }
 
     private bool EditingControlCatchWheel => false;

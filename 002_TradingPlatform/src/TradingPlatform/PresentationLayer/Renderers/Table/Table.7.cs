@@ -25,7 +25,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             add
             {
-                TableExternalMouseWheelProcessing current = 걠걳;
+                TableExternalMouseWheelProcessing current = externalMouseWheelProcessing;
                 TableExternalMouseWheelProcessing previous;
                 do
                 {
@@ -34,12 +34,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     // overwritten.
                     previous = current;
                     var combined = (TableExternalMouseWheelProcessing)Delegate.Combine(previous, value);
-                    current = Interlocked.CompareExchange(ref 걠걳, combined, previous);
+                    current = Interlocked.CompareExchange(ref externalMouseWheelProcessing, combined, previous);
                 } while (current != previous);
             }
             remove
             {
-                TableExternalMouseWheelProcessing current = 걠걳;
+                TableExternalMouseWheelProcessing current = externalMouseWheelProcessing;
                 TableExternalMouseWheelProcessing previous;
                 do
                 {
@@ -47,7 +47,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     // exchange then succeeds on the first pass and the unsubscribe does nothing.
                     previous = current;
                     var reduced = (TableExternalMouseWheelProcessing)Delegate.Remove(previous, value);
-                    current = Interlocked.CompareExchange(ref 걠걳, reduced, previous);
+                    current = Interlocked.CompareExchange(ref externalMouseWheelProcessing, reduced, previous);
                 } while (current != previous);
             }
         }
@@ -70,7 +70,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             // External handlers see the wheel event before the table scrolls. If the combined
             // delegate returns true, the event counts as handled and the table does not move. With
             // several subscribers, only the last handler's result decides.
-            if (걠걳 != null && 걠걳(e, NativeControl))
+            if (externalMouseWheelProcessing != null && externalMouseWheelProcessing(e, NativeControl))
                 return;
 
             var deltaRows = 겫걫;
@@ -90,23 +90,23 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 if (UseSticking)
                     ValidateSticking(deltaRows);
                 겫걫 = deltaRows;
-                걠건.IsDirty = true;
+                Buffer.IsDirty = true;
             }
         }
 
         public virtual void Localize(string pluginFolderName = null)
         {
-            for (int i = 0; i < 겫걂.Count; i++)
+            for (int i = 0; i < Columns.Count; i++)
             {
                 if (!columns[i].IsCustom)
                 {
                     // Custom columns keep their own header text. Only built-in columns are
                     // translated, using their definition's header key and tooltip.
-                    겫걂[i].LocalizedHeaderText = loc._(AssociatedItem.GetColumnDefinition(i).HeaderKey, pluginFolderName, ThisAssemblyReflect.NameFrom());
+                    Columns[i].LocalizedHeaderText = loc._(AssociatedItem.GetColumnDefinition(i).HeaderKey, pluginFolderName, ThisAssemblyReflect.NameFrom());
 
                     if (AssociatedItem.GetColumnDefinition(i).HeaderToolTip != null)
                     {
-                        겫걂[i].ToolTipHeaderText = loc._(AssociatedItem.GetColumnDefinition(i).HeaderToolTip, pluginFolderName, ThisAssemblyReflect.NameFrom());
+                        Columns[i].ToolTipHeaderText = loc._(AssociatedItem.GetColumnDefinition(i).HeaderToolTip, pluginFolderName, ThisAssemblyReflect.NameFrom());
                     }
 
                     if (columns[i].AdditionalSettings is ILocalizable localizableColumn)
@@ -118,7 +118,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
             UpdateHeaderContextMenu();
 
-            걠건.IsDirty = true;
+            Buffer.IsDirty = true;
         }
 
         public void SetAlertsData(IList<AlertData> arertsData)
@@ -380,7 +380,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             try
             {
                 string text = "";
-                int rowsCount = 겫겠.Count;
+                int rowsCount = m_TableRows.Count;
                 text = "[" + rowsCount.ToString() + "]";
 
                 int filtered = GetRowsCount(TableRowType.CountFiltered);
@@ -390,7 +390,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // example "[12/40]". Otherwise only the filtered count is shown, as in "[12]". Any
                 // failure yields an empty string.
                 var hasActivitedAlert = filterAlert?.Enabled == true || (searchAlert?.Enabled == true);
-                var filteredText = "[" + filtered.ToString() + "/" + 겫겠.Count + "]";
+                var filteredText = "[" + filtered.ToString() + "/" + m_TableRows.Count + "]";
                 return hasActivitedAlert ? filteredText : text;
             }
             catch { return String.Empty; }
@@ -403,21 +403,21 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // Drawing is suspended while rows are removed one by one, and a single redraw is
                 // requested at the end. The selection is cleared only after every listed row has
                 // been removed.
-                if (겫걢.Count == 0)
+                if (Selected.Count == 0)
                     return;
 
                 SuspendDrawing = true;
 
-                for (int i = 0; i < 겫걢.Count; i++)
+                for (int i = 0; i < Selected.Count; i++)
                 {
-                    RemoveItem(겫걢[i]);
+                    RemoveItem(Selected[i]);
                 }
 
                 SuspendDrawing = false;
 
-                겫걢.Clear();
+                Selected.Clear();
 
-                걠건.IsDirty = true;
+                Buffer.IsDirty = true;
             }
             catch (Exception ex)
             {

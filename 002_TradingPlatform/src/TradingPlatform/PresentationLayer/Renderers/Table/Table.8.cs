@@ -272,7 +272,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
 					// If RemoveItem throws, the catch runs and SuspendDrawing stays true.
 					this.SuspendDrawing = false;
-					this.bufferedGraphic.IsDirty = true;
+					this.Buffer.IsDirty = true;
 				}
 				catch (Exception ex)
 				{
@@ -283,13 +283,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
 		public void AddCustomColumn(TableColumnCustom column)
 		{
-			this.tableColumns.Add(column);
+			this.Columns.Add(column);
 			this.RedrawColumns();
 		}
 
 		public void RemoveCustomColumn(TableColumnCustom column)
 		{
-			this.tableColumns.Remove(column);
+			this.Columns.Remove(column);
 			this.RedrawColumns();
 		}
 
@@ -299,10 +299,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 		/// </summary>
 		private void RefreshAllRowCells()
 		{
-			var cellsTotal = this.tableColumns.Count;
-			for (int i = 0; i < this.list.Count; i++)
+			var cellsTotal = this.Columns.Count;
+			for (int i = 0; i < this.rows.Count; i++)
 			{
-				var row = this.list[i];
+				var row = this.rows[i];
 				if (row.cells.Count < cellsTotal)
 				{
 					var newCellsCount = cellsTotal - row.cells.Count;
@@ -327,7 +327,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 			try
 			{
 				this.RefreshAllRowCells();
-				var columnsTotal = this.tableColumns.Count;
+				var columnsTotal = this.Columns.Count;
 
 				// Definitions are only ever extended here; the shrink branch inside can never run,
 				// because its condition contradicts this one.
@@ -358,7 +358,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 				UpdateSortedColumns();
 				UpdateForceUpdateColumns();
 				UpdateHeaderContextMenu();
-				this.bufferedGraphic.IsDirty = true;
+				this.Buffer.IsDirty = true;
 				// Columns are rebuilt later only when Autosize is off.
 				this.recreateColumns = !Autosize;
 			}
@@ -367,8 +367,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
 		public string InfoLabel
 		{
-			get => InfoLabelStr;
-			set => InfoLabelStr = value;
+			get => infoLabelText;
+			set => infoLabelText = value;
 		}
 
 		private void DrawInfoLabel(Graphics gr)
@@ -393,7 +393,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 		}
 		private void SetDirty()
 		{
-			bufferedGraphic.IsDirty = true;
+			Buffer.IsDirty = true;
 		}
 
 		private AlertBase GetNativeSearchAlert()
@@ -404,28 +404,25 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
 		private void ContextMenuStrip_EditClick(NativeMenuItem menuItem)
 		{
-			HotkeySubscription_TableScopeCallback?.Invoke();
+			OnSettingsContextMenuClickHanlder?.Invoke();
 		}
 
 		public class QuickTableScrollingParams
 		{
 			public bool Up;
 			public bool Processed;
-			public QuickTableScrollingParams(bool up)
+			public QuickTableScrollingParams(bool direction)
 			{
-				Up = up;
+				Up = direction;
 			}
 		}
 
 		public delegate void AmountChangeHandler(string newAmountText, bool hasFilter, string filterStr);
-		public delegate void ButtonClickedItemHandler(TableItem item, int index);
 		public delegate void ClickCheckBoxInHeaderHandler(object sender, int columnIndex);
 		public delegate void DrawCellHandler(Graphics gr, TableDrawingCellEventArgs ev);
-		public delegate void EditItemHandler(object sender, TableItem item, int index, object value, int comboIndex);
 		public delegate string FormatGroupValueHandler(string groupValue);
 		public delegate void ItemMouseDoubleClickHandler(TableItem item);
 		public delegate NativeCursors ProcessCursorHandler(Table table, Point pt, NativeCursors cur, TableHitTestInfo info);
-		public delegate void QuickTableBeforeScrollingHandler(object sender, QuickTableScrollingParams ev);
 		public delegate void TablePaintRowHandler(Graphics gr, TableRow row, bool selected);
 		public delegate void TableRowHandler(TableRow row);
 	}

@@ -23,12 +23,12 @@ public partial class Table
             this.걤(graphics);
         }
 
-        graphics.Clear(겫걹);
+        graphics.Clear(m_tableBackColor);
         var font = Font;
         var displayedRows = new List<TableRow>();
         // availableHeight starts as the full client height and loses one row height when the
         // bottom totals strip is drawn, so data rows stop above it.
-        int visibleRowsCount = GetRowsCount(TableRowType.Visible), availableHeight = 겫걽;
+        int visibleRowsCount = GetRowsCount(TableRowType.Visible), availableHeight = Height;
         겫걇 = visibleRowsCount;
         if (!겫겈 && 겫겖)
             availableHeight -= 겫겷;
@@ -39,7 +39,7 @@ public partial class Table
 
         // With scroll fade disabled, the vertical scrollbar takes space of its own, so the table
         // is narrowed by the bar width plus 2 px.
-        int tableWidth = DisableScrollFade && isVerticalScrollVisible ? 겫겢 - global::겅.걲.갾겡 - 2 : 겫겢;
+        int tableWidth = DisableScrollFade && isVerticalScrollVisible ? Width - global::겅.걲.갾겡 - 2 : Width;
 
         if (!겫겴)
             tableWidth -= global::겅.걲.갾겡 + 2;
@@ -63,12 +63,12 @@ public partial class Table
         if (Autosize)
         {
             double fixedWidth = 0;
-            for (int columnIndex = 0; columnIndex < 겫걂.Count; columnIndex++)
-                if (columns[columnIndex].visible && !겫걂[columnIndex].Hidden)
+            for (int columnIndex = 0; columnIndex < Columns.Count; columnIndex++)
+                if (columns[columnIndex].visible && !Columns[columnIndex].Hidden)
                     if (columns[columnIndex].FixedWidth)
-                        fixedWidth += 겫걂[columnIndex].Width;
+                        fixedWidth += Columns[columnIndex].Width;
                     else
-                        겫걧 += 겫걂[columnIndex].Width;
+                        겫걧 += Columns[columnIndex].Width;
 
             // With no flexible visible columns the ratio is 0 rather than a division by zero, so
             // any non-fixed column is drawn with zero width.
@@ -81,9 +81,9 @@ public partial class Table
         {
             // Without autosize the ratio stays 1, and the summed width is the full content width
             // that the horizontal scrollbar measures against.
-            for (int columnIndex = 0; columnIndex < 겫걂.Count; columnIndex++)
-                if (columns[columnIndex].visible && !겫걂[columnIndex].Hidden)
-                    겫걧 += 겫걂[columnIndex].Width;
+            for (int columnIndex = 0; columnIndex < Columns.Count; columnIndex++)
+                if (columns[columnIndex].visible && !Columns[columnIndex].Hidden)
+                    겫걧 += Columns[columnIndex].Width;
         }
 
         // The ratio is stored so code outside this pass can map column widths to screen widths the
@@ -92,20 +92,20 @@ public partial class Table
 
         // The background covers only the columns' extent. In non-autosize mode that can be wider
         // or narrower than the control.
-        graphics.FillRectangle(겫걵, 0, 0, Autosize ? tableWidth : (int)겫걧, rowsHeight);
+        graphics.FillRectangle(resourceTableBG, 0, 0, Autosize ? tableWidth : (int)겫걧, rowsHeight);
 
         if (겫겸)
         {
-            겫겧.X = 0;
-            겫겧.Y = 0;
-            겫겧.Height = 겫겷;
-            겫겧.Width = tableWidth;
+            headerRectangle.X = 0;
+            headerRectangle.Y = 0;
+            headerRectangle.Height = 겫겷;
+            headerRectangle.Width = tableWidth;
 
-            graphics.FillRectangle(겫걶, 0, 0, 겫겢, 겫겷);
-            graphics.DrawRectangle(겫겝, 0, 0, 겫겢 - 1, 겫겷 - 2);
+            graphics.FillRectangle(resourceHeaderBG, 0, 0, Width, 겫겷);
+            graphics.DrawRectangle(m_headerGridColorPen, 0, 0, Width - 1, 겫겷 - 2);
         }
         else
-            겫겧.Width = 0;
+            headerRectangle.Width = 0;
 
         // The frozen column is appended to the draw list, so it is painted after the other columns
         // at X = 0 and covers whatever scrolled beneath it.
@@ -114,7 +114,7 @@ public partial class Table
         int freezedColumnWidth = -1;
         // The frozen column's cell background uses the table background colour, so scrolled cells
         // under it are hidden.
-        var freezedColumnBrush = new SolidBrush(겫걹);
+        var freezedColumnBrush = new SolidBrush(m_tableBackColor);
         if (LeftFreezedColumn != null)
         {
             columnsToDraw = new List<TableColumn>(sortedColumns);
@@ -159,7 +159,7 @@ public partial class Table
                     SolidBrush headerBackBrush = null;
 
                     if (column == LeftFreezedColumn)
-                        headerBackBrush = 겫걶;
+                        headerBackBrush = resourceHeaderBG;
 
                     if (headerBackBrush != null)
                         graphics.FillRectangle(headerBackBrush, column.HeaderDisplayRect);
@@ -171,14 +171,14 @@ public partial class Table
                     // Header contents are drawn only when more than 10 px of text width remain.
                     if (textRect.Width > 10)
                     {
-                        var headerForeBrush = 겫겏;
+                        var headerForeBrush = resourceHeaderText;
 
                         var headerFont = font;
 
                         if (column.HeaderFont != null)
                             headerFont = column.HeaderFont;
 
-                        var headerFormat = 겫겳;
+                        var headerFormat = em_fSf_ForAlignCenter;
 
                         if (column.headerContentSF != null)
                             headerFormat = column.headerContentSF;
@@ -226,7 +226,7 @@ public partial class Table
 
                                 // A different glyph is drawn when the pointer is over the sort
                                 // area and 겫겋 is set, so the hover state is visible.
-                                if (겫걳 && column.SortingRect.Contains(겫걦))
+                                if (겫걳 && column.SortingRect.Contains(lastMouseLocation))
                                 {
                                     if (!겫겋)
                                         graphics.DrawString(Asc ? "" : "", GlyphsFont, sortGlyphBrush, textRect.X, textRect.Top + 2);
@@ -246,7 +246,7 @@ public partial class Table
                             // the text would run into it, 14 px are reserved and the text format
                             // is switched to 겫것.
                             if (AllowFilter && column.AllowFiltering)
-                                if (column.HeaderDisplayRect.Contains(겫걦) || column.UseFiltering)
+                                if (column.HeaderDisplayRect.Contains(lastMouseLocation) || column.UseFiltering)
                                     if (textRect.Width < headerTextSize.Width + column.FilterRect.Width)
                                     {
                                         textRect.Width -= 14;
@@ -289,19 +289,19 @@ public partial class Table
 
         // Every row is marked not displayed first. Only rows drawn in this pass are marked again,
         // so rows scrolled out do not stay marked.
-        for (int rowNumber = 0; rowNumber < 겫겓.Count; rowNumber++)
-            겫겓[rowNumber].IsDisplayed = false;
+        for (int rowNumber = 0; rowNumber < rows.Count; rowNumber++)
+            rows[rowNumber].IsDisplayed = false;
 
         var groupRows = new List<TableGroupRow>();
 
         if (lastVisibleColumn != null)
         {
             bool alternate = false;
-            for (int rowIndex = firstRow; rowIndex < 겫겓.Count; rowIndex++)
+            for (int rowIndex = firstRow; rowIndex < rows.Count; rowIndex++)
             {
                 left = -겫겦;
 
-                var row = 겫겓[rowIndex];
+                var row = rows[rowIndex];
 
                 // A row is skipped if it is hidden, collapsed by grouping, filtered by search, or
                 // a plain row with no item. Skipped rows get zero width so hit tests miss them.
@@ -329,23 +329,23 @@ public partial class Table
                     }
                     else
                     {
-                        bool selected = 겫걢.Contains(row.item.ItemId);
+                        bool selected = Selected.Contains(row.item.ItemId);
 
                         // The selection fill is used only for the click, one-line and
                         // always-select modes. In other modes a selected row keeps its normal
                         // background.
-                        if (selected && (겫걏 == TradingPlatform.PresentationLayer.Renderers.Table.TableSelectionType.Click
-                                         || 겫걏 == TradingPlatform.PresentationLayer.Renderers.Table.TableSelectionType.OnlyOneSelectedLine
-                                         || 겫걏 == TradingPlatform.PresentationLayer.Renderers.Table.TableSelectionType.AlwaysSelect))
-                            graphics.FillRectangle(겫걗, row.DisplayRectangle);
+                        if (selected && (_selectionType == TradingPlatform.PresentationLayer.Renderers.Table.TableSelectionType.Click
+                                         || _selectionType == TradingPlatform.PresentationLayer.Renderers.Table.TableSelectionType.OnlyOneSelectedLine
+                                         || _selectionType == TradingPlatform.PresentationLayer.Renderers.Table.TableSelectionType.AlwaysSelect))
+                            graphics.FillRectangle(resourceSelBG, row.DisplayRectangle);
                         else if (row.BackColorBrush != null)
                             graphics.FillRectangle(row.BackColorBrush, row.DisplayRectangle);
                         else if (UseAlternativeRowColoring & alternate)
-                            graphics.FillRectangle(겫걾, row.DisplayRectangle);
+                            graphics.FillRectangle(m_alternatingRowBackColorBrush, row.DisplayRectangle);
 
                         // The hook runs after the row background and before the cells, so it can
                         // paint under the cell text.
-                        겫걭?.Invoke(graphics, row, selected);
+                        PaintRow?.Invoke(graphics, row, selected);
 
                         for (int cellColumnNumber = 0; cellColumnNumber < columnsToDraw.Count; cellColumnNumber++)
                         {
@@ -400,11 +400,11 @@ public partial class Table
                                 // Text colour priority: selection, then the cell's own brush, then
                                 // the row's, then the column's. The alternating-row colour is the
                                 // default.
-                                SolidBrush foreBrush = alternate && UseAlternativeRowColoring ? 겫걯 : 겫걈;
-                                if (selected && (겫걏 == TradingPlatform.PresentationLayer.Renderers.Table.TableSelectionType.Click
-                                                 || 겫걏 == TradingPlatform.PresentationLayer.Renderers.Table.TableSelectionType.OnlyOneSelectedLine
-                                                 || 겫걏 == TradingPlatform.PresentationLayer.Renderers.Table.TableSelectionType.AlwaysSelect))
-                                    foreBrush = 겫겎;
+                                SolidBrush foreBrush = alternate && UseAlternativeRowColoring ? m_alternatingRowForeColorBrush : resourceText;
+                                if (selected && (_selectionType == TradingPlatform.PresentationLayer.Renderers.Table.TableSelectionType.Click
+                                                 || _selectionType == TradingPlatform.PresentationLayer.Renderers.Table.TableSelectionType.OnlyOneSelectedLine
+                                                 || _selectionType == TradingPlatform.PresentationLayer.Renderers.Table.TableSelectionType.AlwaysSelect))
+                                    foreBrush = resourceSelText;
                                 else if (cell.ForeColorBrush != null)
                                     foreBrush = cell.ForeColorBrush;
                                 else if (row.ForeColorBrush != null)
@@ -414,7 +414,7 @@ public partial class Table
 
                                 SolidBrush backBrush = null;
 
-                                if (!selected || 겫걏 ==
+                                if (!selected || _selectionType ==
                                     TradingPlatform.PresentationLayer.Renderers.Table.TableSelectionType
                                         .None)
                                 {
@@ -433,7 +433,7 @@ public partial class Table
                                         backBrush = freezedColumnBrush;
                                 }
                                 else if (cellColumn == LeftFreezedColumn)
-                                    backBrush = 겫걗;
+                                    backBrush = resourceSelBG;
 
                                 if (backBrush != null)
                                     graphics.FillRectangle(backBrush, cellRect);
@@ -447,7 +447,7 @@ public partial class Table
                                     else if (cellColumn.contentSF != null)
                                         cellFormat = cellColumn.contentSF;
                                     else if (cellColumn.SortRule == AdvancedDataGridViewTextBoxColumnSortRule.Numeric)
-                                        cellFormat = 겫겶;
+                                        cellFormat = em_fSf_ForAlignTest;
 
                                     // The tab stop is set on the shared format object, so every
                                     // cell using that format gets it.
@@ -481,7 +481,7 @@ public partial class Table
                                                 PaintCheckBox(graphics,
                                                     new Rectangle(textRect.X + (textRect.Width - 14) / 2, textRect.Y +
                                                                                             (textRect.Height - 14) / 2, 14, 14), true, (bool)cell.Value ? CheckState.Checked : CheckState.Unchecked,
-                                                    cellRect.Contains(겫걦),
+                                                    cellRect.Contains(lastMouseLocation),
                                                     cell.QuickTableEditingInfo.DrawCheckBoxAsRadioButton);
                                             else if (cell.QuickTableEditingInfo.ControlType ==
                                                      ControlType.Link && cell.Value !=
@@ -504,32 +504,32 @@ public partial class Table
                                                 // A disabled link never counts as hovered, so it is
                                                 // never underlined.
                                                 bool linkHovered = !cell.QuickTableEditingInfo.IsDisabled &&
-                                                          linkRect.Contains(겫걦);
+                                                          linkRect.Contains(lastMouseLocation);
                                                 if (linkHovered)
                                                     linkFont = new Font(cellFont, FontStyle.Underline);
                                                 if (selected)
                                                 {
                                                     if (cell.QuickTableEditingInfo.IsDisabled)
                                                         graphics.DrawString(cell.FormattedValue, linkFont,
-                                                            new SolidBrush(걠겵.SelectedFontDisabled),
+                                                            new SolidBrush(defaultLinkStyle.SelectedFontDisabled),
                                                             linkRect, cellFormat);
                                                     else if (linkHovered)
                                                         graphics.DrawString(cell.FormattedValue, linkFont,
-                                                            new SolidBrush(걠겵.SelectedFontHovered),
+                                                            new SolidBrush(defaultLinkStyle.SelectedFontHovered),
                                                             linkRect, cellFormat);
                                                     else
                                                         graphics.DrawString(cell.FormattedValue, linkFont,
-                                                            new SolidBrush(걠겵.SelectedFontNormal),
+                                                            new SolidBrush(defaultLinkStyle.SelectedFontNormal),
                                                             linkRect, cellFormat);
                                                 }
                                                 else if (cell.QuickTableEditingInfo.IsDisabled)
-                                                    graphics.DrawString(cell.FormattedValue, linkFont, new SolidBrush(걠겵.FontDisabled),
+                                                    graphics.DrawString(cell.FormattedValue, linkFont, new SolidBrush(defaultLinkStyle.FontDisabled),
                                                         linkRect, cellFormat);
                                                 else if (linkHovered)
-                                                    graphics.DrawString(cell.FormattedValue, linkFont, new SolidBrush(걠겵.FontHovered),
+                                                    graphics.DrawString(cell.FormattedValue, linkFont, new SolidBrush(defaultLinkStyle.FontHovered),
                                                         linkRect, cellFormat);
                                                 else
-                                                    graphics.DrawString(cell.FormattedValue, linkFont, new SolidBrush(걠겵.FontNormal),
+                                                    graphics.DrawString(cell.FormattedValue, linkFont, new SolidBrush(defaultLinkStyle.FontNormal),
                                                         linkRect, cellFormat);
                                             }
                                             else if (cell.QuickTableEditingInfo.ControlType ==
@@ -538,7 +538,7 @@ public partial class Table
                                                 var buttonRect = new Rectangle(cellRect.Left + 1, cellRect.Top + 2, cellRect.Width - 3,
                                                     cellRect.Height - 6);
 
-                                                this.겅(graphics, cell.QuickTableEditingInfo, cellRect, selected, cellFont,
+                                                this.DrawEditingButton(graphics, cell.QuickTableEditingInfo, cellRect, selected, cellFont,
                                                     cell.FormattedValue, cellFormat, buttonRect);
                                             }
                                             else if (cell.QuickTableEditingInfo.ControlType ==
@@ -573,18 +573,18 @@ public partial class Table
                                         // The table-wide draw handler takes priority over the
                                         // column renderer. If neither marks the cell Handled, the
                                         // default text is drawn.
-                                        if (겫걥 != null)
+                                        if (DrawCellHandlerField != null)
                                         {
                                             var drawingArgs = new TableDrawingCellEventArgs(this, row.item, cellColumn.Index, cell,
-                                                cellFont, cellFormat, foreBrush, 겫걢.Contains(row.item.ItemId));
-                                            겫걥.Invoke(graphics, drawingArgs);
+                                                cellFont, cellFormat, foreBrush, Selected.Contains(row.item.ItemId));
+                                            DrawCellHandlerField.Invoke(graphics, drawingArgs);
                                             if (!drawingArgs.Handled)
                                                 graphics.DrawString(cell.FormattedValue, cellFont, foreBrush, textRect, cellFormat);
                                         }
                                         else if (cellColumn.QuickTableColumnRenderer != null)
                                         {
                                             var rendererArgs = new TableDrawingCellEventArgs(this, row.item, cellColumn.Index, cell,
-                                                cellFont, cellFormat, foreBrush, 겫걢.Contains(row.item.ItemId));
+                                                cellFont, cellFormat, foreBrush, Selected.Contains(row.item.ItemId));
                                             cellColumn.QuickTableColumnRenderer.DrawCell(graphics, rendererArgs);
                                             if (!rendererArgs.Handled)
                                                 graphics.DrawString(cell.FormattedValue, cellFont, foreBrush, textRect, cellFormat);
@@ -626,7 +626,7 @@ public partial class Table
 
                 // Sort and filter hit areas are refreshed only when no column drag or resize is
                 // under way, so they stay put during the drag.
-                if (AllowSorting && 겫겉 == TableMovingType.None)
+                if (AllowSorting && movingType == TableMovingType.None)
                 {
                     lineColumn.SortingRect.X = headerRect.X - 2;
                     lineColumn.SortingRect.Y = headerRect.Top - 1;
@@ -634,7 +634,7 @@ public partial class Table
                     lineColumn.SortingRect.Height = 19;
                 }
 
-                if (!LockFilter && AllowFilter && 겫겉 == TableMovingType.None && lineColumn.AllowFiltering)
+                if (!LockFilter && AllowFilter && movingType == TableMovingType.None && lineColumn.AllowFiltering)
                 {
                     var filterGlyphSize = graphics.MeasureString("", GlyphsFont);
 
@@ -643,7 +643,7 @@ public partial class Table
                     lineColumn.FilterRect.Width = (int)filterGlyphSize.Width;
                     lineColumn.FilterRect.Height = (int)filterGlyphSize.Height;
 
-                    if (lineColumn.HeaderDisplayRect.Contains(겫걦))
+                    if (lineColumn.HeaderDisplayRect.Contains(lastMouseLocation))
                     {
                         var filterBrush = new SolidBrush(ThemeManager.Instance.CurrentTheme.AccentColor);
                         graphics.DrawString("", GlyphsFont, filterBrush, lineColumn.FilterRect, 겫것);
@@ -673,7 +673,7 @@ public partial class Table
                         if (lineColumn != lastVisibleColumn || !Autosize)
                             graphics.DrawLine(gridColorPen, headerRect.Right, 0, headerRect.Right, lineBottom - 1);
 
-                    graphics.DrawLine(겫겝, headerRect.Right, 0, headerRect.Right, headerRect.Height - 1);
+                    graphics.DrawLine(m_headerGridColorPen, headerRect.Right, 0, headerRect.Right, headerRect.Height - 1);
                 }
             }
         }
@@ -689,9 +689,9 @@ public partial class Table
             // drawn only in horizontal or full grid modes.
             for (int lineNumber = 0; lineNumber <= linesCount; top += 겫겷, lineNumber++)
                 if (lineNumber == 0 || lineNumber == (겫겸 ? 1 : 0))
-                    graphics.DrawLine(gridColorPen, 0, top - 1, 겫겢, top - 1);
+                    graphics.DrawLine(gridColorPen, 0, top - 1, Width, top - 1);
                 else if (drawHorizontalLines)
-                    graphics.DrawLine(gridColorPen, 0, top - 1, 겫겢, top - 1);
+                    graphics.DrawLine(gridColorPen, 0, top - 1, Width, top - 1);
 
             if (ShowGrid == TableGridType.None && !ScipDrawingBottomTableLine)
             {
@@ -700,7 +700,7 @@ public partial class Table
             }
         }
         else if (겫겸)
-            graphics.DrawLine(겫겝, 0, 0, tableWidth, 0);
+            graphics.DrawLine(m_headerGridColorPen, 0, 0, tableWidth, 0);
 
         top++;
 
@@ -711,9 +711,9 @@ public partial class Table
             // for Int group columns, then "No data" when the text is empty.
             string groupText = groupRow.GroupValue;
 
-            if (겫걪 != null)
+            if (FormatGroup != null)
             {
-                groupText = 겫걪(groupText);
+                groupText = FormatGroup(groupText);
             }
             else if (fGroupIndex != -1 && ColumnDefinitions[fGroupIndex].ColumnType == TableComparingType.Int &&
                      groupRow.ChildRows.Count > 0)
@@ -721,7 +721,7 @@ public partial class Table
             else if (string.IsNullOrEmpty(groupText))
                 groupText = "No data";
 
-            bool groupHovered = groupRow.DisplayRectangle.Contains(겫걦);
+            bool groupHovered = groupRow.DisplayRectangle.Contains(lastMouseLocation);
 
             if (groupHovered && AllowCollapseGroupRows)
                 graphics.FillRectangle(겫걕, groupRow.DisplayRectangle);
@@ -758,7 +758,7 @@ public partial class Table
                 // The first visible column is skipped because the group caption is drawn there.
                 if (totalColumnIndex != 겫걠)
                 {
-                    var totalColumn = 겫걂[totalColumnIndex];
+                    var totalColumn = Columns[totalColumnIndex];
 
                     if (totalColumn.visible)
                     {
@@ -769,7 +769,7 @@ public partial class Table
                         if (totalColumn.totalContentSF != null)
                             totalFormat = totalColumn.totalContentSF;
                         else if (totalColumn.SortRule == AdvancedDataGridViewTextBoxColumnSortRule.Numeric)
-                            totalFormat = 겫겶;
+                            totalFormat = em_fSf_ForAlignTest;
 
                         var totalFont = font;
 
@@ -789,9 +789,9 @@ public partial class Table
                 {
                     var editingColumnIndex = editingInfo.Key;
 
-                    if (겫겯 == null || 겫겯(groupRow, editingColumnIndex))
+                    if (groupRowFilter == null || groupRowFilter(groupRow, editingColumnIndex))
                     {
-                        var editingColumn = 겫걂[editingColumnIndex];
+                        var editingColumn = Columns[editingColumnIndex];
 
                         if (editingColumn.visible)
                         {
@@ -805,16 +805,16 @@ public partial class Table
                             var groupButtonRect = new Rectangle(editingRect.Left + 1, editingRect.Top + 2, editingRect.Width - 3, editingRect.Height - 6);
 
                             object editingValue = null;
-                            if (겫겐 != null)
-                                editingValue = 겫겐(groupRow, editingColumnIndex);
+                            if (groupRowValueSelector != null)
+                                editingValue = groupRowValueSelector(groupRow, editingColumnIndex);
 
                             if (editingInfo.Value.ControlType == ControlType.Button)
-                                this.겅(graphics, editingInfo.Value, editingRect, false, editingFont, editingValue as string, StringFormatCenterCenter, groupButtonRect);
+                                this.DrawEditingButton(graphics, editingInfo.Value, editingRect, false, editingFont, editingValue as string, StringFormatCenterCenter, groupButtonRect);
                             else if (editingInfo.Value.ControlType == ControlType.CheckBox)
                                 PaintCheckBox(graphics,
                                     new Rectangle(editingRect.X + (editingRect.Width - 14) / 2, editingRect.Y + (editingRect.Height - 14) / 2, 14, 14),
                                     true, (bool)editingValue ? CheckState.Checked : CheckState.Unchecked,
-                                    editingRect.Contains(겫걦),
+                                    editingRect.Contains(lastMouseLocation),
                                     editingInfo.Value.DrawCheckBoxAsRadioButton);
                         }
                     }
@@ -848,7 +848,7 @@ public partial class Table
             var groupTextFormat = 겫것;
 
             if (GroupRowTextAlignment == NativeHorizontalAlignment.Center)
-                groupTextFormat = 겫겳;
+                groupTextFormat = em_fSf_ForAlignCenter;
 
             global::걼.걼걽.겅(graphics, groupText, Font, groupForeBrush, null, groupTextRect, groupTextFormat, TextShadowDirection.Themed);
         }
@@ -863,7 +863,7 @@ public partial class Table
             // The flag it checks is from the previous paint, because it is recomputed further
             // down.
             int totalsTop = availableHeight - (겫걅 ? global::겅.걲.갾겡 : 0);
-            var totalsRect = new Rectangle(0, totalsTop, 겫겢, 겫겷);
+            var totalsRect = new Rectangle(0, totalsTop, Width, 겫겷);
 
             if (totalBackColorBrush != null)
                 graphics.FillRectangle(totalBackColorBrush, totalsRect);
@@ -884,9 +884,9 @@ public partial class Table
                         if (totalsColumn.totalContentSF != null)
                             totalsFormat = totalsColumn.totalContentSF;
                         else if (totalsColumn.SortRule == AdvancedDataGridViewTextBoxColumnSortRule.Numeric)
-                            totalsFormat = 겫겶;
+                            totalsFormat = em_fSf_ForAlignTest;
 
-                        totalsBrush = 겫걈;
+                        totalsBrush = resourceText;
 
                         if (totalForeColorBrush != null)
                             totalsBrush = totalForeColorBrush;
@@ -905,15 +905,15 @@ public partial class Table
                 }
             }
 
-            graphics.DrawLine(gridColorPen, 0, totalsTop, 겫겢, totalsTop);
+            graphics.DrawLine(gridColorPen, 0, totalsTop, Width, totalsTop);
         }
 
-        if (겫겉 == TableMovingType.ColumnResize && ActiveColumnIndex != -1)
+        if (movingType == TableMovingType.ColumnResize && ActiveColumnIndex != -1)
         {
             var resizePen = new Pen(ThemeManager.Instance.CurrentTheme.AccentColor)
                 {Width = 1f, DashStyle = DashStyle.Dash};
-            graphics.DrawLine(resizePen, 겫걂[ActiveColumnIndex].HeaderDisplayRect.Right, 0,
-                겫걂[ActiveColumnIndex].HeaderDisplayRect.Right, availableHeight);
+            graphics.DrawLine(resizePen, Columns[ActiveColumnIndex].HeaderDisplayRect.Right, 0,
+                Columns[ActiveColumnIndex].HeaderDisplayRect.Right, availableHeight);
 
             // Horizontal scroll is reset while resizing only when no horizontal scrollbar is
             // shown.
@@ -921,16 +921,16 @@ public partial class Table
                 겫겦 = 0;
         }
 
-        if (겫걏 == TradingPlatform.PresentationLayer.Renderers.Table.TableSelectionType.Hover && lastMoveTestInfo != null && lastMoveTestInfo.RowIndex != -1 &&
-            겫걖 != Color.Empty)
+        if (_selectionType == TradingPlatform.PresentationLayer.Renderers.Table.TableSelectionType.Hover && lastMoveTestInfo != null && lastMoveTestInfo.RowIndex != -1 &&
+            highlightColor != Color.Empty)
         {
-            graphics.DrawRectangle(겫겭, 겫겓[lastMoveTestInfo.RowIndex].DisplayRectangle.X,
-                겫겓[lastMoveTestInfo.RowIndex].DisplayRectangle.Y,
-                겫겓[lastMoveTestInfo.RowIndex].DisplayRectangle.Width - 2,
-                겫겓[lastMoveTestInfo.RowIndex].DisplayRectangle.Height);
+            graphics.DrawRectangle(m_selectedBackColorPen, rows[lastMoveTestInfo.RowIndex].DisplayRectangle.X,
+                rows[lastMoveTestInfo.RowIndex].DisplayRectangle.Y,
+                rows[lastMoveTestInfo.RowIndex].DisplayRectangle.Width - 2,
+                rows[lastMoveTestInfo.RowIndex].DisplayRectangle.Height);
         }
 
-        if (겫겉 == TableMovingType.ColumnMoving && ActiveColumnIndex != -1)
+        if (movingType == TableMovingType.ColumnMoving && ActiveColumnIndex != -1)
         {
             int targetColumnIndex = -1;
 
@@ -941,10 +941,10 @@ public partial class Table
             {
                 var invalidPen = new Pen(Color.DarkGray) {DashStyle = DashStyle.Dash};
                 var validPen = new Pen(ThemeManager.Instance.CurrentTheme.AccentColor) {DashStyle = DashStyle.Dash};
-                var movingBrush = 겫걶;
-                var movingRect = new Rectangle(겫걦.X + (int)겫격, 0,
-                    겫걂[ActiveColumnIndex].HeaderDisplayRect.Width,
-                    겫걂[ActiveColumnIndex].HeaderDisplayRect.Height);
+                var movingBrush = resourceHeaderBG;
+                var movingRect = new Rectangle(lastMouseLocation.X + (int)겫격, 0,
+                    Columns[ActiveColumnIndex].HeaderDisplayRect.Width,
+                    Columns[ActiveColumnIndex].HeaderDisplayRect.Height);
 
                 graphics.FillRectangle(movingBrush, movingRect);
                 graphics.DrawRectangle(targetColumnIndex != ActiveColumnIndex ? validPen : invalidPen, movingRect);
@@ -953,47 +953,47 @@ public partial class Table
 
                 if (columns[ActiveColumnIndex].HeaderFont != null)
                 {
-                    movingFont = 겫걂[ActiveColumnIndex].HeaderFont;
+                    movingFont = Columns[ActiveColumnIndex].HeaderFont;
                 }
 
-                var movingForeBrush = 겫겏;
+                var movingForeBrush = resourceHeaderText;
 
-                graphics.DrawString(columns[ActiveColumnIndex].HeaderText, movingFont, movingForeBrush, movingRect, 겫겳);
+                graphics.DrawString(columns[ActiveColumnIndex].HeaderText, movingFont, movingForeBrush, movingRect, em_fSf_ForAlignCenter);
 
                 validPen.Width = 2;
 
                 if (targetColumnIndex != -1 && targetColumnIndex != ActiveColumnIndex)
                 {
                     int insertX
-                        = 겫걂[targetColumnIndex].HeaderDisplayRect.Right;
+                        = Columns[targetColumnIndex].HeaderDisplayRect.Right;
 
                     // For adjacent columns the insertion marker goes on the far side of the
                     // target. Otherwise it goes on the side of the pointer: left when the pointer
                     // is in the left half.
-                    if (columns[targetColumnIndex].DisplayIndex - 겫걂[ActiveColumnIndex].DisplayIndex == 1)
+                    if (columns[targetColumnIndex].DisplayIndex - Columns[ActiveColumnIndex].DisplayIndex == 1)
                     {
-                        insertX = 겫걂[targetColumnIndex].HeaderDisplayRect.Right;
+                        insertX = Columns[targetColumnIndex].HeaderDisplayRect.Right;
                     }
-                    else if (columns[targetColumnIndex].DisplayIndex - 겫걂[ActiveColumnIndex].DisplayIndex == -1)
+                    else if (columns[targetColumnIndex].DisplayIndex - Columns[ActiveColumnIndex].DisplayIndex == -1)
                     {
-                        insertX = 겫걂[targetColumnIndex].HeaderDisplayRect.Left;
+                        insertX = Columns[targetColumnIndex].HeaderDisplayRect.Left;
                     }
-                    else if (targetColumnIndex > -1 && 겫걂[targetColumnIndex].HeaderDisplayRect.Right - 겫걦.X >
-                             겫걂[targetColumnIndex].HeaderDisplayRect.Width / 2)
+                    else if (targetColumnIndex > -1 && Columns[targetColumnIndex].HeaderDisplayRect.Right - lastMouseLocation.X >
+                             Columns[targetColumnIndex].HeaderDisplayRect.Width / 2)
                     {
-                        insertX = 겫걂[targetColumnIndex].HeaderDisplayRect.Left;
+                        insertX = Columns[targetColumnIndex].HeaderDisplayRect.Left;
                     }
 
                     // A marker at x = 0 is moved to 1 px so the 2 px pen is not half clipped.
                     if (insertX == 0)
                         insertX = 1;
 
-                    graphics.DrawLine(validPen, insertX, 겫겷, insertX, 겫걽);
+                    graphics.DrawLine(validPen, insertX, 겫겷, insertX, Height);
                 }
             }
         }
 
-        if (겫겉 == TableMovingType.RowMoving)
+        if (movingType == TableMovingType.RowMoving)
         {
             // lastMoveTestInfo is used here without a null check, so a row drag assumes a hit test
             // has already run.
@@ -1003,7 +1003,7 @@ public partial class Table
             {
                 var rowMovingPen = new Pen(ThemeManager.Instance.CurrentTheme.AccentColor)
                     {DashStyle = DashStyle.Dash, Width = 2};
-                var targetRect = 겫겓[targetRowIndex].DisplayRectangle;
+                var targetRect = rows[targetRowIndex].DisplayRectangle;
 
                 // The drop line goes above the target when moving up and below it when moving
                 // down.
@@ -1015,10 +1015,10 @@ public partial class Table
         }
 
         if (lastMoveTestInfo is {Zone: TableZone.Table} && lastMoveTestInfo.RowIndex != -1 &&
-            lastMoveTestInfo.ColumnIndex != -1 && lastMoveTestInfo.RowIndex < 겫겓.Count &&
-            겫겓[lastMoveTestInfo.RowIndex] is not TableGroupRow && 겫겉 == TableMovingType.None)
+            lastMoveTestInfo.ColumnIndex != -1 && lastMoveTestInfo.RowIndex < rows.Count &&
+            rows[lastMoveTestInfo.RowIndex] is not TableGroupRow && movingType == TableMovingType.None)
         {
-            TableCell hoveredCell = 겫겓[lastMoveTestInfo.RowIndex].cells[lastMoveTestInfo.ColumnIndex];
+            TableCell hoveredCell = rows[lastMoveTestInfo.RowIndex].cells[lastMoveTestInfo.ColumnIndex];
             // No editing frame is drawn for cells hidden under the frozen column.
             if (hoveredCell.DisplayRectangle.Right - 10 > freezedColumnWidth)
             {
@@ -1028,7 +1028,7 @@ public partial class Table
                           hoveredCell.QuickTableEditingInfo.ControlType != ControlType.Button &&
                           hoveredCell.QuickTableEditingInfo.ControlType != ControlType.Histogram;
 
-                if (!showEditingRect && 겫걂[lastMoveTestInfo.ColumnIndex].ShowEditingRect && !hoveredCell.ReadOnly)
+                if (!showEditingRect && Columns[lastMoveTestInfo.ColumnIndex].ShowEditingRect && !hoveredCell.ReadOnly)
                     showEditingRect = true;
 
                 if (showEditingRect)
@@ -1046,12 +1046,12 @@ public partial class Table
 
         if (isVerticalScrollVisible && 겫걇 > 0)
         {
-            겫갿.X = 겫겢 - global::겅.걲.갾겡 - 3;
-            겫갿.Y = 겫겸 ? 겫겷 : 0;
-            겫갿.Width = global::겅.걲.갾겡;
-            겫갿.Height = (겫걅 ? 겫걽 - 겫겟.Height - 1 : 겫걽) - (겫겸 ? 겫겷 : 0);
+            verticalScrollRectangle.X = Width - global::겅.걲.갾겡 - 3;
+            verticalScrollRectangle.Y = 겫겸 ? 겫겷 : 0;
+            verticalScrollRectangle.Width = global::겅.걲.갾겡;
+            verticalScrollRectangle.Height = (겫걅 ? Height - horizontalScrollRectangle.Height - 1 : Height) - (겫겸 ? 겫겷 : 0);
 
-            double scrollTrackHeight = 겫갿.Height - 겫걑 + (겫걅 ? 1 : 0);
+            double scrollTrackHeight = verticalScrollRectangle.Height - 겫걑 + (겫걅 ? 1 : 0);
 
             double trackHeight = scrollTrackHeight;
             int rowsCount = 겫걇;
@@ -1066,9 +1066,9 @@ public partial class Table
             // track with 9 rows plus totals gives 18 px per row.
             double rowHeightRatio = trackHeight / (rowsCount + totalRowCount);
 
-            겫걐.X = 겫갿.X - 1;
-            겫걐.Y = (int)(rowHeightRatio * 겫걫) + 겫겷 - (겫겸 ? 1 : 21);
-            겫걐.Width = 겫갿.Width + 1;
+            verticalScrollActiveZone.X = verticalScrollRectangle.X - 1;
+            verticalScrollActiveZone.Y = (int)(rowHeightRatio * 겫걫) + 겫겷 - (겫겸 ? 1 : 21);
+            verticalScrollActiveZone.Width = verticalScrollRectangle.Width + 1;
 
             double thumbHeight = rowHeightRatio * 겫검;
             int thumbHeightInt = (int)thumbHeight;
@@ -1076,20 +1076,20 @@ public partial class Table
             // The thumb has a minimum height of 17 px. The pixels added to reach it are kept in 겫걑
             // and taken off the track on the next paint, so the thumb still reaches the bottom.
             겫걑 = thumbHeightInt <= 17 && !double.IsInfinity(thumbHeight) ? 17 - thumbHeight : 0;
-            겫걐.Height = thumbHeightInt < 17 ? 17 : thumbHeightInt;
+            verticalScrollActiveZone.Height = thumbHeightInt < 17 ? 17 : thumbHeightInt;
 
             if (!HideScrollBar && scrollTrackHeight > 17)
             {
-                if (겫걺.CurrentScrollTransparency > 0)
-                    global::겅.걲.겅(graphics, 겫갿, 255);
+                if (_scrollPanelAnimation.CurrentScrollTransparency > 0)
+                    global::겅.걲.겅(graphics, verticalScrollRectangle, 255);
 
-                global::겅.걲.겅(graphics, 겫걐, global::겅.걲.ar.겲겖, true, 겫걺.CurrentScrollTransparency);
+                global::겅.걲.겅(graphics, verticalScrollActiveZone, global::겅.걲.ar.겲겖, true, _scrollPanelAnimation.CurrentScrollTransparency);
             }
         }
         else
         {
-            겫갿.Width = 0;
-            겫걐.Width = 0;
+            verticalScrollRectangle.Width = 0;
+            verticalScrollActiveZone.Width = 0;
         }
 
         // The horizontal scrollbar is needed only when the column extent is wider than the table
@@ -1097,39 +1097,39 @@ public partial class Table
         겫걅 = !Autosize && 겫걧 > tableWidth;
         if (겫걅)
         {
-            겫겟.X = 0;
-            겫겟.Y = 겫걽 - global::겅.걲.갾겡 - 1;
-            겫겟.Width = isVerticalScrollVisible ? 겫겢 - 겫갿.Width - 1 : 겫겢;
-            겫겟.Height = global::겅.걲.갾겡;
+            horizontalScrollRectangle.X = 0;
+            horizontalScrollRectangle.Y = Height - global::겅.걲.갾겡 - 1;
+            horizontalScrollRectangle.Width = isVerticalScrollVisible ? Width - verticalScrollRectangle.Width - 1 : Width;
+            horizontalScrollRectangle.Height = global::겅.걲.갾겡;
             겫견 = tableWidth / 겫걧;
 
             // The thumb ratio adds 5 px to the table width, so the thumb scale is slightly larger
             // than the visible fraction stored in 겫견.
             double horizontalRatio = (tableWidth + 5) / 겫걧;
 
-            겫겼.X = (int)(겫겦 * horizontalRatio);
-            겫겼.Y = 겫겟.Y - 1;
-            겫겼.Width = (int)(horizontalRatio * tableWidth) - 3;
-            겫겼.Height = 겫겟.Height + 1;
-            겫걣 = new Rectangle(겫겟.X + 1, 겫겟.Y, global::겅.걲.갾겡, global::겅.걲.갾겡);
+            horizontalScrollActiveZone.X = (int)(겫겦 * horizontalRatio);
+            horizontalScrollActiveZone.Y = horizontalScrollRectangle.Y - 1;
+            horizontalScrollActiveZone.Width = (int)(horizontalRatio * tableWidth) - 3;
+            horizontalScrollActiveZone.Height = horizontalScrollRectangle.Height + 1;
+            horizontalScrollLeftArea = new Rectangle(horizontalScrollRectangle.X + 1, horizontalScrollRectangle.Y, global::겅.걲.갾겡, global::겅.걲.갾겡);
             겫걁 = (int)(겫걧 - tableWidth);
 
             if (!HideScrollBar)
             {
-                global::겅.걲.겅(graphics, 겫겟, 255);
+                global::겅.걲.겅(graphics, horizontalScrollRectangle, 255);
 
-                if (겫겟.Contains(겫걦) || 겫걆)
-                    global::겅.걲.겅(graphics, 겫겼, global::겅
+                if (horizontalScrollRectangle.Contains(lastMouseLocation) || 겫걆)
+                    global::겅.걲.겅(graphics, horizontalScrollActiveZone, global::겅
                         .걲.ar.겲걿, false);
                 else
-                    global::겅.걲.겅(graphics, 겫겼, global::겅
+                    global::겅.걲.겅(graphics, horizontalScrollActiveZone, global::겅
                         .걲.ar.겲겖, false);
             }
         }
         else
         {
-            겫겟.Width = 0;
-            겫겼.Width = 0;
+            horizontalScrollRectangle.Width = 0;
+            horizontalScrollActiveZone.Width = 0;
         }
 
         this.겱(graphics);
@@ -1144,7 +1144,7 @@ public partial class Table
         // handling works from this frame's layout.
         겫겺 = displayedRows;
 
-        if (겫겓.Count == 0 || NoDataMode)
+        if (rows.Count == 0 || NoDataMode)
             DrawNoData(graphics, NoDataMessage, NoDataComment);
 
         if (DrawTableBorder)
@@ -1152,17 +1152,17 @@ public partial class Table
 
         // One-shot callback: it is cleared after it runs, so it fires only on the first paint
         // after it is set.
-        if (겫겻 != null)
+        if (tableUpdatedAction != null)
         {
-            겫겻(this);
-            겫겻 = null;
+            tableUpdatedAction(this);
+            tableUpdatedAction = null;
         }
 
         // Fills the corner under the vertical scrollbar and beside the horizontal one, so the two
         // bars do not leave an unpainted square.
         if (!겫겴 && 겫걅)
-            graphics.FillRectangle(겫겂, new Rectangle(
-                겫겢 - global::겅.걲.갾겡 - 1, 겫걽 - global::겅.걲.갾겡 - 1,
+            graphics.FillRectangle(EmptySpaceBackground, new Rectangle(
+                Width - global::겅.걲.갾겡 - 1, Height - global::겅.걲.갾겡 - 1,
                 global::겅.걲.갾겡, global::겅.걲.갾겡));
     }
 }

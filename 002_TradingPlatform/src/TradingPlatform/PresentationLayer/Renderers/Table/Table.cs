@@ -185,7 +185,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             }
         }
 
-        public delegate void DrawCellHandler(object sender, TableDrawCellEventArgs e, int row_index);
         private DrawCellHandler DrawCellHandlerField;
         public event DrawCellHandler DrawCell
         {
@@ -319,7 +318,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         }
         public event FormatGroupValueHandler FormatGroup;
 
-        public List<TableRow> RowsArray => 겫겓;
+        public List<TableRow> RowsArray => rows;
 
         public event TablePaintRowHandler PaintRow;
 
@@ -500,7 +499,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
                     // SortIndex -1 means no sort column. A resort is queued only when a sort is
                     // active and there are rows to sort.
-                    if (SortIndex != -1 && 겫겓.Count > 0)
+                    if (SortIndex != -1 && rows.Count > 0)
                         BufferedProcessorSort.Push(Resort);
 
                     IDisposable[] disposables = null;
@@ -538,13 +537,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             // Collapsing is gated by AllowCollapseGroupRows, but expanding is always allowed, so
             // groups can always be reopened.
             if (AllowCollapseGroupRows)
-                foreach (var group in 걠걺)
+                foreach (var group in m_GroupRows)
                     group.Value.Collapse();
         }
 
         public void ExpandAll()
         {
-            foreach (var group in 걠걺)
+            foreach (var group in m_GroupRows)
                 group.Value.Expand();
         }
 
@@ -572,7 +571,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         /// This counts every entry in the row map. Visibility is not checked here, unlike
         /// SelectedItems.
         /// </summary>
-        public int RealRowsCount => 겫겠.Count;
+        public int RealRowsCount => m_TableRows.Count;
 
         public int DefaultRowHeight
         {
@@ -692,14 +691,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             {
                 List<TableItem> rows = new List<TableItem>();
                 for (int q = 0; q < Selected.Count; q++)
-                    if (겫겠.TryGetValue(Selected[q], out TableRow row) && row.Visible)
+                    if (m_TableRows.TryGetValue(Selected[q], out TableRow row) && row.Visible)
                         rows.Add(row.item);
 
                 return rows;
             }
         }
 
-        public List<TableColumn> columns => 겫걂;
+        public List<TableColumn> columns => Columns;
         public void UpdateSortedColumns()
         {
             // Clearing first keeps this idempotent. Calling it repeatedly does not duplicate
