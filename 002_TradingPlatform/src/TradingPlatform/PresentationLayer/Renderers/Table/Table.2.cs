@@ -604,9 +604,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         public void UpdateDisplayedRows()
         {
-            // Nothing is refreshed while 겫건 is set. The same flag also blocks the resort push
+            // Nothing is refreshed while suspendDrawing is set. The same flag also blocks the resort push
             // below.
-            if (겫건)
+            if (suspendDrawing)
                 return;
             var needRedraw = false;
 
@@ -617,8 +617,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             }
 
 
-            // A copy is iterated so that rows added to 겫겺 during refilling do not break the loop.
-            var tempArray = 겫겺.ToArray();
+            // A copy is iterated so that rows added to _rowsCache during refilling do not break the loop.
+            var tempArray = _rowsCache.ToArray();
             for (var i = 0; i < tempArray.Length; i++)
             {
                 if (tempArray[i] is TableGroupRow)
@@ -668,7 +668,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 if (겫겘 > 5)
                 {
                     겫겘 = 0;
-                    if (needResort && !겫건 && rows.Count > 0)
+                    if (needResort && !suspendDrawing && rows.Count > 0)
                     {
                         // The flag is cleared before the push so that changes arriving while the
                         // queued Resort runs set it again and get picked up on a later tick
@@ -695,9 +695,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         private void UpdateTotal()
         {
             var needRedraw = false;
-            // Totals are skipped when 겫겈 is set, when 겫겖 is not set, or when no column has a
+            // Totals are skipped when HideTotal is set, when ShowTotal is not set, or when no column has a
             // total.
-            if (겫겈 || !겫겖 || 겫걿.Count == 0)
+            if (HideTotal || !ShowTotal || 겫걿.Count == 0)
             {
                 if (needRedraw)
                 {
@@ -946,7 +946,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
             // The flag is set before anything is released, so code checking it can stop touching
             // the disposed state.
-            겫걘 = true;
+            isDisposed = true;
             if (Buffer != null)
                 Buffer.Dispose();
             ClearAll();

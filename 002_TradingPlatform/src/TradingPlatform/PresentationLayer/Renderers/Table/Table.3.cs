@@ -61,14 +61,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // ratio term. Rows therefore move in proportion to pointer travel and do not jump
                 // to the pointer. If the term read 40 at press and firstScrolledRow was 100,
                 // mouseDownPos is 60, and a term of 45 later gives row 105.
-                int ind = (int)(totalCount * e.Y / (verticalScrollTop - verticalScrollBottom) + mouseDownPos);
-                if (CheckScrollIndex(ref ind))
+                int ind = (int)(visibleRowsCount * e.Y / (verticalScrollTop - verticalScrollBottom) + mouseDownPos);
+                if (CheckIndex(ref ind))
                 {
                     if (UseSticking)
                     {
                         CheckStick(ind);
                     }
-                    firstScrolledRow = ind;
+                    firstVisibleRow = ind;
                     Buffer.IsDirty = true;
                 }
             }
@@ -150,7 +150,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 {
                     // With Autosize on, the column recorded in lastMouseResizeColumnIndex gets no
                     // resize cursor. OnMouseDown refuses to resize it in the same way.
-                    if (hitTestInfo.ColumnIndex != lastMouseResizeColumnIndex || !Autosize)
+                    if (hitTestInfo.ColumnIndex != resizingColumnIndex || !Autosize)
                     {
                         if (AllowColumnsResizing && hitTestInfo.ColumnIndex != -1)
                         {
@@ -544,19 +544,19 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         movingType = TableMovingType.VerticalScroll;
                         // This stores the offset that OnMouseMove adds back, so the grab point on
                         // the thumb stays fixed during the drag.
-                        mouseDownPos = firstScrolledRow - (totalCount * e.Y / (verticalScrollTop - verticalScrollBottom));
+                        mouseDownPos = firstVisibleRow - (visibleRowsCount * e.Y / (verticalScrollTop - verticalScrollBottom));
                         NativeControl.CaptureMouse();
                     }
                     else if (hitTestInfo.Zone == TableZone.TopScrollButton || hitTestInfo.Zone == TableZone.BottomScrollButton)
                     {
-                        int ind = hitTestInfo.Zone == TableZone.TopScrollButton ? firstScrolledRow - 1 : firstScrolledRow + 1;
-                        if (CheckScrollIndex(ref ind))
+                        int ind = hitTestInfo.Zone == TableZone.TopScrollButton ? firstVisibleRow - 1 : firstVisibleRow + 1;
+                        if (CheckIndex(ref ind))
                         {
                             if (UseSticking)
                             {
                                 CheckStick(ind);
                             }
-                            firstScrolledRow = ind;
+                            firstVisibleRow = ind;
                             Buffer.IsDirty = true;
                         }
                     }
@@ -566,28 +566,28 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         // totalCount 1000 and verticalScrollTop 500, y 250 gives row 500. With 20
                         // visible rows, y 495 gives 990, which is clamped to 980 so the last page
                         // stays full.
-                        int ind = totalCount * e.Y / verticalScrollTop;
+                        int ind = visibleRowsCount * e.Y / verticalScrollTop;
                         if(ind < 0)
                         {
                             ind = 0;
                         }
-                        else if(ind + fVisibleRowsCount >= totalCount)
+                        else if(ind + 겫검 >= visibleRowsCount)
                         {
-                            ind = totalCount - fVisibleRowsCount;
+                            ind = visibleRowsCount - 겫검;
                         }
-                        if (CheckScrollIndex(ref ind))
+                        if (CheckIndex(ref ind))
                         {
                             if (UseSticking)
                             {
                                 CheckStick(ind);
                             }
-                            firstScrolledRow = ind;
+                            firstVisibleRow = ind;
                             Buffer.IsDirty = true;
                         }
                         // After the jump the press continues as a thumb drag, starting from the
                         // new position.
                         movingType = TableMovingType.VerticalScroll;
-                        mouseDownPos = firstScrolledRow - totalCount * e.Y / (verticalScrollTop - verticalScrollBottom);
+                        mouseDownPos = firstVisibleRow - visibleRowsCount * e.Y / (verticalScrollTop - verticalScrollBottom);
                     }
                     else if (hitTestInfo.Zone == TableZone.HorizontalScrollActiveZone)
                     {
@@ -600,13 +600,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         // This is the pixel distance from the thumb's start to the click.
                         // changeVScrollLeft scales it to columns, so the thumb start moves to the
                         // click point.
-                        changeVScrollLeft(e.Location.X - horizontalScrollLeftArea.Right - (int)(fLastScrolledColumn * horizontalScrollScale));
+                        changeVScrollLeft(e.Location.X - horizontalScrollLeftArea.Right - (int)(겫겦 * 겫견));
                     }
                     else
                     {
                         if (!ReadOnly && AllowColumnsResizing && (hitTestInfo.Zone == TableZone.HeaderGrid || (resizeColumnType == TableResizeColumnType.Grid && hitTestInfo.Zone == TableZone.Grid)))
                         {
-                            if (IsResizingColumnAllowed(hitTestInfo.ColumnIndex) && !(lastMouseResizeColumnIndex == hitTestInfo.ColumnIndex && Autosize))
+                            if (IsResizingColumnAllowed(hitTestInfo.ColumnIndex) && !(resizingColumnIndex == hitTestInfo.ColumnIndex && Autosize))
                             {
                                 movingType = TableMovingType.ColumnResize;
                                 ActiveColumnIndex = hitTestInfo.ColumnIndex;
@@ -862,7 +862,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
                 // This runs after the header test, so a point inside the horizontal scroll areas
                 // reports a scroll zone even if it is also inside the header.
-                if (usedHScroll && !HideScrollBar)
+                if (isHorizontalScrollVisible && !HideScrollBar)
                 {
                     if (horizontalScrollActiveZone.Contains(pt))
                     {
@@ -953,23 +953,23 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             // Pixels become columns with truncation. With horizontalScrollScale 10, a 25 px move
             // gives 2 columns and a 9 px move gives none. The result is clamped to
             // 0..lScrollColumnMax, and a repaint happens only when the column actually changes.
-            dx = (int)(dx / horizontalScrollScale);
-            int fLS = fLastScrolledColumn;
-            if (fLastScrolledColumn + dx < 0)
+            dx = (int)(dx / 겫견);
+            int fLS = 겫겦;
+            if (겫겦 + dx < 0)
             {
                 fLS = 0;
             }
-            else if (fLastScrolledColumn + dx > lScrollColumnMax)
+            else if (겫겦 + dx > 겫걁)
             {
-                fLS = lScrollColumnMax;
+                fLS = 겫걁;
             }
             else
             {
                 fLS += dx;
             }
-            if (fLS != fLastScrolledColumn)
+            if (fLS != 겫겦)
             {
-                fLastScrolledColumn = fLS;
+                겫겦 = fLS;
                 Buffer.IsDirty = true;
             }
         }
@@ -1061,7 +1061,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
                     // During a bulk clear, the selection, scroll and repaint updates are skipped
                     // for each row.
-                    if (!isClearing)
+                    if (!suspendDrawing)
                     {
                         if (Selected.Contains(id))
                         {

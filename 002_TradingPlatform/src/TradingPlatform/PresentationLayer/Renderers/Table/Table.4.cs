@@ -19,7 +19,7 @@ public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefini
 		count++;
 		if (m_TableRows.TryGetValue(item.ItemId, out var tableRow))
 		{
-			if (!겫건)
+			if (!suspendDrawing)
 			{
 				NeedUpdateInfo = true;
 				Buffer.IsDirty = true;
@@ -32,7 +32,7 @@ public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefini
 			tableRow = new TableRow(item, this);
 			try
 			{
-				겅(tableRow, 겫걃);
+				CheckColumnVisibility(tableRow, Columns);
 			}
 			catch
 			{ }
@@ -40,14 +40,14 @@ public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefini
 
 			// The row cap applies only when ungrouped; at the limit one row is evicted from the
 			// end opposite to where new rows go.
-			if (fGroupIndex == -1 && 겫걝 > 0)
+			if (fGroupIndex == -1 && fRowsLimit > 0)
 			{
 				if (!tableRow.Visible && RowAddingBehavior == TableRowAddingBehavior.Stream)
 				{
 					return null;
 				}
 				int num = UseVisibleRowsForRowsLimit ? GetRowsCount(TableRowType.VisibleByFilter) : rows.Count;
-				if (겫걝 > 0 && num >= 겫걝)
+				if (fRowsLimit > 0 && num >= fRowsLimit)
 				{
 					TableRow row = AddToEnd ? FirstVisibleRow : LastVisibleRow;
 					m_TableRows.Remove(row.item.ItemId);
@@ -103,22 +103,22 @@ public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefini
 			}
 		}
 
-		if (UseSticking && 겫걞 != null)
+		if (UseSticking && stickItem != null)
 		{
 			// Searches from the last known index; if the pinned row is gone, pinning is cleared.
-			int index = rows.IndexOf(겫걞, 겫걨);
+			int index = rows.IndexOf(stickItem, stickIndex);
 			if (index == -1)
 			{
-				겫걞 = null;
-				겫걨 = 0;
+				stickItem = null;
+				stickIndex = 0;
 			}
-			else if (this.겅(ref index))
+			else if (CheckIndex(ref index))
 			{
-				겫걨 = index;
-				겫걫 = index;
+				stickIndex = index;
+				firstVisibleRow = index;
 			}
 		}
-		if (!겫건)
+		if (!suspendDrawing)
 		{
 			NeedUpdateInfo = true;
 			Buffer.IsDirty = true;

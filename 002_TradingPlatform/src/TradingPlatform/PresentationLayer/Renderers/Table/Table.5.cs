@@ -56,9 +56,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         public bool IsEditing {
             get
-            { return 겫거; }
+            { return isEditing; }
             set {
-                겫거 = value;
+                isEditing = value;
             }
         }
 
@@ -387,15 +387,15 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             if (alerts != null)
             { alerts.ClearCache(); }
             rows.Clear();
-            겫걫 = 0;
+            firstVisibleRow = 0;
             m_GroupRows.Clear();
-            겫겺.Clear();
+            _rowsCache.Clear();
             SuspendDrawing = false;
             Buffer.IsDirty = true;
             NeedUpdateInfo = true;
             LastMouseDownInfo = null;
-            겫걞 = null;
-            겫걨 = 0;
+            stickItem = null;
+            stickIndex = 0;
             겫겜?.Invoke();
         }
 
@@ -539,9 +539,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             if (row == null)
                 return;
 
-            // A row that is not the last one and is already in 겫겺 needs no scrolling.
+            // A row that is not the last one and is already in _rowsCache needs no scrolling.
             if (rows.IndexOf(row) != rows.Count - 1
-                && 겫겺.Contains(row))
+                && _rowsCache.Contains(row))
                 return;
 
             TableGroupRow group = null;
@@ -567,7 +567,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             int newIndex = visibleIndex - 1;
             if (fGroupIndex == -1)
             {
-                if (newIndex < 겫걫)
+                if (newIndex < firstVisibleRow)
                 {
                     QuickTableScrollingParams Params = null;
                     // A BeforeScrollingRow handler can set Processed to take over the scroll. With
@@ -579,7 +579,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         int Index = newIndex;
                         if (CheckIndex(ref Index))
                         {
-                            겫걫 = Index;
+                            firstVisibleRow = Index;
                             Buffer.IsDirty = true;
                         }
                     }
@@ -591,11 +591,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     if (Params == null || !Params.Processed)
                     {
                         // Puts the row at the bottom of the view before CheckIndex clamps it. With
-                        // newIndex 30 and 겫검 10 this gives 21, or 22 when !겫겈 && 겫겖 holds.
-                        int Index = newIndex - 겫검 + (!겫겈 && 겫겖 ? 2 : 1);
+                        // newIndex 30 and 겫검 10 this gives 21, or 22 when !HideTotal && ShowTotal holds.
+                        int Index = newIndex - 겫검 + (!HideTotal && ShowTotal ? 2 : 1);
                         if (CheckIndex(ref Index))
                         {
-                            겫걫 = Index;
+                            firstVisibleRow = Index;
                             Buffer.IsDirty = true;
                         }
                     }
@@ -604,11 +604,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             else
             {
                 int Index = newIndex;
-                if (Index < 겫걫)
+                if (Index < firstVisibleRow)
                 {
                     if (CheckIndex(ref Index))
                     {
-                        겫걫 = Index;
+                        firstVisibleRow = Index;
                         Buffer.IsDirty = true;
                     }
                 }
@@ -617,10 +617,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     Index++;
                     // Reduces to Index - 겫검. With newIndex 30 and 겫검 10, Index becomes 31 and the
                     // new start 21.
-                    int newStartingRow = 겫걫 + (Index - 겫걫 - 겫검);
+                    int newStartingRow = firstVisibleRow + (Index - firstVisibleRow - 겫검);
                     if (CheckIndex(ref newStartingRow))
                     {
-                        겫걫 = newStartingRow;
+                        firstVisibleRow = newStartingRow;
                         Buffer.IsDirty = true;
                     }
                 }
@@ -636,19 +636,19 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         private bool CheckIndex(ref int index)
         {
-            int footerDelta = (!겫겈 && 겫겖) ? 1 : 0;
+            int footerDelta = (!HideTotal && ShowTotal) ? 1 : 0;
             int bufferedDelta = footerDelta;
-            if (겫걅)
+            if (isHorizontalScrollVisible)
             {
                 bufferedDelta++;
             }
 
-            // Caps the start so index + 겫검 never exceeds 겫걇 + bufferedDelta. With 겫걇 = 100, one
+            // Caps the start so index + 겫검 never exceeds visibleRowsCount + bufferedDelta. With visibleRowsCount = 100, one
             // delta and 겫검 = 20, any larger index becomes 81. The floor at zero runs after the
             // cap, so the result is 0 when 겫검 exceeds the cap.
-            if (index + 겫검 >= 겫걇 + bufferedDelta)
+            if (index + 겫검 >= visibleRowsCount + bufferedDelta)
             {
-                index = 겫걇 + bufferedDelta - 겫검;
+                index = visibleRowsCount + bufferedDelta - 겫검;
             }
             if (index < 0)
             {
@@ -656,8 +656,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             }
 
             // The clamped value is written back through ref even when false is returned. True
-            // means only that it differs from 겫걫.
-            if (겫걫 != index)
+            // means only that it differs from firstVisibleRow.
+            if (firstVisibleRow != index)
             {
                 return true;
             }
@@ -690,7 +690,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     Selected.Remove(l_sortingAux[i]);
                 }
             }
-            if (!겫걘)
+            if (!isDisposed)
             {
                 ApplyFormatting();
             }
@@ -700,8 +700,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             try
             {
-                // Nothing is sorted while SortIndex is -1 or 겫건 is set.
-                if (SortIndex == -1 || 겫건)
+                // Nothing is sorted while SortIndex is -1 or suspendDrawing is set.
+                if (SortIndex == -1 || suspendDrawing)
                     return;
                 lock (m_TableRows)
                 {

@@ -323,7 +323,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
       // Totals columns are tracked only while totals are shown. Hidden columns never force a
       // refresh for totals.
       _updateVisibilityColumns.Clear();
-      if (_showTotals)
+      if (ShowTotal)
       {
         for (int i = 0; i < Columns.Count; i++)
         {
@@ -883,8 +883,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         // When the rows below the scroll offset no longer fill the new size, the offset is pulled
         // back, allowing for the vertical scrollbar width.
-        if (topScrolledRow > 0 && RowsTotalHeight - topScrolledRow < Width)
-          topScrolledRow -= (int)(Width - (isVerticalScrollVisible ? ScrollBarWidth : 0) - (RowsTotalHeight - topScrolledRow));
+        if (scrollOffset > 0 && RowsTotalHeight - scrollOffset < Width)
+          scrollOffset -= (int)(Width - (isVerticalScrollVisible ? ScrollBarWidth : 0) - (RowsTotalHeight - scrollOffset));
       }
       catch
       {

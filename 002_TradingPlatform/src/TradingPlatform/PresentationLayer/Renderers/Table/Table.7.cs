@@ -73,7 +73,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             if (externalMouseWheelProcessing != null && externalMouseWheelProcessing(e, NativeControl))
                 return;
 
-            var deltaRows = 겫걫;
+            var deltaRows = firstVisibleRow;
 
             // Each 60 units of wheel delta scroll one row, and integer division drops the
             // remainder. A delta of -120 moves down 2 rows, while a delta of 50 moves nothing. A
@@ -84,12 +84,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 deltaRows -= Math.Abs(e.Delta / 60);
             // ValidIndex takes the candidate by ref and may adjust it. The position is stored and
             // a redraw requested only when it reports the index as valid.
-            if (ValidIndex(ref deltaRows))
+            if (CheckIndex(ref deltaRows))
             {
                 // Sticking is validated against the new index before it becomes current.
                 if (UseSticking)
                     ValidateSticking(deltaRows);
-                겫걫 = deltaRows;
+                firstVisibleRow = deltaRows;
                 Buffer.IsDirty = true;
             }
         }

@@ -198,7 +198,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
 		public List<T> GetItems<T>(Predicate<T> predicate = null)
 		{
-			lock (Rows)
+			lock (rows)
 			{
 				return RowsArray?
 					.Where(a => a is not TableGroupRow)
@@ -215,7 +215,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 		/// </summary>
 		public List<TableRow> GetRows<T>(Predicate<T> predicate = null)
 		{
-			lock (Rows)
+			lock (rows)
 			{
 				return RowsArray?
 					.Where(predicate != null ? a => predicate((T)(object)a) : x => true)
@@ -225,7 +225,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
 		public List<T> GetTableItems<T>(Predicate<T> predicate = null)
 		{
-			lock (Rows)
+			lock (rows)
 			{
 				return RowsArray
 					?.Where(a => a is not TableGroupRow)
@@ -238,13 +238,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
 		public void RemoveTableItems<T>(Predicate<T> predicate) where T : TableItem
 		{
-			lock (Rows)
+			lock (rows)
 			{
 				try
 				{
 					// With no rows there is nothing to remove, so return before taking any further
 					// steps.
-					if (!Rows.Any())
+					if (!rows.Any())
 					{
 						return;
 					}

@@ -20,7 +20,7 @@ public partial class Table
         if (걠걩)
         {
             걠걩 = false;
-            this.걤(graphics);
+            CalculateTotalWidth(graphics);
         }
 
         graphics.Clear(m_tableBackColor);
@@ -29,13 +29,13 @@ public partial class Table
         // availableHeight starts as the full client height and loses one row height when the
         // bottom totals strip is drawn, so data rows stop above it.
         int visibleRowsCount = GetRowsCount(TableRowType.Visible), availableHeight = Height;
-        겫걇 = visibleRowsCount;
-        if (!겫겈 && 겫겖)
+        visibleRowsCount = visibleRowsCount;
+        if (!HideTotal && ShowTotal)
             availableHeight -= 겫겷;
         // The vertical scrollbar shows when the visible rows do not fit. The header row takes one
         // row slot. Example: availableHeight 200 with row height 20 gives 10 slots; with a header
         // 9 are left for data, so a 10th visible row shows the bar.
-        isVerticalScrollVisible = 겫걇 > availableHeight / 겫겷 - (겫겸 ? 1 : 0);
+        isVerticalScrollVisible = visibleRowsCount > availableHeight / 겫겷 - (겫겸 ? 1 : 0);
 
         // With scroll fade disabled, the vertical scrollbar takes space of its own, so the table
         // is narrowed by the bar width plus 2 px.
@@ -185,9 +185,9 @@ public partial class Table
 
                         var headerTextSize = graphics.MeasureString(column.HeaderText, headerFont);
                         // When the header text nearly fills the column (within 20 px), the format
-                        // is switched to 겫것 for this header.
+                        // is switched to em_fSf_ForAlignTest for this header.
                         if (headerTextSize.Width > textRect.Width - 20)
-                            headerFormat = 겫것;
+                            headerFormat = em_fSf_ForAlignTest;
 
                         if (column.ShowCheckBoxInHeader)
                         {
@@ -226,7 +226,7 @@ public partial class Table
 
                                 // A different glyph is drawn when the pointer is over the sort
                                 // area and 겫겋 is set, so the hover state is visible.
-                                if (겫걳 && column.SortingRect.Contains(lastMouseLocation))
+                                if (hoveredOnColumnSorting && column.SortingRect.Contains(lastMouseLocation))
                                 {
                                     if (!겫겋)
                                         graphics.DrawString(Asc ? "" : "", GlyphsFont, sortGlyphBrush, textRect.X, textRect.Top + 2);
@@ -244,13 +244,13 @@ public partial class Table
 
                             // The filter glyph appears on hover or while a filter is active. If
                             // the text would run into it, 14 px are reserved and the text format
-                            // is switched to 겫것.
+                            // is switched to em_fSf_ForAlignTest.
                             if (AllowFilter && column.AllowFiltering)
                                 if (column.HeaderDisplayRect.Contains(lastMouseLocation) || column.UseFiltering)
                                     if (textRect.Width < headerTextSize.Width + column.FilterRect.Width)
                                     {
                                         textRect.Width -= 14;
-                                        headerFormat = 겫것;
+                                        headerFormat = em_fSf_ForAlignTest;
                                     }
 
                             if (textRect.Width > 5)
@@ -440,14 +440,14 @@ public partial class Table
 
                                 if (textRect.Width > 5)
                                 {
-                                    var cellFormat = 겫것;
+                                    var cellFormat = em_fSf_ForAlignTest;
 
                                     if (cell.contentSF != null)
                                         cellFormat = cell.contentSF;
                                     else if (cellColumn.contentSF != null)
                                         cellFormat = cellColumn.contentSF;
                                     else if (cellColumn.SortRule == AdvancedDataGridViewTextBoxColumnSortRule.Numeric)
-                                        cellFormat = em_fSf_ForAlignTest;
+                                        cellFormat = em_fSf_ForAlignFar;
 
                                     // The tab stop is set on the shared format object, so every
                                     // cell using that format gets it.
@@ -646,12 +646,12 @@ public partial class Table
                     if (lineColumn.HeaderDisplayRect.Contains(lastMouseLocation))
                     {
                         var filterBrush = new SolidBrush(ThemeManager.Instance.CurrentTheme.AccentColor);
-                        graphics.DrawString("", GlyphsFont, filterBrush, lineColumn.FilterRect, 겫것);
+                        graphics.DrawString("", GlyphsFont, filterBrush, lineColumn.FilterRect, em_fSf_ForAlignTest);
                     }
                     else if (lineColumn.UseFiltering)
                     {
                         var filterBrush = new SolidBrush(ThemeManager.Instance.CurrentTheme.AccentColor);
-                        graphics.DrawString("", GlyphsFont, filterBrush, lineColumn.FilterRect, 겫것);
+                        graphics.DrawString("", GlyphsFont, filterBrush, lineColumn.FilterRect, em_fSf_ForAlignTest);
                     }
                 }
                 // Vertical lines stop at the last row or at the viewport bottom, whichever is
@@ -756,7 +756,7 @@ public partial class Table
                 int totalColumnIndex = 겫걿[totalNumber];
 
                 // The first visible column is skipped because the group caption is drawn there.
-                if (totalColumnIndex != 겫걠)
+                if (totalColumnIndex != firstVisibleColumnIndex)
                 {
                     var totalColumn = Columns[totalColumnIndex];
 
@@ -764,12 +764,12 @@ public partial class Table
                     {
                         var totalRect = new Rectangle(totalColumn.HeaderDisplayRect.Left,
                             groupRow.DisplayRectangle.Y, totalColumn.HeaderDisplayRect.Width, 겫겷);
-                        var totalFormat = 겫것;
+                        var totalFormat = em_fSf_ForAlignTest;
 
                         if (totalColumn.totalContentSF != null)
                             totalFormat = totalColumn.totalContentSF;
                         else if (totalColumn.SortRule == AdvancedDataGridViewTextBoxColumnSortRule.Numeric)
-                            totalFormat = em_fSf_ForAlignTest;
+                            totalFormat = em_fSf_ForAlignFar;
 
                         var totalFont = font;
 
@@ -845,7 +845,7 @@ public partial class Table
             groupTextRect.Y += 2;
             groupTextRect.Height -= 4;
 
-            var groupTextFormat = 겫것;
+            var groupTextFormat = em_fSf_ForAlignTest;
 
             if (GroupRowTextAlignment == NativeHorizontalAlignment.Center)
                 groupTextFormat = em_fSf_ForAlignCenter;
@@ -857,12 +857,12 @@ public partial class Table
             graphics.DrawLine(gridColorPen, 0, 겫겷 - 1, tableWidth, 겫겷 - 1);
 
         left = -겫겦;
-        if (!겫겈 && 겫겖)
+        if (!HideTotal && ShowTotal)
         {
             // The totals strip sits just above the horizontal scrollbar when that bar is showing.
             // The flag it checks is from the previous paint, because it is recomputed further
             // down.
-            int totalsTop = availableHeight - (겫걅 ? global::겅.걲.갾겡 : 0);
+            int totalsTop = availableHeight - (isHorizontalScrollVisible ? global::겅.걲.갾겡 : 0);
             var totalsRect = new Rectangle(0, totalsTop, Width, 겫겷);
 
             if (totalBackColorBrush != null)
@@ -879,12 +879,12 @@ public partial class Table
                         var totalsCellRect
                             = new Rectangle((int)Math.Round(left), totalsTop, (int)Math.Round(totalsColumn.Width * widthRatio), 겫겷);
                         SolidBrush totalsBrush = null;
-                        var totalsFormat = 겫것;
+                        var totalsFormat = em_fSf_ForAlignTest;
 
                         if (totalsColumn.totalContentSF != null)
                             totalsFormat = totalsColumn.totalContentSF;
                         else if (totalsColumn.SortRule == AdvancedDataGridViewTextBoxColumnSortRule.Numeric)
-                            totalsFormat = em_fSf_ForAlignTest;
+                            totalsFormat = em_fSf_ForAlignFar;
 
                         totalsBrush = resourceText;
 
@@ -917,7 +917,7 @@ public partial class Table
 
             // Horizontal scroll is reset while resizing only when no horizontal scrollbar is
             // shown.
-            if (!겫걅 && 겫겦 > 0)
+            if (!isHorizontalScrollVisible && 겫겦 > 0)
                 겫겦 = 0;
         }
 
@@ -999,7 +999,7 @@ public partial class Table
             // has already run.
             int targetRowIndex = lastMoveTestInfo.RowIndex;
 
-            if (targetRowIndex != -1 && this.겅(ActiveRowIndex, targetRowIndex))
+            if (targetRowIndex != -1 && IsMovingRowValid(ActiveRowIndex, targetRowIndex))
             {
                 var rowMovingPen = new Pen(ThemeManager.Instance.CurrentTheme.AccentColor)
                     {DashStyle = DashStyle.Dash, Width = 2};
@@ -1044,20 +1044,20 @@ public partial class Table
         if (ReadOnly)
             graphics.FillRectangle(new SolidBrush(ThemeManager.Instance.CurrentTheme.AccentColor), ClientRectangle);
 
-        if (isVerticalScrollVisible && 겫걇 > 0)
+        if (isVerticalScrollVisible && visibleRowsCount > 0)
         {
             verticalScrollRectangle.X = Width - global::겅.걲.갾겡 - 3;
             verticalScrollRectangle.Y = 겫겸 ? 겫겷 : 0;
             verticalScrollRectangle.Width = global::겅.걲.갾겡;
-            verticalScrollRectangle.Height = (겫걅 ? Height - horizontalScrollRectangle.Height - 1 : Height) - (겫겸 ? 겫겷 : 0);
+            verticalScrollRectangle.Height = (isHorizontalScrollVisible ? Height - horizontalScrollRectangle.Height - 1 : Height) - (겫겸 ? 겫겷 : 0);
 
-            double scrollTrackHeight = verticalScrollRectangle.Height - 겫걑 + (겫걅 ? 1 : 0);
+            double scrollTrackHeight = verticalScrollRectangle.Height - 겫걑 + (isHorizontalScrollVisible ? 1 : 0);
 
             double trackHeight = scrollTrackHeight;
-            int rowsCount = 겫걇;
+            int rowsCount = visibleRowsCount;
             int totalRowCount;
 
-            if (!겫겈 && 겫겖)
+            if (!HideTotal && ShowTotal)
                 totalRowCount = 1;
             else
                 totalRowCount = 0;
@@ -1067,7 +1067,7 @@ public partial class Table
             double rowHeightRatio = trackHeight / (rowsCount + totalRowCount);
 
             verticalScrollActiveZone.X = verticalScrollRectangle.X - 1;
-            verticalScrollActiveZone.Y = (int)(rowHeightRatio * 겫걫) + 겫겷 - (겫겸 ? 1 : 21);
+            verticalScrollActiveZone.Y = (int)(rowHeightRatio * firstVisibleRow) + 겫겷 - (겫겸 ? 1 : 21);
             verticalScrollActiveZone.Width = verticalScrollRectangle.Width + 1;
 
             double thumbHeight = rowHeightRatio * 겫검;
@@ -1094,8 +1094,8 @@ public partial class Table
 
         // The horizontal scrollbar is needed only when the column extent is wider than the table
         // and autosize is off.
-        겫걅 = !Autosize && 겫걧 > tableWidth;
-        if (겫걅)
+        isHorizontalScrollVisible = !Autosize && 겫걧 > tableWidth;
+        if (isHorizontalScrollVisible)
         {
             horizontalScrollRectangle.X = 0;
             horizontalScrollRectangle.Y = Height - global::겅.걲.갾겡 - 1;
@@ -1132,17 +1132,17 @@ public partial class Table
             horizontalScrollActiveZone.Width = 0;
         }
 
-        this.겱(graphics);
+        DrawInfoLabel(graphics);
 
         if (lastVisibleColumn != null)
             겫겫 = lastVisibleColumn.index;
 
         if (firstVisibleColumn != null)
-            겫걠 = firstVisibleColumn.index;
+            firstVisibleColumnIndex = firstVisibleColumn.index;
 
         // Displayed rows and first/last column indices are published after drawing, so input
         // handling works from this frame's layout.
-        겫겺 = displayedRows;
+        _rowsCache = displayedRows;
 
         if (rows.Count == 0 || NoDataMode)
             DrawNoData(graphics, NoDataMessage, NoDataComment);
@@ -1160,7 +1160,7 @@ public partial class Table
 
         // Fills the corner under the vertical scrollbar and beside the horizontal one, so the two
         // bars do not leave an unpainted square.
-        if (!겫겴 && 겫걅)
+        if (!겫겴 && isHorizontalScrollVisible)
             graphics.FillRectangle(EmptySpaceBackground, new Rectangle(
                 Width - global::겅.걲.갾겡 - 1, Height - global::겅.걲.갾겡 - 1,
                 global::겅.걲.갾겡, global::겅.걲.갾겡));

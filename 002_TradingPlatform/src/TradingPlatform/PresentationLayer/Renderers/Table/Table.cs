@@ -416,14 +416,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         public Font GlyphsFont;
         public Font Font
         {
-            get => 겫겹;
+            get => _generalFont;
             set
             {
                 // A null font is ignored and the current font is kept. Every accepted font also
                 // rebuilds the underlined variant and recalculates row height.
                 if (value != null)
                 {
-                    겫겹 = value;
+                    _generalFont = value;
                     UnderlinedFont = value != null ? new Font(value, FontStyle.Underline) : null;
                     UpdateRowHeight();
                 }
