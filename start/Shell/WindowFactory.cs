@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Media;
+using System.Threading;
+using System.Windows.Forms;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
+
+namespace TradingPlatform.Start.Shell
+{
+    /// <summary>
+    /// The WinForms factory of native windows, dialogs and dispatchers, and the platform-wide
+    /// services behind them (context menus, sounds, screenshots). Create it on the UI thread.
+    /// </summary>
+    public sealed class WindowFactory : INativeWindowFactory, IMessageFilter
+    {
+        private readonly SynchronizationContext ui;
+        private readonly ShellScreens screens = new ShellScreens();
+        private readonly ClipboardManager clipboard = new ClipboardManager();
+        private readonly List<ShellWindow> windows = new List<ShellWindow>();
+        private long lastInputTime = DateTime.Now.Ticks;
+
+        public WindowFactory()
+        {
+            if (SynchronizationContext.Current == null)
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            this.ui = SynchronizationContext.Current;
+            System.Windows.Forms.Application.AddMessageFilter(this);
+        }
+
+        public event Action SystemTimeChanged;
+
+        public INativeScreens Screen => this.screens;
+
+        public bool UseSoftwareRenderMode { get; set; } = true;
+
+        public INativeDispatcher CreateNativeDispatcher() => new Dispatcher(this.ui);
+
+        public IOpenFileDialogNative CreateNativeOpenFileDialog() => new OpenDialog();
+
+        public ISaveFileDialogNative CreateNativeSaveFileDialog() => new SaveDialog();
+
+        public INativeSystemParameters CreateSystemParameters() => new SystemParameters();
+
+        public INativeWindow CreateNativeWindow(NativeWindowParameters windowParameters)
+        {
+            var window = new ShellWindow(windowParameters, this.screens, this.clipboard);
+            this.windows.Add(window);
+            window.FormClosed += (s, e) => this.windows.Remove(window);
+            window.OnThemeChanged();
+            return window;
+        }
+
+        public void SetParent(IPlugin win, IPlugin parent)
+        {
+            if (win.Window is Form form)
+                form.Owner = parent?.Window as Form;
+        }
+
+        public void SetFullScreenMode(IPlugin win, bool fullscreen)
+        {
+            if (win.Window is Form form && form.TopLevel)
+                form.WindowState = fullscreen ? FormWindowState.Maximized : FormWindowState.Normal;
+            win.FullScreenMode = fullscreen;
+        }
+
+        public void SetPluginAsTaskBar(IPlugin plugin, PluginInTaskBarState state)
+        {
+        }
+
+        public long GetLastInputTime() => Interlocked.Read(ref this.lastInputTime);
+
+        /// <summary>
+        /// A small dialog with the plugins to tick; closing it without OK selects none.
+        /// </summary>
+        public List<IPlugin> SelectPlugins(List<IPlugin> plugins, IPlugin initiator = null)
+        {
+            using var form = new Form { Text = initiator?.Name ?? string.Empty, Size = new Size(300, 320), StartPosition = FormStartPosition.CenterParent };
+            var list = new CheckedListBox { Dock = DockStyle.Fill, CheckOnClick = true };
+            list.Items.AddRange(plugins.Select(p => (object)(p.PluginInfo?.Name ?? p.ID)).ToArray());
+            var ok = new Button { Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
+            form.Controls.Add(list);
+            form.Controls.Add(ok);
+            form.AcceptButton = ok;
+            return form.ShowDialog() == DialogResult.OK ? list.CheckedIndices.Cast<int>().Select(i => plugins[i]).ToList() : new List<IPlugin>();
+        }
+
+        public void DisplayContextMenu(NativeContextMenu menu)
+        {
+            NativeContextMenu.CheckExcessSeparator(menu.Items);
+            var strip = new ContextMenuStrip();
+            strip.Items.AddRange(MenuItems(menu.Items));
+            strip.Closed += (s, e) =>
+            {
+                menu.OnClosedCallback?.Invoke();
+                this.ui.Post(_ => strip.Dispose(), null);
+            };
+            strip.Show(menu.Position);
+        }
+
+        private static ToolStripItem[] MenuItems(List<NativeMenuItem> items)
+        {
+            if (items == null)
+                return new ToolStripItem[0];
+            return items.Where(i => i.Visible).Select(item =>
+            {
+                if (item is NativeMenuSeparator)
+                    return (ToolStripItem)new ToolStripSeparator();
+                var menuItem = new ToolStripMenuItem(item.Text) { Checked = item.Checked, Enabled = item.Enabled, ToolTipText = item.TooltipKey };
+                List<NativeMenuItem> children = item.Items ?? item.ItemsInitizalizationFunc?.Invoke();
+                if (children != null && children.Count > 0)
+                    menuItem.DropDownItems.AddRange(MenuItems(children));
+                else
+                    menuItem.Click += (s, e) => item.ExecuteAction();
+                return menuItem;
+            }).ToArray();
+        }
+
+        public void DisplayComboBox(IList<ComboItem> comboItems, Point position, Size size, Action onPopupClosed = null)
+        {
+            var strip = new ContextMenuStrip { MinimumSize = size };
+            foreach (ComboItem comboItem in comboItems)
+            {
+                var item = new ToolStripMenuItem(comboItem.Title) { Checked = comboItem.Selected, Enabled = comboItem.Enabled };
+                item.Click += (s, e) => comboItem.Selected = true;
+                strip.Items.Add(item);
+            }
+            strip.Closed += (s, e) => onPopupClosed?.Invoke();
+            strip.Show(position);
+        }
+
+        public string CreateRelativeShortcut(string folderForShortCut, string shortCutName, string shortCutTarget, string iconPath) =>
+            throw new PlatformNotSupportedException();
+
+        public void CreateShortcut(string targetPath, string shortCutPath, string iconPath, string arguments = "") =>
+            throw new PlatformNotSupportedException();
+
+        public string GetDeviceId() => Environment.MachineName;
+
+        /// <summary>
+        /// Plays a wave file; where no sound device answers, the sound is skipped.
+        /// </summary>
+        public void PlaySound(string filePath)
+        {
+            try
+            {
+                new SoundPlayer(filePath).Play();
+            }
+            catch (Exception ex)
+            {
+                Console.Error.WriteLine($"sound {filePath}: {ex.Message}");
+            }
+        }
+
+        public void SaveScreentshotToClipboard(INativeWindow window)
+        {
+            if (!(window is Form form))
+                return;
+            using var bitmap = new Bitmap(form.Width, form.Height);
+            form.DrawToBitmap(bitmap, new Rectangle(Point.Empty, form.Size));
+            Clipboard.SetImage(bitmap);
+        }
+
+        public void OnThemeChanged()
+        {
+            foreach (ShellWindow window in this.windows.ToArray())
+                window.OnThemeChanged();
+        }
+
+        public bool PreFilterMessage(ref Message m)
+        {
+            // WM_KEYDOWN .. WM_KEYUP and the mouse button messages count as input.
+            if ((m.Msg >= 0x0100 && m.Msg <= 0x0101) || (m.Msg >= 0x0201 && m.Msg <= 0x020A))
+                Interlocked.Exchange(ref this.lastInputTime, DateTime.Now.Ticks);
+            return false;
+        }
+
+        public void Dispose()
+        {
+            System.Windows.Forms.Application.RemoveMessageFilter(this);
+            foreach (ShellWindow window in this.windows.ToArray())
+                window.Dispose();
+        }
+
+        private sealed class Dispatcher : INativeDispatcher
+        {
+            private readonly SynchronizationContext context;
+
+            public Dispatcher(SynchronizationContext context)
+            {
+                this.context = context;
+            }
+
+            public void Invoke(Action action) => this.InvokeAsync(() => { action(); return 0; });
+
+            public TResult InvokeAsync<TResult>(Func<TResult> callback)
+            {
+                if (SynchronizationContext.Current == this.context)
+                    return callback();
+                TResult result = default;
+                this.context.Send(_ => result = callback(), null);
+                return result;
+            }
+        }
+
+        private sealed class ShellScreens : INativeScreens
+        {
+            public NativeScreen PrimaryScreen => Convert(System.Windows.Forms.Screen.PrimaryScreen);
+
+            public NativeScreen[] AllScreens => System.Windows.Forms.Screen.AllScreens.Select(Convert).ToArray();
+
+            private static NativeScreen Convert(System.Windows.Forms.Screen screen) => new NativeScreen { Bounds = screen.Bounds, WorkingArea = screen.WorkingArea };
+        }
+
+        private sealed class ClipboardManager : IClipboardManager
+        {
+        }
+
+        private sealed class SystemParameters : INativeSystemParameters
+        {
+            public bool SwapButtons => SystemInformation.MouseButtonsSwapped;
+        }
+
+        private sealed class OpenDialog : IOpenFileDialogNative
+        {
+            public string Show() => this.Show(null, null, null, null);
+
+            public string Show(string filter, List<string> extensions, string fileName, string initialDirectory)
+            {
+                using var dialog = new OpenFileDialog { Filter = filter ?? string.Empty, FileName = fileName ?? string.Empty, InitialDirectory = initialDirectory ?? string.Empty };
+                return dialog.ShowDialog() == DialogResult.OK ? dialog.FileName : null;
+            }
+        }
+
+        private sealed class SaveDialog : ISaveFileDialogNative
+        {
+            public string Show() => this.Show(null, null);
+
+            public string Show(string filter, string FileName)
+            {
+                using var dialog = new SaveFileDialog { Filter = filter ?? string.Empty, FileName = FileName ?? string.Empty };
+                return dialog.ShowDialog() == DialogResult.OK ? dialog.FileName : null;
+            }
+        }
+    }
+}
