@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Renderers;
+
+namespace TradingPlatform.Start
+{
+    /// <summary>
+    /// The program's IApplication: opens the panels it knows into the main window and carries out
+    /// the commands the platform sends, as far as this program has them.
+    /// </summary>
+    internal sealed class StartApplication : IApplication, INotificator
+    {
+        private readonly INativeWindowFactory factory;
+        private readonly MainWindow mainWindow;
+        private readonly List<Plugin> plugins = new List<Plugin>();
+        private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = PresentationLayer.Plugins.Application.TIMER_PERIOD };
+
+        public StartApplication(INativeWindowFactory factory, MainWindow mainWindow, Symbol symbol)
+        {
+            this.factory = factory;
+            this.mainWindow = mainWindow;
+            this.Settings = new SettingsStore(symbol);
+            this.timer.Tick += (s, e) => this.plugins.ToList().ForEach(p => p.OnAsyncTimer());
+            this.timer.Start();
+            ThemeManager.Instance.ThemeChanged += this.OnThemeChanged;
+        }
+
+        public ISettingsProvider Settings { get; }
+
+        public INotificator Notifications => this;
+
+        public PrivacySettings PrivacySettings { get; } = new PrivacySettings();
+
+        public Account LastSelectedAccount { get; private set; }
+
+        public void SendCommand(ApplicationCommand command)
+        {
+            switch (command)
+            {
+                case ApplicationCommandOpenPlugin open:
+                    this.Open(open);
+                    break;
+                case ApplicationCommandPlaySound sound:
+                    this.factory.PlaySound(sound.SoundPath);
+                    break;
+                case ApplicationCommandSetFullScreenMode fullScreen:
+                    this.factory.SetFullScreenMode(fullScreen.Plugin, fullScreen.Fullscreen);
+                    break;
+                case ApplicationCommandMakeScreenshot screenshot:
+                    this.factory.SaveScreentshotToClipboard(screenshot.Window);
+                    break;
+                case ApplicationCommandSetLastSelectedAccount account:
+                    this.LastSelectedAccount = account.Account;
+                    break;
+                case ApplicationCommandSelectPlugins select:
+                    select.SelectedPluginsCallback?.Invoke(this.factory.SelectPlugins(this.plugins.Where(p => p != select.Initiator).Cast<IPlugin>().ToList(), select.Initiator));
+                    break;
+                case ApplicationCommandSimbolLinkingOut linking:
+                    this.Link(linking.plugin, linking.Symbol);
+                    break;
+                case ApplicationCommandApplySymbolLinking linking:
+                    this.Link(linking.plugin, linking.Symbol);
+                    break;
+                case ApplicationCommandOpenFile openFile:
+                    string path = this.factory.CreateNativeOpenFileDialog().Show(openFile.Filter, openFile.extensions, openFile.FileName, openFile.InitialDirectory);
+                    if (path != null)
+                        openFile.callBack?.Invoke(path);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// A context menu is shown natively; a panel this program has is created, initialized,
+        /// populated and docked into the main window.
+        /// </summary>
+        private void Open(ApplicationCommandOpenPlugin command)
+        {
+            if (command.Parameters?.GetValue<NativeContextMenu>(PluginArgNames.sender, null) is NativeContextMenu menu)
+            {
+                this.factory.DisplayContextMenu(menu);
+                return;
+            }
+            Panels.Entry entry = Panels.Find(command.Name);
+            if (entry == null)
+                return;
+            Plugin plugin = command.UseExisting ? this.plugins.FirstOrDefault(p => p.Name == command.Name) : null;
+            if (plugin == null)
+            {
+                plugin = entry.Create();
+                plugin.PluginInfo = entry.Info();
+                plugin.Window = this.factory.CreateNativeWindow(plugin.PluginInfo.WindowParameters);
+                plugin.Window.NativeKeyDown += plugin.OnKeyDown;
+                plugin.Window.NativeKeyUp += plugin.OnKeyUp;
+                plugin.BeforeDispose += p => this.plugins.Remove(p);
+                plugin.Initialize();
+                plugin.Populate(command.Parameters);
+                this.plugins.Add(plugin);
+                this.mainWindow.Dock(plugin, entry.Area);
+                plugin.UpdateLayout();
+            }
+            command.CommandCallback?.Invoke(plugin);
+        }
+
+        /// <summary>
+        /// Gives the symbol to the other panels of the same link colour.
+        /// </summary>
+        private void Link(Plugin source, Symbol symbol)
+        {
+            if (source == null || symbol == null || source.SymbolLinkColor == LinkState.BaseColor)
+                return;
+            foreach (Plugin plugin in this.plugins.Where(p => p != source && p.AllowSymbolLinking && p.SymbolLinkColor == source.SymbolLinkColor))
+            {
+                plugin.ChangingSymbolFromLinkingIn = true;
+                plugin.CurrentSymbol = symbol;
+                plugin.ChangingSymbolFromLinkingIn = false;
+            }
+        }
+
+        private void OnThemeChanged()
+        {
+            this.factory.OnThemeChanged();
+            this.plugins.ForEach(p => p.OnThemeChanged());
+        }
+
+        public void ShowMessageBox(MessageBoxParameters parameters, string marker = null)
+        {
+            var result = (MessageBoxResult)MessageBox.Show(this.mainWindow, parameters.Message, this.mainWindow.Text, (MessageBoxButtons)parameters.Buttons);
+            parameters.Callback?.Invoke(result);
+        }
+
+        public void ShowNotification(NotificationParameters parameters) => this.mainWindow.Status = $"{parameters.Title}: {parameters.Text}";
+    }
+}
