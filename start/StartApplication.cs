@@ -45,7 +45,7 @@ namespace TradingPlatform.Start
                     this.Open(open);
                     break;
                 case ApplicationCommandPlaySound sound:
-                    this.factory.PlaySound(sound.SoundPath);
+                    this.factory.PlaySound(sound.SoundPath ?? sound.SoundName);
                     break;
                 case ApplicationCommandSetFullScreenMode fullScreen:
                     this.factory.SetFullScreenMode(fullScreen.Plugin, fullScreen.Fullscreen);

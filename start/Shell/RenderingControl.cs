@@ -25,7 +25,7 @@ namespace TradingPlatform.Start.Shell
         {
             this.Name = name;
             this.layout = new ShellLayout(this);
-            this.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.Selectable, true);
+            this.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.Opaque | ControlStyles.Selectable, true);
             ThemeManager.Instance.ThemeChanged += this.RaiseThemeChanged;
         }
 
