@@ -2,9 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using TradingPlatform.BusinessLayer.Chart;
-using TradingPlatform.BusinessLayer.Layout;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

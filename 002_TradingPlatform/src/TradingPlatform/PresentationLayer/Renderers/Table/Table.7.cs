@@ -8,7 +8,6 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 using TradingPlatform.PresentationLayer.Renderers.Table;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Table
@@ -25,7 +24,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             add
             {
-                TableExternalMouseWheelProcessing current = 걠걳;
+                TableExternalMouseWheelProcessing current = externalMouseWheelProcessing;
                 TableExternalMouseWheelProcessing previous;
                 do
                 {
@@ -34,12 +33,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     // overwritten.
                     previous = current;
                     var combined = (TableExternalMouseWheelProcessing)Delegate.Combine(previous, value);
-                    current = Interlocked.CompareExchange(ref 걠걳, combined, previous);
+                    current = Interlocked.CompareExchange(ref externalMouseWheelProcessing, combined, previous);
                 } while (current != previous);
             }
             remove
             {
-                TableExternalMouseWheelProcessing current = 걠걳;
+                TableExternalMouseWheelProcessing current = externalMouseWheelProcessing;
                 TableExternalMouseWheelProcessing previous;
                 do
                 {
@@ -47,7 +46,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     // exchange then succeeds on the first pass and the unsubscribe does nothing.
                     previous = current;
                     var reduced = (TableExternalMouseWheelProcessing)Delegate.Remove(previous, value);
-                    current = Interlocked.CompareExchange(ref 걠걳, reduced, previous);
+                    current = Interlocked.CompareExchange(ref externalMouseWheelProcessing, reduced, previous);
                 } while (current != previous);
             }
         }
@@ -70,10 +69,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             // External handlers see the wheel event before the table scrolls. If the combined
             // delegate returns true, the event counts as handled and the table does not move. With
             // several subscribers, only the last handler's result decides.
-            if (걠걳 != null && 걠걳(e, NativeControl))
+            if (externalMouseWheelProcessing != null && externalMouseWheelProcessing(e, NativeControl))
                 return;
 
-            var deltaRows = 겫걫;
+            var deltaRows = firstVisibleRow;
 
             // Each 60 units of wheel delta scroll one row, and integer division drops the
             // remainder. A delta of -120 moves down 2 rows, while a delta of 50 moves nothing. A
@@ -84,29 +83,29 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 deltaRows -= Math.Abs(e.Delta / 60);
             // ValidIndex takes the candidate by ref and may adjust it. The position is stored and
             // a redraw requested only when it reports the index as valid.
-            if (ValidIndex(ref deltaRows))
+            if (CheckIndex(ref deltaRows))
             {
                 // Sticking is validated against the new index before it becomes current.
                 if (UseSticking)
                     ValidateSticking(deltaRows);
-                겫걫 = deltaRows;
-                걠건.IsDirty = true;
+                firstVisibleRow = deltaRows;
+                Buffer.IsDirty = true;
             }
         }
 
         public virtual void Localize(string pluginFolderName = null)
         {
-            for (int i = 0; i < 겫걂.Count; i++)
+            for (int i = 0; i < Columns.Count; i++)
             {
                 if (!columns[i].IsCustom)
                 {
                     // Custom columns keep their own header text. Only built-in columns are
                     // translated, using their definition's header key and tooltip.
-                    겫걂[i].LocalizedHeaderText = loc._(AssociatedItem.GetColumnDefinition(i).HeaderKey, pluginFolderName, ThisAssemblyReflect.NameFrom());
+                    Columns[i].LocalizedHeaderText = loc._(AssociatedItem.GetColumnDefinition(i).HeaderKey, pluginFolderName, ThisAssemblyReflect.NameFrom());
 
                     if (AssociatedItem.GetColumnDefinition(i).HeaderToolTip != null)
                     {
-                        겫걂[i].ToolTipHeaderText = loc._(AssociatedItem.GetColumnDefinition(i).HeaderToolTip, pluginFolderName, ThisAssemblyReflect.NameFrom());
+                        Columns[i].ToolTipHeaderText = loc._(AssociatedItem.GetColumnDefinition(i).HeaderToolTip, pluginFolderName, ThisAssemblyReflect.NameFrom());
                     }
 
                     if (columns[i].AdditionalSettings is ILocalizable localizableColumn)
@@ -118,7 +117,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
             UpdateHeaderContextMenu();
 
-            걠건.IsDirty = true;
+            Buffer.IsDirty = true;
         }
 
         public void SetAlertsData(IList<AlertData> arertsData)
@@ -380,7 +379,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             try
             {
                 string text = "";
-                int rowsCount = 겫겠.Count;
+                int rowsCount = m_TableRows.Count;
                 text = "[" + rowsCount.ToString() + "]";
 
                 int filtered = GetRowsCount(TableRowType.CountFiltered);
@@ -390,7 +389,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // example "[12/40]". Otherwise only the filtered count is shown, as in "[12]". Any
                 // failure yields an empty string.
                 var hasActivitedAlert = filterAlert?.Enabled == true || (searchAlert?.Enabled == true);
-                var filteredText = "[" + filtered.ToString() + "/" + 겫겠.Count + "]";
+                var filteredText = "[" + filtered.ToString() + "/" + m_TableRows.Count + "]";
                 return hasActivitedAlert ? filteredText : text;
             }
             catch { return String.Empty; }
@@ -403,21 +402,21 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // Drawing is suspended while rows are removed one by one, and a single redraw is
                 // requested at the end. The selection is cleared only after every listed row has
                 // been removed.
-                if (겫걢.Count == 0)
+                if (Selected.Count == 0)
                     return;
 
                 SuspendDrawing = true;
 
-                for (int i = 0; i < 겫걢.Count; i++)
+                for (int i = 0; i < Selected.Count; i++)
                 {
-                    RemoveItem(겫걢[i]);
+                    RemoveItem(Selected[i]);
                 }
 
                 SuspendDrawing = false;
 
-                겫걢.Clear();
+                Selected.Clear();
 
-                걠건.IsDirty = true;
+                Buffer.IsDirty = true;
             }
             catch (Exception ex)
             {
@@ -513,7 +512,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                 Font = font;
                                 // The glyph font follows the new font size, so icon buttons scale
                                 // with the text.
-                                GlyphsFont = new Font(Fonts.IconsFont9.FontFamily, Font.Size);//need correct for iconic letter-buttons
+                                GlyphsFont = new Font(Resources.Fonts.IconsFont9.FontFamily, Font.Size);//need correct for iconic letter-buttons
                             }
                         }
 
