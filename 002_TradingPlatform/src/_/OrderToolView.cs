@@ -244,7 +244,7 @@ namespace 걤
 				base.dataCacheTool.Points[0][0] = this.order.LastUpdateTime.Ticks;
 				base.dataCacheTool.Points[0][1] = this.Price;
 				// A live update cancels the user's drag only when that flag is not set.
-				if (!겚겎.걪걮)
+				if (!movement.IsSelected)
 				{
 					this.CancelMoving();
 				}
@@ -510,7 +510,7 @@ namespace 걤
 				// Dragging starts only after a vertical travel of MinDistanceForStartMoving, and
 				// only when the relevant modify/SL/TP operation is allowed and trading is not
 				// locked.
-				return Math.Abs(겚겎.걪걥 - y) >= base.MinDistanceForStartMoving;
+				return Math.Abs(movement.PrevY - y) >= base.MinDistanceForStartMoving;
 			}
 			return false;
 		}
@@ -639,7 +639,7 @@ namespace 걤
 			try
 			{
 				this.reset = new System.Action(this.ResetAfterModify);
-				this.lastSelection = ((OrderToolSelection)(object)겚갽).MouseDownHover;
+				this.lastSelection = ((OrderToolSelection)(object)selection).MouseDownHover;
 				// A drag that ended on the wrong side of the order price is dropped without any
 				// request. The change flags are cleared so ResetMouse also clears the provisional
 				// SL/TP prices.
@@ -804,18 +804,18 @@ namespace 걤
 			this.ResetMouse();
 		}
 
-		internal override void 걩(ChartMouseNativeEventArgs 걏)
+		internal override void PreProcessMouseDown(ChartMouseNativeEventArgs 걏)
 		{
-			base.걩(걏);
+			base.PreProcessMouseDown(걏);
 			base.tradingObjectController.CheckMouseDown(걏.Location);
 		}
 
 		public override void ProcessClick()
 		{
 			// A click counts only if it was released over the same element it was pressed on.
-			if (((OrderToolSelection)(object)겚갽).MouseDownHover == ((OrderToolSelection)(object)겚갽).CurrentHover)
+			if (((OrderToolSelection)(object)selection).MouseDownHover == ((OrderToolSelection)(object)selection).CurrentHover)
 			{
-				switch (((OrderToolSelection)(object)겚갽).MouseDownHover)
+				switch (((OrderToolSelection)(object)selection).MouseDownHover)
 				{
 				case ToolSelectionType.Icon:
 				case ToolSelectionType.Collapse:
@@ -859,7 +859,7 @@ namespace 걤
 
 		protected override void ResetMouse()
 		{
-			((OrderToolSelection)(object)겚갽).MouseDownHover = ToolSelectionType.None;
+			((OrderToolSelection)(object)selection).MouseDownHover = ToolSelectionType.None;
 			// After an invalid drag, the SL/TP slots are collapsed and unhovered so the wrong-side
 			// preview disappears.
 			if (base.tradingObjectController.ErrorMode)
@@ -891,7 +891,7 @@ namespace 걤
 			}
 		}
 
-		internal override NativeCursors 겹(ChartMouseNativeEventArgs 걏)
+		internal override NativeCursors GetNativeCursor(ChartMouseNativeEventArgs 걏)
 		{
 			if (base.tradingObjectController.IsBodyHovered && this.AllowModify)
 			{
@@ -908,10 +908,10 @@ namespace 걤
 			return NativeCursors.None;
 		}
 
-		internal override string 걉(ChartMouseNativeEventArgs 걏)
+		internal override string ProcessGetMouseCursorToolTip(ChartMouseNativeEventArgs 걏)
 		{
 			string text = string.Empty;
-			if (((OrderToolSelection)(object)겚갽).CurrentHover == ToolSelectionType.Info)
+			if (((OrderToolSelection)(object)selection).CurrentHover == ToolSelectionType.Info)
 			{
 				text = j.ll.갾걡();
 			}

@@ -355,7 +355,7 @@ namespace 걤
 			// Drops drag state on refresh, but only when no mouse interaction is active and no
 			// confirmation is pending. Otherwise a server update would snap the marker back
 			// mid-drag.
-			if (!겚겎.걪걮 && pendingPrice == -1.0)
+			if (!movement.IsSelected && pendingPrice == -1.0)
 			{
 				CancelMoving();
 			}
@@ -395,7 +395,7 @@ namespace 걤
 				{
 					num3 = (int)movingScreenY;
 				}
-				bool flag = 겚갽.CurrentState != DrawingLayouts.Final;
+				bool flag = selection.CurrentState != SelectionState.None;
 				iconRect.X = num2 - 8;
 				iconRect.Y = num3 - 8;
 				if (gr.ClipBounds.Contains(num2, num3))
@@ -588,15 +588,15 @@ namespace 걤
 
 		public override bool CheckMinDistanceForStartMoving(int x, int y)
 		{
-			if (TradingPlatform.PresentationLayer.Renderers.Chart.Utils.LockTrading)
+			if (TradingPlatform.BusinessLayer.Utils.Utils.LockTrading)
 			{
 				return false;
 			}
-			if (AllowModify && slTpView.IsHovered && !TradingPlatform.PresentationLayer.Renderers.Chart.Utils.LockTrading)
+			if (AllowModify && slTpView.IsHovered && !TradingPlatform.BusinessLayer.Utils.Utils.LockTrading)
 			{
 				// A drag begins only after the mouse has moved MinDistanceForStartMoving pixels
 				// vertically from the press point. This keeps clicks from becoming moves.
-				return Math.Abs(겚겎.걪걥 - y) >= MinDistanceForStartMoving;
+				return Math.Abs(movement.PrevY - y) >= MinDistanceForStartMoving;
 			}
 			return false;
 		}
@@ -779,16 +779,16 @@ namespace 걤
 		{
 			// Acts only when press and release hit the same element, so dragging off a button
 			// cancels it.
-			if (((OrderToolSelection)(object)겚갽).MouseDownHover == ((OrderToolSelection)(object)겚갽).CurrentHover)
+			if (((OrderToolSelection)(object)selection).MouseDownHover == ((OrderToolSelection)(object)selection).CurrentHover)
 			{
-				switch (((OrderToolSelection)(object)겚갽).MouseDownHover)
+				switch (((OrderToolSelection)(object)selection).MouseDownHover)
 				{
 				case ToolSelectionType.Icon:
 				case ToolSelectionType.Collapse:
 					Collapsed = !Collapsed;
 					break;
 				case ToolSelectionType.Action:
-					if (TradingPlatform.PresentationLayer.Renderers.Chart.Utils.LockTrading)
+					if (TradingPlatform.BusinessLayer.Utils.Utils.LockTrading)
 					{
 						ShowLockTradingMessage();
 					}
@@ -802,9 +802,9 @@ namespace 걤
 			ResetMouse();
 		}
 
-		internal override void 걩(ChartMouseNativeEventArgs e)
+		internal override void PreProcessMouseDown(ChartMouseNativeEventArgs e)
 		{
-			base.걩(e);
+			base.PreProcessMouseDown(e);
 			slTpView.CheckMouseDown(e.Location);
 		}
 
@@ -818,7 +818,7 @@ namespace 걤
 
 		protected override void ResetMouse()
 		{
-			OrderToolSelection orderToolSelection = (OrderToolSelection)(object)겚갽;
+			OrderToolSelection orderToolSelection = (OrderToolSelection)(object)selection;
 			orderToolSelection.MouseDownHover = ToolSelectionType.None;
 			slTpView.ErrorMode = false;
 			movingPrice = -1.0;
@@ -830,7 +830,7 @@ namespace 걤
 			}
 		}
 
-		internal override TradingPlatform.PresentationLayer.Plugins.NativeCursors 겹(ChartMouseNativeEventArgs e)
+		internal override TradingPlatform.PresentationLayer.Plugins.NativeCursors GetNativeCursor(ChartMouseNativeEventArgs e)
 		{
 			if (!slTpView.ErrorMode && slTpView.IsBodyHovered)
 			{
@@ -839,10 +839,10 @@ namespace 걤
 			return TradingPlatform.PresentationLayer.Plugins.NativeCursors.None;
 		}
 
-		internal override string 걉(ChartMouseNativeEventArgs e)
+		internal override string ProcessGetMouseCursorToolTip(ChartMouseNativeEventArgs e)
 		{
 			string text = string.Empty;
-			if (((OrderToolSelection)(object)겚갽).CurrentHover == ToolSelectionType.Info)
+			if (((OrderToolSelection)(object)selection).CurrentHover == ToolSelectionType.Info)
 			{
 				text = loc._(ll.갾걯(), null, ll.갾겚());
 			}
@@ -981,7 +981,7 @@ namespace 걤
 
 		private void OnRemoveButtonClick(object sender, EventArgs e)
 		{
-			if (TradingPlatform.PresentationLayer.Renderers.Chart.Utils.LockTrading)
+			if (TradingPlatform.BusinessLayer.Utils.Utils.LockTrading)
 			{
 				ShowLockTradingMessage();
 				return;

@@ -248,7 +248,7 @@ namespace 걼
 			// Clearing the font makes Draw fall back to the general font until settings supply
 			// one.
 			this.Font = null;
-			this.textFormat = new StringFormat(TradingPlatform.PresentationLayer.Renderers.Chart.Utils.StringFormatCenterCenter)
+			this.textFormat = new StringFormat(TradingPlatform.BusinessLayer.Utils.Utils.StringFormatCenterCenter)
 			{
 				Trimming = StringTrimming.EllipsisCharacter,
 				FormatFlags = StringFormatFlags.NoWrap

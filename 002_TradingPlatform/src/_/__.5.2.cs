@@ -108,7 +108,7 @@ namespace 걤
             leftPointIndex = screenPoints[0][0] > screenPoints[1][0] ? 1 : 0;
             rightPointIndex = screenPoints[0][0] > screenPoints[1][0] ? 0 : 1;
 
-            if (겚겎.걪겨 || vwapTool.IsAnchored)
+            if (movement.Moving || vwapTool.IsAnchored)
             {
                 // While creating or anchored, the right point is pinned to the middle of the last
                 // bar, e.g. last bar at 10:00 with a 1-minute period gives 10:00:30, at the left
@@ -189,7 +189,7 @@ namespace 걤
 
             // While creating or dragging an editable point, only screen points are refreshed and
             // the cache is not drawn; an anchored tool's right point is not draggable.
-            if (!Locked && (겚겎.걪겨 || (겚겎.걪걮 && 겚겎.걪걬 != NoPointIndex && (!vwapTool.IsAnchored || 겚겎.걪걬 == leftPointIndex))))
+            if (!Locked && (movement.Moving || (movement.IsSelected && movement.SelectedPointIndex != NoPointIndex && (!vwapTool.IsAnchored || movement.SelectedPointIndex == leftPointIndex))))
             {
                 UpdateScreenPoints(ww, chartSeries);
             }
@@ -264,7 +264,7 @@ namespace 걤
             }
 
             // draw borders
-            if (겚갽.CurrentState == SelectionState.Selected || 겚겎.걪겨 || vwapTool.VwapDataCache.IsLoading)
+            if (selection.CurrentState == SelectionState.Selected || movement.Moving || vwapTool.VwapDataCache.IsLoading)
             {
                 gr.DrawLine(borderPen, screenPoints[leftPointIndex][0], ww.ClientRectangle.Top,
                     screenPoints[leftPointIndex][0], ww.ClientRectangle.Bottom);
@@ -318,7 +318,7 @@ namespace 걤
         /// </summary>
         protected override int FindSelectedPoint(int x, int y)
         {
-            if (겚갽.CurrentState != SelectionState.Selected)
+            if (selection.CurrentState != SelectionState.Selected)
                 return -1;
 
             if (FindPointByX(x, leftPointIndex))
@@ -359,10 +359,10 @@ namespace 걤
 
             // A finished drag queues a reload, except for an anchored tool whose right point was
             // dragged.
-            if (겚갽.CurrentState == SelectionState.Selected)
+            if (selection.CurrentState == SelectionState.Selected)
             {
                 if (!vwapTool.IsAnchored
-                    || 겚겎.걪걬 == leftPointIndex)
+                    || movement.SelectedPointIndex == leftPointIndex)
                 {
                     rangeMoved = true;
                 }
@@ -382,7 +382,7 @@ namespace 걤
             ChartCashItemSeries cashItemSeries = null, bool callFireUpdate = true, bool callUpdateAdditionalPoints = true)
         {
             // An anchored tool's right point follows the last bar and cannot be moved by hand.
-            if (vwapTool.IsAnchored && 겚겎.걪걬 == rightPointIndex)
+            if (vwapTool.IsAnchored && movement.SelectedPointIndex == rightPointIndex)
                 return;
 
             base.MoveScreenPoints(ww, pointNo, newX, newY, cashItemSeries, callFireUpdate, callUpdateAdditionalPoints);

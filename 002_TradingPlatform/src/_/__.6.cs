@@ -155,7 +155,7 @@ namespace 걤
 
 			// While either of these flags is set, the fill flag is raised and neither the controls
 			// nor the histogram are drawn.
-			if (this.겚겎.걪걮 || this.겚겎.걪겨)
+			if (this.movement.IsSelected || this.movement.Moving)
 			{
 				this.profileDataCacheTool.fill = true;
 
@@ -166,7 +166,7 @@ namespace 걤
 
 			this.UpdateControls();
 
-			if (this.겚갽.CurrentState == SelectionState.Selected)
+			if (this.selection.CurrentState == SelectionState.Selected)
 			{
 				this.fieldSelector.겅(graphics, (int)this.histogramRectangle.X, (int)this.histogramRectangle.Bottom + 8);
 				this.valueAreaButton.겅(graphics, this.fieldSelector.ClientRectangle.Right + 5, this.fieldSelector.ClientRectangle.Y);
@@ -262,7 +262,7 @@ namespace 걤
 
 		public override void ProcessMoveFinish()
 		{
-			if (this.겚갽.CurrentState == SelectionState.Selected)
+			if (this.selection.CurrentState == SelectionState.Selected)
 			{
 				this.needRecalculation = true;
 			}
@@ -399,7 +399,7 @@ namespace 걤
 
 		public override bool IsSelectCheck(int x, int y, Rectangle screenRect)
 		{
-			if (this.겚갽.CurrentState == SelectionState.Selected)
+			if (this.selection.CurrentState == SelectionState.Selected)
 			{
 				// While selected, a click on any of the controls counts as a hit on the tool, so
 				// clicking them does not deselect it.
@@ -591,7 +591,7 @@ namespace 걤
 
 		private bool CanProcessMouse()
 		{
-			if (!this.겚겎.걪걮 && this.겚갽.CurrentState == SelectionState.Selected)
+			if (!this.movement.IsSelected && this.selection.CurrentState == SelectionState.Selected)
 			{
 				// Mouse input is handled only when the tool's symbol matches the chart instrument.
 				if (this.dataCacheTool?.Symbol != null)

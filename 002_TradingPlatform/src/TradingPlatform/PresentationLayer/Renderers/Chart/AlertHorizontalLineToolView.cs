@@ -147,7 +147,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             return base.AllowProcessDoubleClick(e);
         }
 
-        internal override NativeCursors MouseMoveCursor(ChartMouseNativeEventArgs e)
+        internal override NativeCursors GetNativeCursor(ChartMouseNativeEventArgs e)
         {
             if (Locked || e.Window is null || !IsSelectCheck(e.X, e.Y, e.Window.ClientRectangle))
             {

@@ -959,7 +959,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 this.OnLoadHistoryNewFinished(this.cashItem, parameters.ForceReload);
 
                 // reload PowerTrades if loading successful
-                if(mode == LoadingHistoryMode.Success)
+                if(mode == LoadingHistoryMode.Finish)
                 { 
                     this.historyLoaded?.Invoke(); 
                     

@@ -650,7 +650,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			if (this.mainPriceRenderer != null && this.mainPriceRenderer.Series != null)
 				((ChartCashItemSeries)this.mainPriceRenderer.Series).DisableCashItemEvents();
 
-			LoadHistoryParameter param = this.Model.GenerateNewLoadHistoryParam();
+			HistoryRequestParameters param = this.Model.ToHistoryRequest();
 			param.ForceReload = reload;
 			param.CancellationToken = ct;
 

@@ -39,8 +39,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 var marginRightMeasurementList = new List<SelectItem>
                 {
-                    new SelectItem(loc._("Pixels"), (int)ChartMarginMeasurement.Pixels),
-                    new SelectItem(loc._("Percent"), (int)ChartMarginMeasurement.Percent)
+                    new SelectItem(loc._("Pixels"), (int)ChartMarginMeasurement.Bars),
+                    new SelectItem(loc._("Percent"), (int)ChartMarginMeasurement.Percentage)
                 };
 
                 // The chart ID and the X scale are stored but hidden from the settings UI; they
@@ -63,7 +63,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         Dimension = Str.Pixels
                     },
                     new SettingItemSelectorLocalized(Str.ChartRightMarginMeasurement, (int)MarginRightMeasurement, marginRightMeasurementList, 0) { Text = loc._(Str.MarginMeasurement), SeparatorGroup = separatorGroup00, SortIndex = 22 },
-                    new SettingItemInteger(Str.ChartRightMargin, MarginRight, 0) { Text = loc._(Str.RightMargin), SeparatorGroup = separatorGroup00, SortIndex = 23, Relation = new HideShowRelation(Str.ChartRightMarginMeasurement, marginRightMeasurementList) },
+                    new SettingItemInteger(Str.ChartRightMargin, MarginRight, 0) { Text = loc._(Str.RightMargin), SeparatorGroup = separatorGroup00, SortIndex = 23, Relation = new MarginMeasurementRelation(Str.ChartRightMarginMeasurement, marginRightMeasurementList) },
                     new SettingItemSelectorLocalized("ChartMouseWheelActionBasic", mouseWheelActionList.GetItemByValue((int)Utils.ChartMouseWheelAction), mouseWheelActionList, 0) { Text = loc._(Str.MouseWheelAction), SortIndex = 24 },
                     new SettingItemSelectorLocalized("ChartMouseWheelActionIfCTRL", mouseWheelActionList.GetItemByValue((int)Utils.ChartMouseWheelActionCTRL), mouseWheelActionList, 0) { Text = loc._("MouseWheelActionIfCTRL"), SortIndex = 25 },
                     new SettingItemSelectorLocalized("ChartMouseWheelActionIfSHIFT", mouseWheelActionList.GetItemByValue((int)Utils.ChartMouseWheelActionShift), mouseWheelActionList, 0) { Text = loc._("MouseWheelActionIfSHIFT"), SortIndex = 26 },
@@ -77,9 +77,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 var cashItemSeriesValuesTypeList = new List<SelectItem>
                 {
-                    new SelectItem(Str.Original, (int) ChartCashItemSeriesDataType.Original ){ Text = loc._(Str.Original) },
+                    new SelectItem(Str.Original, (int) ChartCashItemSeriesDataType.Absolute ){ Text = loc._(Str.Original) },
                     new SelectItem(Str.Log, (int) ChartCashItemSeriesDataType.Log){ Text = loc._(Str.Log) },
-                    new SelectItem(Str.Percentage, (int) ChartCashItemSeriesDataType.Percentage){ Text = loc._(Str.Percentage) }
+                    new SelectItem(Str.Percentage, (int) ChartCashItemSeriesDataType.Relative){ Text = loc._(Str.Percentage) }
                 };
 
                 // This selector, the basis type, the log base and the scale items below go into
@@ -96,7 +96,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 (
                     Str.ChartCashItemSeriesDataType,
                         cashItemSeriesValuesTypeList.First(x =>
-                            (int)x.Value == (int)ChartCashItemSeriesDataType.Percentage
+                            (int)x.Value == (int)ChartCashItemSeriesDataType.Relative
                         ),
                         cashItemSeriesValuesTypeList.First(x =>
                             (int)x.Value == (int)ChartCashItemSeriesDataType.Log
@@ -114,9 +114,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 var cashItemSeriesBasisValuesTypeList = new List<SelectItem>
                 {
-                    new SelectItem(Str.ByInstrumentCandlestick, (int) ChartCashItemSeriesDataTypeBasisType.ByInstrumentCandlestick ){ Text = loc._(Str.ByInstrumentCandlestick) },
-                    new SelectItem(Str.ByFirstVisibleCandlestick, (int) ChartCashItemSeriesDataTypeBasisType.ByFirstVisibleCandlestick){ Text = loc._(Str.ByFirstVisibleCandlestick) },
-                    new SelectItem(Str.ByChartWindow, (int) ChartCashItemSeriesDataTypeBasisType.ByChartWindow){ Text = loc._(Str.ByChartWindow) }
+                    new SelectItem(Str.ByInstrumentCandlestick, (int) ChartCashItemSeriesDataTypeBasisType.BeginOfData ){ Text = loc._(Str.ByInstrumentCandlestick) },
+                    new SelectItem(Str.ByFirstVisibleCandlestick, (int) ChartCashItemSeriesDataTypeBasisType.BeginOfScreen){ Text = loc._(Str.ByFirstVisibleCandlestick) },
+                    new SelectItem(Str.ByChartWindow, (int) ChartCashItemSeriesDataTypeBasisType.BeginOfDay){ Text = loc._(Str.ByChartWindow) }
                 };
 
                 renderersSettings.Add(new SettingItemSelectorLocalized(Str.ChartCashItemSeriesBasisType, cashItemSeriesBasisValuesTypeList.GetItemByValue((int)cashItemSeriesSettings.BasisType), cashItemSeriesBasisValuesTypeList, 20)
@@ -143,8 +143,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 var scaleManualAutoSwitcherList = new List<SelectItem>
                 {
                     new SelectItem(Str.Auto, (int)ChartWindowScaleBehavior.Auto) { Text = loc._(Str.Auto)},
-                    new SelectItem(Str.SemiAutoReset, (int)ChartWindowScaleBehavior.SemiAutoReset) { Text = loc._(Str.SemiAutoReset)},
-                    new SelectItem(Str.SemiAutoScroll, (int)ChartWindowScaleBehavior.SemiAutoScroll) { Text = loc._(Str.SemiAutoScroll)},
+                    new SelectItem(Str.SemiAutoReset, (int)ChartWindowScaleBehavior.AutoCentered) { Text = loc._(Str.SemiAutoReset)},
+                    new SelectItem(Str.SemiAutoScroll, (int)ChartWindowScaleBehavior.KeepInView) { Text = loc._(Str.SemiAutoScroll)},
                     new SelectItem(Str.Manual, (int)ChartWindowScaleBehavior.Manual) { Text = loc._(Str.Manual)}
                 };
 
@@ -259,8 +259,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 if (Drawings is DrawingsCollection drawingsCollection)
                 {
-                    // Only drawings with IsToolbarAvailable are saved.
-                    generalSettings.Add(drawingsCollection.SaveDrawings(Drawings.GetAll().Where(x => x.IsToolbarAvailable)));
+                    // Only drawings with IsSavingAllowed are saved.
+                    generalSettings.Add(drawingsCollection.SaveDrawings(Drawings.GetAll().Where(x => x.IsSavingAllowed)));
                 }
 
                 // Unlike the VWAP item above, this line reads VolumeAnalysisRenderersSet without a
@@ -270,7 +270,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 // The current alignment is stored in a separate SelectItem with the label "Mode".
                 // The setter reads only its Value.
-                generalSettings.Add(new SettingItemSelectorLocalized(Str.PlatesAlignMode, new SelectItem("Mode", (int)this.PlatesAlignmentMode), new List<SelectItem>() { new SelectItem(loc._("Stack"), (int)ChartPlateRendererAlignmentMode.Stack), new SelectItem(loc._("Normal"), (int)ChartPlateRendererAlignmentMode.Normal) }, 50) { Text = loc._(Str.PlatesAlignMode) });
+                generalSettings.Add(new SettingItemSelectorLocalized(Str.PlatesAlignMode, new SelectItem("Mode", (int)this.PlatesAlignmentMode), new List<SelectItem>() { new SelectItem(loc._("Stack"), (int)ChartPlateRendererAlignmentMode.Vertical), new SelectItem(loc._("Normal"), (int)ChartPlateRendererAlignmentMode.Horizontal) }, 50) { Text = loc._(Str.PlatesAlignMode) });
                 return generalSettings;
             }
 
@@ -446,9 +446,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     this.AddOverlaySymbol(overlay, callUpdateOverlays: true, isRestored: true);
                 }
 
-                IList<IndicatorRenderersData> indicators = SetAddedIndicators(settings);
+                IList<IndicatorWithParameters> indicators = SetAddedIndicators(settings);
 
-                foreach (IndicatorRenderersData indicator in indicators)
+                foreach (IndicatorWithParameters indicator in indicators)
                 {
                     this.AddIndicator(indicator.Indicator, false, indicator.IndicatorRendererParameters, isRestored: true, visible: true);
                 }

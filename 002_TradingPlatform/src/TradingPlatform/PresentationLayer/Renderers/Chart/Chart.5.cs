@@ -639,9 +639,9 @@ public partial class Chart : ChartBase, ICustomizable, IScrollableChart, ICrossh
     /// <summary>
     /// Setting up indicators that are added to the chart
     /// </summary>
-    private IList<IndicatorRenderersData> SetAddedIndicators(SettingsHolder globalSettings)
+    private IList<IndicatorWithParameters> SetAddedIndicators(SettingsHolder globalSettings)
     {
-        var addedIndicators = new List<IndicatorRenderersData>();
+        var addedIndicators = new List<IndicatorWithParameters>();
 
         try
         {
@@ -686,7 +686,7 @@ public partial class Chart : ChartBase, ICustomizable, IScrollableChart, ICrossh
 
                 newIndicator.Settings = indicatorSettings;
 
-                var indicatorData = new IndicatorRenderersData
+                var indicatorData = new IndicatorWithParameters
                 {
                     Indicator = newIndicator,
                     IndicatorRendererParameters = new List<SettingItem>()

@@ -590,7 +590,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     return;
                 }
 
-                if (ensureVisibleType == EnsureVisibleType.Centered)
+                if (ensureVisibleType == EnsureVisibleType.Middle)
                     iToEnsureVisible = (int)(iToEnsureVisible + this.MainWindow.im / 2);
 
                 if (ensureVisibleType == EnsureVisibleType.LeftBorderWithOfsset)

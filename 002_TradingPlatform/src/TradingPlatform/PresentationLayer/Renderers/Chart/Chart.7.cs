@@ -89,7 +89,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 result.Add(new NativeMenuItem()
                 {
                     Text = loc._(LocKey.ChangeRollover),
-                    ItemsInitizalizationFunc = ()=> this.Model.GetRolloverMenuItemsByOption(RolloverOption.CurrentPosition).Select(item => this.ToRolloverMenuItem(item)).ToList()
+                    ItemsInitizalizationFunc = ()=> this.Model.GetRolloverMenuItemsByOption(RolloverOption.CurrentPosition).Select(item => this.CreateRolloverMenuItem(item)).ToList()
                     
                 });
             }
@@ -106,8 +106,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 {
                     new OpenOverlayScreenChartCommand(this).ToNativeMenuItem(this.CommandProcessor),
                     new NativeMenuSeparator(),
-                    new ShowAllOverlaysChartCommand(this).ToNativeMenuItem(this.CommandProcessor, tag: LocKey.ShowAll),
-                    new HideAllOverlaysChartCommand(this).ToNativeMenuItem(this.CommandProcessor, tag: LocKey.HideAll),
+                    new ShowAllOverlaysChartCommand(this).ToNativeMenuItem(this.CommandProcessor, text: LocKey.ShowAll),
+                    new HideAllOverlaysChartCommand(this).ToNativeMenuItem(this.CommandProcessor, text: LocKey.HideAll),
                     new NativeMenuSeparator(),
                     new RemoveAllOverlaysChartCommand(this).ToNativeMenuItem(this.CommandProcessor),
                 }
@@ -121,8 +121,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 {
                     new OpenIndicatorsLookupChartCommand(this).ToNativeMenuItem(this.CommandProcessor),
                     new NativeMenuSeparator(),
-                    new ShowAllIndicatorsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, tag: LocKey.ShowAll),
-                    new HideAllIndicatorsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, tag: LocKey.HideAll),
+                    new ShowAllIndicatorsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, text: LocKey.ShowAll),
+                    new HideAllIndicatorsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, text: LocKey.HideAll),
                     new NativeMenuSeparator(),
                     new RemoveAllIndicatorsChartCommand(this).ToNativeMenuItem(this.CommandProcessor),
                 }
@@ -238,8 +238,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     new CopySelectedDrawingsChartCommand(this).ToNativeMenuItem(this.CommandProcessor),
                     new PasteSelectedDrawingsChartCommand(this).ToNativeMenuItem(this.CommandProcessor),
                     new NativeMenuSeparator(),
-                    new ShowAllDrawingsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, tag: LocKey.ShowAll),
-                    new HideAllDrawingsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, tag: LocKey.HideAll),
+                    new ShowAllDrawingsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, text: LocKey.ShowAll),
+                    new HideAllDrawingsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, text: LocKey.HideAll),
                     new NativeMenuSeparator(),
                     new RemoveMultipleDrawingsChartCommand(this, true).ToNativeMenuItem(this.CommandProcessor),
                 }

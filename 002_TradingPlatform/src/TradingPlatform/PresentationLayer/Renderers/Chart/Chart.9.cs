@@ -25,7 +25,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			select new NativeMenuItem
 			{
 				Name = x.Name,
-				Color = ApplicationSettings.Instance.UserTheme.Basic.Foreground,
+				Color = ThemeManager.Instance.CurrentTheme.PrimaryTextColor,
 				Click = delegate
 				{
 					Application.Instance.SendCommand(new ApplicationCommandOpenPlugin

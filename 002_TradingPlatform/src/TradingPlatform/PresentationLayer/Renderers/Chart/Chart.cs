@@ -682,7 +682,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             this.GetOrderParametersObject = getOrderParametersObject;
             this.formattedValueProvider = formattedValueProvider;
-            this.commandProcessor = new ChartCommandProcessor();
+            this.commandProcessor = new UndoRedoChartCommandProcessor();
             this.alertsToolsCache = new AlertsToolsCache(this);
             this.dataCacheToolsManagers = new DataCacheToolsManagers(this);
             this.NewToolStrategy = new NewToolStrategy(this.CreateDataCacheTool, this);

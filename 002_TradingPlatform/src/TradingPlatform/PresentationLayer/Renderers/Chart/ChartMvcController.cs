@@ -95,12 +95,12 @@ get {
 			// been changed.
 			if (((ChartMvcCommand)command).NeedRefreshChart)
             {
-                // While refreshing is suspended, the chart's 걬 is called instead of RefreshChart,
+                // While refreshing is suspended, the chart's Refresh is called instead of RefreshChart,
                 // which lets several commands be applied without a redraw after each one.
                 if (!this.SuspendRefreshChart)
                     chart.RefreshChart(false);
                 else
-                    this.chart.걬();
+                    this.chart.Refresh();
             }
         }
 

@@ -823,4 +823,12 @@ public class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
 
         SessionsContainer = Symbol?.FindSessionsContainer();
     }
+
+    /// <summary>
+    /// Contracts that the chart's symbol can be rolled over to; empty when the connection offers none.
+    /// </summary>
+    public IEnumerable<Symbol> GetRolloverMenuItemsByOption(RolloverOption option)
+    {
+        return Core.Instance.GetSymbolsForRollover(this.Symbol, default(System.Threading.CancellationToken)) ?? Enumerable.Empty<Symbol>();
+    }
 }

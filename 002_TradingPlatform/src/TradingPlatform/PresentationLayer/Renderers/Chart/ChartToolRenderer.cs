@@ -133,7 +133,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 var tool = tools[i];
                 // Includes every tool whose selection state is not the default value, which takes
                 // in hovered tools as well as selected ones, with no timeframe filter.
-                if (tool != null && tool.SelectionState.CurrentState != default(SelectionState))
+                if (tool != null && tool.Selection.CurrentState != default(SelectionState))
                     result.Add(tool);
             }
 
@@ -149,7 +149,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 var tool = tools[i];
                 // Only selected tools the current aggregation allows. The window is not checked,
                 // so tools from every window are returned.
-                if (tool != null && tool.SelectionState.CurrentState == SelectionState.Selected && !SkipTool(tool, false, null))
+                if (tool != null && tool.Selection.CurrentState == SelectionState.Selected && !SkipTool(tool, false, null))
                     result.Add(tool);
             }
 
@@ -241,7 +241,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 if (allowSelect)
                 {
-                    toolView.SelectionState.CurrentState = SelectionState.Selected;
+                    toolView.Selection.CurrentState = SelectionState.Selected;
                     // Auto-selecting a new drawing unselects all others, because the flag passed
                     // here is false. This call runs before the tool is added to the list, so the
                     // new tool is not touched by it.
@@ -632,7 +632,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // If the click lands on a tool that is already selected, or any selected tool has
                 // a grabbed point, the selection is left as it is so dragging a group keeps it
                 // intact.
-                if (tool.IsSelectCheck(x, y, screenRect) || tool.SelectionState.SelectedPointIndex != -1)
+                if (tool.IsSelectCheck(x, y, screenRect) || tool.MovementState.SelectedPointIndex != -1)
                     return;
             }
             
@@ -642,17 +642,17 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 var tool = tools[i];
 
-                if (tool.IsSelectCheck(x, y, screenRect) || tool.SelectionState.SelectedPointIndex != -1)
+                if (tool.IsSelectCheck(x, y, screenRect) || tool.MovementState.SelectedPointIndex != -1)
                 {
                     lastHoverTool = tool;
-                    if (tool.SelectionState.CurrentState == SelectionState.Selected && ignoreActivation)
+                    if (tool.Selection.CurrentState == SelectionState.Selected && ignoreActivation)
                     {
-                        tool.SelectionState.Unselect();
+                        tool.Selection.MarkUnselected();
                         tool.ProcessMoveFinish();
                     }
                     else
                     {
-                        tool.SelectionState.CurrentState = SelectionState.Selected;
+                        tool.Selection.CurrentState = SelectionState.Selected;
                     }
                     
                     break;
@@ -674,9 +674,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 for (int i = 0; i < tools.Count; i++)
                 {
                     var checkTool = tools[i];
-                    if (checkTool != selectedTool && checkTool.SelectionState.CurrentState == SelectionState.Selected)
+                    if (checkTool != selectedTool && checkTool.Selection.CurrentState == SelectionState.Selected)
                     {
-                        checkTool.SelectionState.Unselect();
+                        checkTool.Selection.MarkUnselected();
                         checkTool.ProcessMoveFinish();
                     }
                 }
@@ -744,7 +744,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // A tool counts as hovered when the pointer is over it and selectable, or when it
                 // has a grabbed point or its billet is hit. The second case needs no window.
                 if ((e.Window != null && tool.IsHover(x, y, e.Window.ClientRectangle) && tool.IsSelectCheck(x, y, e.Window.ClientRectangle)) ||
-                    (tool.SelectionState.SelectedPointIndex != -1 || tool.BilletIsSelectCheck(x, y)))
+                    (tool.MovementState.SelectedPointIndex != -1 || tool.BilletIsSelectCheck(x, y)))
                 {
                     finished = true;
 
@@ -840,7 +840,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // ones.
             foreach(var tl in tools)
             {
-                tl.SelectionState.Unselect();
+                tl.Selection.MarkUnselected();
                 
                 foreach(int[] arr in tl.screenPoints)
                 {
@@ -861,7 +861,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     
                     if(check)
                     {
-                        tl.SelectionState.CurrentState = SelectionState.Selected;
+                        tl.Selection.CurrentState = SelectionState.Selected;
                         break;
                     }
                 }
@@ -964,7 +964,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             for (int i = 0; i < tools.Count; i++)
             {
                 var tool = tools[i];
-                if (tool != null && tool.SelectionState.CurrentState == SelectionState.Selected)
+                if (tool != null && tool.Selection.CurrentState == SelectionState.Selected)
                 {
                     selectedToolsList.Add(tool);
                     // When any selected tool is unlocked, all selected tools are locked. Only when

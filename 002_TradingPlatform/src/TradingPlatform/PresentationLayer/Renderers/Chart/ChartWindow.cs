@@ -81,7 +81,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         public bool StickToEnd = true;
 
-        public bool IsMainWindow;
         public bool Visible = true;
         public bool Collapsed;
 
@@ -135,6 +134,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public ChartPriceScaleRenderer LeftPriceScaleRenderer { get; private set; }
 
         public ChartWindowsContainerBase WindowsContainer { get; set; }
+
+        /// <summary>
+        /// The window of the chart's main series (the others hold indicators).
+        /// </summary>
+        public bool IsMainWindow { get; set; }
 
         /// <summary>
         /// Converts between bar index, time, price and screen points for this window.

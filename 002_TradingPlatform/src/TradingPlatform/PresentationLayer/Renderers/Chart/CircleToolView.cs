@@ -92,7 +92,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			}
 		}
 
-		internal override void 겅(ChartWindow ww, int pointIndex, ChartCashItemSeries cashItemSeries = null)
+		internal override void UpdateAdditionalPoints(ChartWindow ww, int pointIndex, ChartCashItemSeries cashItemSeries = null)
 		{
 			try
 			{

@@ -17,7 +17,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			if (forceUpdateAdditionalPoints)
 			{
 				this.dataCacheTool.ForceUpdateAdditionalPoints = false;
-                this.겅(ww, -1, cashItemSeries);
+                this.UpdateAdditionalPoints(ww, -1, cashItemSeries);
 			}
 			base.UpdateScreenPointsALL(ww, cashItemSeries, false);
 			// Without series settings the data type falls back to 0, taken as the enumeration's

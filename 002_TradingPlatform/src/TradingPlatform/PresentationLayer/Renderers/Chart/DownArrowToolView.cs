@@ -18,7 +18,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             : base(dcTool)
         { }
 
-        internal override PointF GetArrowUpDownPosition()
+        internal override PointF GetSymbolLocation()
         {
             // The down arrow sits fully above the anchor, its bottom at the anchor point.
             return new PointF

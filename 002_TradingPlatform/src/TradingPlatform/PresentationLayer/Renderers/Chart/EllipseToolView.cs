@@ -85,12 +85,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             try
             {
                 PointF[] pointsF;
-                if (this.state.Flags >= 0)
+                if (this.movement.SelectedPointIndex >= 0)
                 {
                     if (this.dataCacheTool is FillableDataCacheTool)
                     {
                         double[] xx, xy;
-                        List<double[]> points = CalcFirstRotationPoint(ww, out xx, out xy, this.state.Flags, false, false, null);
+                        List<double[]> points = CalcFirstRotationPoint(ww, out xx, out xy, this.movement.SelectedPointIndex, false, false, null);
                         Point p00 = new Point((int)(ww.PointsConverter.GetScreenX(xx[0])), (int)ww.PointsConverter.GetScreenY(xx[1]));
                         Point p01 = new Point((int)(ww.PointsConverter.GetScreenX(xy[0])), (int)ww.PointsConverter.GetScreenY(xy[1]));
                         // The live preview and its handle markers are drawn only when the
@@ -174,13 +174,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public override void ProcessMoveStart(double x, double y)
         {
             base.ProcessMoveStart(x, y);
-            if (this.moveState.Flags == 0 || this.moveState.Flags == 1)
+            if (this.movement.SelectedPointIndex == 0 || this.movement.SelectedPointIndex == 1)
             {
                 this.lastMoveAnchorPointEnabled = true;
             }
         }
 
-        internal override void UpdatePoints(ChartWindow ww, int flags, ChartCashItemSeries cashItemSeries = null)
+        internal override void UpdateAdditionalPoints(ChartWindow ww, int flags, ChartCashItemSeries cashItemSeries = null)
         {
             try
             {

@@ -125,7 +125,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // The live preview is drawn only while the radius differs by at least 0.2 px from
                 // the one the cached arc points were built with. This covers the case where the
                 // anchors are being dragged before the points are recomputed.
-                if (this.state.Flags >= 0 && Math.Abs(distance - this.prevRadius) >= 0.2)
+                if (this.movement.SelectedPointIndex >= 0 && Math.Abs(distance - this.prevRadius) >= 0.2)
                 {
                     DrawArc(gr, ww, highlight: true);
                 }
@@ -153,7 +153,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                             // turn for the half-arc mode.
                             var points = this.lastCurvePoints.GetRange(i * 40, showFullArc == true ? 40 : 21).ToArray();
 
-                            var fibLine = tool.GetFibLineStyle(this.state.CurrentState != default(SelectionState), levels, i);
+                            var fibLine = tool.GetFibLineStyle(this.selection.CurrentState != default(SelectionState), levels, i);
                             if (showFullArc)
                             {
                                 if (highlight)
@@ -454,7 +454,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
         }
 
-        internal override void UpdatePoints(ChartWindow ww, int flags, ChartCashItemSeries cashItemSeries = null)
+        internal override void UpdateAdditionalPoints(ChartWindow ww, int flags, ChartCashItemSeries cashItemSeries = null)
         {
             this.UpdateScreenPointsALL(ww, cashItemSeries);
             List<double[]> points = this.CalcArcPoints(ww, cashItemSeries);

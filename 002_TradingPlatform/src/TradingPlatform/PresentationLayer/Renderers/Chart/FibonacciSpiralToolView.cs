@@ -120,7 +120,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// Stores the computed spiral as extra data points after the two anchors, so screen points
         /// are refreshed before and after.
         /// </summary>
-        internal override void RecalculateAdditionalPoints(
+        internal override void UpdateAdditionalPoints(
           ChartWindow ww,
           int pointNumber,
           ChartCashItemSeries series = null)

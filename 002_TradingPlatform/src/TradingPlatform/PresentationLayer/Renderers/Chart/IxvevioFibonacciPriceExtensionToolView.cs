@@ -149,9 +149,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
         /// <inheritdoc />
-        internal override NativeContextMenu GetContextMenu(NativeContextMenu preSet)
+        internal override NativeContextMenu AppendMenu(NativeContextMenu preSet)
         {
-            NativeContextMenu contextMenu = base.GetContextMenu(preSet);
+            NativeContextMenu contextMenu = base.AppendMenu(preSet);
 
             contextMenu.Items.Add(new NativeMenuSeparator());
 

@@ -11,6 +11,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         internal bool Allowed;
         internal int SelectedPointIndex;
         internal bool IsSelected;
+        /// <summary>
+        /// True from the start of a drag until it finishes.
+        /// </summary>
+        internal bool Moving;
+        /// <summary>
+        /// Whether dragged points snap to the candles.
+        /// </summary>
+        internal bool CandleSnap = true;
         internal int PrevX 
         { 
             get

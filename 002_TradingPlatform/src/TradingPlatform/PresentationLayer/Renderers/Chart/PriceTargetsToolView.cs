@@ -105,7 +105,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             // While moving, only the middle line and points are drawn. Areas, arrows and labels
             // are skipped.
-            if (this.ActionState.IsMoving)
+            if (this.MovementState.Moving)
             {
                 return;
             }
@@ -166,7 +166,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             // While a point is dragged, moving either middle point keeps it 16 pixels away from
             // both targets, and the other middle point is moved to the same Y.
-            if (this.ActionState.LookForSelectedPoint != -1)
+            if (this.MovementState.SelectedPointIndex != -1)
             {
                 if (pointNo == 1 || pointNo == 0)
                 {
@@ -197,7 +197,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             return new Point[] { toDraw.Location, new Point(toDraw.X, toDraw.Y + toDraw.Height), new Point(toDraw.X + toDraw.Width, toDraw.Y + toDraw.Height), new Point(toDraw.X + toDraw.Width, toDraw.Y) };
         }
 
-        internal override NativeContextMenu FillContextMenu(NativeContextMenu nativeContextMenu)
+        internal override NativeContextMenu AppendMenu(NativeContextMenu nativeContextMenu)
         {
             nativeContextMenu.Items.Add(new NativeMenuItem()
             {

@@ -230,7 +230,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		/// Dragging a derived corner handle (2 or 3) writes its time and price back onto the two
 		/// real anchors, which keeps the shape a rectangle.
 		/// </summary>
-		internal override void 겅(ChartWindow window, int pointIndex, ChartCashItemSeries series = null)
+		internal override void UpdateAdditionalPoints(ChartWindow window, int pointIndex, ChartCashItemSeries series = null)
 		{
 			bool flag = pointIndex == 2;
 			if (flag)

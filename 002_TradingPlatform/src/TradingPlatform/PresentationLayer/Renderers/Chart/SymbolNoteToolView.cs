@@ -104,7 +104,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		{
 			this.DrawSymbol(gr);
 
-			if (selectionState.CurrentState == SelectionState.Selected)
+			if (selection.CurrentState == SelectionState.Selected)
 			{
 				DrawAllPoints(gr, ww);
 			}
@@ -122,7 +122,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			// the frame, not the text, is centred.
 			var x = screenPoints[0][0] - TextSize.Width / 2 - Options.Corner.Margin.Left;
 			UpdateTextAreas(ww, x, _symbolArea.Top);
-			if (selectionState.CurrentState != SelectionState.None || _symbolNoteTool.IsTextFixed)
+			if (selection.CurrentState != SelectionState.None || _symbolNoteTool.IsTextFixed)
 			{
 				base.DrawTextArea(gr, TextArea, SelectedArea);
 			}

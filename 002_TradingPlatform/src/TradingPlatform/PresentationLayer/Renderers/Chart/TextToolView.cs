@@ -59,7 +59,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 			// Corner marks are drawn before the fill, so the fill covers any part of them inside
 			// the text box.
-			if (selectionState.CurrentState == SelectionState.Selected && !Locked)
+			if (selection.CurrentState == SelectionState.Selected && !Locked)
 			{
 				this.DrawCorners(gr, selectRect, IsHovered);
 			}
@@ -115,7 +115,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 			this.DrawTextArea(gr, TextArea, SelectedArea);
 
-			if (selectionState.CurrentState == SelectionState.Selected)
+			if (selection.CurrentState == SelectionState.Selected)
 			{
 				DrawAllPoints(gr, ww);
 			}

@@ -16,7 +16,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         private int heightPercent;
         private Font font;
         private readonly TimeHistogramRendererColorisationManager coloringManager;
-        private readonly MaxValueProvider maxValueProvider;
+        private readonly VolumeAnalysisMaxValueProvider maxValueProvider;
         private TimeHistogramRendererDeltaVisualMode deltaVisualMode;
 
         public VolumeAnalysisField Field
@@ -58,7 +58,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             get { return this.coloringManager; }
         }
 
-        internal MaxValueProvider MaxValueProvider
+        internal VolumeAnalysisMaxValueProvider MaxValueProvider
         {
             get { return this.maxValueProvider; }
         }
@@ -157,7 +157,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public TimeHistogramRendererSettings()
         {
             this.coloringManager = new TimeHistogramRendererColorisationManager();
-            this.maxValueProvider = new MaxValueProvider();
+            this.maxValueProvider = new VolumeAnalysisMaxValueProvider();
             // The default histogram height is 30 percent.
             this.HeightPercent = 30;
             this.Field = VolumeAnalysisField.Volume;

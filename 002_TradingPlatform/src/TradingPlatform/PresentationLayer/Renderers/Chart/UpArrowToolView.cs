@@ -17,7 +17,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             : base(dcTool)
         { }
 
-        internal override PointF GetArrowUpDownPosition()
+        internal override PointF GetSymbolLocation()
         {
             // The up arrow is centred horizontally and drawn below the anchor, a tenth of its
             // height down.

@@ -43,7 +43,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             base.DrawItems(gr, ww, param);
         }
 
-        internal override NativeContextMenu CaptureEditContextMenu(NativeContextMenu menu)
+        internal override NativeContextMenu AppendMenu(NativeContextMenu menu)
         {
             return null;
         }

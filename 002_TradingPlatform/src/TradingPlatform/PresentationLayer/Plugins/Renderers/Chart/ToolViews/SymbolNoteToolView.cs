@@ -22,7 +22,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.ToolViews
 		{
 		}
 
-		internal override PointF GetDrawPoint()
+		internal override PointF GetSymbolLocation()
 		{
 			// Only the first screen point anchors the marker.
 			var P = screenPoints[0];

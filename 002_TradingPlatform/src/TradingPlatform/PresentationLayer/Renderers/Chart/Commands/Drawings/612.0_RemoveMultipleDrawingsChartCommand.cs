@@ -53,10 +53,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings
             {
                 // Selected drawings take priority; hovered ones are removed only when nothing is
                 // selected.
-                SelectionState removingState = this.chart.ToolsRenderer.AllTools.Any(a => a != null && a.ChartWindowHoverListener.CurrentState == SelectionState.Selected)
+                SelectionState removingState = this.chart.ToolsRenderer.AllTools.Any(a => a != null && a.Selection.CurrentState == SelectionState.Selected)
                     ? SelectionState.Selected
-                    : SelectionState.Hover;
-                deletingTools = this.chart.ToolsRenderer.AllTools.Where(a => a != null && a.ChartWindowHoverListener.CurrentState == removingState).ToArray();
+                    : SelectionState.Hovered;
+                deletingTools = this.chart.ToolsRenderer.AllTools.Where(a => a != null && a.Selection.CurrentState == removingState).ToArray();
             }
 
             // Identity, type and settings are saved before removal so undo can rebuild each

@@ -30,7 +30,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings
             // longer be seen.
             foreach (var tool in selectedToolsList)
             {
-                tool.ChartWindowHoverListener.ProcessMouseLeave();
+                tool.Selection.MarkUnselected();
             }
         }
 

@@ -51,7 +51,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings
         {
             // A resize finishes through ProcessMoveFinish, a plain move through ProcessClick; both
             // then deactivate and leave the moving set.
-            if (this.movingTool.ChartWindowMouseListener.IsResizing)
+            if (this.movingTool.MovementState.SelectedPointIndex != -1)
             {
                 this.movingTool.ProcessMoveFinish();
             }

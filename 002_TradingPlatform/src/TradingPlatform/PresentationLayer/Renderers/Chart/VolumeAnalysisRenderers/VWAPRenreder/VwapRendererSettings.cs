@@ -88,7 +88,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.VolumeAnalysisRender
             private set
             {
                 vwapLineStyle = value;
-                plVWAP = PresentationLayer.Utils.ProcessPen(value.Color, value.Width, value.LineStyle);
+                plVWAP = BusinessLayer.Utils.Utils.ProcessPen(value.Color, value.Width, value.LineStyle);
                 brushVWAP = new System.Drawing.SolidBrush(value.Color);
             }
         }
@@ -101,7 +101,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.VolumeAnalysisRender
             private set
             {
                 stdDeviationLineStyle = value;
-                plSTDdeviation = PresentationLayer.Utils.ProcessPen(value.Color, value.Width, value.LineStyle);
+                plSTDdeviation = BusinessLayer.Utils.Utils.ProcessPen(value.Color, value.Width, value.LineStyle);
             }
         }
 
@@ -111,7 +111,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.VolumeAnalysisRender
             private set
             {
                 mpdDeviationLineStyle = value;
-                plMPD = PresentationLayer.Utils.ProcessPen(value.Color, value.Width, value.LineStyle);
+                plMPD = BusinessLayer.Utils.Utils.ProcessPen(value.Color, value.Width, value.LineStyle);
             }
         }
 

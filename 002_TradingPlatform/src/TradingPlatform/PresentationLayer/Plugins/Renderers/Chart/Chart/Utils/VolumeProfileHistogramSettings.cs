@@ -113,7 +113,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
         private void UpdateGridPen()
         {
             gridPen = new Pen(gridColor, gridWidth);
-            global::TradingPlatform.PresentationLayer.Renderers.Chart.Utils.ProcessPen(gridPen, gridStyle);
+            global::TradingPlatform.BusinessLayer.Utils.Utils.ProcessPen(gridPen, gridStyle);
         }
 
         private double valueAreaPerc;

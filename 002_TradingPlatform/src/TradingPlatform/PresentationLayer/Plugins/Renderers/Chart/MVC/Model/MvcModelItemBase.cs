@@ -1,6 +1,15 @@
 namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.Model
 {
-    public class MvcModelItemBase<T>
+    /// <summary>
+    /// A part of an MVC model, named by its item type; the model raises it when that part changes.
+    /// </summary>
+    public class MvcModelItemBase<T> : IMvcModelItem<T>
     {
+        public T ItemType { get; }
+
+        public MvcModelItemBase(T itemType)
+        {
+            this.ItemType = itemType;
+        }
     }
 }
