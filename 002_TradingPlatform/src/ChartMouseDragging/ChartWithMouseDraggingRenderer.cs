@@ -316,7 +316,7 @@ class ChartWithMouseDraggingRenderer : ChartBaseRenderer {
         if (chart != null && chart.MouseTradingEnabled) {
             return false;
         }
-        if (e.Button == MouseButtonsNative.Right) {
+        if (e.Button == NativeMouseButtons.Right) {
             isDragging = true;
             // Both points start equal, so nothing is drawn until the mouse has moved past the dead
             // zone.
@@ -347,7 +347,7 @@ class ChartWithMouseDraggingRenderer : ChartBaseRenderer {
     {
         isDragging = false;
         orderParameters = null;
-        if (e.Button == MouseButtonsNative.Right) {
+        if (e.Button == NativeMouseButtons.Right) {
             // A drag past the dead zone consumes the right-button release, so base handling (such
             // as a context menu) does not run. A shorter release falls through to base.
             if (Math.Abs(MouseDownPosition.X - CurrentMousePosition.X) > 5 || Math.Abs(MouseDownPosition.Y - CurrentMousePosition.Y) > 5) {

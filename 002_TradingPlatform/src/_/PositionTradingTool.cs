@@ -137,7 +137,7 @@ namespace 겱
             }
 
             string strPrice = string.Empty;
-            if (myRenderer.PnLType == PnLType.PnL)
+            if (myRenderer.PnLType == ChartTradingToolsRendererPnlType.Currency)
             {
                 if (pnl != null)
                     strPrice = strName + pnl.Format();

@@ -130,7 +130,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
             ChartWindow chartWindow,
             DateTime fromTime,
             DateTime toTime,
-            Series series,
+            VWAPIndicators.VwapProvider series,
             ChartSeriesDataConverter chartSeriesDataConverter,
             float barPaddingValue,
             Point cusrorPosition = default,

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
+using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.View;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
@@ -85,6 +86,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         private void ChangeSymbol(Symbol symbol)
         {
             this.Controller.ExecuteCommand(new ChartMvcCommand(ModelDataType.Symbol), symbol);
+        }
+
+        /// <summary>
+        /// Shows a menu of the chart (the menus of controls that drawings paint on the chart).
+        /// </summary>
+        internal void ShowContextMenu(NativeContextMenu menu)
+        {
+            this.CallContextMenuReady(menu);
         }
 
         private NativeMenuItem ToRangeMenuItem(KeyValuePair<string, DateTimeRange> range)

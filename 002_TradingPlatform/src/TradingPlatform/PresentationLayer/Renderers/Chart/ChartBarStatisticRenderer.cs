@@ -392,7 +392,7 @@ public class ChartBarStatisticRenderer : VolumeAnalysisBaseRenderer, IChartDocka
     {
         // A column menu is returned only for a non-left click on the settings area of a visible
         // panel. Every other case falls back to the base menu.
-        if (e.Button == Button.Left)
+        if (e.Button == NativeMouseButtons.Left)
         {
             return base.GetContextMenu(e, chart);
         }

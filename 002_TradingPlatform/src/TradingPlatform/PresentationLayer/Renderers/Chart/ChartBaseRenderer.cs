@@ -48,6 +48,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         public bool DummyRenderer { get; set; }
 
+        /// <summary>
+        /// Data the renderer draws (the chart's bars, an indicator's lines, a diagram's points).
+        /// </summary>
+        public ISeries Series { get; set; }
+
         public virtual IList<SettingItem> Settings
         {
             get => new List<SettingItem>();

@@ -1,6 +1,10 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
-    public enum ChartInputState
+    /// <summary>
+    /// Whether the charts' mouse input is held back (while another part of the platform has it).
+    /// </summary>
+    public static class ChartInputState
     {
+        public static bool IsSuppressed { get; set; }
     }
 }

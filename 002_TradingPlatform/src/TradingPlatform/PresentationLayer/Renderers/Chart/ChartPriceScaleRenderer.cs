@@ -998,7 +998,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // Adds 5 pixels of margin around the widest text.
             int result = r + 5;
 
-            if (dataType == ChartCashItemSeriesDataType.Relative && settings != null && settings.BasisType == ChartBasisType.Percentage)
+            if (dataType == ChartCashItemSeriesDataType.Relative && settings != null && settings.BasisType == ChartCashItemSeriesDataTypeBasisType.BeginOfScreen)
             {
                 // For percentage scales the width only grows for the same instrument, so the scale
                 // does not flicker narrower as the range moves; changing instrument resets it.

@@ -576,7 +576,7 @@ public class ChartStepProfileRenderer : VolumeAnalysisBaseRenderer
 
                     var rectangle = new RectangleF
                     {
-                        X = this.histogramSettings.Position == ProfilePosition.InStep ? right - width : left,
+                        X = this.histogramSettings.Position == HistogramPosition.Right ? right - width : left,
                         Y = 0,
                         Width = width,
                         Height = window.ClientRectangle.Bottom

@@ -20,7 +20,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         private Symbol instrument;
 
         private readonly SetVwapVisibilityChartCommand _chartCommand;
-        private VwapDataCache dataCache;
+        private VWAPIndicators.VwapProvider dataCache;
         private readonly VwapRendererSettings vwapSettings;
         private readonly VwapRendererCalculator vwapCalculator;
 
@@ -37,7 +37,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             set => instrument = value;
         }
         public SetVwapVisibilityChartCommand ChartCommand => _chartCommand;
-        internal VwapDataCache DataCache
+        internal VWAPIndicators.VwapProvider DataCache
         {
             get => dataCache;
             private set => dataCache = value;
@@ -56,7 +56,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
             _chartCommand = chartCommand;
             UseInAutoScale = true;
-            DataCache = new VwapDataCache();
+            DataCache = new VWAPIndicators.VwapProvider();
             vwapSettings = new VwapRendererSettings()
             {
                 BasePeriod = basePeriod,
@@ -272,7 +272,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 TimeZone = chart.Model.CurrentTimeZone
             };
 
-            DataCache.CalculateHistoryData(new HistoryRequestParameters()
+            DataCache.Start(new HistoryRequestParameters()
             {
                 ForceReload = forceReload,
                 Aggregation = new HistoryAggregationVwap(vwapParams),
@@ -285,7 +285,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         internal void ClearCurrentHistory()
         {
-            DataCache.CancelHistoryCalculation();
+            DataCache.Stop();
         }
 
         void CustomSessionTemplatesModelItemChangedHandler(MvcModelItemBase<ModelDataType> args)

@@ -410,7 +410,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         public override bool ProcessMouseDown(ChartMouseNativeEventArgs e)
         {
-            if (e.Button == MouseButtonType.MouseMiddle)
+            if (e.Button == NativeMouseButtons.Middle)
             {
                 if (this.Mode == CrossHairMode.Advanced)
                 {

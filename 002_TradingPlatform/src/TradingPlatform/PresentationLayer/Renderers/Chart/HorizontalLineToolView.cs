@@ -177,7 +177,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             val = string.IsNullOrEmpty(cacheTool.CustomText) ? val : $"{val} - {cacheTool.CustomText}";
             // Format None hides the label entirely, including any custom text.
-            if (cacheTool.dataFormat == HorizontalLineDataFormat.None)
+            if (cacheTool.dataFormat == HorizontalLineDataCacheTool.DataFormat.None)
                 val = String.Empty;
 
             return val;

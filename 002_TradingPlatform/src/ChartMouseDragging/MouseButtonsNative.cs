@@ -1,6 +1,0 @@
-namespace ChartMouseDragging
-{
-    public enum MouseButtonsNative
-    {
-    }
-}

@@ -1,6 +1,0 @@
-namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.Controls
-{
-    public enum PnLType
-    {
-    }
-}
