@@ -1,7 +1,30 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System;
+using System.Globalization;
+
 namespace TradingPlatform.BusinessLayer
 {
+    /// <summary>The currency that prices and profits are counted in.</summary>
     public class Asset
     {
+        internal Asset(string name, int precision)
+        {
+            this.Name = name;
+            this.Precision = precision;
+        }
+
+        internal string Name { get; }
+
+        /// <summary>How many decimals amounts of this currency have.</summary>
+        public int Precision { get; }
+
+        /// <summary>The smallest change of an amount.</summary>
+        public double MinimumChange => Math.Pow(10, -this.Precision);
+
+        public string FormatPriceWithCurrency(double value)
+        {
+            string text = value.ToString("N" + this.Precision, CultureInfo.InvariantCulture);
+            return string.IsNullOrEmpty(this.Name) ? text : text + " " + this.Name;
+        }
     }
 }

@@ -3,5 +3,16 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum BusinessObjectState
     {
+        Real,
+        Fake,
+        Fabricated,
+        Fine,
+        Fault,
+        Fulfilled,
+        Fully,
+        Fully_Loaded,
+        Short,
+        LocalDelete,
+        Deleted
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 namespace TradingPlatform.BusinessLayer
 {
-    public class CancelOrderRequestParameters
+    public class CancelOrderRequestParameters : TradingRequestParameters
     {
+        public IOrder Order { get; set; }
     }
 }

@@ -3,5 +3,11 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum ConnectionState
     {
+        Disconnected,
+        Connecting,
+        Connected,
+        Disconnecting,
+        Error,
+        Reset
     }
 }

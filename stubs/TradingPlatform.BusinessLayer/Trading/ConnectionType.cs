@@ -3,5 +3,9 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum ConnectionType
     {
+        Local,
+        Remote,
+        Real,
+        ReadOnly
     }
 }

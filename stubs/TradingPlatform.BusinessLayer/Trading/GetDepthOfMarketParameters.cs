@@ -3,5 +3,8 @@ namespace TradingPlatform.BusinessLayer
 {
     public class GetDepthOfMarketParameters
     {
+        public GetLevel2ItemsParameters GetLevel2ItemsParameters { get; set; }
+
+        public bool CalculateImbalancePercent { get; set; }
     }
 }

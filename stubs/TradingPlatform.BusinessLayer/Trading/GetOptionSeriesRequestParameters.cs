@@ -3,5 +3,10 @@ namespace TradingPlatform.BusinessLayer
 {
     public class GetOptionSeriesRequestParameters
     {
+        public string ConnectionId { get; set; }
+
+        public string ExchangeId { get; set; }
+
+        public string UnderlierId { get; set; }
     }
 }

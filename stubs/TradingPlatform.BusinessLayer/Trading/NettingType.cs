@@ -3,5 +3,11 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum NettingType
     {
+        Undefined,
+        None,
+        Netting,
+        OnePosition = 3,
+        MultiplePosition,
+        Hedging
     }
 }

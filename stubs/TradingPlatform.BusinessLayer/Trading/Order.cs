@@ -1,7 +1,64 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System;
+using System.Linq;
+
 namespace TradingPlatform.BusinessLayer
 {
-    public class Order
+    /// <summary>A working order at the stand-in connection's server.</summary>
+    public class Order : TradingObject, IOrder
     {
+        internal Order(string id, OrderRequestParameters request, OrderType orderType, DateTime time)
+            : base(id, request.Symbol, request.Account, request.Side)
+        {
+            this.OrderType = orderType;
+            this.Price = request.Price;
+            this.TriggerPrice = request.TriggerPrice;
+            this.TrailOffset = request.TrailOffset;
+            this.TotalQuantity = request.Quantity;
+            this.TimeInForce = request.TimeInForce;
+            this.PositionId = request.PositionId;
+            this.StopLossItems = request.StopLossItems;
+            this.TakeProfitItems = request.TakeProfitItems;
+            this.LastUpdateTime = time;
+        }
+
+        public OrderType OrderType { get; internal set; }
+
+        public string OrderTypeId => this.OrderType.Id;
+
+        public double Price { get; internal set; }
+
+        public double TriggerPrice { get; internal set; }
+
+        /// <summary>The distance in ticks that a trailing stop keeps from the market.</summary>
+        public double TrailOffset { get; internal set; }
+
+        public double TotalQuantity { get; internal set; }
+
+        public double FilledQuantity { get; internal set; }
+
+        public double RemainingQuantity => this.TotalQuantity - this.FilledQuantity;
+
+        public TimeInForce TimeInForce { get; internal set; }
+
+        public DateTime ExpirationTime => default;
+
+        public DateTime LastUpdateTime { get; internal set; }
+
+        /// <summary>The position that this order closes (a stop loss or take profit of it), or null.</summary>
+        public string PositionId { get; internal set; }
+
+        public SlTpHolder[] StopLossItems { get; internal set; }
+
+        public SlTpHolder[] TakeProfitItems { get; internal set; }
+
+        public SlTpHolder StopLoss => this.StopLossItems.FirstOrDefault();
+
+        public SlTpHolder TakeProfit => this.TakeProfitItems.FirstOrDefault();
+
+        /// <summary>Whether a stop order's trigger has been reached (it then works as its limit or market part).</summary>
+        internal bool Triggered { get; set; }
+
+        public override string ToString() => $"{this.Id} {this.Side} {this.TotalQuantity} {this.Symbol} {this.OrderType?.Name}";
     }
 }

@@ -3,5 +3,14 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum OrderTypeBehavior
     {
+        Market,
+        Limit,
+        Stop,
+        StopLimit,
+        StopMarket,
+        TrailingStop,
+        TrailingLimit,
+        Trailing,
+        Conditional
     }
 }

@@ -3,5 +3,18 @@ namespace TradingPlatform.BusinessLayer
 {
     public class PnLItem
     {
+        internal PnLItem(double value, Asset asset)
+        {
+            this.Value = value;
+            this.Asset = asset;
+        }
+
+        public double Value { get; }
+
+        public Asset Asset { get; }
+
+        public static implicit operator double(PnLItem item) => item?.Value ?? double.NaN;
+
+        public string Format() => this.Asset.FormatPriceWithCurrency(this.Value);
     }
 }

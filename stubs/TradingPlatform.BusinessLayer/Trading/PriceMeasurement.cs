@@ -3,5 +3,8 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum PriceMeasurement
     {
+        Absolute = 0,
+        Price = Absolute,
+        Offset = 1
     }
 }

@@ -3,5 +3,11 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum SymbolType
     {
+        Futures,
+        Forex,
+        Company,
+        CryptoCurrency,
+        Spread,
+        Synthetic
     }
 }

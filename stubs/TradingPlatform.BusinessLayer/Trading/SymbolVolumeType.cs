@@ -3,5 +3,13 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum SymbolVolumeType
     {
+        Undefined,
+        None,
+        Unknown,
+        Stocks,
+        Bidask,
+        Delta,
+        Money,
+        REGULAR
     }
 }

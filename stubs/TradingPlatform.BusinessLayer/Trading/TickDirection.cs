@@ -3,5 +3,8 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum TickDirection
     {
+        Undefined,
+        Up,
+        Down
     }
 }

@@ -1,7 +1,12 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 namespace TradingPlatform.BusinessLayer
 {
-    public class TimeInForce
+    public enum TimeInForce
     {
+        Default,
+        Day,
+        GoodTillCancel,
+        IOC,
+        FOK
     }
 }

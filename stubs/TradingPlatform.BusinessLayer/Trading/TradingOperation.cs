@@ -3,5 +3,16 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum TradingOperation
     {
+        PlaceOrder,
+        ModifyOrder,
+        CancelOrder,
+        ClosePosition,
+        OrderSubmition,
+        OrderModify,
+        OrderCancel,
+        CANCEL_ORDER,
+        MouseTrading,
+        UserMouseTrading,
+        ReduceOnlyRule
     }
 }

@@ -1,7 +1,10 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 namespace TradingPlatform.BusinessLayer
 {
-    public class TradingRequestParameters
+    /// <summary>A request to the trading server.</summary>
+    public abstract class TradingRequestParameters
     {
+        /// <summary>Who sends the request (a screen's name), for the log.</summary>
+        public string SendingSource { get; set; }
     }
 }

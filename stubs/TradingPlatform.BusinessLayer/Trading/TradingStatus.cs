@@ -3,5 +3,8 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum TradingStatus
     {
+        Allowed,
+        Enabled,
+        RiskGuardActive
     }
 }

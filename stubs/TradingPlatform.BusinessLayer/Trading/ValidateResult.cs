@@ -3,5 +3,10 @@ namespace TradingPlatform.BusinessLayer
 {
     public class ValidateResult
     {
+        public ValidateState State { get; set; }
+
+        public string Reason { get; set; }
+
+        public static ValidateResult NotValid(string reason) => new ValidateResult { State = ValidateState.Error, Reason = reason };
     }
 }

@@ -3,5 +3,12 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum ValidateState
     {
+        // The callers read one answer under several names; they stand for the same values.
+        Ok = 0,
+        Valid = Ok,
+        NoError = Ok,
+        Error = 1,
+        Fail = Error,
+        Invalid = Error
     }
 }

@@ -1,0 +1,14 @@
+// Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+namespace TradingPlatform.BusinessLayer
+{
+    /// <summary>What history a connection gives.</summary>
+    public class HistoryMetadata
+    {
+        internal HistoryMetadata()
+        {
+        }
+
+        /// <summary>The feed gives trades, so bars open at their first trade.</summary>
+        public bool UsePrevCloseAsOpenPriceBar => false;
+    }
+}
