@@ -1,6 +1,0 @@
-namespace LadderColumns
-{
-    public interface ITradingObject
-    {
-    }
-}
