@@ -1,5 +1,6 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 using System;
+using System.Linq;
 
 namespace TradingPlatform.BusinessLayer
 {
@@ -15,8 +16,8 @@ namespace TradingPlatform.BusinessLayer
             this.TotalQuantity = request.Quantity;
             this.TimeInForce = request.TimeInForce;
             this.PositionId = request.PositionId;
-            this.StopLossItems = request.StopLossItems;
-            this.TakeProfitItems = request.TakeProfitItems;
+            this.StopLossItems = request.StopLossItems.ToArray();
+            this.TakeProfitItems = request.TakeProfitItems.ToArray();
         }
 
         public OrderType OrderType { get; }

@@ -1,4 +1,6 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System.Linq;
+
 namespace TradingPlatform.BusinessLayer
 {
     /// <summary>A working order as it is to be after a change; it starts as a copy of the order.</summary>
@@ -17,8 +19,8 @@ namespace TradingPlatform.BusinessLayer
             this.Quantity = order.RemainingQuantity;
             this.TimeInForce = order.TimeInForce;
             this.PositionId = order.PositionId;
-            this.StopLossItems = order.StopLossItems;
-            this.TakeProfitItems = order.TakeProfitItems;
+            this.StopLossItems = order.StopLossItems.ToList();
+            this.TakeProfitItems = order.TakeProfitItems.ToList();
         }
 
         private ModifyOrderRequestParameters(ModifyOrderRequestParameters source)

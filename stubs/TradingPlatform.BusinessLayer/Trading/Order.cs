@@ -17,8 +17,9 @@ namespace TradingPlatform.BusinessLayer
             this.TotalQuantity = request.Quantity;
             this.TimeInForce = request.TimeInForce;
             this.PositionId = request.PositionId;
-            this.StopLossItems = request.StopLossItems;
-            this.TakeProfitItems = request.TakeProfitItems;
+            this.GroupId = request.PositionId;
+            this.StopLossItems = request.StopLossItems.ToArray();
+            this.TakeProfitItems = request.TakeProfitItems.ToArray();
             this.LastUpdateTime = time;
         }
 
@@ -47,6 +48,9 @@ namespace TradingPlatform.BusinessLayer
 
         /// <summary>The position that this order closes (a stop loss or take profit of it), or null.</summary>
         public string PositionId { get; internal set; }
+
+        /// <summary>The group of orders that go together: the orders that close a position share the position's id.</summary>
+        public string GroupId { get; }
 
         public SlTpHolder[] StopLossItems { get; internal set; }
 

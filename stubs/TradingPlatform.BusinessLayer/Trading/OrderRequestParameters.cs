@@ -24,8 +24,8 @@ namespace TradingPlatform.BusinessLayer
             this.Quantity = source.Quantity;
             this.TimeInForce = source.TimeInForce;
             this.PositionId = source.PositionId;
-            this.StopLossItems = source.StopLossItems;
-            this.TakeProfitItems = source.TakeProfitItems;
+            this.StopLossItems = source.StopLossItems.ToList();
+            this.TakeProfitItems = source.TakeProfitItems.ToList();
             this.AdditionalParameters = source.AdditionalParameters;
         }
 
@@ -55,20 +55,20 @@ namespace TradingPlatform.BusinessLayer
 
         public string PositionId { get; set; }
 
-        public SlTpHolder[] StopLossItems { get; set; } = new SlTpHolder[0];
+        public List<SlTpHolder> StopLossItems { get; set; } = new List<SlTpHolder>();
 
-        public SlTpHolder[] TakeProfitItems { get; set; } = new SlTpHolder[0];
+        public List<SlTpHolder> TakeProfitItems { get; set; } = new List<SlTpHolder>();
 
         public SlTpHolder StopLoss
         {
             get => this.StopLossItems.FirstOrDefault();
-            set => this.StopLossItems = value == null ? new SlTpHolder[0] : new[] { value };
+            set => this.StopLossItems = value == null ? new List<SlTpHolder>() : new List<SlTpHolder> { value };
         }
 
         public SlTpHolder TakeProfit
         {
             get => this.TakeProfitItems.FirstOrDefault();
-            set => this.TakeProfitItems = value == null ? new SlTpHolder[0] : new[] { value };
+            set => this.TakeProfitItems = value == null ? new List<SlTpHolder>() : new List<SlTpHolder> { value };
         }
 
         public IList<SettingItem> AdditionalParameters { get; set; }

@@ -16,5 +16,8 @@ namespace TradingPlatform.BusinessLayer
         public static implicit operator double(PnLItem item) => item?.Value ?? double.NaN;
 
         public string Format() => this.Asset.FormatPriceWithCurrency(this.Value);
+
+        /// <summary>The amount without its currency.</summary>
+        public string FormatValue() => this.Value.ToString("N" + this.Asset.Precision, System.Globalization.CultureInfo.InvariantCulture);
     }
 }

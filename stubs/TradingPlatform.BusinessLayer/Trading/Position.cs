@@ -39,6 +39,9 @@ namespace TradingPlatform.BusinessLayer
 
         public double GrossPnLTicks => double.IsNaN(this.CurrentPrice) ? double.NaN : this.Symbol.CalculateTicks(this.OpenPrice, this.CurrentPrice) * (this.Side == Side.Buy ? 1 : -1);
 
+        /// <summary>The price at which the position would be closed for want of margin; the stand-in keeps no margin, so there is none.</summary>
+        public double LiquidationPrice => double.NaN;
+
         /// <summary>The working stop order that closes this position, if any.</summary>
         public Order StopLoss => this.ClosingOrder(b => b == OrderTypeBehavior.Stop || b == OrderTypeBehavior.StopLimit);
 

@@ -81,6 +81,16 @@ namespace TradingPlatform.BusinessLayer
 
         public SymbolType SymbolType => SymbolType.Futures;
 
+        public SymbolQuotingType QuotingType => SymbolQuotingType.Analogue;
+
+        /// <summary>The feed's symbol is the contract that trades.</summary>
+        public FutureContractType FutureContractType => FutureContractType.Actual;
+
+        /// <summary>Call or put for an option; null: the feed's symbol is no option.</summary>
+        public OptionType? OptionType => null;
+
+        public double StrikePrice => double.NaN;
+
         public BusinessObjectState State => BusinessObjectState.Fine;
 
         public NettingType NettingType => NettingType.OnePosition;

@@ -75,8 +75,8 @@ namespace TradingPlatform.BusinessLayer
                 order.TrailOffset = request.TrailOffset;
                 order.TotalQuantity = order.FilledQuantity + request.Quantity;
                 order.TimeInForce = request.TimeInForce;
-                order.StopLossItems = request.StopLossItems;
-                order.TakeProfitItems = request.TakeProfitItems;
+                order.StopLossItems = request.StopLossItems.ToArray();
+                order.TakeProfitItems = request.TakeProfitItems.ToArray();
                 order.LastUpdateTime = this.connection.Now;
             }
             // A changed order comes back as the same order, removed and added again.

@@ -1,9 +1,0 @@
-// Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
-namespace TradingPlatform.BusinessLayer
-{
-    /// <summary>The caption's sign of one data vendor.</summary>
-    public class RithmicDataModeItem
-    {
-        public bool Visible { get; set; }
-    }
-}
