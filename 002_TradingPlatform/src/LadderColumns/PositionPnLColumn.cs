@@ -3,7 +3,6 @@ namespace LadderColumns
 using System.Drawing;
 using System.Drawing.Text;
 using System.Linq;
-using PluginText;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
@@ -11,13 +10,14 @@ using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
+using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
 
     /// <summary>
     /// Draws, for each ladder row, the profit or loss the matching open position would have if
     /// closed at that row's price. It draws only when the account or the symbol uses hedging
     /// netting, so one tracked position is enough.
     /// </summary>
-    internal class PositionPnLColumn : LadderColumnBase
+    internal class PositionPnLColumn : ScalperColumnBase
     {
         private bool isAccountHedging;
 
@@ -273,7 +273,7 @@ using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
                     gr.FillRectangle(brush2, rectangle);
                 }
 
-                gr.DrawString(text, font, brush, rectangle, base.TextFormat);
+                gr.DrawString(text, font, brush, rectangle, contentFormat);
             }
         }
 
