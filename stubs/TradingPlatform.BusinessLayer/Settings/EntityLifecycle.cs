@@ -1,7 +1,12 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 namespace TradingPlatform.BusinessLayer
 {
-    public static class EntityLifecycle
+    public enum EntityLifecycle
     {
+        Added,
+        Updated,
+        Removed,
+        ObjectRemoved,
+        Deleted
     }
 }

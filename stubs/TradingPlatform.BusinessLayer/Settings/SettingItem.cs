@@ -3,5 +3,10 @@ namespace TradingPlatform.BusinessLayer
 {
     public class SettingItem
     {
+        public SettingItem(string name, object value) { this.Name = name; this.Value = value; }
+        public string Name { get; set; }
+        public virtual object Value { get; set; }
+        public string Text { get; set; }
+        public int SortIndex { get; set; }
     }
 }

@@ -1,7 +1,9 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 namespace TradingPlatform.BusinessLayer
 {
-    public class SettingItemString
+    public class SettingItemString : SettingItem
     {
+        public SettingItemString(string name, string value, int sortIndex = 0) : base(name, value) { this.SortIndex = sortIndex; }
+        
     }
 }

@@ -3,5 +3,6 @@ namespace TradingPlatform.BusinessLayer
 {
     public class TimeZone
     {
+        public System.TimeZoneInfo TimeZoneInfo { get; set; }
     }
 }

@@ -3,5 +3,9 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum AggressorFlag
     {
+        NotSet,
+        None,
+        Buy,
+        Sell
     }
 }

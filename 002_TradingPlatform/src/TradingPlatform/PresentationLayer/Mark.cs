@@ -1,6 +1,0 @@
-namespace TradingPlatform.PresentationLayer
-{
-    public class Mark
-    {
-    }
-}

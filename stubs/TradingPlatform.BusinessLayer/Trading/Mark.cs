@@ -1,0 +1,11 @@
+// Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System;
+
+namespace TradingPlatform.BusinessLayer
+{
+    public class Mark
+    {
+        public double Price { get; set; }
+        public DateTime Time { get; set; }
+    }
+}
