@@ -3,5 +3,13 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum BasePeriod
     {
+        Tick,
+        Second,
+        Minute,
+        Hour,
+        Day,
+        Week,
+        Month,
+        Year
     }
 }

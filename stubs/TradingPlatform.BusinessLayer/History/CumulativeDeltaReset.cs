@@ -3,5 +3,7 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum CumulativeDeltaReset
     {
+        NewBar,
+        EachSession
     }
 }

@@ -1,7 +1,188 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System;
+using System.Collections.Generic;
+
 namespace TradingPlatform.BusinessLayer
 {
-    public class HistoryAggregation
+    /// <summary>
+    /// How a history groups trades (or quotes) into items. Each aggregation makes the builder that
+    /// turns the rows of a symbol into its items.
+    /// </summary>
+    public abstract class HistoryAggregation
     {
+        public abstract string Name { get; }
+
+        public virtual TimeScaleType TimeScaleType => TimeScaleType.NonLinear;
+
+        public virtual bool TryGetPeriod(out Period period)
+        {
+            period = default;
+            return false;
+        }
+
+        public virtual string FormatTime(DateTime time) => time.ToString("dd.MM.yyyy HH:mm:ss");
+
+        public override string ToString() => this.Name;
+
+        internal abstract HistoryBuilder CreateBuilder(HistoricalData data);
+
+        /// <summary>What the newest bar still needs before the next one starts.</summary>
+        internal virtual string FormatRemaining(HistoryItemBar bar, long now) => string.Empty;
+
+        /// <summary>Whether a trade (or quote price) at this time, price and size begins a new bar after the given one.</summary>
+        internal virtual bool StartsNewBar(HistoryItemBar bar, long time, double price, double size, double tickSize) => true;
+
+        /// <summary>Left and right edge of a bar that begins with a trade at this time.</summary>
+        internal virtual void GetBounds(long time, out long left, out long right)
+        {
+            left = time;
+            right = time;
+        }
+
+        /// <summary>Whether the right edge follows the newest trade (count-based bars) or stays at the bar's end.</summary>
+        internal virtual bool RightFollowsTrades => true;
+    }
+
+    /// <summary>Turns trades and quotes into the items of one history.</summary>
+    internal abstract class HistoryBuilder
+    {
+        protected readonly HistoricalData data;
+        private readonly SortedDictionary<double, double> bids = new SortedDictionary<double, double>();
+        private readonly SortedDictionary<double, double> asks = new SortedDictionary<double, double>();
+
+        internal double BestBid = double.NaN;
+        internal double BestAsk = double.NaN;
+
+        protected HistoryBuilder(HistoricalData data) => this.data = data;
+
+        /// <summary>A book row of the history: keeps the best bid and ask up to date.</summary>
+        internal void Book(FeedRow row)
+        {
+            var side = row.Kind == FeedRowKind.Bid ? this.bids : this.asks;
+            if (row.Size > 0)
+                side[row.Price] = row.Size;
+            else
+                side.Remove(row.Price);
+            double bid = double.NaN, ask = double.NaN, bidSize = 0, askSize = 0;
+            foreach (var kv in this.bids)
+            {
+                bid = kv.Key;
+                bidSize = kv.Value;
+            }
+            foreach (var kv in this.asks)
+            {
+                ask = kv.Key;
+                askSize = kv.Value;
+                break;
+            }
+            if (bid != this.BestBid || ask != this.BestAsk)
+                this.Quote(row.Time.Ticks, bid, ask, bidSize, askSize, false);
+        }
+
+        internal void Quote(long time, double bid, double ask, double bidSize, double askSize, bool live)
+        {
+            this.BestBid = bid;
+            this.BestAsk = ask;
+            if (this.data.LastTime < time)
+                this.data.LastTime = time;
+            this.OnQuote(time, bidSize, askSize, live);
+        }
+
+        protected virtual void OnQuote(long time, double bidSize, double askSize, bool live)
+        {
+        }
+
+        /// <summary>Adds the trade at the given index of the history's trades; gives the item it went into.</summary>
+        internal abstract IHistoryItem Trade(int index, HistoryTrade trade, bool live);
+
+        internal virtual void Reset()
+        {
+        }
+
+        /// <summary>Whether this history type is built from quotes rather than trades.</summary>
+        protected bool FromQuotes
+        {
+            get
+            {
+                switch (this.data.HistoryType)
+                {
+                    case HistoryType.Bid:
+                    case HistoryType.Ask:
+                    case HistoryType.Mid:
+                    case HistoryType.BidAsk:
+                    case HistoryType.BidAskAverage:
+                    case HistoryType.Medium:
+                        return true;
+                    default:
+                        return false;
+                }
+            }
+        }
+
+        /// <summary>The price a quote gives an item of this history type.</summary>
+        protected double QuotePrice() => this.data.HistoryType == HistoryType.Bid ? this.BestBid
+            : this.data.HistoryType == HistoryType.Ask ? this.BestAsk
+            : (this.BestBid + this.BestAsk) / 2;
+    }
+
+    /// <summary>Builds bars by an aggregation's rule (time, ticks, volume, range).</summary>
+    internal class BarBuilder : HistoryBuilder
+    {
+        private readonly HistoryAggregation aggregation;
+        private HistoryItemBar current;
+
+        internal BarBuilder(HistoricalData data, HistoryAggregation aggregation) : base(data) => this.aggregation = aggregation;
+
+        internal override void Reset() => this.current = null;
+
+        internal override IHistoryItem Trade(int index, HistoryTrade trade, bool live)
+        {
+            if (this.FromQuotes)
+                return null;
+            var bar = this.Add(trade.Time, trade.Price, trade.Size, trade.Side == AggressorFlag.Buy ? true : trade.Side == AggressorFlag.Sell ? false : (bool?)null, live);
+            if (bar.TradeCount == 0)
+                bar.FirstTrade = index;
+            bar.TradeCount = index - bar.FirstTrade + 1;
+            return bar;
+        }
+
+        protected override void OnQuote(long time, double bidSize, double askSize, bool live)
+        {
+            if (!this.FromQuotes)
+            {
+                if (this.current != null)
+                {
+                    this.current.Bid = this.BestBid;
+                    this.current.Ask = this.BestAsk;
+                }
+                return;
+            }
+            double price = this.QuotePrice();
+            if (!double.IsNaN(price))
+                this.Add(time, price, 0, null, live);
+        }
+
+        private HistoryItemBar Add(long time, double price, double size, bool? buy, bool live)
+        {
+            double tickSize = this.data.Symbol?.TickSize ?? 0;
+            var bar = this.current;
+            bool isNew = bar == null || this.aggregation.StartsNewBar(bar, time, price, size, tickSize);
+            if (isNew)
+            {
+                this.aggregation.GetBounds(time, out long left, out long right);
+                bar = new HistoryItemBar { TicksLeft = left, Right = right };
+                this.current = bar;
+            }
+            bar.Add(price, size, buy);
+            bar.Bid = this.BestBid;
+            bar.Ask = this.BestAsk;
+            if (this.aggregation.RightFollowsTrades)
+                bar.Right = time;
+            if (isNew)
+                this.data.AddItem(bar, live);
+            else
+                this.data.UpdateLastItem(bar, live);
+            return bar;
+        }
     }
 }

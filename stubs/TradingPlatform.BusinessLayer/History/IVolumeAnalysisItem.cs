@@ -3,5 +3,6 @@ namespace TradingPlatform.BusinessLayer
 {
     public interface IVolumeAnalysisItem
     {
+        double GetValue(VolumeAnalysisField field);
     }
 }

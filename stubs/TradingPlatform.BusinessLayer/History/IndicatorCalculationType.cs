@@ -3,5 +3,7 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum IndicatorCalculationType
     {
+        /// <summary>A value from the first bar on, over the bars available until the period is full.</summary>
+        AllAvailableData
     }
 }

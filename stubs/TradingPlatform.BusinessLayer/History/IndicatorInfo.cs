@@ -1,7 +1,12 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System;
+
 namespace TradingPlatform.BusinessLayer
 {
-    public class IndicatorInfo
+    public class IndicatorInfo : ScriptInfo
     {
+        internal IndicatorInfo(Type type, string name) : base(type, name)
+        {
+        }
     }
 }

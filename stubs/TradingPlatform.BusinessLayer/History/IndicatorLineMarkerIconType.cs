@@ -3,5 +3,10 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum IndicatorLineMarkerIconType
     {
+        None,
+        Circle,
+        Triangle,
+        Cross,
+        Flag
     }
 }

@@ -3,5 +3,11 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum StrategyState
     {
+        Unknown,
+        NotSaved,
+        Stopped,
+        Working,
+        Failed,
+        Deleted
     }
 }

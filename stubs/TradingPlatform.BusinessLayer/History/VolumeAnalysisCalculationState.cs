@@ -3,5 +3,12 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum VolumeAnalysisCalculationState
     {
+        None = 0,
+        Preparing = 2,
+        Processing = 4,
+        Completed = 16,
+        Finished = Completed,
+        Done = Completed,
+        Error = 32
     }
 }

@@ -3,5 +3,9 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum VolumeAnalysisRangeMode
     {
+        WholeHistory,
+        Day,
+        Week,
+        Session
     }
 }

@@ -1,7 +1,12 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System;
+
 namespace TradingPlatform.BusinessLayer
 {
-    public class VolumeAnalysisTaskEventArgs
+    public class VolumeAnalysisTaskEventArgs : EventArgs
     {
+        internal VolumeAnalysisTaskEventArgs(VolumeAnalysisCalculationState state) => this.CalculationState = state;
+
+        public VolumeAnalysisCalculationState CalculationState { get; }
     }
 }

@@ -1,7 +1,9 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 namespace TradingPlatform.BusinessLayer
 {
-    public enum VolumeHistoryAggregation
+    /// <summary>The name that tick aggregations go by.</summary>
+    public static class VolumeHistoryAggregation
     {
+        public const string WorkType = "Tick";
     }
 }
