@@ -31,6 +31,14 @@ namespace TradingPlatform.BusinessLayer
 
         public LocalOrders LocalOrders { get; } = new LocalOrders();
 
+        public Indicators Indicators { get; } = new Indicators();
+
+        public VolumeAnalysisManager VolumeAnalysis { get; } = new VolumeAnalysisManager();
+
+        public StrategyManager Strategies { get; } = new StrategyManager();
+
+        public CustomSessionsManager CustomSessions { get; } = new CustomSessionsManager();
+
         /// <summary>The stand-in never locks trading as a whole.</summary>
         public TradingStatus TradingStatus => TradingStatus.Allowed;
 

@@ -8,6 +8,9 @@ namespace TradingPlatform.BusinessLayer
         {
         }
 
+        /// <summary>The feed gives trades and the book: histories of trades, of bids, asks, both, and their middle.</summary>
+        public HistoryType[] AllowedHistoryTypes { get; } = { HistoryType.Last, HistoryType.Bid, HistoryType.Ask, HistoryType.BidAsk, HistoryType.Mid };
+
         /// <summary>The feed gives trades, so bars open at their first trade.</summary>
         public bool UsePrevCloseAsOpenPriceBar => false;
     }

@@ -22,12 +22,15 @@ namespace TradingPlatform.BusinessLayer
 
         public class LocalOrderEventArgs : EventArgs
         {
-            private LocalOrderEventArgs(LocalOrder localOrder)
+            private LocalOrderEventArgs(LocalOrder localOrder, EntityLifecycle lifecycle)
             {
                 this.LocalOrder = localOrder;
+                this.Lifecycle = lifecycle;
             }
 
             public LocalOrder LocalOrder { get; }
+
+            public EntityLifecycle Lifecycle { get; }
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 using System;
+using System.Linq;
 
 namespace TradingPlatform.BusinessLayer
 {
@@ -11,10 +12,18 @@ namespace TradingPlatform.BusinessLayer
         {
             this.Bid = symbol.Bid;
             this.Ask = symbol.Ask;
+            this.BidSize = symbol.BookSide(true).FirstOrDefault()?.Size ?? double.NaN;
+            this.AskSize = symbol.BookSide(false).FirstOrDefault()?.Size ?? double.NaN;
         }
 
         public double Bid { get; }
 
         public double Ask { get; }
+
+        /// <summary>The size resting at the best bid.</summary>
+        public double BidSize { get; }
+
+        /// <summary>The size resting at the best ask.</summary>
+        public double AskSize { get; }
     }
 }

@@ -97,6 +97,9 @@ namespace TradingPlatform.BusinessLayer
 
         public SymbolVolumeType VolumeType => SymbolVolumeType.Stocks;
 
+        /// <summary>The feed's prices are its trades.</summary>
+        public HistoryType HistoryType => HistoryType.Last;
+
         public HistoryMetadata HistoryMetadata => this.Connection.HistoryMetaData;
 
         public AdditionalInfoCollection AdditionalInfo { get; } = new AdditionalInfoCollection();
@@ -257,6 +260,19 @@ namespace TradingPlatform.BusinessLayer
             if (preferred != null && preferred.ConnectionId == this.ConnectionId)
                 return preferred;
             return this.Connection.BusinessObjects.Accounts.FirstOrDefault();
+        }
+
+        // The feed tells the aggressor of each trade.
+        public DeltaCalculationType GetDeltaCalculationTypeForVolumeAnalysis() => DeltaCalculationType.AggressorFlag;
+
+        /// <summary>The sessions of the symbol: no session set is assigned to it, so the default one.</summary>
+        public ISessionsContainer FindSessionsContainer() => DefaultSessionsContainer.Instance;
+
+        public HistoricalData GetHistory(HistoryRequestParameters parameters)
+        {
+            if (parameters.Symbol == null)
+                parameters.Symbol = this;
+            return new HistoricalData(parameters);
         }
 
         public ConnectionDependency GetConnectionStateDependency() => new ConnectionDependency { Behavior = ConnectionDependencyBehavior.Close, DependentConnectionsIds = new[] { this.ConnectionId } };
