@@ -44,7 +44,7 @@ namespace TradingPlatform.Start.Shell
 
         public bool FocusedNative => this.Focused;
 
-        NativeModifierKeys IModifierKeys.ModifierKeys => Input.Modifiers(Control.ModifierKeys);
+        NativeModifierKeys IModifierKeys.ModifierKeys => (NativeModifierKeys)(int)Control.ModifierKeys;
 
         public NativeCursors CursorNative
         {
@@ -52,7 +52,7 @@ namespace TradingPlatform.Start.Shell
             set
             {
                 this.cursor = value;
-                this.OnUi(() => this.Cursor = Input.Cursor(value));
+                this.OnUi(() => this.Cursor = WinFormsCursor(value));
             }
         }
 
@@ -149,16 +149,16 @@ namespace TradingPlatform.Start.Shell
         protected override void OnMouseDown(MouseEventArgs e)
         {
             this.Focus();
-            this.MouseDownNative?.Invoke(Input.Mouse(e));
+            this.MouseDownNative?.Invoke(new NativeMouseEventArgs(e));
         }
 
-        protected override void OnMouseUp(MouseEventArgs e) => this.MouseUpNative?.Invoke(Input.Mouse(e));
+        protected override void OnMouseUp(MouseEventArgs e) => this.MouseUpNative?.Invoke(new NativeMouseEventArgs(e));
 
-        protected override void OnMouseMove(MouseEventArgs e) => this.MouseMoveNative?.Invoke(Input.Mouse(e));
+        protected override void OnMouseMove(MouseEventArgs e) => this.MouseMoveNative?.Invoke(new NativeMouseEventArgs(e));
 
-        protected override void OnMouseWheel(MouseEventArgs e) => this.MouseWheelNative?.Invoke(Input.Mouse(e));
+        protected override void OnMouseWheel(MouseEventArgs e) => this.MouseWheelNative?.Invoke(new NativeMouseEventArgs(e));
 
-        protected override void OnMouseClick(MouseEventArgs e) => this.MouseClickNative?.Invoke(Input.Mouse(e));
+        protected override void OnMouseClick(MouseEventArgs e) => this.MouseClickNative?.Invoke(new NativeMouseEventArgs(e));
 
         protected override void OnMouseEnter(EventArgs e) => this.MouseEnterNative?.Invoke(this.MouseHere());
 
@@ -168,6 +168,20 @@ namespace TradingPlatform.Start.Shell
         {
             Point p = this.PointToClient(Control.MousePosition);
             return new NativeMouseEventArgs(NativeMouseButtons.None, 0, p.X, p.Y, 0);
+        }
+
+        private static Cursor WinFormsCursor(NativeCursors cursor)
+        {
+            switch (cursor)
+            {
+                case NativeCursors.VSplit: return Cursors.VSplit;
+                case NativeCursors.HSplit: return Cursors.HSplit;
+                case NativeCursors.Hand: return Cursors.Hand;
+                case NativeCursors.Cross: return Cursors.Cross;
+                case NativeCursors.SizeAll: return Cursors.SizeAll;
+                case NativeCursors.SizeNS: return Cursors.SizeNS;
+                default: return Cursors.Default;
+            }
         }
 
         private void RaiseThemeChanged() => this.OnUi(() => this.OnThemeChangedEvent?.Invoke());

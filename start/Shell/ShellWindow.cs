@@ -112,7 +112,7 @@ namespace TradingPlatform.Start.Shell
 
         Point INativeMouse.Position => Control.MousePosition;
 
-        NativeMouseButtons INativeMouse.Buttons => Input.Buttons(Control.MouseButtons);
+        NativeMouseButtons INativeMouse.Buttons => (NativeMouseButtons)(int)Control.MouseButtons;
 
         public bool IsKeyDown(NativeKey key) => this.keysDown.Contains(key);
 
@@ -277,7 +277,7 @@ namespace TradingPlatform.Start.Shell
         protected override void OnKeyDown(KeyEventArgs e)
         {
             base.OnKeyDown(e);
-            NativeKeyEventArgs args = Input.Key(e);
+            var args = new NativeKeyEventArgs(e);
             this.keysDown.Add(args.Key);
             this.NativeKeyDown?.Invoke(args);
             e.Handled = args.Handled;
@@ -286,7 +286,7 @@ namespace TradingPlatform.Start.Shell
         protected override void OnKeyUp(KeyEventArgs e)
         {
             base.OnKeyUp(e);
-            NativeKeyEventArgs args = Input.Key(e);
+            var args = new NativeKeyEventArgs(e);
             this.keysDown.Remove(args.Key);
             this.NativeKeyUp?.Invoke(args);
         }
