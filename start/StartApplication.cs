@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using TradingPlatform.BusinessLayer;
@@ -12,7 +14,7 @@ namespace TradingPlatform.Start
     /// The program's IApplication: opens the panels it knows into the main window and carries out
     /// the commands the platform sends, as far as this program has them.
     /// </summary>
-    internal sealed class StartApplication : IApplication, INotificator
+    internal sealed class StartApplication : IApplication, INotificator, IBrandingInformation, IApplicationEnvironment
     {
         private readonly INativeWindowFactory factory;
         private readonly MainWindow mainWindow;
@@ -37,13 +39,31 @@ namespace TradingPlatform.Start
 
         public Account LastSelectedAccount { get; private set; }
 
-        public void SendCommand(ApplicationCommand command)
+        public IBrandingInformation BrandingInformation => this;
+
+        public IApplicationEnvironment Environment => this;
+
+        public string ApplicationName => "TradingPlatform";
+
+        public string HelpCustomURL => null;
+
+        public string GitCustomURL => null;
+
+        public string[] GetResourceNames() => new string[0];
+
+        public Stream GetResource(string name) => null;
+
+        public void OpenInExternalBrowser(string url) => Process.Start(url);
+
+        /// <summary>
+        /// Gives back the plugin that an open command opened, else null.
+        /// </summary>
+        public object SendCommand(ApplicationCommand command)
         {
             switch (command)
             {
                 case ApplicationCommandOpenPlugin open:
-                    this.Open(open);
-                    break;
+                    return this.Open(open);
                 case ApplicationCommandPlaySound sound:
                     this.factory.PlaySound(sound.SoundPath ?? sound.SoundName);
                     break;
@@ -71,22 +91,23 @@ namespace TradingPlatform.Start
                         openFile.callBack?.Invoke(path);
                     break;
             }
+            return null;
         }
 
         /// <summary>
         /// A context menu is shown natively; a panel this program has is created, initialized,
         /// populated and docked into the main window.
         /// </summary>
-        private void Open(ApplicationCommandOpenPlugin command)
+        private Plugin Open(ApplicationCommandOpenPlugin command)
         {
             if (command.Parameters?.GetValue<NativeContextMenu>(PluginArgNames.sender, null) is NativeContextMenu menu)
             {
                 this.factory.DisplayContextMenu(menu);
-                return;
+                return null;
             }
             Panels.Entry entry = Panels.Find(command.Name);
             if (entry == null)
-                return;
+                return null;
             Plugin plugin = command.UseExisting ? this.plugins.FirstOrDefault(p => p.Name == command.Name) : null;
             if (plugin == null)
             {
@@ -103,6 +124,7 @@ namespace TradingPlatform.Start
                 plugin.UpdateLayout();
             }
             command.CommandCallback?.Invoke(plugin);
+            return plugin;
         }
 
         /// <summary>

@@ -13,9 +13,11 @@ namespace TradingPlatform.Start
         {
             public string Name;
             public PanelArea Area;
-            public Func<Plugin> Create;
+            public Type Type;
 
-            public PluginInfo Info() => new PluginInfo
+            public Plugin Create() => (Plugin)Activator.CreateInstance(this.Type);
+
+            public PluginInfo Info() => new PluginInfo(this.Type)
             {
                 Name = this.Name,
                 Title = this.Name,
