@@ -21,10 +21,9 @@ namespace TradingPlatform.BusinessLayer
         /// <summary>The smallest change of an amount.</summary>
         public double MinimumChange => Math.Pow(10, -this.Precision);
 
-        public string FormatPriceWithCurrency(double value)
-        {
-            string text = value.ToString("N" + this.Precision, CultureInfo.InvariantCulture);
-            return string.IsNullOrEmpty(this.Name) ? text : text + " " + this.Name;
-        }
+        /// <summary>The amount, to this currency's precision.</summary>
+        public string FormatPrice(double value) => value.ToString("N" + this.Precision, CultureInfo.InvariantCulture);
+
+        public string FormatPriceWithCurrency(double value) => string.IsNullOrEmpty(this.Name) ? this.FormatPrice(value) : this.FormatPrice(value) + " " + this.Name;
     }
 }

@@ -18,6 +18,6 @@ namespace TradingPlatform.BusinessLayer
         public string Format() => this.Asset.FormatPriceWithCurrency(this.Value);
 
         /// <summary>The amount without its currency.</summary>
-        public string FormatValue() => this.Value.ToString("N" + this.Asset.Precision, System.Globalization.CultureInfo.InvariantCulture);
+        public string FormatValue() => this.Asset.FormatPrice(this.Value);
     }
 }
