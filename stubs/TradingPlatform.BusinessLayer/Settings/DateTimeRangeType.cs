@@ -3,5 +3,9 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum DateTimeRangeType
     {
+        Rolling,
+        Today,
+        Current,
+        Fixed
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 namespace TradingPlatform.BusinessLayer
 {
-    public class SettingItemPeriod
+    public class SettingItemPeriod : SettingItem
     {
+        public SettingItemPeriod(string name, Period value, int sortIndex = 0) : base(name, value) { this.SortIndex = sortIndex; }
     }
 }

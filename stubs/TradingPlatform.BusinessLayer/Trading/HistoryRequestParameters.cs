@@ -14,5 +14,6 @@ namespace TradingPlatform.BusinessLayer
         public DateTime ToTime { get; set; }
         public ISessionsContainer SessionsContainer { get; set; }
         public CancellationToken CancellationToken { get; set; }
+        public bool ForceReload { get; set; }
     }
 }

@@ -3,5 +3,7 @@ namespace TradingPlatform.BusinessLayer.Utils
 {
     public class DateTimeRange
     {
+        public DateTimeRange(Period period, DateTimeRangeType type) { this.Period = period; }
+        public Period Period { get; }
     }
 }

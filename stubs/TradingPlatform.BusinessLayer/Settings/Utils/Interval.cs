@@ -3,5 +3,8 @@ namespace TradingPlatform.BusinessLayer.Utils
 {
     public class Interval<T>
     {
+        public Interval(T from, T to) { this.From = from; this.To = to; }
+        public T From { get; set; }
+        public T To { get; set; }
     }
 }
