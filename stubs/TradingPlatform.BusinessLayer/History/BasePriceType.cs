@@ -1,7 +1,13 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 namespace TradingPlatform.BusinessLayer
 {
-    public class BasePriceType
+    /// <summary>Which value of a bar something is taken from.</summary>
+    public enum BasePriceType
     {
+        Close,
+        Open,
+        High,
+        Low,
+        Time
     }
 }

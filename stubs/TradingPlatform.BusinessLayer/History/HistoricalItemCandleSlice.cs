@@ -3,5 +3,11 @@ namespace TradingPlatform.BusinessLayer
 {
     public static class HistoricalItemCandleSlice
     {
+        /// <summary>Whether a slice of a candle is on the buying or the selling side.</summary>
+        public enum HistoricalCandleSliceType
+        {
+            Buy,
+            Sell
+        }
     }
 }

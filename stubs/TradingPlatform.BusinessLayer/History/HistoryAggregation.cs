@@ -1,6 +1,8 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using TradingPlatform.BusinessLayer.Utils;
 
 namespace TradingPlatform.BusinessLayer
 {
@@ -14,6 +16,21 @@ namespace TradingPlatform.BusinessLayer
 
         public virtual TimeScaleType TimeScaleType => TimeScaleType.NonLinear;
 
+        /// <summary>The length of an item: the time aggregation's period; one tick for the others.</summary>
+        public virtual Period Period => Period.TICK1;
+
+        /// <summary>The range a chart shows by default with this aggregation.</summary>
+        public virtual DateTimeRange DefaultRange => new DateTimeRange(Period.DAY1, DateTimeRangeType.Rolling);
+
+        /// <summary>The aggregation's parameters as setting items; setting them changes the parameters.</summary>
+        public virtual IList<SettingItem> Settings
+        {
+            get => new List<SettingItem>();
+            set
+            {
+            }
+        }
+
         public virtual bool TryGetPeriod(out Period period)
         {
             period = default;
@@ -23,6 +40,23 @@ namespace TradingPlatform.BusinessLayer
         public virtual string FormatTime(DateTime time) => time.ToString("dd.MM.yyyy HH:mm:ss");
 
         public override string ToString() => this.Name;
+
+        public override bool Equals(object obj) => obj is HistoryAggregation other && other.GetType() == this.GetType() && other.ToString() == this.ToString();
+
+        public override int GetHashCode() => this.ToString().GetHashCode();
+
+        /// <summary>The value of the setting item of this name in a list, if there is one of type T.</summary>
+        protected static bool TryGetSetting<T>(IList<SettingItem> settings, string name, out T value)
+        {
+            var item = settings?.FirstOrDefault(s => s.Name == name);
+            if (item?.Value is T t)
+            {
+                value = t;
+                return true;
+            }
+            value = default;
+            return false;
+        }
 
         internal abstract HistoryBuilder CreateBuilder(HistoricalData data);
 

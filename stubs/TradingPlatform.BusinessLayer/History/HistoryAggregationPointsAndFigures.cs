@@ -1,5 +1,6 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 using System;
+using System.Collections.Generic;
 
 namespace TradingPlatform.BusinessLayer
 {
@@ -13,9 +14,21 @@ namespace TradingPlatform.BusinessLayer
             this.ReversalCount = reversalCount;
         }
 
-        public int BoxSize { get; }
+        public int BoxSize { get; private set; }
 
-        private int ReversalCount { get; }
+        private int ReversalCount { get; set; }
+
+        public override IList<SettingItem> Settings
+        {
+            get => new List<SettingItem> { new SettingItemInteger(nameof(this.BoxSize), this.BoxSize), new SettingItemInteger(nameof(this.ReversalCount), this.ReversalCount) };
+            set
+            {
+                if (TryGetSetting(value, nameof(this.BoxSize), out int box))
+                    this.BoxSize = box;
+                if (TryGetSetting(value, nameof(this.ReversalCount), out int reversal))
+                    this.ReversalCount = reversal;
+            }
+        }
 
         public override string Name => "Points & Figures";
 

@@ -1,4 +1,6 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System.Collections.Generic;
+
 namespace TradingPlatform.BusinessLayer
 {
     /// <summary>Bars of a fixed number of trades. One tick of a quote history gives one quote item.</summary>
@@ -6,7 +8,17 @@ namespace TradingPlatform.BusinessLayer
     {
         public HistoryAggregationTick(int ticksCount) => this.TicksCount = ticksCount;
 
-        public int TicksCount { get; }
+        public int TicksCount { get; private set; }
+
+        public override IList<SettingItem> Settings
+        {
+            get => new List<SettingItem> { new SettingItemInteger("TicksCount", this.TicksCount) };
+            set
+            {
+                if (TryGetSetting(value, "TicksCount", out int v))
+                    this.TicksCount = v;
+            }
+        }
 
         public override string Name => VolumeHistoryAggregation.WorkType;
 

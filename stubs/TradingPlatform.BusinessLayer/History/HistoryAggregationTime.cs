@@ -1,14 +1,33 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 using System;
+using System.Collections.Generic;
+using TradingPlatform.BusinessLayer.Utils;
 
 namespace TradingPlatform.BusinessLayer
 {
     /// <summary>Bars of a fixed length of time, aligned to UTC boundaries of their period.</summary>
     public class HistoryAggregationTime : HistoryAggregation
     {
-        public HistoryAggregationTime(Period period) => this.Period = period;
+        private Period period;
 
-        public Period Period { get; }
+        public HistoryAggregationTime(Period period) => this.period = period;
+
+        public override Period Period => this.period;
+
+        public override IList<SettingItem> Settings
+        {
+            get => new List<SettingItem> { new SettingItemPeriod(nameof(this.Period), this.period) };
+            set
+            {
+                if (TryGetSetting(value, nameof(this.Period), out Period p))
+                    this.period = p;
+            }
+        }
+
+        /// <summary>A day of bars for intraday periods, a year of daily bars, ten years of longer ones.</summary>
+        public override DateTimeRange DefaultRange => new DateTimeRange(
+            this.period.BasePeriod < BasePeriod.Day ? Period.DAY1 : this.period.BasePeriod == BasePeriod.Day ? Period.YEAR1 : new Period(BasePeriod.Year, 10),
+            DateTimeRangeType.Rolling);
 
         public override string Name => "Time";
 
@@ -16,7 +35,7 @@ namespace TradingPlatform.BusinessLayer
 
         public override bool TryGetPeriod(out Period period)
         {
-            period = this.Period;
+            period = this.period;
             return true;
         }
 

@@ -18,7 +18,7 @@ namespace TradingPlatform.BusinessLayer
 
         public abstract double this[PriceType priceType] { get; }
 
-        public VolumeAnalysisData VolumeAnalysisData { get; internal set; }
+        public VolumeAnalysisData VolumeAnalysisData { get; set; }
 
         public bool TryGetData<T>(string key, out T value)
         {

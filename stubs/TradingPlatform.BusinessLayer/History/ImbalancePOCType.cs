@@ -3,6 +3,5 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum ImbalancePOCType
     {
-        Sum
     }
 }

@@ -41,6 +41,10 @@ namespace TradingPlatform.BusinessLayer
 
         public bool ShowLineMarker { get; set; } = true;
 
+        /// <summary>The value at an offset from the newest bar (End) or from the oldest (Begin); NaN where none was set.</summary>
+        public double GetValue(int offset, SeekOriginHistory origin = SeekOriginHistory.End) =>
+            this[origin == SeekOriginHistory.Begin ? offset : this.owner.Count - 1 - offset];
+
         /// <summary>Sets a marker on the point at an offset from the indicator's current bar.</summary>
         public void SetMarker(int offset, IndicatorLineMarker marker)
         {

@@ -1,7 +1,8 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 namespace TradingPlatform.BusinessLayer
 {
-    public class LoadHistoryParameter
+    /// <summary>A request for a chart's history (ForceReload and CancellationToken as any history request).</summary>
+    public class LoadHistoryParameter : HistoryRequestParameters
     {
     }
 }

@@ -61,11 +61,18 @@ namespace TradingPlatform.BusinessLayer
         TotalTradesDelayed,
         OpenInterest,
         POC,
+        PoC = POC,
         High,
         Low,
         GTradedQty,
         GDelta,
         GAsk,
         GBid
+    }
+
+    public static class VolumeAnalysisFieldExtensions
+    {
+        /// <summary>The field's name as shown to the user.</summary>
+        public static string LocalizedName(this VolumeAnalysisField field) => field.ToString();
     }
 }
