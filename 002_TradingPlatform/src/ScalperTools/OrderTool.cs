@@ -9,7 +9,6 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Scalper;
-using Strings;
 using Application = TradingPlatform.PresentationLayer.Plugins.Application;
 using ApplicationCommandOpenPlugin = TradingPlatform.PresentationLayer.Plugins.ApplicationCommandOpenPlugin;
 using PluginParameters = TradingPlatform.PresentationLayer.Plugins.PluginParameters;
@@ -205,7 +204,7 @@ internal class OrderTool : ScalperTrading.TradingToolBase
 			{
 				return other;
 			}
-			ScalperGroups.OrderGroupTool orderGroupTool = new ScalperGroups.OrderGroupTool(Scalper);
+			ScalperToolGroups.OrderGroupTool orderGroupTool = new ScalperToolGroups.OrderGroupTool(Scalper);
 			((ScalperCore.ScalperTool)orderGroupTool).Combine(other);
 			((ScalperCore.ScalperTool)orderGroupTool).Combine(this);
 			orderGroupTool.OnThemeChanged();

@@ -3,9 +3,15 @@ using System;
 
 namespace TradingPlatform.BusinessLayer
 {
-    public class Mark
+    /// <summary>The mark price of a symbol: the middle of its bid and ask.</summary>
+    public class Mark : MessageQuote
     {
-        public double Price { get; set; }
-        public DateTime Time { get; set; }
+        internal Mark(Symbol symbol, DateTime time, double price)
+            : base(symbol, time)
+        {
+            this.Price = price;
+        }
+
+        public double Price { get; }
     }
 }
