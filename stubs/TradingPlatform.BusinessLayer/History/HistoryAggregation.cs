@@ -10,7 +10,7 @@ namespace TradingPlatform.BusinessLayer
     /// How a history groups trades (or quotes) into items. Each aggregation makes the builder that
     /// turns the rows of a symbol into its items.
     /// </summary>
-    public abstract class HistoryAggregation
+    public abstract class HistoryAggregation : ICloneable
     {
         public abstract string Name { get; }
 
@@ -40,6 +40,9 @@ namespace TradingPlatform.BusinessLayer
         public virtual string FormatTime(DateTime time) => time.ToString("dd.MM.yyyy HH:mm:ss");
 
         public override string ToString() => this.Name;
+
+        /// <summary>A copy whose settings can be changed apart from this one.</summary>
+        public object Clone() => this.MemberwiseClone();
 
         public override bool Equals(object obj) => obj is HistoryAggregation other && other.GetType() == this.GetType() && other.ToString() == this.ToString();
 
