@@ -49,8 +49,12 @@ namespace TradingPlatform.BusinessLayer
             // the replay holds while it applies a row: no row is lost or taken twice.
             lock (this.Symbol.FeedLock)
             {
-                this.Load(this.Symbol.HistoryRows);
-                this.Load(this.Symbol.ReplayedRows);
+                var progress = parameters.ProgressInfo;
+                var replayed = this.Symbol.ReplayedRows;
+                this.Load(this.Symbol.HistoryRows, progress, 0, this.Symbol.HistoryRows.Count + replayed.Count);
+                this.Load(replayed, progress, this.Symbol.HistoryRows.Count, this.Symbol.HistoryRows.Count + replayed.Count);
+                if (progress != null)
+                    progress.ProgressValue = 100;
                 // Live trades are added while the range reaches past the newest row.
                 if (this.toTime.Ticks >= this.LastTime)
                 {
@@ -315,12 +319,16 @@ namespace TradingPlatform.BusinessLayer
                 return this.items[index];
         }
 
-        private void Load(IReadOnlyList<FeedRow> rows)
+        /// <summary>Adds the rows in the requested range; the progress says how many of all rows are read.</summary>
+        private void Load(IReadOnlyList<FeedRow> rows, HistoryRequestParametersProgressInfo progress = null, int before = 0, int total = 0)
         {
             if (rows == null)
                 return;
+            int done = before;
             foreach (var row in rows)
             {
+                if (progress != null && ++done % 1000 == 0)
+                    progress.ProgressValue = 100f * done / total;
                 if (this.cancellationToken.IsCancellationRequested)
                     return;
                 this.LastTime = Math.Max(this.LastTime, row.Time.Ticks);

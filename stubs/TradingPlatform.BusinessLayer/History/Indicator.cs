@@ -217,7 +217,16 @@ namespace TradingPlatform.BusinessLayer
             foreach (var child in this.children)
                 child.Update(index);
             this.Count = index + 1;
-            this.OnUpdate(this.updateArgs);
+            // A failing indicator is logged, as the platform does, so that the history and the
+            // other indicators go on.
+            try
+            {
+                this.OnUpdate(this.updateArgs);
+            }
+            catch (Exception exception)
+            {
+                Core.Instance.Loggers.Log(exception, this.Name);
+            }
         }
 
         private IEnumerable<(MemberInfo, InputParameterAttribute)> InputParameters() =>
