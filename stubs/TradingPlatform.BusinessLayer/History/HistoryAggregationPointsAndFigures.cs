@@ -86,6 +86,7 @@ namespace TradingPlatform.BusinessLayer
                 }
                 var bar = this.column;
                 bar.Volume += trade.Size;
+                bar.QuoteVolume += trade.Price * trade.Size;
                 bar.Ticks++;
                 if (trade.Side == AggressorFlag.Buy) bar.BuyVolume += trade.Size;
                 else if (trade.Side == AggressorFlag.Sell) bar.SellVolume += trade.Size;

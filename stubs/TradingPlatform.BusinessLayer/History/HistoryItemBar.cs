@@ -22,6 +22,9 @@ namespace TradingPlatform.BusinessLayer
         internal double BuyVolume;
         internal double SellVolume;
 
+        /// <summary>Price times size summed over the trades.</summary>
+        internal double QuoteVolume;
+
         /// <summary>The bar's trades: an index range of its history's trades.</summary>
         internal int FirstTrade;
         internal int TradeCount;
@@ -56,7 +59,8 @@ namespace TradingPlatform.BusinessLayer
                     case PriceType.Delta: return this.BuyVolume - this.SellVolume;
                     case PriceType.VolumeDown: return this.SellVolume;
                     case PriceType.VolumeUsd:
-                    case PriceType.QuoteAssetVolume: return this.Volume * (this.High + this.Low) / 2;
+                    case PriceType.QuoteAssetVolume: return this.QuoteVolume;
+                    case PriceType.Cumulative: return this.VolumeAnalysisData?.Total.CumulativeDelta ?? double.NaN;
                     default: return double.NaN;
                 }
             }
@@ -74,6 +78,7 @@ namespace TradingPlatform.BusinessLayer
             }
             this.Close = price;
             this.Volume += size;
+            this.QuoteVolume += price * size;
             this.Ticks++;
             if (buy == true) this.BuyVolume += size;
             else if (buy == false) this.SellVolume += size;
