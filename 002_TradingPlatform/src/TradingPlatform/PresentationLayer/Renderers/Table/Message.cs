@@ -1,3 +1,4 @@
+using Strings = TradingPlatform.PresentationLayer.Renderers.Table.Language.Strings;
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;

@@ -65,7 +65,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                             lastSelectedIndex += up ? -1 : 1;
                         }
                     }
-                    DoSelectionChanged();
+                    FireSelectEvent();
                     // The guard is needed because the scan can leave the index at -1 or Count when
                     // no eligible row was found.
                     if (lastSelectedIndex >= 0 && lastSelectedIndex < rows.Count)
@@ -92,7 +92,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     Selected.Clear();
                 Selected.Add(itemId);
                 Buffer.IsDirty = true;
-                DoSelectionChanged();
+                FireSelectEvent();
             }
         }
         public void SelectAll()
@@ -108,7 +108,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     if (rows[i].Visible && rows[i].VisibleByGrouping && rows[i].VisibleBySearching)
                         Selected.Add(rows[i].item.ItemId);
                 }
-                DoSelectionChanged();
+                FireSelectEvent();
                 Buffer.IsDirty = true;
             }
             catch { }
@@ -118,7 +118,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             try
             {
                 Selected.Clear();
-                DoSelectionChanged();
+                FireSelectEvent();
                 Buffer.IsDirty = true;
             }
             catch { }
@@ -674,7 +674,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         // queued Resort runs set it again and get picked up on a later tick
                         // instead of being lost.
                         needResort = false;
-                        ((BufferedProcessor<Action>)걠겹).Push(Resort);
+                        ((BufferedProcessor<Action>)BufferedProcessorSort).Push(Resort);
                     }
                 }
             }
@@ -697,7 +697,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             var needRedraw = false;
             // Totals are skipped when HideTotal is set, when ShowTotal is not set, or when no column has a
             // total.
-            if (HideTotal || !ShowTotal || 겫걿.Count == 0)
+            if (HideTotal || !ShowTotal || _updateVisibilityColumns.Count == 0)
             {
                 if (needRedraw)
                 {
@@ -710,9 +710,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // Group counters are rebuilt from zero for every existing group each tick, so
                 // groups that have disappeared drop out and new ones start clean.
                 var hasGroups = m_GroupRows.Count > 0;
-                for (var i = 0; i < 겫걿.Count; i++)
+                for (var i = 0; i < _updateVisibilityColumns.Count; i++)
                 {
-                    var actual = 겫걿[i];
+                    var actual = _updateVisibilityColumns[i];
                     var col = Columns[actual];
                     col.TempTotalValue = 0;
                     col.TempAbsTotalValue = 0;
@@ -739,9 +739,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         continue;
                     if (rows[i].Visible)
                     {
-                        for (var k = 0; k < 겫걿.Count; k++)
+                        for (var k = 0; k < _updateVisibilityColumns.Count; k++)
                         {
-                            var actual = 겫걿[k];
+                            var actual = _updateVisibilityColumns[k];
                             var col = Columns[actual];
                             if (col.visible)
                             {
@@ -791,9 +791,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         }
                     }
                 }
-                for (var j = 0; j < 겫걿.Count; j++)
+                for (var j = 0; j < _updateVisibilityColumns.Count; j++)
                 {
-                    var actual = 겫걿[j];
+                    var actual = _updateVisibilityColumns[j];
                     var col = Columns[actual];
                     FormatCalcTotal(col, out col.TotalValue, out col.FormattedTotalValue, col.TempTotalCount, col.TempTotalValue, col.TempAbsTotalValue, null);
                 }
@@ -801,9 +801,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 {
                     foreach (var grp in m_GroupRows)
                     {
-                        for (var j = 0; j < 겫걿.Count; j++)
+                        for (var j = 0; j < _updateVisibilityColumns.Count; j++)
                         {
-                            var actual = 겫걿[j];
+                            var actual = _updateVisibilityColumns[j];
                             var col = Columns[actual];
                             double totalValue;
                             FormatCalcTotal(col, out totalValue, out grp.Value.cells[actual].FormattedValue, col.groupTotalCount[grp.Key], col.groupTotalValue[grp.Key], col.groupAbsTotalValue[grp.Key], grp.Value);
@@ -1002,7 +1002,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             get => NativeControl.CursorNative;
             set => NativeControl.CursorNative = value; 
         }
-        protected virtual NativeCursors DefaultCursor => 겫겡;
+        protected virtual NativeCursors DefaultCursor => cursors;
         public void SetToolTip(string newToolTip)
         {
             // The native tooltip is only set when the text changes, which avoids resetting it on

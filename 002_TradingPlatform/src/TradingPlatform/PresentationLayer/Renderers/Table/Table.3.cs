@@ -80,7 +80,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             {
                 // The pixel delta is divided by fScale so widths stay in unscaled units. A 6 px
                 // move at fScale 1.5 widens the column by 4.
-                double change = (int)Math.Round((double)(e.X - prev.X))/fScale;
+                double change = (int)Math.Round((double)(e.X - prev.X))/scale;
                 double newW = change + Columns[ActiveColumnIndex].Width;
                 // Columns never get narrower than 7.
                 if (newW < 7)
@@ -410,7 +410,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
                         // Sorting is queued on resortActionBuffer rather than run inside the mouse
                         // handler.
-                        resortActionBuffer.Push(Resort);
+                        BufferedProcessorSort.Push(Resort);
                     }
                 }
                 else if (movingType == TableMovingType.ColumnMoving && ActiveColumnIndex != -1 && lastMoveTestInfo != null && lastMoveTestInfo.ColumnIndex != -1)
@@ -674,9 +674,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     // editing unless CanStartGroupRowEditing returns false. Editing returns before
                     // any selection change.
                     bool startEditing = e.Button == NativeMouseButtons.Left && GroupRowCellsEditingInfo.TryGetValue(hitTestInfo.ColumnIndex, out editingInfo);
-                    if (startEditing && CanStartGroupRowEditing != null)
+                    if (startEditing && groupRowFilter != null)
                     {
-                        if (CanStartGroupRowEditing(row, hitTestInfo.ColumnIndex) == false)
+                        if (groupRowFilter(row, hitTestInfo.ColumnIndex) == false)
                         {
                             startEditing = false;
                         }

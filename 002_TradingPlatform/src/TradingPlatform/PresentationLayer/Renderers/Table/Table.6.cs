@@ -1,3 +1,4 @@
+using Strings = TradingPlatform.PresentationLayer.Renderers.Table.Language.Strings;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -187,7 +188,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
     /// </summary>
     public int GroupRowsCount => m_GroupRows?.Count ?? 0;
 
-    private static readonly ActionBufferedProcessor _actionProcessor;
+    /// <summary>
+    /// Static, so sorts and deferred disposals from every table share one queue.
+    /// </summary>
+    private static readonly ActionBufferedProcessor BufferedProcessorSort;
 
     /// <summary>
     /// One shared buffered action processor serves all tables. It is started once, when the type is
@@ -195,8 +199,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
     /// </summary>
     static Table()
     {
-      _actionProcessor = new ActionBufferedProcessor();
-      _actionProcessor.Start();
+      BufferedProcessorSort = new ActionBufferedProcessor();
+      BufferedProcessorSort.Start();
     }
 
     /// <summary>
@@ -380,7 +384,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
           // A row counts only when grouping, filtering and searching all leave it visible.
           if (row.VisibleByGrouping && row.Visible && row.VisibleBySearching)
           {
-            if (visibleIndex == firstScrolledRowIndex)
+            if (visibleIndex == firstVisibleRow)
             {
               result = i;
               break;

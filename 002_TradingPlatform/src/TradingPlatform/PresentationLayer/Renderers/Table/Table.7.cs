@@ -88,7 +88,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             {
                 // Sticking is validated against the new index before it becomes current.
                 if (UseSticking)
-                    ValidateSticking(deltaRows);
+                    CheckStick(deltaRows);
                 firstVisibleRow = deltaRows;
                 Buffer.IsDirty = true;
             }
@@ -573,7 +573,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         {
                             groupsState[groupState.Name] = (bool)groupState.Value;
                         }
-                        UpdateGroups();
+                        ChangeGroupRowsStates();
                     }
                 }
 

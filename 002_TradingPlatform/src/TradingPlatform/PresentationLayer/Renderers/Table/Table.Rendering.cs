@@ -724,13 +724,13 @@ public partial class Table
             bool groupHovered = groupRow.DisplayRectangle.Contains(lastMouseLocation);
 
             if (groupHovered && AllowCollapseGroupRows)
-                graphics.FillRectangle(겫걕, groupRow.DisplayRectangle);
+                graphics.FillRectangle(_backGroundSolidBrush, groupRow.DisplayRectangle);
             else
-                graphics.FillRectangle(겫겊, groupRow.DisplayRectangle);
+                graphics.FillRectangle(_tableBrushBack, groupRow.DisplayRectangle);
 
             if (DrawGroupRowBorder)
             {
-                graphics.DrawLine(겫겚, groupRow.DisplayRectangle.X, groupRow.DisplayRectangle.Y, groupRow.DisplayRectangle.Right,
+                graphics.DrawLine(_tableGridPen, groupRow.DisplayRectangle.X, groupRow.DisplayRectangle.Y, groupRow.DisplayRectangle.Right,
                     groupRow.DisplayRectangle.Y);
             }
 
@@ -740,7 +740,7 @@ public partial class Table
             expandGlyphRect.X += 3;
             expandGlyphRect.Y += 1;
 
-            Brush groupForeBrush = groupHovered ? 겫겗 : 겫겥;
+            Brush groupForeBrush = groupHovered ? _tableBrushWhite : _tableBrushGridInHeader;
             if (AllowCollapseGroupRows && DrawGroupRowBorder)
             {
                 if (groupRow.Expanded)
@@ -751,9 +751,9 @@ public partial class Table
                         groupForeBrush, expandGlyphRect.Location.X, expandGlyphRect.Location.Y + 2);
             }
 
-            for (int totalNumber = 0; totalNumber < 겫걿.Count; totalNumber++)
+            for (int totalNumber = 0; totalNumber < _updateVisibilityColumns.Count; totalNumber++)
             {
-                int totalColumnIndex = 겫걿[totalNumber];
+                int totalColumnIndex = _updateVisibilityColumns[totalNumber];
 
                 // The first visible column is skipped because the group caption is drawn there.
                 if (totalColumnIndex != firstVisibleColumnIndex)
@@ -776,7 +776,7 @@ public partial class Table
                         if (totalColumn.TotalFont != null)
                             totalFont = totalColumn.TotalFont;
 
-                        graphics.DrawString(groupRow.cells[totalColumnIndex].FormattedValue, totalFont, 겫걻, totalRect, totalFormat);
+                        graphics.DrawString(groupRow.cells[totalColumnIndex].FormattedValue, totalFont, _tableBrushTextColor, totalRect, totalFormat);
                     }
                 }
             }
@@ -942,7 +942,7 @@ public partial class Table
                 var invalidPen = new Pen(Color.DarkGray) {DashStyle = DashStyle.Dash};
                 var validPen = new Pen(ThemeManager.Instance.CurrentTheme.AccentColor) {DashStyle = DashStyle.Dash};
                 var movingBrush = resourceHeaderBG;
-                var movingRect = new Rectangle(lastMouseLocation.X + (int)겫격, 0,
+                var movingRect = new Rectangle(lastMouseLocation.X + (int)mouseDownPos, 0,
                     Columns[ActiveColumnIndex].HeaderDisplayRect.Width,
                     Columns[ActiveColumnIndex].HeaderDisplayRect.Height);
 
@@ -1118,7 +1118,7 @@ public partial class Table
             {
                 global::겅.걲.겅(graphics, horizontalScrollRectangle, 255);
 
-                if (horizontalScrollRectangle.Contains(lastMouseLocation) || 겫걆)
+                if (horizontalScrollRectangle.Contains(lastMouseLocation) || mouseOverHScroll)
                     global::겅.걲.겅(graphics, horizontalScrollActiveZone, global::겅
                         .걲.ar.겲걿, false);
                 else

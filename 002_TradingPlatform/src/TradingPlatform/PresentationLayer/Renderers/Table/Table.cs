@@ -472,7 +472,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
             // Sizes are recalculated even when AutoRowHeight is off, so layout stays in step with
             // the current height.
-            UpdateSizes();
+            RecalcStartingRow();
         }
 
         public TableColumn LeftFreezedColumn { get; set; }
@@ -795,7 +795,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         private Color totalForeColor;
         public SolidBrush totalForeColorBrush;
 
-        private double scale;
+        private double scale = 1;
 
         public bool ScipDrawingBottomTableLine;
 
@@ -914,10 +914,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         private QuickTableBeforeScrollingHandler beforeScrollingHandler;
         private bool isScrolling;
         public bool DefaultGroupRowsVisibility;
-        /// <summary>
-        /// Static, so sorts and deferred disposals from every table share one queue.
-        /// </summary>
-        private static ActionBufferedProcessor BufferedProcessorSort;
         private bool isFocused;
         private Color highlightColor;
         /// <summary>

@@ -1,6 +1,11 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Table
 {
-    public class TableColumnComparer
+    using System.Collections.Generic;
+    /// <summary>
+    /// Orders columns by their display position.
+    /// </summary>
+    public class TableColumnComparer : IComparer<TableColumn>
     {
+        public int Compare(TableColumn x, TableColumn y) => x.DisplayIndex.CompareTo(y.DisplayIndex);
     }
 }
