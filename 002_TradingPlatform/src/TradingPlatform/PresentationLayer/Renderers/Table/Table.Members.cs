@@ -257,14 +257,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             info?.TryExecuteCommand(new TableCommandParameters(this, row, value));
             EndEdit(true);
         }
-
-        /// <summary>
-        /// Shows a column's filter menu at its position.
-        /// </summary>
-        internal void ShowColumnFilterMenu(NativeContextMenu menu)
-        {
-            CallContextMenuReady(menu);
-        }
         #endregion
     }
 }

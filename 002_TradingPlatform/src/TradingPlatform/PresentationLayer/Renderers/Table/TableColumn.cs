@@ -3,6 +3,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
     using System;
     using System.Collections.Generic;
     using System.Drawing;
+    using System.Globalization;
     using System.Linq;
     using TradingPlatform.BusinessLayer;
     using TradingPlatform.BusinessLayer.Utils;
@@ -149,9 +150,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         }
 
         /// <summary>
-        /// Opens the column's filter at the given screen point: a menu of the values the column
-        /// holds, the ones the filter lets through checked. Picking a value lets it through or stops
-        /// it; the table then shows only rows whose cell text is one of the checked values.
+        /// Opens the column's filter at the given screen point, through the table's
+        /// TableFilterMenuReady: for text columns the values the column holds (the ones the filter
+        /// lets through checked) and a search string, for numbers a range, for dates a period.
+        /// Each change filters the table's rows by this column at once.
         /// </summary>
         public void ShowFilterMenu(Point location)
         {
@@ -159,38 +161,92 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 return;
 
             var values = table.TextBoxColumn_ValuesNeeded(Index);
-            var items = new List<NativeMenuItem>();
-            foreach (var key in values.Keys.Cast<object>().Where(k => k is string).Cast<string>().OrderBy(k => k, StringComparer.CurrentCultureIgnoreCase))
+            TableFilterMenu menu;
+            switch (SortRule)
             {
-                var item = new NativeMenuItem
+                case AdvancedDataGridViewTextBoxColumnSortRule.Numeric:
                 {
-                    Text = key,
-                    Checked = values[key] is bool isChecked && isChecked,
-                    Tag = key,
-                };
-                item.Action = ToggleFilterValue;
-                items.Add(item);
+                    var numberMenu = new TableNumberFilterMenu
+                    {
+                        MoreEqualThan = ToDecimal(values[TableConditionType.GreaterNumber]),
+                        LessThan = ToDecimal(values[TableConditionType.LessNumber]),
+                    };
+                    numberMenu.ValueChanged = () => ApplyFilter(
+                        (TableConditionType.GreaterNumber, numberMenu.MoreEqualThan?.ToString(CultureInfo.InvariantCulture)),
+                        (TableConditionType.LessNumber, numberMenu.LessThan?.ToString(CultureInfo.InvariantCulture)));
+                    menu = numberMenu;
+                    break;
+                }
+                case AdvancedDataGridViewTextBoxColumnSortRule.Date:
+                {
+                    var dateMenu = new TableDateFilterMenu
+                    {
+                        StartDate = ToDate(values[TableConditionType.GreaterDate]),
+                        EndDate = ToDate(values[TableConditionType.LessNumber]),
+                    };
+                    dateMenu.ValueChanged = () => ApplyFilter(
+                        (TableConditionType.GreaterDate, dateMenu.StartDate?.ToString(CultureInfo.InvariantCulture)),
+                        (TableConditionType.LessNumber, dateMenu.EndDate?.ToString(CultureInfo.InvariantCulture)));
+                    menu = dateMenu;
+                    break;
+                }
+                default:
+                {
+                    var stringMenu = new TableStringFilterMenu
+                    {
+                        Items = values.Keys.OfType<string>()
+                            .Where(key => values[key] is bool)
+                            .OrderBy(key => key, StringComparer.CurrentCultureIgnoreCase)
+                            .Select(key => new TableStringFilterMenuItem { Key = key, IsChecked = (bool)values[key] })
+                            .ToList(),
+                    };
+                    stringMenu.ItemCheckedChanged = item => ApplyFilter(stringMenu);
+                    stringMenu.FilterStringChanged = text =>
+                    {
+                        stringMenu.FilterString = text;
+                        ApplyFilter(stringMenu);
+                    };
+                    menu = stringMenu;
+                    break;
+                }
             }
 
-            var menu = new NativeContextMenu(items.ToArray()) { Position = location };
-            table.ShowColumnFilterMenu(menu);
+            menu.Position = location;
+            menu.ColumnName = HeaderText;
+            menu.Tag = this;
+            menu.ClearRequested = () => ApplyFilter(Array.Empty<(TableConditionType, string)>());
+            table.CallFilterMenuReady(menu);
         }
 
-        private void ToggleFilterValue(NativeMenuItem item)
+        private void ApplyFilter(TableStringFilterMenu menu)
         {
-            var value = (string)item.Tag;
-            var chosen = new HashSet<string>(table.filterAlert?.GetUsedInConditionsValues(Index) ?? new List<string>());
-            if (!chosen.Remove(value.ToLower()))
-                chosen.Add(value.ToLower());
+            var conditions = menu.Items.Where(item => item.IsChecked).Select(item => (TableConditionType.Equals, item.Key)).ToList();
+            if (!string.IsNullOrEmpty(menu.FilterString))
+                conditions.Add((TableConditionType.Contains, menu.FilterString));
+            ApplyFilter(conditions.ToArray());
+        }
 
-            var conditions = (table.filterAlert?.GetConditionsPlain() ?? new List<ConditionBase>())
+        /// <summary>
+        /// Replaces this column's conditions in the table's filter by the given ones (those with a
+        /// value); text values are let through if any matches, a range only if all hold.
+        /// </summary>
+        private void ApplyFilter(params (TableConditionType type, string value)[] conditions)
+        {
+            var all = (table.filterAlert?.GetConditionsPlain() ?? new List<ConditionBase>())
                 .Where(c => !(c is TableAlertCondition tc) || tc.ColumnIndex != Index)
                 .ToList();
-            conditions.AddRange(chosen.Select(v => (ConditionBase)new TableAlertCondition(Index, TableConditionType.Equals, v, 0, -1, 0)));
+            var own = conditions.Where(c => c.value != null).ToList();
+            all.AddRange(own.Select(c => (ConditionBase)new TableAlertCondition(Index, c.type, c.value, 0, -1, 0)));
 
-            UseFiltering = chosen.Count > 0;
-            table.TextBoxColumn_FilterUpdated(Index, conditions.Count > 0 ? conditions : null, true);
+            UseFiltering = own.Count > 0;
+            table.TextBoxColumn_FilterUpdated(Index, all.Count > 0 ? all : null, SortRule == AdvancedDataGridViewTextBoxColumnSortRule.Text);
         }
+
+        private static decimal? ToDecimal(object value) =>
+            value != null && decimal.TryParse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out var number) ? number : (decimal?)null;
+
+        private static DateTime? ToDate(object value) =>
+            value != null && DateTime.TryParse(value.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date : (DateTime?)null;
         #endregion
 
         #region Totals
