@@ -248,3 +248,103 @@ internal class PluginSettings(Plugin Plugin) : ICustomizable, ICustomizableVisua
         Plugin?.ProcessSettingsVisualGroups(settings);
     }
 }
+
+/// <summary>
+/// What the host knows of one plugin: its names and group, where its page and resources are, how
+/// its window opens, and the members (settings, hotkeys, shared members, events) that it offers.
+/// </summary>
+public class PluginInfo : IPluginInfoBase
+{
+    private SharedMembersContainer sharedMembers;
+
+    public PluginInfo(Type pluginType)
+    {
+        PluginType = pluginType;
+        Name = pluginType?.FullName;
+        Title = pluginType?.Name;
+    }
+
+    /// <summary>
+    /// The class that implements the plugin.
+    /// </summary>
+    public Type PluginType { get; }
+
+    public string Name { get; set; }
+
+    public PluginGroup Group { get; set; }
+
+    public string ShortName { get; set; }
+
+    public string Title { get; set; }
+
+    public bool IsFavorite { get; set; }
+
+    public int SortIndex { get; set; }
+
+    public string LocalizedTitle => loc._(Title, FolderName);
+
+    public Dictionary<string, object>? CustomProperties { get; set; }
+
+    public string FolderName { get; set; }
+
+    public string IconName { get; set; }
+
+    public string HelpURL { get; set; }
+
+    public string TemplateName { get; set; }
+
+    public string TemplatePath { get; set; }
+
+    public bool AllowSettings { get; set; } = true;
+
+    public NativeWindowParameters WindowParameters { get; set; } = new NativeWindowParameters();
+
+    /// <summary>
+    /// Names of the events that the plugin handles; null when it handles none.
+    /// </summary>
+    public string[] SupportedEvents { get; set; }
+
+    public SharedMembersContainer SharedMembers => sharedMembers ??= new SharedMembersContainer(PluginType);
+
+    /// <summary>
+    /// The plugin's properties that its settings view merges: predefined settings, hotkeys (a
+    /// List of Hotkey), the static custom hotkeys container, and the per-symbol settings cache.
+    /// </summary>
+    public PropertyInfo GeneralSettingsProperty { get; set; }
+
+    public PropertyInfo? HotkeysProperty { get; set; }
+
+    public PropertyInfo? CustomHotkeyContainerProperty { get; set; }
+
+    public PropertyInfo? SettingsForSymbolCacheProperty { get; set; }
+
+    public PluginHotkeys Hotkeys => new PluginHotkeys(HotkeysProperty);
+
+    public int CompareTo(IPluginInfoBase other)
+    {
+        if (other == null)
+            return 1;
+
+        int result = SortIndex.CompareTo(other.SortIndex);
+        return result != 0 ? result : string.Compare(LocalizedTitle, other.LocalizedTitle, StringComparison.CurrentCulture);
+    }
+
+    /// <summary>
+    /// The hotkeys of a plugin instance, read through the plugin's hotkeys property.
+    /// </summary>
+    public sealed class PluginHotkeys
+    {
+        private readonly PropertyInfo property;
+
+        internal PluginHotkeys(PropertyInfo property)
+        {
+            this.property = property;
+        }
+
+        public bool TryExecuteHotkey(object plugin, NativeKeyEventArgs args)
+        {
+            var hotkeys = property?.GetValue(plugin, null) as List<Hotkey>;
+            return hotkeys.TryExecuteHotkey(plugin, args);
+        }
+    }
+}

@@ -1,6 +1,33 @@
 namespace TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom.Collection
 {
-    public class OpenTemplateCustomHotkeyInformation
+    using System.Collections.Generic;
+    using System.Linq;
+    /// <summary>
+    /// A hotkey that opens a plugin from a template.
+    /// </summary>
+    public class OpenTemplateCustomHotkeyInformation : CustomHotkeyInformation
     {
+        public OpenTemplateCustomHotkeyInformation(CustomHotkeysType hotkeyType) : base(hotkeyType)
+        {
+        }
+
+        public IPluginInfoBase SelectedPlugin { get; set; }
+
+        public override bool HasSettings => true;
+
+        public override bool HasErrors => SelectedPlugin == null;
+
+        /// <summary>
+        /// The plugins that the host lets the user open, as it reports them.
+        /// </summary>
+        public List<IPluginInfoBase> GetAvailablePlugins()
+        {
+            var plugins = new List<IPluginInfoBase>();
+            Application.Instance?.SendCommand(new ApplicationCommandGetPlugins
+            {
+                CommandCallback = infos => plugins.AddRange(infos ?? new IPluginInfoBase[0])
+            });
+            return plugins.OrderBy(plugin => plugin).ToList();
+        }
     }
 }

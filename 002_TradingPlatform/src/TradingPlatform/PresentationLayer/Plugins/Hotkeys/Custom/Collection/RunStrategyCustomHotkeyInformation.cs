@@ -1,6 +1,13 @@
 namespace TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom.Collection
 {
-    public class RunStrategyCustomHotkeyInformation
+    using TradingPlatform.BusinessLayer;
+    /// <summary>
+    /// A hotkey that runs a strategy.
+    /// </summary>
+    public class RunStrategyCustomHotkeyInformation : ScriptInfoCustomHotkeyInformation<StrategyInfo>
     {
+        public RunStrategyCustomHotkeyInformation() : base(CustomHotkeysType.RunStrategy)
+        {
+        }
     }
 }
