@@ -1,6 +1,12 @@
 namespace TradingPlatform.PresentationLayer.Plugins.DatePicker
 {
-    public class DateTimeSeparatorCell
+    /// <summary>
+    /// Text between two values of a date picker.
+    /// </summary>
+    public class DateTimeSeparatorCell : DateTimeCell
     {
+        public DateTimeSeparatorCell(string value) : base(value)
+        {
+        }
     }
 }

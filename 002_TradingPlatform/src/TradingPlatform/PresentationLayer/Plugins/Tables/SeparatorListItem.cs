@@ -6,7 +6,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Tables
 	/// <summary>
 	/// Non-scrolling, read-only list row that shows a fixed label.
 	/// </summary>
-	internal sealed class SeparatorListItem : SelectableListItem
+	internal sealed class SeparatorListItem : 걼.EditableValue
 	{
 		public SeparatorListItem(string value)
 		{

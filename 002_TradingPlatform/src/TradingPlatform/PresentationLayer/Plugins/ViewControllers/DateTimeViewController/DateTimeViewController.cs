@@ -5,6 +5,8 @@ using System.Dynamic;
 using System.Globalization;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding;
+using MaskUnit = 걼.FormattedValue;
+using UnitState = 걼.걼겠;
 
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.DateTimeViewController
 {
