@@ -1,6 +1,12 @@
 namespace TradingPlatform.PresentationLayer.Exporting
 {
-    public class ColumnValueType
+    /// <summary>
+    /// How an exporter writes a column's values.
+    /// </summary>
+    public enum ColumnValueType
     {
+        StringType,
+        NumericType,
+        DateTime,
     }
 }

@@ -29,7 +29,7 @@ namespace TradingPlatform.PresentationLayer.Exporting {
         /// </summary>
         public static ColumnValueType ConvertTableToCellValueType(AdvancedDataGridViewTextBoxColumnSortRule tableComparingType) {
             switch (tableComparingType) {
-                case AdvancedDataGridViewTextBoxColumnSortRule.String: return ColumnValueType.StringType;
+                case AdvancedDataGridViewTextBoxColumnSortRule.Text: return ColumnValueType.StringType;
                 case AdvancedDataGridViewTextBoxColumnSortRule.Date: return ColumnValueType.DateTime;
                 default: return ColumnValueType.NumericType;
             }

@@ -1,6 +1,11 @@
 namespace TradingPlatform.PresentationLayer.Plugins
 {
-    public class CachingBehavior
+    /// <summary>
+    /// Whether a plugin's window is kept when it closes, to be shown again.
+    /// </summary>
+    public enum CachingBehavior
     {
+        None,
+        Cache,
     }
 }

@@ -1,6 +1,11 @@
 namespace TradingPlatform.PresentationLayer.Plugins
 {
-    public enum CustomPluginTitleType
+    /// <summary>
+    /// The title kinds that Plugin tests for.
+    /// </summary>
+    public static class CustomPluginTitleType
     {
+        public const ICustomPluginTitleType ReplacePluginName = ICustomPluginTitleType.ReplacePluginName;
+        public const ICustomPluginTitleUpdateType WithSimpleFormatting = ICustomPluginTitleUpdateType.WithSimpleFormatting;
     }
 }

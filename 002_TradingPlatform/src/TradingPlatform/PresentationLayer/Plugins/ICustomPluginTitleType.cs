@@ -1,6 +1,11 @@
 namespace TradingPlatform.PresentationLayer.Plugins
 {
-    public interface ICustomPluginTitleType
+    /// <summary>
+    /// How a plugin's own title text joins the plugin's name in the window title.
+    /// </summary>
+    public enum ICustomPluginTitleType
     {
+        Add,
+        ReplacePluginName,
     }
 }

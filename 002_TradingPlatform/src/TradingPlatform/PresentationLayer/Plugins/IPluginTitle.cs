@@ -1,6 +1,9 @@
 namespace TradingPlatform.PresentationLayer.Plugins
 {
-    public interface IPluginTitle
+    /// <summary>
+    /// A plugin title that its panel builds from what the panel shows.
+    /// </summary>
+    public interface IPluginTitle : ICustomPluginTitle
     {
     }
 }

@@ -18,6 +18,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.DateTimeView
         private const int ArrowDown = 40;
         private const int Backspace = 8;
         private const int Delete = 46;
+        private const string TEXTBOX_SUFFIX = "TEXTBOX_SUFFIX";
         private DateTime? selectedDate;
         private DateAndTimeMask mask;
         private bool replace;
