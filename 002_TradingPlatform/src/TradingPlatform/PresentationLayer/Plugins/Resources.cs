@@ -14,6 +14,11 @@ public static class Resources
     public static Fonts Fonts { get; private set; }
 
     /// <summary>
+    /// Background image of toolbar buttons, from the current theme; null when the theme has none.
+    /// </summary>
+    public static Bitmap DefaultBackGroundImage => LoadImage(nameof(DefaultBackGroundImage));
+
+    /// <summary>
     /// Glyph codes are private-use characters, and each one only makes sense in the font it belongs
     /// to. The same code appears in more than one set, for example E900 is CLOSE here, INDICATOR in
     /// Chart and CONNECTION in NoData. Draw these with IconsFont*, ChartIconsFont12 and
