@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.Integration;
 
 namespace TradingPlatform.PresentationLayer.Plugins
 {

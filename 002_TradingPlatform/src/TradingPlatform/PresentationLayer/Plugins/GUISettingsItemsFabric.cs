@@ -2,7 +2,6 @@ namespace TradingPlatform.PresentationLayer.Plugins
 {
 	using System.Xml.Linq;
 	using TradingPlatform.BusinessLayer;
-	using TradingPlatform.BusinessLayer.Serialization;
 	using TradingPlatform.PresentationLayer.Plugins.Hotkeys;
 
 	/// <summary>

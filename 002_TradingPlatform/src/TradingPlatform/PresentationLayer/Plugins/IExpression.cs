@@ -1,5 +1,8 @@
 namespace TradingPlatform.PresentationLayer.Plugins
 {
+    /// <summary>
+    /// One expression of an algo condition.
+    /// </summary>
     public interface IExpression
     {
     }

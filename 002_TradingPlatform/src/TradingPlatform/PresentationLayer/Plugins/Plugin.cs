@@ -11,8 +11,6 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
-using TradingPlatform.BusinessLayer.Serialization;
-using TradingPlatform.BusinessLayer.Vendors;
 using TradingPlatform.PresentationLayer.Exporting;
 using TradingPlatform.PresentationLayer.Renderers.Toolbar;
 using TradingPlatform.PresentationLayer.Plugins.Hotkeys;

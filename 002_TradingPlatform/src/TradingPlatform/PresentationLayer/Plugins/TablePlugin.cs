@@ -4,9 +4,7 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Exporting;
-using TradingPlatform.PresentationLayer.Plugins.Common;
 using TradingPlatform.PresentationLayer.Renderers.Table;
-using TradingPlatform.PresentationLayer.Renderers.Table.UI;
 
 namespace TradingPlatform.PresentationLayer.Plugins
 {

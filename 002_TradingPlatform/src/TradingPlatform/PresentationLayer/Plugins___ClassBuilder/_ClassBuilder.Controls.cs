@@ -5,7 +5,6 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
-using TradingPlatform.PresentationLayer.Plugins.ViewControllers.Grid;
 
 namespace TradingPlatform.PresentationLayer.Plugins___ClassBuilder
 {

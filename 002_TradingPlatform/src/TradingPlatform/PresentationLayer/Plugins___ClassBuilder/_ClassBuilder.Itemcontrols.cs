@@ -1,11 +1,8 @@
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding;
-using TradingPlatform.BusinessLayer.DataBinding.Converters;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
-using TradingPlatform.PresentationLayer.Plugins.ViewControllers.DataBinding;
-using TradingPlatform.PresentationLayer.Plugins.ViewControllers.Grid;
 
 namespace TradingPlatform.PresentationLayer.Plugins___ClassBuilder
 {

@@ -1,6 +1,18 @@
 namespace Mitano.C_M.AlgoLab.Presentation
 {
+    using System;
+    using TradingPlatform.PresentationLayer.Plugins;
+    /// <summary>
+    /// An expression being edited: it tells when it is applied, changed or asked to be removed.
+    /// </summary>
     public interface IEditableExpressionBuilder
     {
+        IExpression Expression { get; }
+
+        event Action Applied;
+
+        event Action<IEditableExpressionBuilder> Changed;
+
+        event Action<IEditableExpressionBuilder> Removed;
     }
 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Core.Instance;
-using TradingPlatform.BusinessLayer.Extensions;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers.DateTimeViewController;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding;
-using _Generated;
 
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {

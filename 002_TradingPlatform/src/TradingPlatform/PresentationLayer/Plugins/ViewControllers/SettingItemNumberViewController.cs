@@ -1,5 +1,4 @@
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.DataBinding.Converters;
 using TradingPlatform.BusinessLayer.DataBinding;
 
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers

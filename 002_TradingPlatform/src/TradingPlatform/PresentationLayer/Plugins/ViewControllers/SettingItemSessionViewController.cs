@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding;
-using TradingPlatform.BusinessLayer.DataBinding.Converters;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 

@@ -1,6 +1,5 @@
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding;
-using TradingPlatform.BusinessLayer.DataBinding.Converters;
 using TradingPlatform.PresentationLayer.Plugins;
 
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers

@@ -1,7 +1,6 @@
 using System;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding;
-using TradingPlatform.BusinessLayer.DataBinding.Converters;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemViewControllers;

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding;
 using TradingPlatform.BusinessLayer.DataBinding.Extensions;
-using TradingPlatform.BusinessLayer.DataBinding.Mvvm;
 
 
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers

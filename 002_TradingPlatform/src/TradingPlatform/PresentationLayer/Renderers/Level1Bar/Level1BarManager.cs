@@ -2,7 +2,6 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Toolbar;
-using TradingPlatform.PresentationLayer.Utils;
 using Color = System.Drawing.Color;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Level1Bar

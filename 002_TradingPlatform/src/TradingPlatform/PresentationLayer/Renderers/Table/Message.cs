@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Net;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.Media.Messengers;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Table
 {

@@ -9,7 +9,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
     using BusinessLayer;
     using BusinessLayer.Native;
     using BusinessLayer.Utils;
-    using TradingPlatform.PresentationLayer.Plugins.TableItems;
     using TradingPlatform.PresentationLayer.Plugins;
     using Interlocked = System.Threading.Interlocked;
     using Renderers.ScrollBar;

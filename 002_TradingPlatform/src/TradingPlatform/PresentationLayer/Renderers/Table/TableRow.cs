@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.PresentationLayer.Utils;
 using Color = System.Drawing.Color;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Table

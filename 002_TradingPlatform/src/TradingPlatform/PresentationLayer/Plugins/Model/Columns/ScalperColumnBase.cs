@@ -4,7 +4,6 @@ namespace TradingPlatform.PresentationLayer.Plugins.Model.Columns
     using System.Collections.Generic;
     using System.Drawing;
     using TradingPlatform.BusinessLayer;
-    using TradingPlatform.PresentationLayer.Plugins.Controls.InnerTerminals.Scalper;
     using TradingPlatform.PresentationLayer.Renderers.LadderView;
     using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
     using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;

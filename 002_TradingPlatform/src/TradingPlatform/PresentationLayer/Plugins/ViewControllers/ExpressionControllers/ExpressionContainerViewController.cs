@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.PresentationLayer.Plugins.TemplateControllers;
-using TradingPlatform.PresentationLayer.Plugins.Templates.Menus;
-using TradingPlatform.PresentationLayer.Plugins.ViewControllers.ExpressionControllers.ExpressionBuilder;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
+using ExpressionContainerBuilder = 걼.ExpressionContainerItem;
+using ExpressionListBuilder = 걼.ExpressionListItem;
+using ExpressionOperandHelper = Mitano.C_M.AlgoLab.Presentation.ExpressionOperandCollectionFactory;
 
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.ExpressionControllers
 {
@@ -88,6 +88,9 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.ExpressionCo
         private const string SAVE_IDENTIFIER = "save";
         private const string IMPORT_IDENTIFIER = "import";
         private const string HEADER_SEPARATOR_IDENTIFIER = "headerSepar";
+        private const string HIDDEN_CLASS = "hidden";
+        private const string LIST_TEMPLATE_NAME = "expressionList";
+        private const string DAILY_PARAMETERS_TABLE_TEMPLATE_NAME = "dailyParametersTable";
 
         private readonly ButtonViewController _collapseButton;
         private readonly CheckBoxViewController _enabledCheckBox;
@@ -745,7 +748,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.ExpressionCo
         {
             // The builder creates the new list model first. The view created from it has its
             // remove handler bound, so lists added by the user can be removed.
-            ExpressionListBuilder listBuilder = this.ExpressionContainerBuilder.AddExpressionList();
+            ExpressionListBuilder listBuilder = this.ExpressionContainerBuilder.AddList();
             this._expressionLists.Add(this.CreateExpressionListViewController(listBuilder, true));
             this.OnExpressionListAdded?.Invoke(this);
         }
@@ -795,7 +798,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.ExpressionCo
             // structure after the removal is complete.
             this.ReleaseExpressionList(expressionListViewController);
             this._expressionLists.Remove(expressionListViewController);
-            this.ExpressionContainerBuilder.RemoveExpressionList(expressionListViewController.ExpressionListBuilder);
+            this.ExpressionContainerBuilder.RemoveList(expressionListViewController.ExpressionListBuilder);
             this.OnExpressionListRemoved?.Invoke(this);
         }
 
@@ -848,7 +851,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.ExpressionCo
             // method, and neither checks for null first.
             foreach (IExpressionList expressionList in this.ExpressionContainerBuilder.ExpressionContainer.ExpressionLists)
             {
-                ExpressionListBuilder listBuilder = this.ExpressionContainerBuilder.CreateExpressionListBuilder(expressionList);
+                ExpressionListBuilder listBuilder = this.ExpressionContainerBuilder.CreateListItem(expressionList);
 
                 // determines whether list can't be removed
                 bool boundRemoveHandler = this.ExpressionContainerBuilder.ExpressionContainer.ExpressionLists.IndexOf(expressionList) > 0;

@@ -4,11 +4,8 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableFilterC
     using System.Collections.Generic;
     using System.Linq;
     using TradingPlatform.BusinessLayer;
-    using TradingPlatform.BusinessLayer.DataTypeUtils;
     using TradingPlatform.BusinessLayer.Utils;
-    using TradingPlatform.PresentationLayer.Localization;
     using TradingPlatform.PresentationLayer.Plugins;
-    using TradingPlatform.PresentationLayer.Plugins.Controls.SymbolPicker;
     using TradingPlatform.PresentationLayer.Plugins.ListViewController;
     using TradingPlatform.PresentationLayer.Renderers.Table;
 

@@ -1,6 +1,0 @@
-namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.ExpressionControllers
-{
-    public class ExpressionContainerBuilder
-    {
-    }
-}
