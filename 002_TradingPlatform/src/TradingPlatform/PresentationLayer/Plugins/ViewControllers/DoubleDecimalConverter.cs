@@ -1,6 +1,30 @@
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {
-    public class DoubleDecimalConverter
+    using System;
+    using TradingPlatform.BusinessLayer.DataBinding;
+    /// <summary>
+    /// Binds a double setting to a decimal editor: the value goes to the editor as decimal and back as double.
+    /// </summary>
+    public class DoubleDecimalConverter : IBindingValueConverter
     {
+        public bool TryConvert(object value, Type valueType, IBindableEntity source, out object convertedValue)
+        {
+            convertedValue = null;
+            if (value == null)
+                return false;
+
+            try
+            {
+                if (valueType == typeof(decimal))
+                    convertedValue = Convert.ToDecimal(value);
+                else
+                    convertedValue = Convert.ToDouble(value);
+                return true;
+            }
+            catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException)
+            {
+                return false;
+            }
+        }
     }
 }

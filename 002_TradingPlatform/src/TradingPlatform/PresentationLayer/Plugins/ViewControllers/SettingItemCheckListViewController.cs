@@ -1,6 +1,14 @@
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {
-    public class SettingItemCheckListViewController
+    using TradingPlatform.BusinessLayer;
+    /// <summary>
+    /// Edits a setting made of a list of switches: one editor per inner setting.
+    /// </summary>
+    public class SettingItemCheckListViewController : SettingItemGroupViewController
     {
+        public SettingItemCheckListViewController(IHtmlBindable bindedObject, SettingItem settingItem, string parentId = null)
+            : base(bindedObject, settingItem, parentId)
+        {
+        }
     }
 }

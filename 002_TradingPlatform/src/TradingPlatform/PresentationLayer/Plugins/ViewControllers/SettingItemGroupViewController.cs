@@ -1,6 +1,71 @@
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {
-    public class SettingItemGroupViewController
+    using System.Collections.Generic;
+    using TradingPlatform.BusinessLayer;
+    /// <summary>
+    /// Edits a setting that holds other settings (a group, a list of levels ...): one editor per
+    /// inner setting, below the setting's text. A change of any inner setting is a change of this one.
+    /// </summary>
+    public class SettingItemGroupViewController : SettingItemViewController
     {
+        private const string TEMPLATE_NAME = "Setting.GroupViewController";
+
+        private readonly List<SettingItemViewController> controllers = new List<SettingItemViewController>();
+
+        public SettingItemGroupViewController(IHtmlBindable bindedObject, SettingItem settingItem, string parentId = null)
+            : base(bindedObject, settingItem, TEMPLATE_NAME, parentId)
+        {
+        }
+
+        protected override void OnInitialize()
+        {
+            base.OnInitialize();
+            if (SettingItem.Value is IEnumerable<SettingItem> items)
+            {
+                foreach (var item in items)
+                {
+                    var controller = CreateController(BindedObject, item, ContainerId);
+                    if (controller == null)
+                        continue;
+
+                    controller.ValueChanged += OnInnerValueChanged;
+                    controllers.Add(controller);
+                }
+            }
+        }
+
+        protected override void OnPopulate()
+        {
+            base.OnPopulate();
+            foreach (var controller in controllers)
+                controller.Populate();
+        }
+
+        protected override void UpdateEnability()
+        {
+            base.UpdateEnability();
+            foreach (var controller in controllers)
+                controller.Enabled = Enabled;
+        }
+
+        public override void Localize()
+        {
+            base.Localize();
+            foreach (var controller in controllers)
+                controller.Localize();
+        }
+
+        public override void Dispose()
+        {
+            foreach (var controller in controllers)
+            {
+                controller.ValueChanged -= OnInnerValueChanged;
+                controller.Dispose();
+            }
+            controllers.Clear();
+            base.Dispose();
+        }
+
+        private void OnInnerValueChanged(ViewController sender) => OnValueChanged(sender);
     }
 }

@@ -1,6 +1,14 @@
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {
-    public class SettingItemPanelPositionViewController
+    using TradingPlatform.BusinessLayer;
+    /// <summary>
+    /// Edits a setting that takes a panel position, with a drop-down list of its items.
+    /// </summary>
+    internal class SettingItemPanelPositionViewController : SettingItemSelectorViewController
     {
+        public SettingItemPanelPositionViewController(IHtmlBindable bindedObject, SettingItem settingItem, string parentId = null)
+            : base(bindedObject, settingItem, parentId)
+        {
+        }
     }
 }

@@ -1,6 +1,14 @@
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {
-    public class SettingItemTradingSessionViewController
+    using TradingPlatform.BusinessLayer;
+    /// <summary>
+    /// Edits a setting that takes a trading session, with a drop-down list of its items.
+    /// </summary>
+    internal class SettingItemTradingSessionViewController : SettingItemSelectorViewController
     {
+        public SettingItemTradingSessionViewController(IHtmlBindable bindedObject, SettingItem settingItem, string parentId = null)
+            : base(bindedObject, settingItem, parentId)
+        {
+        }
     }
 }

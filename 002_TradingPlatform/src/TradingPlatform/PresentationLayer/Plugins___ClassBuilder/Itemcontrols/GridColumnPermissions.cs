@@ -1,8 +1,10 @@
 namespace TradingPlatform.PresentationLayer.Plugins___ClassBuilder.Itemcontrols
 {
-    public enum GridColumnPermissions
+    /// <summary>
+    /// Names of the grid column properties that a binding writes to.
+    /// </summary>
+    public static class GridColumnPermissions
     {
-        Read,
-        Edit,
+        public const string Edit = "Edit";
     }
 }

@@ -1,8 +1,10 @@
 namespace TradingPlatform.PresentationLayer.Plugins___ClassBuilder.Itemcontrols
 {
-    public enum ViewControllerPermissions
+    /// <summary>
+    /// Names of the view controller properties that a binding reads from.
+    /// </summary>
+    public static class ViewControllerPermissions
     {
-        Read,
-        Edit,
+        public const string Read = "Read";
     }
 }
