@@ -1,6 +1,14 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Toolbar
 {
-    public class ToolBarRendererGenericSimulationItem
+    /// <summary>
+    /// The badge of a panel whose connection only simulates trading; hidden until the panel is
+    /// simulated.
+    /// </summary>
+    internal class ToolBarRendererGenericSimulationItem : ToolBarRendererWarningBadgeItem
     {
+        public ToolBarRendererGenericSimulationItem()
+        {
+            Visible = false;
+        }
     }
 }

@@ -6,7 +6,6 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableFilterC
     using TradingPlatform.BusinessLayer;
     using TradingPlatform.BusinessLayer.Utils;
     using TradingPlatform.PresentationLayer.Plugins;
-    using TradingPlatform.PresentationLayer.Plugins.ListViewController;
     using TradingPlatform.PresentationLayer.Renderers.Table;
 
     public class ActionsContainerTemplateViewController : TemplateViewController

@@ -1,6 +1,0 @@
-namespace TradingPlatform.PresentationLayer.Plugins
-{
-    public class ListViewController
-    {
-    }
-}
