@@ -8,6 +8,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
     {
         None,
         TransientColouringValue,
+        TransientColouringMovements,
         Previous,
     }
 }

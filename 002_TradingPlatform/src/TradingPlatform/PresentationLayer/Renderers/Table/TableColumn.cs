@@ -272,6 +272,17 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         public readonly Dictionary<string, double> groupAbsTotalValue = new Dictionary<string, double>();
         #endregion
 
+        /// <summary>
+        /// Frees the column's brushes when its table is disposed.
+        /// </summary>
+        public virtual void Dispose()
+        {
+            BackColorBrush?.Dispose();
+            BackColorBrush = null;
+            ForeColorBrush?.Dispose();
+            ForeColorBrush = null;
+        }
+
         #region Settings
         /// <summary>
         /// What the column keeps in the table's settings: visibility, width, position and colouring.

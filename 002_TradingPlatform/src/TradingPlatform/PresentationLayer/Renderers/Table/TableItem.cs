@@ -46,7 +46,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         public readonly Dictionary<int, Color> CellsColor = new Dictionary<int, Color>();
         public readonly Dictionary<int, Color> CellsForeColor = new Dictionary<int, Color>();
 
-        public bool CustomColoring => CellsColor.Count > 0 || CellsForeColor.Count > 0;
+        /// <summary>
+    /// Check state of the item, as the check box in a column header last set it for all rows.
+    /// </summary>
+    public CheckState CheckedState { get; set; }
+
+    public bool CustomColoring => CellsColor.Count > 0 || CellsForeColor.Count > 0;
 
         /// <summary>
         /// Key of the item in its table; two items with the same id are one row.
