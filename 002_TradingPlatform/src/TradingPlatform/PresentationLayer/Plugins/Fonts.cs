@@ -30,6 +30,8 @@ public class Fonts
     public Font Regular13F { get; }
     public Font Regular15F { get; }
     public Font Bold12F { get; }
+    public string FontFamilyName => FontFamilyNames.Ubuntu;
+
     public Font TableDefault { get; }
     public Font InfoWindowDefault { get; }
     public Font IconsFont7 { get; }

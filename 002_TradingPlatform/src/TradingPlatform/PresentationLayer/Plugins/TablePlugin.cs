@@ -187,7 +187,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
             List<string> stringList1 = new List<string>();
             if (this.table != null)
             {
-                foreach (TableItem tableItem in this.table.GetTableItems<TableItem>((Func<TableItem, bool>)null))
+                foreach (TableItem tableItem in this.table.GetTableItems<TableItem>((Predicate<TableItem>)null))
                 {
                     // Each row adds the connections its symbol depends on plus the connection of
                     // its account; rows with neither add nothing.

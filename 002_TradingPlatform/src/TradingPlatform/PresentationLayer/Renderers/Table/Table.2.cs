@@ -531,7 +531,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                     retVal.Add(de.Key, false);
                             }
                         }
-                        retVal[j.ll.걁()] = filterAlert.GetConditionsPlain()?.FirstOrDefault(c => c.ColumnIndex == columnIndex)?.ConditionObject?.value;
+                        retVal[j.ll.걁()] = filterAlert.GetConditionsPlain()?.OfType<TableAlertCondition>().FirstOrDefault(c => c.ColumnIndex == columnIndex)?.ConditionObject?.value;
                     }
                     return retVal;
                 }

@@ -98,7 +98,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // happens on mouse up.
                 Buffer.IsDirty = true;
             }
-            else if (!ReadOnly && movingType == TableMovingType.RowMoving && (e.X < 0 || e.Y < 0 || e.X >= Buffer.Width || e.Y >= Buffer.Height))
+            else if (!ReadOnly && movingType == TableMovingType.RowMoving && (e.X < 0 || e.Y < 0 || e.X >= Width || e.Y >= Height))
             {
                 // The moving type is reset first, so leaving the canvas starts the external
                 // drag-drop only once.
@@ -106,7 +106,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 TableRow row = GetRowFromMouseDownInfo();
 
                 if (row != null && !(row is TableGroupRow))
-                    CallOnDoDragDrop(row.item);
+                    CallOnDoDragDrop(new object[] { row.item });
             }
             else if (!ReadOnly && e.Button == NativeMouseButtons.Left)
             {
@@ -127,7 +127,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                             if (AllowRowsReordering && !AutoSort)
                                 movingType = TableMovingType.RowMoving;
                             else
-                                CallOnDoDragDrop(row.item);
+                                CallOnDoDragDrop(new object[] { row.item });
                         }
                     }
                 }

@@ -5,7 +5,6 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding.Extensions;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Table
 {
@@ -91,7 +90,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     else
                         glyphColor = glyphStyle.FontNormal;
                 }
-                g.DrawString(info.ButtonGlyph, Fonts.IconsFont12, new SolidBrush(glyphColor), buttonRect, StringFormatCenterCenter);
+                g.DrawString(info.ButtonGlyph, Resources.Fonts.IconsFont12, new SolidBrush(glyphColor), buttonRect, StringFormatCenterCenter);
                 return;
             }
 
@@ -162,7 +161,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             GraphToolsRender.DrawButton(g, drawRect, text, font, new SolidBrush(backColor), new Pen(borderColor), foreColor, format, 1);
         }
 
-        public static void PaintCheckBox(Graphics g, Rectangle checkBoxPosition, bool enabled, CheckState checkState, bool SellHovered, bool DrawCheckBoxAsRadioButton)
+        public static void PaintCheckBox(Graphics g, Rectangle checkBoxPosition, bool enabled, CheckState checkState, bool SellHovered = false, bool DrawCheckBoxAsRadioButton = false)
         {
             if (!DrawCheckBoxAsRadioButton)
                 GraphToolsRender.PaintCheckBox(g, checkBoxPosition, checkState);

@@ -664,7 +664,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
       searchAlert.SetConditionsPlain(new List<ConditionBase>()
       {
         new SearchCondition(key)
-      }, refresh: false);
+      }, false);
       searchAlert.Enabled = true;
       ApplyAlertFilter();
     }
@@ -931,7 +931,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
     {
       // The scrollbar fades in to at most half opacity (128 of 255) while the mouse is over the
       // table.
-      _scrollPanelAnimation.AnimateScrollShow(maxOpacity: 128);
+      _scrollPanelAnimation.AnimateScrollShow(128);
     }
 
     private void OnTableMouseWheelNative(NativeMouseEventArgs args)

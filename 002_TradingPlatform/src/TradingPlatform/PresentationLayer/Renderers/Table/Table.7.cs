@@ -8,7 +8,6 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 using TradingPlatform.PresentationLayer.Renderers.Table;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Table
@@ -434,7 +433,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
                 var gridTypeList = new List<SelectItem>
                 {
-                    new SelectItem(loc._("Cells", null, ThisAssemblyReflect.NameFrom()), (int)TableGridType.Cell),
+                    new SelectItem(loc._("Cells", null, ThisAssemblyReflect.NameFrom()), (int)TableGridType.All),
                     new SelectItem(loc._("Horizontal", null, ThisAssemblyReflect.NameFrom()), (int)TableGridType.Horizontal),
                     new SelectItem(loc._("Vertical", null, ThisAssemblyReflect.NameFrom()), (int)TableGridType.Vertical),
                     new SelectItem(loc._("None", null, ThisAssemblyReflect.NameFrom()), (int)TableGridType.None)
@@ -443,8 +442,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 var spacingList = new List<SelectItem>
                 {
                    new SelectItem(loc._("Compact", null, ThisAssemblyReflect.NameFrom()), (int)TableLineSpacing.Compact),
-                   new SelectItem(loc._("Moderate", null, ThisAssemblyReflect.NameFrom()), (int)TableLineSpacing.Moderate),
-                   new SelectItem(loc._("Spacious", null, ThisAssemblyReflect.NameFrom()), (int)TableLineSpacing.Spacious)
+                   new SelectItem(loc._("Moderate", null, ThisAssemblyReflect.NameFrom()), (int)TableLineSpacing.Normal),
+                   new SelectItem(loc._("Spacious", null, ThisAssemblyReflect.NameFrom()), (int)TableLineSpacing.Double)
                 };
 
                 settings.Add(new SettingItemGroup(ThisAssemblyReflect.NameFrom(), new List<SettingItem>
@@ -513,7 +512,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                 Font = font;
                                 // The glyph font follows the new font size, so icon buttons scale
                                 // with the text.
-                                GlyphsFont = new Font(Fonts.IconsFont9.FontFamily, Font.Size);//need correct for iconic letter-buttons
+                                GlyphsFont = new Font(Resources.Fonts.IconsFont9.FontFamily, Font.Size);//need correct for iconic letter-buttons
                             }
                         }
 

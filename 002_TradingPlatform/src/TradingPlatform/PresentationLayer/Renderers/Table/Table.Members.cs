@@ -102,7 +102,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         /// moves, the first row while the thumb is dragged, the start width while a column is
         /// resized.
         /// </summary>
-        private int mouseDownPos;
+        private double mouseDownPos;
         private bool isMouseLocationAtDown;
         private bool hoveredOnColumnSorting;
         private bool mouseOverVScroll;

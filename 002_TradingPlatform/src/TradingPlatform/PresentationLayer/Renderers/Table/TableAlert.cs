@@ -885,6 +885,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             return null;
         }
 
+        /// <summary>
+        /// Makes the alerts of a table's alert collection.
+        /// </summary>
+        public static AlertBase CreateTableAlert() => new TableAlert();
+
         /// <inheritdoc/>
         protected override AlertBase CreateInstance()
         {

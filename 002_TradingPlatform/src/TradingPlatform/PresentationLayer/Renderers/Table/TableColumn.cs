@@ -83,7 +83,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         /// settings views.
         /// </summary>
         public bool Hidden;
-        public int Width = 100;
+        public double Width = 100;
         public bool FixedWidth;
         public int DisplayIndex;
         public DataGridViewContentAlignment ContentAlignment = DataGridViewContentAlignment.MiddleLeft;
@@ -292,7 +292,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             get => new List<SettingItem>
             {
                 new SettingItemBoolean(nameof(Visible), visible, 0) { Text = HeaderText },
-                new SettingItemInteger(nameof(Width), Width) { VisibilityMode = VisibilityMode.Hidden },
+                new SettingItemInteger(nameof(Width), (int)Width) { VisibilityMode = VisibilityMode.Hidden },
                 new SettingItemInteger(nameof(DisplayIndex), DisplayIndex) { VisibilityMode = VisibilityMode.Hidden },
                 new SettingItemInteger(nameof(colouringMode), (int)colouringMode) { VisibilityMode = VisibilityMode.Hidden },
             };
