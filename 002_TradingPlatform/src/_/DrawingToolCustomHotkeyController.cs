@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Drawing;
 
 using TradingPlatform.BusinessLayer;
@@ -11,7 +12,7 @@ namespace 겱
     /// <summary>
     /// Row for a shortcut that applies a chart drawing tool, picked from a grouped context menu.
     /// </summary>
-    internal class DrawingToolCustomHotkeyController : 걤.걤걜
+    internal class DrawingToolCustomHotkeyController : 걤.CustomHotkeyItemViewController
     {
         public DrawingType? SelectedDrawingTool
         {
@@ -34,7 +35,7 @@ namespace 겱
 
                 drawingToolInformation.SelectedTool = value;
 
-                겱();
+                UpdateWarning();
             }
         }
 
