@@ -26,6 +26,24 @@ public static class Resources
     /// Chart and CONNECTION in NoData. Draw these with IconsFont*, ChartIconsFont12 and
     /// NoDataFont72 respectively.
     /// </summary>
+    /// <summary>
+    /// Characters drawn around a tree node's count.
+    /// </summary>
+    public static class Symbols
+    {
+        public const string OpenBracket = "(";
+        public const string ClosingBracket = ")";
+    }
+
+    /// <summary>
+    /// Glyphs of the tree's expand and collapse arrows.
+    /// </summary>
+    public static class Icons
+    {
+        public const string ChevronRight = "\u25B8";
+        public const string ChevronDown = "\u25BE";
+    }
+
     public static class Glyphs
     {
         #region All platform glyphs

@@ -10,7 +10,7 @@ using TradingPlatform.PresentationLayer.Renderers.Table;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Tree
 {
-    public abstract class AbstractTree<TNode> : Renderer where TNode : TreeNode
+    public abstract class AbstractTree<TNode> : Renderer, IDrawable where TNode : TreeNode
     {
         private const int TREE_MIN_DRAG_PIXELS = 25;
 
@@ -786,7 +786,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Tree
             node.Bounds.Y = curY;
             node.Bounds.Height = NODE_HEIGHT;
             //check, maybe text size less than width
-            node.Bounds.Width = NodeSelectionType == NodeSelectionType.Row ? ((int)gr.MeasureString(node.Text, activeFont).Width + 1) + actualPaddingLeft + imageLocalWidth + checkBoxLocalWidth + instrumentsCountRectangleWidth : quickTreeWidth - 3;
+            node.Bounds.Width = NodeSelectionType == NodeSelectionType.Text ? ((int)gr.MeasureString(node.Text, activeFont).Width + 1) + actualPaddingLeft + imageLocalWidth + checkBoxLocalWidth + instrumentsCountRectangleWidth : quickTreeWidth - 3;
 
             node.TextRectangle.X = leftPosition + actualPaddingLeft + imageLocalWidth + checkBoxLocalWidth;
             node.TextRectangle.Y = curY - 2;

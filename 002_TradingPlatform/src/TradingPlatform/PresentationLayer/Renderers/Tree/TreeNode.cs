@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Text;
+using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
@@ -86,6 +87,32 @@ namespace TradingPlatform.PresentationLayer.Renderers.Tree
 
         public string ToolTipText;
 
+        /// <summary>
+        /// Where the tree last drew the node and its parts, and at which depth.
+        /// </summary>
+        public Rectangle Bounds, CollapserRect, ImageRect, CheckBoxRect;
+        public int Level;
+
+        /// <summary>
+        /// The node draws no expand/collapse glyph and is not indented by its level.
+        /// </summary>
+        public bool HideCollapser;
+
+        /// <summary>
+        /// The node shows the collapser even while it has no children yet (they come later).
+        /// </summary>
+        public bool CanHaveChildren;
+
+        /// <summary>
+        /// Count shown after the text when DrawInstrumentsCount is set.
+        /// </summary>
+        public int InstrumentsCount;
+
+        /// <summary>
+        /// Text brush of the node; null draws it in the tree's colour.
+        /// </summary>
+        public Brush Color;
+
         public bool Visible = true;
 
         public TreeNode(string text = null)
@@ -119,7 +146,22 @@ namespace TradingPlatform.PresentationLayer.Renderers.Tree
             }
         }
 
-        public bool HasChildNodes => _nodes.Count > 0;
+        private bool? hasChildNodes;
+
+        /// <summary>
+        /// Whether the node has children to show. The tree sets it each time it lays out its nodes
+        /// (true only when a direct child is visible); before that it tells whether there are any.
+        /// </summary>
+        public bool HasChildNodes
+        {
+            get => hasChildNodes ?? _nodes.Count > 0;
+            set => hasChildNodes = value;
+        }
+
+        /// <summary>
+        /// The direct children that are shown.
+        /// </summary>
+        public IEnumerable<TreeNode> VisibleNodes => _nodes.Where(node => node.Visible);
 
         /// <summary>
         /// Orders by SortIndex, then by culture-sensitive Text. SortIndex 0 "Zeta" sorts before
