@@ -27,6 +27,57 @@ public static class Resources
     /// NoDataFont72 respectively.
     /// </summary>
     /// <summary>
+    /// Keys of templates, page elements, folders and texts that the plugins and setting editors use.
+    /// </summary>
+    public const string AlertItemTemplate = "AlertItemTemplate";
+    public const string AlertItemsTemplate = "AlertItemsTemplate";
+    public const string AlertsLayoutTemplate = "AlertsLayoutTemplate";
+    public const string Currency = "Currency";
+    public const string General = "General";
+    public const string Hidden = "Hidden";
+    public const string Loss = "Loss";
+    public const string Profit = "Profit";
+    public const string RESOURCES_APPIMAGES_FOLDER_NAME = "RESOURCES_APPIMAGES_FOLDER_NAME";
+    public const string RESOURCES_FOLDER_NAME = "RESOURCES_FOLDER_NAME";
+    public const string SIPCCheckBox = "SIPCCheckBox";
+    public const string SIPCColorPicker1 = "SIPCColorPicker1";
+    public const string SIPCColorPicker2 = "SIPCColorPicker2";
+    public const string SIPCColorPickerFullWidthClass = "SIPCColorPickerFullWidthClass";
+    public const string SIPCEnableColor1 = "SIPCEnableColor1";
+    public const string SIPCEnableColor2 = "SIPCEnableColor2";
+    public const string SIPCEnabledContainer1 = "SIPCEnabledContainer1";
+    public const string SIPCEnabledContainer2 = "SIPCEnabledContainer2";
+    public const string SettingItem = "SettingItem";
+    public const string SettingItemButtonGenericTemplate = "SettingItemButtonGenericTemplate";
+    public const string SettingItemCheckBox = "SettingItemCheckBox";
+    public const string SettingItemGenericLookupTemplate = "SettingItemGenericLookupTemplate";
+    public const string SettingItemNumeric = "SettingItemNumeric";
+    public const string SettingItemPairColorTemplate = "SettingItemPairColorTemplate";
+    public const string SettingItemPasswordTemplate = "SettingItemPasswordTemplate";
+    public const string SettingItemRadioButtonHorizontalTemplate = "SettingItemRadioButtonHorizontalTemplate";
+    public const string SettingItemVisibility = "SettingItemVisibility";
+    public const string Value = "Value";
+    public const string Visible = "Visible";
+
+    /// <summary>
+    /// Texts of the account performance chart.
+    /// </summary>
+    public static class Strings
+    {
+        public const string Colon_ = "Colon_";
+        public const string Date = "Date";
+        public const string Date_ = "Date_";
+        public const string Drawdown_ = "Drawdown_";
+        public const string Empty_empty_empty = "Empty_empty_empty";
+        public const string Empty_empty_empty2 = "Empty_empty_empty2";
+        public const string NumRate0_0 = "NumRate0_0";
+        public const string Numplot0_ = "Numplot0_";
+        public const string PL_ = "PL_";
+        public const string Panel_text = "Panel_text";
+        public const string Trading_Platform_Copyright_ = "Trading_Platform_Copyright_";
+    }
+
+    /// <summary>
     /// Characters drawn around a tree node's count.
     /// </summary>
     public static class Symbols
