@@ -35,6 +35,8 @@ public class Fonts
     public Font Bold12F { get; }
     public string FontFamilyName => FontFamilyNames.Ubuntu;
 
+    public FontFamily UbuntuBold => _ubuntu;
+
     public Font TableDefault { get; }
     public Font InfoWindowDefault { get; }
     public Font IconsFont7 { get; }

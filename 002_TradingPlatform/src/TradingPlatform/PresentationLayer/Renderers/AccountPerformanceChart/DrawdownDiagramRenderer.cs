@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using TradingPlatform.PresentationLayer.Renderers;
+using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 
 namespace TradingPlatform.PresentationLayer.Renderers.AccountPerformanceChart

@@ -108,7 +108,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Toolbar
         /// <summary>
         /// Items are placed horizontally.
         /// </summary>
-        Horisontal,
+        Horizontal,
         /// <summary>
         /// Items are placed vertically.
         /// </summary>

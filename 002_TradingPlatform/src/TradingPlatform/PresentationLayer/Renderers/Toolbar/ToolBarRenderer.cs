@@ -101,11 +101,11 @@ public class ToolBarRenderer : Renderer
         {
             //visual state
             if (hoverItem != null)
-                hoverItem.State = hoverItem == lastMouseDownItem ? ToolBarRendererBaseItemState.Clicked : ToolBarRendererBaseItemState.Normal;
+                hoverItem.State = hoverItem == lastMouseDownItem ? ToolBarRendererBaseItemState.Clicked : ToolBarRendererBaseItemState.None;
             hoverItem = value;
             //visual state
             if (hoverItem != null)
-                hoverItem.State = hoverItem == lastMouseDownItem ? ToolBarRendererBaseItemState.Clicked : ToolBarRendererBaseItemState.Hovered;
+                hoverItem.State = hoverItem == lastMouseDownItem ? ToolBarRendererBaseItemState.Clicked : ToolBarRendererBaseItemState.Hover;
         }
     }
     /// <summary>
@@ -119,7 +119,7 @@ public class ToolBarRenderer : Renderer
         {
             //visual state
             if (lastMouseDownItem != null)
-                lastMouseDownItem.State = lastMouseDownItem == HoverItem ? ToolBarRendererBaseItemState.Hovered : ToolBarRendererBaseItemState.Normal;
+                lastMouseDownItem.State = lastMouseDownItem == HoverItem ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.None;
             lastMouseDownItem = value;
             //visual state
             if (lastMouseDownItem != null)

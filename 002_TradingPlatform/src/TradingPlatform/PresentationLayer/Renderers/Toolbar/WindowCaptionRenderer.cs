@@ -128,10 +128,10 @@ public class WindowCaptionRenderer : ToolBarRenderer
     {
         set
         {
-            _close.State = value == NativeWindowCaptionButtonType.Close ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.Normal;
-            _maximizeRestore.State = value == NativeWindowCaptionButtonType.Max ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.Normal;
-            _buttonActions.State = value == NativeWindowCaptionButtonType.Min ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.Normal;
-            _fullscreen.State = value == NativeWindowCaptionButtonType.Fullscreen ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.Normal;
+            _close.State = value == NativeWindowCaptionButtonType.Close ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.None;
+            _maximizeRestore.State = value == NativeWindowCaptionButtonType.Max ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.None;
+            _buttonActions.State = value == NativeWindowCaptionButtonType.Min ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.None;
+            _fullscreen.State = value == NativeWindowCaptionButtonType.Fullscreen ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.None;
             BGisDirty();
         }
     }
