@@ -15,11 +15,25 @@ namespace SettingItems {
         readonly List<SettingItemListEntryViewController> entries;
         protected readonly string itemsElementId;
         protected readonly string captionElementId;
+        /// <summary>
+        /// Whether the editor follows the docking state of its panel.
+        /// </summary>
+        protected bool DockingStateSensitive { get; set; } = true;
         protected SettingItemListViewController(
             Plugins.IHtmlBindable bindedObject,
             BusinessLayer.SettingItem settingItem,
             string parentElementId = null
-        ) : base(bindedObject, settingItem, j.ll.갾걛(), parentElementId) {
+        ) : this(bindedObject, settingItem, j.ll.갾걛(), parentElementId) {
+        }
+        /// <summary>
+        /// A list editor drawn from another template.
+        /// </summary>
+        protected SettingItemListViewController(
+            Plugins.IHtmlBindable bindedObject,
+            BusinessLayer.SettingItem settingItem,
+            string templateName,
+            string parentElementId
+        ) : base(bindedObject, settingItem, templateName, parentElementId) {
             // Entries are rendered into this container, so clearing its inner HTML removes every
             // entry's markup at once.
             this.itemsElementId = ElementId + j.ll.갾걅();

@@ -7,6 +7,8 @@ namespace TradingPlatform.PresentationLayer.Plugins
     /// </summary>
     public class ApplicationCommandOpenPlugin : ApplicationCommand
     {
+        public const string ParameterKeyPosition = "ParameterKeyPosition";
+
         private string name;
         public string Name
         {

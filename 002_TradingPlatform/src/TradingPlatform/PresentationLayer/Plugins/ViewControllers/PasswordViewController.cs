@@ -10,6 +10,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 
         private const string TEXT = "text";
         private const string PASSWORD = "password";
+        private const string LocalizedSection = "LocalizedSection";
 
         #endregion
 

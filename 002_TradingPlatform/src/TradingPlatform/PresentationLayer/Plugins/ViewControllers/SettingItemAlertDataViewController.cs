@@ -15,6 +15,8 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 public class SettingItemAlertDataViewController : SettingItemViewController
 {
     private const string LocalizationGroup = "Alert";
+    public const string CheckBox = "CheckBox";
+    public const string DropBox = "DropBox";
     private const string NameTextBoxId = "nameTextBox";
     private const string HeaderLabelId = "headerLabel";
     private const string CheckBoxId = "checkBox";

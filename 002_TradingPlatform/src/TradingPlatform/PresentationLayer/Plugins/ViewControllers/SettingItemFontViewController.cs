@@ -20,6 +20,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         private TradingPlatform.PresentationLayer.Plugins.ViewControllers.NumericViewController numericSizeViewController;
         private TradingPlatform.PresentationLayer.Plugins.ViewControllers.ButtonViewController checkboxStyleViewController;
         private const string GeneralFontName = "General";
+        public const string Checkbox = "Checkbox";
 
         private SettingItemFont SettingItemFont => (SettingItemFont)SettingItem;
 

@@ -5,6 +5,7 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
+using SettingItems;
 
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {

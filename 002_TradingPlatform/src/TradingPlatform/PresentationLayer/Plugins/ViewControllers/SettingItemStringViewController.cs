@@ -17,6 +17,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         private readonly TextBoxViewController textBox;
 
         /// <summary>
+        /// Suffix of the element that shows a setting's text.
+        /// </summary>
+        public const string SettingLabel = "SettingLabel";
+
+        /// <summary>
         /// Default c-tor
         /// </summary>
         /// <param name="bindedObject">
@@ -37,11 +42,24 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             this.textBox = new TextBoxViewController(bindedObject, ElementId, stringSettingItem?.ApplyOnEachInput ?? false);
         }
 
+        /// <summary>
+        /// The text box shows the given hint while it is empty.
+        /// </summary>
+        public SettingItemStringViewController(IHtmlBindable bindedObject, SettingItem settingItem, string placeholder, string parentId)
+            : this(bindedObject, settingItem, parentId)
+        {
+            this.placeholder = placeholder;
+        }
+
+        private readonly string placeholder;
+
         /// <inheritdoc />
         protected override void OnInitialize()
         {
             base.OnInitialize();
             this.textBox.Initialize();
+            if (!string.IsNullOrEmpty(this.placeholder))
+                BindedObject.UpdateHtml(ElementId + ".Value", HtmlAction.SetAttributePlaceHolder, (string)loc._(this.placeholder));
         }
 
         /// <inheritdoc />

@@ -8,6 +8,8 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
     /// </summary>
     public class SettingItemSymbolViewController : SettingItemViewController
     {
+        public const string symbolLookupExtendedCombo = "symbolLookupExtendedCombo";
+
         private readonly SymbolLookupViewController symbolLookup;
 
         /// <summary>

@@ -25,6 +25,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
     }
 
     /// <summary>
+    /// The setting's text, as the editor's label shows it.
+    /// </summary>
+    public string Text => this.settingItem?.Text;
+
+    /// <summary>
     /// Picks the editor for the setting type; a custom factory is tried first for every type, and
     /// its non-null result wins.
     /// </summary>

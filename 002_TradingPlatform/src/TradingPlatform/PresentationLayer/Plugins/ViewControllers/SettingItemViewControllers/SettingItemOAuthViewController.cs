@@ -5,6 +5,8 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
 {
 	public class SettingItemOAuthViewController : SettingItemViewController
 	{
+		public const string OAuthButton = "OAuthButton";
+
 		private readonly CheckBoxViewController checkBoxController;
 
 		public SettingItemOAuthViewController(IHtmlBindable bindedObject, SettingItem settingItem, string parentId)
