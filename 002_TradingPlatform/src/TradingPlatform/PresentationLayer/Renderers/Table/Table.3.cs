@@ -80,7 +80,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             {
                 // The pixel delta is divided by fScale so widths stay in unscaled units. A 6 px
                 // move at fScale 1.5 widens the column by 4.
-                double change = (int)Math.Round((double)(e.X - prev.X))/fScale;
+                double change = (int)Math.Round((double)(e.X - prev.X))/scale;
                 double newW = change + Columns[ActiveColumnIndex].Width;
                 // Columns never get narrower than 7.
                 if (newW < 7)
@@ -98,7 +98,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // happens on mouse up.
                 Buffer.IsDirty = true;
             }
-            else if (!ReadOnly && movingType == TableMovingType.RowMoving && (e.X < 0 || e.Y < 0 || e.X >= Buffer.Width || e.Y >= Buffer.Height))
+            else if (!ReadOnly && movingType == TableMovingType.RowMoving && (e.X < 0 || e.Y < 0 || e.X >= Width || e.Y >= Height))
             {
                 // The moving type is reset first, so leaving the canvas starts the external
                 // drag-drop only once.
@@ -106,7 +106,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 TableRow row = GetRowFromMouseDownInfo();
 
                 if (row != null && !(row is TableGroupRow))
-                    CallOnDoDragDrop(row.item);
+                    CallOnDoDragDrop(new object[] { row.item });
             }
             else if (!ReadOnly && e.Button == NativeMouseButtons.Left)
             {
@@ -127,7 +127,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                             if (AllowRowsReordering && !AutoSort)
                                 movingType = TableMovingType.RowMoving;
                             else
-                                CallOnDoDragDrop(row.item);
+                                CallOnDoDragDrop(new object[] { row.item });
                         }
                     }
                 }
@@ -410,7 +410,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
                         // Sorting is queued on resortActionBuffer rather than run inside the mouse
                         // handler.
-                        resortActionBuffer.Push(Resort);
+                        BufferedProcessorSort.Push(Resort);
                     }
                 }
                 else if (movingType == TableMovingType.ColumnMoving && ActiveColumnIndex != -1 && lastMoveTestInfo != null && lastMoveTestInfo.ColumnIndex != -1)
@@ -674,9 +674,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     // editing unless CanStartGroupRowEditing returns false. Editing returns before
                     // any selection change.
                     bool startEditing = e.Button == NativeMouseButtons.Left && GroupRowCellsEditingInfo.TryGetValue(hitTestInfo.ColumnIndex, out editingInfo);
-                    if (startEditing && CanStartGroupRowEditing != null)
+                    if (startEditing && groupRowFilter != null)
                     {
-                        if (CanStartGroupRowEditing(row, hitTestInfo.ColumnIndex) == false)
+                        if (groupRowFilter(row, hitTestInfo.ColumnIndex) == false)
                         {
                             startEditing = false;
                         }

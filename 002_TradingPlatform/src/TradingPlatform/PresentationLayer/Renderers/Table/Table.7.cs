@@ -87,7 +87,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             {
                 // Sticking is validated against the new index before it becomes current.
                 if (UseSticking)
-                    ValidateSticking(deltaRows);
+                    CheckStick(deltaRows);
                 firstVisibleRow = deltaRows;
                 Buffer.IsDirty = true;
             }
@@ -433,7 +433,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
                 var gridTypeList = new List<SelectItem>
                 {
-                    new SelectItem(loc._("Cells", null, ThisAssemblyReflect.NameFrom()), (int)TableGridType.Cell),
+                    new SelectItem(loc._("Cells", null, ThisAssemblyReflect.NameFrom()), (int)TableGridType.All),
                     new SelectItem(loc._("Horizontal", null, ThisAssemblyReflect.NameFrom()), (int)TableGridType.Horizontal),
                     new SelectItem(loc._("Vertical", null, ThisAssemblyReflect.NameFrom()), (int)TableGridType.Vertical),
                     new SelectItem(loc._("None", null, ThisAssemblyReflect.NameFrom()), (int)TableGridType.None)
@@ -442,8 +442,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 var spacingList = new List<SelectItem>
                 {
                    new SelectItem(loc._("Compact", null, ThisAssemblyReflect.NameFrom()), (int)TableLineSpacing.Compact),
-                   new SelectItem(loc._("Moderate", null, ThisAssemblyReflect.NameFrom()), (int)TableLineSpacing.Moderate),
-                   new SelectItem(loc._("Spacious", null, ThisAssemblyReflect.NameFrom()), (int)TableLineSpacing.Spacious)
+                   new SelectItem(loc._("Moderate", null, ThisAssemblyReflect.NameFrom()), (int)TableLineSpacing.Normal),
+                   new SelectItem(loc._("Spacious", null, ThisAssemblyReflect.NameFrom()), (int)TableLineSpacing.Double)
                 };
 
                 settings.Add(new SettingItemGroup(ThisAssemblyReflect.NameFrom(), new List<SettingItem>
@@ -572,7 +572,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         {
                             groupsState[groupState.Name] = (bool)groupState.Value;
                         }
-                        UpdateGroups();
+                        ChangeGroupRowsStates();
                     }
                 }
 
