@@ -77,9 +77,8 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             rows.Clear();
         }
 
-        protected override void AddButton_Click(object sender, EventArgs e)
+        protected override void OnAddClick(object sender, EventArgs e)
         {
-            base.AddButton_Click(sender, e);
             // Populate is called here because rows created after the panel was populated would
             // otherwise never be rendered.
             this.CreateReminder(this.NewItem()).Populate();
