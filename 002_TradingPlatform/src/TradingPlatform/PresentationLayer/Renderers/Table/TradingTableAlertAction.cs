@@ -6,7 +6,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
     /// A table alert action that trades: it runs for the symbol of the row that fired the alert, or
     /// across everything when the row has no symbol.
     /// </summary>
-    public abstract class TradingTableAlertAction : ActionBase
+    public abstract class TradingTableAlertAction : TableAlertAction
     {
         protected TradingTableAlertAction(AlertBase alert) : base(alert)
         {
@@ -15,8 +15,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         protected TradingTableAlertAction(TradingTableAlertAction origin, AlertBase alert) : base(origin, alert)
         {
         }
-
-        protected abstract TableAlertActionCodes ActionCode { get; }
 
         protected abstract void Run(Symbol symbol);
 
@@ -31,17 +29,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 Run(item.CurrentSymbol);
             else
                 Run();
-        }
-
-        public override IList<SettingItem> Settings
-        {
-            get
-            {
-                var settings = base.Settings;
-                settings.Add(new SettingItemInteger(loc._("Type code"), (int)ActionCode, 0));
-                return settings;
-            }
-            set => base.Settings = value;
         }
 
         internal static new IList<SettingItem> DefaultSettings => ActionBase.DefaultSettings;
