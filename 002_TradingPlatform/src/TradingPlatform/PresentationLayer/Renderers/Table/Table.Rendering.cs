@@ -29,7 +29,7 @@ public partial class Table
         // availableHeight starts as the full client height and loses one row height when the
         // bottom totals strip is drawn, so data rows stop above it.
         int visibleRowsCount = GetRowsCount(TableRowType.Visible), availableHeight = Height;
-        visibleRowsCount = visibleRowsCount;
+        this.visibleRowsCount = visibleRowsCount;
         if (!HideTotal && ShowTotal)
             availableHeight -= 겫겷;
         // The vertical scrollbar shows when the visible rows do not fit. The header row takes one
