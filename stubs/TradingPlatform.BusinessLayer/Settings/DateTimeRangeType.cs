@@ -3,5 +3,11 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum DateTimeRangeType
     {
+        Fixed,
+        Today,
+        Current,
+        Previous,
+        Rolling,
+        SessionCustom,
     }
 }

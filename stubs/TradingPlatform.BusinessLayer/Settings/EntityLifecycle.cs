@@ -1,7 +1,13 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 namespace TradingPlatform.BusinessLayer
 {
-    public static class EntityLifecycle
+    /// <summary>What happened to a business object.</summary>
+    public enum EntityLifecycle
     {
+        Added,
+        Updated,
+        Removed,
+        Deleted,
+        ObjectRemoved,
     }
 }

@@ -3,5 +3,10 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum LoggingLevel
     {
+        System,
+        Error,
+        Normal,
+        Trace,
+        Verbose,
     }
 }

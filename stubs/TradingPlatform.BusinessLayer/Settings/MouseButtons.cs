@@ -3,5 +3,8 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum MouseButtons
     {
+        Left,
+        Right,
+        Middle,
     }
 }

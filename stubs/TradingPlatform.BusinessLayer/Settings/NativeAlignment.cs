@@ -3,5 +3,9 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum NativeAlignment
     {
+        Left,
+        Center,
+        Right,
+        Far,
     }
 }

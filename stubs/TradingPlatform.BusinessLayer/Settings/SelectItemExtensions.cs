@@ -1,7 +1,15 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System.Collections.Generic;
+using System.Linq;
+
 namespace TradingPlatform.BusinessLayer
 {
     public static class SelectItemExtensions
     {
+        /// <summary>
+        /// The first item whose value equals value; null when none does.
+        /// </summary>
+        public static SelectItem GetItemByValue(this IEnumerable<SelectItem> items, object value) =>
+            items?.FirstOrDefault(i => i != null && Equals(i.Value, value));
     }
 }

@@ -1,7 +1,13 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 namespace TradingPlatform.BusinessLayer
 {
-    public class SettingItemAccount
+    public class SettingItemAccount : SettingItem
     {
+        public SettingItemAccount(string name, Account value, int sortIndex = 0)
+            : base(name, value, sortIndex)
+        {
+        }
+
+        public override SettingItemType Type => SettingItemType.Account;
     }
 }

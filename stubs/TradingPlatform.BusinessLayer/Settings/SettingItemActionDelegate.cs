@@ -1,5 +1,8 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 namespace TradingPlatform.BusinessLayer
 {
-    public delegate void SettingItemActionDelegate();
+    /// <summary>
+    /// What an action setting runs when its button is pressed.
+    /// </summary>
+    public delegate void SettingItemActionDelegate(object parameter);
 }

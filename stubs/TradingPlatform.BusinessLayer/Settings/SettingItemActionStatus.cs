@@ -3,5 +3,6 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum SettingItemActionStatus
     {
+        SettingIdentifier,
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 namespace TradingPlatform.BusinessLayer
 {
-    public delegate void SettingItemEventHandler();
+    public delegate void SettingItemEventHandler(SettingItem sender, SettingItemEventArgs e);
 }

@@ -1,7 +1,20 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System.Drawing;
+
 namespace TradingPlatform.BusinessLayer
 {
-    public class SettingItemFont
+    public class SettingItemFont : SettingItem
     {
+        public SettingItemFont(string name, Font value, int sortIndex = 0)
+            : base(name, value, sortIndex)
+        {
+        }
+
+        public override SettingItemType Type => SettingItemType.Font;
+
+        /// <summary>
+        /// The editor offers the general (platform) font as a choice.
+        /// </summary>
+        public bool UseGeneral { get; set; }
     }
 }

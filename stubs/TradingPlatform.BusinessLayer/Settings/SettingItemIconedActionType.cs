@@ -3,5 +3,9 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum SettingItemIconedActionType
     {
+        Edit,
+        Remove,
+        Dark,
+        Highlighted,
     }
 }

@@ -1,7 +1,63 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
 namespace TradingPlatform.BusinessLayer
 {
-    public class SettingItemSelector
+    /// <summary>
+    /// A choice among Items. Its value is the chosen SelectItem; a bare value (or a select item
+    /// that carries only a value) given to it becomes the item of Items with that value.
+    /// </summary>
+    public class SettingItemSelector : SettingItem
     {
+        private List<SelectItem> items;
+
+        public SettingItemSelector(string name, object value, IEnumerable<SelectItem> items = null, int sortIndex = 0)
+            : base(name, null, sortIndex)
+        {
+            this.items = items as List<SelectItem> ?? items?.ToList() ?? new List<SelectItem>();
+            this.RawValue = this.CoerceValue(value);
+        }
+
+        public override SettingItemType Type => SettingItemType.Selector;
+
+        public List<SelectItem> Items
+        {
+            get => this.items;
+            set
+            {
+                this.items = value ?? new List<SelectItem>();
+                this.RawValue = this.CoerceValue(this.RawValue);
+            }
+        }
+
+        /// <summary>
+        /// The chosen item's value as a T (an enum from its number, other types by conversion).
+        /// </summary>
+        public T GetValue<T>()
+        {
+            object value = this.Value is SelectItem item ? item.Value : this.Value;
+            if (value is T t)
+                return t;
+            if (value == null)
+                return default(T);
+            var type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            if (type.IsEnum)
+                return (T)Enum.ToObject(type, value);
+            return (T)Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        }
+
+        protected override object CoerceValue(object value)
+        {
+            if (this.items == null || value == null)
+                return value;
+            object wanted = value is SelectItem item ? item.Value : value;
+            var found = this.items.GetItemByValue(wanted);
+            if (found != null)
+                return found;
+            return value is SelectItem ? value : new SelectItem(wanted.ToString(), wanted);
+        }
     }
 }

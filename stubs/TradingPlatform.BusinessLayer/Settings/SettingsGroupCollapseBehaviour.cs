@@ -3,5 +3,7 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum SettingsGroupCollapseBehaviour
     {
+        Default,
+        AlwaysExpanded,
     }
 }

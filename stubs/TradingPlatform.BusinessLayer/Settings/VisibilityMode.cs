@@ -3,5 +3,33 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum VisibilityMode
     {
+        None,
+        Visible,
+        Normal,
+        Always,
+        AlwaysVisible,
+        Show,
+        Optional,
+        Modifiable,
+        ReadOnly,
+        Manual,
+        ByUser,
+        Customization,
+        Resources,
+        Trivial,
+        TradeMode,
+        OnlyValueParameters,
+        DisableTemplatesOnly,
+        IgnoreSettingInLocalizedSettings,
+        HiddenWithLabel,
+        HiddenInSettingsUI,
+        Hide,
+        Hidden,
+        HiddenAlways,
+        Invisible,
+        NotVisible,
+        HideChildren,
+        HideAll,
+        All,
     }
 }

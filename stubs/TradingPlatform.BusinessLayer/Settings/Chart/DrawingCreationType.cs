@@ -1,7 +1,10 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 namespace TradingPlatform.BusinessLayer.Chart
 {
-    public class DrawingCreationType
+    /// <summary>Whether the drawing tool stays active after one drawing is made.</summary>
+    public enum DrawingCreationType
     {
+        Multiple,
+        One,
     }
 }

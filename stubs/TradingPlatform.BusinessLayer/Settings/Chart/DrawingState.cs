@@ -3,5 +3,9 @@ namespace TradingPlatform.BusinessLayer.Chart
 {
     public enum DrawingState
     {
+        Normal,
+        Creating,
+        Locked,
+        Unlocked,
     }
 }

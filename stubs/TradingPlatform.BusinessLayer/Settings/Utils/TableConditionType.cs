@@ -3,5 +3,28 @@ namespace TradingPlatform.BusinessLayer.Utils
 {
     public enum TableConditionType
     {
+        Equals,
+        NotEquals,
+        Greater,
+        GreaterEquals,
+        Less,
+        LessEquals,
+        Like,
+        BeginsWith,
+        EndsWith,
+        Contains,
+        NotContains,
+        GreaterNumber,
+        LessNumber,
+        GreaterDate,
+        Equal,
+        NotEqual,
+        MoreEqual,
+        MoreThan,
+        LessEqual,
+        LessThan,
+        Flat,
+        CrossUp,
+        CrossDown,
     }
 }

@@ -1,0 +1,186 @@
+// Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using TradingPlatform.BusinessLayer.Utils;
+
+namespace TradingPlatform.BusinessLayer
+{
+    /// <summary>
+    /// How a setting item is written to XML and read back: its kind, name, text, order and value.
+    /// Values of the kinds settings hold (numbers, text, dates, enums, colours, fonts, colour
+    /// pairs, select items, line options, lists of settings) are kept; others are left out.
+    /// </summary>
+    internal static class SettingItemXml
+    {
+        private const string ItemName = "SettingItem";
+        private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+        public static XElement Write(SettingItem item)
+        {
+            var element = new XElement(ItemName,
+                new XElement("Type", item.GetType().FullName),
+                new XElement("Name", item.Name),
+                new XElement("Text", item.Text),
+                new XElement("SortIndex", item.SortIndex));
+            var value = WriteValue(item.RawValue);
+            if (value != null)
+                element.Add(new XElement("Value", value));
+            return element;
+        }
+
+        public static void Read(SettingItem item, XElement element, DeserializationInfo info)
+        {
+            if (element == null)
+                return;
+            item.Name = (string)element.Element("Name") ?? item.Name;
+            var text = (string)element.Element("Text");
+            if (text != null && text != item.Name)
+                item.Text = text;
+            if (int.TryParse((string)element.Element("SortIndex"), NumberStyles.Integer, Inv, out int sortIndex))
+                item.SortIndex = sortIndex;
+            var value = element.Element("Value")?.Elements().FirstOrDefault();
+            if (value != null && TryReadValue(value, info, out object read))
+                item.Value = read;
+        }
+
+        public static IXElementSerialization Create(XElement element)
+        {
+            var typeName = (string)element?.Element("Type");
+            var type = typeName == null ? null : AppDomain.CurrentDomain.GetAssemblies()
+                .Select(a => a.GetType(typeName, false))
+                .FirstOrDefault(t => t != null && typeof(SettingItem).IsAssignableFrom(t) && !t.IsAbstract);
+            if (type == null)
+                return null;
+            var constructor = type.GetConstructors().OrderBy(c => c.GetParameters().Length).FirstOrDefault(c => c.GetParameters().Length > 0);
+            if (constructor == null)
+                return null;
+            var name = (string)element.Element("Name");
+            var arguments = constructor.GetParameters()
+                .Select((p, i) => i == 0 && p.ParameterType == typeof(string) ? name : p.HasDefaultValue ? p.DefaultValue : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null)
+                .ToArray();
+            var item = (SettingItem)constructor.Invoke(arguments);
+            item.FromXElement(element, new DeserializationInfo(Create));
+            return item;
+        }
+
+        private static XElement WriteValue(object value)
+        {
+            switch (value)
+            {
+                case null:
+                    return null;
+                case IList<SettingItem> items:
+                    return new XElement("Items", items.Where(i => i != null).Select(i => i.ToXElement()));
+                case Color color:
+                    return new XElement("Color", color.ToArgb().ToString(Inv));
+                case Font font:
+                    return new XElement("Font", new XAttribute("Family", font.FontFamily.Name), new XAttribute("Size", font.Size.ToString(Inv)),
+                        new XAttribute("Style", font.Style), new XAttribute("Unit", font.Unit));
+                case PairColor pair:
+                    return new XElement("PairColor", new XAttribute("Color1", pair.Color1.ToArgb()), new XAttribute("Color2", pair.Color2.ToArgb()),
+                        new XAttribute("Text1", pair.Text1 ?? string.Empty), new XAttribute("Text2", pair.Text2 ?? string.Empty));
+                case SelectItem selectItem:
+                    var inner = WriteValue(selectItem.Value);
+                    return inner == null ? null : new XElement("SelectItem", new XAttribute("Text", selectItem.Text ?? string.Empty), inner);
+                case LineOptions line:
+                    return new XElement("LineOptions", new XAttribute("Color", line.Color.ToArgb()), new XAttribute("LineStyle", line.LineStyle),
+                        new XAttribute("Width", line.Width), new XAttribute("Enabled", line.Enabled));
+                case Enum e:
+                    return new XElement("Enum", new XAttribute("Type", e.GetType().AssemblyQualifiedName), e.ToString());
+                case DateTime time:
+                    return new XElement("DateTime", time.ToBinary().ToString(Inv));
+                case TimeSpan span:
+                    return new XElement("TimeSpan", span.Ticks.ToString(Inv));
+                case string _:
+                case bool _:
+                case int _:
+                case long _:
+                case ulong _:
+                case double _:
+                case decimal _:
+                    return new XElement(value.GetType().Name, Convert.ToString(value, Inv));
+                default:
+                    return null;
+            }
+        }
+
+        private static bool TryReadValue(XElement value, DeserializationInfo info, out object result)
+        {
+            result = null;
+            string text = value.Value;
+            switch (value.Name.LocalName)
+            {
+                case "Items":
+                    var fabric = info?.Fabric ?? Create;
+                    result = value.Elements().Select(fabric).OfType<SettingItem>().ToList();
+                    return true;
+                case "Color":
+                    result = Color.FromArgb(int.Parse(text, Inv));
+                    return true;
+                case "Font":
+                    result = new Font((string)value.Attribute("Family"), float.Parse((string)value.Attribute("Size"), Inv),
+                        (FontStyle)Enum.Parse(typeof(FontStyle), (string)value.Attribute("Style")), (GraphicsUnit)Enum.Parse(typeof(GraphicsUnit), (string)value.Attribute("Unit")));
+                    return true;
+                case "PairColor":
+                    result = new PairColor(Color.FromArgb((int)value.Attribute("Color1")), Color.FromArgb((int)value.Attribute("Color2")),
+                        (string)value.Attribute("Text1"), (string)value.Attribute("Text2"));
+                    return true;
+                case "SelectItem":
+                    var inner = value.Elements().FirstOrDefault();
+                    if (inner == null || !TryReadValue(inner, info, out object selected))
+                        return false;
+                    result = new SelectItem((string)value.Attribute("Text"), selected);
+                    return true;
+                case "LineOptions":
+                    result = new LineOptions
+                    {
+                        Color = Color.FromArgb((int)value.Attribute("Color")),
+                        LineStyle = (LineStyle)Enum.Parse(typeof(LineStyle), (string)value.Attribute("LineStyle")),
+                        Width = (int)value.Attribute("Width"),
+                        Enabled = (bool)value.Attribute("Enabled"),
+                    };
+                    return true;
+                case "Enum":
+                    var enumType = Type.GetType((string)value.Attribute("Type"), false);
+                    if (enumType == null)
+                        return false;
+                    result = Enum.Parse(enumType, text);
+                    return true;
+                case "DateTime":
+                    result = DateTime.FromBinary(long.Parse(text, Inv));
+                    return true;
+                case "TimeSpan":
+                    result = new TimeSpan(long.Parse(text, Inv));
+                    return true;
+                case nameof(String):
+                    result = text;
+                    return true;
+                case nameof(Boolean):
+                    result = bool.Parse(text);
+                    return true;
+                case nameof(Int32):
+                    result = int.Parse(text, Inv);
+                    return true;
+                case nameof(Int64):
+                    result = long.Parse(text, Inv);
+                    return true;
+                case nameof(UInt64):
+                    result = ulong.Parse(text, Inv);
+                    return true;
+                case nameof(Double):
+                    result = double.Parse(text, Inv);
+                    return true;
+                case nameof(Decimal):
+                    result = decimal.Parse(text, Inv);
+                    return true;
+                default:
+                    return false;
+            }
+        }
+    }
+}
