@@ -853,7 +853,7 @@ namespace LadderColumns
                 return false;
             }
 
-            if (e.Button != NativeMouseButton.Left)
+            if (e.Button != TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Left)
             {
                 return false;
             }
@@ -936,14 +936,14 @@ namespace LadderColumns
             // reached does nothing.
             if (this.tradeObjectsByPrice.TryGetValue(num, out TradeObject tradeObject) && tradeObject.IsHover)
             {
-                if (e.Button == NativeMouseButton.Right)
+                if (e.Button == TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Right)
                 {
                     tradeObject.Close();
                     this.clickHandled = true;
                     return true;
                 }
 
-                if (e.Button == NativeMouseButton.Middle)
+                if (e.Button == TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Middle)
                 {
                     tradeObject.ProcessMiddleClick();
                     this.clickHandled = true;

@@ -268,7 +268,7 @@ namespace 걼
 
 			// Only a left press inside the strip starts a resize; other presses go to the base
 			// renderer.
-			if (!this.Rectangle.Contains(e.Location) || this.isResizing || e.Button != MouseButtons.Left)
+			if (!this.Rectangle.Contains(e.Location) || this.isResizing || e.Button != NativeMouseButtons.Left)
 				return base.ProcessMouseDown(e);
 
 			// A double click on a resize edge calls 건 on that column instead of starting a resize.
@@ -320,7 +320,7 @@ namespace 걼
 				return true;
 			}
 
-			if (!this.isDragging && e.Button == MouseButtons.Left)
+			if (!this.isDragging && e.Button == NativeMouseButtons.Left)
 			{
 				// A drag begins only after more than 5 pixels of horizontal travel, so plain
 				// clicks do not reorder columns.

@@ -3,5 +3,9 @@ namespace TradingPlatform.BusinessLayer
 {
     public static class LocalizationManager
     {
+        /// <summary>
+        /// The text for key in the current language (see loc).
+        /// </summary>
+        public static string GetString(string key) => loc._(key);
     }
 }

@@ -1,7 +1,13 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System;
+
 namespace TradingPlatform.BusinessLayer
 {
     public static class TimeUtils
     {
+        /// <summary>
+        /// The time now, in UTC.
+        /// </summary>
+        public static DateTime DateTimeUtcNow => DateTime.UtcNow;
     }
 }

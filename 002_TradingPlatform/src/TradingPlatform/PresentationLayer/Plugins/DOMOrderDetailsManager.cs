@@ -216,13 +216,13 @@ namespace TradingPlatform.PresentationLayer.Plugins
                 // it first does nothing.
                 if (hoverableGraphicObject != null && hoverableGraphicObject.IsHover)
                 {
-                    if (e.Button == MouseButtons.Right)
+                    if (e.Button == TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Right)
                     {
                         hoverableGraphicObject.ProcessRightClick();
                         return true;
                     }
 
-                    if (e.Button == MouseButtons.Middle)
+                    if (e.Button == TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Middle)
                     {
                         hoverableGraphicObject.ProcessMiddleClick();
                         return true;

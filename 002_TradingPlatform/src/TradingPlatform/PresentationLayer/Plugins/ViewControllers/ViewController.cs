@@ -8,6 +8,7 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding;
 using TradingPlatform.BusinessLayer.DataBinding.Extensions;
 using TradingPlatform.BusinessLayer.DataBinding.Mvvm;
+using BindableAttribute = TradingPlatform.BusinessLayer.DataBinding.BindableAttribute;
 
 
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers

@@ -263,7 +263,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 generalSettings.Add(GetQuickSearchSettings());
                 generalSettings.Add(GetCashItemRendererSettings());
 
-                if (Drawings is DrawingsCollection drawingsCollection)
+                if (Drawings is CompositeToolsCache drawingsCollection)
                 {
                     // Only drawings with IsToolbarAvailable are saved.
                     generalSettings.Add(drawingsCollection.SaveDrawings(Drawings.GetAll().Where(x => x.IsToolbarAvailable)));
@@ -461,7 +461,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 FillCrosshairSettingsItems(settings);
 
-                if (this.Drawings is DrawingsCollection drawingsCollection)
+                if (this.Drawings is CompositeToolsCache drawingsCollection)
                 {
                     drawingsCollection.LoadDrawings(settings);
                 }

@@ -355,7 +355,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             _cursor = NativeCursors.Default;
 
-            if (e.Button != MouseButtons.Left || !Visible)
+            if (e.Button != NativeMouseButtons.Left || !Visible)
                 return base.ProcessMouseDown(e);
 
             if (SystemZone.Box.Contains(e.Location))
@@ -431,7 +431,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// <returns>true if need to redraw chart.</returns>
         public override bool ProcessMouseUp(TradingPlatform.BusinessLayer.Chart.ChartMouseNativeEventArgs e)
         {
-            if (e.Button != MouseButtons.Left || !Visible)
+            if (e.Button != NativeMouseButtons.Left || !Visible)
                 return base.ProcessMouseDown(e);
 
             _cursor = NativeCursors.Default;
@@ -446,7 +446,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// <returns>true if need to redraw chart.</returns>
         public override bool ProcessMouseClick(TradingPlatform.BusinessLayer.Chart.ChartMouseNativeEventArgs e)
         {
-            if (e.Button != MouseButtons.Left || !Visible)
+            if (e.Button != NativeMouseButtons.Left || !Visible)
                 return base.ProcessMouseDown(e);
             var zone = GetZone(e.Location);
 

@@ -850,7 +850,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// <returns></returns>
         public override bool ProcessMouseClick(ChartMouseNativeEventArgs e)
         {
-            if (e.Button != MouseButtons.Left || !Visible || !Enabled)
+            if (e.Button != NativeMouseButtons.Left || !Visible || !Enabled)
                 return base.ProcessMouseClick(e);
 
             // Only one item is ever expanded at a time, because expanding one collapses the others
@@ -881,7 +881,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         public override bool ProcessMouseDown(ChartMouseNativeEventArgs e)
         {
-            if (e.Button != MouseButtons.Left || !Visible || !Enabled)
+            if (e.Button != NativeMouseButtons.Left || !Visible || !Enabled)
                 return base.ProcessMouseDown(e);
 
             var collapsedButtonZone = _items.FirstOrDefault(x => !x.Collapsed);

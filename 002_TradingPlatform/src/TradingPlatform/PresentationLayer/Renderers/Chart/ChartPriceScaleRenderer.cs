@@ -635,7 +635,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 }
             }
 
-            if (this.Visible == false || e.Button != MouseButtons.Left || this.Window.Collapsed)
+            if (this.Visible == false || e.Button != NativeMouseButtons.Left || this.Window.Collapsed)
             {
                 return false;
             }

@@ -323,7 +323,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		public override bool ProcessMouseDown(ChartMouseNativeEventArgs e)
 		{
 			this.mouseState = MouseState.Default;
-			if (e.Button == MouseButtons.Left && this.Visible)
+			if (e.Button == NativeMouseButtons.Left && this.Visible)
 			{
 				if (this.TitleButton.Bounds.Contains(e.Location))
 				{
@@ -389,7 +389,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 		public override bool ProcessMouseUp(ChartMouseNativeEventArgs e)
 		{
-			if (e.Button == MouseButtons.Left && this.Visible)
+			if (e.Button == NativeMouseButtons.Left && this.Visible)
 			{
 				this.mouseState = MouseState.Default;
 				return base.ProcessMouseUp(e);
@@ -399,7 +399,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 		public override bool ProcessMouseClick(ChartMouseNativeEventArgs e)
 		{
-			if (e.Button == MouseButtons.Left && this.Visible)
+			if (e.Button == NativeMouseButtons.Left && this.Visible)
 			{
 				// A click that ends a drag does not fire the hovered button's action.
 				if (this.mouseState != MouseState.Move && this.HoveredZone != null)

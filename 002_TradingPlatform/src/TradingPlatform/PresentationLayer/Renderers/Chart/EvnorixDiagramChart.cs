@@ -352,7 +352,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // Events without a window fall back to the main window.
                 IChartWindow wnd = e.Window ?? this.MainWindow;
 
-                if (e.Button == TradingPlatform.BusinessLayer.MouseButtons.Left)
+                if (e.Button == NativeMouseButtons.Left)
                 {
                     if (wnd.ClientRectangle.Contains(e.Location))
                     {

@@ -29,7 +29,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         private POCLineDataCacheTool pocLineCacheTool;
 
-        protected TradingPlatform.BusinessLayer.Chart.Chart chart;
+        protected Chart chart;
 
         public override string Title => DrawingType.POCLine.GetDescription();
 
@@ -137,7 +137,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// The parameter is ignored; the handlers attach to the chart field, which Draw sets before
         /// calling this.
         /// </summary>
-        private void SubsribeChart(TradingPlatform.BusinessLayer.Chart.Chart oldChart)
+        private void SubsribeChart(Chart oldChart)
         {
             if (chart == null)
             {
@@ -148,7 +148,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             chart.MouseDown += Chart_MouseDown;
         }
 
-        private void UnsubsribeChart(TradingPlatform.BusinessLayer.Chart.Chart oldChart)
+        private void UnsubsribeChart(Chart oldChart)
         {
             if (chart == null)
             {

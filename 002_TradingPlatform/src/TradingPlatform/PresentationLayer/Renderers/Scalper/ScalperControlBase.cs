@@ -360,7 +360,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper
 
             this.UpdateCursor();
 
-            if (!needRedraw && e.Button == MouseButtons.Right)
+            if (!needRedraw && e.Button == NativeMouseButtons.Right)
                ShowContextMenu(e);
         }
 

@@ -834,7 +834,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Tree
         /// </summary>
         protected virtual void OnMouseDown(NativeMouseEventArgs e)
         {
-            if (e.Button != TradingPlatform.BusinessLayer.MouseButtons.Left && SelectionType == TreeSelectionMode.Multi)
+            if (e.Button != NativeMouseButtons.Left && SelectionType == TreeSelectionMode.Multi)
                 return;
 
             lastMouseDown = e.Location;
@@ -952,7 +952,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Tree
             else if (scrollAnimationRenderer.CurrentScrollTransparency > 128 && !isDraggingVerticalScrollDown)
                 scrollAnimationRenderer.AnimateScrollHide(128);
 
-            if (e.Button == TradingPlatform.BusinessLayer.MouseButtons.Left && movingType == TreeMovingType.VerticalScroll)
+            if (e.Button == NativeMouseButtons.Left && movingType == TreeMovingType.VerticalScroll)
             {
                 // Subtracting the grab offset keeps the same point of the thumb under the cursor
                 // while dragging. Without it, the thumb's top would jump to the cursor on the
@@ -965,7 +965,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Tree
                 }
                 return;
             }
-            else if (e.Button == TradingPlatform.BusinessLayer.MouseButtons.Left && movingType == TreeMovingType.NodeDrag)
+            else if (e.Button == NativeMouseButtons.Left && movingType == TreeMovingType.NodeDrag)
             {
                 // A drag starts only after more than 3 px of movement from the press point.
                 // BeforeNodeStartDrag fires once, and movingType is then reset, so it does not
