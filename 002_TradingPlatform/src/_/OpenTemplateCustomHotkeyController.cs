@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom.Collection;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
@@ -8,7 +9,7 @@ namespace 겱
     /// Row for a shortcut that opens a template, chosen from a drop-down of available plugins keyed
     /// by name.
     /// </summary>
-    internal class OpenTemplateCustomHotkeyController : 걤.걤걜
+    internal class OpenTemplateCustomHotkeyController : 걤.CustomHotkeyItemViewController
     {
         private readonly OpenTemplateCustomHotkeyInformation openTemplateInformation;
 
@@ -88,7 +89,7 @@ namespace 겱
                 openTemplateInformation.SelectedPlugin = plugin;
             }
 
-            겱();
+            UpdateWarning();
         }
 
         private void PopulateDropDown()

@@ -5,7 +5,6 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding.Extensions;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Resources;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Table
 {
@@ -20,58 +19,58 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         public event Func<TableGroupRow, int, bool> AllowGroupRowEditingInfo
         {
-            add { 겫겯 += value; }
-            remove { 겫겯 -= value; }
+            add { groupRowFilter += value; }
+            remove { groupRowFilter -= value; }
         }
 
         public event Func<TableGroupRow, int, object> GetValueForGroupRowEditingInfo
         {
-            add { 겫겐 += value; }
-            remove { 겫겐 -= value; }
+            add { groupRowValueSelector += value; }
+            remove { groupRowValueSelector -= value; }
         }
 
         public event EditItemHandler AfterEditItem
         {
-            add { 겫겒 += value; }
-            remove { 겫겒 -= value; }
+            add { editItemHandler += value; }
+            remove { editItemHandler -= value; }
         }
 
         public event ButtonClickedItemHandler AfterButtonItem
         {
-            add { 걠겅 += value; }
-            remove { 걠겅 -= value; }
+            add { buttonClickedItemHandler += value; }
+            remove { buttonClickedItemHandler -= value; }
         }
 
         public event Action<TableGroupRow, int> AfterGroupRowButtonItem
         {
-            add { 걠걼 += value; }
-            remove { 걠걼 -= value; }
+            add { groupRowCreatedAction += value; }
+            remove { groupRowCreatedAction -= value; }
         }
 
         public event Func<TableCell, TableRow, object> ProcessCellValueBeforeEdit
         {
-            add { 걠걤 += value; }
-            remove { 걠걤 -= value; }
+            add { cellTooltipSelector += value; }
+            remove { cellTooltipSelector -= value; }
         }
 
         public bool IsEditing {
             get
-            { return 겫거; }
+            { return isEditing; }
             set {
-                겫거 = value;
+                isEditing = value;
             }
         }
 
         private void DrawEditingButton(Graphics g, TableEditingInfo info, Rectangle buttonRect, bool isSelected, Font font, string text, StringFormat format, Rectangle drawRect)
         {
-            bool isHovered = buttonRect.Contains(겫걦);
+            bool isHovered = buttonRect.Contains(lastMouseLocation);
 
             // Glyph-only buttons draw just the icon, in the custom glyph style or the default, and
             // skip the button body. In both paths disabled wins over hovered, and hovered wins
             // over normal.
             if (info.OnlyImageForButton)
             {
-                TableItemStyle glyphStyle = info.CustomGlyphButtonStyle ?? 걠걮;
+                TableItemStyle glyphStyle = info.CustomGlyphButtonStyle ?? defaultSelectButtonStyle;
                 Color glyphColor;
                 if (isSelected)
                 {
@@ -91,7 +90,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     else
                         glyphColor = glyphStyle.FontNormal;
                 }
-                g.DrawString(info.ButtonGlyph, Fonts.IconsFont12, new SolidBrush(glyphColor), buttonRect, StringFormatCenterCenter);
+                g.DrawString(info.ButtonGlyph, Resources.Fonts.IconsFont12, new SolidBrush(glyphColor), buttonRect, StringFormatCenterCenter);
                 return;
             }
 
@@ -99,16 +98,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             switch (info.ButtonColor)
             {
                 case TableEditingInfoButtonColor.Buy:
-                    style = 걠걢;
+                    style = buyButtonStyle;
                     break;
                 case TableEditingInfoButtonColor.Sell:
-                    style = 걠겍;
+                    style = sellButtonStyle;
                     break;
                 case TableEditingInfoButtonColor.Warning:
-                    style = 걠겨;
+                    style = warningButtonStyle;
                     break;
                 default:
-                    style = 걠겋;
+                    style = defaultButtonStyle;
                     break;
             }
 
@@ -189,33 +188,33 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             // VisibleByGrouping. Any other type gives 0.
             if (rowType == TableRowType.Visible)
             {
-                for (int i = 0; i < 겫겓.Count; i++)
+                for (int i = 0; i < rows.Count; i++)
                 {
-                    if (겫겓[i].Visible && 겫겓[i].VisibleByGrouping && 겫겓[i].VisibleBySearching)
+                    if (rows[i].Visible && rows[i].VisibleByGrouping && rows[i].VisibleBySearching)
                         ++res;
                 }
             }
             else if (rowType == TableRowType.VisibleByFilter)
             {
-                for (int i = 0; i < 겫겓.Count; i++)
+                for (int i = 0; i < rows.Count; i++)
                 {
-                    if (겫겓[i].Visible)
+                    if (rows[i].Visible)
                         ++res;
                 }
             }
             else if (rowType == TableRowType.Displayed)
             {
-                for (int i = 0; i < 겫겓.Count; i++)
+                for (int i = 0; i < rows.Count; i++)
                 {
-                    if (겫겓[i].IsDisplayed)
+                    if (rows[i].IsDisplayed)
                         ++res;
                 }
             }
             else if (rowType == TableRowType.CountFiltered)
             {
-                for (int i = 0; i < 겫겓.Count; i++)
+                for (int i = 0; i < rows.Count; i++)
                 {
-                    if (!(겫겓[i] is TableGroupRow) && 겫겓[i].Visible && 겫겓[i].VisibleBySearching)
+                    if (!(rows[i] is TableGroupRow) && rows[i].Visible && rows[i].VisibleBySearching)
                         ++res;
                 }
             }
@@ -237,13 +236,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             // Integer division truncates: 410 / 20 gives 20, or 19 when 겫겸 is set. 겫겷 must not be
             // zero.
-            겫검 = 겫걽 / 겫겷 - (겫겸 ? 1 : 0);
+            겫검 = Height / 겫겷 - (겫겸 ? 1 : 0);
             AdjustStartingRow();
         }
 
         public void CallColumnVisibleChanged(int index)
         {
-            겫겨?.Invoke(this, index);
+            ColumnVisibleChangedHandler?.Invoke(this, index);
         }
 
         public void EndEdit(object applyObj)
@@ -276,8 +275,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
                 // A ProcessCellValueBeforeEdit handler replaces the raw cell value given to the
                 // editor.
-                if (걠걤 != null)
-                    settingItem.Value = 걠걤.Invoke(cell, row);
+                if (cellTooltipSelector != null)
+                    settingItem.Value = cellTooltipSelector.Invoke(cell, row);
                 else
                     settingItem.Value = cell.Value;
 
@@ -303,7 +302,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             {
                 // The handler gets the negated current value and -1 as the price. cell.Value must
                 // be a bool or the cast throws.
-                겫겒?.Invoke(this, row.item, row.cells.IndexOf(cell), !(bool)cell.Value, -1);
+                editItemHandler?.Invoke(this, row.item, row.cells.IndexOf(cell), !(bool)cell.Value, -1);
                 info.TryExecuteCommand(new TableCommandParameters(this, row, cell.Value));
                 return null;
             }
@@ -313,7 +312,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // A link click counts only inside an active zone, meaning ActiveZone is not -1.
                 if (cell.QuickTableEditingInfo.ActiveZone != -1)
                 {
-                    걠겅?.Invoke(row.item, row.cells.IndexOf(cell));
+                    buttonClickedItemHandler?.Invoke(row.item, row.cells.IndexOf(cell));
                     info.TryExecuteCommand(new TableCommandParameters(this, row, row?.item?.DataObject));
                 }
                 return null;
@@ -325,7 +324,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // only on that path.
                 if (info.IsDrawControl)
                 {
-                    걠겅?.Invoke(row.item, row.cells.IndexOf(cell));
+                    buttonClickedItemHandler?.Invoke(row.item, row.cells.IndexOf(cell));
                     info.TryExecuteCommand(new TableCommandParameters(this, row, row?.item?.DataObject));
                     IsButtonEditItem = true;
                 }
@@ -346,7 +345,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             {
                 if (info.IsDrawControl)
                 {
-                    걠걼?.Invoke(row, index);
+                    groupRowCreatedAction?.Invoke(row, index);
                     info.TryExecuteCommand(new TableCommandParameters(this, row, null));
                 }
                 return null;
@@ -356,7 +355,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             {
                 if (info.IsDrawControl)
                 {
-                    걠걼?.Invoke(row, index);
+                    groupRowCreatedAction?.Invoke(row, index);
                     info.TryExecuteCommand(new TableCommandParameters(this, row, null));
                     IsButtonEditItem = true;
                 }
@@ -368,7 +367,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         public void ClearAll()
         {
-            겫겠 = new Dictionary<string, TableRow>();
+            m_TableRows = new Dictionary<string, TableRow>();
             if (IsEditing)
                 EndEdit(false);
             // Drawing is suspended while rows are disposed. An exception from disposal is ignored,
@@ -376,9 +375,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             SuspendDrawing = true;
             try
             {
-                for (int i = 0; i < 겫겓.Count; i++)
+                for (int i = 0; i < rows.Count; i++)
                 {
-                    겫겓[i].Dispose();
+                    rows[i].Dispose();
                 }
             }
             catch
@@ -386,16 +385,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             }
             if (alerts != null)
             { alerts.ClearCache(); }
-            겫겓.Clear();
-            겫걫 = 0;
-            걠걺.Clear();
-            겫겺.Clear();
+            rows.Clear();
+            firstVisibleRow = 0;
+            m_GroupRows.Clear();
+            _rowsCache.Clear();
             SuspendDrawing = false;
-            걠건.IsDirty = true;
+            Buffer.IsDirty = true;
             NeedUpdateInfo = true;
             LastMouseDownInfo = null;
-            겫걞 = null;
-            겫걨 = 0;
+            stickItem = null;
+            stickIndex = 0;
             겫겜?.Invoke();
         }
 
@@ -460,15 +459,15 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     // The column is flipped from its own field, and the item is then synced to it.
                     column.Visible = !(column.visible);
                     item.Checked = column.Visible;
-                    걠건.IsDirty = true;
+                    Buffer.IsDirty = true;
                 }
             }
         }
 
         public event QuickTableBeforeScrollingHandler BeforeScrollingRow
         {
-            add { 걠겱 += value; }
-            remove { 걠겱 -= value; }
+            add { beforeScrollingHandler += value; }
+            remove { beforeScrollingHandler -= value; }
         }
 
         public void Initialize(TableItem item, object app)
@@ -478,7 +477,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             // a null item the method stops after clearing, and ColumnDefinitions keeps its
             // previous array.
             this.ClearAll();
-            겫걂.Clear();
+            Columns.Clear();
 
             if (item == null)
                 return;
@@ -526,7 +525,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 column.DisplayIndex = i;
                 column.AllowGrouping = definition.AllowGrouping;
                 column.AutoGenerated = definition.AutoGenerated;
-                겫걂.Add(column);
+                Columns.Add(column);
             }
             // Runs once, after all columns exist.
             this.UpdateForceUpdateColumns();
@@ -539,9 +538,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             if (row == null)
                 return;
 
-            // A row that is not the last one and is already in 겫겺 needs no scrolling.
-            if (겫겓.IndexOf(row) != 겫겓.Count - 1
-                && 겫겺.Contains(row))
+            // A row that is not the last one and is already in _rowsCache needs no scrolling.
+            if (rows.IndexOf(row) != rows.Count - 1
+                && _rowsCache.Contains(row))
                 return;
 
             TableGroupRow group = null;
@@ -550,14 +549,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             // the target, so newIndex is the target's zero-based position among them. group ends
             // as the last group row met on the way, which may be the row itself. A row not in the
             // list lets the loop run to the end.
-            for (int i = 0; i < 겫겓.Count; ++i)
+            for (int i = 0; i < rows.Count; ++i)
             {
-                if (겫겓[i] is TableGroupRow)
-                    group = (TableGroupRow)겫겓[i];
-                if (겫겓[i].Visible && 겫겓[i].VisibleByGrouping)
+                if (rows[i] is TableGroupRow)
+                    group = (TableGroupRow)rows[i];
+                if (rows[i].Visible && rows[i].VisibleByGrouping)
                     ++visibleIndex;
 
-                if (겫겓[i] == row)
+                if (rows[i] == row)
                     break;
             }
 
@@ -567,36 +566,36 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             int newIndex = visibleIndex - 1;
             if (fGroupIndex == -1)
             {
-                if (newIndex < 겫걫)
+                if (newIndex < firstVisibleRow)
                 {
                     QuickTableScrollingParams Params = null;
                     // A BeforeScrollingRow handler can set Processed to take over the scroll. With
                     // no handler attached, ?.Invoke does not evaluate its argument, so Params
                     // stays null and the default scroll below runs.
-                    걠겱?.Invoke(this, Params = new QuickTableScrollingParams(direction: true));
+                    beforeScrollingHandler?.Invoke(this, Params = new QuickTableScrollingParams(direction: true));
                     if (Params == null || !Params.Processed)
                     {
                         int Index = newIndex;
                         if (CheckIndex(ref Index))
                         {
-                            겫걫 = Index;
-                            걠건.IsDirty = true;
+                            firstVisibleRow = Index;
+                            Buffer.IsDirty = true;
                         }
                     }
                 }
                 else
                 {
                     QuickTableScrollingParams Params = null;
-                    걠겱?.Invoke(this, Params = new QuickTableScrollingParams(direction: false));
+                    beforeScrollingHandler?.Invoke(this, Params = new QuickTableScrollingParams(direction: false));
                     if (Params == null || !Params.Processed)
                     {
                         // Puts the row at the bottom of the view before CheckIndex clamps it. With
-                        // newIndex 30 and 겫검 10 this gives 21, or 22 when !겫겈 && 겫겖 holds.
-                        int Index = newIndex - 겫검 + (!겫겈 && 겫겖 ? 2 : 1);
+                        // newIndex 30 and 겫검 10 this gives 21, or 22 when !HideTotal && ShowTotal holds.
+                        int Index = newIndex - 겫검 + (!HideTotal && ShowTotal ? 2 : 1);
                         if (CheckIndex(ref Index))
                         {
-                            겫걫 = Index;
-                            걠건.IsDirty = true;
+                            firstVisibleRow = Index;
+                            Buffer.IsDirty = true;
                         }
                     }
                 }
@@ -604,12 +603,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             else
             {
                 int Index = newIndex;
-                if (Index < 겫걫)
+                if (Index < firstVisibleRow)
                 {
                     if (CheckIndex(ref Index))
                     {
-                        겫걫 = Index;
-                        걠건.IsDirty = true;
+                        firstVisibleRow = Index;
+                        Buffer.IsDirty = true;
                     }
                 }
                 else
@@ -617,11 +616,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                     Index++;
                     // Reduces to Index - 겫검. With newIndex 30 and 겫검 10, Index becomes 31 and the
                     // new start 21.
-                    int newStartingRow = 겫걫 + (Index - 겫걫 - 겫검);
+                    int newStartingRow = firstVisibleRow + (Index - firstVisibleRow - 겫검);
                     if (CheckIndex(ref newStartingRow))
                     {
-                        겫걫 = newStartingRow;
-                        걠건.IsDirty = true;
+                        firstVisibleRow = newStartingRow;
+                        Buffer.IsDirty = true;
                     }
                 }
                 // A collapsed group holding the row is expanded so the row can show. This happens
@@ -629,26 +628,26 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 if (group != null && !group.Expanded)
                 {
                     group.Toggle();
-                    걠건.IsDirty = true;
+                    Buffer.IsDirty = true;
                 }
             }
         }
 
         private bool CheckIndex(ref int index)
         {
-            int footerDelta = (!겫겈 && 겫겖) ? 1 : 0;
+            int footerDelta = (!HideTotal && ShowTotal) ? 1 : 0;
             int bufferedDelta = footerDelta;
-            if (겫걅)
+            if (isHorizontalScrollVisible)
             {
                 bufferedDelta++;
             }
 
-            // Caps the start so index + 겫검 never exceeds 겫걇 + bufferedDelta. With 겫걇 = 100, one
+            // Caps the start so index + 겫검 never exceeds visibleRowsCount + bufferedDelta. With visibleRowsCount = 100, one
             // delta and 겫검 = 20, any larger index becomes 81. The floor at zero runs after the
             // cap, so the result is 0 when 겫검 exceeds the cap.
-            if (index + 겫검 >= 겫걇 + bufferedDelta)
+            if (index + 겫검 >= visibleRowsCount + bufferedDelta)
             {
-                index = 겫걇 + bufferedDelta - 겫검;
+                index = visibleRowsCount + bufferedDelta - 겫검;
             }
             if (index < 0)
             {
@@ -656,8 +655,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             }
 
             // The clamped value is written back through ref even when false is returned. True
-            // means only that it differs from 겫걫.
-            if (겫걫 != index)
+            // means only that it differs from firstVisibleRow.
+            if (firstVisibleRow != index)
             {
                 return true;
             }
@@ -666,31 +665,31 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         private void AdjustSortingItems()
         {
-            if (겫걢.Count == 0)
+            if (Selected.Count == 0)
                 return;
-            // An empty 겫겠 clears every key in 겫걢 at once.
-            if (겫겠.Count == 0)
+            // An empty m_TableRows clears every key in Selected at once.
+            if (m_TableRows.Count == 0)
             {
-                겫걢.Clear();
+                Selected.Clear();
             }
             else
             {
                 // Keys are collected first and removed afterwards, because removing inside the
                 // index loop would skip entries. Remove drops only the first matching key.
                 List<string> l_sortingAux = new List<string>();
-                for (int i = 0; i < 겫걢.Count; i++)
+                for (int i = 0; i < Selected.Count; i++)
                 {
-                    if (!겫겠.ContainsKey(겫걢[i]))
+                    if (!m_TableRows.ContainsKey(Selected[i]))
                     {
-                        l_sortingAux.Add(겫걢[i]);
+                        l_sortingAux.Add(Selected[i]);
                     }
                 }
                 for (int i = 0; i < l_sortingAux.Count; i++)
                 {
-                    겫걢.Remove(l_sortingAux[i]);
+                    Selected.Remove(l_sortingAux[i]);
                 }
             }
-            if (!겫걘)
+            if (!isDisposed)
             {
                 ApplyFormatting();
             }
@@ -700,23 +699,23 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             try
             {
-                // Nothing is sorted while SortIndex is -1 or 겫건 is set.
-                if (SortIndex == -1 || 겫건)
+                // Nothing is sorted while SortIndex is -1 or suspendDrawing is set.
+                if (SortIndex == -1 || suspendDrawing)
                     return;
-                lock (겫겠)
+                lock (m_TableRows)
                 {
                     // Sorts a copy and then swaps the list reference. If sorting throws, the list
                     // keeps its old order but the table is still marked dirty. List.Sort is
                     // unstable, so rows that compare equal may change places.
-                    List<TableRow> newlstRowItems = new List<TableRow>(겫겓.ToArray());
+                    List<TableRow> newlstRowItems = new List<TableRow>(rows.ToArray());
                     newlstRowItems.Sort(new TableRowComparer(this));
-                    겫겓 = newlstRowItems;
+                    rows = newlstRowItems;
                 }
             }
             catch
             {
             }
-            걠건.IsDirty = true;
+            Buffer.IsDirty = true;
         }
 
         public int GroupIndex
@@ -736,9 +735,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         public void FillNewVisibleColumn(int index, bool checkAlert)
         {
-            for (int i = 0; i < 겫겓.Count; i++)
+            for (int i = 0; i < rows.Count; i++)
             {
-                var row = 겫겓[i];
+                var row = rows[i];
 
                 // Group rows are skipped, and only the given column index is refilled.
                 if (row is TableGroupRow)
@@ -753,20 +752,20 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             int columnsWidth = 0;
             try
             {
-                for (int i = 0; i < 겫걂.Count; i++)
+                for (int i = 0; i < Columns.Count; i++)
                 {
-                    TableColumn column = 겫걂[i];
+                    TableColumn column = Columns[i];
                     if (!column.Hidden && column.visible)
                     {
                         // Each width is measured text plus 20 pixels, taking the largest of the
                         // header and the visible non-group rows. A 60-pixel header and a 95-pixel
-                        // cell give 115. Cells are read by the column's index in 겫걂.
+                        // cell give 115. Cells are read by the column's index in Columns.
                         int columnWidth = (int)g.MeasureString(column.HeaderText, (column.Font != null) ? column.Font : Font).Width + 20;
-                        if (겫겓.Count > 0)
+                        if (rows.Count > 0)
                         {
-                            for (int j = 0; j < 겫겓.Count; j++)
+                            for (int j = 0; j < rows.Count; j++)
                             {
-                                TableRow item = 겫겓[j];
+                                TableRow item = rows[j];
                                 if (item is TableGroupRow || !item.Visible)
                                     continue;
 
@@ -781,7 +780,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         columnsWidth += (int)column.Width;
                     }
                 }
-                걠건.IsDirty = true;
+                Buffer.IsDirty = true;
             }
             catch
             {
@@ -796,7 +795,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             // Only sets flags; no column width changes in this method.
             걠걩 = true;
-            걠건.IsDirty = true;
+            Buffer.IsDirty = true;
         }
     }
 }
