@@ -9,7 +9,7 @@ namespace TradingPlatform.BusinessLayer
         /// <summary>
         /// The first item whose value equals value; null when none does.
         /// </summary>
-        public static SelectItem GetItemByValue(this IEnumerable<SelectItem> items, object value) =>
+        public static SelectItem GetItemByValue<T>(this IEnumerable<SelectItem> items, T value) =>
             items?.FirstOrDefault(i => i != null && Equals(i.Value, value));
     }
 }

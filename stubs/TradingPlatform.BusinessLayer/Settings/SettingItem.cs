@@ -1,6 +1,7 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using TradingPlatform.BusinessLayer.DataBinding;
@@ -51,6 +52,23 @@ namespace TradingPlatform.BusinessLayer
         {
             get => this.value;
             set => this.SetValue(ref this.value, this.CoerceValue(value));
+        }
+
+        /// <summary>
+        /// The value as a T; for a choice, the chosen item's value (an enum from its number, other
+        /// types by conversion).
+        /// </summary>
+        public T GetValue<T>()
+        {
+            object value = this.Value is SelectItem item ? item.Value : this.Value;
+            if (value is T t)
+                return t;
+            if (value == null)
+                return default(T);
+            var type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            if (type.IsEnum)
+                return (T)Enum.ToObject(type, value);
+            return (T)Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 
         public int SortIndex { get; set; }

@@ -12,6 +12,11 @@ namespace TradingPlatform.BusinessLayer
 
         public override SettingItemType Type => SettingItemType.Boolean;
 
+        /// <summary>
+        /// The setting's value.
+        /// </summary>
+        public static implicit operator bool(SettingItemBoolean item) => item != null && (bool)item.Value;
+
         protected override object CoerceValue(object value) => value != null && Convert.ToBoolean(value);
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 
 namespace TradingPlatform.BusinessLayer
@@ -7,7 +8,7 @@ namespace TradingPlatform.BusinessLayer
     /// <summary>
     /// A numeric setting: it keeps its value as a T within Minimum..Maximum.
     /// </summary>
-    public abstract class SettingItemNumber<T> : SettingItem where T : struct, IComparable<T>
+    public abstract class SettingItemNumber<T> : SettingItem where T : struct
     {
         private T minimum;
         private T maximum;
@@ -73,11 +74,12 @@ namespace TradingPlatform.BusinessLayer
             if (value == null)
                 return default(T);
             T number = value is T t ? t : (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
-            if (this.bounded && this.minimum.CompareTo(this.maximum) <= 0)
+            var comparer = Comparer<T>.Default;
+            if (this.bounded && comparer.Compare(this.minimum, this.maximum) <= 0)
             {
-                if (number.CompareTo(this.minimum) < 0)
+                if (comparer.Compare(number, this.minimum) < 0)
                     number = this.minimum;
-                if (number.CompareTo(this.maximum) > 0)
+                if (comparer.Compare(number, this.maximum) > 0)
                     number = this.maximum;
             }
             return number;

@@ -1,7 +1,5 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
-using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 
 namespace TradingPlatform.BusinessLayer
@@ -31,22 +29,6 @@ namespace TradingPlatform.BusinessLayer
                 this.items = value ?? new List<SelectItem>();
                 this.RawValue = this.CoerceValue(this.RawValue);
             }
-        }
-
-        /// <summary>
-        /// The chosen item's value as a T (an enum from its number, other types by conversion).
-        /// </summary>
-        public T GetValue<T>()
-        {
-            object value = this.Value is SelectItem item ? item.Value : this.Value;
-            if (value is T t)
-                return t;
-            if (value == null)
-                return default(T);
-            var type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
-            if (type.IsEnum)
-                return (T)Enum.ToObject(type, value);
-            return (T)Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 
         protected override object CoerceValue(object value)

@@ -2,18 +2,13 @@
 namespace TradingPlatform.BusinessLayer
 {
     /// <summary>
-    /// A titled block that settings are shown in, in SortIndex order.
+    /// A titled block of settings inside a section, in SortIndex order.
     /// </summary>
-    public class SettingItemSeparatorGroup
+    public class SettingItemSeparatorGroup : SettingItemVisualGroup
     {
         public SettingItemSeparatorGroup(string text = null, int sortIndex = 0)
+            : base(text, sortIndex)
         {
-            this.Text = text;
-            this.SortIndex = sortIndex;
         }
-
-        public string Text { get; }
-
-        public int SortIndex { get; }
     }
 }

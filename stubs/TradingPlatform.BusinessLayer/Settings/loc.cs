@@ -40,12 +40,14 @@ namespace TradingPlatform.BusinessLayer
         public const string str_settings_fontcolors = nameof(str_settings_fontcolors);
         public const string lastPrice_ShowInfoWindowMode10 = nameof(lastPrice_ShowInfoWindowMode10);
         public const string fontName6 = nameof(fontName6);
+        public const string ChartTradingToolPLRendererStyle = nameof(ChartTradingToolPLRendererStyle);
+        public const string ChartTradingToolRREarlyRendererStyle = nameof(ChartTradingToolRREarlyRendererStyle);
 
         /// <summary>
         /// The text for key: defaultValue when the code gives one, else the key. args fills a
         /// "{0}" in the text. A null key gives null, or an empty text when notNull is set.
         /// </summary>
-        public static string _(this string key, string args = null, string group = null, string comment = null, string defaultValue = null,
+        public static string _(string key, string args = null, string group = null, string comment = null, string defaultValue = null,
             bool currentLanuageOnly = false, string localizationNamespace = null, string localizationType = null, string locid = null, bool notNull = false)
         {
             string text = defaultValue ?? key;
@@ -59,7 +61,7 @@ namespace TradingPlatform.BusinessLayer
         /// <summary>
         /// The text for key, cased as format asks.
         /// </summary>
-        public static string _(this string key, string args, NativeTextFormat format)
+        public static string _(string key, string args, NativeTextFormat format)
         {
             string text = _(key, args);
             if (format == NativeTextFormat.Capitalize && !string.IsNullOrEmpty(text))

@@ -15,18 +15,18 @@ namespace TradingPlatform.BusinessLayer.DataBinding
 
         /// <summary>
         /// Stores value in field. Returns false, and raises nothing, when it equals the value
-        /// held; otherwise raises PropertyChanged for propertyName and for bindableName, the other
-        /// name bindings may know the property by.
+        /// held; otherwise raises PropertyChanged for propertyName and for customPropertyName, the other
+        /// name (its [Bindable] name) bindings may know the property by.
         /// </summary>
-        protected bool SetValue<T>(ref T field, T value, [CallerMemberName] string propertyName = null, string bindableName = null)
+        protected bool SetValue<T>(ref T field, T value, [CallerMemberName] string propertyName = null, string customPropertyName = null)
         {
             if (EqualityComparer<T>.Default.Equals(field, value))
                 return false;
             field = value;
             if (propertyName != null)
                 this.OnPropertyChanged(propertyName);
-            if (bindableName != null && bindableName != propertyName)
-                this.OnPropertyChanged(bindableName);
+            if (customPropertyName != null && customPropertyName != propertyName)
+                this.OnPropertyChanged(customPropertyName);
             return true;
         }
 

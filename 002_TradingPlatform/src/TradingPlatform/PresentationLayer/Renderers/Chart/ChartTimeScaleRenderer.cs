@@ -469,7 +469,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             // Only a left press inside the axis starts a drag; any other press clears the drag
             // state.
-            if (!Visible || e.Button != System.Windows.Forms.MouseButtons.Left)
+            if (!Visible || e.Button != NativeMouseButtons.Left)
                 return false;
 
             state = States.None;

@@ -5,6 +5,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     using TradingPlatform.BusinessLayer;
     using TradingPlatform.BusinessLayer.Chart;
     using TradingPlatform.BusinessLayer.Utils;
+    using TimeZone = TradingPlatform.BusinessLayer.TimeZone;
 
     /// <summary>
     /// Indicator for current week and previous week POC calculation.

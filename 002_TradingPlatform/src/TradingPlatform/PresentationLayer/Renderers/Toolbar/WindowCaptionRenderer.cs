@@ -211,17 +211,17 @@ public class WindowCaptionRenderer : ToolBarRenderer
         base.ProcessMouseDown(e);
 
         ToolBarRendererBaseItem item = HitTest(e.X, e.Y);
-        if (e.Button == Forms.MouseButtons.Left && item == _buttonActions)
+        if (e.Button == NativeMouseButtons.Left && item == _buttonActions)
         {
             OnActionButtonClick?.Invoke();
             return;
         }
-        if (e.Button == Forms.MouseButtons.Right && item == null)
+        if (e.Button == NativeMouseButtons.Right && item == null)
         {
             OnActionButtonClick?.Invoke();
             return;
         }
-        if (e.Button == Forms.MouseButtons.Left && item == _fullscreen)
+        if (e.Button == NativeMouseButtons.Left && item == _fullscreen)
         {
             OnFullscreenButtonClick?.Invoke();
             return;

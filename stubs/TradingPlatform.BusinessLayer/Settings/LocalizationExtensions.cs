@@ -1,0 +1,11 @@
+// Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+namespace TradingPlatform.BusinessLayer
+{
+    public static class LocalizationExtensions
+    {
+        /// <summary>
+        /// The text for key (see loc._), called on the key: "Bar(s)".@_(null, group).
+        /// </summary>
+        public static string _(this string key, string args = null, string group = null) => loc._(key, args, group);
+    }
+}
