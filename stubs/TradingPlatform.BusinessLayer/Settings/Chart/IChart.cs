@@ -7,5 +7,8 @@ namespace TradingPlatform.BusinessLayer.Chart
     public interface IChart
     {
         IChartWindow MainWindow { get; }
+
+        /// <summary>The width of a bar in pixels.</summary>
+        int BarsWidth { get; }
     }
 }

@@ -12,8 +12,9 @@ namespace TradingPlatform.BusinessLayer.Utils.Sounds
     public static class Sound
     {
         public const string DefaultAlert = nameof(DefaultAlert);
+        public const string OrderFilled = nameof(OrderFilled);
 
-        private static readonly string[] Names = { DefaultAlert };
+        private static readonly string[] Names = { DefaultAlert, OrderFilled };
 
         public static IReadOnlyDictionary<string, string> Defaults { get; } = BuildDefaults();
 
