@@ -4,10 +4,13 @@ using System.Collections.Generic;
 
 namespace TradingPlatform.BusinessLayer
 {
-    public class ExecutionEntity : IDisposable
+    /// <summary>Something that runs with settings (a strategy) and tells when it is disposed.</summary>
+    public abstract class ExecutionEntity : IDisposable
     {
         public virtual IList<SettingItem> Settings { get; set; } = new List<SettingItem>();
+
         public event Action<ExecutionEntity> OnDispose;
-        public void Dispose() => this.OnDispose?.Invoke(this);
+
+        public virtual void Dispose() => this.OnDispose?.Invoke(this);
     }
 }
