@@ -118,6 +118,7 @@ namespace TradingPlatform.BusinessLayer
             var copy = (SettingItem)this.MemberwiseClone();
             copy.value = CopyValue(this.value);
             copy.Updated = null;
+            copy.DetachPropertyChangedHandlers();
             return copy;
         }
 
@@ -154,6 +155,8 @@ namespace TradingPlatform.BusinessLayer
                     return arrayCopy;
                 case Array array:
                     return array.Clone();
+                case SettingItem item:
+                    return item.GetCopy();
                 case List<SettingItem> items:
                     return items.Select(i => i?.GetCopy()).ToList();
                 case ICloneable cloneable:

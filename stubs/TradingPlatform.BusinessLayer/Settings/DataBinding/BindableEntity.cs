@@ -30,6 +30,11 @@ namespace TradingPlatform.BusinessLayer.DataBinding
             return true;
         }
 
+        /// <summary>
+        /// Forgets the handlers (a copy made by MemberwiseClone must not notify the original's).
+        /// </summary>
+        internal void DetachPropertyChangedHandlers() => this.PropertyChanged = null;
+
         protected void OnPropertyChanged(string propertyName) => this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     }
 }

@@ -5,6 +5,7 @@ using TradingPlatform.BusinessLayer.DataBinding;
 using TradingPlatform.BusinessLayer.DataBinding.Extensions;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
+using Localization = TradingPlatform.PresentationLayer.Plugins.Localization;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Toolbar
 {
