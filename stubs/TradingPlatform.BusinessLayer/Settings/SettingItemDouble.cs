@@ -13,11 +13,11 @@ namespace TradingPlatform.BusinessLayer
         public override SettingItemType Type => SettingItemType.Double;
 
         /// <summary>
-        /// Digits shown after the point; until set, as many as the increment has.
+        /// Digits shown after the point; until set, as many as the increment or the value has.
         /// </summary>
         public int DecimalPlaces
         {
-            get => this.decimalPlaces ?? Utils.CoreMath.GetValuePrecision((decimal)this.Increment);
+            get => this.decimalPlaces ?? System.Math.Max(Precision(this.Increment), Precision((double)this.Value));
             set
             {
                 if (this.decimalPlaces != value)
@@ -27,5 +27,8 @@ namespace TradingPlatform.BusinessLayer
                 }
             }
         }
+
+        private static int Precision(double number) =>
+            double.IsNaN(number) || double.IsInfinity(number) || System.Math.Abs(number) > 1e15 ? 0 : Utils.CoreMath.GetValuePrecision((decimal)number);
     }
 }
