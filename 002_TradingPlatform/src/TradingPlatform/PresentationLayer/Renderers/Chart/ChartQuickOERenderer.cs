@@ -373,7 +373,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			return base.ProcessMouseMove(e);
 		}
 
-		internal override NativeCursors GetCursorType(ChartMouseNativeEventArgs a)
+		internal override NativeCursors GetCursor(ChartMouseNativeEventArgs a)
 		{
 			if (this.TitleButton.Bounds.Contains(a.Location))
 			{
@@ -383,7 +383,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			{
 				return NativeCursors.Default;
 			}
-			return base.GetCursorType(a);
+			return base.GetCursor(a);
 		}
 
 		public override bool ProcessMouseUp(ChartMouseNativeEventArgs e)
