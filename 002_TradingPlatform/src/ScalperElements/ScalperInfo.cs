@@ -1,4 +1,3 @@
-using ScalperStrings;
 
 using System;
 

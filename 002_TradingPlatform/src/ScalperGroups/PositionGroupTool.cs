@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Scalper;
-using Strings;
 using ScalperTools;
 using Application = TradingPlatform.PresentationLayer.Plugins.Application;
 using TextComponent = TradingPlatform.PresentationLayer.Renderers.Scalper.TextComponent;

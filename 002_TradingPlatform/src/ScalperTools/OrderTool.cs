@@ -9,7 +9,6 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Scalper;
-using Strings;
 using Application = TradingPlatform.PresentationLayer.Plugins.Application;
 using ApplicationCommandOpenPlugin = TradingPlatform.PresentationLayer.Plugins.ApplicationCommandOpenPlugin;
 using PluginParameters = TradingPlatform.PresentationLayer.Plugins.PluginParameters;

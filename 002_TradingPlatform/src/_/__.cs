@@ -148,7 +148,7 @@ namespace 겱
 				});
 				temp.Add(new TextComponent
 				{
-					Text = global::겅.걈.갾걜 == OffsetModeView.Points ? j.ll.걭겴() : j.ll.걺걓(),
+					Text = global::TradingPlatform.PresentationLayer.Renderers.Scalper.Helpers.ScalperFormatting.OffsetLabelsMode == OffsetModeView.Points ? j.ll.걭겴() : j.ll.걺걓(),
 					PositionIndex = 2,
 					ShowPriority = 0
 				});

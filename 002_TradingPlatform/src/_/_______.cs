@@ -470,7 +470,7 @@ namespace 겱
                 // The unit label follows the global points/ticks setting.
                 textComponents.Add(new TextComponent()
                 {
-                    Text = (global::겅.걈.갾걜 == OffsetModeView.Points ? j.ll.걭겴() : j.ll.걺걓()),
+                    Text = (global::TradingPlatform.PresentationLayer.Renderers.Scalper.Helpers.ScalperFormatting.OffsetLabelsMode == OffsetModeView.Points ? j.ll.걭겴() : j.ll.걺걓()),
                     PositionIndex = (uint)2,
                     ShowPriority = (uint)0
                 });

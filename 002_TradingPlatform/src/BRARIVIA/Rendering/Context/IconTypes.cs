@@ -1,6 +1,10 @@
 namespace BRARIVIA.Rendering.Context
 {
-    public enum IconTypes
+    /// <summary>
+    /// Image names of notifications; each value is its own name.
+    /// </summary>
+    internal static class IconTypes
     {
+        public const string Information = "Information";
     }
 }

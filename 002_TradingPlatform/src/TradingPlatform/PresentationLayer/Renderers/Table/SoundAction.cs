@@ -184,40 +184,40 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 					result = new ClosePositionAction(alert);
 					break;
 				case TableAlertActionCodes.CloseNegativePositionsAction:
-					result = new 겱.겱걢(alert);
+					result = new CloseNegativePositionsAction(alert);
 					break;
 				case TableAlertActionCodes.ClosePositivePositionsAction:
-					result = new 겱.겱걬(alert);
+					result = new ClosePositivePositionAction(alert);
 					break;
 				case TableAlertActionCodes.CloseLongPositionsAction:
-					result = new 겱.겱겋(alert);
+					result = new CloseLongPositionsAction(alert);
 					break;
 				case TableAlertActionCodes.CloseShortPositionsAction:
-					result = new 겱.겱걮(alert);
+					result = new CloseShortPositionAction(alert);
 					break;
 				case TableAlertActionCodes.CancelAllOrdersAction:
-					result = new 겱.겱겇(alert);
+					result = new CancelAllOrdersAction(alert);
 					break;
                 case TableAlertActionCodes.CloseAllPositions:
-                    result = new 겱.겱겨(alert);
+                    result = new CloseAllPositionsAction(alert);
                     break;
 				case TableAlertActionCodes.ClosePositionBySymbol:
-                    result = new 겱.겱겍(alert);
+                    result = new ClosePositionBySymbolAction(alert);
 					break;
 				case TableAlertActionCodes.Flatten:
-					result = new 겱.겱겵(alert);
+					result = new FlattenAction(alert);
 					break;
 				case TableAlertActionCodes.CancelBuyOrdersAction:
-					result = new 겱.겱건(alert);
+					result = new CancelBuyOrdersAction(alert);
 					break;
 				case TableAlertActionCodes.CancelSellOrdersAction:
-					result = new 겱.겱겕(alert);
+					result = new CancelSellOrdersAction(alert);
 					break;
 				case TableAlertActionCodes.CancelLimitOrdersAction:
-					result = new 겱.겱겛(alert);
+					result = new CancelLimitOrdersAction(alert);
 					break;
 				case TableAlertActionCodes.CancelStopOrdersAction:
-					result = new 겱.겱걳(alert);
+					result = new CancelStopOrdersAction(alert);
 					break;
 				default:
 					throw new Exception(j.ll.걺걡());

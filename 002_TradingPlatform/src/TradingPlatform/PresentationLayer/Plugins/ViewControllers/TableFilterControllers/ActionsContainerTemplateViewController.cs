@@ -215,16 +215,16 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableFilterC
                     vc = new CloringCellActionTemplateViewController(BindedObject, TableAlertActionCodes.ColoringCellAction, new ActionWrapper() { Items = settings }, kitchensinkColumns, ElementId + AlertItemsId);
                     break;
                 case TableAlertActionCodes.ColoringRow:
-                    vc = new 겱.겱걔(BindedObject, TableAlertActionCodes.ColoringRow, new ActionWrapper() { Items = settings }, kitchensinkColumns, ElementId + AlertItemsId);
+                    vc = new TableAlertActions.ColoringRowActionTemplateViewController(BindedObject, TableAlertActionCodes.ColoringRow, new ActionWrapper() { Items = settings }, kitchensinkColumns, ElementId + AlertItemsId);
                     break;
                 case TableAlertActionCodes.PlaceOrderAction:
-                    vc = new 겱.겱겖(BindedObject, code, new ActionWrapper() { Items = settings }, kitchensinkColumns, ElementId + AlertItemsId);
+                    vc = new TableAlertActions.PlaceOrderActionTemplateViewController(BindedObject, code, new ActionWrapper() { Items = settings }, kitchensinkColumns, ElementId + AlertItemsId);
                     break;
                 case TableAlertActionCodes.PlaceBuyMarkerOrder:
-                    vc = new 겱.겱걑(BindedObject, code, new ActionWrapper() { Items = settings }, ElementId + AlertItemsId);
+                    vc = new TableAlertActions.BuyMarketOrderActionTemplateViewController(BindedObject, code, new ActionWrapper() { Items = settings }, ElementId + AlertItemsId);
                     break;
                 case TableAlertActionCodes.PlaceSellMarkerOrder:
-                    vc = new 겱.겱겉(BindedObject, code, new ActionWrapper() { Items = settings }, ElementId + AlertItemsId);
+                    vc = new TableAlertActions.SellMarketOrderActionTemplateViewController(BindedObject, code, new ActionWrapper() { Items = settings }, ElementId + AlertItemsId);
                     break;
                 case TableAlertActionCodes.CancelAllOrdersAction:
                 case TableAlertActionCodes.CancelBuyOrdersAction:
