@@ -4,7 +4,6 @@ namespace LadderColumns
 using System.Drawing;
 using System.Drawing.Text;
 using LadderAreas;
-using PluginText;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers;

@@ -3,7 +3,6 @@ namespace LadderColumns
 using System.Drawing;
 using System.Drawing.Text;
 using System.Linq;
-using PluginText;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;

@@ -2,8 +2,6 @@ namespace LadderColumns
 {
     using System;
 using System.Drawing;
-using LadderOverlays;
-using PluginText;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Renderers;

@@ -1,4 +1,5 @@
 using System;
+using ScalperInternals;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -10,7 +11,6 @@ using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
 using TradingPlatform.PresentationLayer.Renderers.Scalper;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
-using ScalperLevels;
 
 namespace ScalperColumns
 {
@@ -209,7 +209,7 @@ namespace ScalperColumns
                 {
                     // In cumulative mode a price with no cached cumulative level is skipped
                     // entirely, with no background or text.
-                    if (!ScalperModel.RecentCumulativeLevelsCache.TryGetLevel(scalperDataItemBase.Price, out RecentCumulativeLevelData result))
+                    if (!ScalperModel.RecentCumulativeLevelsCache.TryGetLevel(scalperDataItemBase.Price, out PersonalRecentCumulativeSnapshot result))
                     {
                         continue;
                     }

@@ -29,7 +29,6 @@ using TradingPlatform.PresentationLayer.Renderers.Scalper;
 
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 
-using ScalperBases;
 
 using ScalperElements;
 

@@ -4,7 +4,6 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Scalper;
-using ScalperCore;
 using Application = TradingPlatform.PresentationLayer.Plugins.Application;
 using ApplicationCommandOpenPlugin = TradingPlatform.PresentationLayer.Plugins.ApplicationCommandOpenPlugin;
 using PluginParameters = TradingPlatform.PresentationLayer.Plugins.PluginParameters;

@@ -9,6 +9,7 @@ using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
 using TradingPlatform.PresentationLayer.Renderers.Scalper;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 using ll = j.ll;
+using ScalperInternals;
 using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
 
 namespace 겱
@@ -57,7 +58,7 @@ namespace 겱
 
 		private readonly bool displayAllLevels;
 
-		public abstract double 걼(double 걙);
+		public abstract double GetCumulativeVolume(double 걙);
 
 		public abstract RecentCumulativeLevelType LevelType { get; }
 
@@ -124,7 +125,7 @@ namespace 겱
 				for (int i = 0; i < base.model.Items.Count; i++)
 				{
 					ScalperDataItemBase scalperDataItemBase = base.model.Items[i];
-					double num4 = 걼(scalperDataItemBase.Price);
+					double num4 = GetCumulativeVolume(scalperDataItemBase.Price);
 					// True only for NaN, which is kept out of the minimum and maximum.
 					if (!(num4 >= 0.0) && !(num4 <= 0.0))
 					{
@@ -153,7 +154,7 @@ namespace 겱
 				{
 					continue;
 				}
-				double num5 = 걼(scalperDataItemBase2.Price);
+				double num5 = GetCumulativeVolume(scalperDataItemBase2.Price);
 				// Zero quantities leave the row empty, with no fill and no text.
 				if (num5 == 0.0)
 				{
@@ -167,10 +168,10 @@ namespace 겱
 				textRect.Y = num6;
 				ColorResource textColor = new ColorResource(((SolidBrush)TextBrush).Color);
 				bool flag2;
-				global::겅.걸 level;
+				PersonalRecentCumulativeSnapshot level;
 				// Needs a row that is the last trade, a cached level for its price, and this
 				// column's level type among the changed levels.
-				flag2 = flag && ScalperModel.RecentCumulativeLevelsCache.겅(scalperDataItemBase2.Price, out level) && level.ChangedLevels.HasFlag(LevelType);
+				flag2 = flag && ScalperModel.RecentCumulativeLevelsCache.TryGetLevel(scalperDataItemBase2.Price, out level) && level.ChangedLevels.HasFlag(LevelType);
 				string text;
 				if (this.HighlightLastTrade && flag2)
 				{

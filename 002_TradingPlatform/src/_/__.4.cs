@@ -8,6 +8,7 @@ using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Internals;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
@@ -702,7 +703,7 @@ namespace 겱
 		/// setter can assign their Color. domModel is null when the data model is not a
 		/// DOMDataModelBase, and many members dereference it without a check.
 		/// </summary>
-		public 겱것(ScalperGeneralSettings settings, Level2ModelBase data, IModifierKeys keys, 겅.겴 mouseInfo, 겅.겷 positionInfo) : base(settings, data, keys)
+		public 겱것(ScalperGeneralSettings settings, Level2ModelBase data, IModifierKeys keys, IMouseOnPriceProvider mouseInfo, IPositionInfoProvider positionInfo) : base(settings, data, keys)
 		{
 			domModel = model as DOMDataModelBase;
 			this.mouseInfo = mouseInfo;
@@ -764,8 +765,8 @@ namespace 겱
 		}
 
 		private readonly DOMDataModelBase domModel;
-		private readonly 겅.겴 mouseInfo;
-		private readonly 겅.겷 positionInfo;
+		private readonly IMouseOnPriceProvider mouseInfo;
+		private readonly IPositionInfoProvider positionInfo;
 		private readonly HashSet<double> markedPrices;
 		private double mousePrice;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Emulation;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;

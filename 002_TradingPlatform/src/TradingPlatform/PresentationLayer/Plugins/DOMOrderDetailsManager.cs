@@ -2,16 +2,11 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.Renderers;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
-using TradingPlatform.PresentationLayer.Renderers.LadderView.Items;
-using TradingPlatform.PresentationLayer.Renderers.LadderView.UI;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
-using TradingPlatform.PresentationLayer.UserInterface.InteractiveGraphicObjects;
-using TradingPlatform.PresentationLayer.UserInterface.Objects;
 
 namespace TradingPlatform.PresentationLayer.Plugins
 {

@@ -2,16 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.Renderers;
-using TradingPlatform.BusinessLayer.Settings;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
-using TradingPlatform.PresentationLayer.Renderers.LadderView.ColumnEditors;
-using TradingPlatform.PresentationLayer.Renderers.LadderView.UI;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
-using TradingPlatform.PresentationLayer.Renderers.LadderView.Items;
-using TradingPlatform.PresentationLayer.UserInterface.InteractiveGraphicObjects;
-using TradingPlatform.PresentationLayer.UserInterface.Objects;
 
 namespace TradingPlatform.PresentationLayer.Plugins
 {

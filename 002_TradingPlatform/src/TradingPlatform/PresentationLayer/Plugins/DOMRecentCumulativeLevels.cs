@@ -4,9 +4,9 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
-using TradingPlatform.PresentationLayer.Renderers.LadderView.Items;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
+using ScalperInternals;
 
 namespace TradingPlatform.PresentationLayer.Plugins
 {
@@ -16,7 +16,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
         /// Recent cumulative ask volume column; its bars use the theme buy color, and the text
         /// color follows the theme instead of a user fore color.
         /// </summary>
-        sealed class DOMRecentCumulativeAskLevels : DOMRecentCumulativeLevelsBase
+        sealed class DOMRecentCumulativeAskLevels : 겱.겱겳
         {
             protected override Brush TextBrush
             {
@@ -44,7 +44,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
             public override void Localize()
             {
                 base.Localize();
-                ColumnTitle = loc._((string)j.ll.걹겪(), (string?)null, (string)j.ll.걹겯());
+                HeaderText = loc._((string)j.ll.걹겪(), (string?)null, (string)j.ll.걹겯());
             }
 
             public override RecentCumulativeLevelType LevelType
@@ -60,7 +60,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
             /// </summary>
             public override double GetCumulativeVolume(double a)
             {
-                RecentCumulativeLevelItem v;
+                PersonalRecentCumulativeSnapshot v;
 
                 if (ScalperModel.RecentCumulativeLevelsCache.TryGetLevel(a, out v))
                 {
@@ -87,7 +87,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
         /// Recent cumulative bid volume column; it mirrors the ask column but reads bid totals and
         /// uses the theme sell color.
         /// </summary>
-        sealed class DOMRecentCumulativeBidLevels : DOMRecentCumulativeLevelsBase
+        sealed class DOMRecentCumulativeBidLevels : 겱.겱겳
         {
             protected override Brush TextBrush
             {
@@ -113,7 +113,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
             public override void Localize()
             {
                 base.Localize();
-                ColumnTitle = loc._((string)j.ll.걹겙(), (string?)null, (string)j.ll.걹거());
+                HeaderText = loc._((string)j.ll.걹겙(), (string?)null, (string)j.ll.걹거());
             }
 
             public override RecentCumulativeLevelType LevelType
@@ -129,7 +129,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
             /// </summary>
             public override double GetCumulativeVolume(double a)
             {
-                RecentCumulativeLevelItem v;
+                PersonalRecentCumulativeSnapshot v;
 
                 if (ScalperModel.RecentCumulativeLevelsCache.TryGetLevel(a, out v))
                 {

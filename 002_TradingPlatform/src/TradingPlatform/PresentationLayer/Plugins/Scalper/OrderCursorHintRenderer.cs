@@ -7,20 +7,21 @@ namespace TradingPlatform.PresentationLayer.Plugins.Scalper
     using TradingPlatform.PresentationLayer.Renderers;
     using TradingPlatform.PresentationLayer.Renderers.LadderView;
     using TradingPlatform.PresentationLayer.Renderers.Scalper;
+    using TradingPlatform.PresentationLayer.Renderers.Chart.Internals;
 
     internal class OrderCursorHintRenderer : ScalperRendererBase
     {
-        private readonly 겧 cursorProvider;
-        private readonly 겴 priceProvider;
+        private readonly ICursorLocationProvider cursorProvider;
+        private readonly IMouseOnPriceProvider priceProvider;
         private readonly IGetOrderParameters orderParameters;
-        private readonly 겄 orderTypeProvider;
+        private readonly IOrderTypeProvider orderTypeProvider;
         private string hintText;
         private Font font;
         private SolidBrush textBrush;
         private SolidBrush backBrush;
         private readonly StringFormat stringFormat;
 
-        public OrderCursorHintRenderer(겧 cursor, 겴 price, IGetOrderParameters parameters, 겄 orderType)
+        public OrderCursorHintRenderer(ICursorLocationProvider cursor, IMouseOnPriceProvider price, IGetOrderParameters parameters, IOrderTypeProvider orderType)
         {
             this.cursorProvider = cursor;
             this.priceProvider = price;

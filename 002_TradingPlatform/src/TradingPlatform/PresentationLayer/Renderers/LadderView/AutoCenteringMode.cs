@@ -1,6 +1,5 @@
 namespace TradingPlatform.PresentationLayer.Renderers.LadderView
 {
-    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
 
     /// <summary>
     /// Ladder centering: none, automatic, or keep the price in view.

@@ -1,7 +1,6 @@
 namespace TradingPlatform.PresentationLayer.Renderers.LadderView
 {
     using System.ComponentModel;
-    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
 
     /// <summary>
     /// Coloring of market depth rows; the Description text is the label shown. Example for

@@ -1,7 +1,6 @@
 namespace TradingPlatform.PresentationLayer.Renderers.LadderView
 {
     using System.Reflection;
-    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
 
     [Obfuscation(Exclude = true, ApplyToMembers = true)]
     public enum OffsetModeView

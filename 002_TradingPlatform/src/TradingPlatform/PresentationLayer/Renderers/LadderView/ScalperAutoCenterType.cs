@@ -1,4 +1,3 @@
-using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
 
 namespace TradingPlatform.PresentationLayer.Renderers.LadderView
 {

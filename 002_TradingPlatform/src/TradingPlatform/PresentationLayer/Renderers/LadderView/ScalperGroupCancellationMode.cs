@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
 
 namespace TradingPlatform.PresentationLayer.Renderers.LadderView
 {

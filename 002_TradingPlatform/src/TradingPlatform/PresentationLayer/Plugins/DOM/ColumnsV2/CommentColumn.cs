@@ -11,6 +11,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
     using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
     using j;
     using 겱;
+    using ScalperInternals;
     using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
 
     /// <summary>
@@ -81,7 +82,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
         /// <summary>
         /// Кэш комментариев.
         /// </summary>
-        public global::겅.걊 CommentCache
+        public LevelNamesCache CommentCache
         {
             get { return commentCache; }
             private set
@@ -89,9 +90,9 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
                 commentCache = value;
             }
         }
-        private global::겅.걊 commentCache;
+        private LevelNamesCache commentCache;
 
-        private global::겅.결 symbolComments;
+        private SymbolLevelNames symbolComments;
         #endregion
 
         public double MouseOnPrice
@@ -109,7 +110,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
             ContentAligment = NativeAlignment.Center;
             AllowCustomizeForeColor = false;
 
-            CommentCache = new global::겅.걊();
+            CommentCache = new LevelNamesCache();
         }
         public override string ColumnId => ll.걪것();
         /// <summary>
@@ -164,7 +165,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
 
                 // symbolComments is only set by LoadSymbolComments, so that must run before the
                 // first Draw.
-                if (symbolComments.겅(priceItem.Price, true, out val))
+                if (symbolComments.TryGetName(priceItem.Price, true, out val))
                 {
                     if (commentBackBrush != null)
                     {
@@ -276,7 +277,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
             var valueSetting = new SettingItemString(ll.거(), ll.걁()) { ApplyOnEachInput = true };
 
             // Старый комментарий
-            if (symbolComments.겅(Price, false, out string val))
+            if (symbolComments.TryGetName(Price, false, out string val))
             {
                 valueSetting.Value = val;
             }
@@ -291,7 +292,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
                                     .Add(ll.걼겓(), (Action<object>)(commentText =>
                                     {
                                         if (model.Symbol != null)
-                                            symbolComments.겅(Price, commentText.ToString());
+                                            symbolComments.SetName(Price, commentText.ToString());
                                     })),
             });
 
@@ -317,20 +318,20 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
             if (model?.Symbol == null)
                 return;
 
-            global::겅.결 commentBySymbol;
+            SymbolLevelNames commentBySymbol;
 
             // Creates an empty comment store the first time a symbol is seen, so each symbol has
             // exactly one store in the cache.
             if (!CommentCache.CacheBySymbol.TryGetValue(model.Symbol, out commentBySymbol))
-                CommentCache.CacheBySymbol[model.Symbol] = commentBySymbol = new global::겅.결();
+                CommentCache.CacheBySymbol[model.Symbol] = commentBySymbol = new SymbolLevelNames();
 
             symbolComments = commentBySymbol;
 
-            symbolComments.겅(domModel);
+            symbolComments.Regroup(domModel);
         }
         private void OnCommentMenuClick(NativeMenuItem obj)
         {
-            symbolComments?.걼();
+            symbolComments?.Clear();
         }
     }
 }

@@ -4,10 +4,10 @@ namespace TradingPlatform.PresentationLayer.Plugins.Model.Columns
     using System.Collections.Generic;
     using System.Drawing;
     using TradingPlatform.BusinessLayer;
-    using TradingPlatform.PresentationLayer.Plugins.Controls.InnerTerminals.Scalper;
     using TradingPlatform.PresentationLayer.Renderers.LadderView;
     using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
     using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
+    using TradingPlatform.PresentationLayer.Renderers.Chart.Internals;
 
     /// <summary>
     /// The base abstract class for scalper column. It implement basic functionality we need for any scalper column.
@@ -159,8 +159,8 @@ namespace TradingPlatform.PresentationLayer.Plugins.Model.Columns
             set => minimalColumnWidth = value;
         }
 
-        ISupportAutoSizeColumns supportAutoSizeColumns;
-        internal ISupportAutoSizeColumns SupportAutoSizeColumns
+        IAutoSizeColumns supportAutoSizeColumns;
+        internal IAutoSizeColumns SupportAutoSizeColumns
         {
             get => supportAutoSizeColumns;
             set => supportAutoSizeColumns = value;

@@ -4,13 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.Abstractions;
 using TradingPlatform.BusinessLayer.History.Aggregations;
-using TradingPlatform.PresentationLayer.Plugins.Scalper.DOMViewModel.Model.DOMModelData.Orders;
-using TradingPlatform.PresentationLayer.Plugins.Scalper.DOMViewModel.Model.DOMModelData.Orders.Parameters;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
-using TradingPlatform.PresentationLayer.Renderers.Scalper.VolumeProfile.Market;
 
 namespace TradingPlatform.PresentationLayer.Plugins.Scalper.DOMRenderer;
 

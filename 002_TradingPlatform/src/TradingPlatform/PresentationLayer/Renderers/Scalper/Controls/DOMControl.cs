@@ -9,13 +9,12 @@ using TradingPlatform.PresentationLayer.Plugins.Renderers.LadderView.Model;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Renderers.PositionIfoRenderer;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
-using TradingPlatform.PresentationLayer.Renderers.Scalper.Renderers;
-using TradingPlatform.PresentationLayer.Renderers.Scalper.Renderers.Level2Renderers.Renderers.VolumeAnalysisRenderers;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Internals;
+using TradingPlatform.PresentationLayer.Plugins.Scalper;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
 {
-    public sealed class DOMControl : ScalperControlBase, IShowInSpread, ISupportAutoSizeColumns, IPositionPriceProvider, IMouseOnPriceProvider, IOrderTypeProvider, IEditQuantityModeProvider
+    public sealed class DOMControl : ScalperControlBase, IShowInSpread, IAutoSizeColumns, IPositionInfoProvider, IMouseOnPriceProvider, IOrderTypeProvider, IEditQuantityModeProvider, ICursorLocationProvider
     {
         /// <summary>
         /// Minimum column width in pixels. It applies in both modes; in autosize mode it is
@@ -23,7 +22,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
         /// </summary>
         private const int MinColumnWidth = 20;
 
-        private DayMapRenderer _dayMap;
+        private ScalperElements.HighLowRangeRenderer _dayMap;
         private SettingsRenderer _settings;
         private PriceColumnRenderer _priceColumnRenderer;
 
@@ -96,7 +95,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
         private int _autoScrollDelay;
 
         private DOMDataModelBase _scalperData;
-        private NewOrderTooltipRenderer _newOrderTooltipRenderer;
+        private OrderCursorHintRenderer _newOrderTooltipRenderer;
 
         private readonly INativeWindow _parentWindow;
 
@@ -1142,7 +1141,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
 
             _newOrderSizesRenderer = new NewOrderSizesRenderer(GeneralSettings, model);
 
-            this.Renderers.Add(_dayMap = new DayMapRenderer(GeneralSettings, model)
+            this.Renderers.Add(_dayMap = new ScalperElements.HighLowRangeRenderer(GeneralSettings, model)
             {
                 Name = "Daymap"
             });
@@ -1391,7 +1390,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
             this.Renderers.Add(_newOrderSizesRenderer);
             this.Renderers.Add(_orderParameters = new OrderParametersRenderer(model));
             this.Renderers.Add(_dataLatencyRenderer = new DataLatencyRenderer(GeneralSettings, _scalperData, NativeControl, dataLatencyObserver));
-            this.Renderers.Add(_newOrderTooltipRenderer = new NewOrderTooltipRenderer(this, this, visualTradingController, this));
+            this.Renderers.Add(_newOrderTooltipRenderer = new OrderCursorHintRenderer(this, this, visualTradingController, this));
             // Initial column state. The split setters run first because each one forces Visible
             // and Hidden on its whole group; the individual Show flags then adjust single columns.
             // Every setter also normalises and lays out again.

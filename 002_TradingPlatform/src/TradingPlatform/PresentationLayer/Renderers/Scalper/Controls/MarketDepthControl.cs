@@ -8,10 +8,7 @@ using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Renderers.PositionIfoRenderer;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
-using TradingPlatform.PresentationLayer.Renderers.Scalper.Renderers;
-using MarketDepthColumns;
-using MarketDepthHeader;
-using ScalperEvents;
+using TradingPlatform.PresentationLayer.Plugins.Scalper;
 using ScalperLayout;
 using CursorsNative = TradingPlatform.PresentationLayer.Plugins.NativeCursors;
 
@@ -58,7 +55,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
 
         private readonly List<ColumnRenderer> columns;
 
-        private ScrollBarRenderer scrollBarRenderer;
+        private ScalperScrollBarRenderer scrollBarRenderer;
 
         private MDDataModel dataModel;
 
@@ -181,7 +178,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
             // each ratio is 0.25.
             SetEqualColumnWidths();
 
-            Renderers.Add(scrollBarRenderer = new ScrollBarRenderer(RedrawBuffer, dataModel));
+            Renderers.Add(scrollBarRenderer = new ScalperScrollBarRenderer(RedrawBuffer, dataModel));
         }
 
         protected override void LayoutRenderers()
@@ -388,7 +385,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
             base.ProcessMouseEnter(e);
             // The scroll bar is not notified by the base class, so it gets the mouse enter event
             // here.
-            scrollBarRenderer.OnMouseEnter(e);
+            scrollBarRenderer.ShowScroll(e);
         }
 
         public override IList<SettingItem> Settings
@@ -433,27 +430,27 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
             if (positionInfoRenderer != null)
                 positionInfoRenderer.ThemeChanged(true);
 
-            // Row styles 0 to 4 use the accent colour with alpha 255, 200, 150, 100 and 50, so
+            // Level styles 0 to 4 use the accent colour with alpha 255, 200, 150, 100 and 50, so
             // each style is paler than the one before. Border pens have alpha 0 and do not show.
-            dataModel.RowStyles[0].BackColor = Color.FromArgb(255, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor);
-            dataModel.RowStyles[0].ForeColor = TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.PrimaryTextColor;
-            dataModel.RowStyles[0].BorderPen = new Pen(Color.FromArgb(0, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor));
+            dataModel.levelStyles[0].BackColor = Color.FromArgb(255, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor);
+            dataModel.levelStyles[0].FontColor = TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.PrimaryTextColor;
+            dataModel.levelStyles[0].SeparatorPen = new Pen(Color.FromArgb(0, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor));
 
-            dataModel.RowStyles[1].BackColor = Color.FromArgb(200, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor);
-            dataModel.RowStyles[1].ForeColor = TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.PrimaryTextColor;
-            dataModel.RowStyles[1].BorderPen = new Pen(Color.FromArgb(0, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor));
+            dataModel.levelStyles[1].BackColor = Color.FromArgb(200, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor);
+            dataModel.levelStyles[1].FontColor = TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.PrimaryTextColor;
+            dataModel.levelStyles[1].SeparatorPen = new Pen(Color.FromArgb(0, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor));
 
-            dataModel.RowStyles[2].BackColor = Color.FromArgb(150, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor);
-            dataModel.RowStyles[2].ForeColor = TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.PrimaryTextColor;
-            dataModel.RowStyles[2].BorderPen = new Pen(Color.FromArgb(0, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor));
+            dataModel.levelStyles[2].BackColor = Color.FromArgb(150, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor);
+            dataModel.levelStyles[2].FontColor = TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.PrimaryTextColor;
+            dataModel.levelStyles[2].SeparatorPen = new Pen(Color.FromArgb(0, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor));
 
-            dataModel.RowStyles[3].BackColor = Color.FromArgb(100, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor);
-            dataModel.RowStyles[3].ForeColor = TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.PrimaryTextColor;
-            dataModel.RowStyles[3].BorderPen = new Pen(Color.FromArgb(0, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor));
+            dataModel.levelStyles[3].BackColor = Color.FromArgb(100, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor);
+            dataModel.levelStyles[3].FontColor = TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.PrimaryTextColor;
+            dataModel.levelStyles[3].SeparatorPen = new Pen(Color.FromArgb(0, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor));
 
-            dataModel.RowStyles[4].BackColor = Color.FromArgb(50, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor);
-            dataModel.RowStyles[4].ForeColor = TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.PrimaryTextColor;
-            dataModel.RowStyles[4].BorderPen = new Pen(Color.FromArgb(0, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor));
+            dataModel.levelStyles[4].BackColor = Color.FromArgb(50, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor);
+            dataModel.levelStyles[4].FontColor = TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.PrimaryTextColor;
+            dataModel.levelStyles[4].SeparatorPen = new Pen(Color.FromArgb(0, TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor));
 
             // The saturation colours are the end points for shading by volume: sell colour on the
             // ask side and buy colour on the bid side.

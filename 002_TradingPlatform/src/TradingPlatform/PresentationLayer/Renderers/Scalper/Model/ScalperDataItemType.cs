@@ -1,6 +1,5 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Model
 {
-    using TradingPlatform.BusinessLayer.Utils.CustomSettingsCollection;
 
     /// <summary>
     /// Kind of scalper row.

@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Fusion.Rendering;
-using TradingPlatform.PresentationLayer.Renderers.Scalper.Fusion.Localization;
 
 
 namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Fusion.Tools

@@ -3,7 +3,6 @@ using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Fusion.Tools;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Fusion.Rendering;
-using TradingPlatform.PresentationLayer.Renderers.Scalper.Fusion.Localization;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Fusion.Trading
 {

@@ -1,6 +1,0 @@
-namespace TradingPlatform.PresentationLayer.Plugins.RecentCumulativeLevels
-{
-    public class RecentCumulativeLevelItem
-    {
-    }
-}

@@ -1,6 +1,0 @@
-namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
-{
-    public class ScrollBarRenderer
-    {
-    }
-}
