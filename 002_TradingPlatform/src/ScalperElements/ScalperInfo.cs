@@ -784,7 +784,7 @@ namespace ScalperTools
 
     {
 
-        public SplitTool(ScalperToolContext context)
+        public SplitTool(ScalperView context)
 
             : base(context)
 
@@ -1063,7 +1063,7 @@ namespace ScalperElements
 
     {
 
-        public FlaggedOrderTool(IOrder order, ScalperToolContext context)
+        public FlaggedOrderTool(IOrder order, ScalperView context)
 
             : base(order, context)
 
@@ -1249,7 +1249,7 @@ namespace ScalperToolGroups
 
         }
 
-        public OrderGroupTool(ScalperToolContext context)
+        public OrderGroupTool(ScalperView context)
 
             : base(context)
 

@@ -1,6 +1,14 @@
 namespace ScalperTools
 {
-    public class RightColumnTool
+    /// <summary>
+    /// Marker that takes the right half of a cell it shares with other markers (stop loss and take
+    /// profit markers beside their order).
+    /// </summary>
+    internal abstract class RightColumnTool : ScalperCore.ScalperTool
     {
+        protected RightColumnTool(ScalperView scalper)
+            : base(scalper)
+        {
+        }
     }
 }

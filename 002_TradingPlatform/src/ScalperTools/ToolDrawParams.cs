@@ -1,6 +1,10 @@
 namespace ScalperTools
 {
-    public class ToolDrawParams
+    /// <summary>
+    /// How a tool is painted into its cell.
+    /// </summary>
+    internal class ToolDrawParams
     {
+        public ToolDrawStyle Style { get; set; }
     }
 }

@@ -1,6 +1,0 @@
-namespace ScalperTools
-{
-    public class ScalperToolContext
-    {
-    }
-}
