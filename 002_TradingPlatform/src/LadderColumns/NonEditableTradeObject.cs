@@ -1,6 +1,13 @@
 namespace LadderColumns
 {
-    public class NonEditableTradeObject
+    /// <summary>
+    /// A trade object the editor is not opened for (a position).
+    /// </summary>
+    internal abstract class NonEditableTradeObject : TradeObject
     {
+        protected NonEditableTradeObject(ITradeObjectsOwner owner)
+            : base(owner)
+        {
+        }
     }
 }

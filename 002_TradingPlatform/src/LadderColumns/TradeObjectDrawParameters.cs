@@ -1,6 +1,12 @@
+using LadderCommon;
+
 namespace LadderColumns
 {
-    public class TradeObjectDrawParameters
+    /// <summary>
+    /// Parameters of one drawing of trade objects.
+    /// </summary>
+    internal class TradeObjectDrawParameters
     {
+        public TradeObjectDrawModes Mode { get; set; }
     }
 }
