@@ -6,6 +6,7 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 using Resources = TradingPlatform.PresentationLayer.Plugins.Properties.Resources;
+using ScalperInternals;
 
 namespace TradingPlatform.PresentationLayer.Plugins.LiquidityAnalysisLite.Data
 {
@@ -16,7 +17,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.LiquidityAnalysisLite.Data
     internal class LiquidityData : ICurrentSymbol, ICustomizable, IDisposable
     {
         private readonly DOMDataModelBase _domData;
-        private readonly IDictionary<double, LiquidityItemData> _levels;
+        private readonly IDictionary<double, PersonalSnapshot> _levels;
         private Symbol _currentSymbol;
         private ResetStrategy _resetStrategyBase;
         private ResetByMarketData _resetByMarketData;
@@ -87,7 +88,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.LiquidityAnalysisLite.Data
         public LiquidityData(DOMDataModelBase domData)
         {
             _domData = domData;
-            _levels = new ConcurrentDictionary<double, LiquidityItemData>();
+            _levels = new ConcurrentDictionary<double, PersonalSnapshot>();
 
             _resetByMarketData = new ResetByMarketData();
             _resetByTime = new ResetByTime();
@@ -104,7 +105,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.LiquidityAnalysisLite.Data
             // A level is created for every incoming price, including item types that are skipped
             // below, so TryGetData still finds a row for that price.
             if (!_levels.TryGetValue(value.Price, out var level))
-                _levels[value.Price] = level = new LiquidityItemData();
+                _levels[value.Price] = level = new PersonalSnapshot();
 
             if ((value.Type != ScalperDataItemType.Bid) && (value.Type != ScalperDataItemType.Ask))
                 return;
@@ -126,7 +127,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.LiquidityAnalysisLite.Data
             }
         }
 
-        internal bool TryGetData(double price, out LiquidityItemData? level)
+        internal bool TryGetData(double price, out PersonalSnapshot? level)
         {
             return _levels.TryGetValue(price, out level);
         }
@@ -157,25 +158,25 @@ namespace TradingPlatform.PresentationLayer.Plugins.LiquidityAnalysisLite.Data
                 if (ask)
                 {
                     if (needReset_Ask)
-                        level.Ask.ResetSecond();
+                        level.Ask.ResetChangeSize();
                     if (needReset_Bid)
-                        level.Bid.ResetSecond();
+                        level.Bid.ResetChangeSize();
                 }
 
                 if (bid)
                 {
                     if (needReset_Ask)
-                        level.Ask.ResetLiquidity();
+                        level.Ask.ResetLiquidityChanges();
                     if (needReset_Bid)
-                        level.Bid.ResetLiquidity();
+                        level.Bid.ResetLiquidityChanges();
                 }
 
                 if (reset1s)
                 {
                     if (needReset_Ask)
-                        level.Ask.ResetCumulatedMinute();
+                        level.Ask.ResetCumulative();
                     if (needReset_Bid)
-                        level.Bid.ResetCumulatedMinute();
+                        level.Bid.ResetCumulative();
                 }
             }
         }

@@ -1,6 +1,9 @@
 namespace TradingPlatform.PresentationLayer.Plugins.Scalper.DOMRenderer
 {
-    public class BaseProvider
+    /// <summary>
+    /// Base of the providers that compute data for the ladder view from the ladder's model.
+    /// </summary>
+    internal abstract class BaseProvider
     {
     }
 }

@@ -7,6 +7,7 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.History.Aggregations;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
+using VWAPIndicators;
 
 namespace TradingPlatform.PresentationLayer.Plugins.Scalper.DOMRenderer;
 
@@ -272,9 +273,9 @@ internal class DOMViewDataProvider :
 
         if (vwapProvider is not null)
         {
-            vwapProvider.ItemReceived += ProviderItemReceived;
-            vwapProvider.ItemUpdated += ProviderItemUpdated;
-            vwapProvider.HistoryUpdated += ProviderHistoryUpdated;
+            vwapProvider.NewVwapItem += ProviderItemReceived;
+            vwapProvider.Loaded += ProviderItemUpdated;
+            vwapProvider.UpdateVwapItem += ProviderHistoryUpdated;
         }
 
         // Every call resets the history type to Ticks, overwriting any value restored through
@@ -511,9 +512,9 @@ internal class DOMViewDataProvider :
 
         if (vwapProvider is not null)
         {
-            vwapProvider.ItemReceived -= ProviderItemReceived;
-            vwapProvider.ItemUpdated -= ProviderItemUpdated;
-            vwapProvider.HistoryUpdated -= ProviderHistoryUpdated;
+            vwapProvider.NewVwapItem -= ProviderItemReceived;
+            vwapProvider.Loaded -= ProviderItemUpdated;
+            vwapProvider.UpdateVwapItem -= ProviderHistoryUpdated;
             vwapProvider.Dispose();
         }
 

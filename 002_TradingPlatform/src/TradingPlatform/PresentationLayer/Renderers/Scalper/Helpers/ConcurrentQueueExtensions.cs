@@ -1,18 +1,18 @@
 using System.Collections.Concurrent;
 
-namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Helpers
+namespace TradingPlatform.PresentationLayer.Renderers.Scalper
 {
-  internal static class ConcurrentQueueExtensions
-  {
     /// <summary>
-    /// Dequeue all items
+    /// ConcurrentQueue of .NET Framework 4.8 has no Clear; the ladder's animation queue is
+    /// emptied with this one.
     /// </summary>
-    public static void DequeueAll<T>(this ConcurrentQueue<T> queue)
+    internal static class ConcurrentQueueExtensions
     {
-      // Loops until TryDequeue fails, so items enqueued while draining are removed as well.
-      do
-        ;
-      while (queue.TryDequeue(out T _));
+        public static void Clear<T>(this ConcurrentQueue<T> queue)
+        {
+            while (queue.TryDequeue(out _))
+            {
+            }
+        }
     }
-  }
 }

@@ -11,6 +11,7 @@ using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
 using TimeZone = TradingPlatform.BusinessLayer.TimeZone;
+using TradingPlatform.PresentationLayer.Plugins.Scalper.DOMRenderer;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 
@@ -110,7 +111,7 @@ public class DOMDataModelBase : Level2ModelBase
 
     private readonly SessionLevels.SessionHighLowTracker _highLowBySessionData;
 
-    private readonly VWAPScalperDataModel _vwapScalperDataModel;
+    private readonly DOMViewDataProvider _vwapScalperDataModel;
 
     private ScalperRecentCumulativeLevelsCache _recentCumulativeLevelsCache;
 
@@ -928,8 +929,8 @@ public class DOMDataModelBase : Level2ModelBase
         _highLowBySessionData = new SessionLevels.SessionHighLowTracker();
         RecentCumulativeLevelsCache = new ScalperRecentCumulativeLevelsCache(this, _deltaCalculationType);
         LiquidityChangesCache = new ScalperLiquidityChangesCache(this);
-        _vwapScalperDataModel = new VWAPScalperDataModel(this);
-        _vwapScalperDataModel.CreateSession();
+        _vwapScalperDataModel = new DOMViewDataProvider(this);
+        _vwapScalperDataModel.OnLoaded();
     }
 
     public override void RecalculateItems()
@@ -2024,7 +2025,7 @@ public class DOMDataModelBase : Level2ModelBase
     {
         base.TimerTick();
         _highLowBySessionData?.Update();
-        _vwapScalperDataModel?.CalculateFrame();
+        _vwapScalperDataModel?.OnTimer();
         RecentCumulativeLevelsCache?.SizeIsAccumulated();
         LiquidityChangesCache?.SizeIsAccumulated();
     }

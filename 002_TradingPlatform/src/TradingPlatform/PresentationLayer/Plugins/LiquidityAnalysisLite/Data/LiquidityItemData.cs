@@ -1,6 +1,0 @@
-namespace TradingPlatform.PresentationLayer.Plugins.LiquidityAnalysisLite.Data
-{
-    public class LiquidityItemData
-    {
-    }
-}

@@ -1,6 +1,0 @@
-namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Model
-{
-    public class VWAPScalperDataModel
-    {
-    }
-}
