@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Platform.Renderers.LadderView.Model;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
+using Constants = TradingPlatform.PresentationLayer.Renderers.Chart.Constants;
 
 namespace ScalperColumns // SeparatorColumn.cs
 {

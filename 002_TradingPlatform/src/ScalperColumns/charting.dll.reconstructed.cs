@@ -226,14 +226,14 @@ namespace ScalperColumns
                 _rectangleText.Y = num2;
                 // The direction is read from the model, not per row, so all last-price rows get
                 // the same colours in a frame.
-                if (ScalperModel.CurrentPriceDirection != LadderView.TradePriceDirection.NoChanged)
+                if (ScalperModel.CurrentPriceDirection != TradingPlatform.PresentationLayer.Renderers.LadderView.TradePriceDirection.NoChanged)
                 {
-                    if (ScalperModel.CurrentPriceDirection == LadderView.TradePriceDirection.Down)
+                    if (ScalperModel.CurrentPriceDirection == TradingPlatform.PresentationLayer.Renderers.LadderView.TradePriceDirection.Down)
                     {
                         colorResource = _negativeTextColor;
                         colorResource2 = _negativeBkgdColor;
                     }
-                    else if (ScalperModel.CurrentPriceDirection == LadderView.TradePriceDirection.Up)
+                    else if (ScalperModel.CurrentPriceDirection == TradingPlatform.PresentationLayer.Renderers.LadderView.TradePriceDirection.Up)
                     {
                         colorResource = _positiveTextColor;
                         colorResource2 = _positiveBkgdColor;
@@ -282,7 +282,7 @@ namespace ScalperColumns
 
         private const char MINUS_CHAR = '-';
 
-        private readonly IDataProvider _dataProvider;
+        private readonly ScalperLiquidityChangesCache _dataProvider;
 
         private readonly StringFormat _textColumnsStringFormat;
 
@@ -334,11 +334,11 @@ namespace ScalperColumns
         /// Returns the bid value and brush, then the ask value and brush, for one price level. Draw
         /// hides sides whose value is exactly zero.
         /// </summary>
-        protected abstract (double longValue, Brush longBrush, double shortValue, Brush shortBrush) GetLevelFields(ILinearLevelData level);
+        protected abstract (double longValue, Brush longBrush, double shortValue, Brush shortBrush) GetLevelFields(PersonalSnapshot level);
 
         public event Action OnAverageSettingsClick;
 
-        public ANY_LEVEL_COL(ScalperGeneralSettings generalSetings, Level2ModelBase level2Model, IDataProvider dataProvider, IModifierKeys modifierKeys)
+        public ANY_LEVEL_COL(ScalperGeneralSettings generalSetings, Level2ModelBase level2Model, ScalperLiquidityChangesCache dataProvider, IModifierKeys modifierKeys)
             : base(generalSetings, level2Model, modifierKeys)
         {
             _dataProvider = dataProvider;
@@ -605,7 +605,7 @@ namespace ScalperColumns
             }
         }
 
-        public TOTAL_AVERAGE_COL(ScalperGeneralSettings generalSetings, Level2ModelBase level2Model, IDataProvider dataProvider, IModifierKeys modifierKeys)
+        public TOTAL_AVERAGE_COL(ScalperGeneralSettings generalSetings, Level2ModelBase level2Model, ScalperLiquidityChangesCache dataProvider, IModifierKeys modifierKeys)
             : base(generalSetings, level2Model, dataProvider, modifierKeys)
         {
         }
@@ -627,7 +627,7 @@ namespace ScalperColumns
             }
         }
 
-        protected override (double longValue, Brush longBrush, double shortValue, Brush shortBrush) GetLevelFields(ILinearLevelData level)
+        protected override (double longValue, Brush longBrush, double shortValue, Brush shortBrush) GetLevelFields(PersonalSnapshot level)
         {
             // The colour shows the direction of the last change: cumulative above the previous
             // value is positive, below is negative, and equal uses the plain text brush.
@@ -654,7 +654,7 @@ namespace ScalperColumns
             }
         }
 
-        public TRADES_COUNT_COL(ScalperGeneralSettings generalSetings, Level2ModelBase level2Model, IDataProvider dataProvider, IModifierKeys modifierKeys)
+        public TRADES_COUNT_COL(ScalperGeneralSettings generalSetings, Level2ModelBase level2Model, ScalperLiquidityChangesCache dataProvider, IModifierKeys modifierKeys)
             : base(generalSetings, level2Model, dataProvider, modifierKeys)
         {
             // Counts are whole numbers shown raw, with no minus-width reserve and no colour
@@ -681,7 +681,7 @@ namespace ScalperColumns
             }
         }
 
-        protected override (double longValue, Brush longBrush, double shortValue, Brush shortBrush) GetLevelFields(ILinearLevelData level)
+        protected override (double longValue, Brush longBrush, double shortValue, Brush shortBrush) GetLevelFields(PersonalSnapshot level)
         {
             return (level.Bid.LiquidityChangesCount, TextBrush, level.Ask.LiquidityChangesCount, TextBrush);
         }
@@ -704,7 +704,7 @@ namespace ScalperColumns
             }
         }
 
-        public VOLUME_TIC_AVERAGE_COL(ScalperGeneralSettings generalSetings, Level2ModelBase level2Model, IDataProvider dataProvider, IModifierKeys modifierKeys)
+        public VOLUME_TIC_AVERAGE_COL(ScalperGeneralSettings generalSetings, Level2ModelBase level2Model, ScalperLiquidityChangesCache dataProvider, IModifierKeys modifierKeys)
             : base(generalSetings, level2Model, dataProvider, modifierKeys)
         {
         }
@@ -726,7 +726,7 @@ namespace ScalperColumns
             }
         }
 
-        protected override (double longValue, Brush longBrush, double shortValue, Brush shortBrush) GetLevelFields(ILinearLevelData level)
+        protected override (double longValue, Brush longBrush, double shortValue, Brush shortBrush) GetLevelFields(PersonalSnapshot level)
         {
             // The sign of the size change picks the colour; exactly zero uses the plain text
             // brush.

@@ -1,6 +1,11 @@
 namespace TradingPlatform.PresentationLayer.Renderers.LadderView.Model
 {
-    public class Alignment
+    /// <summary>
+    /// Edge of a cell a histogram grows from.
+    /// </summary>
+    internal enum Alignment
     {
+        Left,
+        Right
     }
 }

@@ -44,7 +44,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
 
         protected override void DrawCell(Graphics gr, int index, ScalperDataItemBase item, Rectangle cell)
         {
-            if (this.cache == null || !this.cache.TryGetSnapshot(item.Price, out var snapshot))
+            if (this.cache == null || !this.cache.TryGetLevel(item.Price, out var snapshot))
                 return;
 
             double value;

@@ -43,7 +43,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Model
             }
         }
 
-        public bool TryGetSnapshot(double price, out PersonalSnapshot snapshot) => this.snapshots.TryGetValue(price, out snapshot);
+        public bool TryGetLevel(double price, out PersonalSnapshot snapshot) => this.snapshots.TryGetValue(price, out snapshot);
 
         /// <summary>
         /// Compares a rebuilt row's size with the size the price had before and records the

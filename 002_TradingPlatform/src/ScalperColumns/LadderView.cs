@@ -1,6 +1,0 @@
-namespace ScalperColumns
-{
-    public static class LadderView
-    {
-    }
-}
