@@ -2,7 +2,6 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {
     using BusinessLayer;
     using BusinessLayer.DataBinding;
-    using BusinessLayer.DataBinding.Converters;
 
     using PresentationLayer.Plugins;
     using PresentationLayer.Plugins.ViewControllers;
@@ -16,6 +15,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         /// Readonly; created once with this controller's element id.
         /// </summary>
         private readonly TextBoxViewController textBox;
+
+        /// <summary>
+        /// Suffix of the element that shows a setting's text.
+        /// </summary>
+        public const string SettingLabel = "SettingLabel";
 
         /// <summary>
         /// Default c-tor
@@ -38,11 +42,24 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             this.textBox = new TextBoxViewController(bindedObject, ElementId, stringSettingItem?.ApplyOnEachInput ?? false);
         }
 
+        /// <summary>
+        /// The text box shows the given hint while it is empty.
+        /// </summary>
+        public SettingItemStringViewController(IHtmlBindable bindedObject, SettingItem settingItem, string placeholder, string parentId)
+            : this(bindedObject, settingItem, parentId)
+        {
+            this.placeholder = placeholder;
+        }
+
+        private readonly string placeholder;
+
         /// <inheritdoc />
         protected override void OnInitialize()
         {
             base.OnInitialize();
             this.textBox.Initialize();
+            if (!string.IsNullOrEmpty(this.placeholder))
+                BindedObject.UpdateHtml(ElementId + ".Value", HtmlAction.SetAttributePlaceHolder, (string)loc._(this.placeholder));
         }
 
         /// <inheritdoc />

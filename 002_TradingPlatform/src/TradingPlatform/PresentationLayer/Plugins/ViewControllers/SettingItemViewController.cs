@@ -1,7 +1,6 @@
 using System;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding;
-using TradingPlatform.BusinessLayer.DataBinding.Converters;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemViewControllers;
@@ -24,6 +23,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
       get => this.settingItem;
       private set => this.settingItem = value;
     }
+
+    /// <summary>
+    /// The setting's text, as the editor's label shows it.
+    /// </summary>
+    public string Text => this.settingItem?.Text;
 
     /// <summary>
     /// Picks the editor for the setting type; a custom factory is tried first for every type, and

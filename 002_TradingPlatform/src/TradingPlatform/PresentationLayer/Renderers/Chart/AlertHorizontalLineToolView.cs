@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Linq;
 using TradingPlatform.BusinessLayer.Chart;
-using TradingPlatform.BusinessLayer.Layout;
 using TradingPlatform.PresentationLayer.Plugins;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
@@ -148,7 +147,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             return base.AllowProcessDoubleClick(e);
         }
 
-        internal override NativeCursors MouseMoveCursor(ChartMouseNativeEventArgs e)
+        internal override NativeCursors GetNativeCursor(ChartMouseNativeEventArgs e)
         {
             if (Locked || e.Window is null || !IsSelectCheck(e.X, e.Y, e.Window.ClientRectangle))
             {

@@ -12,13 +12,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 	using TradingPlatform.BusinessLayer;
 	using TradingPlatform.BusinessLayer.Chart;
 	using TradingPlatform.BusinessLayer.Native;
-	using TradingPlatform.PresentationLayer.Charts.Renderers.DrawingTools;
 	using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.View;
-	using TradingPlatform.PresentationLayer.Statements.Measurement;
-	using TradingPlatform.PresentationLayer.Utils;
 	using TradingPlatform.BusinessLayer.Utils;
-	using TradingPlatform.BusinessLayer.Utils.Extensions;
-	using TradingPlatform.PresentationLayer.Panels;
 	using TradingPlatform.PresentationLayer.Plugins;
 
 	/// <summary>
@@ -655,7 +650,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			if (this.mainPriceRenderer != null && this.mainPriceRenderer.Series != null)
 				((ChartCashItemSeries)this.mainPriceRenderer.Series).DisableCashItemEvents();
 
-			LoadHistoryParameter param = this.Model.GenerateNewLoadHistoryParam();
+			HistoryRequestParameters param = this.Model.ToHistoryRequest();
 			param.ForceReload = reload;
 			param.CancellationToken = ct;
 
@@ -810,7 +805,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 			foreach (var renderer in this.renderersList)
 			{
-				tooltip = renderer.UpdateTooltip(e);
+				tooltip = renderer.GetTooltip(e);
 				if (tooltip != null)
 					break;
 			}

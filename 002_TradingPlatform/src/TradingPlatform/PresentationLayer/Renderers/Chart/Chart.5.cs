@@ -7,11 +7,8 @@ using System.Threading.Tasks;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Utils;
-using TradingPlatform.BusinessLayer.Utils.Extensions;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.View;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Context;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Helper;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 
@@ -642,9 +639,9 @@ public partial class Chart : ChartBase, ICustomizable, IScrollableChart, ICrossh
     /// <summary>
     /// Setting up indicators that are added to the chart
     /// </summary>
-    private IList<IndicatorRenderersData> SetAddedIndicators(SettingsHolder globalSettings)
+    private IList<IndicatorWithParameters> SetAddedIndicators(SettingsHolder globalSettings)
     {
-        var addedIndicators = new List<IndicatorRenderersData>();
+        var addedIndicators = new List<IndicatorWithParameters>();
 
         try
         {
@@ -689,7 +686,7 @@ public partial class Chart : ChartBase, ICustomizable, IScrollableChart, ICrossh
 
                 newIndicator.Settings = indicatorSettings;
 
-                var indicatorData = new IndicatorRenderersData
+                var indicatorData = new IndicatorWithParameters
                 {
                     Indicator = newIndicator,
                     IndicatorRendererParameters = new List<SettingItem>()

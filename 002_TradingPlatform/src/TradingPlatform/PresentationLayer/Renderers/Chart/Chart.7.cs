@@ -1,21 +1,15 @@
-using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.Attributes;
-using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.Properties;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.View;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Backtesting;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.View;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.ViewModels;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Overlays;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.Localization;
 using TradingPlatform.PresentationLayer.Plugins;
 using System.Linq;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Indicators;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.VolumeAnalysis;
-using TradingPlatform.BusinessLayer.Chart.Requests;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Extensions;
 
@@ -95,7 +89,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 result.Add(new NativeMenuItem()
                 {
                     Text = loc._(LocKey.ChangeRollover),
-                    ItemsInitizalizationFunc = ()=> this.Model.GetRolloverMenuItemsByOption(RolloverOption.CurrentPosition).Select(item => this.ToRolloverMenuItem(item)).ToList()
+                    ItemsInitizalizationFunc = ()=> this.Model.GetRolloverMenuItemsByOption(RolloverOption.CurrentPosition).Select(item => this.CreateRolloverMenuItem(item)).ToList()
                     
                 });
             }
@@ -112,8 +106,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 {
                     new OpenOverlayScreenChartCommand(this).ToNativeMenuItem(this.CommandProcessor),
                     new NativeMenuSeparator(),
-                    new ShowAllOverlaysChartCommand(this).ToNativeMenuItem(this.CommandProcessor, tag: LocKey.ShowAll),
-                    new HideAllOverlaysChartCommand(this).ToNativeMenuItem(this.CommandProcessor, tag: LocKey.HideAll),
+                    new ShowAllOverlaysChartCommand(this).ToNativeMenuItem(this.CommandProcessor, text: LocKey.ShowAll),
+                    new HideAllOverlaysChartCommand(this).ToNativeMenuItem(this.CommandProcessor, text: LocKey.HideAll),
                     new NativeMenuSeparator(),
                     new RemoveAllOverlaysChartCommand(this).ToNativeMenuItem(this.CommandProcessor),
                 }
@@ -127,8 +121,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 {
                     new OpenIndicatorsLookupChartCommand(this).ToNativeMenuItem(this.CommandProcessor),
                     new NativeMenuSeparator(),
-                    new ShowAllIndicatorsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, tag: LocKey.ShowAll),
-                    new HideAllIndicatorsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, tag: LocKey.HideAll),
+                    new ShowAllIndicatorsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, text: LocKey.ShowAll),
+                    new HideAllIndicatorsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, text: LocKey.HideAll),
                     new NativeMenuSeparator(),
                     new RemoveAllIndicatorsChartCommand(this).ToNativeMenuItem(this.CommandProcessor),
                 }
@@ -244,8 +238,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     new CopySelectedDrawingsChartCommand(this).ToNativeMenuItem(this.CommandProcessor),
                     new PasteSelectedDrawingsChartCommand(this).ToNativeMenuItem(this.CommandProcessor),
                     new NativeMenuSeparator(),
-                    new ShowAllDrawingsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, tag: LocKey.ShowAll),
-                    new HideAllDrawingsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, tag: LocKey.HideAll),
+                    new ShowAllDrawingsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, text: LocKey.ShowAll),
+                    new HideAllDrawingsChartCommand(this).ToNativeMenuItem(this.CommandProcessor, text: LocKey.HideAll),
                     new NativeMenuSeparator(),
                     new RemoveMultipleDrawingsChartCommand(this, true).ToNativeMenuItem(this.CommandProcessor),
                 }

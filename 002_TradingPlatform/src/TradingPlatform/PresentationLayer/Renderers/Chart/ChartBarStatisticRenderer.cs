@@ -7,9 +7,7 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Utils;
-using TradingPlatform.PresentationLayer.Controls;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Plugin;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.VolumeAnalysis;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Extensions;
 using static TradingPlatform.PresentationLayer.Renderers.Chart.ChartRendererSettingNames;
@@ -631,9 +629,9 @@ public class ChartBarStatisticRenderer : VolumeAnalysisBaseRenderer, IChartDocka
 
         base.Localize();
     }
-    internal override string GetDblClickBarSessionDateTimeStr(ChartMouseNativeEventArgs e)
+    internal override string GetTooltip(ChartMouseNativeEventArgs e)
     {
-        return base.GetDblClickBarSessionDateTimeStr(e);
+        return base.GetTooltip(e);
     }
 
     private int GetHeight()
@@ -762,7 +760,7 @@ public class ChartBarStatisticRenderer : VolumeAnalysisBaseRenderer, IChartDocka
         }
     }
 
-    internal override void SetVisible(bool newIsVisible)
+    internal override void ApplyVisibilityShowVolumeProfile(bool newIsVisible)
     {
         // Visibility goes through a chart command rather than setting Visible directly.
         chart.CommandProcessor.ExecuteCommand(new SetTimeStatisticsVisibilityChartCommand(chart, newIsVisible));

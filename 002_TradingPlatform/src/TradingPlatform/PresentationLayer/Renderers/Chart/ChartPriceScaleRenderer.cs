@@ -15,21 +15,6 @@ using TradingPlatform.PresentationLayer.Renderers.Chart.Extensions;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
-    #region enum ChartPriceScaleRendererAlignment
-
-    /// <summary>Specifies alignment of chart's price scale.</summary>
-    /// <category>Graphics</category>
-    public enum ChartPriceScaleRendererAlignment
-    {
-        /// <summary>Left-aligned price scale.</summary>
-        Left,
-
-        /// <summary>Right-aligned price scale.</summary>
-        Right
-    }
-
-    #endregion
-
     /// <summary>Provides chart's price scale render.</summary>
     /// <category>Graphics</category>
     public class ChartPriceScaleRenderer : ChartNumberScaleRenderer, ILifeless
@@ -457,7 +442,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     gr.DrawRectangle(this.PriceScaleSettings.scaleAxisPen, this.AutoScaleRect);
 
                     // wbPaddingWIP holds the text for the current behaviour; GetPreferredWidth and
-                    // GetTooltipText read it, so it must be refreshed here on every draw.
+                    // GetTooltip read it, so it must be refreshed here on every draw.
                     this.wbPaddingWIP = window.ScaleBehavior switch
                     {
                         ChartWindowScaleBehavior.Auto => this.wbPaddingAuto,
@@ -1078,7 +1063,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// <summary>Gets tooltip text associated with region pointed by mouse.</summary>
         /// <param name="e">Mouse event parameters.</param>
         /// <returns>Tooltip text.</returns>
-        internal override string GetTooltipText(ChartMouseNativeEventArgs e)
+        internal override string GetTooltip(ChartMouseNativeEventArgs e)
         {
             if (this.Window.Collapsed)
             {

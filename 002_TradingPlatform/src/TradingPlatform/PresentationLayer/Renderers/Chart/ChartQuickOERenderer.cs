@@ -10,7 +10,6 @@ using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.View;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Extensions;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
-using TradingPlatform.PresentationLayer.Utils;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
@@ -374,7 +373,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			return base.ProcessMouseMove(e);
 		}
 
-		internal override NativeCursors GetCursorType(ChartMouseNativeEventArgs a)
+		internal override NativeCursors GetCursor(ChartMouseNativeEventArgs a)
 		{
 			if (this.TitleButton.Bounds.Contains(a.Location))
 			{
@@ -384,7 +383,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			{
 				return NativeCursors.Default;
 			}
-			return base.GetCursorType(a);
+			return base.GetCursor(a);
 		}
 
 		public override bool ProcessMouseUp(ChartMouseNativeEventArgs e)

@@ -8,9 +8,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.History;
 using TradingPlatform.BusinessLayer.Utils;
-using TradingPlatform.BusinessLayer.VolumeAnalysis;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.VolumeAnalysis;
 
@@ -734,7 +732,7 @@ public class ChartStepProfileRenderer : VolumeAnalysisBaseRenderer
     /// Sets renderer visibility.
     /// </summary>
     /// <param name="visibility">Visibility value.</param>
-    protected internal override void SetVisibility(bool visibility)
+    internal override void ApplyVisibilityShowVolumeProfile(bool visibility)
     {
         this.ChartCommand.Visibility = visibility;
         // Visibility goes through a clone of the chart command, so the change is handled by the

@@ -3,7 +3,6 @@ using TradingPlatform.PresentationLayer.Renderers.Chart;
 using System.Linq;
 using System.Drawing.Drawing2D;
 using ChartToolCommon;
-using Localization;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
@@ -60,7 +59,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 			// Corner marks are drawn before the fill, so the fill covers any part of them inside
 			// the text box.
-			if (selectionState.CurrentState == SelectionState.Selected && !Locked)
+			if (selection.CurrentState == SelectionState.Selected && !Locked)
 			{
 				this.DrawCorners(gr, selectRect, IsHovered);
 			}
@@ -116,7 +115,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 			this.DrawTextArea(gr, TextArea, SelectedArea);
 
-			if (selectionState.CurrentState == SelectionState.Selected)
+			if (selection.CurrentState == SelectionState.Selected)
 			{
 				DrawAllPoints(gr, ww);
 			}

@@ -3,7 +3,6 @@ using System.Drawing;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Properties;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
@@ -44,7 +43,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             base.DrawItems(gr, ww, param);
         }
 
-        internal override NativeContextMenu CaptureEditContextMenu(NativeContextMenu menu)
+        internal override NativeContextMenu AppendMenu(NativeContextMenu menu)
         {
             return null;
         }

@@ -1,9 +1,9 @@
+using Strings = TradingPlatform.PresentationLayer.Renderers.Table.Language.Strings;
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Net;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.Media.Messengers;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Table
 {

@@ -161,7 +161,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             GraphToolsRender.DrawButton(g, drawRect, text, font, new SolidBrush(backColor), new Pen(borderColor), foreColor, format, 1);
         }
 
-        public static void PaintCheckBox(Graphics g, Rectangle checkBoxPosition, bool enabled, CheckState checkState, bool SellHovered, bool DrawCheckBoxAsRadioButton)
+        public static void PaintCheckBox(Graphics g, Rectangle checkBoxPosition, bool enabled, CheckState checkState, bool SellHovered = false, bool DrawCheckBoxAsRadioButton = false)
         {
             if (!DrawCheckBoxAsRadioButton)
                 GraphToolsRender.PaintCheckBox(g, checkBoxPosition, checkState);
