@@ -33,6 +33,10 @@ public class Fonts
     public Font Regular13F { get; }
     public Font Regular15F { get; }
     public Font Bold12F { get; }
+    public string FontFamilyName => FontFamilyNames.Ubuntu;
+
+    public FontFamily UbuntuBold => _ubuntu;
+
     public Font TableDefault { get; }
     public Font InfoWindowDefault { get; }
     public Font IconsFont7 { get; }

@@ -128,10 +128,10 @@ public class WindowCaptionRenderer : ToolBarRenderer
     {
         set
         {
-            _close.State = value == NativeWindowCaptionButtonType.Close ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.Normal;
-            _maximizeRestore.State = value == NativeWindowCaptionButtonType.Max ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.Normal;
-            _buttonActions.State = value == NativeWindowCaptionButtonType.Min ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.Normal;
-            _fullscreen.State = value == NativeWindowCaptionButtonType.Fullscreen ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.Normal;
+            _close.State = value == NativeWindowCaptionButtonType.Close ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.None;
+            _maximizeRestore.State = value == NativeWindowCaptionButtonType.Max ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.None;
+            _buttonActions.State = value == NativeWindowCaptionButtonType.Min ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.None;
+            _fullscreen.State = value == NativeWindowCaptionButtonType.Fullscreen ? ToolBarRendererBaseItemState.Hover : ToolBarRendererBaseItemState.None;
             BGisDirty();
         }
     }
@@ -211,17 +211,17 @@ public class WindowCaptionRenderer : ToolBarRenderer
         base.ProcessMouseDown(e);
 
         ToolBarRendererBaseItem item = HitTest(e.X, e.Y);
-        if (e.Button == Forms.MouseButtons.Left && item == _buttonActions)
+        if (e.Button == NativeMouseButtons.Left && item == _buttonActions)
         {
             OnActionButtonClick?.Invoke();
             return;
         }
-        if (e.Button == Forms.MouseButtons.Right && item == null)
+        if (e.Button == NativeMouseButtons.Right && item == null)
         {
             OnActionButtonClick?.Invoke();
             return;
         }
-        if (e.Button == Forms.MouseButtons.Left && item == _fullscreen)
+        if (e.Button == NativeMouseButtons.Left && item == _fullscreen)
         {
             OnFullscreenButtonClick?.Invoke();
             return;

@@ -10,7 +10,7 @@ using TradingPlatform.PresentationLayer.Renderers.Table;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Tree
 {
-    public abstract class AbstractTree<TNode> : Renderer where TNode : TreeNode
+    public abstract class AbstractTree<TNode> : Renderer, IDrawable where TNode : TreeNode
     {
         private const int TREE_MIN_DRAG_PIXELS = 25;
 
@@ -786,7 +786,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Tree
             node.Bounds.Y = curY;
             node.Bounds.Height = NODE_HEIGHT;
             //check, maybe text size less than width
-            node.Bounds.Width = NodeSelectionType == NodeSelectionType.Row ? ((int)gr.MeasureString(node.Text, activeFont).Width + 1) + actualPaddingLeft + imageLocalWidth + checkBoxLocalWidth + instrumentsCountRectangleWidth : quickTreeWidth - 3;
+            node.Bounds.Width = NodeSelectionType == NodeSelectionType.Text ? ((int)gr.MeasureString(node.Text, activeFont).Width + 1) + actualPaddingLeft + imageLocalWidth + checkBoxLocalWidth + instrumentsCountRectangleWidth : quickTreeWidth - 3;
 
             node.TextRectangle.X = leftPosition + actualPaddingLeft + imageLocalWidth + checkBoxLocalWidth;
             node.TextRectangle.Y = curY - 2;
@@ -833,7 +833,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Tree
         /// </summary>
         protected virtual void OnMouseDown(NativeMouseEventArgs e)
         {
-            if (e.Button != TradingPlatform.BusinessLayer.MouseButtons.Left && SelectionType == TreeSelectionMode.Multi)
+            if (e.Button != NativeMouseButtons.Left && SelectionType == TreeSelectionMode.Multi)
                 return;
 
             lastMouseDown = e.Location;
@@ -951,7 +951,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Tree
             else if (scrollAnimationRenderer.CurrentScrollTransparency > 128 && !isDraggingVerticalScrollDown)
                 scrollAnimationRenderer.AnimateScrollHide(128);
 
-            if (e.Button == TradingPlatform.BusinessLayer.MouseButtons.Left && movingType == TreeMovingType.VerticalScroll)
+            if (e.Button == NativeMouseButtons.Left && movingType == TreeMovingType.VerticalScroll)
             {
                 // Subtracting the grab offset keeps the same point of the thumb under the cursor
                 // while dragging. Without it, the thumb's top would jump to the cursor on the
@@ -964,7 +964,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Tree
                 }
                 return;
             }
-            else if (e.Button == TradingPlatform.BusinessLayer.MouseButtons.Left && movingType == TreeMovingType.NodeDrag)
+            else if (e.Button == NativeMouseButtons.Left && movingType == TreeMovingType.NodeDrag)
             {
                 // A drag starts only after more than 3 px of movement from the press point.
                 // BeforeNodeStartDrag fires once, and movingType is then reset, so it does not
