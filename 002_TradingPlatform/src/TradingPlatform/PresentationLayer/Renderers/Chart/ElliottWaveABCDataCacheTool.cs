@@ -1,6 +1,26 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Chart;
+using TradingPlatform.BusinessLayer.Utils;
+
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
-    public class ElliottWaveABCDataCacheTool
+    /// <summary>
+    /// A corrective Elliott wave: the start and the waves A, B and C.
+    /// </summary>
+    public class ElliottWaveABCDataCacheTool : DataCacheTool
     {
+        public override DrawingType Type => DrawingType.ElliottWaveABC;
+
+        public ElliottWaveABCDataCacheTool()
+        {
+            InitPoints(4);
+        }
+
+        public override int MinPointsCount => 4;
+
+        public override int MaxPointsCount => 4;
     }
 }

@@ -35,8 +35,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 this.infoLineDataCacheTool.Renderer.MouseDownPosition = new Point(screenPoints[0][0], screenPoints[0][1]);
                 this.infoLineDataCacheTool.Renderer.CurrentMousePosition = new Point(screenPoints[1][0], screenPoints[1][1]);
 
-                this.infoLineDataCacheTool.Renderer.UpdateInfoData();
-                this.infoLineDataCacheTool.Renderer.DrawAtChartWindow(gr, param, ww);
+                this.infoLineDataCacheTool.Renderer.InvalidateInformation();
+                this.infoLineDataCacheTool.Renderer.DrawRectangle(gr, param, ww);
             }
 
             base.Draw(gr, ww, param);

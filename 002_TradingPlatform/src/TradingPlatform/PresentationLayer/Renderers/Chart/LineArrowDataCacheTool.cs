@@ -1,6 +1,26 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Chart;
+using TradingPlatform.BusinessLayer.Utils;
+
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
-    public class LineArrowDataCacheTool
+    /// <summary>
+    /// A line from one point to another that ends in an arrow.
+    /// </summary>
+    public class LineArrowDataCacheTool : DataCacheTool
     {
+        public override DrawingType Type => DrawingType.LineArrow;
+
+        public LineArrowDataCacheTool()
+        {
+            InitPoints(2);
+        }
+
+        public override int MinPointsCount => 2;
+
+        public override int MaxPointsCount => 2;
     }
 }
