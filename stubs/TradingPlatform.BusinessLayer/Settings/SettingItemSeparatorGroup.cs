@@ -1,7 +1,14 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
 namespace TradingPlatform.BusinessLayer
 {
-    public class SettingItemSeparatorGroup
+    /// <summary>
+    /// A titled block of settings inside a section, in SortIndex order.
+    /// </summary>
+    public class SettingItemSeparatorGroup : SettingItemVisualGroup
     {
+        public SettingItemSeparatorGroup(string text = null, int sortIndex = 0)
+            : base(text, sortIndex)
+        {
+        }
     }
 }

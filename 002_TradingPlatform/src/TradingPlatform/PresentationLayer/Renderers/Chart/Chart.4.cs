@@ -257,7 +257,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 generalSettings.Add(GetOverlays());
                 generalSettings.Add(GetIndicatorsSettings());
 
-                if (Drawings is DrawingsCollection drawingsCollection)
+                if (Drawings is CompositeToolsCache drawingsCollection)
                 {
                     // Only drawings with IsSavingAllowed are saved.
                     generalSettings.Add(drawingsCollection.SaveDrawings(Drawings.GetAll().Where(x => x.IsSavingAllowed)));
@@ -455,7 +455,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 SetWindows(settings);
 
-                if (this.Drawings is DrawingsCollection drawingsCollection)
+                if (this.Drawings is CompositeToolsCache drawingsCollection)
                 {
                     drawingsCollection.LoadDrawings(settings);
                 }
