@@ -39,6 +39,8 @@ namespace TradingPlatform.BusinessLayer
 
         public CustomSessionsManager CustomSessions { get; } = new CustomSessionsManager();
 
+        public HistoryAggregationsManager HistoryAggregations { get; } = new HistoryAggregationsManager();
+
         /// <summary>The stand-in never locks trading as a whole.</summary>
         public TradingStatus TradingStatus => TradingStatus.Allowed;
 

@@ -13,9 +13,9 @@ namespace TradingPlatform.BusinessLayer
         {
         }
 
-        public void Log(string message, LoggingLevel loggingLevel = default, string connectionId = null) => this.Write(loggingLevel, message, connectionId);
+        public void Log(string message, LoggingLevel loggingLevel = LoggingLevel.Normal, string connectionId = null) => this.Write(loggingLevel, message, connectionId);
 
-        public void Log(Exception exception, string message = null, LoggingLevel loggingLevel = default, string connectionId = null) =>
+        public void Log(Exception exception, string message = null, LoggingLevel loggingLevel = LoggingLevel.Error, string connectionId = null) =>
             this.Write(loggingLevel, message == null ? exception?.ToString() : message + ": " + exception, connectionId);
 
         private void Write(LoggingLevel level, string text, string connectionId)

@@ -298,6 +298,7 @@ namespace TradingPlatform.BusinessLayer
                 {
                     var last = new Last(this, row, this.lastTickDirection);
                     this.NewLast?.Invoke(this, last);
+                    this.NewDayBar?.Invoke(this, new DayBar(this, row.Time, this.Last, this.LastSize));
                     if (newDay)
                         this.Updated?.Invoke(this);
                 }

@@ -20,5 +20,16 @@ namespace TradingPlatform.BusinessLayer
                 return replaying != null ? replaying.Now : DateTime.UtcNow;
             }
         }
+
+        /// <summary>The time zone that times are shown in: the machine's.</summary>
+        public TimeZone SelectedTimeZone { get; } = new TimeZone(TimeZoneType.System, TimeZoneInfo.Local);
+
+        public DateTime ConvertFromUTCToTimeZone(DateTime utc, TimeZone timeZone) =>
+            TimeZoneInfo.ConvertTimeFromUtc(DateTime.SpecifyKind(utc, DateTimeKind.Utc), (timeZone ?? this.SelectedTimeZone).TimeZoneInfo);
+
+        public DateTime ConvertFromUTCToSelectedTimeZone(DateTime utc) => this.ConvertFromUTCToTimeZone(utc, this.SelectedTimeZone);
+
+        public DateTime ConvertFromSelectedTimeZoneToUTC(DateTime time) =>
+            TimeZoneInfo.ConvertTimeToUtc(DateTime.SpecifyKind(time, DateTimeKind.Unspecified), this.SelectedTimeZone.TimeZoneInfo);
     }
 }
