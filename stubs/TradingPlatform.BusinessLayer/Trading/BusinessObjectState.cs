@@ -3,15 +3,16 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum BusinessObjectState
     {
-        Real,
+        // The callers read the state of a complete object under several names; they stand for one value.
+        Fine = 0,
+        Real = Fine,
+        Fully = Fine,
+        Fully_Loaded = Fine,
+        Fulfilled = Fine,
+        Short,
         Fake,
         Fabricated,
-        Fine,
         Fault,
-        Fulfilled,
-        Fully,
-        Fully_Loaded,
-        Short,
         LocalDelete,
         Deleted
     }

@@ -95,7 +95,8 @@ namespace TradingPlatform.BusinessLayer
 
         public NettingType NettingType => NettingType.OnePosition;
 
-        public SymbolVolumeType VolumeType => SymbolVolumeType.Stocks;
+        /// <summary>Volumes are counted in contracts, split by the aggressor of each trade.</summary>
+        public SymbolVolumeType VolumeType => SymbolVolumeType.REGULAR;
 
         /// <summary>The feed's prices are its trades.</summary>
         public HistoryType HistoryType => HistoryType.Last;
