@@ -95,7 +95,8 @@ namespace TradingPlatform.BusinessLayer
 
         public NettingType NettingType => NettingType.OnePosition;
 
-        public SymbolVolumeType VolumeType => SymbolVolumeType.Stocks;
+        /// <summary>Volumes are counted in contracts, split by the aggressor of each trade.</summary>
+        public SymbolVolumeType VolumeType => SymbolVolumeType.REGULAR;
 
         /// <summary>The feed's prices are its trades.</summary>
         public HistoryType HistoryType => HistoryType.Last;
@@ -298,6 +299,7 @@ namespace TradingPlatform.BusinessLayer
                 {
                     var last = new Last(this, row, this.lastTickDirection);
                     this.NewLast?.Invoke(this, last);
+                    this.NewDayBar?.Invoke(this, new DayBar(this, row.Time, this.Last, this.LastSize));
                     if (newDay)
                         this.Updated?.Invoke(this);
                 }
