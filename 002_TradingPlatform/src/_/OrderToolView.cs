@@ -8,6 +8,7 @@ namespace 걤
 	using TradingPlatform.BusinessLayer;
 	using TradingPlatform.BusinessLayer.Chart;
 	using TradingPlatform.BusinessLayer.Native;
+	using TradingPlatform.BusinessLayer.Utils;
 	using TradingPlatform.PresentationLayer;
 	using TradingPlatform.PresentationLayer.Plugins;
 	using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.Controls;

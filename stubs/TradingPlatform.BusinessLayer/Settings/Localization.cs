@@ -32,6 +32,21 @@ namespace TradingPlatform.BusinessLayer
         public const string l_8305_Moving = nameof(l_8305_Moving);
 
         /// <summary>
+        /// Keys of the drawing tools' texts; each key is its own name.
+        /// </summary>
+        public static class StringTable
+        {
+            public static string PriceMarkerTitle() => nameof(PriceMarkerTitle);
+            public static string PriceChannelTitle() => nameof(PriceChannelTitle);
+            public static string PriceTargetsTitle() => nameof(PriceTargetsTitle);
+            public static string SimplifiedLabelsText() => nameof(SimplifiedLabelsText);
+            public static string ComplicatedLabelsText() => nameof(ComplicatedLabelsText);
+            public static string LabelsOffText() => nameof(LabelsOffText);
+            public static string LabelsMenuText() => nameof(LabelsMenuText);
+            public static string ChartToolsGroup() => nameof(ChartToolsGroup);
+        }
+
+        /// <summary>
         /// The text of a message in the current language.
         /// </summary>
         public static string Str(string text) => loc._(text);

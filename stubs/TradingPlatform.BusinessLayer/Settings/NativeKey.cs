@@ -6,6 +6,8 @@ namespace TradingPlatform.BusinessLayer
     {
         None = 0,
         Unknown = -1,
+        Back = 8,
+        Tab = 9,
         Enter = 13,
         Return = 13,
         Escape = 27,

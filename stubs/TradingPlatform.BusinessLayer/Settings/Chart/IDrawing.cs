@@ -14,6 +14,9 @@ namespace TradingPlatform.BusinessLayer.Chart
 
         DrawingAvailability Availability { get; }
 
+        /// <summary>Whether the drawing is kept when the chart's settings are saved.</summary>
+        bool IsSavingAllowed { get; }
+
         IList<SettingItem> Settings { get; set; }
     }
 }

@@ -6,6 +6,7 @@ namespace TradingPlatform.PresentationLayer.Renderers
     using System.Runtime.InteropServices;
 	
 	using TradingPlatform.BusinessLayer.DataBinding;
+	using TradingPlatform.BusinessLayer.Utils;
     using TradingPlatform.PresentationLayer.Renderers.Chart;
     using TradingPlatform.PresentationLayer.Plugins;
 

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using TradingPlatform.BusinessLayer.Chart;
+using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart

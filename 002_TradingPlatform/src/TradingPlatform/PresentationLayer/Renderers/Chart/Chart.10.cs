@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
+using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.MVC.View;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;

@@ -19,6 +19,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     using PresentationLayer.Renderers.Chart.VolumeAnalysisRenderers.PowerTrades;
     using PresentationLayer.Renderers.LadderView;
     using PresentationLayer.Renderers.Chart.VolumeAnalysisRenderers;
+    using TradingPlatform.BusinessLayer.Utils;
 
     #endregion << Using >>
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Utils;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Utils;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Native;
+using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.View;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Extensions;

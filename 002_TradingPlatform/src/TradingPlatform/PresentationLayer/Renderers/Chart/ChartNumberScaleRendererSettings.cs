@@ -1,6 +1,7 @@
 using System.Drawing;
 using j;
 using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Utils;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 

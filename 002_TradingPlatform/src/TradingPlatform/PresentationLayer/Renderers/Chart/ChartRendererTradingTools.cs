@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Utils;
 namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 
 class PLRendererStyle : TradingToolBaseStyle

@@ -4,6 +4,7 @@ using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Native;
+using TradingPlatform.BusinessLayer.Utils;
 using System.Windows.Forms;
 using TradingPlatform.PresentationLayer.Plugins;
 using System.Drawing.Drawing2D;

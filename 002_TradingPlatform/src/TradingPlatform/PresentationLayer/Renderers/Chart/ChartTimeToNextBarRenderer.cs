@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
+using TradingPlatform.BusinessLayer.Utils;
 using static TradingPlatform.PresentationLayer.Plugins.Resources;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.View;

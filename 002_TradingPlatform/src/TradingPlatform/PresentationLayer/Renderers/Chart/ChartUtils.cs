@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
+using TradingPlatform.BusinessLayer.Utils;
 
 /// <summary>
 /// Static helpers for drawing price plates on the price scale, colour blending, linear regression

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using TradingPlatform.BusinessLayer.Utils;
 
 /// <summary>
 /// Colours, sticks and flags for a date range selection on a chart.

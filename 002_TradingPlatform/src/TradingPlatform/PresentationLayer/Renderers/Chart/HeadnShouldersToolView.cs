@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using TradingPlatform.BusinessLayer.Utils;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

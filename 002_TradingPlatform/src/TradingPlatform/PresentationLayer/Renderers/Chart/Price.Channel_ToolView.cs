@@ -6,7 +6,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     using ToolHelpers;
     using TradingPlatform.BusinessLayer;
     using TradingPlatform.PresentationLayer.Plugins;
-    using Localization = TradingPlatform.PresentationLayer.Plugins.Localization;
+    using Localization = TradingPlatform.BusinessLayer.Localization;
 
     /// <summary>
     /// Represents the PriceChannel tool container view.

@@ -1,6 +1,7 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
     using TradingPlatform.PresentationLayer.Plugins;
+    using Localization = TradingPlatform.BusinessLayer.Localization;
     using System.Drawing;
     using System;
     using System.Drawing.Drawing2D;

@@ -4,7 +4,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     using System.Drawing;
     using TradingPlatform.BusinessLayer;
     using TradingPlatform.PresentationLayer.Plugins;
-    using Localization = TradingPlatform.PresentationLayer.Plugins.Localization;
+    using Localization = TradingPlatform.BusinessLayer.Localization;
     using ToolHelpers;
 
     public class PriceTargetsToolView : ToolView

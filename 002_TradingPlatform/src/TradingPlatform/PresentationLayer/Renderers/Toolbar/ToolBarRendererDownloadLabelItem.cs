@@ -42,7 +42,7 @@ internal class ToolBarRendererDownloadLabelItem : ToolBarRendererBaseItem
         if (!Visible)
             return;
 
-        걼.걼걽.겅(gr, ClientRectangle, 3, string.Empty, fillBrush, Color.Empty, borderPen, false, TradingPlatform.PresentationLayer.Renderers.Chart.Utils.StringFormatCenterCenter, null, false, false, 2);
+        걼.걼걽.겅(gr, ClientRectangle, 3, string.Empty, fillBrush, Color.Empty, borderPen, false, TradingPlatform.BusinessLayer.Utils.Utils.StringFormatCenterCenter, null, false, false, 2);
         // The image is inset 4 pixels left and right, 3 from the top and 2 from the bottom inside
         // the background.
         gr.DrawImage(labelImage, new Rectangle(ClientRectangle.X + 4, ClientRectangle.Y + 3, ClientRectangle.Width - 8, ClientRectangle.Height - 5));
