@@ -22,6 +22,7 @@ namespace TradingPlatform.BusinessLayer
         private readonly DateTime toTime;
         private readonly CancellationToken cancellationToken;
         private VolumeAnalysisCalculationProgress volumeAnalysis;
+        private readonly bool excludeOutOfSession;
         private bool subscribed;
         private bool disposed;
 
@@ -38,6 +39,8 @@ namespace TradingPlatform.BusinessLayer
             this.Period = this.Aggregation.TryGetPeriod(out Period period) ? period : parameters.Period;
             this.HistoryType = parameters.HistoryType;
             this.SessionsContainer = parameters.SessionsContainer;
+            this.excludeOutOfSession = parameters.ExcludeOutOfSession && parameters.SessionsContainer != null;
+            this.UsePrevCloseAsOpen = parameters.UsePrevCloseAsOpenPriceBar;
             this.fromTime = parameters.FromTime;
             this.toTime = parameters.ToTime == default ? DateTime.MaxValue : parameters.ToTime;
             this.cancellationToken = parameters.CancellationToken;
@@ -74,6 +77,9 @@ namespace TradingPlatform.BusinessLayer
         public HistoryType HistoryType { get; }
 
         internal ISessionsContainer SessionsContainer { get; }
+
+        /// <summary>A new bar opens at the previous bar's close.</summary>
+        internal bool UsePrevCloseAsOpen { get; }
 
         public virtual int Count
         {
@@ -347,6 +353,8 @@ namespace TradingPlatform.BusinessLayer
 
         private void AddTrade(HistoryTrade trade, bool live)
         {
+            if (this.excludeOutOfSession && !this.SessionsContainer.ContainsDate(trade.Time))
+                return;
             lock (this.itemsLocker)
             {
                 trade.Bid = this.builder.BestBid;

@@ -207,10 +207,19 @@ namespace TradingPlatform.BusinessLayer
             if (isNew)
             {
                 this.aggregation.GetBounds(time, out long left, out long right);
+                var previous = this.current;
                 bar = new HistoryItemBar { TicksLeft = left, Right = right };
                 this.current = bar;
+                bar.Add(price, size, buy);
+                if (previous != null && this.data.UsePrevCloseAsOpen)
+                {
+                    bar.Open = previous.Close;
+                    bar.High = Math.Max(bar.High, bar.Open);
+                    bar.Low = Math.Min(bar.Low, bar.Open);
+                }
             }
-            bar.Add(price, size, buy);
+            else
+                bar.Add(price, size, buy);
             bar.Bid = this.BestBid;
             bar.Ask = this.BestAsk;
             if (this.aggregation.RightFollowsTrades)
