@@ -8,6 +8,11 @@ namespace TradingPlatform.BusinessLayer
     /// </summary>
     public class SettingItemRadioLocalized : SettingItemSelector
     {
+        public SettingItemRadioLocalized(string name, SelectItem value, List<SelectItem> items, int sortIndex = 0)
+            : base(name, value, items, sortIndex)
+        {
+        }
+
         public SettingItemRadioLocalized(string name, object value, IEnumerable<SelectItem> items, int sortIndex = 0)
             : base(name, value, items, sortIndex)
         {

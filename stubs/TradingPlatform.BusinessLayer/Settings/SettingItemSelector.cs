@@ -12,6 +12,14 @@ namespace TradingPlatform.BusinessLayer
     {
         private List<SelectItem> items;
 
+        public SettingItemSelector(string name, SelectItem value, List<SelectItem> items = null, int sortIndex = 0)
+            : this(name, (object)value, items, sortIndex)
+        {
+        }
+
+        /// <summary>
+        /// A choice given by the value of the chosen item (or by the item).
+        /// </summary>
         public SettingItemSelector(string name, object value, IEnumerable<SelectItem> items = null, int sortIndex = 0)
             : base(name, null, sortIndex)
         {

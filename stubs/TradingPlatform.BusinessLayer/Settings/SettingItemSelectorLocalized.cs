@@ -8,6 +8,11 @@ namespace TradingPlatform.BusinessLayer
     /// </summary>
     public class SettingItemSelectorLocalized : SettingItemSelector
     {
+        public SettingItemSelectorLocalized(string name, SelectItem value, List<SelectItem> items = null, int sortIndex = 0)
+            : base(name, value, items, sortIndex)
+        {
+        }
+
         public SettingItemSelectorLocalized(string name, object value, IEnumerable<SelectItem> items = null, int sortIndex = 0)
             : base(name, value, items, sortIndex)
         {

@@ -1,5 +1,6 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart.DrawingToolbarHelper;
 
+using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings;
 

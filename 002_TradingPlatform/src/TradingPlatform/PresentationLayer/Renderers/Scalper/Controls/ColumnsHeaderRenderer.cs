@@ -66,7 +66,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
 
         public override bool ProcessMouseDown(ScalperMouseNativeEventArgs e)
         {
-            if (e.Button != MouseButtons.Left || !this.Rectangle.Contains(e.Location))
+            if (e.Button != NativeMouseButtons.Left || !this.Rectangle.Contains(e.Location))
                 return base.ProcessMouseDown(e);
 
             this.resizedColumn = this.Columns.FirstOrDefault(c => c.IsOverSplitter(e.X));

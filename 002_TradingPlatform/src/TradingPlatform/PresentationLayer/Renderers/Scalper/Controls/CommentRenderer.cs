@@ -62,7 +62,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
         public override bool ProcessMouseClick(ScalperMouseNativeEventArgs e)
         {
             int index = this.GetRowIndex(e.Location);
-            if (index < 0 || e.Button != MouseButtons.Left || this.symbolComments == null || this.IsOverResizeZone(e.X))
+            if (index < 0 || e.Button != TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Left || this.symbolComments == null || this.IsOverResizeZone(e.X))
                 return base.ProcessMouseClick(e);
 
             double price = this.model.Items[index].Price;

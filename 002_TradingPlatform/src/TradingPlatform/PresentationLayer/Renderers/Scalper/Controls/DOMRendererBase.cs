@@ -187,7 +187,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
 
         public override bool ProcessMouseDown(ScalperMouseNativeEventArgs e)
         {
-            if (e.Button != MouseButtons.Left || !this.IsOverResizeZone(e.X) || e.Y < this.Rectangle.Top || e.Y > this.Rectangle.Bottom)
+            if (e.Button != TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Left || !this.IsOverResizeZone(e.X) || e.Y < this.Rectangle.Top || e.Y > this.Rectangle.Bottom)
                 return base.ProcessMouseDown(e);
 
             this.resizing = true;

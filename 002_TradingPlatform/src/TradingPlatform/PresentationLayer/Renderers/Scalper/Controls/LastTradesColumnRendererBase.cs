@@ -213,13 +213,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
                 return base.ProcessMouseClick(e);
 
             double price = this.model.Items[index].Price;
-            if (e.Button == MouseButtons.Middle)
+            if (e.Button == TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Middle)
             {
                 this.Close(price);
                 return true;
             }
 
-            if (e.Button != MouseButtons.Left || this.orderParameters == null || this.scalperData.IsMouseTradingLocked || !this.model.IsTradingAllowed)
+            if (e.Button != TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Left || this.orderParameters == null || this.scalperData.IsMouseTradingLocked || !this.model.IsTradingAllowed)
                 return base.ProcessMouseClick(e);
 
             var side = this.OrderSide ?? (price >= this.model.CurrentAsk ? Side.Sell : Side.Buy);

@@ -68,9 +68,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
             if (this.GetRowIndex(e.Location) < 0)
                 return base.ProcessMouseClick(e);
 
-            if (e.Button == MouseButtons.Left)
+            if (e.Button == TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Left)
                 this.ResetRecentCumulativeSize?.Invoke(this.LevelType);
-            else if (e.Button == MouseButtons.Middle)
+            else if (e.Button == TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Middle)
                 this.ResetRecentCumulativeSizeMouseWheel?.Invoke(RecentCumulativeLevelType.Last | RecentCumulativeLevelType.Ask | RecentCumulativeLevelType.Bid);
             else
                 return base.ProcessMouseClick(e);

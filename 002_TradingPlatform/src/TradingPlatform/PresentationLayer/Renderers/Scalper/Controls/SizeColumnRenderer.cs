@@ -188,7 +188,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
 
         public override bool ProcessMouseClick(ScalperMouseNativeEventArgs e)
         {
-            if (this.orderParameters == null || e.Button != MouseButtons.Left)
+            if (this.orderParameters == null || e.Button != TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Left)
                 return base.ProcessMouseClick(e);
 
             int index = this.GetRowIndex(e.Location);
