@@ -88,6 +88,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             this.Controller.ExecuteCommand(new ChartMvcCommand(ModelDataType.Symbol), symbol);
         }
 
+        /// <summary>
+        /// Shows a menu of the chart (the menus of controls that drawings paint on the chart).
+        /// </summary>
+        internal void ShowContextMenu(NativeContextMenu menu)
+        {
+            this.CallContextMenuReady(menu);
+        }
+
         private NativeMenuItem ToRangeMenuItem(KeyValuePair<string, DateTimeRange> range)
         {
             return new SetRangeChartCommand(this, range.Key, range.Value).ToNativeMenuItem(this.CommandProcessor);
