@@ -53,7 +53,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
             public override void Localize()
             {
                 base.Localize();
-                ColumnTitle = loc._((string)j.ll.걹겷(), (string?)null, (string)j.ll.걹겄());
+                HeaderText = loc._((string)j.ll.걹겷(), (string?)null, (string)j.ll.걹겄());
             }
 
             /// <summary>
@@ -263,7 +263,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
             public override void Localize()
             {
                 base.Localize();
-                ColumnTitle = RendererType == Side.Buy ? loc._((string)j.ll.걺걚(), (string?)null, (string)j.ll.걹겻()) : loc._((string)j.ll.걺걲(), (string?)null, (string)j.ll.걹겻());
+                HeaderText = RendererType == Side.Buy ? loc._((string)j.ll.걺걚(), (string?)null, (string)j.ll.걹겻()) : loc._((string)j.ll.걺걲(), (string?)null, (string)j.ll.걹겻());
             }
 
             protected override bool IsSuitable(ITradingObject tradingObject)

@@ -1,6 +1,12 @@
+using TradingPlatform.PresentationLayer.Renderers.Scalper.Fusion.Trading;
+
 namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Fusion.Rendering
 {
-    public class FusionDrawContext
+    /// <summary>
+    /// State of the ladder while its markers are drawn.
+    /// </summary>
+    internal class FusionDrawContext
     {
+        public FusionDragState DragState { get; set; }
     }
 }
