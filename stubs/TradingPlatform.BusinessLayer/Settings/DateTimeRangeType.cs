@@ -3,9 +3,11 @@ namespace TradingPlatform.BusinessLayer
 {
     public enum DateTimeRangeType
     {
-        Rolling,
+        Fixed,
         Today,
         Current,
-        Fixed
+        Previous,
+        Rolling,
+        SessionCustom,
     }
 }

@@ -7,6 +7,7 @@ using System.Windows.Input;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding;
 using TradingPlatform.BusinessLayer.DataBinding.Extensions;
+using BindableAttribute = TradingPlatform.BusinessLayer.DataBinding.BindableAttribute;
 
 
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
