@@ -36,7 +36,7 @@ namespace TradingPlatform.PresentationLayer.Renderers
         /// <summary>
         /// Last image that was displayed, needs to be disposed later/after creation of new image.
         /// </summary>
-        private nint _lastImage = nint.Zero;
+        private nint _lastImage = IntPtr.Zero;
 
         public BufferedGraphicRequiredThreadType RequiredThreadType { get; private set; }
 

@@ -2,6 +2,7 @@ namespace TradingPlatform.PresentationLayer.Renderers
 {
     public enum BufferedGraphicRequiredThreadType
     {
+        Default,
         /// <summary>
         /// Thread the buffered graphics are drawn on.
         /// </summary>

@@ -100,7 +100,7 @@ namespace TradingPlatform.PresentationLayer.Renderers
             // At the cap, threads are shared: the least loaded thread among those after the first
             // two is chosen.
             var result = _availableThreads.
-                TakeLast(_availableThreads.Count - 2).
+                Skip(2).
                 Aggregate((a, b) => a.Count < b.Count ? a : b);
             return result;
         }
