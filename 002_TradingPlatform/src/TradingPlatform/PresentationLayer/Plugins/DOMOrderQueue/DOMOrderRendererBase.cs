@@ -258,11 +258,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOMOrderQueue
             if (item == null)
                 return base.ProcessMouseClick(e);
 
-            if (e.Button == MouseButtons.Middle)
+            if (e.Button == TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Middle)
                 item.ProcessMiddleClick();
             else if (item is OrderDetailItemGroup group)
                 this.OrderDetailsManager?.Show(this, group, cell);
-            else if (e.Button == MouseButtons.Right)
+            else if (e.Button == TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Right)
                 item.ProcessRightClick();
             else
                 item.ProcessClick(e.Location, cell.Width);
