@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 
 namespace TradingPlatform.BusinessLayer
 {
@@ -76,8 +77,8 @@ namespace TradingPlatform.BusinessLayer
                     Size = double.Parse(cells[3], CultureInfo.InvariantCulture)
                 });
             }
-            rows.Sort((a, b) => a.Time.CompareTo(b.Time));
-            foreach (var row in rows)
+            // In time order; rows of one time keep their order in the file.
+            foreach (var row in rows.OrderBy(r => r.Time))
                 (row.Time < feed.ReplayFrom ? feed.History : feed.Live).Add(row);
             return feed;
         }

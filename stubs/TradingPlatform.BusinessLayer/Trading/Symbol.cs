@@ -343,10 +343,16 @@ namespace TradingPlatform.BusinessLayer
                 this.Low = Math.Min(this.Low, row.Price);
                 this.Volume += row.Size;
                 this.QuoteAssetVolume += row.Size * row.Price;
-                return false;
+                // A trade at a price has taken the levels of the other side that were better than it.
+                if (row.Kind == FeedRowKind.Buy)
+                    RemoveLevels(this.asks, p => p < row.Price);
+                else
+                    RemoveLevels(this.bids, p => p > row.Price);
+                return this.UpdateBest();
             }
 
             var book = row.Kind == FeedRowKind.Bid ? this.bids : this.asks;
+            var other = row.Kind == FeedRowKind.Bid ? this.asks : this.bids;
             double price = this.RoundPriceToTickSize(row.Price);
             lock (book)
             {
@@ -355,6 +361,24 @@ namespace TradingPlatform.BusinessLayer
                 else
                     book[price] = new Level2Item(price, row.Size, row.Time);
             }
+            // The book never crosses: size resting at a price leaves no level of the other side at or beyond it.
+            if (row.Size > 0)
+                RemoveLevels(other, p => row.Kind == FeedRowKind.Bid ? p <= price : p >= price);
+            return this.UpdateBest();
+        }
+
+        private static void RemoveLevels(SortedDictionary<double, Level2Item> book, Func<double, bool> where)
+        {
+            lock (book)
+            {
+                foreach (double price in book.Keys.Where(where).ToList())
+                    book.Remove(price);
+            }
+        }
+
+        /// <summary>Takes the best bid and ask from the book; true when either changed.</summary>
+        private bool UpdateBest()
+        {
             double bid = this.bids.Count > 0 ? this.bids.Keys.Last() : double.NaN;
             double ask = this.asks.Count > 0 ? this.asks.Keys.First() : double.NaN;
             bool changed = !Same(bid, this.Bid) || !Same(ask, this.Ask);
