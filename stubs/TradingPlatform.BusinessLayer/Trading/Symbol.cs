@@ -166,6 +166,12 @@ namespace TradingPlatform.BusinessLayer
 
         public DepthOfMarket DepthOfMarket { get; }
 
+        /// <summary>The size resting on the bid side of the book.</summary>
+        public double TotalBuyQuantity => this.BookSide(true).Sum(l => l.Size);
+
+        /// <summary>The size resting on the ask side of the book.</summary>
+        public double TotalSellQuantity => this.BookSide(false).Sum(l => l.Size);
+
         public event QuoteHandler NewQuote;
 
         public event LastHandler NewLast;
@@ -199,6 +205,9 @@ namespace TradingPlatform.BusinessLayer
 
         // The feed gives no contract multiplier: a tick of one lot is worth its price change.
         public double GetTickCost(double price) => this.GetTickSize(price) * this.LotSize;
+
+        /// <summary>The money value of quantity lots at price, bought or sold.</summary>
+        public double CalculateValue(Side side, double price, double quantity) => price / this.TickSize * this.GetTickCost(price) * quantity;
 
         public VariableTick FindVariableTick(double price) => this.VariableTickList.FirstOrDefault(vt => vt.CheckPrice(price)) ?? this.VariableTickList[0];
 
