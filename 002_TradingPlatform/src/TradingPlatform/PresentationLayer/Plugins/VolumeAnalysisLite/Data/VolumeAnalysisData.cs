@@ -8,6 +8,8 @@ using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 using Resources = TradingPlatform.PresentationLayer.Plugins.Properties.Resources;
+using ScalperInternals;
+using ScalperInternals.Recent;
 
 namespace TradingPlatform.PresentationLayer.Plugins.VolumeAnalysisLite.Data
 {
@@ -21,7 +23,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.VolumeAnalysisLite.Data
         private DeltaCalculationType _deltaCalculationType;
         private double _currentSpreadPriceAsk, _currentSpreadPriceBid;
         private readonly DOMDataModelBase _domData;
-        private readonly IDictionary<double, VolumeAnalysisItemData> _levels;
+        private readonly IDictionary<double, PersonalRecentCumulativeSnapshot> _levels;
         private Symbol _currentSymbol;
         private DeltaCalculationTypeWithDefault _deltaCalculation;
         private double _resetLastCumulatedTradeSizeDelay;
@@ -118,7 +120,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.VolumeAnalysisLite.Data
             DeltaCalculation = deltaCalculation;
             // The default delay is 2.5 seconds. The settings allow a range of 0 to 10.
             ResetLastCumulatedTradeSizeDelay = 2.5;
-            _levels = new ConcurrentDictionary<double, VolumeAnalysisItemData>();
+            _levels = new ConcurrentDictionary<double, PersonalRecentCumulativeSnapshot>();
 
             _resetByMarketData = new ResetByMarketData();
             _resetByTime = new ResetByTime();
@@ -130,7 +132,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.VolumeAnalysisLite.Data
             _domData.CustomTickSizeChanged += _domData_CustomTickSizeChanged;
         }
 
-        internal bool TryGetData(double price, out VolumeAnalysisItemData? level)
+        internal bool TryGetData(double price, out PersonalRecentCumulativeSnapshot? level)
         {
             return _levels.TryGetValue(price, out level);
         }
@@ -145,11 +147,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.VolumeAnalysisLite.Data
             foreach (var level in _levels.Values)
             {
                 if (askType)
-                    level!.Ask.ResetVolume();
+                    level!.Ask.Reset();
                 if (bidType)
-                    level!.Bid.ResetVolume();
+                    level!.Bid.Reset();
                 if (lastType)
-                    level!.Last.ResetVolume();
+                    level!.Last.Reset();
             }
         }
 
@@ -299,7 +301,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.VolumeAnalysisLite.Data
                 CurrentSymbol.RoundPriceToTickSize(last.Price, _domData.CustomTickSize) : last.Price;
 
             if (!_levels.TryGetValue(lastPrice, out var level))
-                _levels[lastPrice] = level = new VolumeAnalysisItemData();
+                _levels[lastPrice] = level = new PersonalRecentCumulativeSnapshot();
             // This assignment replaces any flags left from the previous trade on this level. Only
             // sides touched by this trade are added below.
             level.ChangedLevels = RecentCumulativeLevelType.Last;
@@ -321,7 +323,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.VolumeAnalysisLite.Data
                     break;
             }
 
-            VolumeAnalysisLevelData? itemData = null;
+            RecentCumulativeLevel? itemData = null;
             if (flagBid)
             {
                 itemData = level.Bid;
@@ -343,17 +345,17 @@ namespace TradingPlatform.PresentationLayer.Plugins.VolumeAnalysisLite.Data
                 if (itemData.NeedToReset)
                 {
                     if (Core.Instance.TimeUtils.DateTimeUtcNow.Ticks - itemData.LastUpdatedTime >= _resetLastCumulatedTradeSizeDelay_Ticks)
-                        itemData.ResetVolume();
+                        itemData.Reset();
                 }
-                itemData.AddData(last);
+                itemData.Add(last);
             }
 
             // Any change in price direction restarts Last at this level, so Last holds only the
             // trades since the last direction change.
             if (_domData.CurrentPriceDirection != TradePriceDirection.NoChanged)
-                level.Last.ResetVolume();
+                level.Last.Reset();
 
-            level.Last.AddData(last);
+            level.Last.Add(last);
         }
 
 
