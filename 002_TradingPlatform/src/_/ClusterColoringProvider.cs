@@ -9,6 +9,7 @@ using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using 걤;
+using ClusterCustomColoringImplementation;
 #endregion Imports
 
 namespace 걼
@@ -28,7 +29,7 @@ namespace 걼
             // the same instance; a caller must read the color before the next call.
             this.textBrush = new MultiModeBrush(Color.Empty, 2);
             this.backBrush = new MultiModeBrush(Color.Empty, 2);
-            this.colorModifiers = new List<걼걱>(2);
+            this.colorModifiers = new List<BaseClusterCustomColoring>(2);
 
             // Both modifiers share precision 9, the same value as DefaultNumericPrecision.
             this.defaultColorModifier = new ClusterLevelColoringModifier(걢겡.걼검) { NumericPrecision = 9 };
@@ -39,8 +40,8 @@ namespace 걼
 
             // Set after both modifiers are in the list, so the level type setter passes the
             // starting value on to each of them.
-            this.LevelType = 걼겍.겺겠;
-            this.ColoringModeType = 걼걢.겺겳;
+            this.LevelType = CustomLevelType.Absolute;
+            this.ColoringModeType = CustomColoringMode.Gradient;
         }
 
         #endregion Constructor
@@ -49,16 +50,16 @@ namespace 걼
 
         public VolumeAnalysisField DataSource { get; set; }
         /// <summary>
-        /// A subclass that turns off AllowGradientMode always reads back 걼걢.겺겶, whatever was
+        /// A subclass that turns off AllowGradientMode always reads back CustomColoringMode.Solid, whatever was
         /// stored.
         /// </summary>
-        public 걼걢 ColoringModeType
+        public CustomColoringMode ColoringModeType
         {
             get
             {
                 if (!this.AllowGradientMode)
                 {
-                    return 걼걢.겺겶;
+                    return CustomColoringMode.Solid;
                 }
 
                 return this.coloringModeType;
@@ -68,12 +69,12 @@ namespace 걼
                 this.coloringModeType = value;
             }
         }
-        private 걼걢 coloringModeType;
+        private CustomColoringMode coloringModeType;
         /// <summary>
         /// The value is copied into every modifier, so the provider and its modifiers never hold
         /// different level types.
         /// </summary>
-        public 걼겍 LevelType
+        public CustomLevelType LevelType
         {
             get
             {
@@ -82,13 +83,13 @@ namespace 걼
             set
             {
                 this.levelType = value;
-                foreach (걼걱 colorModifier in this.colorModifiers)
+                foreach (BaseClusterCustomColoring colorModifier in this.colorModifiers)
                 {
                     colorModifier.LevelType = value;
                 }
             }
         }
-        private 걼겍 levelType;
+        private CustomLevelType levelType;
 
         protected const int DefaultNumericPrecision = 9;
 
@@ -97,7 +98,7 @@ namespace 걼
 
         protected readonly ClusterLevelColoringModifier defaultColorModifier;
         protected readonly DeltaClusterLevelColoringModifier deltaColorModifier;
-        protected readonly List<걼걱> colorModifiers;
+        protected readonly List<BaseClusterCustomColoring> colorModifiers;
 
         protected virtual bool AllowGradientMode { get { return true; } }
 
@@ -118,8 +119,8 @@ namespace 걼
             {
                 var coloringModeSelectItems = new List<SelectItem>
                 {
-                    new SelectItem(loc._(걢겡.걉걧, null, 걢겡.걼겔), (int)걼걢.겺겶),
-                    new SelectItem(loc._(걢겡.겱겛, null, 걢겡.걼겔), (int)걼걢.겺겳)
+                    new SelectItem(loc._(걢겡.걉걧, null, 걢겡.걼겔), (int)CustomColoringMode.Solid),
+                    new SelectItem(loc._(걢겡.겱겛, null, 걢겡.걼겔), (int)CustomColoringMode.Gradient)
                 };
 
                 list.Add(new SettingItemSelectorLocalized(걢겡.걉것,
@@ -134,8 +135,8 @@ namespace 걼
 
             var clusterCalculationModeSelectItems = new List<SelectItem>
             {
-                new SelectItem(loc._(걼겍.겺겠.GetDescription(), null, 걢겡.걼겔), (int)걼겍.겺겠),
-                new SelectItem(loc._(걼겍.겺겓.GetDescription(), null, 걢겡.걼겔), (int)걼겍.겺겓),
+                new SelectItem(loc._(CustomLevelType.Absolute.GetDescription(), null, 걢겡.걼겔), (int)CustomLevelType.Absolute),
+                new SelectItem(loc._(CustomLevelType.Percents.GetDescription(), null, 걢겡.걼겔), (int)CustomLevelType.Percents),
             };
             list.Add(new SettingItemSelectorLocalized(걢겡.걉겳,
                 new SelectItem(걢겡.걁, (int)LevelType), clusterCalculationModeSelectItems)
@@ -178,7 +179,7 @@ namespace 걼
                 {
                     if (item?.Value is SelectItem selectItem)
                     {
-                        this.LevelType = (걼겍)selectItem.Value;
+                        this.LevelType = (CustomLevelType)selectItem.Value;
                     }
                 }
 
@@ -186,7 +187,7 @@ namespace 걼
                 {
                     if (item?.Value is SelectItem selectItem)
                     {
-                        this.ColoringModeType = (걼걢)selectItem.Value;
+                        this.ColoringModeType = (CustomColoringMode)selectItem.Value;
                     }
                 }
 
@@ -233,7 +234,7 @@ namespace 걼
         internal MultiModeBrush GetTextBrush(long timestamp, double footprintValue, double levelValue, int priceIncrement = 0)
         {
             var colorModifier = GetColorModifierByField(DataSource);
-            this.textBrush.Color = colorModifier.겅(timestamp, footprintValue, levelValue, priceIncrement);
+            this.textBrush.Color = colorModifier.GetLeftColor(timestamp, footprintValue, levelValue, priceIncrement);
 
             return this.textBrush;
         }
@@ -241,7 +242,7 @@ namespace 걼
         internal MultiModeBrush GetBackBrush(long timestamp, double footprintValue, double levelValue, int priceIncrement = 0)
         {
             var colorModifier = GetColorModifierByField(DataSource);
-            this.backBrush.Color = colorModifier.걼(timestamp, footprintValue, levelValue, priceIncrement);
+            this.backBrush.Color = colorModifier.GetRightColor(timestamp, footprintValue, levelValue, priceIncrement);
 
             return this.backBrush;
         }
@@ -255,7 +256,7 @@ namespace 걼
         /// Field values 13 to 15 inclusive get delta coloring; every other field, including unknown
         /// values, uses the default modifier.
         /// </summary>
-        protected virtual 걼걱 GetColorModifierByField(VolumeAnalysisField dataSource)
+        protected virtual BaseClusterCustomColoring GetColorModifierByField(VolumeAnalysisField dataSource)
         {
             int field = (int)dataSource;
             if (field >= 13 && field <= 15)

@@ -6,7 +6,8 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Renderers;
-using 걼;
+using CSharpAPI;
+using ClusterCustomColoringImplementation;
 #endregion Imports
 
 namespace 걤
@@ -15,7 +16,7 @@ namespace 걤
     /// Colors a value by the checked threshold level with the largest Value that the value reaches,
     /// falling back to the default text and back colors when no level matches.
     /// </summary>
-    internal class ClusterLevelColoringModifier : 걼걱
+    internal class ClusterLevelColoringModifier : BaseClusterCustomColoring
     {
         #region Fields
         public Color DefaultTextColor { get; private set; }
@@ -26,7 +27,7 @@ namespace 걤
         private readonly string id;
         public string Id { get { return id; } }
 
-        private readonly List<걼겋> coloringLevels;
+        private readonly List<CustomPluginLevelItem> coloringLevels;
         #endregion Fields
 
 
@@ -37,21 +38,21 @@ namespace 걤
         public ClusterLevelColoringModifier(string id = DefaultModifierId)
         {
             this.id = id;
-            this.coloringLevels = new List<걼겋>
+            this.coloringLevels = new List<CustomPluginLevelItem>
             {
-                this.겅(false, 15, null, null),
-                this.겅(false, 25, null, null),
-                this.겅(false, 50, null, null),
-                this.겅(false, 70, null, null),
-                this.겅(false, 90, null, null),
-                this.겅(false, 100, null, null),
+                this.CreateLevel(false, 15, null, null),
+                this.CreateLevel(false, 25, null, null),
+                this.CreateLevel(false, 50, null, null),
+                this.CreateLevel(false, 70, null, null),
+                this.CreateLevel(false, 90, null, null),
+                this.CreateLevel(false, 100, null, null),
             };
         }
         /// <summary>
         /// Calls the id constructor first, so its six default levels are built and then replaced by
         /// the given list.
         /// </summary>
-        public ClusterLevelColoringModifier(List<걼겋> clusterLevelDownColoringModifierList, string modifierId = DefaultModifierId) : this(modifierId)
+        public ClusterLevelColoringModifier(List<CustomPluginLevelItem> clusterLevelDownColoringModifierList, string modifierId = DefaultModifierId) : this(modifierId)
         {
             this.coloringLevels = clusterLevelDownColoringModifierList;
         }
@@ -67,7 +68,7 @@ namespace 걤
             // level colors use 204, about 80%.
             this.DefaultBackColor = Color.FromArgb(127, ThemeManager.Instance.CurrentTheme.AccentColor);
             var newColor = Color.FromArgb(204, ThemeManager.Instance.CurrentTheme.AccentColor);
-            this.겅(this.coloringLevels, this.DefaultTextColor, newColor);
+            this.UpdateColors(this.coloringLevels, this.DefaultTextColor, newColor);
         }
         #endregion
 
@@ -184,7 +185,7 @@ namespace 걤
 
 
         #region Protected methods
-        internal override Color 겅(long timestamp, double footprintValue, double levelValue, int priceIncrement)
+        internal override Color GetLeftColor(long timestamp, double footprintValue, double levelValue, int priceIncrement)
         {
             var colorLevel = this.GetColoringLevel(timestamp, footprintValue, levelValue, priceIncrement);
 
@@ -196,7 +197,7 @@ namespace 걤
             return this.DefaultTextColor;
         }
 
-        internal override Color 걼(long timestamp, double footprintValue, double levelValue, int priceIncrement)
+        internal override Color GetRightColor(long timestamp, double footprintValue, double levelValue, int priceIncrement)
         {
             var colorLevel = this.GetColoringLevel(timestamp, footprintValue, levelValue, priceIncrement);
 
@@ -229,7 +230,7 @@ namespace 걤
 
                 // The threshold is derived from the level and levelValue, so it depends on the
                 // level type in use.
-                var value = this.겅(modifierEntry.Level, levelValue);
+                var value = this.ConvertLevel(modifierEntry.Level, levelValue);
 
                 if (footprintValue < value)
                 {

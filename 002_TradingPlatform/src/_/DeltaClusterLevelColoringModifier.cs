@@ -4,7 +4,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
-using 걼;
+using CSharpAPI;
+using ClusterCustomColoringImplementation;
 #endregion Imports
 
 namespace 걤
@@ -13,7 +14,7 @@ namespace 걤
     /// Delta coloring keeps two level lists, one for buying (positive) and one for selling
     /// (non-positive) values, and each side has its own default back color.
     /// </summary>
-    internal class DeltaClusterLevelColoringModifier : 걤겵
+    internal class DeltaClusterLevelColoringModifier : ClusterCustomColoring
     {
         #region Constructor
         private const string DeltaModifierId = "Delta";
@@ -21,7 +22,7 @@ namespace 걤
         public DeltaClusterLevelColoringModifier(string id = DeltaModifierId) : base(id)
         {
         }
-        public DeltaClusterLevelColoringModifier(List<걼겋> clusterLevelDownColoringModifierList, List<걼겋> clusterLevelUpColoringModifierList, string id = DeltaModifierId) : base(clusterLevelDownColoringModifierList, clusterLevelUpColoringModifierList, id)
+        public DeltaClusterLevelColoringModifier(List<CustomPluginLevelItem> clusterLevelDownColoringModifierList, List<CustomPluginLevelItem> clusterLevelUpColoringModifierList, string id = DeltaModifierId) : base(clusterLevelDownColoringModifierList, clusterLevelUpColoringModifierList, id)
         {
         }
 
@@ -29,9 +30,9 @@ namespace 걤
 
 
         #region Protected methods
-        internal override Color 걼(long timestamp, double footprintValue, double levelValue, int priceIncrement = 0)
+        internal override Color GetRightColor(long timestamp, double footprintValue, double levelValue, int priceIncrement = 0)
         {
-            var colorLevel = this.걤(timestamp, footprintValue, levelValue, priceIncrement);
+            var colorLevel = this.GetColoringLevel(timestamp, footprintValue, levelValue, priceIncrement);
 
             if (colorLevel != null)
             {
@@ -47,13 +48,13 @@ namespace 걤
 
             return this.DefaultSecondBackColor;
         }
-        protected override ClusterCustomColoringLevel 걤(long timestamp, double footprintValue, double levelValue, int priceIncrement)
+        protected override ClusterCustomColoringLevel GetColoringLevel(long timestamp, double footprintValue, double levelValue, int priceIncrement)
         {
             ClusterCustomColoringLevel result = null;
             // Positive values are matched against the first list by plain comparison.
             if (footprintValue > 0)
             {
-                foreach (var modifierEntry in 겖겻[걢겡.걢걲])
+                foreach (var modifierEntry in _customLevels[loc.LEVEL_FIRST_COLUMN])
                 {
                     if (!modifierEntry.Level.IsChecked)
                     {
@@ -65,7 +66,7 @@ namespace 걤
                         continue;
                     }
 
-                    var value = this.겅(modifierEntry.Level, levelValue);
+                    var value = this.ConvertLevel(modifierEntry.Level, levelValue);
 
                     if (footprintValue < value)
                     {
@@ -82,7 +83,7 @@ namespace 걤
             {
                 // Zero and negative values use the second list with magnitudes. For example, -60
                 // reaches a threshold of 50 or -50 because |-60| >= 50.
-                foreach (var modifierEntry in 겖겻[걢겡.걢겝])
+                foreach (var modifierEntry in _customLevels[loc.LEVEL_SECON_COLUMN])
                 {
                     if (!modifierEntry.Level.IsChecked)
                     {
@@ -94,7 +95,7 @@ namespace 걤
                         continue;
                     }
 
-                    var value = this.겅(modifierEntry.Level, levelValue);
+                    var value = this.ConvertLevel(modifierEntry.Level, levelValue);
 
                     if (Math.Abs(footprintValue) < Math.Abs(value))
                     {

@@ -1,6 +1,9 @@
 namespace BRARIVIA.Rendering.Context
 {
-    public interface ILiveScalperGroupColumn
+    /// <summary>
+    /// A group column that draws the live book (current Level 2 volumes) rather than history.
+    /// </summary>
+    internal interface ILiveScalperGroupColumn
     {
     }
 }

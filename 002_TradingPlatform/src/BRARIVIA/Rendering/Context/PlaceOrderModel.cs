@@ -1,6 +1,12 @@
+using TradingPlatform.BusinessLayer;
+
 namespace BRARIVIA.Rendering.Context
 {
-    public class PlaceOrderModel
+    /// <summary>
+    /// What a click on a price places: the order type currently chosen.
+    /// </summary>
+    internal class PlaceOrderModel
     {
+        public OrderType OrderType { get; set; }
     }
 }

@@ -12,6 +12,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
     using j;
     using 겱;
     using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
+    using TradingPlatform.PresentationLayer.Renderers.Scalper.Controls;
 
     /// <summary>
     /// Базовый столбец с фильтрацией крупных ордеров.
@@ -345,7 +346,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
         /// Defaults to the mode that also enables both the vertical and the horizontal branches in
         /// Draw.
         /// </summary>
-        public global::겅.걅 Mode = global::겅.걅.걎겫;
+        public GridLinesMode Mode = GridLinesMode.Both;
 
         public CGrid(Level2ModelBase dataModel) : base(dataModel)
         {
@@ -359,7 +360,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
             base.Draw(gr);
 
             // Вертикальная разделительная сетка для колонок
-            if (Mode == global::겅.걅.걎검 || Mode == global::겅.걅.걎겫)
+            if (Mode == GridLinesMode.Vertical || Mode == GridLinesMode.Both)
             {
                 for (var i = 0; i < Columns.Count; i++)
                 {
@@ -374,7 +375,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
             }
 
             // Горизонтальная разделительная сетка для строк
-            if (Mode == global::겅.걅.걎걋 || Mode == global::겅.걅.걎겫) // Горизонтальная сетка
+            if (Mode == GridLinesMode.Horizontal || Mode == GridLinesMode.Both) // Горизонтальная сетка
             {
                 for (var i = 0; i < level2Model.ItemsCount; i++)
                 {
@@ -404,7 +405,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
                 var selectorItems = new System.Collections.Generic.List<SelectItem>();
                 // One selector entry per enum value, so adding an enum member automatically adds
                 // it to the mode list.
-                foreach (global::겅.걅 itemValue in Enum.GetValues(typeof(global::겅.걅)))
+                foreach (GridLinesMode itemValue in Enum.GetValues(typeof(GridLinesMode)))
                     selectorItems.Add(new SelectItem(itemValue.GetDescription(), (int)itemValue) { Text = loc._(itemValue.GetDescription(), null, ll.겵걝()) });
 
                 result.Add(new SettingItemSelectorLocalized(ll.겵걃(), selectorItems.GetItemByValue((int)Mode), selectorItems) { Text = loc._(ll.겹걌(), null, ll.겵걝()), SortIndex = 20 });
@@ -420,7 +421,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.DOM.ColumnsV2
                     GridColor = (Color)item.Value;
 
                 if (settings.TryGetValue(ll.겵걃(), out item))
-                    Mode = (global::겅.걅)(int)((SelectItem)item.Value).Value;
+                    Mode = (GridLinesMode)(int)((SelectItem)item.Value).Value;
 
                 // Unlike TotalColumnBase, the base settings are applied after this class's own
                 // values.
