@@ -21,9 +21,9 @@ namespace 걤
 
 		public IOrder order;
 
-		public 걤겞 takeProfitTool;
+		public SlTpTradingToolView takeProfitTool;
 
-		public 걤겞 stopLossTool;
+		public SlTpTradingToolView stopLossTool;
 
 		protected const int ControlOffset = 8;
 
@@ -227,7 +227,7 @@ namespace 걤
 				LocalOrder localOrder = this.order as LocalOrder;
 				// Local orders get a different controller type from live orders. Without an order,
 				// tradingObjectController is never assigned.
-				obj.tradingObjectController = (localOrder != null) ? new 겱.겱걶(localOrder, base.myRenderer, style, slTpStyle) : new 겱.겱걻(this.order, base.myRenderer, style, slTpStyle);
+				obj.tradingObjectController = (localOrder != null) ? new TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.LabelRectangle(localOrder, base.myRenderer, style, slTpStyle) : new TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.OrderControl(this.order, base.myRenderer, style, slTpStyle);
 				base.tradingObjectController.Initialize();
 				base.tradingObjectController.OnThemeChanged();
 				base.tradingObjectController.OnClose += this.OnCloseRequested;
@@ -290,7 +290,7 @@ namespace 걤
 		{
 			// An exact type check: subclasses other than the position type are not hidden by
 			// ShowOrders here.
-			if ((!base.myRenderer.ShowPositions && base.GetType() == typeof(겱.겱걾)) || (!base.myRenderer.ShowOrders && base.GetType() == typeof(OrderToolView)))
+			if ((!base.myRenderer.ShowPositions && base.GetType() == typeof(겱.PositionTradingTool)) || (!base.myRenderer.ShowOrders && base.GetType() == typeof(OrderToolView)))
 			{
 				return;
 			}
@@ -456,7 +456,7 @@ namespace 걤
 			{
 				return false;
 			}
-			if (this.isBusy || (!base.myRenderer.ShowPositions && base.GetType() == typeof(겱.겱걾)) || (!base.myRenderer.ShowOrders && base.GetType() == typeof(OrderToolView)))
+			if (this.isBusy || (!base.myRenderer.ShowPositions && base.GetType() == typeof(겱.PositionTradingTool)) || (!base.myRenderer.ShowOrders && base.GetType() == typeof(OrderToolView)))
 			{
 				return false;
 			}
@@ -522,7 +522,7 @@ namespace 걤
 			{
 				if (this.order.TakeProfit != null)
 				{
-					this.takeProfitTool = (걤겞)base.myRenderer.겅(this.order.Id + j.ll.걥겍(), typeof(걤겞));
+					this.takeProfitTool = (SlTpTradingToolView)base.myRenderer.겅(this.order.Id + j.ll.걥겍(), typeof(SlTpTradingToolView));
 				}
 				else if (this.takeProfitTool != null)
 				{
@@ -530,7 +530,7 @@ namespace 걤
 				}
 				if (this.order.StopLoss != null)
 				{
-					this.stopLossTool = (걤겞)base.myRenderer.겅(this.order.Id + j.ll.걥겨(), typeof(걤겞));
+					this.stopLossTool = (SlTpTradingToolView)base.myRenderer.겅(this.order.Id + j.ll.걥겨(), typeof(SlTpTradingToolView));
 				}
 				else if (this.stopLossTool != null)
 				{
@@ -589,46 +589,46 @@ namespace 걤
 					// The current distance from the order price to the linked stop-loss is turned
 					// into a signed move, then re-applied from the rounded dragged price. This way
 					// the preview keeps its spacing while the order is dragged.
-					decimal d = global::겅.겝.걼(this.sourceObject.Symbol, price, (decimal)this.stopLossTool.Price - (decimal)price, false, double.NaN);
+					decimal d = global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(this.sourceObject.Symbol, price, (decimal)this.stopLossTool.Price - (decimal)price, false, double.NaN);
 					double num4 = this.movingPrice;
-					this.stopLossTool.겳겷 = (double)global::겅.겝.겅(this.sourceObject.Symbol, this.sourceObject.Symbol.RoundPriceToTickSize(num4), d * (decimal)Math.Sign(this.stopLossTool.Price - price), false, double.NaN);
+					this.stopLossTool.movingPrice = (double)global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetNextTickPrice(this.sourceObject.Symbol, this.sourceObject.Symbol.RoundPriceToTickSize(num4), d * (decimal)Math.Sign(this.stopLossTool.Price - price), false, double.NaN);
 					switch (chartCashItemSeriesDataType)
 					{
 					case ChartCashItemSeriesDataType.Absolute:
-						this.stopLossTool.겳겄 = (int)Math.Round(window.PointsConverter.GetScreenY(this.stopLossTool.겳겷), 0);
+						this.stopLossTool.movingScreenY = (int)Math.Round(window.PointsConverter.GetScreenY(this.stopLossTool.movingPrice), 0);
 						break;
 					case ChartCashItemSeriesDataType.Relative:
-						this.stopLossTool.겳겄 = (int)Math.Round(window.PointsConverter.GetScreenY(cashItemSeries.settings.relativeDataConverter.Calculate(this.stopLossTool.겳겷)), 0);
+						this.stopLossTool.movingScreenY = (int)Math.Round(window.PointsConverter.GetScreenY(cashItemSeries.settings.relativeDataConverter.Calculate(this.stopLossTool.movingPrice)), 0);
 						break;
 					case ChartCashItemSeriesDataType.Log:
-						this.stopLossTool.겳겄 = (int)Math.Round(window.PointsConverter.GetScreenY(cashItemSeries.settings.logDataConverter.Calculate(this.stopLossTool.겳겷)), 0);
+						this.stopLossTool.movingScreenY = (int)Math.Round(window.PointsConverter.GetScreenY(cashItemSeries.settings.logDataConverter.Calculate(this.stopLossTool.movingPrice)), 0);
 						break;
 					}
-					this.stopLossTool.겳겴 = true;
-					this.stopLossTool.겳겟 = num4;
-					this.stopLossTool.겳걐 = (int)y;
+					this.stopLossTool.isBusy = true;
+					this.stopLossTool.draggedParentPrice = num4;
+					this.stopLossTool.parentOrderScreenY = (int)y;
 				}
 				if (this.takeProfitTool != null)
 				{
 					double price2 = this.Price;
-					decimal d2 = global::겅.겝.걼(this.sourceObject.Symbol, price2, (decimal)this.takeProfitTool.Price - (decimal)price2, false, double.NaN);
+					decimal d2 = global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(this.sourceObject.Symbol, price2, (decimal)this.takeProfitTool.Price - (decimal)price2, false, double.NaN);
 					double num5 = this.movingPrice;
-					this.takeProfitTool.겳겷 = (double)global::겅.겝.겅(this.sourceObject.Symbol, this.sourceObject.Symbol.RoundPriceToTickSize(num5), d2 * (decimal)Math.Sign(this.takeProfitTool.Price - price2), false, double.NaN);
+					this.takeProfitTool.movingPrice = (double)global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetNextTickPrice(this.sourceObject.Symbol, this.sourceObject.Symbol.RoundPriceToTickSize(num5), d2 * (decimal)Math.Sign(this.takeProfitTool.Price - price2), false, double.NaN);
 					switch (chartCashItemSeriesDataType)
 					{
 					case ChartCashItemSeriesDataType.Absolute:
-						this.takeProfitTool.겳겄 = (int)Math.Round(window.PointsConverter.GetScreenY(this.takeProfitTool.겳겷), 0);
+						this.takeProfitTool.movingScreenY = (int)Math.Round(window.PointsConverter.GetScreenY(this.takeProfitTool.movingPrice), 0);
 						break;
 					case ChartCashItemSeriesDataType.Relative:
-						this.takeProfitTool.겳겄 = (int)Math.Round(window.PointsConverter.GetScreenY(cashItemSeries.settings.relativeDataConverter.Calculate(this.takeProfitTool.겳겷)), 0);
+						this.takeProfitTool.movingScreenY = (int)Math.Round(window.PointsConverter.GetScreenY(cashItemSeries.settings.relativeDataConverter.Calculate(this.takeProfitTool.movingPrice)), 0);
 						break;
 					case ChartCashItemSeriesDataType.Log:
-						this.takeProfitTool.겳겄 = (int)Math.Round(window.PointsConverter.GetScreenY(cashItemSeries.settings.logDataConverter.Calculate(this.takeProfitTool.겳겷)), 0);
+						this.takeProfitTool.movingScreenY = (int)Math.Round(window.PointsConverter.GetScreenY(cashItemSeries.settings.logDataConverter.Calculate(this.takeProfitTool.movingPrice)), 0);
 						break;
 					}
-					this.takeProfitTool.겳겴 = true;
-					this.takeProfitTool.겳겟 = num5;
-					this.takeProfitTool.겳걐 = (int)y;
+					this.takeProfitTool.isBusy = true;
+					this.takeProfitTool.draggedParentPrice = num5;
+					this.takeProfitTool.parentOrderScreenY = (int)y;
 				}
 			}
 			base.tradingObjectController.CheckIsMouseIn(new Point((int)x, (int)y));
@@ -742,7 +742,7 @@ namespace 걤
 								// Assumes the linked tool was resolved in ProcessMoveStart.
 								// Hooking its Updated into cancel makes it snap back if the user
 								// rejects the change.
-								this.takeProfitTool.겳겼 = num;
+								this.takeProfitTool.parentPriceOverride = num;
 								this.cancel += this.takeProfitTool.Updated;
 							}
 							if (this.order.StopLoss != null && this.order.StopLoss.PriceMeasurement == PriceMeasurement.Price && !num2)
@@ -750,7 +750,7 @@ namespace 걤
 								double offset4 = symbol.CalculateTicks(this.Price, num);
 								double price4 = symbol.CalculatePrice(this.order.StopLoss.Price, offset4);
 								this.orderParameters.StopLoss = SlTpHolder.CreateSL(price4, PriceMeasurement.Price);
-								this.stopLossTool.겳겼 = num;
+								this.stopLossTool.parentPriceOverride = num;
 								this.cancel += this.stopLossTool.Updated;
 							}
 						}
@@ -883,11 +883,11 @@ namespace 걤
 			}
 			if (this.stopLossTool != null)
 			{
-				this.stopLossTool.겳겟 = -1.0;
+				this.stopLossTool.draggedParentPrice = -1.0;
 			}
 			if (this.takeProfitTool != null)
 			{
-				this.takeProfitTool.겳겟 = -1.0;
+				this.takeProfitTool.draggedParentPrice = -1.0;
 			}
 		}
 
@@ -924,7 +924,7 @@ namespace 걤
 			{
 				return text;
 			}
-			return base.걉(걏);
+			return base.ProcessGetMouseCursorToolTip(걏);
 		}
 
 		public override void Dispose()

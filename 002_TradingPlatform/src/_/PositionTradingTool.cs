@@ -13,7 +13,7 @@ using TradingPlatform.PresentationLayer.Renderers.LadderView;
 
 namespace 겱
 {
-    internal class PositionTradingTool : 걤.걤걘
+    internal class PositionTradingTool : 걤.OrderToolView
     {
         public readonly TradingPlatform.BusinessLayer.Position Position;
         private string confirmationParameters;
@@ -103,11 +103,11 @@ namespace 겱
 
         public override double SlTpComparePrice => this.Position.CurrentPrice;
 
-        public PositionTradingTool(TradingPlatform.BusinessLayer.Position position, IGetOrderParameters getOrderParameters, ChartTradingToolsRenderer renderer, 걤.걤겨 toolSettings, SlTpTradingToolStyle style) : base(position, getOrderParameters, renderer, toolSettings, style)
+        public PositionTradingTool(TradingPlatform.BusinessLayer.Position position, IGetOrderParameters getOrderParameters, ChartTradingToolsRenderer renderer, TradingToolBaseStyle toolSettings, SlTpTradingToolStyle style) : base(position, getOrderParameters, renderer, toolSettings, style)
         {
             Position = position;
             tradingObjectController = new 겱겈(Position, myRenderer, toolSettings, style);
-            tradingObjectController.OnClose += (this.걼);
+            tradingObjectController.OnClose += this.OnCloseRequested;
             Updated();
         }
 
@@ -180,27 +180,27 @@ namespace 겱
             try
             {
                 // reset draw
-                reset = 건;
+                reset = ResetAfterModify;
 
                 // msg
                 confirmationParameters = string.Empty;
 
                 // control:
-                겳갿 = ((TradingToolViewBase.OrderToolSelection)(object)겚갽).MouseDownHover;
+                lastSelection = ((TradingToolViewBase.OrderToolSelection)(object)selection).MouseDownHover;
 
                 // Error mode
                 if (tradingObjectController.ErrorMode)
                 {
                     base.ProcessMoveFinish();
 
-                    겳걗 = false;
-                    겳겭 = false;
-                    겳걀 = false;
+                    slChanged = false;
+                    tpChanged = false;
+                    isBusy = false;
                     ResetMouse();
                     return;
                 }
 
-                cancel = 겇;
+                cancel = OnModifyCanceled;
 
                 Symbol symbol = Position.Symbol;
                 // A protective order closes the position, so it goes on the opposite side: a Buy
@@ -252,7 +252,7 @@ namespace 겱
                         Application.Instance.Notifications.ShowConfirmation(GetConfirmationMessageText(), new MessageBoxCallback(OnConfirmationCallback), "ConfirmButtonText");
                         // The SL flag is set only after the confirmation is requested. The
                         // callback relies on it to know which kind of order orderParameters holds.
-                        겳걗 = true;
+                        slChanged = true;
                     }
                     // tp
                     else if (PositionController.IsTpCaptureMouse)
@@ -295,7 +295,7 @@ namespace 겱
                             "\n" +
                             symbol.FormatPrice(PositionController.CurrentTPPrice);
                         Application.Instance.Notifications.ShowConfirmation(GetConfirmationMessageText(), new MessageBoxCallback(OnConfirmationCallback), "ConfirmButtonText");
-                        겳겭 = true;
+                        tpChanged = true;
                     }
                 }
                 else
@@ -305,7 +305,7 @@ namespace 겱
             }
             catch
             {
-                겛();
+                CancelLinkedMoving();
                 base.ProcessMoveFinish();
             }
 
@@ -319,25 +319,25 @@ namespace 겱
             return "Id: " + (((TradingObject) Position)?.Id ?? "Unknown") + "\nSymbol: " + ((TradingObject)Position).Symbol + "\nParameters: " + confirmationParameters + "\nAccount: " + ((TradingObject)Position).Account + "\n";
         }
 
-        internal override NativeCursors 겹(ChartMouseNativeEventArgs mouseEvent)
+        internal override NativeCursors GetNativeCursor(ChartMouseNativeEventArgs mouseEvent)
         {
             // While a drag is active, only the captured handle counts. Otherwise, hover decides.
             // In both cases the HSplit cursor shows only if the operation is allowed and the
             // control is not in error mode.
-            if (this.PositionController.IsSlCaptureMouse && 겚겎.걪걮 || this.PositionController.IsSlHovered && !겚겎.걪걮 )
+            if (this.PositionController.IsSlCaptureMouse && movement.IsSelected || this.PositionController.IsSlHovered && !movement.IsSelected )
                 if (this.AllowSL && !this.PositionController.ErrorMode)
                     return NativeCursors.HSplit;
-            if (this.PositionController.IsTpCaptureMouse && 겚겎.걪걮 || this.PositionController.IsTpHovered && !겚겎.걪걮 )
+            if (this.PositionController.IsTpCaptureMouse && movement.IsSelected || this.PositionController.IsTpHovered && !movement.IsSelected )
                 if (this.AllowTP && !this.PositionController.ErrorMode)
                     return NativeCursors.HSplit;
             return NativeCursors.None;
         }
 
-        internal override string 걉(ChartMouseNativeEventArgs a)
+        internal override string ProcessGetMouseCursorToolTip(ChartMouseNativeEventArgs a)
         {
             string result = string.Empty;
             // The Info area gets fixed help text; every other hover area uses the base text.
-            if (((TradingToolViewBase.OrderToolSelection)(object)겚갽).CurrentHover == TradingToolViewBase.ToolSelectionType.Info)
+            if (((TradingToolViewBase.OrderToolSelection)(object)selection).CurrentHover == TradingToolViewBase.ToolSelectionType.Info)
                 result = "Info";
             else
             {
@@ -345,29 +345,29 @@ namespace 겱
             }
             if (!string.IsNullOrEmpty(result))
                 return result;
-            return base.걉(a);
+            return base.ProcessGetMouseCursorToolTip(a);
         }
 
         /// <summary>
         ///  close trade
         /// </summary>
-        protected override void 걉()
+        protected override void CancelOrder()
         {
-            겳걀 = true;
+            isBusy = true;
             myRenderer.Chart.CommandProcessor.ExecuteCommand(new ClosePositionChartCommand(Position));
-            겳걀 = false;
+            isBusy = false;
         }
 
         /// <summary>
         /// When trading is locked, the button shows the lock message and does not run the chart
         /// trading action.
         /// </summary>
-        protected override void 겹()
+        protected override void OnActionRequested()
         {
             if (Utils.LockTrading)
                 ShowLockTradingMessage();
             else
-                겳걦.ChartVisualTrading(겳걶, ChartTradingOperation.ActionButton);
+                orderParametersSource.ChartVisualTrading(order, ChartTradingOperation.ActionButton);
         }
 
         /// <summary>
@@ -380,7 +380,7 @@ namespace 겱
             if(Utils.LockTrading) return false;
 
             if(!Utils.LockTrading && ((PositionController.IsHovered && AllowModify) || (PositionController.IsSlCaptureMouse && AllowSL) || (PositionController.IsTpCaptureMouse && AllowTP)))
-                return Math.Abs(겚겎.걪걥 - y) >= MinDistanceForStartMoving;
+                return Math.Abs(movement.PrevY - y) >= MinDistanceForStartMoving;
             
             return false;
         }

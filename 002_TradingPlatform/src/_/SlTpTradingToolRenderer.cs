@@ -52,7 +52,7 @@ namespace 겱
         Order stopLoss = this.Position.StopLoss;
         if (stopLoss != null)
         {
-          TradingToolViewBase tradingToolById = this.renderer.겅(stopLoss.Id, typeof (걤.걤겞));
+          TradingToolViewBase tradingToolById = this.renderer.겅(stopLoss.Id, typeof (걤.SlTpTradingToolView));
           if (tradingToolById != null)
             tradingToolById.Collapsed = this.IsCollapsed;
         }
@@ -61,7 +61,7 @@ namespace 겱
         // run.
         if (takeProfit == null)
           return;
-        TradingToolViewBase tradingToolById1 = this.renderer.겅(takeProfit.Id, typeof (걤.걤겞));
+        TradingToolViewBase tradingToolById1 = this.renderer.겅(takeProfit.Id, typeof (걤.SlTpTradingToolView));
         if (tradingToolById1 == null)
           return;
         tradingToolById1.Collapsed = this.IsCollapsed;
@@ -145,7 +145,7 @@ namespace 겱
       }
     }
 
-    public 겱겈(Position position, ChartTradingToolsRenderer renderer, 걤.걤겨 descriptionController, SlTpTradingToolStyle tradingToolStyle)
+    public 겱겈(Position position, ChartTradingToolsRenderer renderer, TradingToolBaseStyle descriptionController, SlTpTradingToolStyle tradingToolStyle)
       : base(descriptionController, tradingToolStyle)
     {
       // The text rectangles need the side at construction, before the IsBuy setter can run; that
@@ -308,7 +308,7 @@ namespace 겱
         double CurrentSLPrice = this.CurrentSLPrice;
         // The distance from the tick-rounded open price is truncated to an integer for display;
         // the error text replaces it when ErrorMode is set.
-        decimal num2 = global::겅.겝.걼(this.Position.Symbol, d2, (decimal) (CurrentSLPrice - d2));
+        decimal num2 = global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(this.Position.Symbol, d2, (decimal) (CurrentSLPrice - d2));
         PnLRequestParameters requestParameters = new PnLRequestParameters()
         {
           Symbol = this.Position.Symbol,
@@ -358,7 +358,7 @@ namespace 겱
         this.CurrentTPPrice = this.Position.Symbol.RoundPriceToTickSize(this.CurrentTPPrice, double.NaN);
         double d2 = this.Position.Symbol.RoundPriceToTickSize(this.Position.OpenPrice, double.NaN);
         double CurrentTPPrice = this.CurrentTPPrice;
-        decimal num2 = global::겅.겝.걼(this.Position.Symbol, d2, (decimal) (CurrentTPPrice - d2));
+        decimal num2 = global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(this.Position.Symbol, d2, (decimal) (CurrentTPPrice - d2));
         PnLRequestParameters requestParameters = new PnLRequestParameters()
         {
           Symbol = this.Position.Symbol,

@@ -316,11 +316,11 @@ namespace 걤
 			{
 				// The collapsed state is inherited from the owning parent-order or position tool,
 				// so the pair expands and collapses together.
-				tradingToolViewBase = myRenderer.겅(((ITradingObject)order).Id, typeof(걤걘));
+				tradingToolViewBase = myRenderer.겅(((ITradingObject)order).Id, typeof(OrderToolView));
 			}
 			else if (this.slTpOrder != null && !string.IsNullOrEmpty(slTpOrder.PositionId))
 			{
-				tradingToolViewBase = myRenderer.겅(slTpOrder.PositionId, typeof(겱.겱걾));
+				tradingToolViewBase = myRenderer.겅(slTpOrder.PositionId, typeof(겱.PositionTradingTool));
 			}
 			slTpView = new global::TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.JoinedSlTpTradingObject(isStopLoss, myRenderer, parentOrder, this.slTpOrder, defaultStyle);
 			slTpView.OnClose += OnRemoveButtonClick;
@@ -458,7 +458,7 @@ namespace 걤
 						}
 						if (parentOrder != null)
 						{
-							TradingToolViewBase tradingToolViewBase = myRenderer.겅(((ITradingObject)parentOrder).Id, typeof(걤걘));
+							TradingToolViewBase tradingToolViewBase = myRenderer.겅(((ITradingObject)parentOrder).Id, typeof(OrderToolView));
 							if (tradingToolViewBase != null)
 							{
 								if (isSl)
@@ -473,7 +473,7 @@ namespace 걤
 						}
 						else if (slTpOrder != null && !string.IsNullOrEmpty(slTpOrder.PositionId))
 						{
-							TradingToolViewBase tradingToolViewBase2 = myRenderer.겅(slTpOrder.PositionId, typeof(겱.겱걾));
+							TradingToolViewBase tradingToolViewBase2 = myRenderer.겅(slTpOrder.PositionId, typeof(겱.PositionTradingTool));
 							if (tradingToolViewBase2 != null)
 							{
 								if (isSl)
@@ -490,7 +490,7 @@ namespace 걤
 				}
 				else if (parentOrder != null)
 				{
-					TradingToolViewBase tradingToolViewBase3 = myRenderer.겅(((ITradingObject)parentOrder).Id, typeof(걤걘));
+					TradingToolViewBase tradingToolViewBase3 = myRenderer.겅(((ITradingObject)parentOrder).Id, typeof(OrderToolView));
 					if (isSl)
 					{
 						tradingToolViewBase3.DrawSlLine = false;
@@ -502,7 +502,7 @@ namespace 걤
 				}
 				else if (slTpOrder != null && !string.IsNullOrEmpty(slTpOrder.PositionId))
 				{
-					TradingToolViewBase tradingToolViewBase4 = myRenderer.겅(slTpOrder.PositionId, typeof(겱.겱걾));
+					TradingToolViewBase tradingToolViewBase4 = myRenderer.겅(slTpOrder.PositionId, typeof(겱.PositionTradingTool));
 					if (isSl)
 					{
 						tradingToolViewBase4.DrawSlLine = false;
@@ -854,7 +854,7 @@ namespace 걤
 			{
 				return text;
 			}
-			return base.걉(e);
+			return base.ProcessGetMouseCursorToolTip(e);
 		}
 
 		public override void Dispose()
@@ -917,7 +917,7 @@ namespace 걤
 			// Decimal subtraction avoids binary noise in the tick-distance text. Example: 99.5 -
 			// 100.0 gives exactly -0.5.
 			decimal num5 = (decimal)num - (decimal)num4;
-			decimal d = global::겅.겝.걼(symbol, num4, num5, false, double.NaN);
+			decimal d = global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(symbol, num4, num5, false, double.NaN);
 			PnL pnL = Core.Instance.CalculatePnL(new PnLRequestParameters
 			{
 				Symbol = symbol,

@@ -45,12 +45,12 @@ namespace 걤
                 points[i].Y = screenPoints[i][1];
 
                 // draw B,C,D ...billets
-                if (i == 0 && 겚갽.CurrentState != SelectionState.Selected &&
-                    !겚겎.걪겨)
+                if (i == 0 && selection.CurrentState != SelectionState.Selected &&
+                    !movement.Moving)
                     continue;
 
                 // During creation, labels for points not yet placed are skipped.
-                if (겚겎.걪겨 &&
+                if (movement.Moving &&
                     dataCacheTool.PointsInitialized <= i)
                     continue;
 

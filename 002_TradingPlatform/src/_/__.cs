@@ -110,7 +110,7 @@ namespace 겱
 				tmpPrice = this.ParentOrderPositionBase.Symbol.RoundPriceToTickSize(tmpPrice);
 				if (double.IsNaN(distance) && !double.IsNaN(this.CurrentDraggedPrice))
 				{
-					distance = (double)global::겅.겝.걼(this.ParentOrderPositionBase.Symbol, tmpPrice, (decimal)(this.CurrentDraggedPrice - tmpPrice));
+					distance = (double)global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(this.ParentOrderPositionBase.Symbol, tmpPrice, (decimal)(this.CurrentDraggedPrice - tmpPrice));
 				}
 
 				if (double.IsNaN(distance) && this.ParentOrder != null && this.ParentOrder.TakeProfit != null)
@@ -127,13 +127,13 @@ namespace 겱
 					}
 					else
 					{
-						distance = (double)global::겅.겝.걼(this.ParentOrderPositionBase.Symbol, tmpPrice, (decimal)(sltpHolder.Price - tmpPrice));
+						distance = (double)global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(this.ParentOrderPositionBase.Symbol, tmpPrice, (decimal)(sltpHolder.Price - tmpPrice));
 					}
 				}
 
 				if (double.IsNaN(distance) && this.ValidPrice != 0D)
 				{
-					distance = (double)global::겅.겝.걼(this.ParentOrderPositionBase.Symbol, tmpPrice, (decimal)(this.ValidPrice - tmpPrice));
+					distance = (double)global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(this.ParentOrderPositionBase.Symbol, tmpPrice, (decimal)(this.ValidPrice - tmpPrice));
 				}
 
 				if (double.IsNaN(distance))

@@ -131,7 +131,7 @@ namespace 겱
                     else
                     {
                         double parentOrderPrice2 = this.ParentOrder?.Price ?? this.ParentPosition.CurrentPrice;
-                        decimal trailOffset = global::겅.겝.걼(this.겢걹.Symbol, parentOrderPrice2, (decimal)(this.CurrentDraggedPrice - parentOrderPrice2), true, double.NaN);
+                        decimal trailOffset = global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(this.겢걹.Symbol, parentOrderPrice2, (decimal)(this.CurrentDraggedPrice - parentOrderPrice2), true, double.NaN);
                         // The offset is snapped to the tick size so the request carries a valid
                         // tick multiple.
                         modifyOrderRequestParameter3.TrailOffset = this.겢걹.Symbol.RoundPriceToTickSize((double)trailOffset, double.NaN);
@@ -430,7 +430,7 @@ namespace 겱
                 // SL, then the valid price. When all are NaN, the marker shows 0.
                 if (double.IsNaN(price) && !double.IsNaN(this.CurrentDraggedPrice))
                 {
-                    price = (double)global::겅.겝.걼(base.ParentOrderPositionBase.Symbol, parentDraggedPrice, (decimal)(this.CurrentDraggedPrice - parentDraggedPrice), true, double.NaN);
+                    price = (double)global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(base.ParentOrderPositionBase.Symbol, parentDraggedPrice, (decimal)(this.CurrentDraggedPrice - parentDraggedPrice), true, double.NaN);
                 }
                 if (double.IsNaN(price) && this.ParentOrder != null && this.ParentOrder.StopLoss != null)
                 {
@@ -450,12 +450,12 @@ namespace 겱
                         // The absolute SL is turned into a distance with the reference minus the
                         // SL. This is the reverse of the drag branch, which uses the dragged price
                         // minus the reference.
-                        price = (double)global::겅.겝.걼(base.ParentOrderPositionBase.Symbol, parentDraggedPrice, (decimal)(parentDraggedPrice - stopLoss.Price), true, double.NaN);
+                        price = (double)global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(base.ParentOrderPositionBase.Symbol, parentDraggedPrice, (decimal)(parentDraggedPrice - stopLoss.Price), true, double.NaN);
                     }
                 }
                 if (double.IsNaN(price) && this.ValidPrice != 0)
                 {
-                    price = (double)global::겅.겝.걼(base.ParentOrderPositionBase.Symbol, parentDraggedPrice, (decimal)(this.ValidPrice - parentDraggedPrice), true, double.NaN);
+                    price = (double)global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(base.ParentOrderPositionBase.Symbol, parentDraggedPrice, (decimal)(this.ValidPrice - parentDraggedPrice), true, double.NaN);
                 }
                 if (double.IsNaN(price))
                 {

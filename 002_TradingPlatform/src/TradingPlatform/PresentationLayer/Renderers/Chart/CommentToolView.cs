@@ -95,7 +95,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 }
             }
 
-            if (겚갽.CurrentState == SelectionState.Selected || 겚겎.걪겨)
+            if (selection.CurrentState == SelectionState.Selected || movement.Moving)
             {
                 DrawAllPoints(gr, ww); 
             }
@@ -105,7 +105,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         protected override void MoveScreenPoints(ChartWindow ww, int pointNo, double newX, double newY, ChartCashItemSeries cashItemSeries = null, bool callFireUpdate = true, bool callUpdateAdditionalPoints = true)
 		{
 			// Moves are ignored while that selection value is -1.
-			bool flag = 겚겎.걪걬 == -1;
+			bool flag = movement.SelectedPointIndex == -1;
 			if (!flag)
 			{
 				base.MoveScreenPoints(ww, pointNo, newX, newY, cashItemSeries, callFireUpdate, callUpdateAdditionalPoints);

@@ -13,12 +13,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Model
         /// <summary>
         /// Price the given number of ticks away from the price (negative ticks go down).
         /// </summary>
-        public static decimal GetNextTickPrice(Symbol symbol, double price, decimal ticks, bool round, double customTickSize) => symbol.GetValue(price, ticks, round, customTickSize);
+        public static decimal GetNextTickPrice(Symbol symbol, double price, decimal ticks, bool round = false, double customTickSize = double.NaN) => symbol.GetValue(price, ticks, round, customTickSize);
 
         /// <summary>
         /// Number of ticks covered by the price distance from the price.
         /// </summary>
-        public static decimal GetTickCount(Symbol symbol, double price, decimal distance, bool round, double customTickSize) => symbol.GetValueFraction(price, distance, round, customTickSize);
+        public static decimal GetTickCount(Symbol symbol, double price, decimal distance, bool round = false, double customTickSize = double.NaN) => symbol.GetValueFraction(price, distance, round, customTickSize);
 
         public static VariableTick GetNextVariableTick(Symbol symbol, VariableTick variableTick) => symbol.GetNextVariableTick(variableTick);
 

@@ -46,14 +46,14 @@ class OrderControl : TradingObjectControl
             // skipped.
             if (order?.StopLoss != null)
             {
-                var targetSl = renderer.겅(order.Id + j.ll.걥겨(), typeof(걤.걤겞));
+                var targetSl = renderer.겅(order.Id + j.ll.걥겨(), typeof(걤.SlTpTradingToolView));
                 if (targetSl != null)
                     targetSl.Collapsed = IsCollapsed;
             }
 
             if (order?.TakeProfit != null)
             {
-                var targetTP = renderer.겅(order.Id + j.ll.걥겍(), typeof(걤.걤겞));
+                var targetTP = renderer.겅(order.Id + j.ll.걥겍(), typeof(걤.SlTpTradingToolView));
                 if (targetTP != null)
                     targetTP.Collapsed = IsCollapsed;
             }
@@ -206,7 +206,7 @@ class OrderControl : TradingObjectControl
 
             // Signed distance from the snapped open price; for example an open at 100.00, SL at
             // 99.50 and tick 0.25 give -2 ticks. The (int) cast below truncates toward zero.
-            var ticks = global::겅.겝.걼(order.Symbol, openPrice, (decimal)(CurrentSLPrice - openPrice), false, double.NaN);
+            var ticks = global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(order.Symbol, openPrice, (decimal)(CurrentSLPrice - openPrice), false, double.NaN);
 
             var pnlRequestParameters = new PnLRequestParameters
             {
@@ -257,7 +257,7 @@ class OrderControl : TradingObjectControl
 
             var openPrice = order.Symbol.RoundPriceToTickSize(OrderPrice);
 
-            var ticks = global::겅.겝.걼(order.Symbol, openPrice, (decimal)(CurrentTPPrice - openPrice), false, double.NaN);
+            var ticks = global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(order.Symbol, openPrice, (decimal)(CurrentTPPrice - openPrice), false, double.NaN);
 
             var pnlRequestParameters = new PnLRequestParameters
             {

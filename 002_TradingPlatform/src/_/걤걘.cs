@@ -1,6 +1,0 @@
-namespace 걤
-{
-    public class 걤걘
-    {
-    }
-}
