@@ -66,6 +66,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
         private const string BACKUPS_FOLDER_NAME = "Backups";
         public const string DEFAULT_WORKSPACE_NAME = "Default.xml";
         public const string UPDATES_FILE_NAME = "version.xml";
+        public const string DOC = "DOC";
 
         private const string DRAWINGS_FOLDER_NAME = "Drawings";
         private const string INDICATORS_FOLDER_NAME = "Indicators";

@@ -7,5 +7,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
     public interface IBound
     {
         Rectangle Bounds { get; }
+
+        Size Size { get; set; }
     }
 }
