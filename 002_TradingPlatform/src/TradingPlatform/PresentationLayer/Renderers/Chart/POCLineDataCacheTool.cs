@@ -154,7 +154,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         public static bool IsSymbolContract(Symbol symbol)
         {
-            return IsFutureSymbol(symbol) && symbol.ExpirationDate != default && symbol.FutureContractType != FutureContractType.Continuous;
+            return IsFutureSymbol(symbol) && symbol.ExpirationDate != default && symbol.FutureContractType != FutureContractType.Fake;
         }
 
         /// <summary>
