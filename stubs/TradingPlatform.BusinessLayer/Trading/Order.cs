@@ -36,7 +36,7 @@ namespace TradingPlatform.BusinessLayer
 
         public double TotalQuantity { get; internal set; }
 
-        public double FilledQuantity { get; internal set; }
+        internal double FilledQuantity { get; set; }
 
         public double RemainingQuantity => this.TotalQuantity - this.FilledQuantity;
 
