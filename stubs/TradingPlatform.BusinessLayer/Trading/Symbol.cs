@@ -26,7 +26,6 @@ namespace TradingPlatform.BusinessLayer
         private readonly SortedDictionary<double, Level2Item> asks = new SortedDictionary<double, Level2Item>();
         private readonly int precision;
         private DateTime currentDay = DateTime.MinValue;
-        private Quote lastQuote;
 
         internal Symbol(Connection connection, FeedFile feed)
             : base(connection)
@@ -318,8 +317,7 @@ namespace TradingPlatform.BusinessLayer
                 }
                 if (quoteChanged)
                 {
-                    this.lastQuote = new Quote(this, row.Time);
-                    this.NewQuote?.Invoke(this, this.lastQuote);
+                    this.NewQuote?.Invoke(this, new Quote(this, row.Time));
                     if (!double.IsNaN(this.Mark))
                         this.NewMark?.Invoke(this, new Mark(this, row.Time, this.Mark));
                 }
