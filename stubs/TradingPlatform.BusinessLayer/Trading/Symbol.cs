@@ -55,7 +55,7 @@ namespace TradingPlatform.BusinessLayer
             get { lock (this.FeedLock) return this.replayedRows.ToArray(); }
         }
 
-        /// <summary>Raised on the replay thread for each live row, after the symbol's own events for it.</summary>
+        /// <summary>Raised on the replay thread for each live row, after the symbol's own events for it, under FeedLock.</summary>
         internal event Action<FeedRow> RowReplayed;
 
         #endregion
@@ -297,7 +297,6 @@ namespace TradingPlatform.BusinessLayer
         /// <summary>Applies one live row and raises the symbol's events for it (replay thread).</summary>
         internal void Replay(FeedRow row)
         {
-            Action<FeedRow> replayed;
             lock (this.FeedLock)
             {
                 this.replayedRows.Add(row);
@@ -321,9 +320,8 @@ namespace TradingPlatform.BusinessLayer
                     if (!double.IsNaN(this.Mark))
                         this.NewMark?.Invoke(this, new Mark(this, row.Time, this.Mark));
                 }
-                replayed = this.RowReplayed;
+                this.RowReplayed?.Invoke(row);
             }
-            replayed?.Invoke(row);
         }
 
         private TickDirection lastTickDirection;
