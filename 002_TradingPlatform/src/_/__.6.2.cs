@@ -11,7 +11,7 @@ namespace 걤
     {
         private readonly Point[] points;
         private readonly Point[] billetPoints;
-        private 걼.걼걟 forkTool;
+        private ElliottWaveBilletDataCacheTool forkTool;
 
         public override string Title => j.ll.겍겼();
 
@@ -27,7 +27,7 @@ namespace 걤
             points = new Point[dataCacheTool.PointLevel];
             billetPoints = new Point[dataCacheTool.PointLevel];
             BilletsCount = dataCacheTool.PointLevel;
-            forkTool = dataCacheTool as 걼.걼걟;
+            forkTool = dataCacheTool as ElliottWaveBilletDataCacheTool;
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace 걤
                     dataCacheTool.PointsInitialized <= i)
                     continue;
 
-                var text = forkTool.걤(i);
+                var text = forkTool.GetBilletLabel(i);
 
                 var textSize = gr.MeasureString(text, dataCacheTool.Font);
 

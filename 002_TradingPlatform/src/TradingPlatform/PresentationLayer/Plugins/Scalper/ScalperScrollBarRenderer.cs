@@ -1,6 +1,5 @@
 namespace TradingPlatform.PresentationLayer.Plugins.Scalper
 {
-    using 겅;
     using Platform.Renderers.LadderView.Model;
     using System;
     using System.Drawing;
@@ -67,7 +66,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Scalper
                     }
                     this.scrollRectangle.Y = base.Rectangle.Y + ((int) (((double) levelTop) * itemHeight));
                 }
-                걲.겅(gr, this.scrollRectangle, 걲.ar.겲겖, true, this.scrollAnimation.CurrentScrollTransparency);
+                ScrollBarStyle.DrawThumb(gr, this.scrollRectangle, ScrollBarStyle.ThumbState.Normal, true, this.scrollAnimation.CurrentScrollTransparency);
             }
         }
 
@@ -117,14 +116,14 @@ namespace TradingPlatform.PresentationLayer.Plugins.Scalper
             int offset = (int) ((e.Y - this.dragStartY) / itemHeight);
             if (offset > 0)
             {
-                ((Level2ModelBase) this.dataModel).겅(offset);
+                ((Level2ModelBase) this.dataModel).ScrollDown(offset);
                 // The anchor is reset to the thumb's new top rather than the mouse position, so
                 // further movement is measured from where the ladder actually landed.
                 this.dragStartY = base.Rectangle.Top + ((int) (this.dataModel.LevelTop * itemHeight));
             }
             else if (offset < 0)
             {
-                ((Level2ModelBase) this.dataModel).걼(-offset);
+                ((Level2ModelBase) this.dataModel).ScrollUp(-offset);
                 // Upward drags anchor one row lower than downward ones.
                 this.dragStartY = base.Rectangle.Top + ((int) ((this.dataModel.LevelTop + 1) * itemHeight));
             }

@@ -4,7 +4,7 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
-using ScrollerState = 겅.걲.ar;
+using ScrollerState = TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ThumbState;
 using ScrollerMouseState = 겅.겜;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart;
@@ -47,7 +47,7 @@ public class ChartScrollerRenderer : ChartBaseRenderer
 
 	private SolidBrush hoverBrushScroller;
 
-	public bool isHoverOrMoving => currentState == ScrollerMouseState.걌겠 || state == ScrollerState.겲걿;
+	public bool isHoverOrMoving => currentState == ScrollerMouseState.걌겠 || state == ScrollerState.Hovered;
 
 	/// <summary>
 	/// Pixels per bar across the track. With a 501 px track and 1000 series bars plus 0 padding,
@@ -72,7 +72,7 @@ public class ChartScrollerRenderer : ChartBaseRenderer
 		this.chart = chart;
 		this.modifierKeys = modifierKeys;
 		Enabled = true;
-		state = ScrollerState.겲겖;
+		state = ScrollerState.Normal;
 		AdditionalVisability = true;
 	}
 
@@ -110,7 +110,7 @@ public class ChartScrollerRenderer : ChartBaseRenderer
 		}
 		SmoothingMode previousMode = gr.SmoothingMode;
 		gr.SmoothingMode = SmoothingMode.AntiAlias;
-		if (state == ScrollerState.겲걿)
+		if (state == ScrollerState.Hovered)
 		{
 			Utils.DrawRoundedRectangle(gr, statePositionRect, 3, string.Empty, hoverBrushScroller, Color.Empty, null, false, null, null, false, false, 2);
 		}
@@ -146,10 +146,10 @@ public class ChartScrollerRenderer : ChartBaseRenderer
 				e.NeedRedraw = true;
 			}
 		}
-		ScrollerState target = ScrollerState.겲겖;
+		ScrollerState target = ScrollerState.Normal;
 		if (insideRect.Contains(e.X, e.Y) || currentState == ScrollerMouseState.걌겠)
 		{
-			target = ScrollerState.겲걿;
+			target = ScrollerState.Hovered;
 			result = true;
 		}
 		if (target != state)
@@ -205,7 +205,7 @@ public class ChartScrollerRenderer : ChartBaseRenderer
 	public override void ProcessMouseLeave(NativeMouseEventArgs e)
 	{
 		base.ProcessMouseLeave(e);
-		state = ScrollerState.겲겖;
+		state = ScrollerState.Normal;
 		currentState = ScrollerMouseState.걌겶;
 	}
 

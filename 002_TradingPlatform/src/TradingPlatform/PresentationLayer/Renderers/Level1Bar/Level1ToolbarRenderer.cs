@@ -29,7 +29,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Level1Bar
             borderRect.X += 5;
 
             borderRect.Height -= 5;
-            global::Drawing.DrawingApi.RoundedRectangle(gr, borderRect, 5, null, backBrush, default(Color), pen, false, null, null, false, false, 2);
+            global::걼.걼걽.겅(gr, borderRect, 5, null, backBrush, default(Color), pen, false, null, null, false, false, 2);
         }
 
         public override void OnThemeChanged()

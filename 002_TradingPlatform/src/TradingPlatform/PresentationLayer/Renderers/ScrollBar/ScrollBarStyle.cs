@@ -41,22 +41,22 @@ namespace TradingPlatform.PresentationLayer.Renderers.ScrollBar
         {
             if (state == ThumbState.Normal)
             {
-                global::Drawing.DrawingApi.RoundedRectangle(gr, rect, 7, string.Empty, new SolidBrush(Color.FromArgb(alpha, thumbColor)), Color.Empty, null, false, null, null, false, false, 2);
+                global::걼.걼걽.겅(gr, rect, 7, string.Empty, new SolidBrush(Color.FromArgb(alpha, thumbColor)), Color.Empty, null, false, null, null, false, false, 2);
                 return;
             }
 
-            global::Drawing.DrawingApi.RoundedRectangle(gr, rect, 7, string.Empty, new SolidBrush(Color.FromArgb(alpha, activeThumbColor)), Color.Empty, null, false, null, null, false, false, 2);
+            global::걼.걼걽.겅(gr, rect, 7, string.Empty, new SolidBrush(Color.FromArgb(alpha, activeThumbColor)), Color.Empty, null, false, null, null, false, false, 2);
         }
 
         public static void DrawThumb(Graphics gr, Rectangle rect, ThumbState state, bool flag = false)
         {
             if (state == ThumbState.Normal)
             {
-                global::Drawing.DrawingApi.RoundedRectangle(gr, rect, 7, string.Empty, new SolidBrush(thumbColor), Color.Empty, null, false, null, null, false, false, 2);
+                global::걼.걼걽.겅(gr, rect, 7, string.Empty, new SolidBrush(thumbColor), Color.Empty, null, false, null, null, false, false, 2);
                 return;
             }
 
-            global::Drawing.DrawingApi.RoundedRectangle(gr, rect, 7, string.Empty, new SolidBrush(activeThumbColor), Color.Empty, null, false, null, null, false, false, 2);
+            global::걼.걼걽.겅(gr, rect, 7, string.Empty, new SolidBrush(activeThumbColor), Color.Empty, null, false, null, null, false, false, 2);
         }
 
         public enum ScrollElement

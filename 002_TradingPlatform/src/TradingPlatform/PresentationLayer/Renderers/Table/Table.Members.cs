@@ -88,7 +88,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         private int verticalScrollTop => verticalScrollRectangle.Bottom;
         private int verticalScrollBottom => verticalScrollRectangle.Top + verticalScrollActiveZone.Height;
 
-        private int ScrollBarWidth => global::겅.걲.갾겡;
+        private int ScrollBarWidth => global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ScrollWidth;
 
         /// <summary>
         /// Height of all rows that are shown, in pixels.

@@ -39,10 +39,10 @@ public partial class Table
 
         // With scroll fade disabled, the vertical scrollbar takes space of its own, so the table
         // is narrowed by the bar width plus 2 px.
-        int tableWidth = DisableScrollFade && isVerticalScrollVisible ? Width - global::겅.걲.갾겡 - 2 : Width;
+        int tableWidth = DisableScrollFade && isVerticalScrollVisible ? Width - global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ScrollWidth - 2 : Width;
 
         if (!겫겴)
-            tableWidth -= global::겅.걲.갾겡 + 2;
+            tableWidth -= global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ScrollWidth + 2;
 
         int top = 0;
         double left = -겫겦;
@@ -372,7 +372,7 @@ public partial class Table
                                 // The last column's text is narrowed by the scrollbar width so it
                                 // is not drawn under the vertical scrollbar.
                                 if (cellColumn == lastVisibleColumn)
-                                    textRect.Width -= global::겅.걲.갾겡;
+                                    textRect.Width -= global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ScrollWidth;
 
                                 cellRect.X = (int)Math.Round(left);
                                 cellRect.Y = top;
@@ -862,7 +862,7 @@ public partial class Table
             // The totals strip sits just above the horizontal scrollbar when that bar is showing.
             // The flag it checks is from the previous paint, because it is recomputed further
             // down.
-            int totalsTop = availableHeight - (isHorizontalScrollVisible ? global::겅.걲.갾겡 : 0);
+            int totalsTop = availableHeight - (isHorizontalScrollVisible ? global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ScrollWidth : 0);
             var totalsRect = new Rectangle(0, totalsTop, Width, 겫겷);
 
             if (totalBackColorBrush != null)
@@ -1046,9 +1046,9 @@ public partial class Table
 
         if (isVerticalScrollVisible && visibleRowsCount > 0)
         {
-            verticalScrollRectangle.X = Width - global::겅.걲.갾겡 - 3;
+            verticalScrollRectangle.X = Width - global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ScrollWidth - 3;
             verticalScrollRectangle.Y = 겫겸 ? 겫겷 : 0;
-            verticalScrollRectangle.Width = global::겅.걲.갾겡;
+            verticalScrollRectangle.Width = global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ScrollWidth;
             verticalScrollRectangle.Height = (isHorizontalScrollVisible ? Height - horizontalScrollRectangle.Height - 1 : Height) - (겫겸 ? 겫겷 : 0);
 
             double scrollTrackHeight = verticalScrollRectangle.Height - 겫걑 + (isHorizontalScrollVisible ? 1 : 0);
@@ -1081,9 +1081,9 @@ public partial class Table
             if (!HideScrollBar && scrollTrackHeight > 17)
             {
                 if (_scrollPanelAnimation.CurrentScrollTransparency > 0)
-                    global::겅.걲.겅(graphics, verticalScrollRectangle, 255);
+                    global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.DrawBackground(graphics, verticalScrollRectangle, 255);
 
-                global::겅.걲.겅(graphics, verticalScrollActiveZone, global::겅.걲.ar.겲겖, true, _scrollPanelAnimation.CurrentScrollTransparency);
+                global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.DrawThumb(graphics, verticalScrollActiveZone, global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ThumbState.Normal, true, _scrollPanelAnimation.CurrentScrollTransparency);
             }
         }
         else
@@ -1098,9 +1098,9 @@ public partial class Table
         if (isHorizontalScrollVisible)
         {
             horizontalScrollRectangle.X = 0;
-            horizontalScrollRectangle.Y = Height - global::겅.걲.갾겡 - 1;
+            horizontalScrollRectangle.Y = Height - global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ScrollWidth - 1;
             horizontalScrollRectangle.Width = isVerticalScrollVisible ? Width - verticalScrollRectangle.Width - 1 : Width;
-            horizontalScrollRectangle.Height = global::겅.걲.갾겡;
+            horizontalScrollRectangle.Height = global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ScrollWidth;
             겫견 = tableWidth / 겫걧;
 
             // The thumb ratio adds 5 px to the table width, so the thumb scale is slightly larger
@@ -1111,19 +1111,17 @@ public partial class Table
             horizontalScrollActiveZone.Y = horizontalScrollRectangle.Y - 1;
             horizontalScrollActiveZone.Width = (int)(horizontalRatio * tableWidth) - 3;
             horizontalScrollActiveZone.Height = horizontalScrollRectangle.Height + 1;
-            horizontalScrollLeftArea = new Rectangle(horizontalScrollRectangle.X + 1, horizontalScrollRectangle.Y, global::겅.걲.갾겡, global::겅.걲.갾겡);
+            horizontalScrollLeftArea = new Rectangle(horizontalScrollRectangle.X + 1, horizontalScrollRectangle.Y, global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ScrollWidth, global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ScrollWidth);
             겫걁 = (int)(겫걧 - tableWidth);
 
             if (!HideScrollBar)
             {
-                global::겅.걲.겅(graphics, horizontalScrollRectangle, 255);
+                global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.DrawBackground(graphics, horizontalScrollRectangle, 255);
 
                 if (horizontalScrollRectangle.Contains(lastMouseLocation) || mouseOverHScroll)
-                    global::겅.걲.겅(graphics, horizontalScrollActiveZone, global::겅
-                        .걲.ar.겲걿, false);
+                    global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.DrawThumb(graphics, horizontalScrollActiveZone, global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ThumbState.Hovered, false);
                 else
-                    global::겅.걲.겅(graphics, horizontalScrollActiveZone, global::겅
-                        .걲.ar.겲겖, false);
+                    global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.DrawThumb(graphics, horizontalScrollActiveZone, global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ThumbState.Normal, false);
             }
         }
         else
@@ -1162,7 +1160,7 @@ public partial class Table
         // bars do not leave an unpainted square.
         if (!겫겴 && isHorizontalScrollVisible)
             graphics.FillRectangle(EmptySpaceBackground, new Rectangle(
-                Width - global::겅.걲.갾겡 - 1, Height - global::겅.걲.갾겡 - 1,
-                global::겅.걲.갾겡, global::겅.걲.갾겡));
+                Width - global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ScrollWidth - 1, Height - global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ScrollWidth - 1,
+                global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ScrollWidth, global::TradingPlatform.PresentationLayer.Renderers.ScrollBar.ScrollBarStyle.ScrollWidth));
     }
 }

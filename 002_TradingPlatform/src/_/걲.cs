@@ -1,9 +1,0 @@
-namespace 겅
-{
-    public static class 걲
-    {
-        public static class ar
-        {
-        }
-    }
-}
