@@ -28,6 +28,6 @@ class TotalVolumeInformationElement : BasePeriodInformationElement {
             var barData = parameters.Series.CashItem.historicalData[i, SeekOriginHistory.Begin];
             totalVolume += barData[PriceType.TotalVolume];
         }
-        return VolumeAnalysisUtils.FormatValue(totalVolume, VolumeAnalysisField.TotalVolume, parameters.Symbol, parameters.ValueFormatter);
+        return VolumeAnalysisUtils.GetValueString(totalVolume, VolumeAnalysisField.TotalVolume, parameters.Symbol, parameters.ValueFormatter);
     }
 }

@@ -36,7 +36,7 @@ abstract class VolumeAnalysisInformationElement : BasePeriodInformationElement {
             finalCalculationResult += this.GetFieldValue(barData.VolumeAnalysisData) ?? 0;
         }
 
-        return VolumeAnalysisUtils.FormatValue(finalCalculationResult, VolumeAnalysisField, parameters.Symbol, parameters.ValueFormatter);
+        return VolumeAnalysisUtils.GetValueString(finalCalculationResult, VolumeAnalysisField, parameters.Symbol, parameters.ValueFormatter);
     }
 
     /// <summary>

@@ -4,6 +4,7 @@ using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
+using CSharpAPI;
 
 namespace ClusterCustomColoringImplementation
 {

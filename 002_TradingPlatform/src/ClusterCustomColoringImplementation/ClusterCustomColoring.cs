@@ -5,6 +5,7 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Renderers;
+using CSharpAPI;
 
 namespace ClusterCustomColoringImplementation
 {

@@ -123,3 +123,151 @@ namespace ToolHelpers
         }
     }
 }
+
+namespace ToolHelpers
+{
+    using System;
+    using System.Drawing;
+    using System.Globalization;
+    using TradingPlatform.BusinessLayer;
+    using TradingPlatform.PresentationLayer.Renderers.Chart;
+
+    /// <summary>
+    /// Layout of the price targets tool: the target areas above and below the entry line, where
+    /// the price first reached one of them after the entry (the cross and its arrow), and the
+    /// texts of the three labels.
+    /// </summary>
+    internal class ToolViewControl
+    {
+        private readonly PriceTargetsDataCacheTool tool;
+        private ChartWindow window;
+        private ChartRendererDrawingAdvancedParams parameters;
+
+        public ToolViewControl(PriceTargetsDataCacheTool tool)
+        {
+            this.tool = tool;
+        }
+
+        internal TargetArea UpArea { get; } = new TargetArea();
+
+        internal TargetArea DownArea { get; } = new TargetArea();
+
+        internal string TopBillet { get; private set; } = string.Empty;
+
+        internal string MiddleBillet { get; private set; } = string.Empty;
+
+        internal string LowerBillet { get; private set; } = string.Empty;
+
+        public bool IsInitialized() => this.window != null;
+
+        /// <summary>
+        /// Keeps the window and the chart's paint parameters, whose series and symbol the layout
+        /// reads.
+        /// </summary>
+        public void Initialize(ChartWindow window, ChartRendererDrawingAdvancedParams parameters)
+        {
+            this.window = window;
+            this.parameters = parameters;
+        }
+
+        internal void Update(걼.PriceTargetLines lines)
+        {
+            float left = lines.MiddleLineStart.X;
+            float right = lines.MiddleLineEnd.X;
+            this.UpArea.SetTarget(new PointF(left, lines.UpperLineStart.Y), new PointF(right, lines.MiddleLineStart.Y));
+            this.DownArea.SetTarget(new PointF(left, lines.MiddleLineStart.Y), new PointF(right, lines.LowerLineStart.Y));
+            this.FindCross(lines);
+            this.UpdateBillets();
+        }
+
+        /// <summary>
+        /// Walks the bars from the entry to the tool's right end; the first bar whose high reaches
+        /// the upper target or whose low reaches the lower one marks that area from the entry to
+        /// the bar, with an arrow from the entry to the reached level.
+        /// </summary>
+        private void FindCross(걼.PriceTargetLines lines)
+        {
+            var series = this.parameters?.MainPriceRenderer?.Series as ChartCashItemSeries;
+            if (series == null || this.window == null || this.tool.Points.Length < 4)
+                return;
+            double entry = this.tool.Points[0][1];
+            double top = this.tool.Points[3][1];
+            double bottom = this.tool.Points[2][1];
+            long from = (long)Math.Min(this.tool.Points[0][0], this.tool.Points[1][0]);
+            long to = (long)Math.Max(this.tool.Points[0][0], this.tool.Points[1][0]);
+            int first = (int)Math.Ceiling(series.FindIntervalExactly(from));
+            int last = (int)Math.Floor(series.FindIntervalExactly(to));
+            if (first < 0)
+                first = 0;
+            for (int i = first; i <= last && i < series.Count; i++)
+            {
+                if (series.GetIndex(i, ChartCashItemSeriesGetIndexType.Exactly) < 0)
+                    continue;
+                double high = series.GetValue(i, (int)PriceType.High);
+                double low = series.GetValue(i, (int)PriceType.Low);
+                bool upHit = top > entry && high >= top;
+                bool downHit = bottom < entry && low <= bottom;
+                if (!upHit && !downHit)
+                    continue;
+                int x = (int)this.window.PointsConverter.GetScreenX(i);
+                int start = (int)lines.MiddleLineStart.X;
+                var area = upHit ? this.UpArea : this.DownArea;
+                area.SetCross(Math.Min(start, x), Math.Max(start, x));
+                area.SetArrow(lines.MiddleLineStart, new PointF(x, upHit ? lines.UpperLineStart.Y : lines.LowerLineStart.Y));
+                return;
+            }
+        }
+
+        private void UpdateBillets()
+        {
+            if (this.tool.Points.Length < 4 || this.tool.Billets == PriceTargetsDataCacheTool.BilletView.Off)
+            {
+                this.TopBillet = this.MiddleBillet = this.LowerBillet = string.Empty;
+                return;
+            }
+            double entry = this.tool.Points[0][1];
+            double top = this.tool.Points[3][1];
+            double bottom = this.tool.Points[2][1];
+            bool isLong = this.tool.SelectedMode == PriceTargetsDataCacheTool.PriceTargetsMode.Long;
+            string topTitle = loc._(isLong ? "Take profit" : "Stop loss");
+            string bottomTitle = loc._(isLong ? "Stop loss" : "Take profit");
+            this.MiddleBillet = this.tool.Billets == PriceTargetsDataCacheTool.BilletView.Complicated
+                ? loc._("Entry") + ": " + this.FormatPrice(entry)
+                : this.FormatPrice(entry);
+            this.TopBillet = this.FormatTarget(topTitle, entry, top);
+            this.LowerBillet = this.FormatTarget(bottomTitle, entry, bottom);
+        }
+
+        /// <summary>
+        /// A target in the tool's label units (percent, price or ticks from the entry); the
+        /// complicated view adds the title and the target's price.
+        /// </summary>
+        private string FormatTarget(string title, double entry, double price)
+        {
+            string value;
+            switch (this.tool.LabelView)
+            {
+                case PriceTargetsDataCacheTool.LabelViewType.Price:
+                    value = this.FormatPrice(price);
+                    break;
+                case PriceTargetsDataCacheTool.LabelViewType.Ticks:
+                    double tickSize = this.Symbol?.TickSize ?? 0;
+                    value = tickSize > 0
+                        ? Math.Round((price - entry) / tickSize).ToString("+0;-0;0", CultureInfo.InvariantCulture) + " " + loc._("ticks")
+                        : (price - entry).ToString("+0.########;-0.########;0", CultureInfo.InvariantCulture);
+                    break;
+                default:
+                    value = entry == 0 ? string.Empty : ((price - entry) / entry * 100).ToString("+0.00;-0.00;0.00", CultureInfo.InvariantCulture) + "%";
+                    break;
+            }
+            if (this.tool.Billets != PriceTargetsDataCacheTool.BilletView.Complicated)
+                return value;
+            string priceText = this.tool.LabelView == PriceTargetsDataCacheTool.LabelViewType.Price ? string.Empty : " (" + this.FormatPrice(price) + ")";
+            return title + ": " + value + priceText;
+        }
+
+        private Symbol Symbol => this.parameters?.Symbol ?? this.tool.Symbol;
+
+        private string FormatPrice(double price) => this.Symbol?.FormatPrice(price) ?? price.ToString(CultureInfo.InvariantCulture);
+    }
+}

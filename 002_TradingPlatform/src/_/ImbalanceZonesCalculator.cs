@@ -3,6 +3,7 @@ using TradingPlatform.BusinessLayer.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CSharpAPI;
 
 namespace 걼
 {

@@ -279,7 +279,7 @@ namespace 겱
 
 				double priceVolume = priceItem.GetValue(this.FieldType);
 
-				string priceLabel = VolumeAnalysisUtils.FormatValue(priceVolume, this.FieldType, this.CurrentModel.Symbol, this.GeneralSettings.FormattedValueProvider);
+				string priceLabel = VolumeAnalysisUtils.GetValueString(priceVolume, this.FieldType, this.CurrentModel.Symbol, this.GeneralSettings.FormattedValueProvider);
 
 				double vaMaxVolume = maxPrice;
 

@@ -252,7 +252,7 @@ namespace 걤
 						totalValue += item.Value.GetValue(param.Settings.Field);
 					}
 
-					this.totalLabel.Text = VolumeAnalysisUtils.겅(totalValue, param.Settings.Field, parameters.Symbol, parameters.formattedValueProvider);
+					this.totalLabel.Text = VolumeAnalysisUtils.GetValueString(totalValue, param.Settings.Field, parameters.Symbol, parameters.formattedValueProvider);
 					// The total label is placed at the same point as the field selector, offset 3
 					// pixels to the left.
 					this.totalLabel.겅(graphics, (int)this.histogramRectangle.X - 3, (int)this.histogramRectangle.Bottom + 8);

@@ -1,6 +1,34 @@
+using System;
+using TradingPlatform.BusinessLayer;
+
 namespace TradingPlatform.PresentationLayer
 {
-    public class SettingitemPoints
+    /// <summary>
+    /// The anchor points of a drawing as a setting: each point is its time (ticks) and price. The
+    /// editor shows the first PointsInitialized of them and rounds prices with FindVariableTick.
+    /// </summary>
+    public class SettingitemPoints : SettingItem
     {
+        public SettingitemPoints(string name, double[][] value, int sortIndex = 0)
+            : base(name, value, sortIndex)
+        {
+        }
+
+        public override SettingItemType Type => SettingItemType.Point;
+
+        /// <summary>
+        /// How many of the points the user has placed.
+        /// </summary>
+        public int PointsInitialized { get; set; }
+
+        /// <summary>
+        /// The tick size rule for a price, from the drawing's symbol.
+        /// </summary>
+        public Func<double, VariableTick> FindVariableTick { get; set; }
+
+        /// <summary>
+        /// Whether the editor lets the user change the prices (a vertical line has none to change).
+        /// </summary>
+        public bool EnablePriceSelection { get; set; } = true;
     }
 }

@@ -423,7 +423,7 @@ public class ChartBarStatisticRenderer : VolumeAnalysisBaseRenderer, IChartDocka
     /// </summary>
     private string GetFormattedValue(object value, VolumeAnalysisField volumeAnalysisField, Graphics g, float width)
     {
-        var str = VolumeAnalysisUtils.GetFormattedValue((double)value, volumeAnalysisField, chart.Model.Symbol, chart.FormattedValueProvider);
+        var str = VolumeAnalysisUtils.GetValueString((double)value, volumeAnalysisField, chart.Model.Symbol, chart.FormattedValueProvider);
 
         var strLen = g.MeasureString(str, valueFont).Width;
         if (strLen <= width)
@@ -518,7 +518,7 @@ public class ChartBarStatisticRenderer : VolumeAnalysisBaseRenderer, IChartDocka
         }
         foreach (var p in ColumnsSettings)
         {
-            var vafGroup = VolumeAnalysisUtils.GetFieldGroup(p.Key);
+            var vafGroup = VolumeAnalysisUtils.GetGroup(p.Key);
             if (group == vafGroup)
             {
                 p.Value.PositiveHighlightColor = color1;

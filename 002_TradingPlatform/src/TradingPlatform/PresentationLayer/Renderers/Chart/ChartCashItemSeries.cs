@@ -677,7 +677,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                             if (r.volumeAnalysisData != null && stack.VolumeAnalysisRenderersSet.ClusterVisible)
                             {
-                                r.footprintBar = new FootprintClusterBar(r.volumeAnalysisData, stack.VolumeAnalysisRenderersSet.ClusterChartRenderer);
+                                r.footprintBar = new BarCacheItem(r.volumeAnalysisData, stack.VolumeAnalysisRenderersSet.ClusterChartRenderer);
                                 r.footprintBar.Symbol = stack.Model.Symbol;
                             }
                         }

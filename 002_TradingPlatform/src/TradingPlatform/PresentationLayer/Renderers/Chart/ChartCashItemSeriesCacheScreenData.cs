@@ -63,6 +63,11 @@ public class ChartCashItemSeriesCacheScreenData
 
 	internal 걼.걼걺 cacheData;
 
+	/// <summary>
+	/// The footprint of the bar, built while the cluster chart is visible.
+	/// </summary>
+	public BarCacheItem footprintBar;
+
 	public IHistoryItem HistoryItem
 	{
 		get

@@ -317,7 +317,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             protected virtual string StringPresentationOfValue(Symbol symbol, IFormattedValueProvider formattedValueProvider)
             {
-                return VolumeAnalysisUtils.StringPresentationOfValue(Value, _settings.Field, symbol, formattedValueProvider);
+                return VolumeAnalysisUtils.GetValueString(Value, _settings.Field, symbol, formattedValueProvider);
             }
 
             protected virtual void PaintStringValue(Graphics graphics, string stringValue, SizeF stringSize)
@@ -411,7 +411,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // Draw positive field from bottom to up
                 graphics.FillRectangle((Brush)greenBrush, rectangle.X, rectangle.Y + deltaPercentage, rectangle.Width, rectangleHeight);
 
-                string positiveText = VolumeAnalysisUtils.StringPresentationOfValue(positiveValue.Value, PositiveField, symbol, formattedValueProvider);
+                string positiveText = VolumeAnalysisUtils.GetValueString(positiveValue.Value, PositiveField, symbol, formattedValueProvider);
 
                 SizeF positiveSize = graphics.MeasureString(positiveText, _settings.Font);
 
@@ -441,7 +441,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 var redBrush = _settings.ColoringManager.GetPositiveBrush(TimeLeft.Ticks, negativeValue.Value, maxValueNegativeField, 1);
 
                 graphics.FillRectangle((Brush)redBrush, rectangle.X, rectangle.Y, rectangle.Width, deltaPercentage);
-                string negativeText = VolumeAnalysisUtils.StringPresentationOfValue(negativeValue.Value, NegativeField, symbol, formattedValueProvider);
+                string negativeText = VolumeAnalysisUtils.GetValueString(negativeValue.Value, NegativeField, symbol, formattedValueProvider);
 
                 SizeF negativeSize = graphics.MeasureString(negativeText, _settings.Font);
 

@@ -474,7 +474,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // to fit that.
             int barSize = this.DataSourceMode == ClusterChartRendererDataSourceMode.Single ? scX : scX / 2 - 2;
             int lineWeight = (int)Math.Round(tickHeight);
-            Font fontBar = VolumeAnalysisUtils.ToVolumeAnalysisScaleFont(barSize, lineWeight, false);
+            Font fontBar = VolumeAnalysisUtils.GetFontBySize(barSize, lineWeight, false);
             int fontHeight = fontBar.Height;
 
             CashItem ci = cashItemSeries.CashItem;
@@ -486,7 +486,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             if (DataSourceMode == ClusterChartRendererDataSourceMode.ImbalanceView)
             {
                 imbalancePropertiesSettings.LevelMultiBrush = new MultiModeBrush(Color.Empty, 2.0);
-                imbalancePropertiesSettings.ImbalanceFont = VolumeAnalysisUtils.ToVolumeAnalysisScaleFont(barSize, lineWeight, true);
+                imbalancePropertiesSettings.ImbalanceFont = VolumeAnalysisUtils.GetFontBySize(barSize, lineWeight, true);
                 // Zones are drawn only after a full load, with the manager enabled and zones
                 // switched on. This avoids showing a partial set. chartScreenData must hold at
                 // least one item here.
@@ -537,12 +537,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 float x = (float)(curX + leftBorder);
 
-                if (chartScreenData[i].BarCacheItem != null)
+                if (chartScreenData[i].footprintBar != null)
                 {
                     // A bar only gets imbalance data in ImbalanceView when the manager has an
                     // entry for its time.
                     걼.ImbalanceBarData cci = DataSourceMode == ClusterChartRendererDataSourceMode.ImbalanceView && imbalanceZoneManager.ZonesCrossIndex.ContainsKey(chartScreenData[i].Time) ? imbalanceZoneManager.ZonesCrossIndex[chartScreenData[i].Time] : null;
-                    DrawClusterBar(gr, window, barW, tickHeight, x, cacheItem.BarCacheItem, fontBar, cashItemSeries, cci, close, open, fontHeight);
+                    DrawClusterBar(gr, window, barW, tickHeight, x, cacheItem.footprintBar, fontBar, cashItemSeries, cci, close, open, fontHeight);
                 }
                 if (!syncVolume)
                 {
@@ -731,7 +731,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // still drawn.
                 if (curY + lineWeight >= 0 && curY <= tickWindow.Bottom)
                 {
-                    ClusterBarCacheItemDrawing imbalanceZone = clusterBarCacheItem != null && clusterBarCacheItem.PriceLevelCache.ContainsKey(price) ? clusterBarCacheItem.PriceLevelCache[price] : null;
+                    걼.ImbalancePriceLevel imbalanceZone = clusterBarCacheItem != null && clusterBarCacheItem.PriceLevelCache.ContainsKey(price) ? clusterBarCacheItem.PriceLevelCache[price] : null;
                     if (this.DataSourceMode != ClusterChartRendererDataSourceMode.Single)
                     {
                         if (this.DataSourceMode == ClusterChartRendererDataSourceMode.ImbalanceView && clusterBarCacheItem != null)
@@ -756,7 +756,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                                     // zoom changes.
                                     if (scX > minTextWidth)
                                     {
-                                        string deltaChange = RendererStrings.DeltaChangePrefix() + VolumeAnalysisUtils.ToVolumeAnalysisString(clusterBarCacheItem.DeltaChange, VolumeAnalysisField.Delta, barCacheItem.SymbolVolumeType, chart.FormattedValueProvider);
+                                        string deltaChange = RendererStrings.DeltaChangePrefix() + VolumeAnalysisUtils.GetValueString(clusterBarCacheItem.DeltaChange, VolumeAnalysisField.Delta, barCacheItem.SymbolVolumeType, chart.FormattedValueProvider);
                                         rectangle.Y = yTop;
                                         Brush color = (Brush)clusterMultiModeBrush;
                                         if (clusterBarCacheItem.DeltaChange > 0)
@@ -788,7 +788,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                                     if (scX > minTextWidth)
                                     {
                                         string deltaClus = RendererStrings.ClusterDeltaPrefix() +
-                                                           VolumeAnalysisUtils.ToVolumeAnalysisString(
+                                                           VolumeAnalysisUtils.GetValueString(
                                                                barCacheItem.VolumeAnalysisData.Total.Delta,
                                                                VolumeAnalysisField.Delta,
                                                                barCacheItem.SymbolVolumeType,
@@ -812,7 +812,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                                     yTop -= fontHeight;
                                     if (scX > minTextWidth)
                                     {
-                                        string volumeClus = RendererStrings.ClusterVolumePrefix() + VolumeAnalysisUtils.ToVolumeAnalysisString(barCacheItem.VolumeAnalysisData.Total.Volume, VolumeAnalysisField.Volume, barCacheItem.SymbolVolumeType, chart.FormattedValueProvider);
+                                        string volumeClus = RendererStrings.ClusterVolumePrefix() + VolumeAnalysisUtils.GetValueString(barCacheItem.VolumeAnalysisData.Total.Volume, VolumeAnalysisField.Volume, barCacheItem.SymbolVolumeType, chart.FormattedValueProvider);
                                         rectangle.Y = yTop;
                                         cluster.DrawString(volumeClus, fontBar, (Brush)clusterMultiModeBrush, rectangle, _sfCenterCenter);
                                     }
@@ -997,15 +997,15 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         //text
                         if (scX >= 39 && lineWeight >= 12)
                         {
-                            string text1 = VolumeAnalysisUtils.ToVolumeAnalysisString(vItem.GetValue(this.DataSource1), this.DataSource1, barCacheItem.SymbolVolumeType, chart.FormattedValueProvider);
+                            string text1 = VolumeAnalysisUtils.GetValueString(vItem.GetValue(this.DataSource1), this.DataSource1, barCacheItem.SymbolVolumeType, chart.FormattedValueProvider);
                             // The imbalanced side is drawn in the imbalance font to set it apart.
-                            Font boldFont1 = imbalanceZone != null && imbalanceZone.BuyImbalance ? imbalancePropertiesSettings.ImbalanceFont : fontBar;
+                            Font boldFont1 = imbalanceZone != null && imbalanceZone.IsBuyImbalance ? imbalancePropertiesSettings.ImbalanceFont : fontBar;
                             var brush1 = GetClusterVolumeBackGroundBrush(barCacheItem, price, true, imbalanceZone).Get(false);
                             Rectangle rectangle = new Rectangle((int)x, curY, curDrawH - 3, lineWeight);
                             cluster.DrawString(text1, boldFont1, brush1, rectangle, _sfRightCenter);
 
-                            string text2 = VolumeAnalysisUtils.ToVolumeAnalysisString(vItem.GetValue(this.DataSource2), this.DataSource2, barCacheItem.SymbolVolumeType, chart.FormattedValueProvider);
-                            Font boldFont2 = imbalanceZone != null && imbalanceZone.SellImbalance ? imbalancePropertiesSettings.ImbalanceFont : fontBar;
+                            string text2 = VolumeAnalysisUtils.GetValueString(vItem.GetValue(this.DataSource2), this.DataSource2, barCacheItem.SymbolVolumeType, chart.FormattedValueProvider);
+                            Font boldFont2 = imbalanceZone != null && imbalanceZone.IsSellImbalance ? imbalancePropertiesSettings.ImbalanceFont : fontBar;
                             var brush2 = GetClusterVolumeBackGroundBrush(barCacheItem, price, false, imbalanceZone).Get(false);
                             Rectangle rectangle2 = new Rectangle((int)(x + curDrawH + 3), curY, curDrawH - 3, lineWeight);
                             cluster.DrawString(text2, boldFont2, brush2, rectangle2, _sfLeftCenter);
@@ -1086,7 +1086,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         //draw text
                         if (scX > 13 && lineWeight >= 12)
                         {
-                            string text1 = VolumeAnalysisUtils.ToVolumeAnalysisString(vItem.GetValue(this.DataSource1), this.DataSource1, barCacheItem.SymbolVolumeType, chart.FormattedValueProvider);
+                            string text1 = VolumeAnalysisUtils.GetValueString(vItem.GetValue(this.DataSource1), this.DataSource1, barCacheItem.SymbolVolumeType, chart.FormattedValueProvider);
                             var brush1 = GetClusterVolumeBackGroundBrush(barCacheItem, price, true, imbalanceZone).Get(false);
                             Rectangle rectangle = new Rectangle((int)(x + 2 + startPrice), curY, scX, lineWeight);
                             cluster.DrawString(text1, fontBar, brush1, rectangle, _sfLeftCenter);
@@ -1251,7 +1251,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// maxima and the right checks volume maxima. Priority is max highlight, then Custom
         /// colouring, then imbalance styles, then the regular text colour.
         /// </summary>
-        private MultiModeBrush GetClusterVolumeBackGroundBrush(BarCacheItem clusterBarCacheItem, double price, bool is1Cases, ClusterBarCacheItemDrawing mClusterBarCacheItemDrawing)
+        private MultiModeBrush GetClusterVolumeBackGroundBrush(BarCacheItem clusterBarCacheItem, double price, bool is1Cases, 걼.ImbalancePriceLevel mClusterBarCacheItemDrawing)
         {
             bool clusterMax = (is1Cases ? clusterBarCacheItem.TradesLocalMaxi : clusterBarCacheItem.VolumeLocalMaxi).ContainsKey(price);
             // The max text brush only applies when highlighting is on. With no brush set, the
@@ -1286,8 +1286,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                     if (imbalancePropertiesSettings.ShowZeroLevel)
                     {
-                        if ((mClusterBarCacheItemDrawing.BuyZeroLevel && is1Cases) ||
-                            (mClusterBarCacheItemDrawing.SellZeroLevel && !is1Cases))
+                        if ((mClusterBarCacheItemDrawing.HasNoBuyVolume && is1Cases) ||
+                            (mClusterBarCacheItemDrawing.HasNoSellVolume && !is1Cases))
                         {
                             return imbalancePropertiesSettings.ZeroTextStyle;
                         }
@@ -1297,7 +1297,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // A buy imbalance in the left column is coloured by the sell-side level index, and
                 // a sell imbalance in the right column by the buy-side index. An index of -1 means
                 // no level matched, and the regular brush is used.
-                if (mClusterBarCacheItemDrawing.BuyImbalance && is1Cases)
+                if (mClusterBarCacheItemDrawing.IsBuyImbalance && is1Cases)
                 {
                     if (mClusterBarCacheItemDrawing.ImbalanceSellColoringLevelIndex != -1)
                     {
@@ -1307,7 +1307,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         return imbalancePropertiesSettings.LevelMultiBrush;
                     }
                 }
-                else if (mClusterBarCacheItemDrawing.SellImbalance && !is1Cases)
+                else if (mClusterBarCacheItemDrawing.IsSellImbalance && !is1Cases)
                 {
                     if (mClusterBarCacheItemDrawing.ImbalanceBuyColoringLevelIndex != -1)
                     {
@@ -1333,7 +1333,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
         }
 
-        private MultiModeBrush GetClusterVolumeBackGroundBrush(BarCacheItem clusterBarCacheItem, IVolumeAnalysisItem volumeAnalysisItem, double price, ClusterChartRendererBackGround clusterChartRendererBackGround, bool is1Cases, ClusterBarCacheItemDrawing clusterBarCacheItemDrawing, double priceOfPrevLevel = Double.NaN)
+        private MultiModeBrush GetClusterVolumeBackGroundBrush(BarCacheItem clusterBarCacheItem, IVolumeAnalysisItem volumeAnalysisItem, double price, ClusterChartRendererBackGround clusterChartRendererBackGround, bool is1Cases, 걼.ImbalancePriceLevel clusterBarCacheItemDrawing, double priceOfPrevLevel = Double.NaN)
         {
             bool clusterMax = false;
             // NaN means a single price level is being checked. Otherwise the call covers merged
@@ -1445,8 +1445,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                     if (imbalancePropertiesSettings.ShowZeroLevel)
                     {
-                        if ((clusterBarCacheItemDrawing.BuyZeroLevel && is1Cases) ||
-                            (clusterBarCacheItemDrawing.SellZeroLevel && !is1Cases))
+                        if ((clusterBarCacheItemDrawing.HasNoBuyVolume && is1Cases) ||
+                            (clusterBarCacheItemDrawing.HasNoSellVolume && !is1Cases))
                         {
                             return imbalancePropertiesSettings.ZeroBackStyle;
                         }

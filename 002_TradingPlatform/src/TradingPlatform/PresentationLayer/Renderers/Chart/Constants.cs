@@ -69,5 +69,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public const string Value = "Value";
         public const string VendorName = "VendorName";
         public const string VolumeAnalysis = "VolumeAnalysis";
+        public const string Percent = "Percent";
+        public const string Ticks = "Ticks";
+        public const string Left = "Left";
+        public const string Right = "Right";
     }
 }

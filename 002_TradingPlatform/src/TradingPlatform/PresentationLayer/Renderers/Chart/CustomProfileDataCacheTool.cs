@@ -106,7 +106,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     SeparatorGroup = step1
                 });
 
-                List<SelectItem> deltaCalculationTypeList = VolumeAnalysisUtils.CreateDeltaCalculationTypesSelectItems(Symbol);
+                List<SelectItem> deltaCalculationTypeList = VolumeAnalysisUtils.GetAvailableDeltaCalculationItems(Symbol);
                 // The current delta type is sent only as an int inside a SelectItem with empty
                 // text, and the setter casts it back to DeltaCalculationTypeWithDefault.
                 settings.Add(new SettingItemSelectorLocalized("DeltaCalculationType", new SelectItem(string.Empty, (int)DeltaCalculationType), deltaCalculationTypeList, 0)

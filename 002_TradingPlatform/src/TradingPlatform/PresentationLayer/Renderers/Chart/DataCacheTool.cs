@@ -1270,7 +1270,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             get
             {
-                return DrawingTemplatesManager.Instance.GetAvailableTemplates(this.Type);
+                return DrawingTemplatesManager.Instance.GetTemplates(this.Type);
             }
         }
 
@@ -1281,12 +1281,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         public void RenameTemplate(IChartObjectTemplate template)
         {
-            ((TemplatesManager)DrawingTemplatesManager.Instance).Rename(template);
+            ((TemplatesManager)DrawingTemplatesManager.Instance).RenameTemplate(template);
         }
 
         public void RemoveTemplate(IChartObjectTemplate template)
         {
-            ((TemplatesManager)DrawingTemplatesManager.Instance).Remove(template);
+            ((TemplatesManager)DrawingTemplatesManager.Instance).RemoveTemplate(template);
         }
 
         public abstract DrawingType Type { get; }

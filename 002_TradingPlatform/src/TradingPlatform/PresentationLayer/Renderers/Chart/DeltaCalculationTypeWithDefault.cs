@@ -10,5 +10,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         AggressorFlag, 
         TickDirection,
         Default,
+        BySideOfMarket,
     }
 }

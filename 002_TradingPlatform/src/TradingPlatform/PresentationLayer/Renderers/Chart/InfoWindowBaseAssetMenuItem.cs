@@ -1,6 +1,31 @@
+using System;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Infos;
+
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
-    public class InfoWindowBaseAssetMenuItem
+    /// <summary>
+    /// The bar's base asset volume, written as a quantity (in lots when the volume analysis shows lots, abbreviated in the short format).
+    /// </summary>
+    internal class InfoWindowBaseAssetMenuItem : ChartInfoItem
     {
+        public InfoWindowBaseAssetMenuItem(Chart chart)
+            : base(chart)
+        {
+        }
+
+        protected override string LongName => "Base asset volume";
+
+        protected override string ShortName => "Base";
+
+        public override string GetFormattedValue(int index, bool useShortFormat)
+        {
+            if (InfoItemData.IsOutOfRange(index, this.Series) || this.Instrument == null)
+                return base.GetFormattedValue(index, useShortFormat);
+            double value = this.Series.GetValue(index, (int)PriceType.Volume);
+            if (double.IsNaN(value))
+                return base.GetFormattedValue(index, useShortFormat);
+            return this.Instrument.FormatQuantity(value, VolumeAnalysisUtils.DisplayInLots, useShortFormat);
+        }
     }
 }

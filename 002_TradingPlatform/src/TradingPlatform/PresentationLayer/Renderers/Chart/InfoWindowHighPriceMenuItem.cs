@@ -1,6 +1,28 @@
+using System;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Infos;
+
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
-    public class InfoWindowHighPriceMenuItem
+    /// <summary>
+    /// The bar's high price, written as the chart writes prices (relative and log scales converted back).
+    /// </summary>
+    internal class InfoWindowHighPriceMenuItem : ChartInfoItem
     {
+        public InfoWindowHighPriceMenuItem(Chart chart)
+            : base(chart)
+        {
+        }
+
+        protected override string LongName => "High";
+
+        protected override string ShortName => "H";
+
+        public override string GetFormattedValue(int index, bool useShortFormat)
+        {
+            if (InfoItemData.IsOutOfRange(index, this.Series))
+                return base.GetFormattedValue(index, useShortFormat);
+            return InfoItemData.FormatValue(this.Series.GetValue(index, (int)PriceType.High), this.Series, this.Instrument, this.chart.Model);
+        }
     }
 }

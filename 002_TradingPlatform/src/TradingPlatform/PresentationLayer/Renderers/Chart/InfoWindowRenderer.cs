@@ -46,12 +46,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         private MouseState lastMouseState;
         private AttachedMousePosition attachedMenu;
-        private SeparateWindowMousePosition separateWindowMenu;
+        private Infos.ChartInfoCustom separateWindowMenu;
         private InfoWindowLastPrice infoWindowLastPrice;
         private InfoWindowLastTick infoWindowLastTick;
         private InfoWindowLastTicksTable infoWindowLastTicksTable;
         private IInfoWindowComponent activeComponent;
-        private MousePosition activeMenu;
+        private Infos.ChartInfoCustom activeMenu;
         private bool shortMode;
         private Font lastFont;
         private Symbol instrument;
@@ -165,7 +165,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public override bool Visible
         {
             // Disable hides the overlay even when the base renderer is visible.
-            get => base.Visible && DisplayVariants != DisplayVariants.Disable;
+            get => base.Visible && DisplayVariants != DisplayVariants.Hidden;
             set => base.Visible = value;
         }
 
@@ -214,7 +214,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // setter returns early, and this line is what makes the last price component active.
             activeComponent = infoWindowLastPrice;
 
-            separateWindowMenu = new SeparateWindowMousePosition(window);
+            separateWindowMenu = new Infos.ChartInfoCustom(window);
             attachedMenu = new AttachedMousePosition(window);
 
             activeMenu = separateWindowMenu;
@@ -330,7 +330,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         public override void Draw(Graphics gr, ChartWindow window, ChartWindowsContainerBase windowsContainer, object advParams = null)
         {
-            if (window == null || DisplayVariants == DisplayVariants.Disable || !Visible)
+            if (window == null || DisplayVariants == DisplayVariants.Hidden || !Visible)
             {
                 return;
             }
@@ -532,7 +532,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             // The overlay menu is offered only when the cursor is over the overlay. Otherwise the
             // base menu is used.
-            if (IsMouseIn && DisplayVariants != DisplayVariants.Disable && Visible)
+            if (IsMouseIn && DisplayVariants != DisplayVariants.Hidden && Visible)
             {
                 List<NativeMenuItem> items = new List<NativeMenuItem>
                 {
@@ -559,7 +559,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             // The move cursor is shown only where a drag could start.
             if (LastBounds.Contains(a.Location) && parentChart.HasCorrectData && Visible &&
-                DisplayVariants != DisplayVariants.Disable)
+                DisplayVariants != DisplayVariants.Hidden)
             {
                 return NativeCursors.SizeAll;
             }
@@ -596,7 +596,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     {
                         Text = loc._(loc.str_infowindow_standard, null, loc.str_settings_viewsettingsgroupplugins)
                     },
-                    new SelectItem(loc.str_infowindow_disable, (int)DisplayVariants.Disable)
+                    new SelectItem(loc.str_infowindow_disable, (int)DisplayVariants.Hidden)
                     {
                         Text = loc._(loc.str_infowindow_disable, null, loc.str_settings_viewsettingsgroupplugins)
                     }
@@ -807,7 +807,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // back, so the bounds go to the component that matches the new docking.
             Rectangle bounds = activeComponent.Bounds;
 
-            Docked = activeMenu.GetAlign(ref bounds, Docked, infoWindowLastTick.Bounds, infoWindowLastTicksTable.Bounds);
+            Docked = activeMenu.UpdateLocation(ref bounds, Docked, infoWindowLastTick.Bounds, infoWindowLastTicksTable.Bounds);
 
             activeComponent.Bounds = bounds;
         }

@@ -99,7 +99,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     // The second line starts at the first anchor's x, the same place the main line
                     // starts.
                     DrawLineWithRay(gr, ww, screenPoints[0][0], y, ww.ClientRectangle.Right, y, rayType, pocLineCacheTool.poc2Pen, pocLineCacheTool.poc2Pen, false, dataCacheTool.PenHalo);
-                    var poc2Text = chart.Model.Symbol.FormatPrice(pocLineCacheTool.POC2Price) + " - " + VolumeAnalysisUtils.GetValueWithOrderString(pocLineCacheTool.POC2Value, pocLineCacheTool.Field, chart.Model.Symbol, chart.FormattedValueProvider);
+                    var poc2Text = chart.Model.Symbol.FormatPrice(pocLineCacheTool.POC2Price) + " - " + VolumeAnalysisUtils.GetValueString(pocLineCacheTool.POC2Value, pocLineCacheTool.Field, chart.Model.Symbol, chart.FormattedValueProvider);
                     CalculatePosForBillet(gr, ww, ww.ClientRectangle, pocLineCacheTool.BilletPosition, poc2Text, pocLineCacheTool.RayType, pocLineCacheTool.Font,
                         screenPoints[0][0], y, 0, floatingRightDeltaX, out int posX, out int posY);
                     DrawBilletWithText(gr, poc2Text, pocLineCacheTool.Font, new Point(posX, posY));
@@ -378,7 +378,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 return DataCacheStrings.InProcess();
             }
             // double.MinValue in POCValue means no volume was found in the range.
-            string value = pocLineCacheTool.POCValue == double.MinValue ? DataCacheStrings.NoData() : VolumeAnalysisUtils.GetValueWithOrderString(pocLineCacheTool.POCValue, pocLineCacheTool.Field, chart.Model.Symbol, chart.FormattedValueProvider);
+            string value = pocLineCacheTool.POCValue == double.MinValue ? DataCacheStrings.NoData() : VolumeAnalysisUtils.GetValueString(pocLineCacheTool.POCValue, pocLineCacheTool.Field, chart.Model.Symbol, chart.FormattedValueProvider);
             return (string.IsNullOrEmpty(pocLineCacheTool.CustomText) ? string.Empty : pocLineCacheTool.CustomText + " - ") +
                  chart.Model.Symbol.FormatPrice(pocLineCacheTool.POCPrice) + " - " + value;
         }

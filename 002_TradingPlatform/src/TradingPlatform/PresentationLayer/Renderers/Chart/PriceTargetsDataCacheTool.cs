@@ -62,6 +62,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             set => this.labelView = value;
         }
 
+        /// <summary>
+        /// How much the three labels say; the tool view's menu switches it.
+        /// </summary>
+        internal BilletView Billets { get; set; } = BilletView.Simplified;
+
         internal LabelPositionType LabelPosition
         {
             get => this.labelPosition;
@@ -379,6 +384,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             Center,
             Left,
             Right
+        }
+
+        /// <summary>
+        /// Simplified labels show the value only, complicated ones the title, value and price.
+        /// </summary>
+        internal enum BilletView
+        {
+            Simplified,
+            Complicated,
+            Off
         }
 
         internal enum LabelViewType

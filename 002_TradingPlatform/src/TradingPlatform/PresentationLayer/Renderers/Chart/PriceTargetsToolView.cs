@@ -133,7 +133,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 ToolView.DrawLineWithRay(gr, ww, start.X, start.Y, end.X, end.Y, DrawingRayType.NoRay, toolInstance.ArrowPen, null, false, null);
             }
 
-            if (toolInstance.LabelView != PriceTargetsDataCacheTool.BilletView.Off)
+            if (toolInstance.Billets != PriceTargetsDataCacheTool.BilletView.Off)
             {
                 int labelX = drawPoint;
                 int labelDivider = 2;
@@ -141,12 +141,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // Start aligns the label's left edge at minX and Middle centres it. End divides
                 // the width by 100000, which rounds to 0 after the int cast, so the left edge sits
                 // at maxX.
-                if (toolInstance.LabelPosition == PriceTargetsDataCacheTool.LabelPlacement.Start)
+                if (toolInstance.LabelPosition == PriceTargetsDataCacheTool.LabelPositionType.Left)
                 {
                     labelX = minX;
                     labelDivider = 1;
                 }
-                else if (toolInstance.LabelPosition == PriceTargetsDataCacheTool.LabelPlacement.End)
+                else if (toolInstance.LabelPosition == PriceTargetsDataCacheTool.LabelPositionType.Right)
                 {
                     labelX = maxX;
                     labelDivider = 100000;
@@ -208,21 +208,21 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     {
                         Text = loc._(Localization.StringTable.SimplifiedLabelsText(), null, Localization.StringTable.ChartToolsGroup()),
                         IsCheckable = true,
-                        Checked = this.toolInstance.LabelView == PriceTargetsDataCacheTool.BilletView.Simplified,
+                        Checked = this.toolInstance.Billets == PriceTargetsDataCacheTool.BilletView.Simplified,
                         Action = this.SetSimplifiedLabels,
                     },
                     new NativeMenuItem()
                     {
                         Text = loc._(Localization.StringTable.ComplicatedLabelsText(), null, Localization.StringTable.ChartToolsGroup()),
                         IsCheckable = true,
-                        Checked = this.toolInstance.LabelView == PriceTargetsDataCacheTool.BilletView.Complicated,
+                        Checked = this.toolInstance.Billets == PriceTargetsDataCacheTool.BilletView.Complicated,
                         Action = this.SetComplicatedLabels,
                     },
                     new NativeMenuItem()
                     {
                         Text = loc._(Localization.StringTable.LabelsOffText(), null, Localization.StringTable.ChartToolsGroup()),
                         IsCheckable = true,
-                        Checked = this.toolInstance.LabelView == PriceTargetsDataCacheTool.BilletView.Off,
+                        Checked = this.toolInstance.Billets == PriceTargetsDataCacheTool.BilletView.Off,
                         Action = this.SetLabelsOff,
                     },
                 },
@@ -234,17 +234,17 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         private void SetSimplifiedLabels(NativeMenuItem sender)
         {
-            this.toolInstance.LabelView = PriceTargetsDataCacheTool.BilletView.Simplified;
+            this.toolInstance.Billets = PriceTargetsDataCacheTool.BilletView.Simplified;
         }
 
         private void SetComplicatedLabels(NativeMenuItem sender)
         {
-            this.toolInstance.LabelView = PriceTargetsDataCacheTool.BilletView.Complicated;
+            this.toolInstance.Billets = PriceTargetsDataCacheTool.BilletView.Complicated;
         }
 
         private void SetLabelsOff(NativeMenuItem sender)
         {
-            this.toolInstance.LabelView = PriceTargetsDataCacheTool.BilletView.Off;
+            this.toolInstance.Billets = PriceTargetsDataCacheTool.BilletView.Off;
         }
     }
 }

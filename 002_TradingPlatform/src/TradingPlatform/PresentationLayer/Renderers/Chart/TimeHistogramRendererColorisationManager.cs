@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
+using CSharpAPI;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
@@ -63,7 +64,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         protected override VAColoringLevel SelectCollection(VolumeAnalysisField _apField)
         {
-            switch (VolumeAnalysisUtils.GetFieldTypeGroup(_apField))
+            switch (VolumeAnalysisUtils.GetGroup(_apField))
             {
                 case VolumeAnalysisResultItemFieldTypeGroup.Trade:
                     return this.tradeColoringLevels;

@@ -86,12 +86,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
           VolumeAnalysisField.Delta,
           VolumeAnalysisField.CumulativeDelta
                 };
-                List<SelectItem> typesSelectItems1 = VolumeAnalysisUtils.GetFieldTypesSelectItems(VolumeAnalysisUtils.VolumeGroup, SymbolVolumeType.Undefined);
-                List<SelectItem> typesSelectItems2 = VolumeAnalysisUtils.GetFieldTypesSelectItems(VolumeAnalysisUtils.TradeGroup, SymbolVolumeType.Undefined);
-                List<SelectItem> typesSelectItems3 = VolumeAnalysisUtils.GetFieldTypesSelectItems(fieldList, SymbolVolumeType.Undefined);
+                List<SelectItem> typesSelectItems1 = VolumeAnalysisUtils.GetLocalizedVAFieldTypes(VolumeAnalysisUtils.VolumeGroup, SymbolVolumeType.Undefined);
+                List<SelectItem> typesSelectItems2 = VolumeAnalysisUtils.GetLocalizedVAFieldTypes(VolumeAnalysisUtils.TradeGroup, SymbolVolumeType.Undefined);
+                List<SelectItem> typesSelectItems3 = VolumeAnalysisUtils.GetLocalizedVAFieldTypes(fieldList, SymbolVolumeType.Undefined);
                 // The rest of the delta group, minus delta and cumulative delta, decides when the
                 // delta visual mode selector is visible.
-                List<SelectItem> typesSelectItems4 = VolumeAnalysisUtils.GetFieldTypesSelectItems(VolumeAnalysisUtils.DeltaGroup.Except<VolumeAnalysisField>(fieldList).ToList<VolumeAnalysisField>(), SymbolVolumeType.Undefined);
+                List<SelectItem> typesSelectItems4 = VolumeAnalysisUtils.GetLocalizedVAFieldTypes(VolumeAnalysisUtils.DeltaGroup.Except<VolumeAnalysisField>(fieldList).ToList<VolumeAnalysisField>(), SymbolVolumeType.Undefined);
                 settingItem.Add(new SettingItemSelectorLocalized("Field", new SelectItem("", (int)this.Field), vaFieldType1, 0)
                 {
                     Text = loc._("Volume type")

@@ -144,7 +144,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 				}
 					);
 
-				List<SelectItem> select = VolumeAnalysisUtils.GetSteps(CurrentSymbol);
+				List<SelectItem> select = VolumeAnalysisUtils.GetAvailableDeltaCalculationItems(CurrentSymbol);
 
 				list.Add(new TradingPlatform.BusinessLayer.SettingItemSelectorLocalized(nameof(Strings.DeltaCalculationType), new SelectItem(Strings.Default, (int)DeltaCalculationType), select, 30)
 				{

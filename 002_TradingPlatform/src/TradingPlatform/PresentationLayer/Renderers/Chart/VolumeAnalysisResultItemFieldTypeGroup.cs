@@ -12,5 +12,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         Volume,         //only volume changes
         Trade,          //only trade count changes
         Delta,          //delta changes
+        /// <summary>
+        /// Delta calculation choices: the symbol's own calculation, by candle and by profile.
+        /// </summary>
+        Calc,
+        Candle,
+        Profile,
     }
 }

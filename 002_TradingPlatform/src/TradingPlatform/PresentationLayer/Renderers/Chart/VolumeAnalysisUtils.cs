@@ -413,6 +413,24 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public static bool DisplayInLots = false;
 
         /// <summary>
+        /// The delta calculation choices of a setting (values of DeltaCalculationTypeWithDefault).
+        /// With a symbol, the Default item names the symbol's own type, as "Default (AggressorFlag)".
+        /// </summary>
+        public static List<SelectItem> GetAvailableDeltaCalculationItems(Symbol symbol = null)
+        {
+            string defaultText = loc._("Default");
+            if (symbol != null)
+                defaultText += string.Format(" ({0})", loc._(symbol.GetDeltaCalculationTypeForVolumeAnalysis().ToString()));
+            return new List<SelectItem>
+            {
+                new SelectItem(defaultText, (int)DeltaCalculationTypeWithDefault.Default),
+                new SelectItem(loc._("Aggressor flag"), (int)DeltaCalculationTypeWithDefault.AggressorFlag),
+                new SelectItem(loc._("Tick direction"), (int)DeltaCalculationTypeWithDefault.TickDirection),
+                new SelectItem(loc._("By side of market"), (int)DeltaCalculationTypeWithDefault.BySideOfMarket)
+            };
+        }
+
+        /// <summary>
         /// Default takes the symbol's own calculation type. BySideOfMarket maps directly, and every
         /// other value maps to BidAsk.
         /// </summary>

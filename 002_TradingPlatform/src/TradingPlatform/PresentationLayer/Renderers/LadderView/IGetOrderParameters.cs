@@ -8,9 +8,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.LadderView
     public interface IGetOrderParameters
     {
         /// <summary>
-        /// Current parameters for placing an order of the given type.
+        /// Current parameters for placing an order of the given type; without one, of the type
+        /// the order entry has selected.
         /// </summary>
-        PlaceOrderRequestParameters CurrentPlaceOrderParameters(OrderType orderType);
+        PlaceOrderRequestParameters CurrentPlaceOrderParameters(OrderType orderType = null);
         /// <summary>
         /// Carries out a trading operation on parentOrder; tradingOperationValues is optional and
         /// can be null.

@@ -2,7 +2,7 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart.Infos {
-    abstract class ChartInfoItem : TradingPlatform.PresentationLayer.Plugins.ILocalizable {
+    abstract class ChartInfoItem : TradingPlatform.PresentationLayer.Plugins.ILocalizable, IInfoWindowMenuItem {
         #region Fields
 
         protected const string EmptyValue = "---";
@@ -54,6 +54,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Infos {
         public virtual string GetFormattedValue(int index, bool useShortFormat) {
             return j.ll.걺걇();
         }
+        /// <summary>
+        /// The bar's open time in the chart's time zone.
+        /// </summary>
+        protected System.DateTime GetBarTime(int index) {
+            long time = 0;
+            long timeEnd = 0;
+            this.Series.GetTime(index, ref time, ref timeEnd);
+            return Core.Instance.TimeUtils.ConvertFromUTCToTimeZone(new System.DateTime(time, System.DateTimeKind.Utc), this.chart.Model.CurrentTimeZone);
+        }
+
         #region ILocalizable methods
         public virtual void Localize() {
             this.LocatizedLongLabel = TradingPlatform.BusinessLayer.loc.@_(this.LongName, (string)null, j.ll.겛걸());

@@ -92,7 +92,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
                 {
                     // The renderer is created in the constructor, after the field is set, so the
                     // null check protects a mode change made before it exists.
-                    infoWindowRenderer.Mode = detailedViewInfoWindow ? SimpleInfoWindowRendererMode.Detailed : SimpleInfoWindowRendererMode.Simple;
+                    infoWindowRenderer.Mode = detailedViewInfoWindow ? SimpleInfoWindowRendererMode.Vertical : SimpleInfoWindowRendererMode.Horizontal;
                 }
             }
         }
@@ -484,7 +484,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
                     rec.Width -= 24;
 
                     gr.SetClip(rec);
-                    if (infoWindowRenderer.Mode == SimpleInfoWindowRendererMode.Simple)
+                    if (infoWindowRenderer.Mode == SimpleInfoWindowRendererMode.Horizontal)
                     {
                         infoWindowRenderer.Draw(gr, new Point(rec.Left + DefaultMargin, rec.Top + DefaultMargin), rec);
                     }

@@ -132,7 +132,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
                     h = MinItemHeight;
                 }
 
-                var font = VolumeAnalysisUtils.GetFont(int.MaxValue, h, false);
+                var font = VolumeAnalysisUtils.GetFontBySize(int.MaxValue, h, false);
 
                 var volumeAnalysisDataInfos = new VolumeAnalysisProfileData[histogramsParameters.Length];
                 // All histograms are scaled against one shared maximum, so that bar widths can be
@@ -631,7 +631,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
 
                         if (settings.ShowTotalInfo)
                         {
-                            var totalStr = TotalPrefix + VolumeAnalysisUtils.FormatValue(volumeAnalysisDataInfos[h1i].Total, settings.Field, symbol, formattedValueProvider);
+                            var totalStr = TotalPrefix + VolumeAnalysisUtils.GetValueString(volumeAnalysisDataInfos[h1i].Total, settings.Field, symbol, formattedValueProvider);
 
                             var totalStrSize = gr.MeasureString(totalStr, totalFont);
                             totalRect.Width = totalStrSize.Width + 10;
@@ -661,8 +661,8 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
         {
             if (field == VolumeAnalysisField.Total)
             {
-                var ask = VolumeAnalysisUtils.FormatValue(item.GetValue(VolumeAnalysisField.Ask), VolumeAnalysisField.Ask, symbol, formattedValueProvider);
-                var bid = VolumeAnalysisUtils.FormatValue(item.GetValue(VolumeAnalysisField.Bid), VolumeAnalysisField.Bid, symbol, formattedValueProvider);
+                var ask = VolumeAnalysisUtils.GetValueString(item.GetValue(VolumeAnalysisField.Ask), VolumeAnalysisField.Ask, symbol, formattedValueProvider);
+                var bid = VolumeAnalysisUtils.GetValueString(item.GetValue(VolumeAnalysisField.Bid), VolumeAnalysisField.Bid, symbol, formattedValueProvider);
                 if (histogramPosition == HistogramPosition.Left)
                 {
                     return ask + Separator + bid;
@@ -675,7 +675,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
             }
             else
             {
-                return VolumeAnalysisUtils.FormatValue(item.GetValue(field), field, symbol, formattedValueProvider);
+                return VolumeAnalysisUtils.GetValueString(item.GetValue(field), field, symbol, formattedValueProvider);
             }
 
             // This is reached only for the Total field when the position is neither Left nor
@@ -704,7 +704,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
         /// </summary>
         private void GetHistogramStyle(double itemValue, bool isInValueArea, VolumeProfileHistogramSettings settings, out Pen histPen, out Brush fontBrush)
         {
-            var group = VolumeAnalysisUtils.GetFieldGroup(settings.Field);
+            var group = VolumeAnalysisUtils.GetGroup(settings.Field);
 
             fontBrush = settings.FontBrush;
             histPen = settings.VolumePen;
@@ -778,7 +778,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
         /// </summary>
         private Pen GetSideLinePen(VolumeProfileHistogramSettings ds)
         {
-            var group = VolumeAnalysisUtils.GetFieldGroup(ds.Field);
+            var group = VolumeAnalysisUtils.GetGroup(ds.Field);
             if (group == VolumeAnalysisResultItemFieldTypeGroup.Trade)
             {
                 return ds.TradePen;

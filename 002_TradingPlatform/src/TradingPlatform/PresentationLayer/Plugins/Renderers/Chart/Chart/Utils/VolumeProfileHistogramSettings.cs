@@ -355,9 +355,9 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
                 // The list is built for the Bidask volume type. GetLocalizedSettings replaces the
                 // field choices and colour visibility for the symbol's actual type.
                 var DEFAULT_FIELDS = VolumeAnalysisUtils.GetLocalizedVAFieldTypes(SymbolVolumeType.Bidask);
-                List<SelectItem> volumeFieldsType = VolumeAnalysisUtils.GetFieldsByVolumeType(VolumeAnalysisUtils.VolumeGroup, SymbolVolumeType.Bidask);
-                List<SelectItem> tradeFieldsType = VolumeAnalysisUtils.GetFieldsByVolumeType(VolumeAnalysisUtils.TradeGroup, SymbolVolumeType.Bidask);
-                List<SelectItem> deltaFieldsType = VolumeAnalysisUtils.GetFieldsByVolumeType(VolumeAnalysisUtils.DeltaGroup, SymbolVolumeType.Bidask);
+                List<SelectItem> volumeFieldsType = VolumeAnalysisUtils.GetLocalizedVAFieldTypes(VolumeAnalysisUtils.VolumeGroup, SymbolVolumeType.Bidask);
+                List<SelectItem> tradeFieldsType = VolumeAnalysisUtils.GetLocalizedVAFieldTypes(VolumeAnalysisUtils.TradeGroup, SymbolVolumeType.Bidask);
+                List<SelectItem> deltaFieldsType = VolumeAnalysisUtils.GetLocalizedVAFieldTypes(VolumeAnalysisUtils.DeltaGroup, SymbolVolumeType.Bidask);
 
                 // The selected item carries only the numeric value of the current field, and its
                 // text is left empty.
@@ -785,7 +785,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
             var vcolor = settings.GetItemByName(nameof(VolumeColor)/*"VolumeColor"*/) as SettingItemColor;
             if (vcolor != null)
             {
-                vcolor.Relation = new SettingItemRelationVisibility(nameof(Field)/*"Field"*/, VolumeAnalysisUtils.GetFieldsByVolumeType(VolumeAnalysisUtils.VolumeGroup, volumeType).ToArray());
+                vcolor.Relation = new SettingItemRelationVisibility(nameof(Field)/*"Field"*/, VolumeAnalysisUtils.GetLocalizedVAFieldTypes(VolumeAnalysisUtils.VolumeGroup, volumeType).ToArray());
                 // The label is built from the localized "ColorFor" format and the name Volume has
                 // for this volume type.
                 vcolor.Text = string.Format(_("ColorFor"),
@@ -795,7 +795,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
             var tcolor = settings.GetItemByName(nameof(TradeColor)/*"TradeColor"*/) as SettingItemColor;
             if (tcolor != null)
             {
-                tcolor.Relation = new SettingItemRelationVisibility(nameof(Field)/*"Field"*/, VolumeAnalysisUtils.GetFieldsByVolumeType(VolumeAnalysisUtils.TradeGroup, volumeType).ToArray());
+                tcolor.Relation = new SettingItemRelationVisibility(nameof(Field)/*"Field"*/, VolumeAnalysisUtils.GetLocalizedVAFieldTypes(VolumeAnalysisUtils.TradeGroup, volumeType).ToArray());
                 // The label is built the same way, from the name Trade has for this volume type.
                 tcolor.Text = string.Format(_("ColorFor"), VolumeAnalysisUtils.GetLocalized(VolumeAnalysisField.Trade, volumeType));
             }
@@ -803,7 +803,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
             var pcolor = settings.GetItemByName(nameof(DeltaDefaultColor)/*"DeltaDefaultColor"*/) as SettingItemPairColor;
             if (pcolor != null)
             {
-                pcolor.Relation = new SettingItemRelationVisibility(nameof(Field)/*"Field"*/, VolumeAnalysisUtils.GetFieldsByVolumeType(VolumeAnalysisUtils.DeltaGroup, volumeType).ToArray());
+                pcolor.Relation = new SettingItemRelationVisibility(nameof(Field)/*"Field"*/, VolumeAnalysisUtils.GetLocalizedVAFieldTypes(VolumeAnalysisUtils.DeltaGroup, volumeType).ToArray());
             }
 
             return settings;
