@@ -10,7 +10,7 @@ using TimeZone = TradingPlatform.BusinessLayer.TimeZone;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 
-public class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
+public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
 {
     private static readonly Dictionary<string, DateTimeRange> AllowedRanges = new()
     {
@@ -320,7 +320,7 @@ public class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
                 return HistoryType.Last;
             }
 
-            return this.ChartHistoryType;
+            return this.ChartHistoryType.ToHistoryType();
         }
     }
 
@@ -739,14 +739,14 @@ public class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
                 if (container == null)
                 {
                     ChangeSessionAutomatically = true;
-                    container = this.Symbol.FindSessionsContainer();
+                    SessionsContainer = this.Symbol.FindSessionsContainer();
 
                 }
                 else
                 {
                     ChangeSessionAutomatically = false;
+                    SessionsContainer = container;
                 }
-                SessionsContainer = container;
             }
 
             if (settings.TryGetValue(string_136, out property))
