@@ -824,7 +824,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             catch { }
         }
 
-        void DrawLine(Graphics gr, Line line, List<ChartIndicatorRendererPoint> points, Rectangle rect)
+        void DrawLine(Graphics gr, LineSeries line, List<ChartIndicatorRendererPoint> points, Rectangle rect)
         {
             int width = line.Width;
 
