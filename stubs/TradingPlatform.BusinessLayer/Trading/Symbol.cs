@@ -26,7 +26,6 @@ namespace TradingPlatform.BusinessLayer
         private readonly SortedDictionary<double, Level2Item> asks = new SortedDictionary<double, Level2Item>();
         private readonly int precision;
         private DateTime currentDay = DateTime.MinValue;
-        private Quote lastQuote;
 
         internal Symbol(Connection connection, FeedFile feed)
             : base(connection)
@@ -56,7 +55,7 @@ namespace TradingPlatform.BusinessLayer
             get { lock (this.FeedLock) return this.replayedRows.ToArray(); }
         }
 
-        /// <summary>Raised on the replay thread for each live row, after the symbol's own events for it.</summary>
+        /// <summary>Raised on the replay thread for each live row, after the symbol's own events for it, under FeedLock.</summary>
         internal event Action<FeedRow> RowReplayed;
 
         #endregion
@@ -298,7 +297,6 @@ namespace TradingPlatform.BusinessLayer
         /// <summary>Applies one live row and raises the symbol's events for it (replay thread).</summary>
         internal void Replay(FeedRow row)
         {
-            Action<FeedRow> replayed;
             lock (this.FeedLock)
             {
                 this.replayedRows.Add(row);
@@ -318,14 +316,12 @@ namespace TradingPlatform.BusinessLayer
                 }
                 if (quoteChanged)
                 {
-                    this.lastQuote = new Quote(this, row.Time);
-                    this.NewQuote?.Invoke(this, this.lastQuote);
+                    this.NewQuote?.Invoke(this, new Quote(this, row.Time));
                     if (!double.IsNaN(this.Mark))
                         this.NewMark?.Invoke(this, new Mark(this, row.Time, this.Mark));
                 }
-                replayed = this.RowReplayed;
+                this.RowReplayed?.Invoke(row);
             }
-            replayed?.Invoke(row);
         }
 
         private TickDirection lastTickDirection;
