@@ -7,5 +7,12 @@ namespace TradingPlatform.BusinessLayer
         /// The text for key (see loc._), called on the key: "Bar(s)".@_(null, group).
         /// </summary>
         public static string _(this string key, string args = null, string group = null) => loc._(key, args, group);
+
+        /// <summary>
+        /// The text for key in the default group: "ContextMenu_Remove".Localize().
+        /// </summary>
+        public static string Localize(this string key) => loc._(key);
+
+        public static string ToLocalization(this string key) => loc._(key);
     }
 }

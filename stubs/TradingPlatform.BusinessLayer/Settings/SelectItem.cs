@@ -1,21 +1,24 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System;
+
 namespace TradingPlatform.BusinessLayer
 {
     /// <summary>
     /// One choice of a selector: the text shown and the value it stands for. Two select items
-    /// with equal values are the same choice.
+    /// with equal values are the same choice. The value is comparable (an enum, a number, a text),
+    /// so a selector can match and order its items by value.
     /// </summary>
     public class SelectItem
     {
         public SelectItem(string text, object value)
         {
             this.Text = text;
-            this.Value = value;
+            this.Value = (IComparable)value;
         }
 
         public string Text { get; set; }
 
-        public object Value { get; set; }
+        public IComparable Value { get; set; }
 
         public override bool Equals(object obj) => obj is SelectItem other && Equals(this.Value, other.Value);
 

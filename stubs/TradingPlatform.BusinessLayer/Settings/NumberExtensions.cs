@@ -1,0 +1,35 @@
+// Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System;
+using System.Globalization;
+
+namespace TradingPlatform.BusinessLayer
+{
+    public static class NumberExtensions
+    {
+        /// <summary>
+        /// True for NaN and for the default value (zero): a value that was never received.
+        /// </summary>
+        public static bool IsNanOrDefault(this double value) => double.IsNaN(value) || value == default;
+
+        /// <summary>
+        /// The value as text in the current culture, with the given number of decimals, or as short
+        /// as it goes when none is given.
+        /// </summary>
+        public static string Format(this double value, int decimals = -1) =>
+            decimals < 0 ? value.ToString(CultureInfo.CurrentCulture) : value.ToString("F" + decimals, CultureInfo.CurrentCulture);
+
+        /// <summary>
+        /// Reads a number written in the current culture or the invariant one. Text that is no
+        /// number throws, or gives NaN when throwOnError is false.
+        /// </summary>
+        public static double ParseDouble(this string text, bool throwOnError = true)
+        {
+            if (double.TryParse(text, NumberStyles.Any, CultureInfo.CurrentCulture, out double result) ||
+                double.TryParse(text, NumberStyles.Any, CultureInfo.InvariantCulture, out result))
+                return result;
+            if (throwOnError)
+                throw new FormatException($"'{text}' is not a number.");
+            return double.NaN;
+        }
+    }
+}
