@@ -6,6 +6,6 @@ namespace TradingPlatform.PresentationLayer
     /// </summary>
     public interface ICurrentSymbol
     {
-        Symbol CurrentSymbol { get; }
+        Symbol CurrentSymbol { get; set; }
     }
 }

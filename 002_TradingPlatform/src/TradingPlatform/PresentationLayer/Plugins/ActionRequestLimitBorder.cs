@@ -6,7 +6,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
     /// <summary>
     /// Places a Day limit order of requestQuantity on the default account of the current symbol.
     /// </summary>
-    class ActionRequestLimitBorder : ActionBase
+    class ActionRequestLimitBorder : TradingTableAlertAction
     {
         public const string SettingRequestQuantity = "Request_Quantity";
 

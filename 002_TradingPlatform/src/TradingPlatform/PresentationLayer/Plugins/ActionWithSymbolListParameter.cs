@@ -8,7 +8,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
     /// Base class for trading actions that run on one symbol or all symbols, chosen by the list
     /// type.
     /// </summary>
-    abstract class ActionWithSymbolListParameter : ActionBase
+    abstract class ActionWithSymbolListParameter : TradingTableAlertAction
     {
         public const string SettingFilterType = "FilterType";
         public const string SettingSelectedSymbol = "SelectedSymbol";

@@ -32,7 +32,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
                         Task.Run(connection.Disconnect);
                     }
                 },
-                owner: null);
+                marker: null);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Text;
 using System.IO;
+using System.Linq;
 using TradingPlatform.BusinessLayer;
 
 namespace TradingPlatform.PresentationLayer.Plugins;

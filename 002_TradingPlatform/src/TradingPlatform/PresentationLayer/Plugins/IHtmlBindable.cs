@@ -4,13 +4,14 @@ namespace TradingPlatform.PresentationLayer.Plugins
     {
         /// <summary>
         /// Registers a JavaScript handler for one event on one element; events do not propagate
-        /// further unless stopPropogation is passed as false.
+        /// further unless stopPropogation is passed as false. With addPrefix, elementId is taken as
+        /// relative to the page of the bound object, whose prefix is put before it.
         /// </summary>
-        void AddEventHandler(string elementId, string eventName, JavaScriptHandler handler, bool stopPropogation = true);
+        void AddEventHandler(string elementId, string eventName, JavaScriptHandler handler, bool stopPropogation = true, bool addPrefix = false);
 
         void RemoveEventHandler(string elementId, string eventName, JavaScriptHandler handler);
 
-        void UpdateHtml(string elementId, HtmlAction htmlAction, string value);
+        void UpdateHtml(string elementId, HtmlAction htmlAction, string value = null);
 
         /// <summary>
         /// With no parentNodeId given, the template is inserted relative to elementId, at the end

@@ -149,7 +149,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 
         protected virtual void PopulateSelectedItem() => BindedObject.UpdateHtml(ValueId, HtmlAction.SetInnerHtml, SelectedItem?.Title ?? string.Empty);
 
-        public void Localize(string pluginFolder)
+        public void Localize(string pluginFolder = null)
         {
             // Translates from the stored original titles, so repeated calls never translate text
             // that is already translated. This relies on Items matching titles index for index.

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding;
+using _Generated;
 
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {

@@ -10,7 +10,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 
         private const string TEXT = "text";
         private const string PASSWORD = "password";
-        private const string LocalizedSection = "LocalizedSection";
+        private string LocalizedSection => "LocalizedSection";
 
         #endregion
 

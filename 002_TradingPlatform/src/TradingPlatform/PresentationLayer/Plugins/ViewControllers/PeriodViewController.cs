@@ -65,7 +65,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 
             dropDownViewController = new DropDownViewController(bindedObject, elementId + "-dropdown")
             {
-                Items = Enum.GetValues<BasePeriod>()
+                Items = Enum.GetValues(typeof(BasePeriod)).Cast<BasePeriod>()
                 .Except(excludedPeriods)
                 .Select(p => new ComboItem(p.ToString().ToLocalization(), p)).ToList()
             };

@@ -128,7 +128,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         /// <inheritdoc />
         public override void Localize()
             => this.BindedObject.UpdateHtml(
-                $"{this.ElementId}{global::j.ll.걎걥()}",
+                $"{this.ElementId}{(global::j.ll.걎걥())}",
                 HtmlAction.SetInnerHtml,
                 TradingPlatform.BusinessLayer.loc._(global::j.ll.걎갾(), localizationNamespace: global::j.ll.걬겣()));
 

@@ -53,7 +53,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
                 this.symbolLookup.SelectedSymbol = this.TimeInTradeItem.Symbol;
             }
             this.dropBox?.Initialize();
-            this.dropBox.Items = (IList<ComboItem>)new List<ComboItem>()
+            this.dropBox.Items = new List<ComboItem>()
       {
         // The combo values 0, 1 and 2 are compared with the int cast of PLDirection, so they must
         // match that enum's numeric values.

@@ -11,6 +11,15 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 
         public Action<TimeInTradeItem> OnItemEnabilityChanged { get; set; }
 
+        /// <summary>
+        /// A container of copies of the reminders (equal to the originals), for editing apart.
+        /// </summary>
+        public TimeInTradeContainer Clone() => new TimeInTradeContainer
+        {
+            TimeInTradeItems = Array.ConvertAll(TimeInTradeItems, item => new TimeInTradeItem(item)),
+            OnItemEnabilityChanged = OnItemEnabilityChanged
+        };
+
         public void SetItemEnability(TimeInTradeItem item, bool isChecked)
         {
             foreach (var own in TimeInTradeItems)

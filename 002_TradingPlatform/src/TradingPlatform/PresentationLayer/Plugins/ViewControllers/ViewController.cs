@@ -30,6 +30,16 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         /// </summary>
         private const string CLASS_HIDDEN = "hidden";
         private const string CLASS_SLIMMODE = "slimMode";
+        /// <summary>
+        /// Suffixes of the ids of a control's parts, and the names of the script event's fields, as
+        /// the page templates define them.
+        /// </summary>
+        protected const string LABEL_EXTENSION = "LABEL_EXTENSION";
+        protected const string HTML_COMBO_CLASS = "HTML_COMBO_CLASS";
+        protected const string HTML_INPUT_CLASS = "HTML_INPUT_CLASS";
+        protected const string HTML_EMPTY_STRING = "HTML_EMPTY_STRING";
+        protected const string JS_EVENT_KEY_CODE = "JS_EVENT_KEY_CODE";
+        protected const string JS_ENTER_BUTTON = "JS_ENTER_BUTTON";
         #endregion
 
         #region Fields (17)

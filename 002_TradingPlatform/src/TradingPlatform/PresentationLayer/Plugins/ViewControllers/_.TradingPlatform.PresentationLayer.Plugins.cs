@@ -155,6 +155,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {
 	using TradingPlatform.BusinessLayer;
 	using TradingPlatform.BusinessLayer.Utils;
+	using CSharpAPI;
 	public class SettingItemClusterColoringLevelsViewController : SettingItemViewController
 	{
 		private ClusterCustomColoringLevel level;

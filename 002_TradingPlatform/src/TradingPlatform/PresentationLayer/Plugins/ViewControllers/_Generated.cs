@@ -1,31 +1,42 @@
-namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
+namespace _Generated
 {
     /// <summary>
     /// Ids and class names that the page templates define, as the view controllers address them.
     /// </summary>
-    public static class _Generated
+    public static class __
     {
-        public static class __
+        public static class _psw
         {
-            public static class _psw
-            {
-                public const string _eyeText = "_eyeText";
-                public const string _eyeWrapper = "_eyeWrapper";
-                public const string _recoverLink = "_recoverLink";
-                public const string _savePassword = "_savePassword";
-                public const string _savePasswordWrapper = "_savePasswordWrapper";
-            }
+            public const string _eyeText = "_eyeText";
+            public const string _eyeWrapper = "_eyeWrapper";
+            public const string _recoverLink = "_recoverLink";
+            public const string _savePassword = "_savePassword";
+            public const string _savePasswordWrapper = "_savePasswordWrapper";
         }
+    }
 
-        public static class cls
-        {
-            public const string m_flexTransition_flexEl_flexElHide = "m_flexTransition_flexEl_flexElHide";
-        }
+    /// <summary>
+    /// Ids of the parts of a numeric field, and the texts it builds its input filter from.
+    /// </summary>
+    public static class _
+    {
+        public const string Label = "Label";
+        public const string decimals = "decimals";
+        public const string dimension = "dimension";
+        public const string errorText = "errorText";
+        public const string errorWrapper = "errorWrapper";
+        public const string externalValueFormat = "externalValueFormat";
+        public const string Groops = "Groops";
+    }
 
-        public static class wdg
-        {
-            public const string _combo = "_combo";
-            public const string _valueText = "_valueText";
-        }
+    public static class cls
+    {
+        public const string m_flexTransition_flexEl_flexElHide = "m_flexTransition_flexEl_flexElHide";
+    }
+
+    public static class wdg
+    {
+        public const string _combo = "_combo";
+        public const string _valueText = "_valueText";
     }
 }

@@ -1,4 +1,3 @@
-using Strings = TradingPlatform.PresentationLayer.Renderers.Table.Language.Strings;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

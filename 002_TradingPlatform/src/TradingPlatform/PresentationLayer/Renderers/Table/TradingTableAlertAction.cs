@@ -16,19 +16,36 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
         }
 
-        protected abstract void Run(Symbol symbol);
+        protected virtual void Run(Symbol symbol)
+        {
+        }
 
-        protected abstract void Run();
+        protected virtual void Run()
+        {
+        }
+
+        /// <summary>
+        /// The symbol the action runs for: the one of the row (TableItem) that fired the alert.
+        /// </summary>
+        protected virtual Symbol GetCurrentSymbol(object obj)
+        {
+            return (obj as TableItem)?.CurrentSymbol;
+        }
+
+        protected virtual void PerformWithCurrentSymbol(Symbol symbol)
+        {
+            if (symbol != null)
+                Run(symbol);
+            else
+                Run();
+        }
 
         public override void Run(object obj)
         {
             if (!Enabled)
                 return;
 
-            if (obj is TableItem item && item.CurrentSymbol != null)
-                Run(item.CurrentSymbol);
-            else
-                Run();
+            PerformWithCurrentSymbol(GetCurrentSymbol(obj));
         }
 
         internal static new IList<SettingItem> DefaultSettings => ActionBase.DefaultSettings;

@@ -6,6 +6,7 @@ using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers.Templates;
+using TradingPlatform.PresentationLayer.Plugins.ViewControllers.FibonacciLevels;
 
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemViewControllers
 {
@@ -17,7 +18,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
   {
     private const string ID_ADD_LEVEL = "addLevel";
     protected const string ID_LEVELS_CONTAINER = "levelsContainer";
-    private List<LevelOptionsTemplateViewController> levelControllers;
+    private List<FibonacciLevelViewController> levelControllers;
     private List<FibonacciLevelOptions> levels;
     private ButtonViewController addLevelButton;
     protected Font defaultFont;
@@ -30,7 +31,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
       string templateName = "fibonaccileveloptions")
       : base(bindedObject, settingItem, templateName, parentId)
     {
-      levelControllers = new List<LevelOptionsTemplateViewController>();
+      levelControllers = new List<FibonacciLevelViewController>();
       addLevelButton = new ButtonViewController(BindedObject, j.ll.걎겑());
       // Falls back to a regular font when the setting gives no default font.
       if (settingItem is SettingItemFibonacciLevelOptions setting && setting.DefaultFont != null)
@@ -70,15 +71,15 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
     public override void Dispose()
     {
       addLevelButton.Dispose();
-      foreach (LevelOptionsTemplateViewController itemTemplateViewController in levelControllers)
+      foreach (FibonacciLevelViewController itemTemplateViewController in levelControllers)
         itemTemplateViewController.Dispose();
       base.Dispose();
     }
 
-    private void OnLevelRemoved(LevelOptionsTemplateViewController controller)
+    private void OnLevelRemoved(FibonacciLevelViewController controller)
     {
       // The level and its controller are dropped together so indexes and data stay aligned.
-      levels.Remove(controller.LevelOptions);
+      levels.Remove(controller.FibonacciLevel);
       levelControllers.Remove(controller);
       SettingItem.Value = (object) levels;
       OnValueChanged(null);
@@ -107,7 +108,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
 
     private void AddLevelController(FibonacciLevelOptions levelOptions)
     {
-      LevelOptionsTemplateViewController templateViewController = this.CreateLevelOptionsController(levelOptions);
+      FibonacciLevelViewController templateViewController = this.CreateLevelOptionsController(levelOptions);
       templateViewController.Initialize();
       templateViewController.Populate();
       templateViewController.ValueChanged += OnLevelValueChanged;
@@ -117,10 +118,10 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
       UpdateIndexes();
     }
 
-    private protected virtual LevelOptionsTemplateViewController CreateLevelOptionsController(
+    private protected virtual FibonacciLevelViewController CreateLevelOptionsController(
       FibonacciLevelOptions levelOptions)
     {
-      return new LevelOptionsTemplateViewController(BindedObject, levelOptions, ElementId + j.ll.걎걐(), j.ll.걢겓());
+      return new FibonacciLevelViewController(BindedObject, levelOptions, ElementId + j.ll.걎걐(), j.ll.걢겓());
     }
 
     private void UpdateIndexes()

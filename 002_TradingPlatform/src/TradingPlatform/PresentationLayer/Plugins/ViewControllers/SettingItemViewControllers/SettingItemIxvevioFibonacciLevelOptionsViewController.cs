@@ -28,7 +28,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
 		/// Each row gets a Ixvevio controller so that its extension and base-level controls are
 		/// built alongside the shared level controls.
 		/// </summary>
-		private protected override FibonacciLevelViewController 겅(BusinessLayer.Utils.FibonacciLevelOptions fibonacciLevel)
+		private protected override FibonacciLevelViewController CreateLevelOptionsController(BusinessLayer.Utils.FibonacciLevelOptions fibonacciLevel)
 		{
 			IxvevioLevelViewController levelViewController = new(BindedObject, fibonacciLevel, ElementId + j.ll.걎걐());
 			return levelViewController;

@@ -19,6 +19,10 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableFilterC
         private const string LabelId = "label";
         private const string EmptyContentId = "emptyContent";
         private const string AddButtonId = "AddButton";
+        /// <summary>
+        /// Key of the setting under which a table alert action stores its code (TableAlertAction.Settings).
+        /// </summary>
+        private static string TypeId => j.ll.겊();
         private const string TextId = "text";
 
         public static List<TableAlertActionCodes> RegisteredActions = new List<TableAlertActionCodes>
