@@ -5,6 +5,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// </summary>
     public static class Constants
     {
+        public const string Actions_Container_Add = "Actions_Container_Add";
+        public const string Actions_Container_Add_Tooltip = "Actions_Container_Add_Tooltip";
+        public const string Actions_Container_Expand = "Actions_Container_Expand";
+        public const string Actions_Container_ListIsEmpty = "Actions_Container_ListIsEmpty";
         public const string AreaColors = "AreaColors";
         public const string AreaColorsTitle = "AreaColorsTitle";
         public const string BackgroundColor = "BackgroundColor";
@@ -30,6 +34,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public const string FreeIndicators = "FreeIndicators";
         public const string FreePRIndicators = "FreePRIndicators";
         public const string FreeVAIndicators = "FreeVAIndicators";
+        public const string halfWidth = "halfWidth";
         public const string IndicatorCustomName = "IndicatorCustomName";
         public const string IndicatorPositionSettingItemName = "IndicatorPositionSettingItemName";
         public const string IndicatorRendererParametersSettingItemGroupName = "IndicatorRendererParametersSettingItemGroupName";
@@ -55,6 +60,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public const string PriceRange = "PriceRange";
         public const string PriceTargets = "PriceTargets";
         public const string PriceTargetsMode = "PriceTargetsMode";
+        public const string rightSideAlignment = "rightSideAlignment";
         public const string Short = "Short";
         public const string ShowLeft = "ShowLeft";
         public const string ShowRight = "ShowRight";
@@ -69,5 +75,15 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public const string Value = "Value";
         public const string VendorName = "VendorName";
         public const string VolumeAnalysis = "VolumeAnalysis";
+        /// <summary>
+        /// The SQL date format that a picked date is stored in as text.
+        /// </summary>
+        public const string DefaultSqlDateTimeToStringFormatNet = "yyyy-MM-dd HH:mm:ss";
+        /// <summary>
+        /// The element that a setting item's XML names its type in, and the type a hotkey list writes
+        /// there (SettingItem.ToXElement writes the item's type name).
+        /// </summary>
+        public const string TypeAttribute = "Type";
+        public const string HotkeyType = "TradingPlatform.BusinessLayer.SettingItemHotkeyList";
     }
 }
