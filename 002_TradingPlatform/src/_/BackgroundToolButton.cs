@@ -1,10 +1,11 @@
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
+using TradingPlatform.PresentationLayer.Renderers.Chart.DrawingToolbarHelper;
 namespace 걤 {
     /// <summary>
     /// Toggles whether the drawing is drawn behind the chart.
     /// </summary>
-    internal class BackgroundToolButton: 걼.걼걣, 걼.걼겅 {
+    internal class BackgroundToolButton: ToolButtonWithCommand, IToggleButton {
         private const string BackgroundIcon = "\uE951";
         protected override string TooltipKey => _thisTooltip;
 
@@ -12,7 +13,7 @@ namespace 걤 {
 
         public bool State {
             get => ToolView.dataCacheTool.IsBackground;
-            private set => 겅(j.ll.걤겊(), value);
+            private set => UpdateSetting(j.ll.걤겊(), value);
         }
 
         /// <summary>

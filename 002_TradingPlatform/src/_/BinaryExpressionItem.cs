@@ -13,7 +13,7 @@ namespace 걼;
 internal class BinaryExpressionItem : ICustomizable
 {
     private readonly IBinaryExpression expression;
-    private readonly 걼걇 operandHelper;
+    private readonly Mitano.C_M.AlgoLab.Presentation.ExpressionOperandCollectionFactory operandHelper;
     private bool isActive = true;
 
     public bool IsActive
@@ -24,15 +24,15 @@ internal class BinaryExpressionItem : ICustomizable
 
     public IBinaryExpression Expression => expression;
 
-    public 걼걇 ExOperandHelper => operandHelper;
+    public Mitano.C_M.AlgoLab.Presentation.ExpressionOperandCollectionFactory ExOperandHelper => operandHelper;
 
-    public BinaryExpressionItem(걼걇 helper) => operandHelper = helper;
+    public BinaryExpressionItem(Mitano.C_M.AlgoLab.Presentation.ExpressionOperandCollectionFactory helper) => operandHelper = helper;
 
     /// <summary>
     /// A non-binary expression leaves Expression null, and every member that dereferences it would
     /// then throw.
     /// </summary>
-    public BinaryExpressionItem(IExpression sourceExpression, 걼걇 helper) : this(helper) => expression = sourceExpression as IBinaryExpression;
+    public BinaryExpressionItem(IExpression sourceExpression, Mitano.C_M.AlgoLab.Presentation.ExpressionOperandCollectionFactory helper) : this(helper) => expression = sourceExpression as IBinaryExpression;
 
     public event Action<BinaryExpressionItem> Changed;
 
@@ -66,9 +66,9 @@ internal class BinaryExpressionItem : ICustomizable
             // entirely.
             if (Expression.LeftOperand.OperandType != ExpressionOperandType.Unary)
             {
-                items.Add(new SettingItemSelector(j.ll.걩걂(), 걼걇.겅(Expression.Condition), ExOperandHelper.겅(Expression.LeftOperand.DataType)));
+                items.Add(new SettingItemSelector(j.ll.걩걂(), Mitano.C_M.AlgoLab.Presentation.ExpressionOperandCollectionFactory.GetOperandConditionName(Expression.Condition), ExOperandHelper.GetOperandsConditions(Expression.LeftOperand.DataType)));
 
-                var rightOperands = ExOperandHelper.겅(Expression.LeftOperand.DataType, ExpressionOperandType.Binary, true);
+                var rightOperands = ExOperandHelper.GetOperands(Expression.LeftOperand.DataType, ExpressionOperandType.Binary, true);
 
                 items.Add(new SettingItemAction(j.ll.걩겧(), OnSelectRightOperand)
                 {
@@ -108,7 +108,7 @@ internal class BinaryExpressionItem : ICustomizable
                     Expression.LeftOperand.Settings = leftGroup.Value as List<SettingItem>;
 
             if (holder.TryGetValue(j.ll.걩걂(), out var conditionItem))
-                Expression.Condition = 걼걇.겅(conditionItem.Value.ToString());
+                Expression.Condition = Mitano.C_M.AlgoLab.Presentation.ExpressionOperandCollectionFactory.GetOperandCondition(conditionItem.Value.ToString());
 
             if (holder.TryGetValue(j.ll.걩겸(), out var rightItem))
                 if (rightItem is SettingItemGroup rightGroup)
@@ -166,7 +166,7 @@ internal class BinaryExpressionItem : ICustomizable
             Marker = GetHashCode() + j.ll.걩겘(),
             Name = j.ll.걩걟(),
             Parameters = new PluginParameters() { }
-                    .Add(j.ll.걉(), ExOperandHelper.겅(null, null, false))
+                    .Add(j.ll.걉(), ExOperandHelper.GetOperands(null, null, false))
                     .Add(j.ll.걮(), NativeWindowDefaultPositionType.CenterScreenByCurrentMousePosition)
                     .Add(j.ll.걼겓(), new Action<IExpressionOperand>(delegate (IExpressionOperand operand)
                     {
@@ -188,7 +188,7 @@ internal class BinaryExpressionItem : ICustomizable
             Marker = GetHashCode() + j.ll.걩걘(),
             Name = j.ll.걩걟(),
             Parameters = new PluginParameters() { }
-                    .Add(j.ll.걉(), ExOperandHelper.겅(Expression.LeftOperand.DataType, ExpressionOperandType.Binary, true))
+                    .Add(j.ll.걉(), ExOperandHelper.GetOperands(Expression.LeftOperand.DataType, ExpressionOperandType.Binary, true))
                     .Add(j.ll.걮(), NativeWindowDefaultPositionType.CenterScreenByCurrentMousePosition)
                     .Add(j.ll.걼겓(), new Action<IExpressionOperand>(SetRightOperand))
         });
@@ -200,11 +200,11 @@ internal class BinaryExpressionItem : ICustomizable
     /// </summary>
     private void ApplyLeftOperand()
     {
-        var conditions = ExOperandHelper.걼(Expression.LeftOperand.DataType);
+        var conditions = ExOperandHelper.GetOperandConditions(Expression.LeftOperand.DataType);
         if (!conditions.Contains(Expression.Condition))
             Expression.Condition = conditions.First();
 
-        var operands = ExOperandHelper.겅(Expression.LeftOperand.DataType, Expression.LeftOperand.OperandType, true);
+        var operands = ExOperandHelper.GetOperands(Expression.LeftOperand.DataType, Expression.LeftOperand.OperandType, true);
         // Nothing here changes when no operand matches; a unary left drops the right operand,
         // otherwise a missing or type-mismatched right one is replaced by the first match.
         if (operands.Any())
@@ -235,7 +235,7 @@ internal class BinaryExpressionItem : ICustomizable
             Marker = GetHashCode() + j.ll.걩겘(),
             Name = j.ll.걩겞(),
             Parameters = new PluginParameters() { }
-                .Add(j.ll.걩겡(), new 걼걋(Expression.LeftOperand, OnOperandSettingsChanged))
+                .Add(j.ll.걩겡(), new Mitano.C_M.AlgoLab.Presentation.CustomExpressionOperand(Expression.LeftOperand, OnOperandSettingsChanged))
                 .Add(j.ll.겇(), Expression.LeftOperand.Title)
         });
 
@@ -256,7 +256,7 @@ internal class BinaryExpressionItem : ICustomizable
             Marker = GetHashCode() + j.ll.걩걘(),
             Name = j.ll.걩겞(),
             Parameters = new PluginParameters() { }
-                .Add(j.ll.걩겡(), new 걼걋(Expression.RightOperand, OnOperandSettingsChanged))
+                .Add(j.ll.걩겡(), new Mitano.C_M.AlgoLab.Presentation.CustomExpressionOperand(Expression.RightOperand, OnOperandSettingsChanged))
                 .Add(j.ll.겇(), Expression.RightOperand.Title)
         });
 

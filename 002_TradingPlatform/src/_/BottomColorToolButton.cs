@@ -10,7 +10,7 @@ namespace 걤 {
         public override bool IsVisible => ToolView.dataCacheTool is ITopBottomColors;
         public override System.Drawing.Color Color {
             get => (ToolView.dataCacheTool as ITopBottomColors).BottomColor;
-            protected set => 겅(j.ll.겇겈(), value);
+            protected set => UpdateSetting(j.ll.겇겈(), value);
         }
 
         private readonly string _thisTooltip = loc.key(j.ll.걥걤());

@@ -6,7 +6,7 @@ namespace 걼 {
     /// <summary>
     /// Toggles clone mode on the chart instead of changing the selected drawing itself.
     /// </summary>
-    internal class CloneDrawingToolButton: ToolButton, 걼겅 {
+    internal class CloneDrawingToolButton: ToolButton, IToggleButton {
         protected override string TooltipKey => _thisTooltip;
         protected override string DefaultImage => j.ll.겹걭();
 

@@ -2,12 +2,14 @@ using System;
 using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Renderers.Chart.DrawingToolbarHelper;
+using TradingPlatform.PresentationLayer.Renderers.Chart;
 namespace 걤 {
     /// <summary>
     /// Base for the colour swatch buttons; subclasses decide which colour of the selected drawing
     /// is read and which property a picked colour is written to.
     /// </summary>
-    internal abstract class ColorToolButton: 걼.걼걣, 겅.걨 {
+    internal abstract class ColorToolButton: ToolButtonWithCommand, TradingPlatform.PresentationLayer.Renderers.Chart.Internals.IColorProvider {
         private const int ColorBoxSize = 11;
         private const string ColorIcon = "\uE952";
 

@@ -94,7 +94,7 @@ namespace 걼
         /// </summary>
         /// <param name="infoWindow">InfoPanel для редактирования.</param>
         /// <returns>Тип прилипания.</returns>
-        public InfoWindowDockingType 겅(ref Rectangle infoWindow, InfoWindowDockingType dockingType, Rectangle cursorRectangle, Rectangle controlRectangle)
+        public InfoWindowDockingType UpdateLocation(ref Rectangle infoWindow, InfoWindowDockingType dockingType, Rectangle cursorRectangle, Rectangle controlRectangle)
         {
             // The panel starts OFFSET (15) pixels right of and below the last MouseMove point, so
             // the cursor never covers it. For a cursor at (100, 40) it starts at (115, 55).

@@ -1,10 +1,11 @@
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
+using TradingPlatform.PresentationLayer.Renderers.Chart.DrawingToolbarHelper;
 namespace 걤 {
     /// <summary>
     /// Lock toggle; the state counts as on only while the drawing is in its normal state.
     /// </summary>
-    internal class DrawingStateToolButton: 걼.걼걣, 걼.걼겅 {
+    internal class DrawingStateToolButton: ToolButtonWithCommand, IToggleButton {
         private const string StateOnIcon = "\uE902";
         private const string StateOffIcon = "\uE903";
         /// <summary>
@@ -16,7 +17,7 @@ namespace 걤 {
             get => ToolView.dataCacheTool.State == TradingPlatform.BusinessLayer.Chart.DrawingState.Normal;
             // Written as 1 or 0 rather than a bool, which is the form the drawing state property
             // takes.
-            private set => 겅(j.ll.걤겚(), value ? 1 : 0);
+            private set => UpdateSetting(j.ll.걤겚(), value ? 1 : 0);
         }
 
         public override void ProcessAction() {

@@ -10,7 +10,7 @@ internal class ExpressionContainerItem
 {
     private bool isActive;
     private IExpressionContainer expressionContainer;
-    private 걼걇 operandHelper;
+    private Mitano.C_M.AlgoLab.Presentation.ExpressionOperandCollectionFactory operandHelper;
 
     public bool IsActive
     {
@@ -24,7 +24,7 @@ internal class ExpressionContainerItem
         set => expressionContainer = value;
     }
 
-    public 걼걇 ExpressionOperandHelper
+    public Mitano.C_M.AlgoLab.Presentation.ExpressionOperandCollectionFactory ExpressionOperandHelper
     {
         get => operandHelper;
         set => operandHelper = value;
@@ -35,7 +35,7 @@ internal class ExpressionContainerItem
     /// </summary>
     public ExpressionContainerItem() => IsActive = true;
 
-    public ExpressionContainerItem(IExpressionContainer container, 걼걇 helper) : this()
+    public ExpressionContainerItem(IExpressionContainer container, Mitano.C_M.AlgoLab.Presentation.ExpressionOperandCollectionFactory helper) : this()
     {
         ExpressionContainer = container;
         ExpressionOperandHelper = helper;

@@ -10,13 +10,13 @@ namespace 걼;
 internal class ExpressionListItem
 {
     private readonly IExpressionList expressionList;
-    private readonly 걼걇 expressionHelper;
+    private readonly Mitano.C_M.AlgoLab.Presentation.ExpressionOperandCollectionFactory expressionHelper;
 
     public IExpressionList ExpressionList => expressionList;
 
-    public 걼걇 ExpressionHelper => expressionHelper;
+    public Mitano.C_M.AlgoLab.Presentation.ExpressionOperandCollectionFactory ExpressionHelper => expressionHelper;
 
-    public ExpressionListItem(걼걇 helper)
+    public ExpressionListItem(Mitano.C_M.AlgoLab.Presentation.ExpressionOperandCollectionFactory helper)
     {
         expressionHelper = helper;
         // Runs before the list-taking constructor body, so that overload creates a fresh list and
@@ -24,7 +24,7 @@ internal class ExpressionListItem
         expressionList = ExpressionHelper.ExpressionFactory.CreateExpressionList();
     }
 
-    public ExpressionListItem(IExpressionList list, 걼걇 helper) : this(helper) => expressionList = list;
+    public ExpressionListItem(IExpressionList list, Mitano.C_M.AlgoLab.Presentation.ExpressionOperandCollectionFactory helper) : this(helper) => expressionList = list;
 
     internal BinaryExpressionItem CreateItem(IExpression expression) => new BinaryExpressionItem(expression, ExpressionHelper);
 
@@ -39,13 +39,13 @@ internal class ExpressionListItem
         if (binaryExpression.LeftOperand == null)
             binaryExpression.LeftOperand = ExpressionHelper.ExpressionFactory.GetCopy(ExpressionHelper.AvailableOperands.First());
 
-        var conditions = ExpressionHelper.걼(binaryExpression.LeftOperand.DataType);
+        var conditions = ExpressionHelper.GetOperandConditions(binaryExpression.LeftOperand.DataType);
         if (!conditions.Contains(binaryExpression.Condition))
             binaryExpression.Condition = conditions.FirstOrDefault();
 
         if (binaryExpression.RightOperand == null && (binaryExpression.LeftOperand.OperandType == ExpressionOperandType.Binary))
         {
-            var rightOperands = ExpressionHelper.겅(binaryExpression.LeftOperand.DataType, ExpressionOperandType.Binary, true);
+            var rightOperands = ExpressionHelper.GetOperands(binaryExpression.LeftOperand.DataType, ExpressionOperandType.Binary, true);
             binaryExpression.RightOperand = ExpressionHelper.ExpressionFactory.GetCopy(rightOperands.First());
         }
         return CreateItem(binaryExpression);

@@ -20,7 +20,7 @@ namespace 걤 {
             // Returns the default colour for non fillable drawings, so drawing the swatch never
             // fails on a cast.
             get => ToolView.dataCacheTool is FillableDataCacheTool tool ? tool.FillColor : default;
-            protected set => 겅(j.ll.걉겒(), value);
+            protected set => UpdateSetting(j.ll.걉겒(), value);
         }
 
         private readonly string _thisTooltip = loc.key(j.ll.걥겱());

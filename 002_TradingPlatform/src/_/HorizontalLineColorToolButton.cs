@@ -10,7 +10,7 @@ namespace 걤 {
         public override bool IsVisible => ToolView.dataCacheTool.Type == DrawingType.HorizontalLine;
         public override System.Drawing.Color Color {
             get => ToolView.dataCacheTool.Color;
-            protected set => 겅(j.ll.겇겶(), value);
+            protected set => UpdateSetting(j.ll.겇겶(), value);
         }
 
         private readonly string _thisTooltip = loc.key(j.ll.겹겇());

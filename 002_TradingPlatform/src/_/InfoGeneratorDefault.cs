@@ -34,9 +34,9 @@ namespace 걤
             get { return INDENT; }
         }
 
-        public override void 겅(Graphics graphics, ChartWindow chart, List<걼.걼걏> rows)
+        public override void Draw(Graphics graphics, ChartWindow chart, List<IInfoWindowMenuItem> rows)
         {
-            base.겅(graphics, chart, rows);
+            base.Draw(graphics, chart, rows);
 
             this.DrawHeader(graphics, rows);
         }
@@ -46,7 +46,7 @@ namespace 걤
             걼.걼걽.겅(graphics, Bounds, 10, j.ll.걁(), backgroundBrush, System.Drawing.Color.Empty, new Pen(ThemeManager.Instance.CurrentTheme.AccentColor), false, null, null, false, false, 2);
         }
 
-        protected override void CalculateBounds(Graphics graphics, ChartWindow chart, List<걼.걼걏> rows)
+        protected override void CalculateBounds(Graphics graphics, ChartWindow chart, List<IInfoWindowMenuItem> rows)
         {
             // 10 is the minimum width of each column, so an empty row list still gives a
             // 20-pixel-wide panel.
@@ -98,7 +98,7 @@ namespace 걤
             Bounds = bounds;
         }
 
-        protected override void DrawRow(Graphics graphics, 걼.걼걏 row, ref int x, ref int y, ChartWindow chart)
+        protected override void DrawRow(Graphics graphics, IInfoWindowMenuItem row, ref int x, ref int y, ChartWindow chart)
         {
             // Header rows are drawn by DrawHeader. Returning early here also leaves y unchanged,
             // so no empty line is left for them.
@@ -166,7 +166,7 @@ namespace 걤
         /// </summary>
         /// <param name="rows">Ряд данных.</param>
         /// <returns>Список отображаемых данных.</returns>
-        protected override List<걼.걼걏> FilterRows(List<걼.걼걏> rows)
+        protected override List<IInfoWindowMenuItem> FilterRows(List<IInfoWindowMenuItem> rows)
         {
             // Header rows are kept even when hidden, because DrawHeader looks them up in this list
             // with First and would throw if one were missing.
@@ -180,7 +180,7 @@ namespace 걤
         /// Обновляет ширину колонок по строке данных.
         /// </summary>
         /// <param name="row">Строка с данными.</param>
-        private void MeasureRow(Graphics graphics, 걼.걼걏 row)
+        private void MeasureRow(Graphics graphics, IInfoWindowMenuItem row)
         {
             int labelWidth = MeasureLabel(row, graphics);
             int valueWidth = this.MeasureValue(row, graphics);
@@ -191,7 +191,7 @@ namespace 걤
             valueColumnWidth = Math.Max(valueColumnWidth, valueWidth);
         }
 
-        private void DrawValue(Graphics graphics, 걼.걼걏 row, ref int x, ref int y, int startX, Rectangle rectangle)
+        private void DrawValue(Graphics graphics, IInfoWindowMenuItem row, ref int x, ref int y, int startX, Rectangle rectangle)
         {
             var value = row.겅(BarIndex, Abbreviate);
             graphics.DrawString(value, ValueFont, valueBrush, rectangle, stringFormat);
@@ -204,7 +204,7 @@ namespace 걤
             x = startX;
         }
 
-        private void DrawHeader(Graphics graphics, List<걼.걼걏> rows)
+        private void DrawHeader(Graphics graphics, List<IInfoWindowMenuItem> rows)
         {
             // First throws InvalidOperationException if a header type is not in rows. FilterRows
             // keeps header rows so they are always present.
@@ -245,7 +245,7 @@ namespace 걤
             }
         }
 
-        private int CalculateRowsHeight(List<걼.걼걏> rows)
+        private int CalculateRowsHeight(List<IInfoWindowMenuItem> rows)
         {
             var height = 0;
 
@@ -261,7 +261,7 @@ namespace 걤
             return height + separatedRowTypes.Count() * INDENT;
         }
 
-        private static 걼.걼걏 FindRow(Type type, List<걼.걼걏> rows)
+        private static IInfoWindowMenuItem FindRow(Type type, List<IInfoWindowMenuItem> rows)
         {
             return rows.First((row) =>
             {
@@ -270,13 +270,13 @@ namespace 걤
             });
         }
 
-        private static bool IsHeaderRow(걼.걼걏 row)
+        private static bool IsHeaderRow(IInfoWindowMenuItem row)
         {
             return row.GetType() == 걼.CursorInfoPanelInfoGenerator.SecondHeaderType || row.GetType() == 걼.CursorInfoPanelInfoGenerator.FirstHeaderType ||
                    row.GetType() == 걼.CursorInfoPanelInfoGenerator.ThirdHeaderType;
         }
 
-        private static bool IsSeparatedRow(걼.걼걏 row)
+        private static bool IsSeparatedRow(IInfoWindowMenuItem row)
         {
             return separatedRowTypes.Contains(row.GetType());
         }

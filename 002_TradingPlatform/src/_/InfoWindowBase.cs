@@ -6,10 +6,10 @@ using TradingPlatform.PresentationLayer.Renderers.Chart;
 namespace 걼
 {
     /// <summary>
-    /// Base for the cursor info panels. 겅(graphics, chart, rows) runs filtering, then sizing, then
+    /// Base for the cursor info panels. Draw(graphics, chart, rows) runs filtering, then sizing, then
     /// the background, then the rows in order, and subclasses override each step.
     /// </summary>
-    internal abstract class InfoWindowBase : 걼걁, 걼견
+    internal abstract class InfoWindowBase : IInfoWindowComponent, 걼견
     {
         /// <summary>
         /// Сокращение чисел.
@@ -169,7 +169,7 @@ namespace 걼
         /// <param name="graphics">Объект для пересчета.</param>
         /// <param name="chart">Окно чарта.</param>
         /// <param name="rows">Список данных.</param>
-        public virtual void 겅(Graphics graphics, ChartWindow chart, List<걼걏> rows)
+        public virtual void Draw(Graphics graphics, ChartWindow chart, List<IInfoWindowMenuItem> rows)
         {
             var visibleRows = this.FilterRows(rows);
 
@@ -202,7 +202,7 @@ namespace 걼
         /// <param name="row">Объект для измерения.</param>
         /// <param name="graphics">Render.</param>
         /// <returns>Длина строки.</returns>
-        protected virtual int MeasureLabel(걼.걼걏 row, Graphics graphics)
+        protected virtual int MeasureLabel(IInfoWindowMenuItem row, Graphics graphics)
         {
             // Labels are measured with ValueFont, not LabelFont. This only holds up while both
             // fonts are the same, as in the shown subclasses.
@@ -215,7 +215,7 @@ namespace 걼
         /// <param name="row">Объект для измерения.</param>
         /// <param name="graphics">Render.</param>
         /// <returns>Длина строки.</returns>
-        protected virtual int MeasureValue(걼.걼걏 row, Graphics graphics)
+        protected virtual int MeasureValue(IInfoWindowMenuItem row, Graphics graphics)
         {
             var value = row.겅(BarIndex, Abbreviate);
             // Adds 10 pixels of spacing after each value.
@@ -241,7 +241,7 @@ namespace 걼
         /// </summary>
         /// <param name="rows">Исходный список данных.</param>
         /// <returns>Скорректированный список данных.</returns>
-        protected virtual List<걼.걼걏> FilterRows(List<걼.걼걏> rows)
+        protected virtual List<IInfoWindowMenuItem> FilterRows(List<IInfoWindowMenuItem> rows)
         {
             return rows.Where((row) =>
             {
@@ -273,14 +273,14 @@ namespace 걼
         /// <summary>
         /// Рассчёт границ панели.
         /// </summary>
-        protected abstract void CalculateBounds(Graphics graphics, ChartWindow chart, List<걼.걼걏> rows);
+        protected abstract void CalculateBounds(Graphics graphics, ChartWindow chart, List<IInfoWindowMenuItem> rows);
 
         /// <summary>
         /// Построение строки с данными.
         /// </summary>
-        protected abstract void DrawRow(Graphics graphics, 걼.걼걏 row, ref int x, ref int y, ChartWindow chart);
+        protected abstract void DrawRow(Graphics graphics, IInfoWindowMenuItem row, ref int x, ref int y, ChartWindow chart);
 
-        protected string GetLabel(걼.걼걏 row)
+        protected string GetLabel(IInfoWindowMenuItem row)
         {
             if (!ShortMode)
                 return row.LocatizedLongLabel;

@@ -17,7 +17,7 @@ namespace 걤
         /// </summary>
         private const int BOTTOM_OFFSET = 25;
 
-        protected override void CalculateBounds(Graphics graphics, ChartWindow chart, List<걼.걼걏> rows)
+        protected override void CalculateBounds(Graphics graphics, ChartWindow chart, List<IInfoWindowMenuItem> rows)
         {
             base.CalculateBounds(graphics, chart, rows);
 
@@ -35,7 +35,7 @@ namespace 걤
     /// </summary>
     internal class LayoutTopTransparent : LayoutBaseTransparent
     {
-        protected override void CalculateBounds(Graphics graphics, ChartWindow chart, List<걼.걼걏> rows)
+        protected override void CalculateBounds(Graphics graphics, ChartWindow chart, List<IInfoWindowMenuItem> rows)
         {
             base.CalculateBounds(graphics, chart, rows);
 
@@ -120,7 +120,7 @@ namespace 걤
             걼.걼걽.겅(graphics, rectangle, 7, j.ll.걁(), backgroundBrush, System.Drawing.Color.Empty, null, false, null, null, false, false, 2);
         }
 
-        protected override void DrawRow(Graphics graphics, 걼.걼걏 row, ref int x, ref int y, ChartWindow chart)
+        protected override void DrawRow(Graphics graphics, IInfoWindowMenuItem row, ref int x, ref int y, ChartWindow chart)
         {
             var rectangle = new Rectangle();
 
@@ -168,7 +168,7 @@ namespace 걤
             return startPoint;
         }
 
-        protected override void CalculateBounds(Graphics graphics, ChartWindow chart, List<걼.걼걏> rows)
+        protected override void CalculateBounds(Graphics graphics, ChartWindow chart, List<IInfoWindowMenuItem> rows)
         {
             var bounds = Bounds;
             var width = 0;
@@ -196,14 +196,14 @@ namespace 걤
             Bounds = bounds;
         }
 
-        protected override int MeasureLabel(걼.걼걏 row, Graphics graphics)
+        protected override int MeasureLabel(IInfoWindowMenuItem row, Graphics graphics)
         {
             var width = base.MeasureLabel(row, graphics);
 
             return ClampWidth(width);
         }
 
-        protected override int MeasureValue(걼.걼걏 row, Graphics graphics)
+        protected override int MeasureValue(IInfoWindowMenuItem row, Graphics graphics)
         {
             var width = base.MeasureValue(row, graphics);
             // Each row's width is clamped to 10..300 and then never shrinks, so a row that once
@@ -223,7 +223,7 @@ namespace 걤
             hoverValueBrush = new SolidBrush(ThemeManager.Instance.CurrentTheme.AccentTextColor);
         }
 
-        protected void DrawValue(Graphics graphics, 걼.걼걏 row, ref int x, ref int y, Rectangle rectangle)
+        protected void DrawValue(Graphics graphics, IInfoWindowMenuItem row, ref int x, ref int y, Rectangle rectangle)
         {
             var brush = Hover ? hoverValueBrush : valueBrush;
 
@@ -240,7 +240,7 @@ namespace 걤
         /// <param name="graphics">Render.</param>
         /// <param name="row">Объект для расчета размеров.</param>
         /// <returns>Итоговая длина строки.</returns>
-        private int MeasureRow(Graphics graphics, 걼.걼걏 row)
+        private int MeasureRow(Graphics graphics, IInfoWindowMenuItem row)
         {
             var labelWidth = MeasureLabel(row, graphics);
 

@@ -20,7 +20,7 @@ namespace 걤 {
             // Colour is replaced while style and width are copied from the drawing, since line
             // options are written as one whole value.
             protected set {
-                겅(j.ll.걤걹(), new LineOptions {
+                UpdateSetting(j.ll.걤걹(), new LineOptions {
                     Color = value,
                     LineStyle = ToolView.dataCacheTool.Style,
                     Width = ToolView.dataCacheTool.Width,

@@ -4,8 +4,10 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Utils;
+using TradingPlatform.PresentationLayer.Renderers.Chart.DrawingToolbarHelper;
+using TradingPlatform.PresentationLayer.Renderers.Chart;
 namespace 걤 {
-    internal class LineStyleToolButton: 걼.걼걣, IComparer<object>, 겅.겒 {
+    internal class LineStyleToolButton: ToolButtonWithCommand, IComparer<object>, ToolButtonWithContext {
         private const string LineStyleIcon = "\uE954";
 
         /// <summary>
@@ -39,15 +41,15 @@ namespace 걤 {
             set => _isContextMenuExpanded = value;
         }
 
-        public IEnumerable<걼.걼걼> 겅() =>
-                        _styles.Select(x => new 걼.걼걼(x.Key, x.Value));
+        public IEnumerable<DrawingToolTypeItem> GetItems() =>
+                        _styles.Select(x => new DrawingToolTypeItem(x.Key, x.Value));
 
         /// <summary>
         /// Style is replaced while colour and width are kept, because the three are sent together
         /// as one line options value.
         /// </summary>
-        public virtual void 겅(object k) {
-            겅(j.ll.걤걹(), new LineOptions {
+        public virtual void Changed(object k) {
+            UpdateSetting(j.ll.걤걹(), new LineOptions {
                 Color = ToolView.dataCacheTool.Color,
                 LineStyle = (LineStyle) k,
                 Width = ToolView.dataCacheTool.Width,
@@ -58,7 +60,7 @@ namespace 걤 {
         /// <summary>
         /// Selected when the item's style equals the drawing's current style.
         /// </summary>
-        public bool 겅(걼.걼걼 k) =>
+        public bool IsSelected(DrawingToolTypeItem k) =>
                         ToolView.dataCacheTool.Style == (LineStyle) k.Value;
 
         /// <summary>

@@ -4,8 +4,10 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Utils;
+using TradingPlatform.PresentationLayer.Renderers.Chart.DrawingToolbarHelper;
+using TradingPlatform.PresentationLayer.Renderers.Chart;
 namespace 걤 {
-    internal class LineWidthToolButton: 걼.걼걣, IComparer<object>, 겅.겒 {
+    internal class LineWidthToolButton: ToolButtonWithCommand, IComparer<object>, ToolButtonWithContext {
         private const string LineWidthIcon = "\uE953";
 
         /// <summary>
@@ -41,15 +43,15 @@ namespace 걤 {
             set => _isContextMenuExpanded = value;
         }
 
-        public IEnumerable<걼.걼걼> 겅() =>
-                        _thicknesses.Select(x => new 걼.걼걼(x.Key, x.Value));
+        public IEnumerable<DrawingToolTypeItem> GetItems() =>
+                        _thicknesses.Select(x => new DrawingToolTypeItem(x.Key, x.Value));
 
         /// <summary>
         /// Width is replaced while colour and style are copied from the drawing, because line
         /// options are written as one whole value.
         /// </summary>
-        public virtual void 겅(object k) {
-            겅(j.ll.걤걹(), new LineOptions {
+        public virtual void Changed(object k) {
+            UpdateSetting(j.ll.걤걹(), new LineOptions {
                 Color = ToolView.dataCacheTool.Color,
                 LineStyle = ToolView.dataCacheTool.Style,
                 Width = (int) k,
@@ -60,7 +62,7 @@ namespace 걤 {
         /// <summary>
         /// A menu item shows as selected when its width equals the drawing's current width.
         /// </summary>
-        public bool 겅(걼.걼걼 k) =>
+        public bool IsSelected(DrawingToolTypeItem k) =>
                         (int) k.Value == ToolView.dataCacheTool.Width;
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace 걼
 	/// </summary>
 	internal class PriceTargetCalculator
 	{
-		public 걼걎 UpArea
+		public ToolHelpers.TargetArea UpArea
 		{
 			get
 			{
@@ -23,7 +23,7 @@ namespace 걼
 			}
 		}
 
-		public 걼걎 DownArea
+		public ToolHelpers.TargetArea DownArea
 		{
 			get
 			{
@@ -37,16 +37,16 @@ namespace 걼
 
 		public PriceTargetCalculator(PriceTargetsDataCacheTool tool)
 		{
-			this.UpArea = new 걼걎();
-			this.DownArea = new 걼걎();
+			this.UpArea = new ToolHelpers.TargetArea();
+			this.DownArea = new ToolHelpers.TargetArea();
 			this.targetLines = new PriceTargetLines();
 			this.tool = tool;
 		}
 
 		internal void Calculate(PriceTargetLines lines)
 		{
-			UpArea.겅(lines.UpperLineStart, lines.MiddleLineEnd);
-			DownArea.겅(lines.MiddleLineStart, new PointF(lines.MiddleLineEnd.X, lines.LowerLineStart.Y));
+			UpArea.SetTarget(lines.UpperLineStart, lines.MiddleLineEnd);
+			DownArea.SetTarget(lines.MiddleLineStart, new PointF(lines.MiddleLineEnd.X, lines.LowerLineStart.Y));
 			// The bar range comes from the middle line's screen X. The end is clamped to the last
 			// bar of the series, but the start is not clamped.
 			int startBar = (int)Math.Round((double)this.window.PointsConverter.GetBarIndexByScreenX(lines.MiddleLineStart.X));
@@ -105,8 +105,8 @@ namespace 걼
 					if (flag8)
 					{
 						int end = this.GetBarCenterX(upperHitBar);
-						UpArea.겅(start, end);
-						UpArea.걼(new PointF((float)start, lines.MiddleLineStart.Y), new PointF((float)end, lines.UpperLineStart.Y));
+						UpArea.SetCross(start, end);
+						UpArea.SetArrow(new PointF((float)start, lines.MiddleLineStart.Y), new PointF((float)end, lines.UpperLineStart.Y));
 					}
 					else
 					{
@@ -114,8 +114,8 @@ namespace 걼
 						if (flag9)
 						{
 							int end2 = this.GetBarCenterX(lowerHitBar);
-							DownArea.겅(start, end2);
-							DownArea.걼(new PointF((float)start, lines.MiddleLineStart.Y), new PointF((float)end2, lines.LowerLineStart.Y));
+							DownArea.SetCross(start, end2);
+							DownArea.SetArrow(new PointF((float)start, lines.MiddleLineStart.Y), new PointF((float)end2, lines.LowerLineStart.Y));
 						}
 					}
 				}
@@ -300,8 +300,8 @@ namespace 걼
 
 		public string LowerLabelText;
 
-		private 걼걎 upArea;
+		private ToolHelpers.TargetArea upArea;
 
-		private 걼걎 downArea;
+		private ToolHelpers.TargetArea downArea;
 	}
 }

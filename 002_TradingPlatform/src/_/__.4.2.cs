@@ -12,7 +12,7 @@ namespace 걼
     {
         private string text;
 
-        public 걼갾 Alignment
+        public global::TradingPlatform.PresentationLayer.Plugins.NativeHorizontalAlignment Alignment
         {
             get => alignment;
             set
@@ -24,7 +24,7 @@ namespace 걼
 
         private bool needsMeasure = true;
 
-        private 걼갾 alignment;
+        private global::TradingPlatform.PresentationLayer.Plugins.NativeHorizontalAlignment alignment;
 
         private int height = 18;
 
@@ -93,10 +93,10 @@ namespace 걼
             // width for the other; otherwise it is the left edge.
             switch (Alignment)
             {
-                case 걼갾.걪겥:
+                case global::TradingPlatform.PresentationLayer.Plugins.NativeHorizontalAlignment.Right:
                     x -= w;
                     break;
-                case 걼갾.걪겚:
+                case global::TradingPlatform.PresentationLayer.Plugins.NativeHorizontalAlignment.Center:
                     x += w / 2;
                     break;
             }

@@ -29,7 +29,7 @@ namespace 걤
         /// </summary>
         private int rightPointIndex = 1;
 
-        private 걼.걼걾 vwapRenderer;
+        private TradingPlatform.PresentationLayer.Plugins.VwapChartRenderer vwapRenderer;
 
         private CustomVwapDataCacheTool vwapTool;
 
@@ -78,8 +78,8 @@ namespace 걤
             // The tool must be this VWAP type; another type leaves the field null and the next
             // line throws.
             vwapTool = dataCacheTool as CustomVwapDataCacheTool;
-            vwapRenderer = new 걼.걼걾(vwapTool.VWAPSettings);
-            vwapRenderer.Settings.걹겵 = dataCacheTool.Pen;
+            vwapRenderer = new TradingPlatform.PresentationLayer.Plugins.VwapChartRenderer(vwapTool.VWAPSettings);
+            vwapRenderer.Settings.plVWAP = dataCacheTool.Pen;
             stringFormat = new StringFormat
             {
                 Alignment = StringAlignment.Center,
@@ -228,7 +228,7 @@ namespace 걤
                     return;
                 }
 
-                IsHovered = vwapRenderer.겅(gr, ww, dateTime3, dateTime4, vwapTool.VwapDataCache, param.EvnorixChart.mainPriceRenderer.cashSettings.ActiveConverter,
+                IsHovered = vwapRenderer.ExecuteVwap(gr, ww, dateTime3, dateTime4, vwapTool.VwapDataCache, param.EvnorixChart.mainPriceRenderer.cashSettings.ActiveConverter,
                     param.EvnorixChart.BarsWidth, param.CursorPosition);
 
                 // some stuff to print a value near the navigator
@@ -259,7 +259,7 @@ namespace 걤
                             break;
                     }
 
-                    param.DrawPointers.Add(new DrawPointer(DrawPointerTypeEnum.Indicator, num, vwapTool.VWAPSettings.걹걥, null, text));
+                    param.DrawPointers.Add(new DrawPointer(DrawPointerTypeEnum.Indicator, num, vwapTool.VWAPSettings.brushVWAP, null, text));
                 }
             }
 

@@ -91,7 +91,7 @@ namespace 걤
 			this.statusLabel = new 걼겡();
 			this.totalLabel = new 걼겡()
 			{
-				Alignment = 걼갾.걪겥,
+				Alignment = global::TradingPlatform.PresentationLayer.Plugins.NativeHorizontalAlignment.Right,
 			};
 			this.Localize();
 		}

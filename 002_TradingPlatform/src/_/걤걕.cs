@@ -1,6 +1,10 @@
 namespace 걤
 {
-    public class 걤걕
+    /// <summary>
+    /// Third header row of the cursor info panel (drawn with its label). The layouts find it among the panel's rows by its exact type
+    /// (CursorInfoPanelInfoGenerator, InfoGeneratorDefault).
+    /// </summary>
+    internal sealed class 걤걕
     {
     }
 }

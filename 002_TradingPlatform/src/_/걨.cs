@@ -1,6 +1,0 @@
-namespace 겅
-{
-    public interface 걨
-    {
-    }
-}
