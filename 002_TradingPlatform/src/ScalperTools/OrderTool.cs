@@ -380,13 +380,13 @@ internal class OrderTool : ScalperTrading.TradingToolBase
 	{
 		if (Scalper.LinkedScalper == null)
 		{
-			return new TakeProfitTool(null, Order, Scalper)
+			return new 겱.겱걀(null, Order, Scalper)
 			{
 				ParentTools = { this }
 			};
 		}
-		TakeProfitTool takeProfitTool = new TakeProfitTool(null, Order, Scalper.LinkedScalper);
-		TakeProfitTool takeProfitTool2 = new TakeProfitTool(null, Order, Scalper)
+		겱.겱걀 takeProfitTool = new 겱.겱걀(null, Order, Scalper.LinkedScalper);
+		겱.겱걀 takeProfitTool2 = new 겱.겱걀(null, Order, Scalper)
 		{
 			Fake = true
 		};
@@ -400,13 +400,13 @@ internal class OrderTool : ScalperTrading.TradingToolBase
 	{
 		if (Scalper.LinkedScalper == null)
 		{
-			return new StopLossTool(null, Order, Scalper)
+			return new 겱.겱걲(null, Order, Scalper)
 			{
 				ParentTools = { this }
 			};
 		}
-		StopLossTool stopLossTool = new StopLossTool(null, Order, Scalper.LinkedScalper);
-		StopLossTool stopLossTool2 = new StopLossTool(null, Order, Scalper)
+		겱.겱걲 stopLossTool = new 겱.겱걲(null, Order, Scalper.LinkedScalper);
+		겱.겱걲 stopLossTool2 = new 겱.겱걲(null, Order, Scalper)
 		{
 			Fake = true
 		};

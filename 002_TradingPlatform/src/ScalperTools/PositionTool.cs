@@ -174,8 +174,8 @@ internal class PositionTool : ScalperTrading.TradingToolBase
 	{
 		// The real marker is created on the linked view and parented to this position. The Fake
 		// one on this view forwards to it.
-		TakeProfitTool takeProfitTool = new TakeProfitTool(null, Position, Scalper.LinkedScalper);
-		TakeProfitTool takeProfitTool2 = new TakeProfitTool(null, Position, Scalper)
+		겱.겱걀 takeProfitTool = new 겱.겱걀(null, Position, Scalper.LinkedScalper);
+		겱.겱걀 takeProfitTool2 = new 겱.겱걀(null, Position, Scalper)
 		{
 			Fake = true
 		};
@@ -187,8 +187,8 @@ internal class PositionTool : ScalperTrading.TradingToolBase
 
 	protected override ScalperCore.ScalperTool CreateStopLossTool()
 	{
-		TakeProfitTool takeProfitTool = new TakeProfitTool(null, Position, Scalper.LinkedScalper);
-		StopLossTool stopLossTool2 = new StopLossTool(null, Position, Scalper)
+		겱.겱걀 takeProfitTool = new 겱.겱걀(null, Position, Scalper.LinkedScalper);
+		겱.겱걲 stopLossTool2 = new 겱.겱걲(null, Position, Scalper)
 		{
 			Fake = true
 		};

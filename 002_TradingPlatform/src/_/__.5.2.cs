@@ -179,7 +179,7 @@ namespace 걤
                     parameters.ToTime = vwapTool.RightRange;
                 }
 
-                vwapTool.VwapDataCache.겅(parameters);
+                vwapTool.VwapDataCache.Start(parameters);
 
                 // Drop to default
                 needsReload = false;

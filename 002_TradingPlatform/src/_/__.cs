@@ -14,16 +14,16 @@ namespace 겱
 	/// Take-profit marker for an order, a working take-profit order or an open position; trailing
 	/// behaviour is always off.
 	/// </summary>
-	internal class 겱걀 : 겱겫
+	internal class 겱걀 : ScalperTools.RightColumnTool
 	{
 		public 겱걀(
 			IOrder order,
 			ITradingObject tObj,
-			겱겭 pModel,
+			ScalperTools.ScalperView pModel,
 			int sltpHolderIndex = 0)
 			: base(order, tObj, pModel, sltpHolderIndex)
 		{
-			this.겢겂 = j.ll.걤걻();
+			this.Caption = j.ll.걤걻();
 			this.OnThemeChanged();
 		}
 
@@ -31,9 +31,9 @@ namespace 겱
 		{
 			get
 			{
-				if (this.겢걹 != null)
+				if (this.SlTpOrder != null)
 				{
-					return this.겢걹.Price;
+					return this.SlTpOrder.Price;
 				}
 				if (this.ParentOrder != null)
 				{
@@ -65,7 +65,7 @@ namespace 겱
 		{
 			get
 			{
-				IOrder order = this.겢걹 ?? this.ParentOrder;
+				IOrder order = this.SlTpOrder ?? this.ParentOrder;
 				// Split take-profits report their own item quantity; with a single item, an
 				// out-of-range index or a working order, the remaining quantity is used.
 				if (order != null && order.TakeProfitItems.Length > 1 && this.SLTPHolderIndex < order.TakeProfitItems.Length)
@@ -86,7 +86,7 @@ namespace 겱
 			get
 			{
 				var temp = new List<TextComponent>();
-				temp.Add(new TextComponent { Text = this.겢겂, PositionIndex = 0, ShowPriority = 2 });
+				temp.Add(new TextComponent { Text = this.Caption, PositionIndex = 0, ShowPriority = 2 });
 				if (this.ParentOrderPositionBase == null)
 				{
 					temp.Add(new TextComponent { Text = j.ll.걭겸(), PositionIndex = 1, ShowPriority = 0 });
@@ -166,7 +166,7 @@ namespace 겱
 			get { return false; }
 		}
 
-		public override void 걼()
+		public override void FinishDrag()
 		{
 			if (this.Fake)
 			{
@@ -181,30 +181,30 @@ namespace 겱
 				this.PendingModify = true;
 				if (!double.IsNaN(price))
 				{
-					this.걾걭.겅(price, this);
+					this.Scalper.PlaceTool(price, this);
 				}
 				if (this.ParentOrder != null)
 				{
 					var modParams = new ModifyOrderRequestParameters(this.ParentOrder)
 					{
-						SendingSource = this.걾걭.SourceTitle
+						SendingSource = this.Scalper.SourceTitle
 					};
 					if (this.ParentOrder.TakeProfit == null)
 					{
 						// With no take-profit yet, undoing only clears the dragged marker; there
 						// is no earlier price to restore.
-						this.겉걫 =
+						this.RevertAction =
 							() =>
 							{
 								if (!double.IsNaN(price))
 								{
-									this.걾걭.걼(price, this);
+									this.Scalper.RemoveTool(price, this);
 								}
 							};
 						// A refused price runs the undo at once and sends nothing.
-						if (!this.겅(price))
+						if (!this.IsPriceValid(price))
 						{
-							this.겉걫();
+							this.RevertAction();
 							return;
 						}
 						if (modParams.OrderType.SLTPPriceMeasurement == PriceMeasurement.Absolute)
@@ -230,18 +230,18 @@ namespace 겱
 						// With an existing take-profit the undo moves the marker back to
 						// ValidPrice and clears PendingModify, unless a non-NaN dragged price
 						// could not be cleared.
-						this.겉걫 =
+						this.RevertAction =
 							() =>
 							{
-								if (double.IsNaN(price) || this.걾걭.걼(price, this))
+								if (double.IsNaN(price) || this.Scalper.RemoveTool(price, this))
 								{
-									this.걾걭.겅(this.ValidPrice, this);
+									this.Scalper.PlaceTool(this.ValidPrice, this);
 									this.PendingModify = false;
 								}
 							};
-						if (!this.겅(price))
+						if (!this.IsPriceValid(price))
 						{
-							this.겉걫();
+							this.RevertAction();
 							return;
 						}
 						if (this.ParentOrder.TakeProfit.PriceMeasurement == PriceMeasurement.Absolute)
@@ -261,53 +261,53 @@ namespace 겱
 					}
 					// The request is kept on the instance so the confirmation handler sends this
 					// exact request.
-					this.겢게 = modParams;
+					this.Request = modParams;
 					Application.Instance.Notifications.ShowConfirmation(
-						this.겇(),
-						this.겅,
+						this.GetConfirmMessage(),
+						this.OnConfirmation,
 						j.ll.건겤());
 				}
-				else if (this.겢걹 != null)
+				else if (this.SlTpOrder != null)
 				{
-					this.겉걫 =
+					this.RevertAction =
 						() =>
 						{
-							if (double.IsNaN(price) || this.걾걭.걼(price, this))
+							if (double.IsNaN(price) || this.Scalper.RemoveTool(price, this))
 							{
-								this.걾걭.겅(this.ValidPrice, this);
+								this.Scalper.PlaceTool(this.ValidPrice, this);
 								this.PendingModify = false;
 							}
 						};
-					if (!this.겅(price))
+					if (!this.IsPriceValid(price))
 					{
-						this.겉걫();
+						this.RevertAction();
 						return;
 					}
-					var modParams = new ModifyOrderRequestParameters(this.겢걹) { Price = price, SendingSource = this.걾걭.SourceTitle };
-					this.겢게 = modParams;
+					var modParams = new ModifyOrderRequestParameters(this.SlTpOrder) { Price = price, SendingSource = this.Scalper.SourceTitle };
+					this.Request = modParams;
 					Application.Instance.Notifications.ShowConfirmation(
-						this.겇(),
-						this.겅,
+						this.GetConfirmMessage(),
+						this.OnConfirmation,
 						j.ll.건겤());
 				}
 				else if (this.ParentPosition != null)
 				{
-					this.겉걫 =
+					this.RevertAction =
 						() =>
 						{
 							if (!double.IsNaN(price))
 							{
-								this.걾걭.걼(price, this);
+								this.Scalper.RemoveTool(price, this);
 							}
 						};
-					if (!this.겅(price))
+					if (!this.IsPriceValid(price))
 					{
-						this.겉걫();
+						this.RevertAction();
 						return;
 					}
 					// A position has no take-profit order, so a new order on the opposite side for
 					// the full position quantity is placed at the dragged price.
-					this.겢게 = new PlaceOrderRequestParameters
+					this.Request = new PlaceOrderRequestParameters
 					{
 						Account = this.ParentPosition.Account,
 						Symbol = this.ParentPosition.Symbol,
@@ -316,11 +316,11 @@ namespace 겱
 						Side = this.ParentPosition.Side == Side.Buy ? Side.Sell : Side.Buy,
 						OrderTypeId = j.ll.겵겯(),
 						Price = price,
-						SendingSource = this.걾걭.SourceTitle
+						SendingSource = this.Scalper.SourceTitle
 					};
 					Application.Instance.Notifications.ShowConfirmation(
-						this.겇(),
-						this.겅,
+						this.GetConfirmMessage(),
+						this.OnConfirmation,
 						j.ll.걝());
 				}
 			}
@@ -329,11 +329,11 @@ namespace 겱
 				// Any exception is logged and the undo for the current branch runs, if one was
 				// already assigned, so the marker is not left stuck at the dragged price.
 				Core.Instance.Loggers.Log(exception);
-				this.겉걫?.Invoke();
+				this.RevertAction?.Invoke();
 			}
 		}
 
-		public override void 겅()
+		public override void Close()
 		{
 			if (!this.AllowClose)
 			{
@@ -369,9 +369,9 @@ namespace 겱
 					},
 					j.ll.건겤());
 			}
-			else if (this.겢걹 != null)
+			else if (this.SlTpOrder != null)
 			{
-				base.겅();
+				base.Close();
 			}
 		}
 
@@ -379,7 +379,7 @@ namespace 겱
 		/// Rejects NaN and any price on the wrong side of the reference: for a buy it must be
 		/// strictly above, for a sell strictly below; equal prices are refused.
 		/// </summary>
-		public override bool 겅(double pPrice)
+		public override bool IsPriceValid(double pPrice)
 		{
 			if (double.IsNaN(pPrice))
 			{
@@ -390,9 +390,9 @@ namespace 겱
 			// A working order is compared with the side it would fill against (Ask for a buy, Bid
 			// for a sell), an open position with the side it would close on; a pending parent
 			// falls back to its own entry price.
-			if (this.겢걹 != null)
+			if (this.SlTpOrder != null)
 			{
-				oppositePrice = this.겢걹.Side == Side.Buy ? this.겢걹.Symbol.Ask : this.겢걹.Symbol.Bid;
+				oppositePrice = this.SlTpOrder.Side == Side.Buy ? this.SlTpOrder.Symbol.Ask : this.SlTpOrder.Symbol.Bid;
 			}
 			else if (this.ParentPosition != null)
 			{

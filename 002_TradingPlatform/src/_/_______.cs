@@ -12,23 +12,23 @@ namespace 겱
 
     /// <summary>
     /// Stop-loss marker on the price ladder. It can stand for an SL attached to a parent order, a
-    /// separate stop order (겢걹), or a new closing stop for a position. Every change is confirmed
-    /// before it is sent, and 겉걫 holds the undo action for when it is rejected or fails.
+    /// separate stop order (SlTpOrder), or a new closing stop for a position. Every change is confirmed
+    /// before it is sent, and RevertAction holds the undo action for when it is rejected or fails.
     /// </summary>
-    internal class 겱걲 : 겱겫
+    internal class 겱걲 : ScalperTools.RightColumnTool
     {
-        public 겱걲(IOrder order, ITradingObject parent, 겱겭 ladder, int holderIndex = 0) : base(order, parent, ladder, holderIndex)
+        public 겱걲(IOrder order, ITradingObject parent, ScalperTools.ScalperView ladder, int holderIndex = 0) : base(order, parent, ladder, holderIndex)
         {
-            this.겢겂 = j.ll.걤겈();
+            this.Caption = j.ll.걤겈();
             this.OnThemeChanged();
         }
 
         /// <summary>
         /// Ends a drag. The branch order matters: a parent order wins over a stop order, which wins
-        /// over a bare position. Each branch sets 겉걫 before anything can throw, so the catch block
+        /// over a bare position. Each branch sets RevertAction before anything can throw, so the catch block
         /// restores the marker to the state that branch expects.
         /// </summary>
-        public override void 걼()
+        public override void FinishDrag()
         {
             겱걲.DragContext context = new 겱걲.DragContext();
             context.tool = this;
@@ -45,25 +45,25 @@ namespace 겱
                 this.PendingModify = true;
                 if (!double.IsNaN(context.draggedPrice))
                 {
-                    this.걾걭.겅(context.draggedPrice, this);
+                    this.Scalper.PlaceTool(context.draggedPrice, this);
                 }
                 if (this.ParentOrder != null)
                 {
                     ModifyOrderRequestParameters modifyOrderRequestParameter = new ModifyOrderRequestParameters(this.ParentOrder)
                     {
-                        SendingSource = this.걾걭.SourceTitle
+                        SendingSource = this.Scalper.SourceTitle
                     };
                     ModifyOrderRequestParameters modifyOrderRequestParameter1 = modifyOrderRequestParameter;
                     // No SL yet, so the undo only drops the dragged marker (RestoreNewStopLoss)
                     // rather than moving it back to a previous price.
                     if (this.ParentOrder.StopLoss == null)
                     {
-                        this.겉걫 = new Action(context.RestoreNewStopLoss);
+                        this.RevertAction = new Action(context.RestoreNewStopLoss);
                         // Side check against the market or parent price. A NaN dragged price
                         // always fails here and runs the undo.
-                        if (!this.겅(context.draggedPrice))
+                        if (!this.IsPriceValid(context.draggedPrice))
                         {
-                            this.겉걫();
+                            this.RevertAction();
                             return;
                         }
                         // A new SL follows the measurement of the order type. An existing SL (line
@@ -86,10 +86,10 @@ namespace 겱
                     }
                     else
                     {
-                        this.겉걫 = new Action(context.RestoreExistingStopLoss);
-                        if (!this.겅(context.draggedPrice))
+                        this.RevertAction = new Action(context.RestoreExistingStopLoss);
+                        if (!this.IsPriceValid(context.draggedPrice))
                         {
-                            this.겉걫();
+                            this.RevertAction();
                             return;
                         }
                         if (this.ParentOrder.StopLoss.PriceMeasurement == PriceMeasurement.Absolute)
@@ -103,22 +103,22 @@ namespace 겱
                             modifyOrderRequestParameter1.StopLoss = SlTpHolder.CreateSL(validPrice1, PriceMeasurement.Offset, this.IsTrailingStop, double.NaN, double.NaN, true);
                         }
                     }
-                    // The request is kept on the tool because the confirmation callback 겅 reads it
+                    // The request is kept on the tool because the confirmation callback OnConfirmation reads it
                     // later.
-                    this.겢게 = modifyOrderRequestParameter1;
-                    Application.Instance.Notifications.ShowConfirmation(this.겇(), new MessageBoxCallback(this.겅), j.ll.건겤());
+                    this.Request = modifyOrderRequestParameter1;
+                    Application.Instance.Notifications.ShowConfirmation(this.GetConfirmMessage(), new MessageBoxCallback(this.OnConfirmation), j.ll.건겤());
                 }
-                else if (this.겢걹 != null)
+                else if (this.SlTpOrder != null)
                 {
-                    this.겉걫 = new Action(context.RestoreStopOrder);
-                    if (!this.겅(context.draggedPrice))
+                    this.RevertAction = new Action(context.RestoreStopOrder);
+                    if (!this.IsPriceValid(context.draggedPrice))
                     {
-                        this.겉걫();
+                        this.RevertAction();
                         return;
                     }
-                    ModifyOrderRequestParameters modifyOrderRequestParameter2 = new ModifyOrderRequestParameters(this.겢걹)
+                    ModifyOrderRequestParameters modifyOrderRequestParameter2 = new ModifyOrderRequestParameters(this.SlTpOrder)
                     {
-                        SendingSource = this.걾걭.SourceTitle
+                        SendingSource = this.Scalper.SourceTitle
                     };
                     ModifyOrderRequestParameters modifyOrderRequestParameter3 = modifyOrderRequestParameter2;
                     if (!this.IsTrailingStop)
@@ -131,20 +131,20 @@ namespace 겱
                     else
                     {
                         double parentOrderPrice2 = this.ParentOrder?.Price ?? this.ParentPosition.CurrentPrice;
-                        decimal trailOffset = global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(this.겢걹.Symbol, parentOrderPrice2, (decimal)(this.CurrentDraggedPrice - parentOrderPrice2), true, double.NaN);
+                        decimal trailOffset = global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(this.SlTpOrder.Symbol, parentOrderPrice2, (decimal)(this.CurrentDraggedPrice - parentOrderPrice2), true, double.NaN);
                         // The offset is snapped to the tick size so the request carries a valid
                         // tick multiple.
-                        modifyOrderRequestParameter3.TrailOffset = this.겢걹.Symbol.RoundPriceToTickSize((double)trailOffset, double.NaN);
+                        modifyOrderRequestParameter3.TrailOffset = this.SlTpOrder.Symbol.RoundPriceToTickSize((double)trailOffset, double.NaN);
                     }
-                    this.겢게 = modifyOrderRequestParameter3;
-                    Application.Instance.Notifications.ShowConfirmation(this.겇(), new MessageBoxCallback(this.겅), j.ll.건겤());
+                    this.Request = modifyOrderRequestParameter3;
+                    Application.Instance.Notifications.ShowConfirmation(this.GetConfirmMessage(), new MessageBoxCallback(this.OnConfirmation), j.ll.건겤());
                 }
                 else if (this.ParentPosition != null)
                 {
-                    this.겉걫 = new Action(context.RestoreClosingOrder);
-                    if (!this.겅(context.draggedPrice))
+                    this.RevertAction = new Action(context.RestoreClosingOrder);
+                    if (!this.IsPriceValid(context.draggedPrice))
                     {
-                        this.겉걫();
+                        this.RevertAction();
                         return;
                     }
                     // With no SL and no stop order, the drag places a new opposite-side stop order
@@ -158,18 +158,18 @@ namespace 겱
                         Side = (this.ParentPosition.Side == Side.Buy ? Side.Sell : Side.Buy),
                         OrderTypeId = j.ll.겵겐(),
                         TriggerPrice = context.draggedPrice,
-                        SendingSource = this.걾걭.SourceTitle
+                        SendingSource = this.Scalper.SourceTitle
                     };
                     PlaceOrderRequestParameters placeOrderRequestParameter1 = placeOrderRequestParameter;
-                    this.겢게 = placeOrderRequestParameter1;
-                    Application.Instance.Notifications.ShowConfirmation(this.겇(), new MessageBoxCallback(this.겅), j.ll.걝());
+                    this.Request = placeOrderRequestParameter1;
+                    Application.Instance.Notifications.ShowConfirmation(this.GetConfirmMessage(), new MessageBoxCallback(this.OnConfirmation), j.ll.걝());
                 }
             }
             catch (Exception exception)
             {
                 Core.Instance.Loggers.Log(exception, null, LoggingLevel.System, null);
-                // 겉걫 can be null only if the throw happened before a branch assigned it.
-                this.겉걫?.Invoke();
+                // RevertAction can be null only if the throw happened before a branch assigned it.
+                this.RevertAction?.Invoke();
             }
         }
 
@@ -178,7 +178,7 @@ namespace 겱
         /// the user confirms. A separate stop order goes through the base removal. A marker
         /// attached only to a position is left as it is.
         /// </summary>
-        public override void 겅()
+        public override void Close()
         {
             겱걲.RemoveContext context = new 겱걲.RemoveContext();
             context.tool = this;
@@ -200,21 +200,21 @@ namespace 겱
                     }), messageBoxCallback, j.ll.건겤());
                     return;
                 }
-                if (this.겢걹 != null)
+                if (this.SlTpOrder != null)
                 {
-                    base.겅();
+                    base.Close();
                 }
             }
         }
 
         /// <summary>
-        /// Click on the trailing toggle area (견겈). It flips the marker between fixed and trailing.
+        /// Click on the trailing toggle area (TrailingToggleArea). It flips the marker between fixed and trailing.
         /// It returns null, doing nothing, when mouse trading is off, trailing is not allowed, or
         /// the click falls outside the area.
         /// </summary>
-        public override 걼.걼겤 겅(Point location, int button)
+        public override ScalperTools.ScalperTool HitTest(Point location, int button)
         {
-            if (!this.걾걭.IsMouseTraidingOn)
+            if (!this.Scalper.IsMouseTraidingOn)
             {
                 return null;
             }
@@ -222,12 +222,12 @@ namespace 겱
             {
                 return null;
             }
-            if (!this.견겈.Contains(location))
+            if (!this.TrailingToggleArea.Contains(location))
             {
                 return null;
             }
             // Nothing moved on the ladder, so the undo only has to clear the pending flag.
-            this.겉걫 = new Action(this.ResetPendingModify);
+            this.RevertAction = new Action(this.ResetPendingModify);
             this.PendingModify = true;
             Symbol parentOrderPositionBase = base.ParentOrderPositionBase.Symbol;
             ModifyOrderRequestParameters modifyOrderRequestParameter = null;
@@ -266,11 +266,11 @@ namespace 겱
             }
             else
             {
-                modifyOrderRequestParameter = new ModifyOrderRequestParameters(this.겢걹);
+                modifyOrderRequestParameter = new ModifyOrderRequestParameters(this.SlTpOrder);
                 // A trailing stop becomes a plain stop at its current trigger price.
                 if (this.IsTrailingStop)
                 {
-                    modifyOrderRequestParameter.TriggerPrice = this.겢걹.TriggerPrice;
+                    modifyOrderRequestParameter.TriggerPrice = this.SlTpOrder.TriggerPrice;
                     modifyOrderRequestParameter.OrderTypeId = j.ll.겵겐();
                 }
                 else
@@ -278,13 +278,13 @@ namespace 겱
                     // A plain stop becomes trailing. The trail offset is its distance in ticks
                     // from the current Bid for a Buy position, or from the Ask for a Sell
                     // position.
-                    double trailOffset = this.ParentPosition.Side == Side.Buy ? this.ParentPosition.Symbol.CalculateTicks(this.겢걹.TriggerPrice, this.ParentPosition.Symbol.Bid) : this.ParentPosition.Symbol.CalculateTicks(this.ParentPosition.Symbol.Ask, this.겢걹.TriggerPrice);
+                    double trailOffset = this.ParentPosition.Side == Side.Buy ? this.ParentPosition.Symbol.CalculateTicks(this.SlTpOrder.TriggerPrice, this.ParentPosition.Symbol.Bid) : this.ParentPosition.Symbol.CalculateTicks(this.ParentPosition.Symbol.Ask, this.SlTpOrder.TriggerPrice);
                     modifyOrderRequestParameter.TrailOffset = trailOffset;
                     modifyOrderRequestParameter.OrderTypeId = j.ll.겨걮();
                 }
             }
-            this.겢게 = modifyOrderRequestParameter;
-            Application.Instance.Notifications.ShowConfirmation(this.겇(), new MessageBoxCallback(this.겅), j.ll.건겤());
+            this.Request = modifyOrderRequestParameter;
+            Application.Instance.Notifications.ShowConfirmation(this.GetConfirmMessage(), new MessageBoxCallback(this.OnConfirmation), j.ll.건겤());
             return this;
         }
 
@@ -293,7 +293,7 @@ namespace 겱
         /// tick first, so a price within half a tick of the reference counts as equal and is
         /// rejected by the strict comparison.
         /// </summary>
-        public override bool 겅(double price)
+        public override bool IsPriceValid(double price)
         {
             if (double.IsNaN(price))
             {
@@ -303,12 +303,12 @@ namespace 겱
             price = validPrice.Symbol.RoundPriceToTickSize(price, double.NaN);
             // The reference stays 0 when the marker has no order or position.
             double bid = 0;
-            if (this.겢걹 != null)
+            if (this.SlTpOrder != null)
             {
                 // A stop order compares against the price it would fill at: the Bid for a Sell
                 // stop and the Ask for a Buy stop. This is the reverse of the position rule on
                 // line 255, because a stop order's side is opposite to the position it protects.
-                bid = (this.겢걹.Side != Side.Buy ? this.겢걹.Symbol.Bid : this.겢걹.Symbol.Ask);
+                bid = (this.SlTpOrder.Side != Side.Buy ? this.SlTpOrder.Symbol.Bid : this.SlTpOrder.Symbol.Ask);
             }
             else if (this.ParentPosition != null)
             {
@@ -350,7 +350,7 @@ namespace 겱
         {
             get
             {
-                IOrder order = this.겢걹 ?? this.ParentOrder;
+                IOrder order = this.SlTpOrder ?? this.ParentOrder;
                 // With several SL items, each marker shows the quantity of its own item. With a
                 // single SL it shows the order's whole remaining quantity.
                 if (order != null && order.StopLossItems.Length > 1 && SLTPHolderIndex < order.StopLossItems.Length)
@@ -396,7 +396,7 @@ namespace 겱
                 {
                     new TextComponent()
                     {
-                        Text = this.겢겂,
+                        Text = this.Caption,
                         PositionIndex = (uint)0,
                         ShowPriority = (uint)2
                     }
@@ -482,9 +482,9 @@ namespace 겱
         {
             get
             {
-                if (this.겢걹 != null)
+                if (this.SlTpOrder != null)
                 {
-                    return this.겢걹.OrderType.Behavior == OrderTypeBehavior.TrailingStop;
+                    return this.SlTpOrder.OrderType.Behavior == OrderTypeBehavior.TrailingStop;
                 }
                 if (this.ParentOrder != null && this.ParentOrder.StopLoss != null)
                 {
@@ -505,9 +505,9 @@ namespace 겱
             get
             {
                 SlTpHolder stopLoss;
-                if (this.겢걹 != null)
+                if (this.SlTpOrder != null)
                 {
-                    return this.겢걹.TriggerPrice;
+                    return this.SlTpOrder.TriggerPrice;
                 }
                 if (this.ParentOrder != null && this.ParentOrder.StopLoss != null)
                 {
@@ -562,7 +562,7 @@ namespace 겱
             {
                 if (!double.IsNaN(this.draggedPrice))
                 {
-                    this.tool.걾걭.걼(this.draggedPrice, this.tool);
+                    this.tool.Scalper.RemoveTool(this.draggedPrice, this.tool);
                 }
             }
 
@@ -572,21 +572,21 @@ namespace 겱
             /// </summary>
             internal void RestoreExistingStopLoss()
             {
-                if (!double.IsNaN(this.draggedPrice) && !this.tool.걾걭.걼(this.draggedPrice, this.tool))
+                if (!double.IsNaN(this.draggedPrice) && !this.tool.Scalper.RemoveTool(this.draggedPrice, this.tool))
                 {
                     return;
                 }
-                this.tool.걾걭.겅(this.tool.ValidPrice, this.tool);
+                this.tool.Scalper.PlaceTool(this.tool.ValidPrice, this.tool);
                 this.tool.PendingModify = false;
             }
 
             internal void RestoreStopOrder()
             {
-                if (!double.IsNaN(this.draggedPrice) && !this.tool.걾걭.걼(this.draggedPrice, this.tool))
+                if (!double.IsNaN(this.draggedPrice) && !this.tool.Scalper.RemoveTool(this.draggedPrice, this.tool))
                 {
                     return;
                 }
-                this.tool.걾걭.겅(this.tool.ValidPrice, this.tool);
+                this.tool.Scalper.PlaceTool(this.tool.ValidPrice, this.tool);
                 this.tool.PendingModify = false;
             }
 
@@ -598,7 +598,7 @@ namespace 겱
             {
                 if (!double.IsNaN(this.draggedPrice))
                 {
-                    this.tool.걾걭.걼(this.draggedPrice, this.tool);
+                    this.tool.Scalper.RemoveTool(this.draggedPrice, this.tool);
                 }
             }
         }

@@ -16,7 +16,7 @@ internal class CustomVwapDataCacheTool : DataCacheTool
 {
 	private VwapRendererSettings vwapSettings;
 
-	private 걼겲 vwapDataCache;
+	private VWAPIndicators.VwapProvider vwapDataCache;
 
 	private CustomVWAPMode mode;
 
@@ -40,7 +40,7 @@ internal class CustomVwapDataCacheTool : DataCacheTool
 		}
 	}
 
-	internal 걼겲 VwapDataCache
+	internal VWAPIndicators.VwapProvider VwapDataCache
 	{
 		get
 		{
@@ -110,7 +110,7 @@ internal class CustomVwapDataCacheTool : DataCacheTool
 		{
 			ShowForwardExtension = false
 		};
-		VwapDataCache = new 걼겲();
+		VwapDataCache = new VWAPIndicators.VwapProvider();
 		Width = VWAPSettings.VwapLineStyle.Width;
 		// The renderer settings are given this tool's pen so both draw with the same pen.
 		VWAPSettings.걹겵 = Pen;
