@@ -51,7 +51,7 @@ namespace 걼
                     {
                         currentSellZone = new BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle
                         {
-                            Type = 걼겊.걹겉,
+                            Type = TradingPlatform.BusinessLayer.HistoricalItemCandleSlice.HistoricalCandleSliceType.Sell,
                             LeftTime = time,
                             BottomPrice = price,
                             ImbalanceColoringIndex = item.ImbalanceSellColoringLevelIndex
@@ -74,7 +74,7 @@ namespace 걼
                     {
                         currentBuyZone = new BotTraderUltra.FootprintIndicator.DataStructures.FootprintRectangle
                         {
-                            Type = 걼겊.걹걆,
+                            Type = TradingPlatform.BusinessLayer.HistoricalItemCandleSlice.HistoricalCandleSliceType.Buy,
                             LeftTime = time,
                             BottomPrice = price,
                             ImbalanceColoringIndex = item.ImbalanceBuyColoringLevelIndex

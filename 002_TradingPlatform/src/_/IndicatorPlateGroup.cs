@@ -16,7 +16,7 @@ namespace 겅
     /// Legend group for indicator plates. Each handler sends its action through the chart's command
     /// processor instead of changing the renderer directly.
     /// </summary>
-    internal sealed class IndicatorPlateGroup : 걼.걼갿<PlateIndicator>
+    internal sealed class IndicatorPlateGroup : TradingPlatform.PresentationLayer.Plugins.Chart.Plates.ChartPlateRendererBase<PlateIndicator>
     {
         protected override string CollapseButtonGlyph => j.ll.걼겤();
 
@@ -24,19 +24,19 @@ namespace 겅
         {
         }
 
-        protected override NativeContextMenu 겅(TradingPlatform.BusinessLayer.Native.NativeMouseEventArgs a, ChartBase b)
+        protected override NativeContextMenu CreateContextMenu(TradingPlatform.BusinessLayer.Native.NativeMouseEventArgs a, ChartBase b)
         {
             // Duplicate and Remove receive b through "as", so a ChartBase that is not a Chart
             // reaches those commands as null. Every entry uses NativeMenuClickType.Close.
             var source = new List<NativeMenuItem>
             {
-                new ChangeIndicatorVisibilityChartCommand(걡겥.Renderer).ToNativeMenuItem(걡겚.CommandProcessor, NativeMenuClickType.Close),
-                new DuplicateIndicatorChartCommand(b as Chart, 걡겥.Renderer).ToNativeMenuItem(걡겚.CommandProcessor, NativeMenuClickType.Close),
-                new RemoveIndicatorChartCommand(b as Chart, 걡겥.Renderer).ToNativeMenuItem(걡겚.CommandProcessor, NativeMenuClickType.Close),
+                new ChangeIndicatorVisibilityChartCommand(hoveredPlate.Renderer).ToNativeMenuItem(chart.CommandProcessor, NativeMenuClickType.Close),
+                new DuplicateIndicatorChartCommand(b as Chart, hoveredPlate.Renderer).ToNativeMenuItem(chart.CommandProcessor, NativeMenuClickType.Close),
+                new RemoveIndicatorChartCommand(b as Chart, hoveredPlate.Renderer).ToNativeMenuItem(chart.CommandProcessor, NativeMenuClickType.Close),
                 new NativeMenuSeparator(),
-                new ShowIndicatorSettingsChartCommand(걡겥.Renderer).ToNativeMenuItem(걡겚.CommandProcessor, NativeMenuClickType.Close),
-                new OpenIndicatorHelpChartCommand(걡겥.Renderer.Indicator).ToNativeMenuItem(걡겚.CommandProcessor, NativeMenuClickType.Close),
-                new OpenIndicatorSourceCodeChartCommand(걡겥.Renderer.Indicator).ToNativeMenuItem(걡겚.CommandProcessor, NativeMenuClickType.Close)
+                new ShowIndicatorSettingsChartCommand(hoveredPlate.Renderer).ToNativeMenuItem(chart.CommandProcessor, NativeMenuClickType.Close),
+                new OpenIndicatorHelpChartCommand(hoveredPlate.Renderer.Indicator).ToNativeMenuItem(chart.CommandProcessor, NativeMenuClickType.Close),
+                new OpenIndicatorSourceCodeChartCommand(hoveredPlate.Renderer.Indicator).ToNativeMenuItem(chart.CommandProcessor, NativeMenuClickType.Close)
             };
 
             var templatesItem = new NativeMenuItem
@@ -44,11 +44,11 @@ namespace 겅
                 Text = loc._(j.ll.걼걦(), (string)null, j.ll.걼격()),
                 Items = new List<NativeMenuItem>
                 {
-                    new SetAsDefaultChartCommand(걡겥.Renderer).ToNativeMenuItem(걡겚.CommandProcessor, NativeMenuClickType.Close),
+                    new SetAsDefaultChartCommand(hoveredPlate.Renderer).ToNativeMenuItem(chart.CommandProcessor, NativeMenuClickType.Close),
                     new NativeMenuItem
                     {
                         Text = loc._(j.ll.걼걛(), (string)null, j.ll.걼격()),
-                        Tag = 걡겥.Renderer,
+                        Tag = hoveredPlate.Renderer,
                         Action = item =>
                         {
                             // Tag holds the renderer captured when the menu was built. If Tag is
@@ -56,7 +56,7 @@ namespace 겅
                             // nothing.
                             if (item.Tag is ChartIndicatorRenderer renderer)
                             {
-                                global::걼.걼걛.Instance.걤(renderer);
+                                global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.SaveAsTemplate(renderer);
                             }
                         }
                     },
@@ -67,7 +67,7 @@ namespace 겅
 
             // Adds one submenu per template returned for this renderer. If none are returned, the
             // templates menu ends with its separator.
-            foreach (겔 template in global::걼.걼걛.Instance.겅(걡겥.Renderer))
+            foreach (global::ChartTemplates.ChartObjectTemplate template in global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.GetTemplates(hoveredPlate.Renderer))
             {
                 templatesItem.Items.Add(new NativeMenuItem
                 {
@@ -77,7 +77,7 @@ namespace 겅
                         new NativeMenuItem
                         {
                             Text = loc._(j.ll.걼걅(), (string)null, j.ll.걼격()),
-                            Tag = 걡겥.Renderer,
+                            Tag = hoveredPlate.Renderer,
                             Action = item =>
                             {
                                 // Same guard as above. Only a ChartIndicatorRenderer tag lets the
@@ -87,19 +87,19 @@ namespace 겅
                                     // C# gives a foreach variable a fresh copy on each pass, so
                                     // each lambda keeps its own template and not the last one in
                                     // the list.
-                                    global::걼.걼걛.Instance.겅((TradingPlatform.BusinessLayer.Chart.IChartObjectTemplate)template, (ICustomizable)renderer);
+                                    global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.ApplyTemplate((TradingPlatform.BusinessLayer.Chart.IChartObjectTemplate)template, (ICustomizable)renderer);
                                 }
                             }
                         },
                         new NativeMenuItem
                         {
                             Text = loc._(j.ll.겨(), (string)null, j.ll.걼격()),
-                            Action = item => ((걏)global::걼.걼걛.Instance).겅((TradingPlatform.BusinessLayer.Chart.IChartObjectTemplate)template)
+                            Action = item => global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.RenameTemplate((TradingPlatform.BusinessLayer.Chart.IChartObjectTemplate)template)
                         },
                         new NativeMenuItem
                         {
                             Text = loc._(j.ll.걼겑(), (string)null, j.ll.걼격()),
-                            Action = item => ((걏)global::걼.걼걛.Instance).걼((TradingPlatform.BusinessLayer.Chart.IChartObjectTemplate)template)
+                            Action = item => global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.RemoveTemplate((TradingPlatform.BusinessLayer.Chart.IChartObjectTemplate)template)
                         }
                     }
                 });
@@ -113,25 +113,25 @@ namespace 겅
             };
         }
 
-        protected override void 겅(PlateIndicator a)
+        protected override void OnToggleButtonClicked(PlateIndicator a)
         {
-            걡겚.CommandProcessor.ExecuteCommand(new ChangeIndicatorVisibilityChartCommand(a.Renderer));
+            chart.CommandProcessor.ExecuteCommand(new ChangeIndicatorVisibilityChartCommand(a.Renderer));
         }
 
-        protected override void 걼(PlateIndicator a)
+        protected override void OnLastButtonClicked(PlateIndicator a)
         {
-            걡겚.CommandProcessor.ExecuteCommand(new RemoveIndicatorChartCommand(걡겚, a.Renderer));
+            chart.CommandProcessor.ExecuteCommand(new RemoveIndicatorChartCommand(chart, a.Renderer));
         }
 
-        protected override void 걤(PlateIndicator a)
+        protected override void OnMiddleButtonClicked(PlateIndicator a)
         {
-            걡겚.CommandProcessor.ExecuteCommand(new ShowIndicatorSettingsChartCommand(a.Renderer));
+            chart.CommandProcessor.ExecuteCommand(new ShowIndicatorSettingsChartCommand(a.Renderer));
         }
 
         /// <summary>
         /// A plate counts as visible exactly when its renderer's Visible flag is set.
         /// </summary>
-        protected override bool 겱(PlateIndicator a)
+        protected override bool IsPlateActive(PlateIndicator a)
         {
             return a.Renderer.Visible;
         }

@@ -11,7 +11,7 @@ using TradingPlatform.PresentationLayer.Renderers.Chart.Extensions;
 
 namespace 겅
 {
-    internal class OverlayPlateGroup : 걼.걼갿<PlateOverlay>
+    internal class OverlayPlateGroup : TradingPlatform.PresentationLayer.Plugins.Chart.Plates.ChartPlateRendererBase<PlateOverlay>
     {
         /// <summary>
         /// Stays null until OnThemeChanged has run once.
@@ -28,7 +28,7 @@ namespace 겅
         /// Draws nothing when the overlay's main series is not a ChartCashItemSeries. Otherwise it
         /// draws with the overlay's own series, not the one passed in.
         /// </summary>
-        internal override void 겅(Graphics graphics, ChartWindow window, Pen borderPen, Brush fillBrush, PlateOverlay plate, ChartCashItemSeries series, Point mouseLocation)
+        internal override void DrawPlate(Graphics graphics, ChartWindow window, Pen borderPen, Brush fillBrush, PlateOverlay plate, ChartCashItemSeries series, Point mouseLocation)
         {
             if (!(plate.ChartOverlay.MainPriceRenderer.Series is ChartCashItemSeries overlaySeries))
             {
@@ -36,11 +36,11 @@ namespace 겅
             }
             // The accent fill applies only to a selected, visible plate without hover. A hovered
             // plate keeps the fill it was given.
-            if (!plate.Hover && plate.Selected && 겱(plate))
+            if (!plate.Hover && plate.Selected && IsPlateActive(plate))
             {
                 fillBrush = accentBrush;
             }
-            base.겅(graphics, window, borderPen, fillBrush, plate, overlaySeries, mouseLocation);
+            base.DrawPlate(graphics, window, borderPen, fillBrush, plate, overlaySeries, mouseLocation);
         }
 
         public override void OnThemeChanged()
@@ -51,15 +51,15 @@ namespace 겅
             accentBrush = new SolidBrush(ThemeManager.Instance.CurrentTheme.AccentTextColor);
         }
 
-        protected override NativeContextMenu 겅(NativeMouseEventArgs a, ChartBase b)
+        protected override NativeContextMenu CreateContextMenu(NativeMouseEventArgs a, ChartBase b)
         {
             var items = new List<NativeMenuItem>
             {
-                new ChangeOverlayVisibilityChartCommand(걡겥.ChartOverlay).ToNativeMenuItem(걡겚.CommandProcessor, NativeMenuClickType.Close),
-                new SetActiveOverlayPlateChartCommand(걡겥).ToNativeMenuItem(걡겚.CommandProcessor, NativeMenuClickType.Close),
-                new RemoveOverlayChartCommand(걡겥.ChartOverlay).ToNativeMenuItem(걡겚.CommandProcessor, NativeMenuClickType.Close),
+                new ChangeOverlayVisibilityChartCommand(hoveredPlate.ChartOverlay).ToNativeMenuItem(chart.CommandProcessor, NativeMenuClickType.Close),
+                new SetActiveOverlayPlateChartCommand(hoveredPlate).ToNativeMenuItem(chart.CommandProcessor, NativeMenuClickType.Close),
+                new RemoveOverlayChartCommand(hoveredPlate.ChartOverlay).ToNativeMenuItem(chart.CommandProcessor, NativeMenuClickType.Close),
                 new NativeMenuSeparator(),
-                new ShowOverlaySettingsChartCommand(걡겥.ChartOverlay).ToNativeMenuItem(걡겚.CommandProcessor, NativeMenuClickType.Close)
+                new ShowOverlaySettingsChartCommand(hoveredPlate.ChartOverlay).ToNativeMenuItem(chart.CommandProcessor, NativeMenuClickType.Close)
             };
             return new NativeContextMenu(new NativeMenuItem[0])
             {
@@ -67,30 +67,30 @@ namespace 겅
             };
         }
 
-        protected override void 겅(PlateOverlay a)
+        protected override void OnToggleButtonClicked(PlateOverlay a)
         {
-            걡겚.CommandProcessor.ExecuteCommand(new ChangeOverlayVisibilityChartCommand(a.ChartOverlay));
+            chart.CommandProcessor.ExecuteCommand(new ChangeOverlayVisibilityChartCommand(a.ChartOverlay));
         }
 
-        protected override void 걼(PlateOverlay a)
+        protected override void OnLastButtonClicked(PlateOverlay a)
         {
-            걡겚.CommandProcessor.ExecuteCommand(new RemoveOverlayChartCommand(a.ChartOverlay));
+            chart.CommandProcessor.ExecuteCommand(new RemoveOverlayChartCommand(a.ChartOverlay));
         }
 
-        protected override void 걤(PlateOverlay a)
+        protected override void OnMiddleButtonClicked(PlateOverlay a)
         {
-            걡겚.CommandProcessor.ExecuteCommand(new ShowOverlaySettingsChartCommand(a.ChartOverlay));
+            chart.CommandProcessor.ExecuteCommand(new ShowOverlaySettingsChartCommand(a.ChartOverlay));
         }
 
         /// <summary>
         /// The second argument is ignored. Only the plate is passed to the command.
         /// </summary>
-        protected override void 겅(PlateOverlay a, object b = null)
+        protected override void OnPlateClicked(PlateOverlay a, object b = null)
         {
-            걡겚.CommandProcessor.ExecuteCommand(new SetActiveOverlayPlateChartCommand(a));
+            chart.CommandProcessor.ExecuteCommand(new SetActiveOverlayPlateChartCommand(a));
         }
 
-        protected override bool 겱(PlateOverlay a)
+        protected override bool IsPlateActive(PlateOverlay a)
         {
             // Visibility comes from the overlay's main price renderer.
             return a.ChartOverlay.MainPriceRenderer.Visible;

@@ -7,7 +7,7 @@ namespace 겱
 	using TradingPlatform.PresentationLayer.Renderers;
 	using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 
-	internal class 겱갿 : 겱걈
+	internal class 겱갿 : TradingPlatform.PresentationLayer.Renderers.LadderView.Presentation.Level2.Columns.VolumesChartColumnView
 	{
 		private Color filterHistogramBackColor;
 		private Brush filterHistogramBackBrush;
@@ -99,21 +99,21 @@ namespace 겱
 		{
 			base.Localize();
 
-			this.겢걫 = loc._(j.ll.걹겧(), null, j.ll.걹겸());
+			this.HeaderText = loc._(j.ll.걹겧(), null, j.ll.걹겸());
 		}
 
 		/// <inheritdoc/>
-		public override double 겛() => 100;
+		public override double GetMaxCumulative() => 100;
 
 		/// <inheritdoc/>
-		public override (double 겮, string 겓) 걤(int rowIndex)
+		public override (double, string) GetCumulativeData(int rowIndex)
 		{
 			// Rows beyond the item list, or a missing list, yield NaN and empty text.
-			if (this.견겓?.Items?.Count > rowIndex)
+			if (this.level2Model?.Items?.Count > rowIndex)
 			{
 				// Imbalance is rounded to two decimals so shown text and filter comparison use the
 				// same value.
-				var boundaryPriceValue = System.Math.Round(this.견겓.Items[rowIndex].Imbalance, 2);
+				var boundaryPriceValue = System.Math.Round(this.level2Model.Items[rowIndex].Imbalance, 2);
 				return (boundaryPriceValue, boundaryPriceValue.ToString());
 			}
 
@@ -121,14 +121,14 @@ namespace 겱
 		}
 
 		/// <inheritdoc/>
-		public override (Brush, Brush) 겅(int rowIndex, double value)
+		public override (Brush, Brush) GetBrushes(int rowIndex, double value)
 		{
 			// Values at or above the threshold use the highlight brushes; the comparison is
 			// inclusive.
 			if (this.UseFilter && this.FilterValue <= value)
 				return (this.filterHistogramBackBrush, this.filterTextBrush);
 
-			return base.겅(rowIndex, value);
+			return base.GetBrushes(rowIndex, value);
 		}
 
 		/// <inheritdoc/>

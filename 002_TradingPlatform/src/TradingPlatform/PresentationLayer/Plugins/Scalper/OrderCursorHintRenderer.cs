@@ -87,7 +87,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Scalper
                     // kept, not cleared.
                     if (((object) orderRequestParameters != null) && ((object) orderRequestParameters.Symbol != null))
                     {
-                        this.hintText = 겱걎.겅(orderType.Behavior) + j.ll.걳겠() + orderRequestParameters.Symbol.FormatQuantity(orderRequestParameters.Quantity, ScalperRendererBase.DisplayQuantityInLots, ScalperRendererBase.AbbreviateVolumes);
+                        this.hintText = global::ScalperTools.OrderTool.GetOrderTypeText(orderType.Behavior) + j.ll.걳겠() + orderRequestParameters.Symbol.FormatQuantity(orderRequestParameters.Quantity, ScalperRendererBase.DisplayQuantityInLots, ScalperRendererBase.AbbreviateVolumes);
                     }
                 }
             }

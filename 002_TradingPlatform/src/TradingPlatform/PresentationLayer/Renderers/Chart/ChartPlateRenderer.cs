@@ -74,11 +74,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             this.chart = chart;
             indicatorPlates = new 겅.IndicatorPlateGroup(this.chart);
-            // Dispose passes the same method to 걼. Delegates built from the same target and method
+            // Dispose removes the same method again. Delegates built from the same target and method
             // compare equal, so the new Action instance there matches this one.
-            indicatorPlates.겅(new Action(this.OnObjectManagerRequested));
+            indicatorPlates.HiddenCountLabelClicked += this.OnObjectManagerRequested;
             overlayPlates = new 겅.OverlayPlateGroup(this.chart);
-            overlayPlates.겅(new Action(this.OnObjectManagerRequested));
+            overlayPlates.HiddenCountLabelClicked += this.OnObjectManagerRequested;
             AlignmentMode = ChartPlateRendererAlignmentMode.Vertical;
             // Builds the theme-dependent brushes before the first Draw.
             ThemeChanged(false);
@@ -108,7 +108,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // than their own minimum height. Example: bottom 500, indicator minimum 120, topY
                 // 45, overlay minimum 60 gives Max(380, 105) = 380.
                 int bottomY = (!indicatorPlates.HasItems) ? window.ClientRectangle.Bottom : Math.Max(window.ClientRectangle.Bottom - indicatorPlates.RequiredMinHeight, topY + overlayPlates.RequiredMinHeight);
-                overlayPlates.겅(gr, window, topY, rectangle.Right, bottomY, series, mouseLocation);
+                overlayPlates.Draw(gr, window, topY, rectangle.Right, bottomY, series, mouseLocation);
             }
             if (indicatorPlates.HasItems)
             {
@@ -118,7 +118,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     // ended, not at the computed bottomY.
                     topY = overlayPlates.BottomY + 1;
                 }
-                indicatorPlates.겅(gr, window, topY, rectangle.Right, window.ClientRectangle.Bottom, series, mouseLocation);
+                indicatorPlates.Draw(gr, window, topY, rectangle.Right, window.ClientRectangle.Bottom, series, mouseLocation);
             }
             gr.ResetClip();
         }
@@ -138,9 +138,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
             string result;
             // The overlay tooltip takes priority over the indicator tooltip.
-            if ((result = overlayPlates.걺()) == null)
+            if ((result = overlayPlates.GetTooltip()) == null)
             {
-                result = (indicatorPlates.걺() ?? null);
+                result = (indicatorPlates.GetTooltip() ?? null);
             }
             return result;
         }
@@ -154,11 +154,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // When both groups report a hovered plate, the overlay menu wins.
             if (overlayPlates.HasHoveredPlate)
             {
-                return overlayPlates.걼(e, chart);
+                return overlayPlates.GetContextMenu(e, chart);
             }
             if (indicatorPlates.HasHoveredPlate)
             {
-                return indicatorPlates.걼(e, chart);
+                return indicatorPlates.GetContextMenu(e, chart);
             }
             return base.GetContextMenu(e, chart);
         }
@@ -196,8 +196,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public override void Dispose()
         {
             chart = null;
-            overlayPlates.걼(new Action(this.OnObjectManagerRequested));
-            indicatorPlates.걼(new Action(this.OnObjectManagerRequested));
+            overlayPlates.HiddenCountLabelClicked -= this.OnObjectManagerRequested;
+            indicatorPlates.HiddenCountLabelClicked -= this.OnObjectManagerRequested;
             overlayPlates?.Dispose();
             indicatorPlates?.Dispose();
             base.Dispose();
@@ -211,7 +211,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
             // Indicators get the click first. Because of short-circuiting, overlays only see it
             // when indicators return false. Right clicks are never handled here.
-            return indicatorPlates.걼(e) || overlayPlates.걼(e);
+            return indicatorPlates.OnMouseClick(e) || overlayPlates.OnMouseClick(e);
         }
 
         public override bool ProcessMouseMove(TradingPlatform.BusinessLayer.Chart.ChartMouseNativeEventArgs e)
@@ -221,14 +221,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 return false;
             }
             // Overlays get the move first. Indicators are only asked when overlays return false,
-            // and the group that did not take it gets 걩.
-            if (overlayPlates.겅(e))
+            // and the group that did not take it clears its hover.
+            if (overlayPlates.OnMouseMove(e))
             {
-                indicatorPlates.걩();
+                indicatorPlates.ClearHover();
             }
-            else if (indicatorPlates.겅(e))
+            else if (indicatorPlates.OnMouseMove(e))
             {
-                overlayPlates.걩();
+                overlayPlates.ClearHover();
             }
             // Kept so the next Draw can show hover effects at the pointer.
             mouseLocation = e.Location;
@@ -238,8 +238,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public override void ProcessMouseLeave(TradingPlatform.BusinessLayer.Native.NativeMouseEventArgs e)
         {
             base.ProcessMouseLeave(e);
-            overlayPlates.걩();
-            indicatorPlates.걩();
+            overlayPlates.ClearHover();
+            indicatorPlates.ClearHover();
             mouseLocation = Point.Empty;
         }
 
@@ -269,12 +269,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         public void UpdatePlateIndicators(List<PlateIndicator> plates)
         {
-            indicatorPlates.겅(plates);
+            indicatorPlates.SetPlates(plates);
         }
 
         public void UpdatePlateOverlays(List<PlateOverlay> plates)
         {
-            overlayPlates?.겅(plates);
+            overlayPlates?.SetPlates(plates);
         }
 
         private void OnObjectManagerRequested()

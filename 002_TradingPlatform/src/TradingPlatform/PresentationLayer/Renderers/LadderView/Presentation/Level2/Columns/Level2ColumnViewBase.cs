@@ -70,6 +70,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.LadderView.Presentation.Le
             }
         }
 
+        /// <summary>
+        /// Whether the column's values may be filtered (highlighted from a threshold on); a column
+        /// that offers it sets it in its constructor.
+        /// </summary>
+        public bool AllowTotalFiltration { get; set; }
+
         public virtual string TotalText => string.Empty;
 
         public virtual double TotalValue => double.NaN;

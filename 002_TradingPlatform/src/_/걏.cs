@@ -1,6 +1,0 @@
-namespace 겅
-{
-    public class 걏
-    {
-    }
-}

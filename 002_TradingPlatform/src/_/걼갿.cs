@@ -1,6 +1,0 @@
-namespace 걼
-{
-    public class 걼갿<T>
-    {
-    }
-}

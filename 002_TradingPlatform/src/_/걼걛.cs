@@ -1,6 +1,0 @@
-namespace 걼
-{
-    public static class 걼걛
-    {
-    }
-}

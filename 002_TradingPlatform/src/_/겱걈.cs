@@ -1,6 +1,0 @@
-namespace 겱
-{
-    public class 겱걈
-    {
-    }
-}

@@ -1,6 +1,0 @@
-namespace 겅
-{
-    public static class 겱걎
-    {
-    }
-}
