@@ -26,7 +26,6 @@ namespace TradingPlatform.BusinessLayer
         private readonly SortedDictionary<double, Level2Item> asks = new SortedDictionary<double, Level2Item>();
         private readonly int precision;
         private DateTime currentDay = DateTime.MinValue;
-        private Quote lastQuote;
 
         internal Symbol(Connection connection, FeedFile feed)
             : base(connection)
@@ -56,7 +55,7 @@ namespace TradingPlatform.BusinessLayer
             get { lock (this.FeedLock) return this.replayedRows.ToArray(); }
         }
 
-        /// <summary>Raised on the replay thread for each live row, after the symbol's own events for it.</summary>
+        /// <summary>Raised on the replay thread for each live row, after the symbol's own events for it, under FeedLock.</summary>
         internal event Action<FeedRow> RowReplayed;
 
         #endregion
@@ -95,7 +94,8 @@ namespace TradingPlatform.BusinessLayer
 
         public NettingType NettingType => NettingType.OnePosition;
 
-        public SymbolVolumeType VolumeType => SymbolVolumeType.Stocks;
+        /// <summary>Volumes are counted in contracts, split by the aggressor of each trade.</summary>
+        public SymbolVolumeType VolumeType => SymbolVolumeType.REGULAR;
 
         /// <summary>The feed's prices are its trades.</summary>
         public HistoryType HistoryType => HistoryType.Last;
@@ -165,6 +165,12 @@ namespace TradingPlatform.BusinessLayer
 
         public DepthOfMarket DepthOfMarket { get; }
 
+        /// <summary>The size resting on the bid side of the book.</summary>
+        public double TotalBuyQuantity => this.BookSide(true).Sum(l => l.Size);
+
+        /// <summary>The size resting on the ask side of the book.</summary>
+        public double TotalSellQuantity => this.BookSide(false).Sum(l => l.Size);
+
         public event QuoteHandler NewQuote;
 
         public event LastHandler NewLast;
@@ -198,6 +204,9 @@ namespace TradingPlatform.BusinessLayer
 
         // The feed gives no contract multiplier: a tick of one lot is worth its price change.
         public double GetTickCost(double price) => this.GetTickSize(price) * this.LotSize;
+
+        /// <summary>The money value of quantity lots at price, bought or sold.</summary>
+        public double CalculateValue(Side side, double price, double quantity) => price / this.TickSize * this.GetTickCost(price) * quantity;
 
         public VariableTick FindVariableTick(double price) => this.VariableTickList.FirstOrDefault(vt => vt.CheckPrice(price)) ?? this.VariableTickList[0];
 
@@ -288,7 +297,6 @@ namespace TradingPlatform.BusinessLayer
         /// <summary>Applies one live row and raises the symbol's events for it (replay thread).</summary>
         internal void Replay(FeedRow row)
         {
-            Action<FeedRow> replayed;
             lock (this.FeedLock)
             {
                 this.replayedRows.Add(row);
@@ -298,6 +306,7 @@ namespace TradingPlatform.BusinessLayer
                 {
                     var last = new Last(this, row, this.lastTickDirection);
                     this.NewLast?.Invoke(this, last);
+                    this.NewDayBar?.Invoke(this, new DayBar(this, row.Time, this.Last, this.LastSize));
                     if (newDay)
                         this.Updated?.Invoke(this);
                 }
@@ -307,14 +316,12 @@ namespace TradingPlatform.BusinessLayer
                 }
                 if (quoteChanged)
                 {
-                    this.lastQuote = new Quote(this, row.Time);
-                    this.NewQuote?.Invoke(this, this.lastQuote);
+                    this.NewQuote?.Invoke(this, new Quote(this, row.Time));
                     if (!double.IsNaN(this.Mark))
                         this.NewMark?.Invoke(this, new Mark(this, row.Time, this.Mark));
                 }
-                replayed = this.RowReplayed;
+                this.RowReplayed?.Invoke(row);
             }
-            replayed?.Invoke(row);
         }
 
         private TickDirection lastTickDirection;
@@ -341,10 +348,16 @@ namespace TradingPlatform.BusinessLayer
                 this.Low = Math.Min(this.Low, row.Price);
                 this.Volume += row.Size;
                 this.QuoteAssetVolume += row.Size * row.Price;
-                return false;
+                // A trade at a price has taken the levels of the other side that were better than it.
+                if (row.Kind == FeedRowKind.Buy)
+                    RemoveLevels(this.asks, p => p < row.Price);
+                else
+                    RemoveLevels(this.bids, p => p > row.Price);
+                return this.UpdateBest();
             }
 
             var book = row.Kind == FeedRowKind.Bid ? this.bids : this.asks;
+            var other = row.Kind == FeedRowKind.Bid ? this.asks : this.bids;
             double price = this.RoundPriceToTickSize(row.Price);
             lock (book)
             {
@@ -353,6 +366,24 @@ namespace TradingPlatform.BusinessLayer
                 else
                     book[price] = new Level2Item(price, row.Size, row.Time);
             }
+            // The book never crosses: size resting at a price leaves no level of the other side at or beyond it.
+            if (row.Size > 0)
+                RemoveLevels(other, p => row.Kind == FeedRowKind.Bid ? p <= price : p >= price);
+            return this.UpdateBest();
+        }
+
+        private static void RemoveLevels(SortedDictionary<double, Level2Item> book, Func<double, bool> where)
+        {
+            lock (book)
+            {
+                foreach (double price in book.Keys.Where(where).ToList())
+                    book.Remove(price);
+            }
+        }
+
+        /// <summary>Takes the best bid and ask from the book; true when either changed.</summary>
+        private bool UpdateBest()
+        {
             double bid = this.bids.Count > 0 ? this.bids.Keys.Last() : double.NaN;
             double ask = this.asks.Count > 0 ? this.asks.Keys.First() : double.NaN;
             bool changed = !Same(bid, this.Bid) || !Same(ask, this.Ask);
