@@ -193,7 +193,7 @@ namespace 걤
 
         private void DrawValue(Graphics graphics, IInfoWindowMenuItem row, ref int x, ref int y, int startX, Rectangle rectangle)
         {
-            var value = row.겅(BarIndex, Abbreviate);
+            var value = row.GetFormattedValue(BarIndex, Abbreviate);
             graphics.DrawString(value, ValueFont, valueBrush, rectangle, stringFormat);
 
             x = x + this.MeasureValue(row, graphics);
@@ -212,9 +212,9 @@ namespace 걤
             var secondRow = FindRow(걼.CursorInfoPanelInfoGenerator.SecondHeaderType, rows);
             var thirdRow = FindRow(걼.CursorInfoPanelInfoGenerator.ThirdHeaderType, rows);
 
-            var firstValue = firstRow.겅(BarIndex, Abbreviate);
-            var secondValue = secondRow.겅(BarIndex, Abbreviate);
-            var thirdValue = thirdRow.겅(BarIndex, Abbreviate);
+            var firstValue = firstRow.GetFormattedValue(BarIndex, Abbreviate);
+            var secondValue = secondRow.GetFormattedValue(BarIndex, Abbreviate);
+            var thirdValue = thirdRow.GetFormattedValue(BarIndex, Abbreviate);
             var thirdLabel = base.GetLabel(thirdRow);
 
             if (ShortMode)

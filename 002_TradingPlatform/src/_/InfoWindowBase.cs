@@ -217,7 +217,7 @@ namespace 걼
         /// <returns>Длина строки.</returns>
         protected virtual int MeasureValue(IInfoWindowMenuItem row, Graphics graphics)
         {
-            var value = row.겅(BarIndex, Abbreviate);
+            var value = row.GetFormattedValue(BarIndex, Abbreviate);
             // Adds 10 pixels of spacing after each value.
             return (int)graphics.MeasureString(value, ValueFont).Width + 10;
         }

@@ -227,7 +227,7 @@ namespace 걤
         {
             var brush = Hover ? hoverValueBrush : valueBrush;
 
-            var value = row.겅(BarIndex, Abbreviate);
+            var value = row.GetFormattedValue(BarIndex, Abbreviate);
 
             graphics.DrawString(value, ValueFont, brush, rectangle, stringFormat);
 
@@ -245,7 +245,7 @@ namespace 걤
             var labelWidth = MeasureLabel(row, graphics);
 
             // The return value is discarded, and MeasureValue formats the value again.
-            row.겅(BarIndex, Abbreviate);
+            row.GetFormattedValue(BarIndex, Abbreviate);
             var valueWidth = MeasureValue(row, graphics);
 
             return labelWidth + valueWidth;

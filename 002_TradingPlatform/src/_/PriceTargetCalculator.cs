@@ -174,7 +174,7 @@ namespace 걼
 			}
 			// The default view shows price, percent and ticks; the other view drops the tick
 			// count.
-			bool flag = this.tool.LabelView == default(PriceTargetsDataCacheTool.gb);
+			bool flag = this.tool.Billets == PriceTargetsDataCacheTool.BilletView.Complicated;
 			if (flag)
 			{
 				this.UpperLabelText = string.Concat(new string[]
@@ -207,7 +207,7 @@ namespace 걼
 				});
 				return;
 			}
-			bool flag2 = this.tool.LabelView == PriceTargetsDataCacheTool.gb.걿걽;
+			bool flag2 = this.tool.Billets == PriceTargetsDataCacheTool.BilletView.Simplified;
 			if (flag2)
 			{
 				this.UpperLabelText = string.Concat(new string[]

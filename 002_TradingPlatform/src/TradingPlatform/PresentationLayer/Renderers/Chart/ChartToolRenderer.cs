@@ -159,7 +159,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public void SelectAllTools()
         {
             for (int i = 0; i < tools.Count; i++)
-                tools[i].SelectionState.CurrentState = SelectionState.Selected;
+                tools[i].Selection.CurrentState = SelectionState.Selected;
         }
 
         public ChartToolRenderer(long chartID, Chart chart, object fApp, ChartNewToolRenderer newToolRenderer, IModifierKeys modifierKeys)
@@ -437,7 +437,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         private bool IsSelfChartActive(IChartWindow window, Point point)
         {
-            return newToolStrategy != null && newToolStrategy.IsSelfChartActive(window, point);
+            return newToolStrategy != null && newToolStrategy.IsSelfChartActive(window as ChartWindow, point);
         }
 
         private bool IsSelfChartActive(ChartMouseNativeEventArgs args)
@@ -506,7 +506,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     int y = e.Location.Y;
 
                     // Clicks on the cash-items cloud area are left to that renderer.
-                    if (this.chart.cashItemsCloudRenderer != null && this.chart.cashItemsCloudRenderer.IsRendererArea(e.Location))
+                    if (this.chart.MainToolbarRenderer != null && this.chart.MainToolbarRenderer.IsRendererArea(e.Location))
                         return false;
 
                     // In clone mode a left click places a copy of the first selected tool with its
@@ -1146,7 +1146,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // Only drawings whose availability is Global are saved. If none are selected on
                 // that basis, the clipboard holds an empty save rather than null, so paste stays
                 // enabled.
-                if (chart.Drawings is DataCacheManager manager)
+                if (chart.Drawings is CompositeToolsCache manager)
                     varClipboardDrawings =
                         manager.SaveDrawings(chart.AllWindowsSelectedTools.Select(x => x.dataCacheTool)
                             .Where(y => y.Availability == DrawingAvailability.Global));
@@ -1171,7 +1171,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // read them. New drawings then arrive through the Added event like any other.
                 SettingsHolder settings = new SettingsHolder(new List<SettingItem> { ChartToolRenderer.varClipboardDrawings });
 
-                if (chart.Drawings is DataCacheManager dataCacheManager)
+                if (chart.Drawings is CompositeToolsCache dataCacheManager)
                     dataCacheManager.LoadDrawings(settings);
             }
             catch (Exception ex)

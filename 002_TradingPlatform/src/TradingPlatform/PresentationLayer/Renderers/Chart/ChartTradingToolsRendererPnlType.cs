@@ -6,6 +6,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     public enum ChartTradingToolsRendererPnlType
     {
         Currency,
-        Ticks
+        Ticks,
+        Percents
     }
 }

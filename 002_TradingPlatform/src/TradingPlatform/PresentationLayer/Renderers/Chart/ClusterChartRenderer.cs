@@ -51,7 +51,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         private Color clusterColorSchemeDeltaSellSourceColor;
         private Color clusterVolumeSchemeSourceColor;
         private Color clusterTradesSchemeSourceColor;
-        private ClusterCustomColorModel clusterCustomColorModel;
+        private 걼.ClusterColoringProvider clusterCustomColorModel;
         private ImbalanceCluster imbalancePropertiesSettings;
         private readonly ImbalanceZoneManager imbalanceZoneManager;
         private readonly VolumeAnalysisStatisticsContext _VolumeAnalysisDataSourceManager;
@@ -345,7 +345,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             DataSource2 = VolumeAnalysisField.Trades;
             // The custom colour model is created after DataSource1 is set, so the setter does not
             // forward that first value to it.
-            clusterCustomColorModel = new ClusterCustomColorModel();
+            clusterCustomColorModel = new 걼.ClusterColoringProvider();
             OnThemeChanged();
         }
         #endregion Constructor
@@ -1271,7 +1271,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // price must be a key of that bar's PriceLevels.
                 double value = clusterBarCacheItem.VolumeAnalysisData.PriceLevels[price].GetValue(dataSource);
                 double rebateValue = GetRebateValue(dataSource, value, clusterBarCacheItem.UtcTimeTicks);
-                return clusterCustomColorModel.GetAreaVolumeBackGroundBrushFast(clusterBarCacheItem.UtcTimeTicks, value, rebateValue, 0);
+                return clusterCustomColorModel.GetBackBrush(clusterBarCacheItem.UtcTimeTicks, value, rebateValue, 0);
 
             }
 
@@ -1424,7 +1424,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         // scales against.
                         var rebateValue = GetRebateValue(field, cur, clusterBarCacheItem.UtcTimeTicks);
 
-                        color = clusterCustomColorModel.GetAreaVolumeBackGroundColor(clusterBarCacheItem.UtcTimeTicks, cur, rebateValue, 0);
+                        color = clusterCustomColorModel.GetBackColor(clusterBarCacheItem.UtcTimeTicks, cur, rebateValue, 0);
 
                         if (clusterCustomColorModel.ColoringModeType == CustomColoringMode.Solid)
                         {
@@ -1615,7 +1615,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 };
                 SettingItemRelationVisibility customModeColorvisibilityRelation = new SettingItemRelationVisibility(RendererStrings.BackgroundSettingName(), new object[] { custom });
                 items.AddRange(_VolumeAnalysisDataSourceManager.CreateSettings(customModeColorvisibilityRelation, chartSeriesDataSettingsSeparatorGroup));
-                items.AddRange(clusterCustomColorModel.GetSettingItems(nonDeltaRelationVisibility, deltaRelationVisibility, customModeColorvisibilityRelation, chartSeriesDataSettingsSeparatorGroup));
+                items.AddRange(clusterCustomColorModel.GetSettings(nonDeltaRelationVisibility, deltaRelationVisibility, customModeColorvisibilityRelation, chartSeriesDataSettingsSeparatorGroup));
 
                 imbalancePropertiesSettings.ImbalanceLevelsSeparatorGroup = new T.SettingItemSeparatorGroup(string.Empty, 25);
                 imbalancePropertiesSettings.ImbalanceAdditionalSeparatorGroup = new T.SettingItemSeparatorGroup(string.Empty, 26);

@@ -76,6 +76,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public const string VendorName = "VendorName";
         public const string VolumeAnalysis = "VolumeAnalysis";
         public const string Percent = "Percent";
+        public const string SeparatorColumn = "SeparatorColumn";
         public const string Ticks = "Ticks";
         public const string Left = "Left";
         public const string Right = "Right";

@@ -8,9 +8,10 @@ using TradingPlatform.BusinessLayer.Utils;
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
     /// <summary>
-    /// An impulse Elliott wave: the start and the waves 1 to 5.
+    /// An impulse Elliott wave: the start and the waves 1 to 5, labelled in the wave
+    /// label styles of ElliottWaveBilletDataCacheTool.
     /// </summary>
-    public class ElliottWave12345DataCacheTool : DataCacheTool
+    internal class ElliottWave12345DataCacheTool : ElliottWaveBilletDataCacheTool
     {
         public override DrawingType Type => DrawingType.ElliottWave12345;
 

@@ -8,9 +8,10 @@ using TradingPlatform.BusinessLayer.Utils;
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
     /// <summary>
-    /// A corrective Elliott wave: the start and the waves A, B and C.
+    /// A corrective Elliott wave: the start and the waves A, B and C, labelled in the wave
+    /// label styles of ElliottWaveBilletDataCacheTool.
     /// </summary>
-    public class ElliottWaveABCDataCacheTool : DataCacheTool
+    internal class ElliottWaveABCDataCacheTool : ElliottWaveBilletDataCacheTool
     {
         public override DrawingType Type => DrawingType.ElliottWaveABC;
 

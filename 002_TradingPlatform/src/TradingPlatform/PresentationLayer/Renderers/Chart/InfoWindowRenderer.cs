@@ -45,13 +45,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// Mouse down and mouse up reset it to None.
         /// </summary>
         private MouseState lastMouseState;
-        private AttachedMousePosition attachedMenu;
+        private 걼.CursorMagnet attachedMenu;
         private Infos.ChartInfoCustom separateWindowMenu;
-        private InfoWindowLastPrice infoWindowLastPrice;
-        private InfoWindowLastTick infoWindowLastTick;
-        private InfoWindowLastTicksTable infoWindowLastTicksTable;
+        private 걤.LayoutTopTransparent infoWindowLastPrice;
+        private 걤.LayoutBottomTransparent infoWindowLastTick;
+        private 걤.InfoGeneratorDefault infoWindowLastTicksTable;
         private IInfoWindowComponent activeComponent;
-        private Infos.ChartInfoCustom activeMenu;
+        private 걼.걼걔 activeMenu;
         private bool shortMode;
         private Font lastFont;
         private Symbol instrument;
@@ -206,16 +206,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             parentWindow = window;
 
-            infoWindowLastPrice = new InfoWindowLastPrice();
-            infoWindowLastTick = new InfoWindowLastTick();
-            infoWindowLastTicksTable = new InfoWindowLastTicksTable();
+            infoWindowLastPrice = new 걤.LayoutTopTransparent();
+            infoWindowLastTick = new 걤.LayoutBottomTransparent();
+            infoWindowLastTicksTable = new 걤.InfoGeneratorDefault();
 
             // This is set before Docked = Top. If dockingType already equals Top, the Docked
             // setter returns early, and this line is what makes the last price component active.
             activeComponent = infoWindowLastPrice;
 
             separateWindowMenu = new Infos.ChartInfoCustom(window);
-            attachedMenu = new AttachedMousePosition(window);
+            attachedMenu = new 걼.CursorMagnet(window);
 
             activeMenu = separateWindowMenu;
 
@@ -458,9 +458,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             base.ThemeChanged(applyToTable);
 
-            infoWindowLastPrice?.ThemeChanged();
-            infoWindowLastTick?.ThemeChanged();
-            infoWindowLastTicksTable?.ThemeChanged();
+            infoWindowLastPrice?.겅();
+            infoWindowLastTick?.겅();
+            infoWindowLastTicksTable?.겅();
 
             // A theme change resets the font to the default and overrides any user font.
             MainFont = Resources.Fonts.InfoWindowDefault;
@@ -722,8 +722,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public void ClearCache()
         {
             // The ticks table has no cache to clear here.
-            infoWindowLastPrice?.ClearCache();
-            infoWindowLastTick?.ClearCache();
+            infoWindowLastPrice?.ResetWidthCache();
+            infoWindowLastTick?.ResetWidthCache();
         }
 
         protected IList<SettingItem> GetHiddenProperties()

@@ -65,7 +65,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// <summary>
         /// How much the three labels say; the tool view's menu switches it.
         /// </summary>
-        internal BilletView Billets { get; set; } = BilletView.Simplified;
+        internal BilletView Billets { get; set; } = BilletView.Complicated;
 
         internal LabelPositionType LabelPosition
         {
@@ -387,12 +387,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
         /// <summary>
-        /// Simplified labels show the value only, complicated ones the title, value and price.
+        /// Complicated labels show the price, the percent and the ticks from the entry,
+        /// simplified ones drop the ticks; Off shows none.
         /// </summary>
         internal enum BilletView
         {
-            Simplified,
             Complicated,
+            Simplified,
             Off
         }
 

@@ -12,7 +12,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         private const int NumberOfBilletsToDraw = 3;
         private Color beVlSt;
         private PriceTargetsDataCacheTool toolInstance;
-        private ToolViewControl toolViewControl;
+        private 걼.PriceTargetCalculator toolViewControl;
 
         public override string Title
         {
@@ -27,7 +27,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             toolInstance = dataCacheTool as PriceTargetsDataCacheTool;
             BilletsCount = NumberOfBilletsToDraw;
-            this.toolViewControl = new ToolViewControl(toolInstance);
+            this.toolViewControl = new 걼.PriceTargetCalculator(toolInstance);
         }
 
         public override void Draw(Graphics gr, ChartWindow ww, ChartRendererDrawingAdvancedParams param)
@@ -37,9 +37,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 return;
             }
 
-            if (!this.toolViewControl.IsInitialized())
+            if (!this.toolViewControl.HasContext())
             {
-                this.toolViewControl.Initialize(ww, param);
+                this.toolViewControl.SetContext(ww, param);
             }
 
             // Colors are re-derived only when the tool color changes. The billet background always
@@ -95,7 +95,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 LowerLineStart = new PointF(minX, lowerPointClamped ? this.screenPoints[2][1] : (float)ww.CoordinatesConverter.GetChartY(dataCacheTool.Points[2][1])),
             };
 
-            this.toolViewControl.Update(pointsHolder);
+            this.toolViewControl.Calculate(pointsHolder);
 
             ToolView.DrawLineWithRay(gr, ww, pointsHolder.MiddleLineStart.X, pointsHolder.MiddleLineStart.Y, pointsHolder.MiddleLineEnd.X, pointsHolder.MiddleLineEnd.Y, this.dataCacheTool.RayType, this.dataCacheTool.Pen, this.dataCacheTool.PenRay, false, this.dataCacheTool.PenHalo);
 
@@ -152,13 +152,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     labelDivider = 100000;
                 }
 
-                Point topLabelPoint = new Point(labelX - (int)gr.MeasureString(this.toolViewControl.TopBillet, toolInstance.Font).Width / labelDivider, (int)pointsHolder.UpperLineStart.Y - (int)(toolInstance.Font.Height * 1.7));
-                Point middleLabelPoint = new Point(labelX - (int)gr.MeasureString(this.toolViewControl.MiddleBillet, toolInstance.Font).Width / labelDivider, (int)pointsHolder.MiddleLineStart.Y - (int)(toolInstance.Font.Height / 1.6));
-                Point lowerLabelPoint = new Point(labelX - (int)gr.MeasureString(this.toolViewControl.LowerBillet, toolInstance.Font).Width / labelDivider, (int)pointsHolder.LowerLineStart.Y + toolInstance.Font.Height / 2);
+                Point topLabelPoint = new Point(labelX - (int)gr.MeasureString(this.toolViewControl.UpperLabelText, toolInstance.Font).Width / labelDivider, (int)pointsHolder.UpperLineStart.Y - (int)(toolInstance.Font.Height * 1.7));
+                Point middleLabelPoint = new Point(labelX - (int)gr.MeasureString(this.toolViewControl.MiddleLabelText, toolInstance.Font).Width / labelDivider, (int)pointsHolder.MiddleLineStart.Y - (int)(toolInstance.Font.Height / 1.6));
+                Point lowerLabelPoint = new Point(labelX - (int)gr.MeasureString(this.toolViewControl.LowerLabelText, toolInstance.Font).Width / labelDivider, (int)pointsHolder.LowerLineStart.Y + toolInstance.Font.Height / 2);
 
-                this.DrawBilletWithText(gr, this.toolViewControl.TopBillet, toolInstance.Font, topLabelPoint, toolInstance.FontColor);
-                this.DrawBilletWithText(gr, this.toolViewControl.MiddleBillet, toolInstance.Font, middleLabelPoint, toolInstance.FontColor);
-                this.DrawBilletWithText(gr, this.toolViewControl.LowerBillet, toolInstance.Font, lowerLabelPoint, toolInstance.FontColor);
+                this.DrawBilletWithText(gr, this.toolViewControl.UpperLabelText, toolInstance.Font, topLabelPoint, toolInstance.FontColor);
+                this.DrawBilletWithText(gr, this.toolViewControl.MiddleLabelText, toolInstance.Font, middleLabelPoint, toolInstance.FontColor);
+                this.DrawBilletWithText(gr, this.toolViewControl.LowerLabelText, toolInstance.Font, lowerLabelPoint, toolInstance.FontColor);
             }
         }
 

@@ -39,7 +39,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Infos {
         /// Moves bounds by the mouse delta since LastMouseMove, then decides the docking. It
         /// returns the new docking type and may adjust bounds and LastMouseMove as side effects.
         /// </summary>
-        public virtual InfoWindowDockingType UpdateLocation(ref Rectangle bounds, InfoWindowDockingType dockingType, Rectangle dockedBounds, Rectangle windowBounds) {
+        public InfoWindowDockingType UpdateLocation(ref Rectangle bounds, InfoWindowDockingType dockingType, Rectangle dockedBounds, Rectangle windowBounds) {
             var lastX = this.LastMouseMove.X;
             var deltaX = this.CurrentMousePosition.X - lastX;
             bounds.X += deltaX;

@@ -1,0 +1,138 @@
+using System;
+using System.Drawing;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Chart;
+
+namespace TradingPlatform.PresentationLayer.Renderers.Chart
+{
+    /// <summary>
+    /// Builds a drawing from the mouse: Reset starts a tool of a kind, each AddPoint places the
+    /// next anchor where the mouse is (time and price of the window under it), ProcessPosition
+    /// moves the anchor not yet placed with the mouse, and the tool is added to the chart's
+    /// drawings when its last anchor is placed (or when creation is forced to end).
+    /// </summary>
+    public class NewToolStrategy : INewToolStrategy
+    {
+        private readonly Func<DrawingType, DataCacheTool> createTool;
+        private readonly Chart chart;
+        private int placedPoints;
+
+        public NewToolStrategy(Func<DrawingType, DataCacheTool> createTool, Chart chart)
+        {
+            this.createTool = createTool;
+            this.chart = chart;
+        }
+
+        public Chart Chart => this.chart;
+
+        public DataCacheTool CurrentTool { get; private set; }
+
+        /// <summary>
+        /// The window the first anchor was placed in; the rest go there too.
+        /// </summary>
+        public ChartWindow ToolWindow { get; private set; }
+
+        /// <summary>
+        /// How many anchors of the current tool are placed.
+        /// </summary>
+        public int PlacedPoints => this.placedPoints;
+
+        public event Action OnCancelToolCreation;
+
+        /// <summary>
+        /// Raised with the tool when it is finished and added to the chart.
+        /// </summary>
+        public event Action<DataCacheTool> ToolCreated;
+
+        public void Reset(DrawingType type)
+        {
+            this.CurrentTool = this.createTool?.Invoke(type);
+            this.ToolWindow = null;
+            this.placedPoints = 0;
+            if (this.CurrentTool != null)
+                this.CurrentTool.PointsInitialized = 0;
+        }
+
+        public bool ProcessPosition(ChartMouseNativeEventArgs e)
+        {
+            var tool = this.CurrentTool;
+            if (tool == null || this.placedPoints == 0 || this.placedPoints >= tool.PointLevel)
+                return false;
+            if (!this.TryGetPoint(e, out double time, out double price))
+                return false;
+            // The anchor being placed follows the mouse, so the tool is seen as it will be.
+            tool.Points[this.placedPoints][0] = time;
+            tool.Points[this.placedPoints][1] = price;
+            tool.PointsInitialized = this.placedPoints + 1;
+            e.NeedRedraw = true;
+            return true;
+        }
+
+        public bool AddPoint(ChartMouseNativeEventArgs e, bool stayInDrawingMode = true, bool forceFinished = false)
+        {
+            var tool = this.CurrentTool;
+            if (tool == null)
+                return false;
+            if (!this.TryGetPoint(e, out double time, out double price))
+                return false;
+            if (this.placedPoints == 0)
+                this.ToolWindow = e.Window as ChartWindow;
+            if (this.placedPoints < tool.PointLevel)
+            {
+                tool.Points[this.placedPoints][0] = time;
+                tool.Points[this.placedPoints][1] = price;
+                this.placedPoints++;
+                tool.PointsInitialized = this.placedPoints;
+            }
+            e.NeedRedraw = true;
+            bool finished = forceFinished && this.placedPoints >= Math.Min(tool.MinPointsCount, tool.PointLevel)
+                || this.placedPoints >= tool.PointLevel;
+            if (!finished)
+                return true;
+
+            // Anchors not placed (a tool finished early) take the last placed one.
+            for (int i = this.placedPoints; i < tool.PointLevel; i++)
+            {
+                tool.Points[i][0] = tool.Points[this.placedPoints - 1][0];
+                tool.Points[i][1] = tool.Points[this.placedPoints - 1][1];
+            }
+            tool.PointsInitialized = tool.PointLevel;
+            if (this.ToolWindow != null && this.chart?.windowsContainer != null)
+                tool.WindowIndex = this.chart.windowsContainer.Windows.IndexOf(this.ToolWindow);
+            var type = tool.Type;
+            this.CurrentTool = null;
+            this.ToolWindow = null;
+            this.placedPoints = 0;
+            this.chart?.Drawings.Add(tool);
+            this.ToolCreated?.Invoke(tool);
+            if (stayInDrawingMode)
+                this.Reset(type);
+            return true;
+        }
+
+        public bool Cancel()
+        {
+            if (this.CurrentTool == null)
+                return false;
+            this.CurrentTool = null;
+            this.ToolWindow = null;
+            this.placedPoints = 0;
+            this.OnCancelToolCreation?.Invoke();
+            return true;
+        }
+
+        /// <summary>
+        /// The time (ticks) and price under the mouse in the window the tool is drawn in.
+        /// </summary>
+        private bool TryGetPoint(ChartMouseNativeEventArgs e, out double time, out double price)
+        {
+            time = price = double.NaN;
+            var window = this.ToolWindow ?? e?.Window as ChartWindow;
+            if (window?.PointsConverter == null)
+                return false;
+            time = window.PointsConverter.GetDataX(e.Location.X);
+            price = window.PointsConverter.GetDataY(e.Location.Y);
+            return !double.IsNaN(time) && !double.IsNaN(price);
+        }
+    }
+}
