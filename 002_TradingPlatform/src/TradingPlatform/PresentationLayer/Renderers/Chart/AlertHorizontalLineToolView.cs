@@ -5,6 +5,7 @@ using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 
+using TradingPlatform.PresentationLayer.Plugins.Renderers;
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
     public class AlertHorizontalLineToolView : HorizontalLineToolView

@@ -183,7 +183,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                         foreach (ChartOverlay overlay in Overlays)
                         {
-                            PlateOverlay po = plateRenderer.GetPlateOverlay(overlay, createOnNotFound: true);
+                            PlateOverlay po = plateRenderer.GetPlateOverlay(overlay, createIfNotExist: true);
                             plateOverlays.Add(po);
                         }
                     }
@@ -216,7 +216,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                             if (ind != null && !ind.IsVisibleOnCurrentTimeFrame)
                                 continue;
 
-                            PlateIndicator pi = plateRenderer.GetPlateIndicator(this.windowsContainer.Windows[i].IndicatorStorageRenderer.Indicators[j], createOnNotFound: true);
+                            PlateIndicator pi = plateRenderer.GetPlateIndicator(this.windowsContainer.Windows[i].IndicatorStorageRenderer.Indicators[j], createIfNotExist: true);
                             plateIndicators.Add(pi); // add a plate to a list of plates of this window's plate renderer
                         }
                     }

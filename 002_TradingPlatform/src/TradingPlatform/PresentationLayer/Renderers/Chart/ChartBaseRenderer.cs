@@ -13,7 +13,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// asks every renderer in turn; a renderer that handles an event returns true and so stops the
     /// others from getting it.
     /// </summary>
-    public class ChartBaseRenderer
+    public class ChartBaseRenderer : ICustomizable, System.IDisposable
     {
         /// <summary>
         /// Area of the renderer inside the chart, for renderers that are placed by the container

@@ -1063,36 +1063,36 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         void ISetAsDefault.SetAsDefault()
         {
-            PluginsSettingsManager.Instance.SetAsDefault(this);
+            global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.SetAsDefault(this);
         }
 
         void ISaveAsTemplate.SaveAsTemplate()
         {
-            PluginsSettingsManager.Instance.SaveAsTemplate(this);
+            global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.SaveAsTemplate(this);
         }
 
         IChartObjectTemplate[] ISaveAsTemplate.AvailableTemplates
         {
             get
             {
-                var result = PluginsSettingsManager.Instance.GetAvailableTemplates(this);
+                var result = global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.GetTemplates(this);
                 return result;
             }
         }
 
         void ISaveAsTemplate.ApplyTemplate(IChartObjectTemplate template)
         {
-            PluginsSettingsManager.Instance.ApplyTemplate(template, this);
+            global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.ApplyTemplate(template, this);
         }
 
         void ISaveAsTemplate.RenameTemplate(IChartObjectTemplate template)
         {
-            PluginsSettingsManager.Instance.RenameTemplate(template);
+            global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.RenameTemplate(template);
         }
 
         void ISaveAsTemplate.RemoveTemplate(IChartObjectTemplate template)
         {
-            PluginsSettingsManager.Instance.RemoveTemplate(template);
+            global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.RemoveTemplate(template);
         }
         #endregion ISaveAsTemplate
 

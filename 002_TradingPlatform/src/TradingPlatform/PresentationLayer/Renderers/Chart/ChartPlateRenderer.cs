@@ -130,7 +130,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             indicatorPlates.OnThemeChanged();
         }
 
-        internal override string 걼(TradingPlatform.BusinessLayer.Chart.ChartMouseNativeEventArgs a)
+        internal override string GetTooltip(TradingPlatform.BusinessLayer.Chart.ChartMouseNativeEventArgs a)
         {
             if (!Visible)
             {
@@ -262,7 +262,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // returned even if createIfNotExist is true.
             if (plateIndicator == null && createIfNotExist && renderer.Indicator != null)
             {
-                return renderer.걼();
+                return renderer.ToPlate();
             }
             return plateIndicator;
         }

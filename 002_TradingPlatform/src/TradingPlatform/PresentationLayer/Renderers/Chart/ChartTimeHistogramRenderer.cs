@@ -204,6 +204,24 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             MaxValueProvider.RecalculateMaxValues();
         }
 
+        /// <summary>
+        /// The histogram draws the main series' volume analysis, which the renderers set
+        /// calculates; a reload takes the chart's sessions and history again and recalculates the
+        /// maximums the columns are scaled to.
+        /// </summary>
+        public void Reload(bool forceReload)
+        {
+            OnCurrentSessionDetected(true);
+            RecalculateMaxValues();
+        }
+
+        /// <summary>
+        /// Nothing of its own is loading (the calculation is the set's); the maximums are kept.
+        /// </summary>
+        public void CancelLoading()
+        {
+        }
+
         internal void OnCurrentHistoryItemChanged()
         {
             // Max values are refreshed only while the histogram is visible.

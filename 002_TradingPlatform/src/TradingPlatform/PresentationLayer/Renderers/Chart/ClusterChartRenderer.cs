@@ -53,7 +53,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         private Color clusterTradesSchemeSourceColor;
         private 걼.ClusterColoringProvider clusterCustomColorModel;
         private ImbalanceCluster imbalancePropertiesSettings;
-        private readonly ImbalanceZoneManager imbalanceZoneManager;
+        private readonly 걼.ImbalanceZonesCalculator imbalanceZoneManager;
         private readonly VolumeAnalysisStatisticsContext _VolumeAnalysisDataSourceManager;
         private bool imbalanceZonesEnabled = false;
         private VolumeProfileHistogramSettings histogramSettings = new VolumeProfileHistogramSettings();
@@ -163,7 +163,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     // is shown.
                     if (chart?.MainCashItemSeries?.CashItem?.historicalData != null && Visible)
                     {
-                        imbalanceZoneManager?.ReloadZones(chart?.MainCashItemSeries?.CashItem?.historicalData);
+                        imbalanceZoneManager?.Recalculate(chart?.MainCashItemSeries?.CashItem?.historicalData);
                     }
                 }
 
@@ -333,7 +333,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             imbalancePropertiesSettings = new ImbalanceCluster();
             // Any imbalance setting change requests a full zone reload on the next Update.
             imbalancePropertiesSettings.SettingsUpdated += OnImbalanceSettingsChanged;
-            imbalanceZoneManager = new ImbalanceZoneManager(imbalancePropertiesSettings);
+            imbalanceZoneManager = new 걼.ImbalanceZonesCalculator(imbalancePropertiesSettings);
             ImbalancePOCType = PocHighlightType.Default;
             _VolumeAnalysisDataSourceManager = new VolumeAnalysisStatisticsContext() { CalculationMode = VolumeAnalysisCalculationMode.Default };
             HightLightMaxi = true;
@@ -541,7 +541,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 {
                     // A bar only gets imbalance data in ImbalanceView when the manager has an
                     // entry for its time.
-                    걼.ImbalanceBarData cci = DataSourceMode == ClusterChartRendererDataSourceMode.ImbalanceView && imbalanceZoneManager.ZonesCrossIndex.ContainsKey(chartScreenData[i].Time) ? imbalanceZoneManager.ZonesCrossIndex[chartScreenData[i].Time] : null;
+                    걼.ImbalanceBarData cci = DataSourceMode == ClusterChartRendererDataSourceMode.ImbalanceView && imbalanceZoneManager.BarsCache.ContainsKey(chartScreenData[i].Time) ? imbalanceZoneManager.BarsCache[chartScreenData[i].Time] : null;
                     DrawClusterBar(gr, window, barW, tickHeight, x, cacheItem.footprintBar, fontBar, cashItemSeries, cci, close, open, fontHeight);
                 }
                 if (!syncVolume)
@@ -1225,7 +1225,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             if (chart?.MainCashItemSeries?.CashItem?.historicalData == null)
                 return;
             if (DataSourceMode == ClusterChartRendererDataSourceMode.ImbalanceView && Visible)
-                imbalanceZoneManager?.ReloadZones(chart.MainCashItemSeries.CashItem.historicalData);
+                imbalanceZoneManager?.Recalculate(chart.MainCashItemSeries.CashItem.historicalData);
         }
         private void ReloadLastImbalanceZones()
         {
@@ -1242,7 +1242,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // The manager gets the newest bar and the one before it, counted from the end of
                 // history. With a single bar the previous one is null.
                 var history1 = chart.MainCashItemSeries.CashItem.historicalData.Count > 1 ? chart.MainCashItemSeries.CashItem.historicalData[1, T.SeekOriginHistory.End] : null;
-                imbalanceZoneManager.ReloadZones(chart.MainCashItemSeries.CashItem.historicalData[0, T.SeekOriginHistory.End], history1, false);
+                imbalanceZoneManager.Update(chart.MainCashItemSeries.CashItem.historicalData[0, T.SeekOriginHistory.End], history1, false);
             }
         }
 
@@ -1912,6 +1912,43 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             Reload_ImbalanceZones();
         }
 
+        /// <summary>
+        /// The cluster draws the main series' volume analysis, which the renderers set calculates;
+        /// a reload rebuilds the imbalance zones from it (at once when forced, otherwise on the
+        /// next updates).
+        /// </summary>
+        public void Reload(bool forceReload)
+        {
+            if (forceReload)
+                Reload_ImbalanceZones();
+            else
+                ReloadImbalanceZonesByTimer = true;
+        }
+
+        /// <summary>
+        /// Drops the zones built so far.
+        /// </summary>
+        public void CancelLoading()
+        {
+            Reset_ImbalanceZoneCash();
+        }
+
+        /// <summary>
+        /// More bars have their volume analysis: the newest zones are rebuilt on the next update.
+        /// </summary>
+        internal void OnCalculationProgress()
+        {
+            ReloadImbalanceZonesByHistory = true;
+        }
+
+        /// <summary>
+        /// The whole history has its volume analysis: all zones are rebuilt.
+        /// </summary>
+        internal void OnCalculationCompleted()
+        {
+            ReloadImbalanceZonesByTimer = true;
+        }
+
 
         private bool ChangeRelationOfCluser(T.SettingItemRelationParameters param)
         {
@@ -1963,7 +2000,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             if (imbalanceZonesEnabled)
             {
-                imbalanceZoneManager?.ResetCashedZone();
+                imbalanceZoneManager?.Clear();
             }
             imbalanceZonesEnabled = false;
             ReloadImbalanceZonesByTimer = true;
@@ -1971,7 +2008,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         internal void Reset_ImbalanceZoneCash()
         {
-            imbalanceZoneManager?.ResetCashedZone();
+            imbalanceZoneManager?.Clear();
         }
         #endregion Methods
     }

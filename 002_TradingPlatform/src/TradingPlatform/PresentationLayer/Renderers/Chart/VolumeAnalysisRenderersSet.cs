@@ -208,11 +208,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 					VwapRenderer1.Visible = value;
 					if (value)
 					{
-						chart.VolumeAnalysisRenderersSet.VwapRenderer1.Reload(false);
+						chart.VolumeAnalysisRenderersSet.VwapRenderer1.CalculateHistory(false);
 					}
 					else
 					{
-						chart.VolumeAnalysisRenderersSet.VwapRenderer1.CancelLoading();
+						chart.VolumeAnalysisRenderersSet.VwapRenderer1.ClearCurrentHistory();
 					}
 				}
 			}
@@ -231,11 +231,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 					VwapRenderer2.Visible = value;
 					if (value)
 					{
-						chart.VolumeAnalysisRenderersSet.VwapRenderer2.Reload(false);
+						chart.VolumeAnalysisRenderersSet.VwapRenderer2.CalculateHistory(false);
 					}
 					else
 					{
-						chart.VolumeAnalysisRenderersSet.VwapRenderer2.CancelLoading();
+						chart.VolumeAnalysisRenderersSet.VwapRenderer2.ClearCurrentHistory();
 					}
 				}
 			}
@@ -254,11 +254,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 					VwapRenderer3.Visible = value;
 					if (value)
 					{
-						chart.VolumeAnalysisRenderersSet.VwapRenderer3.Reload(false);
+						chart.VolumeAnalysisRenderersSet.VwapRenderer3.CalculateHistory(false);
 					}
 					else
 					{
-						chart.VolumeAnalysisRenderersSet.VwapRenderer3.CancelLoading();
+						chart.VolumeAnalysisRenderersSet.VwapRenderer3.ClearCurrentHistory();
 					}
 				}
 			}
@@ -277,11 +277,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 					VwapRenderer4.Visible = value;
 					if (value)
 					{
-						chart.VolumeAnalysisRenderersSet.VwapRenderer4.Reload(false);
+						chart.VolumeAnalysisRenderersSet.VwapRenderer4.CalculateHistory(false);
 					}
 					else
 					{
-						chart.VolumeAnalysisRenderersSet.VwapRenderer4.CancelLoading();
+						chart.VolumeAnalysisRenderersSet.VwapRenderer4.ClearCurrentHistory();
 					}
 				}
 			}
@@ -300,11 +300,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 					VwapRenderer5.Visible = value;
 					if (value)
 					{
-						chart.VolumeAnalysisRenderersSet.VwapRenderer5.Reload(false);
+						chart.VolumeAnalysisRenderersSet.VwapRenderer5.CalculateHistory(false);
 					}
 					else
 					{
-						chart.VolumeAnalysisRenderersSet.VwapRenderer5.CancelLoading();
+						chart.VolumeAnalysisRenderersSet.VwapRenderer5.ClearCurrentHistory();
 					}
 				}
 			}
@@ -965,11 +965,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		{
 			if (ClusterVisible)
 			{
-				ClusterChartRenderer?.OnTick();
+				ClusterChartRenderer?.Update();
 			}
 			if (TimeHistogramVisible)
 			{
-				TimeHistogramRenderer?.OnTick();
+				TimeHistogramRenderer?.OnCurrentHistoryItemChanged();
 			}
 		}
 
@@ -1005,11 +1005,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			StepProfileRenderer5.Dispose();
 			LeftProfileRenderer.CancelLoading();
 			RightProfileRenderer.CancelLoading();
-			VwapRenderer1.CancelLoading();
-			VwapRenderer2.CancelLoading();
-			VwapRenderer3.CancelLoading();
-			VwapRenderer4.CancelLoading();
-			VwapRenderer5.CancelLoading();
+			VwapRenderer1.ClearCurrentHistory();
+			VwapRenderer2.ClearCurrentHistory();
+			VwapRenderer3.ClearCurrentHistory();
+			VwapRenderer4.ClearCurrentHistory();
+			VwapRenderer5.ClearCurrentHistory();
 		}
 
 		private void Model_ModelItemChanged(MvcModelItemBase<ModelDataType> item)
