@@ -66,18 +66,3 @@ public partial class ChartMvcModel
     private const string string_156 = "Chart model settings could not be applied";
 }
 
-/// <summary>
-/// The history type a chart history choice asks the business layer for.
-/// </summary>
-public static class ChartHistoryTypeExtensions
-{
-    public static HistoryType ToHistoryType(this ChartHistoryType type) => type switch
-    {
-        ChartHistoryType.ByBid => HistoryType.Bid,
-        ChartHistoryType.ByAsk => HistoryType.Ask,
-        ChartHistoryType.ByBidAskAverage => HistoryType.BidAskAverage,
-        ChartHistoryType.ByBidAsk => HistoryType.BidAsk,
-        ChartHistoryType.ByMark => HistoryType.Mark,
-        _ => HistoryType.Last
-    };
-}

@@ -31,6 +31,20 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Extensions
         /// Returns false for a null or fake symbol. Default is always allowed for a real symbol;
         /// any other value needs the matching type in the symbol's allowed list.
         /// </summary>
+        /// <summary>
+        /// The history type a chart history choice asks the business layer for (Default: Last;
+        /// the model derives the symbol's own type before asking).
+        /// </summary>
+        public static HistoryType ToHistoryType(this ChartHistoryType chartHistoryType) => chartHistoryType switch
+        {
+            ChartHistoryType.ByBid => HistoryType.Bid,
+            ChartHistoryType.ByAsk => HistoryType.Ask,
+            ChartHistoryType.ByBidAskAverage => HistoryType.Medium,
+            ChartHistoryType.ByBidAsk => HistoryType.BidAsk,
+            ChartHistoryType.ByMark => HistoryType.Mark,
+            _ => HistoryType.Last
+        };
+
         public static bool IsAllowed(this ChartHistoryType chartHistoryType, Symbol symbol, HistoryAggregation aggregation)
         {
             if (symbol == null || symbol.State == BusinessObjectState.Fake)
