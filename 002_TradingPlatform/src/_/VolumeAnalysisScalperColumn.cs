@@ -15,7 +15,7 @@ namespace 겱
 	using c = TradingPlatform.BusinessLayer.Utils.DateTimeRange;
 	using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
 
-	class VolumeAnalysisScalperColumn : ScalperColumnBase
+	class VolumeAnalysisScalperColumn : global::ScalperColumns.TEXT_SIZE_TICS_COL
 	{
 		#region Public proprties
 
@@ -237,8 +237,8 @@ namespace 겱
 
 		public override void Draw(Graphics gr)
 		{
-			if (this.CurrentModel == null ||
-				this.CurrentModel.Symbol == null ||
+			if (this.Level2Model == null ||
+				this.Level2Model.Symbol == null ||
 				!Visible ||
 				this.VolumeAnalysisResult == null)
 				return;
@@ -266,11 +266,11 @@ namespace 겱
 
 			VolumeAnalysisResultItemFieldTypeGroup typeGroup = VolumeAnalysisUtils.GetGroup(this.FieldType);
 
-			for (int tickIndex = 0; tickIndex < this.CurrentModel.Items.Count; tickIndex++)
+			for (int tickIndex = 0; tickIndex < this.Level2Model.Items.Count; tickIndex++)
 			{
-				ScalperDataItemBase tick = this.CurrentModel.Items[tickIndex];
-				int currentYPos = this.Rectangle.Y + tickIndex * this.CurrentModel.Tick_HeightPixel;
-				Rectangle fullPosDataCell = new Rectangle(this.Rectangle.X, currentYPos, this.Rectangle.Width, this.CurrentModel.Tick_HeightPixel);
+				ScalperDataItemBase tick = this.Level2Model.Items[tickIndex];
+				int currentYPos = this.Rectangle.Y + tickIndex * this.Level2Model.Tick_HeightPixel;
+				Rectangle fullPosDataCell = new Rectangle(this.Rectangle.X, currentYPos, this.Rectangle.Width, this.Level2Model.Tick_HeightPixel);
 
 				// Only exact price matches are drawn. Rows of the ladder that have no profile
 				// level stay empty.
@@ -279,14 +279,14 @@ namespace 겱
 
 				double priceVolume = priceItem.GetValue(this.FieldType);
 
-				string priceLabel = VolumeAnalysisUtils.FormatValue(priceVolume, this.FieldType, this.CurrentModel.Symbol, this.GeneralSettings.FormattedValueProvider);
+				string priceLabel = VolumeAnalysisUtils.FormatValue(priceVolume, this.FieldType, this.Level2Model.Symbol, this.GeneralSettings.FormattedValueProvider);
 
 				double vaMaxVolume = maxPrice;
 
 				float valueToPrint = gr.MeasureString(priceLabel, drawFont).Width;
 				// The widest label measured so far is kept, with a 6 pixel margin. The width only
 				// grows and never shrinks.
-				this.calculatedWidth = Math.Max(this.calculatedWidth, (int)valueToPrint + 6);
+				this.contentWidth = Math.Max(this.contentWidth, (int)valueToPrint + 6);
 
 				// The bar length is the absolute value scaled against the largest value in the
 				// profile. Example: 40 against a maximum of 200 in a 100 pixel column gives 20
@@ -332,13 +332,13 @@ namespace 겱
 					Rectangle reqArea1, reqArea2;
 					if (this.Alignment == Alignment.Left)
 					{
-						reqArea1 = new Rectangle(this.Rectangle.Left, currentYPos, lengthInPixelsDelta, this.CurrentModel.Tick_HeightPixel);
-						reqArea2 = new Rectangle(this.Rectangle.Left + lengthInPixelsDelta, currentYPos, lengthInPixels - lengthInPixelsDelta, this.CurrentModel.Tick_HeightPixel);
+						reqArea1 = new Rectangle(this.Rectangle.Left, currentYPos, lengthInPixelsDelta, this.Level2Model.Tick_HeightPixel);
+						reqArea2 = new Rectangle(this.Rectangle.Left + lengthInPixelsDelta, currentYPos, lengthInPixels - lengthInPixelsDelta, this.Level2Model.Tick_HeightPixel);
 					}
 					else
 					{
-						reqArea1 = new Rectangle(this.Rectangle.Right - lengthInPixels, currentYPos, lengthInPixelsDelta, this.CurrentModel.Tick_HeightPixel);
-						reqArea2 = new Rectangle(this.Rectangle.Right - lengthInPixels + lengthInPixelsDelta, currentYPos, lengthInPixels - lengthInPixelsDelta, this.CurrentModel.Tick_HeightPixel);
+						reqArea1 = new Rectangle(this.Rectangle.Right - lengthInPixels, currentYPos, lengthInPixelsDelta, this.Level2Model.Tick_HeightPixel);
+						reqArea2 = new Rectangle(this.Rectangle.Right - lengthInPixels + lengthInPixelsDelta, currentYPos, lengthInPixels - lengthInPixelsDelta, this.Level2Model.Tick_HeightPixel);
 					}
 
 					// A part with zero or negative width is skipped, since the split above can
@@ -352,10 +352,10 @@ namespace 겱
 				else
 				{
 
-					Rectangle volumeRect = new Rectangle(this.Rectangle.Left, currentYPos, lengthInPixels, this.CurrentModel.Tick_HeightPixel);
+					Rectangle volumeRect = new Rectangle(this.Rectangle.Left, currentYPos, lengthInPixels, this.Level2Model.Tick_HeightPixel);
 
 					if (this.Alignment == Alignment.Right)
-						volumeRect = new Rectangle(this.Rectangle.Right - lengthInPixels, currentYPos, lengthInPixels, this.CurrentModel.Tick_HeightPixel);
+						volumeRect = new Rectangle(this.Rectangle.Right - lengthInPixels, currentYPos, lengthInPixels, this.Level2Model.Tick_HeightPixel);
 
 					gr.FillRectangle(volumeBrush, volumeRect);
 				}
@@ -366,13 +366,13 @@ namespace 겱
 					// Insets the text 2 pixels from each side so that it does not touch the cell
 					// border.
 					fullPosDataCell.Inflate(-2, 0);
-					gr.DrawString(priceLabel, drawFont, wordBrush, fullPosDataCell, this.centerFormat);
+					gr.DrawString(priceLabel, drawFont, wordBrush, fullPosDataCell, this.contentFormat);
 				}
 			}
 #endregion
 #region Draw LTS
 			if (ShowLTS)
-				this.DrawString(gr, LTSFont, this.LTSCenterFormat);
+				this.DrawCellImpl(gr, LTSFont, this.LTSCenterFormat);
 #endregion
 		}
 
@@ -470,7 +470,7 @@ namespace 겱
 		public override void Localize()
 		{
 			base.Localize();
-			this.ColumnName = VolumeAnalysisUtils.GetLocalized(this.FieldType, this.CurrentModel == null || this.CurrentModel.Symbol == null ? SymbolVolumeType.REGULAR : this.CurrentModel.Symbol.VolumeType);
+			this.HeaderText = VolumeAnalysisUtils.GetLocalized(this.FieldType, this.Level2Model == null || this.Level2Model.Symbol == null ? SymbolVolumeType.REGULAR : this.Level2Model.Symbol.VolumeType);
 		}
 
 		public override IList<SettingItem> Settings
@@ -481,7 +481,7 @@ namespace 겱
 				settingstype.Add(new SettingItemBooleanSwitcher(j.ll.걉겹() + this.UniqueID.ToString(), this.Visible, 0) { Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.견(), (string)null, j.ll.걹걉()), SortIndex = 10 });
 
 				SettingItemSeparatorGroup cSep = new SettingItemSeparatorGroup(string.Empty, 200);
-				settingstype.Add(new SettingItemSelectorLocalized(j.ll.걼겼(), new SelectItem(j.ll.걁(), (int)this.FieldType), VolumeAnalysisUtils.GetLocalizedVAFieldTypes(this.CurrentModel != null && this.CurrentModel.Symbol != null ? this.CurrentModel.Symbol.VolumeType : SymbolVolumeType.REGULAR, false, false, true, false), 0) { Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걼걈(), (string)null, j.ll.걹걉()), SortIndex = 50, SeparatorGroup = cSep });
+				settingstype.Add(new SettingItemSelectorLocalized(j.ll.걼겼(), new SelectItem(j.ll.걁(), (int)this.FieldType), VolumeAnalysisUtils.GetLocalizedVAFieldTypes(this.Level2Model != null && this.Level2Model.Symbol != null ? this.Level2Model.Symbol.VolumeType : SymbolVolumeType.REGULAR, false, false, true, false), 0) { Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걼걈(), (string)null, j.ll.걹걉()), SortIndex = 50, SeparatorGroup = cSep });
 
 				var periodsItems = GetPeriods().Select(item => new SelectItem(item.Key, item.Value)).ToList();
 				periodsItems.Add(new SelectItem(TradingPlatform.BusinessLayer.loc.@_(j.ll.걹겇(), (string)null, j.ll.걹걉()), new DateTimeRange(DateTime.MinValue, DateTime.MaxValue)));
@@ -780,7 +780,7 @@ namespace 겱
 		/// </summary>
 		private DateTimeRange CalculateTradingSessionPeriod()
 		{
-			DOMDataModelBase level2Model = this.CurrentModel as DOMDataModelBase;
+			DOMDataModelBase level2Model = this.Level2Model as DOMDataModelBase;
 
 			if (level2Model != null && level2Model.SessionsContainer != null && level2Model.SessionsContainer.ActiveSessions.Any())
 			{
@@ -839,8 +839,8 @@ namespace 겱
 					DateTime now = TradingPlatform.BusinessLayer.Core.Instance.TimeUtils.DateTimeUtcNow;
 					DateTime tommorowStart = new DateTime(now.Year, now.Month, now.Day, 0, 0, 0, DateTimeKind.Utc).AddDays(1);
 
-					var containser = (this.CurrentModel as v).SessionsContainer;
-					var timeZone = (this.CurrentModel as v).CurrentTimeZone;
+					var containser = (this.Level2Model as v).SessionsContainer;
+					var timeZone = (this.Level2Model as v).CurrentTimeZone;
 					var period1 = this.range.Period;
 					long hoursOffset = containser.GetSessionOffset(timeZone, period1.BasePeriod == BasePeriod.Tick, true);
 
@@ -859,20 +859,20 @@ namespace 겱
 			else if (this.range.From == this.range.To)
 				return;
 
-			if (this.CurrentModel == null || this.CurrentModel.Symbol == null)
+			if (this.Level2Model == null || this.Level2Model.Symbol == null)
 				return;
-			ISessionsContainer sessionsContainer = this.InnerSessionContainer ?? (this.CurrentModel as v).SessionsContainer;
+			ISessionsContainer sessionsContainer = this.InnerSessionContainer ?? (this.Level2Model as v).SessionsContainer;
 
 			this.VolumeAnalysisTask = Core.Instance.VolumeAnalysis.CalculateProfile(new VolumeAnalysisCalculationRequest()
 			{
-				Symbol = this.CurrentModel.Symbol,
+				Symbol = this.Level2Model.Symbol,
 				From = from,
 				To = to,
-				FilteredVolume = (this.CurrentModel as v).VolumeAnalysisFilterVolume,
+				FilteredVolume = (this.Level2Model as v).VolumeAnalysisFilterVolume,
 				CustomStep = 1,
-				DeltaCalculationType = VolumeAnalysisUtils.ConvertToDeltaCalculationType((this.CurrentModel as DOMDataModelBase).DeltaCalculationType, this.CurrentModel.Symbol),
+				DeltaCalculationType = VolumeAnalysisUtils.ConvertToDeltaCalculationType((this.Level2Model as DOMDataModelBase).DeltaCalculationType, this.Level2Model.Symbol),
 				ForceReload = hasFilters,
-				CustomTickSize = (this.CurrentModel as v).CustomTickSize,
+				CustomTickSize = (this.Level2Model as v).CustomTickSize,
 				SessionsContainer = sessionsContainer,
 				CalculatePriceLevels = true
 			});
@@ -908,9 +908,9 @@ namespace 겱
 			this.VolumeAnalysisResult = null;
 		}
 
-		public override IEnumerable<NativeMenuItem> CreateContextMenu()
+		public override IEnumerable<NativeMenuItem> GetCurrentMenuItems()
 		{
-			IEnumerable<NativeMenuItem> basevolumeAnalysisMenuItem = base.CreateContextMenu();
+			IEnumerable<NativeMenuItem> basevolumeAnalysisMenuItem = base.GetCurrentMenuItems();
 			var volumeAnalysisMenuItem = basevolumeAnalysisMenuItem?.ToList() ?? new List<NativeMenuItem>();
 
 			volumeAnalysisMenuItem.Add(new NativeMenuSeparator());
@@ -929,7 +929,7 @@ namespace 겱
 
 				visilibilityMI.Items.Add(new NativeMenuItem()
 				{
-					Text = VolumeAnalysisUtils.GetLocalized(type, this.CurrentModel.Symbol.VolumeType),
+					Text = VolumeAnalysisUtils.GetLocalized(type, this.Level2Model.Symbol.VolumeType),
 					IsCheckable = true,
 					Checked = this.FieldType == type,
 					Action = item =>

@@ -12,8 +12,18 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.RowFormatters
   /// <summary>
   /// Ladder column that draws one price per row for the ask or the bid side.
   /// </summary>
-  internal class ScalperPriceColumn : ScalperColumnBase
+  internal class ScalperPriceColumn : global::ScalperColumns.ScalperColumn
   {
+    /// <summary>
+    /// The market depth model whose ask or bid items the column draws.
+    /// </summary>
+    private readonly MDDataModel dataModel;
+
+    /// <summary>
+    /// Side of the book the column shows.
+    /// </summary>
+    private readonly ScalperDataItemType dataType;
+
     private StringFormat priceFormat;
     private Color priceFontColor;
     private Brush priceFontBrush;
@@ -32,8 +42,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.RowFormatters
       ScalperGeneralSettings generalSettings,
       MDDataModel dataModel,
       ScalperDataItemType type)
-      : base(generalSettings, dataModel, type)
+      : base(generalSettings, dataModel)
     {
+      this.dataModel = dataModel;
+      this.dataType = type;
     }
 
     public override void Draw(Graphics gr)
@@ -41,9 +53,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.RowFormatters
       if (!this.Visible)
         return;
       base.Draw(gr);
-      // previous supplies the row height and the symbol; without it, nothing beyond the base
+      // The model supplies the row height and the symbol; without it, nothing beyond the base
       // drawing is painted.
-      if (this.previous == null)
+      if (this.model == null)
         return;
       // Any type other than Ask reads the bid items.
       System.Collections.Generic.List<MDDataItem> list = this.dataType == ScalperDataItemType.Ask ? this.dataModel.AskItems : this.dataModel.BidItems;
@@ -55,15 +67,15 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.RowFormatters
         {
           // Row top = column top + index × row height; for example, index 3 with 18 px rows sits
           // 54 px down.
-          int y = this.Rectangle.Y + index * this.previous.Tick_HeightPixel;
-          Rectangle rect = new Rectangle(this.Rectangle.X, y, this.Rectangle.Width, this.previous.Tick_HeightPixel);
+          int y = this.Rectangle.Y + index * this.model.Tick_HeightPixel;
+          Rectangle rect = new Rectangle(this.Rectangle.X, y, this.Rectangle.Width, this.model.Tick_HeightPixel);
           SolidBrush solidBrush = new SolidBrush(mdDataItem.BackColor);
           gr.FillRectangle((Brush) solidBrush, rect);
-          if (this.settings.GridType == GridType.Horizontal)
+          if (this.GeneralSettings.GridType == GridType.Horizontal)
             gr.DrawLine(mdDataItem.separatorPen, rect.X, rect.Bottom - 1, rect.Right, rect.Bottom - 1);
           Brush brush = (Brush) new SolidBrush(mdDataItem.FontColor);
-          string str = this.previous.Symbol.FormatPrice(mdDataItem.Price);
-          gr.DrawString(str, this.settings.MainTextFont, brush, (RectangleF) rect, this.priceFormat);
+          string str = this.model.Symbol.FormatPrice(mdDataItem.Price);
+          gr.DrawString(str, this.GeneralSettings.MainTextFont, brush, (RectangleF) rect, this.priceFormat);
         }
       }
     }

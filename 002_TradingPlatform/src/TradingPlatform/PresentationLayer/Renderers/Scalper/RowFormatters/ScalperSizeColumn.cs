@@ -13,8 +13,18 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.RowFormatters
   /// <summary>
   /// Ladder column that draws the quantity at each price row for the ask or the bid side.
   /// </summary>
-  internal class ScalperSizeColumn : ScalperColumnBase
+  internal class ScalperSizeColumn : global::ScalperColumns.ScalperColumn
   {
+    /// <summary>
+    /// The market depth model whose ask or bid items the column draws.
+    /// </summary>
+    private readonly MDDataModel dataModel;
+
+    /// <summary>
+    /// Side of the book the column shows.
+    /// </summary>
+    private readonly ScalperDataItemType dataType;
+
     private StringFormat bidFormat;
     private StringFormat askFormat;
     private StringFormat centerFormat;
@@ -54,14 +64,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.RowFormatters
     /// <summary>
     /// The total uses the same quantity formatting and lot setting as the rows.
     /// </summary>
-    public override string TotalText => this.settings.FormattedValueProvider.FormatQuantity(this.TotalValue, this.dataModel.Symbol, ScalperRendererBase.DisplayQuantityInLots);
+    public override string TotalText => this.GeneralSettings.FormattedValueProvider.FormatQuantity(this.TotalValue, this.dataModel.Symbol, ScalperRendererBase.DisplayQuantityInLots);
 
     public ScalperSizeColumn(
       ScalperGeneralSettings generalSettings,
       MDDataModel dataModel,
       ScalperDataItemType type)
-      : base(generalSettings, dataModel, type)
+      : base(generalSettings, dataModel)
     {
+      this.dataModel = dataModel;
+      this.dataType = type;
     }
 
     public override void Draw(Graphics gr)
@@ -69,7 +81,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.RowFormatters
       if (!this.Visible)
         return;
       base.Draw(gr);
-      if (this.previous == null)
+      if (this.model == null)
         return;
       // Any type other than Ask reads the bid items.
       System.Collections.Generic.List<MDDataItem> list = this.dataType == ScalperDataItemType.Ask ? this.dataModel.AskItems : this.dataModel.BidItems;
@@ -81,19 +93,19 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.RowFormatters
         {
           // Row top = column top + index × row height, the same layout as the price column so the
           // rows line up.
-          int y = this.Rectangle.Y + index * this.previous.Tick_HeightPixel;
-          Rectangle rect = new Rectangle(this.Rectangle.X, y, this.Rectangle.Width, this.previous.Tick_HeightPixel);
+          int y = this.Rectangle.Y + index * this.model.Tick_HeightPixel;
+          Rectangle rect = new Rectangle(this.Rectangle.X, y, this.Rectangle.Width, this.model.Tick_HeightPixel);
           SolidBrush solidBrush = new SolidBrush(mdDataItem.BackColor);
           gr.FillRectangle((Brush) solidBrush, rect);
-          if (this.settings.GridType == GridType.Horizontal)
+          if (this.GeneralSettings.GridType == GridType.Horizontal)
             gr.DrawLine(mdDataItem.separatorPen, rect.X, rect.Bottom - 1, rect.Right, rect.Bottom - 1);
           Brush brush = (Brush) new SolidBrush(mdDataItem.FontColor);
           // Sizes are shown in lots or units according to the shared DisplayQuantityInLots
           // setting.
-          string str = this.settings.FormattedValueProvider.FormatQuantity(mdDataItem.Size, this.previous.Symbol, ScalperRendererBase.DisplayQuantityInLots);
+          string str = this.GeneralSettings.FormattedValueProvider.FormatQuantity(mdDataItem.Size, this.model.Symbol, ScalperRendererBase.DisplayQuantityInLots);
           // Ask sizes align to the far edge and bid sizes to the near edge.
           StringFormat format = this.dataType == ScalperDataItemType.Ask ? this.askFormat : this.bidFormat;
-          gr.DrawString(str, this.settings.MainTextFont, brush, (RectangleF) rect, format);
+          gr.DrawString(str, this.GeneralSettings.MainTextFont, brush, (RectangleF) rect, format);
         }
       }
     }
