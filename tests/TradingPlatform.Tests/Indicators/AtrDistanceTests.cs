@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Reflection;
 using TradingPlatform.BusinessLayer;
 using Xunit;
@@ -42,34 +41,6 @@ namespace TradingPlatform.Tests.Indicators
             Assert.Equal(109 - 2 * atr, indicator.GetValue(0, 3), 9);
             Assert.Equal(103 + 11.0 / 3, indicator.GetValue(1, 0), 9);
             Assert.Equal(4.67, System.Math.Round(((Indicator)typeof(ATR_Distance.ATR_Distance).GetField("ATRx", Private).GetValue(indicator)).GetValue(), 2));
-        }
-
-        [Fact]
-        public void WithoutLicenceOnlyTheNoticeIsDrawn()
-        {
-            var history = new BarsHistory();
-            var indicator = new ATR_Distance.ATR_Distance();
-            history.AddIndicator(indicator);
-            history.Add(102, 98, 100);
-
-            using (var bitmap = new Bitmap(640, 260))
-            using (var graphics = Graphics.FromImage(bitmap))
-            {
-                graphics.Clear(Color.Black);
-                indicator.PaintChart(new PaintChartEventArgs(graphics, new Rectangle(0, 0, 640, 260), Point.Empty, 0));
-                Assert.True(HasPixel(bitmap, Color.OrangeRed, new Rectangle(100, 200, 540, 60)));
-                Assert.False(HasPixel(bitmap, Color.AliceBlue, new Rectangle(0, 0, 640, 200)));
-            }
-            Assert.True(double.IsNaN(indicator.GetValue(0, 0)));
-        }
-
-        private static bool HasPixel(Bitmap bitmap, Color color, Rectangle area)
-        {
-            for (int x = area.Left; x < area.Right; x++)
-                for (int y = area.Top; y < area.Bottom; y++)
-                    if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb())
-                        return true;
-            return false;
         }
     }
 }

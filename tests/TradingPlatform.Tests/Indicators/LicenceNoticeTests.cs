@@ -1,0 +1,42 @@
+using System;
+using System.Drawing;
+using TradingPlatform.BusinessLayer;
+using Xunit;
+
+namespace TradingPlatform.Tests.Indicators
+{
+    public class LicenceNoticeTests
+    {
+        /// <summary>Without a licence either indicator draws only the notice (OrangeRed, at 100, 200) and sets no line.</summary>
+        [Theory]
+        [InlineData(typeof(ATR_Distance.ATR_Distance))]
+        [InlineData(typeof(VolumenJeSekunde.VolumenJeSekunde))]
+        public void WithoutLicenceOnlyTheNoticeIsDrawn(Type indicatorType)
+        {
+            var history = new BarsHistory();
+            var indicator = (Indicator)Activator.CreateInstance(indicatorType);
+            history.AddIndicator(indicator);
+            history.Add(102, 98, 100);
+
+            using (var bitmap = new Bitmap(640, 260))
+            using (var graphics = Graphics.FromImage(bitmap))
+            {
+                graphics.Clear(Color.Black);
+                indicator.PaintChart(new PaintChartEventArgs(graphics, new Rectangle(0, 0, 640, 260), Point.Empty, 0));
+                Assert.True(HasPixel(bitmap, Color.OrangeRed, new Rectangle(100, 200, 540, 60)));
+                Assert.False(HasPixel(bitmap, Color.OrangeRed, new Rectangle(0, 0, 640, 190)));
+                Assert.False(HasPixel(bitmap, Color.AliceBlue, new Rectangle(0, 0, 640, 260)));
+            }
+            Assert.True(double.IsNaN(indicator.GetValue(0, 0)));
+        }
+
+        private static bool HasPixel(Bitmap bitmap, Color color, Rectangle area)
+        {
+            for (int x = area.Left; x < area.Right; x++)
+                for (int y = area.Top; y < area.Bottom; y++)
+                    if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb())
+                        return true;
+            return false;
+        }
+    }
+}
