@@ -13,10 +13,14 @@ namespace TradingPlatform.BusinessLayer
 
         /// <summary>
         /// The value as text in the current culture, with the given number of decimals, or as short
-        /// as it goes when none is given.
+        /// as it goes when none is given; with groupDigits, thousands are separated (1,234.50).
         /// </summary>
-        public static string Format(this double value, int decimals = -1) =>
-            decimals < 0 ? value.ToString(CultureInfo.CurrentCulture) : value.ToString("F" + decimals, CultureInfo.CurrentCulture);
+        public static string Format(this double value, int decimals = -1, bool groupDigits = false)
+        {
+            if (decimals < 0)
+                return groupDigits ? value.ToString("#,0.###############", CultureInfo.CurrentCulture) : value.ToString(CultureInfo.CurrentCulture);
+            return value.ToString((groupDigits ? "N" : "F") + decimals, CultureInfo.CurrentCulture);
+        }
 
         /// <summary>
         /// Reads a number written in the current culture or the invariant one. Text that is no
