@@ -1,3 +1,4 @@
+using CSharpAPI;
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {
 	using System;
@@ -155,6 +156,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {
 	using TradingPlatform.BusinessLayer;
 	using TradingPlatform.BusinessLayer.Utils;
+	using CSharpAPI;
 	public class SettingItemClusterColoringLevelsViewController : SettingItemViewController
 	{
 		private ClusterCustomColoringLevel level;
