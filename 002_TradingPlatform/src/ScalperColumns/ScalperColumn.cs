@@ -32,6 +32,12 @@ namespace ScalperColumns
         public int BorderWidth { get; set; }
 
         /// <summary>
+        /// Position of the column in the ladder's column list (kept up to date when columns are
+        /// reordered).
+        /// </summary>
+        public int Index { get; set; }
+
+        /// <summary>
         /// Text shown in the totals row under the column; empty when the column has no total.
         /// </summary>
         public virtual string TotalText => string.Empty;

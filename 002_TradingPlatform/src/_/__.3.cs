@@ -182,8 +182,8 @@ namespace 걼
 							columnRect.Width -= 15;
 						}
 
-						if (!string.IsNullOrEmpty(column.겢걫))
-							gr.DrawString(column.겢걫, font, this.foreBrush, columnRect, this.textFormat);
+						if (!string.IsNullOrEmpty(column.HeaderText))
+							gr.DrawString(column.HeaderText, font, this.foreBrush, columnRect, this.textFormat);
 
 						//Отрисовка разделительной линии между колонками
 						gr.DrawLine(this.GridColor.Pen, column.Rectangle.Right, this.Rectangle.Top, column.Rectangle.Right, this.Rectangle.Bottom);
@@ -216,8 +216,8 @@ namespace 걼
 						gr.FillRectangle(collectingBrush, collectingRect);
 						gr.DrawRectangle(this.activeColumn != this.targetColumn ? accentPen : defaultPen, collectingRect);
 
-						if (!string.IsNullOrEmpty(this.activeColumn.겢걫))
-							gr.DrawString(this.activeColumn.겢걫, font, this.foreBrush, collectingRect, this.textFormat);
+						if (!string.IsNullOrEmpty(this.activeColumn.HeaderText))
+							gr.DrawString(this.activeColumn.HeaderText, font, this.foreBrush, collectingRect, this.textFormat);
 
 
 						accentPen.Width = 2;
@@ -370,9 +370,9 @@ namespace 걼
 
 					this.견겢.Insert(inserIndex, this.activeColumn);
 
-					// Every column's 겢걕 is rewritten to match its new list position.
+					// Every column's Index is rewritten to match its new list position.
 					for (var i = 0; i < this.견겢.Count; i++)
-						this.견겢[i].겢걕 = i;
+						this.견겢[i].Index = i;
 
 					// Subscribers are told after a reorder as well as after visibility changes.
 					this.columnsVisibilitySet?.Invoke();
@@ -466,7 +466,7 @@ namespace 걼
 
 				NativeMenuItem visibilityItem = new NativeMenuItem
 				{
-					Text = loc._(column.겢걫, null, j.ll.걳겫()), IsCheckable = true, Checked = column.Visible, ClickType = NativeMenuClickType.Classic, Action = menuItem =>
+					Text = loc._(column.HeaderText, null, j.ll.걳겫()), IsCheckable = true, Checked = column.Visible, ClickType = NativeMenuClickType.Classic, Action = menuItem =>
 					{
 						// Unchecking the last visible non-separator column is refused and the
 						// check mark is restored.

@@ -736,12 +736,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper
             // counter is held at 0, so it cannot time out during a drag scroll.
             if (this.model.ScrollMode == ScrollMode.Up)
             {
-                this.model.IncPos(1);
+                this.model.ScrollUp(1);
                 this.AutoScrollData = 0;
             }
             else if (this.model.ScrollMode == ScrollMode.Down)
             {
-                this.model.DecPos(1);
+                this.model.ScrollDown(1);
                 this.AutoScrollData = 0;
             }
 
