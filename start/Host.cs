@@ -1,5 +1,8 @@
 using System;
+using System.Drawing;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers;
@@ -17,8 +20,9 @@ namespace TradingPlatform.Start
         static partial void Run(string feedPath)
         {
             WinForms.Application.EnableVisualStyles();
+            Core.Instance.Connections.Connect(feedPath);
             Resources.Initialize();
-            ThemeManager.Instance.ReloadTheme(ThemeName);
+            LoadTheme();
 
             Symbol symbol = Core.Instance.Symbols.FirstOrDefault();
             var mainWindow = new MainWindow(symbol?.Name);
@@ -31,6 +35,28 @@ namespace TradingPlatform.Start
         }
 
         private const string ThemeName = "Default";
+
+        /// <summary>
+        /// ThemeManager reads the colours file of the themes folder. While the folder's name is a
+        /// hidden string (the table ships blank), that path can't be built; the theme then takes the
+        /// same file's colours, shipped in Themes/ beside the program, through Theme.ApplyColors.
+        /// </summary>
+        private static void LoadTheme()
+        {
+            try
+            {
+                ThemeManager.Instance.ReloadTheme(ThemeName);
+                return;
+            }
+            catch (ArgumentException ex)
+            {
+                Console.Error.WriteLine($"themes folder: {ex.Message}");
+            }
+            string file = Path.Combine(Const.EXECUTING_FOLDER, "Themes", "css", "colors.css");
+            var colors = File.ReadLines(file).Select(line => Regex.Match(line, @"--(\w+):\s*(#[0-9a-fA-F]{6});")).Where(m => m.Success)
+                .ToDictionary(m => m.Groups[1].Value, m => ColorTranslator.FromHtml(m.Groups[2].Value));
+            ThemeManager.Instance.CurrentTheme.ApplyColors(colors);
+        }
 
         /// <summary>
         /// NativeWindowFactoryManager finds a factory only on Windows; elsewhere the start's own is used.

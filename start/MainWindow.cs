@@ -23,11 +23,12 @@ namespace TradingPlatform.Start
         public MainWindow(string title)
         {
             this.Text = title;
-            this.Size = new Size(1400, 900);
-            var upper = new SplitContainer { Dock = DockStyle.Fill, SplitterDistance = 950 };
+            this.StartPosition = FormStartPosition.Manual;
+            this.Bounds = Screen.PrimaryScreen.WorkingArea;
+            var upper = new SplitContainer { Dock = DockStyle.Fill, SplitterDistance = this.Width * 2 / 3 };
             upper.Panel1.Controls.Add(this.main);
             upper.Panel2.Controls.Add(this.side);
-            var lower = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal, SplitterDistance = 640 };
+            var lower = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal, SplitterDistance = this.Height * 2 / 3 };
             lower.Panel1.Controls.Add(upper);
             lower.Panel2.Controls.Add(this.bottom);
             var statusStrip = new StatusStrip();

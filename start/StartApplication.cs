@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers;
 
@@ -132,7 +133,7 @@ namespace TradingPlatform.Start
         /// </summary>
         private void Link(Plugin source, Symbol symbol)
         {
-            if (source == null || symbol == null || source.SymbolLinkColor == LinkState.BaseColor)
+            if (source == null || symbol == null || source.SymbolLinkColor == PresentationLayer.Plugins.LinkState.BaseColor)
                 return;
             foreach (Plugin plugin in this.plugins.Where(p => p != source && p.AllowSymbolLinking && p.SymbolLinkColor == source.SymbolLinkColor))
             {

@@ -216,6 +216,7 @@ namespace TradingPlatform.Start.Shell
 
         private sealed class ClipboardManager : IClipboardManager
         {
+            public void SetTextToClipboard(string text) => Clipboard.SetText(text);
         }
 
         private sealed class SystemParameters : INativeSystemParameters
