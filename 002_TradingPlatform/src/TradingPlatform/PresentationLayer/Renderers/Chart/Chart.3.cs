@@ -627,7 +627,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 			if (this.volumeBarsRenderer is { Visible: true })
 			{
-				this.volumeBarsRenderer.RecalculateSeriesDataAsync();
+				this.volumeBarsRenderer.UpdateMovingAverage();
 			}
 		}
 
@@ -741,7 +741,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 					break;
 				case ModelDataType.Account:
-					OnAccountChangedEvent.InvokeSafely(this, new ChartEventArgs() { Account = this.Account });
+					this.accountChanged?.InvokeSafely(this, new ChartEventArgs() { Account = this.Account });
 
 					if (this.windowsContainer != null)
 					{

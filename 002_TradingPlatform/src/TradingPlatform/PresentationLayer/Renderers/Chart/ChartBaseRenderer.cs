@@ -53,6 +53,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         public ISeries Series { get; set; }
 
+        /// <summary>
+        /// When set, finds the renderer's value range for autoscaling instead of the renderer
+        /// (diagrams share one scaler among their lines).
+        /// </summary>
+        public IChartScaler ChartScaler { get; set; }
+
         public virtual IList<SettingItem> Settings
         {
             get => new List<SettingItem>();

@@ -60,7 +60,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 this.cornerPoints[1],
                 new Point(this.cornerPoints[1].X, this.cornerPoints[0].Y)
                         };
-                        Drawer.DrawPolygon(gr, dataCacheTool.FillBrush, boxPolygon, ww.ClientRectangle);
+                        PolygonFillHelper.Fill(gr, dataCacheTool.FillBrush, boxPolygon, ww.ClientRectangle);
                     }
 
                     // One fixed sample string is measured so all labels share the same size for
@@ -78,7 +78,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         // levelPoints is laid out in four blocks of percents.Length: left ends,
                         // right ends, top ends and bottom ends.
                         this.levelPoints[this.percents.Length + index] = new Point(this.cornerPoints[1].X, levelY);
-                        Drawer.DrawLine(gr, this.dataCacheTool.Pen, this.levelPoints[index], this.levelPoints[this.percents.Length + index], ww.ClientRectangle);
+                        DrawingUtils.DrawClipped(gr, this.dataCacheTool.Pen, this.levelPoints[index], this.levelPoints[this.percents.Length + index], ww.ClientRectangle);
                         Point leftLocation = this.GetBilletLocation(GannBoxToolView.BilletSide.Left, textSize, levelY, this.billetOffset);
                         this.billetRects[index] = this.DrawBilletWithText(gr, label, this.dataCacheTool.Font, leftLocation, new Color());
                         Point rightLocation = this.GetBilletLocation(GannBoxToolView.BilletSide.Right, textSize, levelY, this.billetOffset);
@@ -86,7 +86,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         int levelX = (int)((double)this.cornerPoints[0].X + (double)(this.cornerPoints[1].X - this.cornerPoints[0].X) * this.percents[index]);
                         this.levelPoints[2 * this.percents.Length + index] = new Point(levelX, this.cornerPoints[0].Y);
                         this.levelPoints[3 * this.percents.Length + index] = new Point(levelX, this.cornerPoints[1].Y);
-                        Drawer.DrawLine(gr, this.dataCacheTool.Pen, this.levelPoints[2 * this.percents.Length + index], this.levelPoints[3 * this.percents.Length + index], ww.ClientRectangle);
+                        DrawingUtils.DrawClipped(gr, this.dataCacheTool.Pen, this.levelPoints[2 * this.percents.Length + index], this.levelPoints[3 * this.percents.Length + index], ww.ClientRectangle);
                         Point topLocation = this.GetBilletLocation(GannBoxToolView.BilletSide.Top, textSize, levelX, this.billetOffset);
                         this.billetRects[2 * this.percents.Length + index] = this.DrawBilletWithText(gr, label, this.dataCacheTool.Font, topLocation, new Color());
                         Point bottomLocation = this.GetBilletLocation(GannBoxToolView.BilletSide.Bottom, textSize, levelX, this.billetOffset);

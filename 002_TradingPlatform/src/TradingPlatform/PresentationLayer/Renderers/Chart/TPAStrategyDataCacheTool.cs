@@ -230,8 +230,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         
         public TPAStrategyDataCacheTool()
         {
-            this.LabelView = gb.걿걽;
-            this.LabelPosition = gc.걿겮;
+            this.Billets = BilletView.Simplified;
+            this.LabelPosition = LabelPositionType.Left;
             // Reuses the first registered strategy whose name equals StrategyName. If none exists,
             // tpaStrategy stays null and no subscription is made.
             StrategyInfo strategyInfo = Core.Instance.Strategies.All.FirstOrDefault(this.IsOwnStrategy);
@@ -250,8 +250,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // initialized.
             this.IsNewStrategy = false;
             this.PointsInitialized = 2;
-            this.LabelView = gb.걿걽;
-            this.LabelPosition = gc.걿겮;
+            this.Billets = BilletView.Simplified;
+            this.LabelPosition = LabelPositionType.Left;
             this.tpaStrategy = strat;
             this.SubscribeToStrategy();
         }
