@@ -9,7 +9,7 @@ namespace TradingPlatform.PresentationLayer.Plugins;
 /// <summary>
 /// Fonts stays null until Initialize has run, so callers must not read it before startup.
 /// </summary>
-public static class Resources
+public static partial class Resources
 {
     #region Properties
 

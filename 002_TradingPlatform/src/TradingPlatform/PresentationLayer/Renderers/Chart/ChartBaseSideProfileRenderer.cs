@@ -6,6 +6,7 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils;
+using TradingPlatform.PresentationLayer.Plugins;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
@@ -16,6 +17,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// </summary>
     public abstract class ChartBaseSideProfileRenderer : VolumeAnalysisBaseRenderer
     {
+        /// <summary>
+        /// The localization group of the profiles' texts.
+        /// </summary>
+        private const string Instruments = "Instruments";
+
 
         #region Variables
         private VolumeAnalysisField _field;
@@ -596,7 +602,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                     settings.Add(settingLabelsVisible);
 
-                    SettingItem settingDeltaVisible = new SettingItemPairColor(item.ID + "_deltaColor", new PairColor(item.HistogramSettings.PositiveColor, item.HistogramSettings.NegativeColor, Renderer.Resources.Increase, Renderer.Resources.Decrease), 0)
+                    SettingItem settingDeltaVisible = new SettingItemPairColor(item.ID + "_deltaColor", new PairColor(item.HistogramSettings.PositiveColor, item.HistogramSettings.NegativeColor, Resources.Increase, Resources.Decrease), 0)
                     {
                         Text = loc._(item.ID, null, Instruments),
                         Checked = item.IsSelected,
@@ -678,8 +684,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 var settingsHolder = new SettingsHolder(value);
                 if (settingsHolder.TryGetValue(SettingItemsNames.VolumeAnalysisField, out SettingItem fieldSetting))
                 {
-                    int field = (int)((SelectItem)fieldSetting.Value).Value;
-                    Field = (VolumeAnalysisField)field;
+                    int fieldValue = (int)((SelectItem)fieldSetting.Value).Value;
+                    Field = (VolumeAnalysisField)fieldValue;
                 }
 
                 if (settingsHolder.TryGetValue(SettingItemsNames.VolumeProfileFilter, out SettingItem filterSetting))

@@ -75,6 +75,15 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		public bool IsSelected { get; set; }
 
 		/// <summary>
+		/// Forgets the last calculation and moves the range to now, before a new calculation starts.
+		/// </summary>
+		internal void ResetData()
+		{
+			this.Task = null;
+			this.UpdateIndex();
+		}
+
+		/// <summary>
 		/// Items order by range length in ticks; a null other sorts before any item.
 		/// </summary>
 		public int CompareTo(ChartSideProfileRendererItem other)

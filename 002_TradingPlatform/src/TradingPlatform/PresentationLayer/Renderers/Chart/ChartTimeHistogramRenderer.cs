@@ -10,6 +10,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
     public class ChartTimeHistogramRenderer : VolumeAnalysisBaseRenderer
     {
+        /// <summary>
+        /// The base renderer's on/off switch (its Visible setting), the text before its caption and
+        /// the name of the height setting.
+        /// </summary>
+        private const string VOLUME_ANALYSIS_ENABLED = nameof(Visible);
+        private const string MODE = "Mode";
+        private const string MaximumWindowsHeightPercent = "MaximumWindowsHeightPercent";
+
         public const string RENDERER_NAME = "Time histogram";
 
         private const float Y_WINDOW_PADDING = 1;
@@ -364,10 +372,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
 
             protected virtual Brush GetPositiveBrush(DateTime timeLeft, double value, TimeHistogramRendererSettings settings, double maxValue)
-                => (Brush)settings.ColoringManager.GetPositiveBrush(timeLeft.Ticks, value, maxValue, 0);
+                => (Brush)settings.ColoringManager.GetBackBrush(timeLeft.Ticks, value, maxValue, 0);
 
             protected virtual Brush GetStringBrush(DateTime timeLeft, double value, TimeHistogramRendererSettings settings, double maxValue)
-                => (Brush)settings.ColoringManager.GetStringBrush(timeLeft.Ticks, value, maxValue, 0);
+                => (Brush)settings.ColoringManager.GetTextBrush(timeLeft.Ticks, value, maxValue, 0);
 
             protected virtual double GetMaxValueForRenderer(VolumeAnalysisMaxValueProvider maxValueProvider, VolumeAnalysisField field, DateTime dateTime)
             {
@@ -425,7 +433,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 bool valuesExceedsRectangleHeight = false;
 
                 double maxValuePositiveField = GetMaxValueForRenderer(_settings.MaxValueProvider, PositiveField, TimeLeft);
-                var greenBrush = _settings.ColoringManager.GetPositiveBrush(TimeLeft.Ticks, positiveValue.Value, maxValuePositiveField, 0);
+                var greenBrush = _settings.ColoringManager.GetBackBrush(TimeLeft.Ticks, positiveValue.Value, maxValuePositiveField, 0);
                 // Draw positive field from bottom to up
                 graphics.FillRectangle((Brush)greenBrush, rectangle.X, rectangle.Y + deltaPercentage, rectangle.Width, rectangleHeight);
 
@@ -450,13 +458,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     // than by the bar's own intensity.
                     double positiveValueForColoring = valuesExceedsRectangleHeight ? 0 : positiveValue.Value;
 
-                    greenBrush = _settings.ColoringManager.GetStringBrush(TimeLeft.Ticks, positiveValueForColoring, maxValuePositiveField, 0);
+                    greenBrush = _settings.ColoringManager.GetTextBrush(TimeLeft.Ticks, positiveValueForColoring, maxValuePositiveField, 0);
 
                     graphics.DrawString(positiveText, _settings.Font, (Brush)greenBrush, originalRectangle, new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center });
                 }
 
                 double maxValueNegativeField = GetMaxValueForRenderer(_settings.MaxValueProvider, NegativeField, TimeLeft);
-                var redBrush = _settings.ColoringManager.GetPositiveBrush(TimeLeft.Ticks, negativeValue.Value, maxValueNegativeField, 1);
+                var redBrush = _settings.ColoringManager.GetBackBrush(TimeLeft.Ticks, negativeValue.Value, maxValueNegativeField, 1);
 
                 graphics.FillRectangle((Brush)redBrush, rectangle.X, rectangle.Y, rectangle.Width, deltaPercentage);
                 string negativeText = VolumeAnalysisUtils.GetValueString(negativeValue.Value, NegativeField, symbol, formattedValueProvider);
@@ -485,7 +493,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     }
 
                     double negativePositiveValueForColoring = valuesExceedsRectangleHeight ? 0 : negativeValue.Value;
-                    redBrush = _settings.ColoringManager.GetStringBrush(TimeLeft.Ticks, negativePositiveValueForColoring, maxValueNegativeField, 1);
+                    redBrush = _settings.ColoringManager.GetTextBrush(TimeLeft.Ticks, negativePositiveValueForColoring, maxValueNegativeField, 1);
 
                     graphics.DrawString(negativeText, _settings.Font, (Brush)redBrush, originalRectangle, new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center });
                 }

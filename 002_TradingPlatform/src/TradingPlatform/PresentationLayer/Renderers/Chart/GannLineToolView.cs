@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using TradingPlatform.PresentationLayer.Plugins;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

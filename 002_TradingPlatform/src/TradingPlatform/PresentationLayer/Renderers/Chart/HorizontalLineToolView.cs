@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer.Plugins;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

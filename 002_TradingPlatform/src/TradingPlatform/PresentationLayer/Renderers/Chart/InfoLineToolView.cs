@@ -1,4 +1,5 @@
 using System.Drawing;
+using TradingPlatform.PresentationLayer.Plugins;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {

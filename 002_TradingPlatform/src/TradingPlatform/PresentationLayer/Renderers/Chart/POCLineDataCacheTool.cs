@@ -113,9 +113,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         public bool AllowSecondaryPOCConfiguration { get; set; } = true;
 
-        public bool LoadingTaskWasInitiazed => this.volumeAnalysisCalculationTask != null;
+        public virtual bool LoadingTaskWasInitiazed => this.volumeAnalysisCalculationTask != null;
 
-        public bool LoadingTaskInProcess => this.volumeAnalysisCalculationTask != null && this.volumeAnalysisCalculationTask.Progress.State != VolumeAnalysisCalculationState.Completed;
+        public virtual bool LoadingTaskInProcess => this.volumeAnalysisCalculationTask != null && this.volumeAnalysisCalculationTask.Progress.State != VolumeAnalysisCalculationState.Completed;
 
         public Color POC2Color
         {

@@ -9,7 +9,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// Adds trade-level and delta-level colour collections on top of the base colouring and sends
     /// each field to the right one.
     /// </summary>
-    internal class TimeHistogramRendererColorisationManager : VAColoringManager
+    internal class TimeHistogramRendererColorisationManager : 걼.ClusterColoringProvider
     {
         private readonly TimeHistogramRendererColorisationManager.TradeColoringLevelCollection tradeColoringLevels;
         private readonly TimeHistogramRendererColorisationManager.DeltaColoringLevelCollection deltaColoringLevels;
@@ -26,14 +26,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             // Both collections go into the base list as well as their own fields, so the base
             // class includes them while the subclass can still reach them directly.
-            List<VAColoringLevel> vaColoringLevelList1 = this.VAColoringLevelCollections;
+            List<ClusterCustomColoringImplementation.BaseClusterCustomColoring> vaColoringLevelList1 = this.colorModifiers;
             TradeColoringLevelCollection tradeCollection = new TradeColoringLevelCollection(loc._("Trade coloring settings"))
             {
                 NumericPrecision = 9
             };
             this.tradeColoringLevels = tradeCollection;
             vaColoringLevelList1.Add(tradeCollection);
-            List<VAColoringLevel> vaColoringLevelList2 = this.VAColoringLevelCollections;
+            List<ClusterCustomColoringImplementation.BaseClusterCustomColoring> vaColoringLevelList2 = this.colorModifiers;
             DeltaColoringLevelCollection deltaCollection = new DeltaColoringLevelCollection(loc._("Delta coloring settings"))
             {
                 NumericPrecision = 9
@@ -48,7 +48,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         public IList<SettingItem> CreateSettings(SettingItemRelationVisibility relation, SettingItemRelationVisibility relationCriteria, SettingItemRelationVisibility tradeRelation, SettingItemRelationVisibility deltaRelation, SettingItemRelationVisibility filterRelation, SettingItemSeparatorGroup separatorGroup)
         {
-            IList<SettingItem> settingItem = base.CreateSettings(relation, relationCriteria, filterRelation, separatorGroup);
+            IList<SettingItem> settingItem = base.GetSettings(relation, relationCriteria, filterRelation, separatorGroup);
             this.tradeColoringLevels.Relation = tradeRelation;
             this.tradeColoringLevels.SeparatorGroup = separatorGroup;
             settingItem.AddRange(this.tradeColoringLevels.Settings);
@@ -62,7 +62,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// Trade fields use the trade levels; of the delta group only Delta itself uses the delta
         /// levels, while cumulative delta and others fall through to the base choice.
         /// </summary>
-        protected override VAColoringLevel SelectCollection(VolumeAnalysisField _apField)
+        protected override ClusterCustomColoringImplementation.BaseClusterCustomColoring GetColorModifierByField(VolumeAnalysisField _apField)
         {
             switch (VolumeAnalysisUtils.GetGroup(_apField))
             {
@@ -73,10 +73,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         return this.deltaColoringLevels;
                     break;
             }
-            return base.SelectCollection(_apField);
+            return base.GetColorModifierByField(_apField);
         }
 
-        private class TradeColoringLevelCollection : VAColoringLevelCollection
+        private class TradeColoringLevelCollection : 걤.ClusterLevelColoringModifier
         {
             public TradeColoringLevelCollection(string name)
                 : base(name)
@@ -92,7 +92,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
         }
 
-        private class DeltaColoringLevelCollection : VAPairColoringLevelCollection
+        private class DeltaColoringLevelCollection : ClusterCustomColoringImplementation.ClusterCustomColoring
         {
             protected override string FirstGroupSeparatorText
             {
@@ -135,22 +135,22 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             /// Returns the checked level with the highest Value whose threshold the current value
             /// reaches, or null if none qualifies.
             /// </summary>
-            protected override ClusterCustomColoringLevel FindLevelForTrade(long date, double currentValue, double _base, int clusterCriteria)
+            protected override ClusterCustomColoringLevel GetColoringLevel(long date, double currentValue, double _base, int clusterCriteria)
             {
                 ClusterCustomColoringLevel result = null;
 
                 // A criteria of 0 picks absolute volume levels; any other value picks per-tick
                 // levels.
-                var criteria = clusterCriteria == 0 ? "volumeAbsolute" : "volumePerTick";
+                var criteria = clusterCriteria == 0 ? FIRST_GROUP_ID : SECOND_GROUP_ID;
 
-                foreach (var criteriaItem in _criteriaLevelDictionary[criteria])
+                foreach (var criteriaItem in _customLevels[criteria])
                 {
                     // Levels that are unchecked, or that are bound to sessions not containing this
                     // date, are skipped.
                     if (!criteriaItem.Level.IsChecked || criteriaItem.SessionsContainer != null && !criteriaItem.SessionsContainer.ContainsDate(date))
                         continue;
 
-                    var compareValue = Get(criteriaItem.Level, _base);
+                    var compareValue = ConvertLevel(criteriaItem.Level, _base);
 
                     // With thresholds 100 and 500 and a value of 600, both match and the 500 level
                     // wins because its Value is higher.

@@ -5,6 +5,7 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Renderers.Chart.VolumeAnalysisRenderers.VWAPRenreder.Models;
 using SelectItem = TradingPlatform.BusinessLayer.SelectItem;
+using TradingPlatform.PresentationLayer.Plugins;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart.VolumeAnalysisRenderers.VWAPRenreder
 {
@@ -27,6 +28,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.VolumeAnalysisRender
 
         private LineOptions mpdDeviationLineStyle;
         internal System.Drawing.Pen plMPD;
+
+        /// <summary>
+        /// The pens the VWAP chart renderer draws with: the VWAP line, the standard deviation
+        /// bands (and their extensions) and the permissible deviation (MPD) bands.
+        /// </summary>
+        internal System.Drawing.Pen VWAPLinePen => plVWAP;
+
+        internal System.Drawing.Pen PermissibleDeviationExtensionPen => plSTDdeviation;
+
+        internal System.Drawing.Pen MPDPen => plMPD;
 
         /// <summary>
         /// Always rebuilt from BasePeriod and PeriodValue by their setters, so it never holds a
@@ -682,7 +693,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.VolumeAnalysisRender
 
             stdSettings.Add(new SettingItemLineOptions(SettingNames.STD_DEVIATION_LINE_SI, STDDeviationLineStyle)
             {
-                Text = Resources.LineStyle,
+                Text = Resources.LineStyleName,
                 SeparatorGroup = vwapStandardDeviationsGroup,
                 Relation = isEnabled
             });
@@ -718,7 +729,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.VolumeAnalysisRender
 
             mpdSettings.Add(new SettingItemLineOptions(SettingNames.MPD_DEVIATION_LINE_SI, MPDDeviationLineStyle)
             {
-                Text = Resources.LineStyle,
+                Text = Resources.LineStyleName,
                 SeparatorGroup = mpdGroup,
                 Relation = isEnabled
             });

@@ -78,9 +78,9 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.
             // rebuilt on every theme change.
             labelTextBrush = new SolidBrush(ThemeManager.Instance.CurrentTheme.WarningColor);
         }
-        private protected override void UpdateControls()
+        private protected override void Renew()
         {
-            base.UpdateControls();
+            base.Renew();
 
             // Clears caption hover along with the base controls. CheckIsMouseIn here never sets it
             // back to true.
