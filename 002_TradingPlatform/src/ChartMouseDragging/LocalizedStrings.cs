@@ -8,6 +8,8 @@ namespace ChartMouseDragging
         public static string AbsoluteChangeLabel() => "AbsoluteChangeLabel";
         public static string BarDurationLabel() => "BarDurationLabel";
         public static string BuyVolumeLabel() => "BuyVolumeLabel";
+        public static string CloseGlyph() => "CloseGlyph";
+        public static string CollapseGlyph() => "CollapseGlyph";
         public static string CountBarsLabel() => "CountBarsLabel";
         public static string DataRangeLabel() => "DataRangeLabel";
         public static string DeltaLabel() => "DeltaLabel";
@@ -19,11 +21,15 @@ namespace ChartMouseDragging
         public static string RangeSeparator() => "RangeSeparator";
         public static string SellVolumeLabel() => "SellVolumeLabel";
         public static string SettingsContext() => "SettingsContext";
+        public static string StopLossCaption() => "StopLossCaption";
+        public static string TakeProfitCaption() => "TakeProfitCaption";
         public static string TotalVolumeLabel() => "TotalVolumeLabel";
         public static string TradesLabel() => "TradesLabel";
+        public static string UncollapseGlyph() => "UncollapseGlyph";
         public static string ValueFormat() => "ValueFormat";
         public static string VolumeAnalysisErrorMessage() => "VolumeAnalysisErrorMessage";
         public static string VolumeAnalysisNotLoadedMessage() => "VolumeAnalysisNotLoadedMessage";
         public static string VolumeLabel() => "VolumeLabel";
+        public static string WarningCaption() => "WarningCaption";
     }
 }

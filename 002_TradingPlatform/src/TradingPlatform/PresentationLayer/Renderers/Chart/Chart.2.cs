@@ -247,7 +247,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             // The window index is taken before the window is removed. Afterwards IndexOf would
             // return -1 and the window's drawings would no longer be found.
-            List<DataCacheTool> tls = Drawings.GetAll(null).Cast<DataCacheTool>().Where(t => t.WindowIndex == (this.windowsContainer.Windows.IndexOf(ww))).ToList();
+            List<DataCacheTool> tls = Drawings.GetAll(null).Cast<DataCacheTool>().Where(t => t.WinNum == (this.windowsContainer.Windows.IndexOf(ww))).ToList();
             for (int i = 0; i < tls.Count; i++)
             {
                 this.Drawings.Remove(tls[i]);

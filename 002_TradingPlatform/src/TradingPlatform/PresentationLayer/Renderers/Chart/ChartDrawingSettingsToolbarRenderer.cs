@@ -124,8 +124,8 @@ public class ChartDrawingSettingsToolbarRenderer : ChartBaseRenderer
         this.AddButton<ToolButtonToPoint>();
         this.AddButton<ToolButtonBringToFront>();
         this.AddButton<ToolButtonBackToBack>();
-        this.AddButton<ToolButtonLock>();
-        this.AddButton<ToolButtonDelete>();
+        this.AddButton<걤.DrawingStateToolButton>();
+        this.AddButton<걼.RemoveDrawingToolButton>();
         this.AddButton<ToolButtonTextFormat>();
         this.AddButton<ToolButtonTextAlign>();
     }

@@ -647,12 +647,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
         }
 
-        /// <summary>
-        /// The index of the chart window the drawing was made in (0 is the main window); the
-        /// chart removes a window's drawings with it.
-        /// </summary>
-        public int WindowIndex { get; set; }
-
         public int PointsInitialized
         {
             get

@@ -98,7 +98,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
             tool.PointsInitialized = tool.PointLevel;
             if (this.ToolWindow != null && this.chart?.windowsContainer != null)
-                tool.WindowIndex = this.chart.windowsContainer.Windows.IndexOf(this.ToolWindow);
+                tool.WinNum = this.chart.windowsContainer.Windows.IndexOf(this.ToolWindow);
             var type = tool.Type;
             this.CurrentTool = null;
             this.ToolWindow = null;

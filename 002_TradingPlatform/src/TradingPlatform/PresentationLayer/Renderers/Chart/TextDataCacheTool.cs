@@ -35,6 +35,11 @@ public class TextDataCacheTool : DataCacheTool
     }
 
     private SolidBrush _BackGroundBrush;
+    /// <summary>
+    /// Where the text stands across its area (the drawing toolbar switches it).
+    /// </summary>
+    public StringAlignment TextAlignment { get; set; } = StringAlignment.Center;
+
     internal SolidBrush BackGroundBrush
     {
         get => _BackGroundBrush;

@@ -70,7 +70,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 			gr.DrawString(_textDataCacheTool.Text, _textDataCacheTool.Font, _textDataCacheTool.FontBrush, textArea, new StringFormat
 			{
-				Alignment = StringAlignment.Center,
+				Alignment = _textDataCacheTool.TextAlignment,
 				LineAlignment = StringAlignment.Center
 			});
 		}

@@ -1,6 +1,31 @@
+using System.Drawing;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Chart;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings;
+using TradingPlatform.PresentationLayer.Renderers.Chart.DrawingToolbarHelper;
+
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
-    public class ToolButtonFreeze
+    /// <summary>
+    /// Keeps the selected drawing on this chart only (local), or shows it on every chart of the
+    /// symbol again (global), where the drawing allows that.
+    /// </summary>
+    internal class ToolButtonFreeze : ToolButtonWithCommand, IToggleButton
     {
+        protected override string DefaultImage => "\u2744";
+
+        protected override string TooltipKey => "ToolButtonFreeze";
+
+        public override bool IsVisible => this.ToolView?.dataCacheTool?.SupportGlobalAvailability ?? false;
+
+        public bool State => this.ToolView?.dataCacheTool?.Availability == DrawingAvailability.Local;
+
+        public override void ProcessAction()
+        {
+            var tool = this.ToolView?.dataCacheTool;
+            if (tool == null)
+                return;
+            this.UpdateSetting(StringTable.AvailabilityKey(), (int)(this.State ? DrawingAvailability.Global : DrawingAvailability.Local));
+        }
     }
 }

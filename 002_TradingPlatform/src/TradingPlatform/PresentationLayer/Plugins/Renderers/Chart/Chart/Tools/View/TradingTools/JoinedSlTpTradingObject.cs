@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using ChartMouseDragging;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.Controls;
 using TradingPlatform.PresentationLayer.Renderers;

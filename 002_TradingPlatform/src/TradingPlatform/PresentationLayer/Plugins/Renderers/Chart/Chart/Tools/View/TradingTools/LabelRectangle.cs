@@ -1,4 +1,5 @@
 using System.Drawing;
+using ChartMouseDragging;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.Controls;
 using TradingPlatform.PresentationLayer.Renderers;
