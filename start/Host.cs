@@ -46,12 +46,13 @@ namespace TradingPlatform.Start
             try
             {
                 ThemeManager.Instance.ReloadTheme(ThemeName);
-                return;
             }
             catch (ArgumentException ex)
             {
                 Console.Error.WriteLine($"themes folder: {ex.Message}");
             }
+            if (!ThemeManager.Instance.CurrentTheme.PrimaryBackColor.IsEmpty)
+                return;
             string file = Path.Combine(Const.EXECUTING_FOLDER, "Themes", "css", "colors.css");
             var colors = File.ReadLines(file).Select(line => Regex.Match(line, @"--(\w+):\s*(#[0-9a-fA-F]{6});")).Where(m => m.Success)
                 .ToDictionary(m => m.Groups[1].Value, m => ColorTranslator.FromHtml(m.Groups[2].Value));

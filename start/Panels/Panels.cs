@@ -28,6 +28,7 @@ namespace TradingPlatform.Start
 
         public static readonly Entry[] All =
         {
+            new Entry { Name = Plugin.LADDER_VIEW, Area = PanelArea.Side, Type = typeof(LadderPanel) },
         };
 
         public static Entry Find(string name) => All.FirstOrDefault(e => e.Name == name);
