@@ -1,0 +1,94 @@
+using System.Linq;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Renderers.Chart;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Indicators;
+using TradingPlatform.PresentationLayer.Renderers.Toolbar;
+
+namespace TradingPlatform.Start
+{
+    /// <summary>
+    /// The chart panel: a toolbar of chart commands over the chart of the symbol. The chart's
+    /// indicator lookup lists the indicators there are and adds the one picked.
+    /// </summary>
+    internal sealed class ChartPanel : Plugin
+    {
+        private ToolBarRenderer toolbar;
+        private Chart chart;
+
+        public override void Initialize()
+        {
+            base.Initialize();
+            this.toolbar = new ToolBarRenderer(this.Window.CreateRenderingControl("ChartToolbar"));
+            this.chart = new Chart(this.Window.CreateRenderingControl("Chart"), new OrderContext(CHART, () => this.CurrentSymbol, () => this.CurrentAccount), new FormattedValueProvider());
+            this.chart.ContextMenuReady += this.ShowContextMenu;
+            this.chart.IndicatorLookupRequested += this.ShowIndicators;
+            foreach (IChartCommand command in new IChartCommand[] { new OpenIndicatorsLookupChartCommand(this.chart), new ZoomInChartCommand(this.chart), new ZoomOutChartCommand(this.chart), new RefreshChartCommand(this.chart) })
+            {
+                var button = new ToolBarRendererButtonItem { Text = command.VisualName };
+                button.OnMouseClick += _ => command.Execute();
+                this.toolbar.AddItem(button);
+            }
+        }
+
+        public override Symbol CurrentSymbol
+        {
+            get => this.chart?.Instrument;
+            set
+            {
+                this.chart.Model.Symbol = value;
+                this.chart.RefreshChart();
+            }
+        }
+
+        public override Account CurrentAccount
+        {
+            get => this.chart?.Model.Account;
+            set => this.chart.Model.Account = value;
+        }
+
+        /// <summary>
+        /// The indicators of the loaded assemblies as a menu; the one picked goes on the chart.
+        /// </summary>
+        private void ShowIndicators()
+        {
+            var menu = new NativeContextMenu(Core.Instance.Indicators.All.Select(info => new NativeMenuItem
+            {
+                Text = info.Name,
+                Action = _ => this.chart.AddIndicator(info),
+            }).ToArray()) { Position = this.Window.Mouse.Position };
+            this.ShowContextMenu(menu);
+        }
+
+        protected override void OnLayoutUpdated()
+        {
+            base.OnLayoutUpdated();
+            if (this.chart == null)
+                return;
+            this.toolbar.Layout.Margin = this.NonClientMargin;
+            this.toolbar.Layout.VerticalAlignment = NativeVerticalAlignment.Top;
+            this.toolbar.Layout.Height = PANEL_TOOLBAR_HEIGHT;
+            this.chart.Layout.Margin = new NativeThickness(this.NonClientMargin).AddTop(PANEL_TOOLBAR_HEIGHT);
+        }
+
+        public override void OnAsyncTimer()
+        {
+            base.OnAsyncTimer();
+            this.chart?.TickAsync();
+        }
+
+        public override void OnKeyDown(NativeKeyEventArgs ev)
+        {
+            this.chart?.ProcessKeyDown(ev);
+            base.OnKeyDown(ev);
+        }
+
+        public override void Dispose()
+        {
+            this.chart?.Dispose();
+            this.toolbar?.Dispose();
+            base.Dispose();
+        }
+    }
+}
