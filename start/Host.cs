@@ -21,6 +21,7 @@ namespace TradingPlatform.Start
         {
             WinForms.Application.EnableVisualStyles();
             Core.Instance.Connections.Connect(feedPath);
+            AppDomain.CurrentDomain.Load("ATRDistance");
             Resources.Initialize();
             LoadTheme();
 
@@ -41,7 +42,7 @@ namespace TradingPlatform.Start
         /// hidden string (the table ships blank), that path can't be built; the theme then takes the
         /// same file's colours, shipped in Themes/ beside the program, through Theme.ApplyColors.
         /// </summary>
-        private static void LoadTheme()
+        internal static void LoadTheme()
         {
             try
             {
@@ -53,7 +54,7 @@ namespace TradingPlatform.Start
             }
             if (!ThemeManager.Instance.CurrentTheme.PrimaryBackColor.IsEmpty)
                 return;
-            string file = Path.Combine(Const.EXECUTING_FOLDER, "Themes", "css", "colors.css");
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Themes", "css", "colors.css");
             var colors = File.ReadLines(file).Select(line => Regex.Match(line, @"--(\w+):\s*(#[0-9a-fA-F]{6});")).Where(m => m.Success)
                 .ToDictionary(m => m.Groups[1].Value, m => ColorTranslator.FromHtml(m.Groups[2].Value));
             ThemeManager.Instance.CurrentTheme.ApplyColors(colors);
