@@ -3,6 +3,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
 	using System.Xml.Linq;
 	using TradingPlatform.BusinessLayer;
 	using TradingPlatform.PresentationLayer.Plugins.Hotkeys;
+	using Constants = TradingPlatform.PresentationLayer.Renderers.Chart.Constants;
 
 	/// <summary>
 	/// Creates instances of <see cref="SettingItem"/> by serialized data of this instance.

@@ -1,6 +1,7 @@
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers.ExpressionControllers;
+using Constants = TradingPlatform.PresentationLayer.Renderers.Chart.Constants;
 
 namespace Mitano.C_M.AlgoLab.Presentation
 {

@@ -3,9 +3,10 @@ namespace Mitano.C_M.AlgoLab.Presentation
     using System;
     using TradingPlatform.PresentationLayer.Plugins;
     /// <summary>
-    /// An expression being edited: it tells when it is applied, changed or asked to be removed.
+    /// An expression being edited: its settings (ICustomizable) fill the expression's page, and it
+    /// tells when it is applied, changed or asked to be removed.
     /// </summary>
-    public interface IEditableExpressionBuilder
+    public interface IEditableExpressionBuilder : TradingPlatform.BusinessLayer.ICustomizable
     {
         IExpression Expression { get; }
 

@@ -190,9 +190,9 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             // and styling below.
             conditionItemViewControllers.ForEach(v => v.Label = j.ll.걮걹());
             
-            // In a Conditions list, the first row loses the read-only class and gets the IF class
-            // and label. In any other list, it gets the read-only class and the OR label.
-            if (this.ConditionControllerType == ConditionControllerType.Conditions)
+            // In the IF group, the first row loses the read-only class and gets the IF class
+            // and label. In any other group, it gets the read-only class and the OR label.
+            if (this.ConditionControllerType == ConditionControllerType.IF)
             {
                 BindedObject.UpdateHtml(
                     this.conditionItemViewControllers.First().ID ?? "", 

@@ -5,6 +5,7 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers.DateTimeViewController;
+using Constants = TradingPlatform.PresentationLayer.Renderers.Chart.Constants;
 
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {

@@ -11,6 +11,11 @@ public abstract partial class TemplateViewController : ViewController, ILocaliza
 
     protected string TemplateName => templateName;
 
+    /// <summary>
+    /// Key of the setting under which a table alert action stores its code (TableAlertAction.Settings).
+    /// </summary>
+    protected static string TypeId => j.ll.겊();
+
     protected virtual HtmlInsertPosition HtmlInsertPosition => HtmlInsertPosition.BeforeEnd;
 
     /// <summary>

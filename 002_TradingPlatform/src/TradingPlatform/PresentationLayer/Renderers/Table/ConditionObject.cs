@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using TradingPlatform.BusinessLayer;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Table
 {

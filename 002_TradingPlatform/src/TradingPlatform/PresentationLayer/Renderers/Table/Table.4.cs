@@ -143,7 +143,7 @@ public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefini
 			rows.Insert(0, row);
 			return 0;
 		}
-		겅.걚 comparer = new 겅.걚(this);
+		TableRowComparer comparer = new TableRowComparer(this);
 		int num = 0;
 		if (startIndex > 0)
 		{

@@ -1,10 +1,11 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Toolbar
 {
     /// <summary>
-    /// Arguments of a bound value change that carries none.
+    /// The other name a bound value change is announced under: Empty (an empty property name)
+    /// tells the bindings that every value of the item may have changed.
     /// </summary>
     public static class GetValueArgs
     {
-        public static readonly object[] Empty = new object[0];
+        public static readonly string Empty = string.Empty;
     }
 }

@@ -42,7 +42,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
 			// that many rows or indexing throws.
 			for (int i = 0; i < pointsInitialized; i++)
 			{
-				DrawingPointsItem item = new DrawingPointsItem(BindedObject, initValue[i][0], initValue[i][1], i, settingitemPoints.FindVariableTick, settingitemPoints.EnablePriceSelection, ParentId);
+				DrawingPointsItem item = new DrawingPointsItem(BindedObject, initValue[i][0], initValue[i][1], i, settingitemPoints.FindVariableTick, settingitemPoints.EnablePriceSelection, parentId);
 				item.Initialize();
 				item.Populate();
 				item.ValueChanged += SettingItemPointViewController_ValueChanged;

@@ -7,6 +7,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableFilterC
     using TradingPlatform.BusinessLayer.Utils;
     using TradingPlatform.PresentationLayer.Plugins;
     using TradingPlatform.PresentationLayer.Renderers.Table;
+    using Constants = TradingPlatform.PresentationLayer.Renderers.Chart.Constants;
 
     public class ActionsContainerTemplateViewController : TemplateViewController
     {
@@ -19,10 +20,6 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableFilterC
         private const string LabelId = "label";
         private const string EmptyContentId = "emptyContent";
         private const string AddButtonId = "AddButton";
-        /// <summary>
-        /// Key of the setting under which a table alert action stores its code (TableAlertAction.Settings).
-        /// </summary>
-        private static string TypeId => j.ll.겊();
         private const string TextId = "text";
 
         public static List<TableAlertActionCodes> RegisteredActions = new List<TableAlertActionCodes>
