@@ -1,10 +1,11 @@
+using System;
+using TradingPlatform.BusinessLayer;
+
 namespace TradingPlatform.PresentationLayer
 {
-    using System;
-    using TradingPlatform.BusinessLayer;
     /// <summary>
-    /// The points of a drawing as a setting: one row per point, the time in ticks at 0 and the
-    /// price at 1. Only the first PointsInitialized rows are placed points that the editor shows.
+    /// The anchor points of a drawing as a setting: each point is its time (ticks) and price. The
+    /// editor shows the first PointsInitialized of them and rounds prices with FindVariableTick.
     /// </summary>
     public class SettingitemPoints : SettingItem
     {
@@ -15,15 +16,18 @@ namespace TradingPlatform.PresentationLayer
 
         public override SettingItemType Type => SettingItemType.Point;
 
+        /// <summary>
+        /// How many of the points the user has placed.
+        /// </summary>
         public int PointsInitialized { get; set; }
 
         /// <summary>
-        /// The symbol's tick size at a price, so a price typed in the editor is rounded to it.
+        /// The tick size rule for a price, from the drawing's symbol.
         /// </summary>
         public Func<double, VariableTick> FindVariableTick { get; set; }
 
         /// <summary>
-        /// False for drawings placed by time only: the editor then offers no price.
+        /// Whether the editor lets the user change the prices (a vertical line has none to change).
         /// </summary>
         public bool EnablePriceSelection { get; set; } = true;
     }

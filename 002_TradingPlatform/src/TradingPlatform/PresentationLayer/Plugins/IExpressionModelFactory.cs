@@ -14,5 +14,11 @@ namespace TradingPlatform.PresentationLayer.Plugins
         IBinaryExpression CreateBinaryExpression();
 
         IExpressionOperand GetCopy(IExpressionOperand operand);
+
+        /// <summary>
+        /// The operand's main settings: those shown beside it in the expression's row (the rest are
+        /// edited apart).
+        /// </summary>
+        IList<TradingPlatform.BusinessLayer.SettingItem> GetMainSettings(IExpressionOperand operand);
     }
 }

@@ -1,3 +1,4 @@
+using CSharpAPI;
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {
 	using System;

@@ -143,7 +143,7 @@ public partial class Table : Renderer, IDisposable, ICustomizable, IColumnDefini
 			rows.Insert(0, row);
 			return 0;
 		}
-		TableRowComparer comparer = new TableRowComparer(this);
+		RowsComparer comparer = new RowsComparer(this);
 		int num = 0;
 		if (startIndex > 0)
 		{
