@@ -3,6 +3,8 @@ using System.Linq;
 using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Renderers.Chart;
 
 namespace ChartTemplates.Managers
 {
