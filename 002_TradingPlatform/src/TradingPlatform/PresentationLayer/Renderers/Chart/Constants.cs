@@ -75,6 +75,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public const string Value = "Value";
         public const string VendorName = "VendorName";
         public const string VolumeAnalysis = "VolumeAnalysis";
+        public const string Percent = "Percent";
+        public const string SeparatorColumn = "SeparatorColumn";
+        public const string Ticks = "Ticks";
+        public const string Left = "Left";
+        public const string Right = "Right";
         /// <summary>
         /// The SQL date format that a picked date is stored in as text.
         /// </summary>

@@ -647,6 +647,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
         }
 
+        /// <summary>
+        /// The index of the chart window the drawing was made in (0 is the main window); the
+        /// chart removes a window's drawings with it.
+        /// </summary>
+        public int WindowIndex { get; set; }
+
         public int PointsInitialized
         {
             get
@@ -1270,7 +1276,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             get
             {
-                return DrawingTemplatesManager.Instance.GetAvailableTemplates(this.Type);
+                return DrawingTemplatesManager.Instance.GetTemplates(this.Type);
             }
         }
 
@@ -1281,12 +1287,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         public void RenameTemplate(IChartObjectTemplate template)
         {
-            ((TemplatesManager)DrawingTemplatesManager.Instance).Rename(template);
+            ((TemplatesManager)DrawingTemplatesManager.Instance).RenameTemplate(template);
         }
 
         public void RemoveTemplate(IChartObjectTemplate template)
         {
-            ((TemplatesManager)DrawingTemplatesManager.Instance).Remove(template);
+            ((TemplatesManager)DrawingTemplatesManager.Instance).RemoveTemplate(template);
         }
 
         public abstract DrawingType Type { get; }

@@ -45,13 +45,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// Mouse down and mouse up reset it to None.
         /// </summary>
         private MouseState lastMouseState;
-        private AttachedMousePosition attachedMenu;
-        private SeparateWindowMousePosition separateWindowMenu;
-        private InfoWindowLastPrice infoWindowLastPrice;
-        private InfoWindowLastTick infoWindowLastTick;
-        private InfoWindowLastTicksTable infoWindowLastTicksTable;
+        private 걼.CursorMagnet attachedMenu;
+        private Infos.ChartInfoCustom separateWindowMenu;
+        private 걤.LayoutTopTransparent infoWindowLastPrice;
+        private 걤.LayoutBottomTransparent infoWindowLastTick;
+        private 걤.InfoGeneratorDefault infoWindowLastTicksTable;
         private IInfoWindowComponent activeComponent;
-        private MousePosition activeMenu;
+        private 걼.걼걔 activeMenu;
         private bool shortMode;
         private Font lastFont;
         private Symbol instrument;
@@ -165,7 +165,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public override bool Visible
         {
             // Disable hides the overlay even when the base renderer is visible.
-            get => base.Visible && DisplayVariants != DisplayVariants.Disable;
+            get => base.Visible && DisplayVariants != DisplayVariants.Hidden;
             set => base.Visible = value;
         }
 
@@ -206,16 +206,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             parentWindow = window;
 
-            infoWindowLastPrice = new InfoWindowLastPrice();
-            infoWindowLastTick = new InfoWindowLastTick();
-            infoWindowLastTicksTable = new InfoWindowLastTicksTable();
+            infoWindowLastPrice = new 걤.LayoutTopTransparent();
+            infoWindowLastTick = new 걤.LayoutBottomTransparent();
+            infoWindowLastTicksTable = new 걤.InfoGeneratorDefault();
 
             // This is set before Docked = Top. If dockingType already equals Top, the Docked
             // setter returns early, and this line is what makes the last price component active.
             activeComponent = infoWindowLastPrice;
 
-            separateWindowMenu = new SeparateWindowMousePosition(window);
-            attachedMenu = new AttachedMousePosition(window);
+            separateWindowMenu = new Infos.ChartInfoCustom(window);
+            attachedMenu = new 걼.CursorMagnet(window);
 
             activeMenu = separateWindowMenu;
 
@@ -330,7 +330,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         public override void Draw(Graphics gr, ChartWindow window, ChartWindowsContainerBase windowsContainer, object advParams = null)
         {
-            if (window == null || DisplayVariants == DisplayVariants.Disable || !Visible)
+            if (window == null || DisplayVariants == DisplayVariants.Hidden || !Visible)
             {
                 return;
             }
@@ -458,9 +458,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             base.ThemeChanged(applyToTable);
 
-            infoWindowLastPrice?.ThemeChanged();
-            infoWindowLastTick?.ThemeChanged();
-            infoWindowLastTicksTable?.ThemeChanged();
+            infoWindowLastPrice?.겅();
+            infoWindowLastTick?.겅();
+            infoWindowLastTicksTable?.겅();
 
             // A theme change resets the font to the default and overrides any user font.
             MainFont = Resources.Fonts.InfoWindowDefault;
@@ -532,7 +532,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             // The overlay menu is offered only when the cursor is over the overlay. Otherwise the
             // base menu is used.
-            if (IsMouseIn && DisplayVariants != DisplayVariants.Disable && Visible)
+            if (IsMouseIn && DisplayVariants != DisplayVariants.Hidden && Visible)
             {
                 List<NativeMenuItem> items = new List<NativeMenuItem>
                 {
@@ -559,7 +559,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             // The move cursor is shown only where a drag could start.
             if (LastBounds.Contains(a.Location) && parentChart.HasCorrectData && Visible &&
-                DisplayVariants != DisplayVariants.Disable)
+                DisplayVariants != DisplayVariants.Hidden)
             {
                 return NativeCursors.SizeAll;
             }
@@ -596,7 +596,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     {
                         Text = loc._(loc.str_infowindow_standard, null, loc.str_settings_viewsettingsgroupplugins)
                     },
-                    new SelectItem(loc.str_infowindow_disable, (int)DisplayVariants.Disable)
+                    new SelectItem(loc.str_infowindow_disable, (int)DisplayVariants.Hidden)
                     {
                         Text = loc._(loc.str_infowindow_disable, null, loc.str_settings_viewsettingsgroupplugins)
                     }
@@ -722,8 +722,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public void ClearCache()
         {
             // The ticks table has no cache to clear here.
-            infoWindowLastPrice?.ClearCache();
-            infoWindowLastTick?.ClearCache();
+            infoWindowLastPrice?.ResetWidthCache();
+            infoWindowLastTick?.ResetWidthCache();
         }
 
         protected IList<SettingItem> GetHiddenProperties()
@@ -807,7 +807,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // back, so the bounds go to the component that matches the new docking.
             Rectangle bounds = activeComponent.Bounds;
 
-            Docked = activeMenu.GetAlign(ref bounds, Docked, infoWindowLastTick.Bounds, infoWindowLastTicksTable.Bounds);
+            Docked = activeMenu.UpdateLocation(ref bounds, Docked, infoWindowLastTick.Bounds, infoWindowLastTicksTable.Bounds);
 
             activeComponent.Bounds = bounds;
         }

@@ -62,6 +62,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             set => this.labelView = value;
         }
 
+        /// <summary>
+        /// How much the three labels say; the tool view's menu switches it.
+        /// </summary>
+        internal BilletView Billets { get; set; } = BilletView.Complicated;
+
         internal LabelPositionType LabelPosition
         {
             get => this.labelPosition;
@@ -379,6 +384,17 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             Center,
             Left,
             Right
+        }
+
+        /// <summary>
+        /// Complicated labels show the price, the percent and the ticks from the entry,
+        /// simplified ones drop the ticks; Off shows none.
+        /// </summary>
+        internal enum BilletView
+        {
+            Complicated,
+            Simplified,
+            Off
         }
 
         internal enum LabelViewType
