@@ -1,12 +1,22 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Renderers;
+using TradingPlatform.Start.Shell;
+using WinForms = System.Windows.Forms;
 
 namespace TradingPlatform.Start
 {
-    internal static partial class Program
+    internal static class Program
     {
         /// <summary>
-        /// Starts the platform on the feed file named on the command line.
+        /// Starts the stand-in connection on the feed file named on the command line, what the
+        /// platform's code needs at start, the IApplication and the main window with the panels
+        /// this program has.
         /// </summary>
         [STAThread]
         private static int Main(string[] args)
@@ -16,13 +26,70 @@ namespace TradingPlatform.Start
                 Console.Error.WriteLine("usage: TradingPlatform.Start <feed file>   (format: README.md, sample: stubs/TradingPlatform.BusinessLayer/sample-es.csv)");
                 return 2;
             }
-            Run(Path.GetFullPath(args[0]));
+            try
+            {
+                Core.Instance.Connections.Connect(Path.GetFullPath(args[0]));
+            }
+            catch (Exception ex) when (ex is FormatException || ex is IOException)
+            {
+                Console.Error.WriteLine($"{args[0]}: {ex.Message}");
+                return 1;
+            }
+            AppDomain.CurrentDomain.Load("ATRDistance");
+            WinForms.Application.EnableVisualStyles();
+            Resources.Initialize();
+            LoadTheme();
+
+            Symbol symbol = Core.Instance.Symbols.FirstOrDefault();
+            var mainWindow = new MainWindow(symbol?.Name);
+            var application = new StartApplication(CreateWindowFactory(), mainWindow, symbol);
+            typeof(PresentationLayer.Plugins.Application).GetProperty(nameof(PresentationLayer.Plugins.Application.Instance)).SetValue(null, application);
+
+            foreach (Panels.Entry panel in Panels.All)
+                application.SendCommand(new ApplicationCommandOpenPlugin { Name = panel.Name, Parameters = new PluginParameters().Add("symbol", symbol) });
+            WinForms.Application.Run(mainWindow);
             return 0;
         }
 
+        private const string ThemeName = "Default";
+
         /// <summary>
-        /// The start proper (Host.cs), built once the platform's files it calls are in the build.
+        /// ThemeManager reads the colours file of the themes folder. While the folder's name is a
+        /// hidden string (the table ships blank), that path can't be built; the theme then takes the
+        /// same file's colours, shipped in Themes/ beside the program, through Theme.ApplyColors.
         /// </summary>
-        static partial void Run(string feedPath);
+        internal static void LoadTheme()
+        {
+            try
+            {
+                ThemeManager.Instance.ReloadTheme(ThemeName);
+            }
+            catch (ArgumentException ex)
+            {
+                Console.Error.WriteLine($"themes folder: {ex.Message}");
+            }
+            if (!ThemeManager.Instance.CurrentTheme.PrimaryBackColor.IsEmpty)
+                return;
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Themes", "css", "colors.css");
+            var colors = File.ReadLines(file).Select(line => Regex.Match(line, @"--(\w+):\s*(#[0-9a-fA-F]{6});")).Where(m => m.Success)
+                .ToDictionary(m => m.Groups[1].Value, m => ColorTranslator.FromHtml(m.Groups[2].Value));
+            ThemeManager.Instance.CurrentTheme.ApplyColors(colors);
+        }
+
+        /// <summary>
+        /// NativeWindowFactoryManager finds a factory only on Windows; elsewhere the start's own is used.
+        /// </summary>
+        private static INativeWindowFactory CreateWindowFactory()
+        {
+            try
+            {
+                return NativeWindowFactoryManager.GetCurrentNativeWindowFactory() ?? new WindowFactory();
+            }
+            catch (Exception ex)
+            {
+                Console.Error.WriteLine($"{ex.Message} Using the start's WinForms window factory.");
+                return new WindowFactory();
+            }
+        }
     }
 }
