@@ -45,7 +45,7 @@ namespace TradingPlatform.Start
             var application = new StartApplication(CreateWindowFactory(), mainWindow, symbol);
             typeof(PresentationLayer.Plugins.Application).GetProperty(nameof(PresentationLayer.Plugins.Application.Instance)).SetValue(null, application);
 
-            foreach (Panels.Entry panel in Panels.All)
+            foreach (Panels.Entry panel in Panels.Built)
                 application.SendCommand(new ApplicationCommandOpenPlugin { Name = panel.Name, Parameters = new PluginParameters().Add("symbol", symbol) });
             WinForms.Application.Run(mainWindow);
             return 0;

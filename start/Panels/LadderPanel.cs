@@ -1,33 +1,65 @@
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Level1Bar;
+using TradingPlatform.PresentationLayer.Renderers.Scalper.Controls;
 
 namespace TradingPlatform.Start
 {
     /// <summary>
-    /// The DOM ladder panel: the symbol's Level 1 bar on top.
+    /// The DOM ladder panel: the symbol's Level 1 bar over the price ladder with its Level 2 sizes.
     /// </summary>
     internal sealed class LadderPanel : Plugin
     {
+        private const int Level1Height = 45;
         private Level1BarManager level1;
+        private DOMControl dom;
 
         public override void Initialize()
         {
             base.Initialize();
             this.level1 = new Level1BarManager(this.Window) { FormattedValueProvider = new FormattedValueProvider() };
             this.level1.Initialize();
+            this.dom = new DOMControl(this.Window.CreateRenderingControl("DOM"), new OrderContext(LADDER_VIEW, () => this.CurrentSymbol, () => this.CurrentAccount), this.Window, new FormattedValueProvider());
+            this.dom.Initialize();
+            this.dom.ContextMenuReady += this.ShowContextMenu;
         }
 
         public override Symbol CurrentSymbol
         {
             get => this.level1?.Symbol;
-            set => this.level1.Symbol = value;
+            set
+            {
+                this.level1.Symbol = value;
+                this.dom.Symbol = value;
+                this.dom.Populate();
+            }
+        }
+
+        public override Account CurrentAccount
+        {
+            get => this.dom?.Account;
+            set => this.dom.Account = value;
         }
 
         protected override void OnLayoutUpdated()
         {
             base.OnLayoutUpdated();
-            this.level1?.OnLayoutUpdated(this.NonClientMargin);
+            if (this.dom == null)
+                return;
+            this.level1.OnLayoutUpdated(this.NonClientMargin, height: Level1Height);
+            this.dom.Layout.Margin = new NativeThickness(this.NonClientMargin).AddTop(Level1Height);
+        }
+
+        public override void OnAsyncTimer()
+        {
+            base.OnAsyncTimer();
+            this.dom?.OnTimerTick();
+        }
+
+        public override void OnKeyDown(NativeKeyEventArgs ev)
+        {
+            this.dom?.ProcessKeyDown(ev);
+            base.OnKeyDown(ev);
         }
 
         public override void OnThemeChanged()
@@ -39,6 +71,7 @@ namespace TradingPlatform.Start
         public override void Dispose()
         {
             this.level1?.Dispose();
+            this.dom?.Dispose();
             base.Dispose();
         }
     }

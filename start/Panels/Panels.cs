@@ -13,7 +13,12 @@ namespace TradingPlatform.Start
         {
             public string Name;
             public PanelArea Area;
-            public Type Type;
+            public string TypeName;
+
+            /// <summary>
+            /// The panel's class, null while its file is not in the build.
+            /// </summary>
+            public Type Type => typeof(Panels).Assembly.GetType(typeof(Panels).Namespace + "." + this.TypeName);
 
             public Plugin Create() => (Plugin)Activator.CreateInstance(this.Type);
 
@@ -28,9 +33,16 @@ namespace TradingPlatform.Start
 
         public static readonly Entry[] All =
         {
-            new Entry { Name = Plugin.LADDER_VIEW, Area = PanelArea.Side, Type = typeof(LadderPanel) },
+            new Entry { Name = Plugin.CHART, Area = PanelArea.Main, TypeName = "ChartPanel" },
+            new Entry { Name = Plugin.LADDER_VIEW, Area = PanelArea.Side, TypeName = "LadderPanel" },
+            new Entry { Name = "Level1", Area = PanelArea.Side, TypeName = "Level1Panel" },
         };
 
-        public static Entry Find(string name) => All.FirstOrDefault(e => e.Name == name);
+        /// <summary>
+        /// The panels whose files are in the build; the Level 1 bar alone only while the ladder is not.
+        /// </summary>
+        public static Entry[] Built => All.Where(e => e.Type != null && !(e.TypeName == "Level1Panel" && Find(Plugin.LADDER_VIEW) != null)).ToArray();
+
+        public static Entry Find(string name) => All.FirstOrDefault(e => e.Name == name && e.Type != null);
     }
 }
