@@ -13,6 +13,7 @@ namespace TradingPlatform.Start
         private const int Level1Height = 45;
         private Level1BarManager level1;
         private DOMControl dom;
+        private Account account;
 
         public override void Initialize()
         {
@@ -37,8 +38,8 @@ namespace TradingPlatform.Start
 
         public override Account CurrentAccount
         {
-            get => this.dom?.Account;
-            set => this.dom.Account = value;
+            get => this.account;
+            set => this.dom.Account = this.account = value;
         }
 
         protected override void OnLayoutUpdated()

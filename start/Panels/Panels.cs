@@ -36,6 +36,7 @@ namespace TradingPlatform.Start
             new Entry { Name = Plugin.CHART, Area = PanelArea.Main, TypeName = "ChartPanel" },
             new Entry { Name = Plugin.LADDER_VIEW, Area = PanelArea.Side, TypeName = "LadderPanel" },
             new Entry { Name = "Level1", Area = PanelArea.Side, TypeName = "Level1Panel" },
+            new Entry { Name = Plugin.MARKET_DEPTH, Area = PanelArea.Bottom, TypeName = "MarketDepthPanel" },
         };
 
         /// <summary>
