@@ -24,7 +24,7 @@ namespace TradingPlatform.Start
             this.chart = new Chart(this.Window.CreateRenderingControl("Chart"), new OrderContext(CHART, () => this.CurrentSymbol, () => this.CurrentAccount), new FormattedValueProvider());
             this.chart.ContextMenuReady += this.ShowContextMenu;
             this.chart.IndicatorLookupRequested += this.ShowIndicators;
-            foreach (IChartCommand command in new IChartCommand[] { new OpenIndicatorsLookupChartCommand(this.chart), new ZoomInChartCommand(this.chart), new ZoomOutChartCommand(this.chart), new RefreshChartCommand(this.chart) })
+            foreach (IChartCommand command in new IChartCommand[] { new OpenIndicatorsLookupChartCommand(this.chart), new ZoomInChartCommand(this.chart, true), new ZoomOutChartCommand(this.chart, true), new RefreshChartCommand(this.chart, true) })
             {
                 var button = new ToolBarRendererButtonItem { Text = command.VisualName };
                 button.OnMouseClick += _ => command.Execute();
