@@ -82,7 +82,7 @@ namespace LadderColumns
         public override void Close()
         {
             var request = new ModifyOrderRequestParameters(this.order) { SendingSource = this.Owner.SourceTitle };
-            request.TakeProfitItems = new SlTpHolder[0];
+            request.TakeProfitItems = new System.Collections.Generic.List<SlTpHolder>();
             Core.Instance.ModifyOrder(request);
         }
     }

@@ -1187,7 +1187,7 @@ namespace LadderColumns
                         // If any update time is unique, orders are ordered by volume; if every
                         // time is shared, they are ordered by time. Only the first order after
                         // sorting is cancelled.
-                        var type = (orders.GroupBy((IOrder o) => o.LastUpdateTime).Any((IGrouping<DateTime, IOrder> g) => g.Count() == 1) ? ScalperOrderComparerType.MaxVolume : ScalperOrderComparerType.Time);
+                        var type = (orders.GroupBy((IOrder o) => o.LastUpdateTime).Any((IGrouping<DateTime, IOrder> g) => g.Count() == 1) ? OrderComparerType.MaxVolume : OrderComparerType.Time);
                         if (this.GeneralSettings.OrdersGroupCancellationMode == ScalperGroupCancellationMode.First)
                         {
                             orders.Sort(new OrderFifoComparer(type));

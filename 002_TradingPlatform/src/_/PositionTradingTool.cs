@@ -42,7 +42,7 @@ namespace 겱
                 // allow that order for this position.
                 if (!this.myRenderer.ShowOrders)
                     return false;
-                TradingOperationResult tradingOperationResult = TradingOperations.IsOrderTpAllowed(new TradingOperationParameters()
+                AllowedResult tradingOperationResult = TradingOperations.IsOrderTpAllowed(new TradingOperationParameters()
                 {
                     Position = this.Position
                 });
@@ -56,7 +56,7 @@ namespace 겱
             {
                 if (!this.myRenderer.ShowOrders)
                     return false;
-                TradingOperationResult tradingOperationResult = TradingOperations.IsOrderSlAllowed(new TradingOperationParameters()
+                AllowedResult tradingOperationResult = TradingOperations.IsOrderSlAllowed(new TradingOperationParameters()
                 {
                     Position = this.Position
                 });
@@ -86,7 +86,7 @@ namespace 겱
             {
                 if ((TradingObject)this.Position == null)
                     return false;
-                TradingOperationResult tradingOperationResult = TradingOperations.IsAllowed(TradingOperation.ClosePosition, new TradingOperationParameters()
+                AllowedResult tradingOperationResult = TradingOperations.IsAllowed(TradingOperation.ClosePosition, new TradingOperationParameters()
                 {
                     Position = this.Position
                 });

@@ -104,7 +104,7 @@ namespace 겱
         // allow.
         if (!this.renderer.ShowOrders)
           return false;
-        TradingOperationResult tradingOperationResult = TradingOperations.IsOrderTpAllowed(new TradingOperationParameters()
+        AllowedResult tradingOperationResult = TradingOperations.IsOrderTpAllowed(new TradingOperationParameters()
         {
           Position = this.Position
         });
@@ -120,7 +120,7 @@ namespace 겱
         // asked.
         if (!this.renderer.ShowOrders)
           return false;
-        TradingOperationResult tradingOperationResult = TradingOperations.IsOrderSlAllowed(new TradingOperationParameters()
+        AllowedResult tradingOperationResult = TradingOperations.IsOrderSlAllowed(new TradingOperationParameters()
         {
           Position = this.Position
         });

@@ -140,12 +140,12 @@ namespace 걤
 
                 // The chart's history type is used only when the connection lists it as allowed.
                 if (param.EvnorixChart.ChartHistoryType != ChartHistoryType.Default &&
-                    param.Symbol.Connection?.HistoryMetaData?.AllowedHistoryTypes.Contains(param.EvnorixChart.ChartHistoryType) == true)
+                    param.Symbol.Connection?.HistoryMetaData?.AllowedHistoryTypes.Contains((HistoryType)param.EvnorixChart.ChartHistoryType) == true)
                 {
-                    htype = param.EvnorixChart.ChartHistoryType;
+                    htype = (HistoryType)param.EvnorixChart.ChartHistoryType;
                 }
 
-                if (!param.EvnorixChart.Model.Aggregation.TryGetPeriod(ref period))
+                if (!param.EvnorixChart.Model.Aggregation.TryGetPeriod(out period))
                     period = default(Period);
 
                 var parameters = new HistoryRequestParameters

@@ -145,10 +145,8 @@ namespace TradingPlatform.BusinessLayer
                 {
                     case HistoryType.Bid:
                     case HistoryType.Ask:
-                    case HistoryType.Mid:
-                    case HistoryType.BidAsk:
-                    case HistoryType.BidAskAverage:
                     case HistoryType.Medium:
+                    case HistoryType.BidAsk:
                         return true;
                     default:
                         return false;

@@ -14,5 +14,10 @@ namespace TradingPlatform.BusinessLayer
         public static string Localize(this string key) => loc._(key);
 
         public static string ToLocalization(this string key) => loc._(key);
+
+        /// <summary>
+        /// The text for an enum value, keyed by its [Description] (or its name).
+        /// </summary>
+        public static string Localize(this System.Enum value) => loc._(value.GetDescription());
     }
 }

@@ -2,7 +2,7 @@
 namespace TradingPlatform.BusinessLayer
 {
     /// <summary>
-    /// What an action setting runs when its button is pressed.
+    /// What an action setting runs when its button is pressed; it gives back its outcome.
     /// </summary>
-    public delegate void SettingItemActionDelegate(object parameter);
+    public delegate object SettingItemActionDelegate(object parameter);
 }

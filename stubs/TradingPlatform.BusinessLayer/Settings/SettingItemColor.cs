@@ -14,6 +14,13 @@ namespace TradingPlatform.BusinessLayer
 
         public override SettingItemType Type => SettingItemType.Color;
 
+        /// <summary>The colour (the setting's value).</summary>
+        public new Color Value
+        {
+            get => base.Value is Color color ? color : Color.Empty;
+            set => base.Value = value;
+        }
+
         /// <summary>
         /// The text beside the colour picker.
         /// </summary>

@@ -12,6 +12,13 @@ namespace TradingPlatform.BusinessLayer
 
         public override SettingItemType Type => SettingItemType.Font;
 
+        /// <summary>The font (the setting's value).</summary>
+        public new Font Value
+        {
+            get => base.Value as Font;
+            set => base.Value = value;
+        }
+
         /// <summary>
         /// The editor offers the general (platform) font as a choice.
         /// </summary>

@@ -27,6 +27,14 @@ namespace TradingPlatform.BusinessLayer
             this.RawValue = this.CoerceValue(value);
         }
 
+        /// <summary>
+        /// A choice among texts: each text is an item's text and value.
+        /// </summary>
+        public SettingItemSelector(string name, string value, IEnumerable<string> items, int sortIndex = 0)
+            : this(name, (object)value, items?.Select(text => new SelectItem(text, text)), sortIndex)
+        {
+        }
+
         public override SettingItemType Type => SettingItemType.Selector;
 
         public List<SelectItem> Items

@@ -13,7 +13,7 @@ namespace TradingPlatform.BusinessLayer
             this.Precision = precision;
         }
 
-        internal string Name { get; }
+        public string Name { get; }
 
         /// <summary>How many decimals amounts of this currency have.</summary>
         public int Precision { get; }

@@ -38,7 +38,7 @@ namespace TradingPlatform.BusinessLayer
 
         public HistoryAggregation Aggregation { get; set; }
 
-        public HistoryType HistoryType { get; set; }
+        public HistoryType HistoryType { get; set; } = HistoryType.Last;
 
         public ISessionsContainer SessionsContainer { get; set; }
 

@@ -3,9 +3,27 @@ using System.Collections.Generic;
 
 namespace TradingPlatform.BusinessLayer
 {
-    /// <summary>Orders in the order they were placed or changed, oldest first.</summary>
+    /// <summary>
+    /// Orders first in, first out: oldest first by Time; with MaxVolume the larger remaining
+    /// quantity first, and among equal quantities the oldest.
+    /// </summary>
     public class OrderFifoComparer : IComparer<IOrder>
     {
-        public int Compare(IOrder x, IOrder y) => x == null || y == null ? 0 : x.LastUpdateTime.CompareTo(y.LastUpdateTime);
+        private readonly OrderComparerType type;
+
+        public OrderFifoComparer(OrderComparerType type = OrderComparerType.Time) => this.type = type;
+
+        public int Compare(IOrder x, IOrder y)
+        {
+            if (x == null || y == null)
+                return 0;
+            if (this.type == OrderComparerType.MaxVolume)
+            {
+                int byVolume = y.RemainingQuantity.CompareTo(x.RemainingQuantity);
+                if (byVolume != 0)
+                    return byVolume;
+            }
+            return x.LastUpdateTime.CompareTo(y.LastUpdateTime);
+        }
     }
 }

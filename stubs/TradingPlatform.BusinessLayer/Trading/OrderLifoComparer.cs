@@ -3,9 +3,13 @@ using System.Collections.Generic;
 
 namespace TradingPlatform.BusinessLayer
 {
-    /// <summary>Orders newest first.</summary>
+    /// <summary>Orders last in, first out: the reverse of OrderFifoComparer's order.</summary>
     public class OrderLifoComparer : IComparer<IOrder>
     {
-        public int Compare(IOrder x, IOrder y) => x == null || y == null ? 0 : y.LastUpdateTime.CompareTo(x.LastUpdateTime);
+        private readonly OrderFifoComparer fifo;
+
+        public OrderLifoComparer(OrderComparerType type = OrderComparerType.Time) => this.fifo = new OrderFifoComparer(type);
+
+        public int Compare(IOrder x, IOrder y) => this.fifo.Compare(y, x);
     }
 }

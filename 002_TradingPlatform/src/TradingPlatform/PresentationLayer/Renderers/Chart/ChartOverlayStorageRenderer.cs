@@ -74,7 +74,7 @@ public class ChartOverlayStorageRenderer : ChartBaseRenderer
 				// Default defers to the symbol's own history type.
 				if (chartHistoryType == ChartHistoryType.Default)
 				{
-					chartHistoryType = chartRendererDrawingAdvancedParams.Symbol.HistoryType;
+					chartHistoryType = (ChartHistoryType)chartRendererDrawingAdvancedParams.Symbol.HistoryType;
 				}
 				double num = chartHistoryType switch
 				{

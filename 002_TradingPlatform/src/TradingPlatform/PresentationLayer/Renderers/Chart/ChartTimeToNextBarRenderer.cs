@@ -168,7 +168,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 var visibleItem = value.GetItemByName("Visible") as SettingItemBoolean;
                 if (visibleItem != null)
                 {
-                    Visible = visibleItem.Value;
+                    Visible = (bool)visibleItem.Value;
                 }
             }
         }

@@ -249,10 +249,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     // DOM charts always load Last history regardless of the chart's type.
                     historyType = HistoryType.Last;
                 }
-                else if (Instrument.Connection?.HistoryMetaData?.AllowedHistoryTypes.Contains(chart.ChartHistoryType) ==
+                else if (Instrument.Connection?.HistoryMetaData?.AllowedHistoryTypes.Contains((HistoryType)chart.ChartHistoryType) ==
                          true)
                 {
-                    historyType = chart.ChartHistoryType;
+                    historyType = (HistoryType)chart.ChartHistoryType;
                 }
             }
 
