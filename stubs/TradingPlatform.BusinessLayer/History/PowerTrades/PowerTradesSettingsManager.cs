@@ -1,7 +1,0 @@
-// Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
-namespace TradingPlatform.BusinessLayer.PowerTrades
-{
-    public class PowerTradesSettingsManager
-    {
-    }
-}
