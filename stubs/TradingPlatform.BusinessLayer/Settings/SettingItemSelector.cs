@@ -28,7 +28,7 @@ namespace TradingPlatform.BusinessLayer
         }
 
         /// <summary>
-        /// A choice among texts: each text is an item's text and value.
+        /// A choice among texts: each text is an item whose value is the text itself.
         /// </summary>
         public SettingItemSelector(string name, string value, IEnumerable<string> items, int sortIndex = 0)
             : this(name, (object)value, items?.Select(text => new SelectItem(text, text)), sortIndex)
