@@ -16,6 +16,27 @@ namespace TradingPlatform.BusinessLayer
         public static string ToLocalization(this string key) => loc._(key);
 
         /// <summary>
+        /// The text for key in the default group: "_Today".Localized().
+        /// </summary>
+        public static string Localized(this string key) => loc._(key);
+
+        /// <summary>
+        /// The text for key from the given resources, or loc's text for it when they hold none.
+        /// </summary>
+        public static string ls(this string key, string args, System.Resources.ResourceManager resources)
+        {
+            string text = null;
+            try
+            {
+                text = resources?.GetString(key);
+            }
+            catch (System.Resources.MissingManifestResourceException)
+            {
+            }
+            return text ?? loc._(key, args);
+        }
+
+        /// <summary>
         /// The text for an enum value, keyed by its [Description] (or its name).
         /// </summary>
         public static string Localize(this System.Enum value) => loc._(value.GetDescription());

@@ -23,6 +23,17 @@ namespace TradingPlatform.BusinessLayer
         }
 
         /// <summary>
+        /// value rounded to the nearest whole number of increments (see CoreMath.RoundToIncrement).
+        /// </summary>
+        public static double RoundToIncrement(this double value, double increment) => Utils.CoreMath.RoundToIncrement(value, increment);
+
+        /// <summary>
+        /// The value with as many decimals as it has (up to ten), as Symbol.FormatPriceWithMaxPrecision writes prices.
+        /// </summary>
+        public static string FormatPriceWithMaxPrecision(this double value) =>
+            double.IsNaN(value) || double.IsInfinity(value) ? string.Empty : value.ToString("0.##########", CultureInfo.InvariantCulture);
+
+        /// <summary>
         /// Reads a number written in the current culture or the invariant one. Text that is no
         /// number throws, or gives NaN when throwOnError is false.
         /// </summary>

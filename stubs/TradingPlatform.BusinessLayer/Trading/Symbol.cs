@@ -275,7 +275,7 @@ namespace TradingPlatform.BusinessLayer
         public DeltaCalculationType GetDeltaCalculationTypeForVolumeAnalysis() => DeltaCalculationType.AggressorFlag;
 
         /// <summary>The sessions of the symbol: no session set is assigned to it, so the default one.</summary>
-        public ISessionsContainer FindSessionsContainer() => DefaultSessionsContainer.Instance;
+        public CustomSessionsContainer FindSessionsContainer() => DefaultSessionsContainer.Instance;
 
         public HistoricalData GetHistory(HistoryRequestParameters parameters)
         {

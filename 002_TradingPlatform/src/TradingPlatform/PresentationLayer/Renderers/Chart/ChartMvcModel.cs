@@ -739,14 +739,14 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
                 if (container == null)
                 {
                     ChangeSessionAutomatically = true;
-                    SessionsContainer = this.Symbol.FindSessionsContainer();
+                    container = this.Symbol.FindSessionsContainer();
 
                 }
                 else
                 {
                     ChangeSessionAutomatically = false;
-                    SessionsContainer = container;
                 }
+                SessionsContainer = container;
             }
 
             if (settings.TryGetValue(string_136, out property))
