@@ -1,5 +1,3 @@
-using System.Drawing;
-
 namespace TradingPlatform.PresentationLayer.Plugins;
 
 /// <summary>
@@ -78,12 +76,11 @@ public static partial class Resources
     }
 
     /// <summary>
-    /// Images of the chart; the first commit ships none, so each is a blank placeholder of its size.
+    /// Glyphs of the chart's pictures, drawn as text in the renderer's glyph font (the no-data
+    /// picture is Renderer.NoDataGlyph); each value is its own name.
     /// </summary>
     public static class Images
     {
-        private static Bitmap noCandles;
-
-        public static Bitmap NoCandles256x256 => noCandles ??= new Bitmap(256, 256);
+        public const string NoCandles256x256 = nameof(NoCandles256x256);
     }
 }

@@ -33,6 +33,46 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         public Brush OverrideBackgroundBrush { get; set; }
 
+        /// <summary>
+        /// Background of the labels drawings put at their arrows (price targets' billets): the
+        /// theme's secondary background, so the labels read on any chart background.
+        /// </summary>
+        public Color ArrowBackColor => ThemeManager.Instance.CurrentTheme.SecondaryBackColor;
+
+        #region Toolbars of the panel
+
+        private bool tradingRowVisible = true;
+        private bool toolsToolBarVisible = true;
+
+        /// <summary>
+        /// The panel hosting the chart shows or hides its trading row on this; the chart keeps
+        /// only the state the view commands toggle.
+        /// </summary>
+        public event System.Action<bool> TradingRowVisibleChanged;
+
+        /// <summary>
+        /// The panel hosting the chart shows or hides its drawing tools toolbar on this.
+        /// </summary>
+        public event System.Action<bool> ToolsToolBarVisibleChanged;
+
+        public bool IsTradingRowVisible() => this.tradingRowVisible;
+
+        public void ChangeTradingRowVisible()
+        {
+            this.tradingRowVisible = !this.tradingRowVisible;
+            this.TradingRowVisibleChanged?.Invoke(this.tradingRowVisible);
+        }
+
+        public bool IsToolsToolBarVisible() => this.toolsToolBarVisible;
+
+        public void ChangeToolsToolBarVisible()
+        {
+            this.toolsToolBarVisible = !this.toolsToolBarVisible;
+            this.ToolsToolBarVisibleChanged?.Invoke(this.toolsToolBarVisible);
+        }
+
+        #endregion Toolbars of the panel
+
         private string mouseTradingTooltipText => loc._("Mouse trading is active");
         private string activeToolTooltipText => loc._("Drawing mode is active");
         private string reduceOnlyTooltipText => loc._("Reduce only mode");

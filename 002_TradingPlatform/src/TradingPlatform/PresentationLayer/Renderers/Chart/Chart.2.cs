@@ -48,7 +48,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             this.MainWindow.Renderers.Add(this.clusterChartStateRenderer);
             this.MainWindow.Renderers.Add(this.EvnorixChartTradingToolsRenderer);
             this.MainWindow.Renderers.Add(this.ToolsRenderer);
-            this.MainWindow.PointsConverter = new CashItemPointsCoverter(this.MainWindow);
+            this.MainWindow.PointsConverter = new CashItemPointsCoverter(this.MainWindow, null);
             // The price scale renderers are linked back to the main window only after the window
             // exists.
             priceScaleRenderer.Window = this.MainWindow;
@@ -73,7 +73,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             this.MainWindow.IsMainWindow = true;
             this.windowsContainer.Windows.Add(this.MainWindow);
             this.VolumeAnalysisRenderersSet = new VolumeAnalysisRenderersSet(this);
-            this.VolumeAnalysisRenderersSet.InitializeMainWindowRenderers();
+            this.VolumeAnalysisRenderersSet.AddRenderers();
             this.MainWindow.Renderers.Add(this.SymbolDescOnChartRenderer = new SymbolDescriptionOnChartRenderer());
             this.MainWindow.Renderers.Add(this.overlayStorageRenderer = new ChartOverlayStorageRenderer(this));
             // The renderer list's order is its draw order. Several renderers are added twice, so
@@ -86,7 +86,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             this.MainWindow.Renderers.Add(newToolRenderer);
             this.MainWindow.Renderers.Add(this.ToolsRenderer);
             this.MainWindow.Renderers.Add(this.MainWindow.IndicatorStorageRenderer);
-            this.VolumeAnalysisRenderersSet.InitializeMainWindowRenderersAfter();
+            this.VolumeAnalysisRenderersSet.AddVwapRenderers();
             this.MainWindow.Renderers.Add(this.EvnorixChartScalingByRectangleRenderer = new ChartScalingByRectangleRenderer(this));
             this.MainWindow.Renderers.Add(this.DayHighLowRenderer = new ChartDayHighLowRenderer(this));
             this.MainWindow.Renderers.Add(new ChartTimeToNextBarRenderer(this));
@@ -965,7 +965,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     
                     if (this.PowerTradesRenderer.Visible)
                     {
-                        this.PowerTradesRenderer.LoadTicks(parameters.ForceReload);
+                        this.PowerTradesRenderer.LoadAreas(parameters.ForceReload);
                         this.CallOnPowerTradesVisibilityChanged(this.PowerTradesSettingsManager.ViewMode != PowerTradesViewMode.None, true);
                     }
                 }

@@ -63,12 +63,12 @@ public partial class Chart : ChartBase, ICustomizable, IScrollableChart, ICrossh
                 cashItem.historicalData.AddIndicator(indicator);
 
                 // Volume analysis indicators need the analysis data: with no calculation running
-                // the volume renderers are hidden, and if it has already completed the indicator
+                // one is started, and if it has already completed the indicator
                 // is told its data has loaded at once.
                 if ((indicator is IVolumeAnalysisIndicator indicatorVA))
                 {
                     if (cashItem.historicalData.VolumeAnalysisCalculationProgress == null)
-                        VolumeAnalysisRenderersSet.ChangeVisibilityFromSettings(false, false);
+                        VolumeAnalysisRenderersSet.StartCalculation(false, false);
                     else if (cashItem.historicalData.VolumeAnalysisCalculationProgress.State == VolumeAnalysisCalculationState.Completed)
                         indicatorVA.VolumeAnalysisData_Loaded();
                 }
@@ -282,10 +282,10 @@ public partial class Chart : ChartBase, ICustomizable, IScrollableChart, ICrossh
                 { "NeedDispose", dispose }
             };
 
-            // The volume analysis renderer is deleted only when a volume analysis calculation
-            // exists for the cached data.
+            // When a volume analysis calculation exists for the cached data, it is stopped unless
+            // something else still uses it.
             if (indicator is IVolumeAnalysisIndicator && cashItem.historicalData.VolumeAnalysisCalculationProgress != null)
-                VolumeAnalysisRenderersSet.DeleteVARenderer();
+                VolumeAnalysisRenderersSet.StopCalculationIfUnused();
 
             // Detaching from historical data and optional disposal of the indicator run on a
             // worker task, after the renderer is already gone from the window.

@@ -267,8 +267,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             if (plateRenderer == null)
                 return;
 
-            this.RemoveIndicator(plateRenderer, removeFromIndicatorList: true, redraw: true);
-            this.AddIndicator(indicator, useDefaultSettings: false, visible: plateRenderer.Visible);
+            this.RemoveIndicator(plateRenderer, callCorrectIndicatorWindows: true, dispose: true);
+            this.AddIndicator(indicator, setupProperties: false, visibile: plateRenderer.Visible);
         }
 
         #endregion

@@ -24,9 +24,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			return (from x in symbolsForRollover
 			select new NativeMenuItem
 			{
-				Name = x.Name,
-				Color = ThemeManager.Instance.CurrentTheme.PrimaryTextColor,
-				Click = delegate
+				Text = x.Name,
+				Action = delegate
 				{
 					Application.Instance.SendCommand(new ApplicationCommandOpenPlugin
 					{

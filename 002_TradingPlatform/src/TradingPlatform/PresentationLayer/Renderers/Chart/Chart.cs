@@ -345,7 +345,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             private set
             {
                 platesAlignmentMode = value;
-                foreach (var plateRenderer in WindowsContainers.SelectMany(container => container.ChartWindows()).SelectMany(window => window.Renderers).OfType<ChartPlateRenderer>())
+                foreach (var plateRenderer in WindowsContainers.SelectMany(container => container.Windows).SelectMany(window => window.Renderers).OfType<ChartPlateRenderer>())
                 {
                     plateRenderer.AlignmentMode = value;
                 }
@@ -514,7 +514,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 chartID = value;
                 // The new ID is copied into every tool renderer in all windows; renderers added
                 // later do not get it from here.
-                foreach (var toolsRenderer in WindowsContainers.SelectMany(container => container.ChartWindows()).SelectMany(window => window.Renderers).OfType<ChartToolRenderer>())
+                foreach (var toolsRenderer in WindowsContainers.SelectMany(container => container.Windows).SelectMany(window => window.Renderers).OfType<ChartToolRenderer>())
                 {
                     toolsRenderer.chartID = chartID;
                 }
@@ -841,7 +841,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             // Tool renderers get localized across all windows, after the chart's own strings are
             // refreshed.
-            foreach (var toolsRenderer in WindowsContainers.SelectMany(container => container.ChartWindows()).SelectMany(window => window.Renderers).OfType<ChartToolRenderer>())
+            foreach (var toolsRenderer in WindowsContainers.SelectMany(container => container.Windows).SelectMany(window => window.Renderers).OfType<ChartToolRenderer>())
             {
                 toolsRenderer.Localize();
             }

@@ -19,6 +19,12 @@ public class ChartBarStatisticRenderer : VolumeAnalysisBaseRenderer, IChartDocka
 {
     public const string RENDERER_NAME = "Time statistics";
 
+    // Setting names of the highlight colours and the column list; each is its own name.
+    private const string FillColorVolume = nameof(FillColorVolume);
+    private const string FillColorTrades = nameof(FillColorTrades);
+    private const string FillColorDelta = nameof(FillColorDelta);
+    private const string Statistics = nameof(Statistics);
+
     /// <summary>
     /// Value font color.
     /// </summary>
@@ -680,7 +686,7 @@ public class ChartBarStatisticRenderer : VolumeAnalysisBaseRenderer, IChartDocka
         {
             IList<SettingItem> settings = base.Settings;
 
-            if (settings.GetItemByName(Enabled) is SettingItemBooleanSwitcher itemBooleanSwitcher)
+            if (settings.GetItemByName(nameof(Visible)) is SettingItemBooleanSwitcher itemBooleanSwitcher)
             {
                 itemBooleanSwitcher.Text = string.Format("Inner {0}", loc._("Statistics", null, NativeTextFormat.Capitalize));
             }

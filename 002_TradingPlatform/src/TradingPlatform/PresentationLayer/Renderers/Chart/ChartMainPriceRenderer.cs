@@ -232,8 +232,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // These three flags feed isHoverDisabled. They are refreshed every frame so that hover
             // highlights vanish while dividers or the scroller are in use or the mouse has left.
             isChartMousein = chartRendererDrawingAdvancedParams.EvnorixChart.MouseIn;
-            if (chartRendererDrawingAdvancedParams.EvnorixChart.ScrollingDividers != null &&
-                chartRendererDrawingAdvancedParams.EvnorixChart.ScrollingDividers.ShouldHideCrosshair(chartRendererDrawingAdvancedParams.CursorPosition))
+            if (chartRendererDrawingAdvancedParams.EvnorixChart.windowsContainer != null &&
+                chartRendererDrawingAdvancedParams.EvnorixChart.windowsContainer.ShouldHideCrosshair(chartRendererDrawingAdvancedParams.CursorPosition))
                 isDivedersResised = true;
             else
                 isDivedersResised = false;

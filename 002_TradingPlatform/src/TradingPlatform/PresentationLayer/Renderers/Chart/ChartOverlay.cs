@@ -262,7 +262,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 if (token.IsCancellationRequested)
                     return;
 
-                var requestParameters = Chart.Model.CreateRequestParameters();
+                var requestParameters = Chart.Model.ToHistoryRequest();
                 requestParameters.ForceReload = forceReload;
                 requestParameters.Symbol = Symbol;
                 requestParameters.CancellationToken = token;
@@ -271,11 +271,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // overlay's symbol.
                 if (HistoryType == ChartHistoryType.Default)
                 {
-                    requestParameters.HistoryType = ChartMvcModel.GetHistoryType(requestParameters.Aggregation, Symbol);
+                    requestParameters.HistoryType = ChartMvcModel.ShowOnChart(requestParameters.Aggregation, Symbol);
                 }
                 else
                 {
-                    requestParameters.HistoryType = HistoryType;
+                    requestParameters.HistoryType = HistoryType.ToHistoryType();
                 }
 
                 var cacheItem = new CashItem();

@@ -500,7 +500,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     continue;
                 }
 
-                area.boundsRect = RectangleF.Empty;
+                area.bounds = RectangleF.Empty;
 
                 // Skipped only when the zone both starts and ends before the first visible bar. A
                 // zone straddling the left edge is drawn.
@@ -550,14 +550,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 var y2 = (float)window.PointsConverter.GetScreenY(minScreenPrice);
                 var height = Math.Max(1, y2 - y1);
 
-                area.SetCoordinates(x1, y1, x2 - x1, height);
+                area.SetBounds(x1, y1, x2 - x1, height);
 
                 (var borderStyle, var backgroundBrush) = GeneralSettings.ActiveColoringMode.GetStyle(area);
 
-                gr.DrawRectangle(borderStyle, area.boundsRect.X, area.boundsRect.Y,
-                    area.boundsRect.Width, area.boundsRect.Height);
+                gr.DrawRectangle(borderStyle, area.bounds.X, area.bounds.Y,
+                    area.bounds.Width, area.bounds.Height);
 
-                gr.FillRectangle(backgroundBrush, area.boundsRect);
+                gr.FillRectangle(backgroundBrush, area.bounds);
 
                 if (chart.lastMouseMoveArgs != null && IsPointInsideRendererArea(area, chart.lastMouseMoveArgs.Location))
                 {
@@ -586,21 +586,21 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 // The label is centred on the visible part of the zone. Example: a zone spanning
                 // 50 to 300 in a window ending at 200 puts labelX at 125.
-                var startX = hoveredArea.boundsRect.Left < window.ClientRectangle.Left ? window.ClientRectangle.Left : hoveredArea.boundsRect.Left;
-                var endX = hoveredArea.boundsRect.Right > window.ClientRectangle.Right ? window.ClientRectangle.Right : hoveredArea.boundsRect.Right;
+                var startX = hoveredArea.bounds.Left < window.ClientRectangle.Left ? window.ClientRectangle.Left : hoveredArea.bounds.Left;
+                var endX = hoveredArea.bounds.Right > window.ClientRectangle.Right ? window.ClientRectangle.Right : hoveredArea.bounds.Right;
                 var labelX = startX + (endX - startX) / 2;
 
                 var labelY = 0f;
 
                 // The label straddles the zone's top edge if that edge is inside the window,
                 // otherwise its bottom edge. With neither inside, no label is drawn.
-                if (hoveredArea.boundsRect.Top > window.ClientRectangle.Top)
+                if (hoveredArea.bounds.Top > window.ClientRectangle.Top)
                 {
-                    labelY = hoveredArea.boundsRect.Top - textSize.Height / 2;
+                    labelY = hoveredArea.bounds.Top - textSize.Height / 2;
                 }
-                else if (hoveredArea.boundsRect.Bottom < window.ClientRectangle.Bottom)
+                else if (hoveredArea.bounds.Bottom < window.ClientRectangle.Bottom)
                 {
-                    labelY = hoveredArea.boundsRect.Bottom + textSize.Height / 2;
+                    labelY = hoveredArea.bounds.Bottom + textSize.Height / 2;
                 }
                 else if (labelY == 0)
                 {
@@ -773,12 +773,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         private bool IsPointInsideRendererArea(PowerTradesArea area, Point point)
         {
-            if (point.X < area.boundsRect.Left - 1 || point.X > area.boundsRect.Right + 1)
+            if (point.X < area.bounds.Left - 1 || point.X > area.bounds.Right + 1)
             {
                 return false;
             }
 
-            if (point.Y > area.boundsRect.Bottom + 1 || point.Y < area.boundsRect.Top - 1)
+            if (point.Y > area.bounds.Bottom + 1 || point.Y < area.bounds.Top - 1)
             {
                 return false;
             }

@@ -7,6 +7,7 @@ using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Plugins.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.View;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Extensions;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
@@ -282,19 +283,19 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 				this.OrderTypeButton.Bounds = new Rectangle(this.QuantityButton.Bounds.Right + 5, this.ContainerButton.Bounds.Bottom + 5, width2, 16);
 				this.PriceButton.Bounds = new Rectangle(this.OrderTypeButton.Bounds.Right + 5, this.ContainerButton.Bounds.Bottom + 5, width3, 16);
 				this.TimeInForceButton.Bounds = new Rectangle(this.PriceButton.Bounds.Right + 5, this.ContainerButton.Bounds.Bottom + 5, width4, 16);
-				gr.FillRectangle(this.ContainerButton.Bounds, 8, (string)null, this.bg, ThemeManager.Instance.CurrentTheme.PrimaryTextColor, (Pen)null, false, (StringFormat)null, (Font)null, RectangleEdgeFilter.All, Point.Empty, 0, 0);
-				gr.FillRectangle(this.SellButton.Bounds, 7, (string)null, this.SellButton.IsHover ? redBrush : this.background, this.SellButton.IsHover ? ThemeManager.Instance.CurrentTheme.SellColor : ThemeManager.Instance.CurrentTheme.PrimaryTextColor, (Pen)null, false, (StringFormat)null, (Font)null, RectangleEdgeFilter.All, Point.Empty, 0, 0);
-				gr.FillRectangle(this.BuyButton.Bounds, 7, (string)null, this.BuyButton.IsHover ? greenBrush : this.background, this.SellButton.IsHover ? ThemeManager.Instance.CurrentTheme.BuyColor : ThemeManager.Instance.CurrentTheme.PrimaryTextColor, (Pen)null, false, (StringFormat)null, (Font)null, RectangleEdgeFilter.All, Point.Empty, 0, 0);
+				gr.DrawRoundedRectangle(this.ContainerButton.Bounds, 8, (string)null, this.bg, ThemeManager.Instance.CurrentTheme.PrimaryTextColor, (Pen)null, false, (StringFormat)null, (Font)null, RectangleEdgeFilter.All, Point.Empty, 0, 0);
+				gr.DrawRoundedRectangle(this.SellButton.Bounds, 7, (string)null, this.SellButton.IsHover ? redBrush : this.background, this.SellButton.IsHover ? ThemeManager.Instance.CurrentTheme.SellColor : ThemeManager.Instance.CurrentTheme.PrimaryTextColor, (Pen)null, false, (StringFormat)null, (Font)null, RectangleEdgeFilter.All, Point.Empty, 0, 0);
+				gr.DrawRoundedRectangle(this.BuyButton.Bounds, 7, (string)null, this.BuyButton.IsHover ? greenBrush : this.background, this.SellButton.IsHover ? ThemeManager.Instance.CurrentTheme.BuyColor : ThemeManager.Instance.CurrentTheme.PrimaryTextColor, (Pen)null, false, (StringFormat)null, (Font)null, RectangleEdgeFilter.All, Point.Empty, 0, 0);
 				if (this.AllowTrading)
 				{
-					gr.FillRectangle(this.QuantityButton.Bounds, 5, quantityAsString, this.QuantityButton.IsHover ? panelboughtSelectedButtonBrush : this.background, this.QuantityButton.IsHover ? ThemeManager.Instance.CurrentTheme.ActiveTextColor : ThemeManager.Instance.CurrentTheme.SecondaryTextColor, new Pen(ThemeManager.Instance.CurrentTheme.SecondaryBorderColor), false, Utils.StringFormatCenterCenter, regular9F, RectangleEdgeFilter.All, Point.Empty, 0, 0);
+					gr.DrawRoundedRectangle(this.QuantityButton.Bounds, 5, quantityAsString, this.QuantityButton.IsHover ? panelboughtSelectedButtonBrush : this.background, this.QuantityButton.IsHover ? ThemeManager.Instance.CurrentTheme.ActiveTextColor : ThemeManager.Instance.CurrentTheme.SecondaryTextColor, new Pen(ThemeManager.Instance.CurrentTheme.SecondaryBorderColor), false, Utils.StringFormatCenterCenter, regular9F, RectangleEdgeFilter.All, Point.Empty, 0, 0);
 					if (this.SelectedOrderType != null)
 					{
-						gr.FillRectangle(this.OrderTypeButton.Bounds, 5, text2, this.OrderTypeButton.IsHover ? panelboughtSelectedButtonBrush : this.background, this.OrderTypeButton.IsHover ? ThemeManager.Instance.CurrentTheme.ActiveTextColor : ThemeManager.Instance.CurrentTheme.SecondaryTextColor, new Pen(ThemeManager.Instance.CurrentTheme.SecondaryBorderColor), false, Utils.StringFormatCenterCenter, Resources.Fonts.Regular9F, RectangleEdgeFilter.All, Point.Empty, 0, 0);
+						gr.DrawRoundedRectangle(this.OrderTypeButton.Bounds, 5, text2, this.OrderTypeButton.IsHover ? panelboughtSelectedButtonBrush : this.background, this.OrderTypeButton.IsHover ? ThemeManager.Instance.CurrentTheme.ActiveTextColor : ThemeManager.Instance.CurrentTheme.SecondaryTextColor, new Pen(ThemeManager.Instance.CurrentTheme.SecondaryBorderColor), false, Utils.StringFormatCenterCenter, Resources.Fonts.Regular9F, RectangleEdgeFilter.All, Point.Empty, 0, 0);
 						if (this.SelectedOrderType.Behavior == OrderTypeBehavior.Limit || this.SelectedOrderType.Behavior == OrderTypeBehavior.Stop)
 						{
-							gr.FillRectangle(this.PriceButton.Bounds, 5, priceAsString3, this.PriceButton.IsHover ? panelboughtSelectedButtonBrush : this.background, this.PriceButton.IsHover ? ThemeManager.Instance.CurrentTheme.ActiveTextColor : ThemeManager.Instance.CurrentTheme.SecondaryTextColor, new Pen(ThemeManager.Instance.CurrentTheme.SecondaryBorderColor), false, Utils.StringFormatCenterCenter, Resources.Fonts.Regular9F, RectangleEdgeFilter.All, Point.Empty, 0, 0);
-							gr.FillRectangle(this.TimeInForceButton.Bounds, 5, text3, this.TimeInForceButton.IsHover ? panelboughtSelectedButtonBrush : this.background, this.TimeInForceButton.IsHover ? ThemeManager.Instance.CurrentTheme.ActiveTextColor : ThemeManager.Instance.CurrentTheme.SecondaryTextColor, new Pen(ThemeManager.Instance.CurrentTheme.SecondaryBorderColor), false, Utils.StringFormatCenterCenter, Resources.Fonts.Regular9F, RectangleEdgeFilter.All, Point.Empty, 0, 0);
+							gr.DrawRoundedRectangle(this.PriceButton.Bounds, 5, priceAsString3, this.PriceButton.IsHover ? panelboughtSelectedButtonBrush : this.background, this.PriceButton.IsHover ? ThemeManager.Instance.CurrentTheme.ActiveTextColor : ThemeManager.Instance.CurrentTheme.SecondaryTextColor, new Pen(ThemeManager.Instance.CurrentTheme.SecondaryBorderColor), false, Utils.StringFormatCenterCenter, Resources.Fonts.Regular9F, RectangleEdgeFilter.All, Point.Empty, 0, 0);
+							gr.DrawRoundedRectangle(this.TimeInForceButton.Bounds, 5, text3, this.TimeInForceButton.IsHover ? panelboughtSelectedButtonBrush : this.background, this.TimeInForceButton.IsHover ? ThemeManager.Instance.CurrentTheme.ActiveTextColor : ThemeManager.Instance.CurrentTheme.SecondaryTextColor, new Pen(ThemeManager.Instance.CurrentTheme.SecondaryBorderColor), false, Utils.StringFormatCenterCenter, Resources.Fonts.Regular9F, RectangleEdgeFilter.All, Point.Empty, 0, 0);
 						}
 						else if (this.SelectedOrderType.Behavior == OrderTypeBehavior.Market)
 						{
@@ -302,7 +303,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 							// into the price slot. Its bounds are changed here for hit-testing as
 							// well as for drawing.
 							TimeInForceButton.Bounds.X = PriceButton.Bounds.X;
-							gr.FillRectangle(this.TimeInForceButton.Bounds, 5, text3, this.TimeInForceButton.IsHover ? panelboughtSelectedButtonBrush : this.background, this.TimeInForceButton.IsHover ? ThemeManager.Instance.CurrentTheme.ActiveTextColor : ThemeManager.Instance.CurrentTheme.SecondaryTextColor, new Pen(ThemeManager.Instance.CurrentTheme.SecondaryBorderColor), false, Utils.StringFormatCenterCenter, Resources.Fonts.Regular9F, RectangleEdgeFilter.All, Point.Empty, 0, 0);
+							gr.DrawRoundedRectangle(this.TimeInForceButton.Bounds, 5, text3, this.TimeInForceButton.IsHover ? panelboughtSelectedButtonBrush : this.background, this.TimeInForceButton.IsHover ? ThemeManager.Instance.CurrentTheme.ActiveTextColor : ThemeManager.Instance.CurrentTheme.SecondaryTextColor, new Pen(ThemeManager.Instance.CurrentTheme.SecondaryBorderColor), false, Utils.StringFormatCenterCenter, Resources.Fonts.Regular9F, RectangleEdgeFilter.All, Point.Empty, 0, 0);
 						}
 					}
 				}

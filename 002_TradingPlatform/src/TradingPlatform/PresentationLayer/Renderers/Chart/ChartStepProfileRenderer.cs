@@ -173,7 +173,7 @@ public class ChartStepProfileRenderer : VolumeAnalysisBaseRenderer
             IList<SettingItem> settingItems = this.histogramSettings.GetLocalizedSettings(this.SymbolVolumeType);
             // Width is shown once as this renderer's own percentage setting, so the histogram's
             // own width item is hidden here.
-            SettingItem widthSetting = settingItems.GetItemByName(nameof(this.HistogramSettings.Width)); //Remove width settings from subsettings.
+            SettingItem widthSetting = settingItems.GetItemByName("Width"); //Remove width settings from subsettings.
             if (widthSetting != null)
                 widthSetting.VisibilityMode = VisibilityMode.IgnoreSettingInLocalizedSettings;
             list.AddRange(settingItems);
@@ -665,7 +665,7 @@ public class ChartStepProfileRenderer : VolumeAnalysisBaseRenderer
                 var intersection = intersections[i];
                 if (intersection.State != POCIntersectionState.OutOfView)
                 {
-                    if (intersection.State == POCIntersectionState.Open)
+                    if (intersection.State == POCIntersectionState.Started)
                     {
                         // Levels never revisited are extended to the right edge of the last
                         // processed step.

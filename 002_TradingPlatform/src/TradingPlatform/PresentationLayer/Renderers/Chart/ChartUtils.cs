@@ -100,7 +100,7 @@ public static class ChartUtils
 
         switch (type)
         {
-            // Every type other than BarPointer draws a theme background, a 70-alpha tint of br and
+            // Every type other than BidAsk draws a theme background, a 70-alpha tint of br and
             // a 2px accent line at the left. Drawing is not skipped when drawText is false.
             default:
                 {
@@ -113,7 +113,7 @@ public static class ChartUtils
 
                     break;
                 }
-            case DrawPointerTypeEnum.BarPointer:
+            case DrawPointerTypeEnum.BidAsk:
                 {
                     if (drawText)
                         gr.FillRectangle(br, pntRect);
@@ -135,7 +135,7 @@ public static class ChartUtils
 
             switch (type)
             {
-                case DrawPointerTypeEnum.BarPointer:
+                case DrawPointerTypeEnum.BidAsk:
                     {
                         if (drawText)
                             gr.DrawString(text, f, brushToUse, pntRect, sf);

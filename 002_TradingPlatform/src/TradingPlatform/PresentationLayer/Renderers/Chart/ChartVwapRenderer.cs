@@ -22,7 +22,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         private readonly SetVwapVisibilityChartCommand _chartCommand;
         private VWAPIndicators.VwapProvider dataCache;
         private readonly VwapRendererSettings vwapSettings;
-        private readonly VwapRendererCalculator vwapCalculator;
+        private readonly VwapChartRenderer vwapCalculator;
 
         private double cardMaxRenderer = double.MinValue;
         private double cardMinRenderer = double.MaxValue;
@@ -63,7 +63,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 PeriodValue = multiplier
             };
             VwapSettings.OnRequiredSettingsChanged += OnRequiredSettingsChanged;
-            vwapCalculator = new VwapRendererCalculator(VwapSettings);
+            vwapCalculator = new VwapChartRenderer(VwapSettings);
             Visible = false;
         }
 
@@ -91,7 +91,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             if (DataCache.IsLoadedSuccessfully && DataCache.HistoricalData.Count > 0)
             {
-                vwapCalculator.Draw(gr, window, startTime, endTime, DataCache,
+                vwapCalculator.ExecuteVwap(gr, window, startTime, endTime, DataCache,
                     chart.mainPriceRenderer.cashSettings.ActiveConverter, chart.BarsWidth, default(Point),
                     CurrentSessionContainer);
 
@@ -128,7 +128,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     if (curValue > window.FminFloatY && curValue < window.FmaxFloatY)
                     {
                         renderParams.DrawPointers.Add(
-                            new DrawPointer(DrawPointerTypeEnum.Indicator, curValue, VwapSettings.LineColor,
+                            new DrawPointer(DrawPointerTypeEnum.Indicator, curValue, VwapSettings.brushVWAP,
                                 null, value, null, null));
                     }          
                 }
@@ -142,7 +142,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public override void ThemeChanged(bool applyToTable)
         {
             base.ThemeChanged(applyToTable);
-            VwapSettings.SetHistoryMetaData();
+            VwapSettings._SetupDefaultStyles();
         }
 
         public override bool FindMinMax(out double min, out double max, ChartWindow window)
@@ -203,7 +203,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         loc._(ChartCommand.VisualName, null, "General"))
                 };
 
-                var optionGroup = defaultsSettings.GetItemByName(VwapRendererSettings.ENABLED_NAME);
+                var optionGroup = defaultsSettings.GetItemByName(VwapRendererSettings.SettingNames.VISIBILITY_SI);
                 if (optionGroup != null)
                 {
                     option.SeparatorGroup = optionGroup.SeparatorGroup;

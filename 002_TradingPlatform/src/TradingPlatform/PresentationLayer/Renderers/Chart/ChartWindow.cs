@@ -15,7 +15,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// YScale pixels per price unit. The PointsConverter turns bar index, time and price into
     /// screen points and back with these values.
     /// </summary>
-    public class ChartWindow : IChartWindow
+    public class ChartWindow : IChartWindow, ILifeless
     {
         #region Constants
 
@@ -133,7 +133,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         public ChartPriceScaleRenderer LeftPriceScaleRenderer { get; private set; }
 
-        public ChartWindowsContainerBase WindowsContainer { get; set; }
+        /// <summary>
+        /// The chart's container this window is laid out in; only a Chart sets it (its main window,
+        /// sub-windows and preview window), so it is typed to carry the scroller and time scale.
+        /// </summary>
+        public ChartWindowsContainer WindowsContainer { get; set; }
+
+        /// <summary>
+        /// False once the window is disposed; commands that keep a window check it before undo.
+        /// </summary>
+        public bool IsAlive { get; private set; } = true;
 
         /// <summary>
         /// The window of the chart's main series (the others hold indicators).
@@ -621,6 +630,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         public virtual void Dispose()
         {
+            this.IsAlive = false;
             this.PriceScaleRenderer?.Dispose();
             this.LeftPriceScaleRenderer?.Dispose();
 

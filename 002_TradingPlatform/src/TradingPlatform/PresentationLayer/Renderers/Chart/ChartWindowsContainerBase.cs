@@ -876,4 +876,26 @@ public class ChartWindowsContainerBase : IDisposable
     {
         return 0;
     }
+    /// <summary>
+    /// Whether the crosshair should give way to the window dividers: a divider is being dragged,
+    /// or the point is on a secondary window's splitter strip.
+    /// </summary>
+    public bool ShouldHideCrosshair(Point p)
+    {
+        if (this.splitterDragging)
+            return true;
+
+        for (int i = 0; i < this.Windows.Count; i++)
+        {
+            var window = this.Windows[i];
+            if (window.IsMainWindow || !window.Visible || !window.HeaderVisible)
+                continue;
+
+            window.GetWindowHeaderRectangle(out _, out _, out var splitter);
+            if (splitter.Contains(p))
+                return true;
+        }
+
+        return false;
+    }
 }

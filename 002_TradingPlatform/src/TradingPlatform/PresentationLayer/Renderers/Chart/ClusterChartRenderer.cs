@@ -454,7 +454,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     }
                     break;
 
-                case ChartCashItemSeriesDataType.Dollar:
+                case ChartCashItemSeriesDataType.Absolute:
                     double priceStep = tickSize * chart.VolumeAnalysisRenderersSet.GeneralSettings.CustomStep;
                     // The step is never below the symbol's minimum volume analysis tick, when that
                     // minimum is defined.

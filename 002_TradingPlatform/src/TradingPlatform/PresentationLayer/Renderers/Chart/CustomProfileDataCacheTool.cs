@@ -183,12 +183,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     histogramLinesLabel.SeparatorGroup = histogram;
                 }
 
-                if (histogramSettings.GetItemByName(VolumeProfileHistogramSettings.ValueAreaPercentName) is SettingItem valueAreaPercent)
+                if (histogramSettings.GetItemByName(VolumeProfileHistogramSettings.SettingNames.VALUE_AREA_PERC) is SettingItem valueAreaPercent)
                 {
                     valueAreaPercent.SeparatorGroup = histogram;
                 }
 
-                if (histogramSettings.GetItemByName(VolumeProfileHistogramSettings.ValueAreaViewName) is SettingItem valueAreaView)
+                if (histogramSettings.GetItemByName(VolumeProfileHistogramSettings.SettingNames.VALUE_AREA_VIEW) is SettingItem valueAreaView)
                 {
                     valueAreaView.SeparatorGroup = histogram;
                 }

@@ -67,7 +67,7 @@ internal class CustomVwapDataCacheTool : DataCacheTool
 		set
 		{
 			mode = value;
-			if (value == CustomVWAPMode.Moving)
+			if (value == CustomVWAPMode.Anchored)
 			{
 				RightRange = Core.Instance.TimeUtils.DateTimeUtcNow;
 			}
@@ -113,7 +113,7 @@ internal class CustomVwapDataCacheTool : DataCacheTool
 		VwapDataCache = new VWAPIndicators.VwapProvider();
 		Width = VWAPSettings.VwapLineStyle.Width;
 		// The renderer settings are given this tool's pen so both draw with the same pen.
-		VWAPSettings.걹겵 = Pen;
+		VWAPSettings.plVWAP = Pen;
 		VWAPSettings.OnRequiredSettingsChanged += RaiseRequiredSettingsChanged;
 		// Two points are allocated, although MaxPointsCount and MinPointsCount are 1.
 		InitPoints(2);
@@ -168,8 +168,8 @@ internal class CustomVwapDataCacheTool : DataCacheTool
 				ApplyingType = SettingItemApplyingType.Manual,
 				Relation = new SettingItemRelationVisibility(j.ll.걉걗(), (object)new SelectItem(j.ll.걁(), 1))
 			});
-			settings.AddRange(VWAPSettings.걺());
-			settings.AddRange(VWAPSettings.겹());
+			settings.AddRange(VWAPSettings.GetVwapStandardDeviationsSettingsItem());
+			settings.AddRange(VWAPSettings.GetMPDSettingsItem());
 			return settings;
 		}
 		set

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 

@@ -131,7 +131,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     {
                         using (SolidBrush solidBrush = new SolidBrush(fibLineStyle.CaptionFontColor))
                         {
-                            billetRects[i] = ToolView.DrawBilletWithText(gr, text, fibLineStyle.CaptionFont, new Point(num4 - (int)sizeF.Width - 8, Convert.ToInt32(num7)), default(Color));
+                            billetRects[i] = DrawBilletWithText(gr, text, fibLineStyle.CaptionFont, new Point(num4 - (int)sizeF.Width - 8, Convert.ToInt32(num7)), default(Color));
                         }
                     }
                 }

@@ -53,12 +53,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 List<SelectItem> format = new List<SelectItem>() {
                     new SelectItem(loc._("Percentage"), (int)DataFormat.Percent),
-                    new SelectItem(loc._("Value"), (int)DataFormat.Value)
+                    new SelectItem(loc._("Value"), (int)DataFormat.None)
                 };
 
                 // Font, colours and position are enabled only while the "Value" selector holds the
                 // Value format; Percentage disables them.
-                SettingItemRelation withOrWithout = new SettingItemRelationEnability("Value", new object[] { format.First(a => (int)a.Value == (int)DataFormat.Value) });
+                SettingItemRelation withOrWithout = new SettingItemRelationEnability("Value", new object[] { format.First(a => (int)a.Value == (int)DataFormat.None) });
 
                 list.Add(new SettingItemFont("Font", this.Font, 32)
                 {

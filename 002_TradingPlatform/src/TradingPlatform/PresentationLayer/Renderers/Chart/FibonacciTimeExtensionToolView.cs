@@ -75,9 +75,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                                     break;
                             }
 
-                            if (dataCacheTool.dataFormat != FibonacciTimeExtensionDataCacheTool.DataFormat.NoFormat)
+                            if (dataCacheTool.dataFormat != DataFormat.None)
                             {
-                                this.billetRects[index] = this.DrawFibonacciText(gr, ww, location.X, location.Y, text, fibLineStyle.CaptionFont, fibLineStyle.CaptionFontColor);
+                                this.billetRects[index] = DrawFibonacciText(gr, ww, location.X, location.Y, text, fibLineStyle.CaptionFont, fibLineStyle.CaptionFontColor);
                             }
                         }
                     }

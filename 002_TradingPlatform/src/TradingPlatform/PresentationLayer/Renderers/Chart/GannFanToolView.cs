@@ -105,10 +105,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         string text = keyValuePair.Key;
                         if (keyValuePair.Key == (j.ll.겍걘()))
                             text = text + $"{j.ll.걤검()}{this.GetAngle((double)this.screenPoints[0][0], (double)this.screenPoints[0][1], (double)this.screenPoints[1][0], (double)this.screenPoints[1][1])}{j.ll.겍걜()}";
-                        this.billetRects[index] = this.DrawFibonacciText(gr, ww, this.screenPoints[1][0], (int)this.GetLineY((double)this.screenPoints[1][0], num2 * keyValuePair.Value), text, font, fontColor);
+                        this.billetRects[index] = DrawFibonacciText(gr, ww, this.screenPoints[1][0], (int)this.GetLineY((double)this.screenPoints[1][0], num2 * keyValuePair.Value), text, font, fontColor);
                     }
                     else
-                        this.billetRects[index] = this.DrawFibonacciText(gr, ww, (int)this.GetLineX((double)this.screenPoints[1][1], num2 * keyValuePair.Value), this.screenPoints[1][1], keyValuePair.Key, font, fontColor);
+                        this.billetRects[index] = DrawFibonacciText(gr, ww, (int)this.GetLineX((double)this.screenPoints[1][1], num2 * keyValuePair.Value), this.screenPoints[1][1], keyValuePair.Key, font, fontColor);
                 }
 
                 ++index;

@@ -3,7 +3,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// <summary>
     /// Provides general information about data series on the chart
     /// </summary>
-    public interface ISeries
+    // Every series is a ChartBaseSeries, which owns its data and is disposed when a renderer
+    // swaps it out.
+    public interface ISeries : System.IDisposable
     {
         /// <summary>
         /// Count of filled elements

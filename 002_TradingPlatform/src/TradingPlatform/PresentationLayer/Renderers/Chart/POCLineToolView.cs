@@ -95,7 +95,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 if (needDraw)
                 {
                     var y = (int)Math.Round(ww.PointsConverter.GetScreenY(pocLineCacheTool.POC2Price));
-                    var rayType = pocLineCacheTool.LeftRay ? DrawingRayType.LeftRay : DrawingRayType.InBothSides;
+                    var rayType = pocLineCacheTool.LeftRay ? DrawingRayType.LeftRay : DrawingRayType.NoRay;
                     // The second line starts at the first anchor's x, the same place the main line
                     // starts.
                     DrawLineWithRay(gr, ww, screenPoints[0][0], y, ww.ClientRectangle.Right, y, rayType, pocLineCacheTool.poc2Pen, pocLineCacheTool.poc2Pen, false, dataCacheTool.PenHalo);

@@ -121,7 +121,7 @@ public class SymbolNoteDataCacheTool : TextDataCacheTool
             settings.Add(new SettingItemSelectorLocalized(p_textLocation, new SelectItem("", (int)TextLocation), new List<SelectItem>
                 {
                     new(@"Top", (int)TextAreaLocation.Top),
-                    new(@"Bottom", (int)TextAreaLocation.Bottom)
+                    new(@"Bottom", (int)TextAreaLocation.Botton)
                 }, 60)
             {
                 Relation = new SettingItemRelationEnability(p_isTextExist, true),

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Globalization;
@@ -359,14 +360,17 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// <summary>
         /// Draws the line from (x1, y1) to (x2, y2) and its rays to the window's edges: Ray and
         /// RightRay go on past the second point, LeftRay back past the first, DoubleRay both ways.
+        /// Coordinates come as doubles, as the drawings compute them, and are drawn as floats.
         /// </summary>
-        public static void DrawLineWithRay(Graphics gr, ChartWindow ww, float x1, float y1, float x2, float y2, DrawingRayType rayType, Pen pen, Pen penRay = null, bool isSelected = false, Pen penHalo = null)
+        public static void DrawLineWithRay(Graphics gr, ChartWindow ww, double x1, double y1, double x2, double y2, DrawingRayType rayType, Pen pen, Pen penRay = null, bool isSelected = false, Pen penHalo = null)
         {
-            if (penHalo != null && penHalo.Color.A > 0 && isSelected)
-                HighlightLineWithRay(gr, ww, x1, y1, x2, y2, rayType, penHalo);
+            float fx1 = (float)x1, fy1 = (float)y1, fx2 = (float)x2, fy2 = (float)y2;
 
-            gr.DrawLine(pen, x1, y1, x2, y2);
-            DrawRays(gr, ww, x1, y1, x2, y2, rayType, penRay ?? pen);
+            if (penHalo != null && penHalo.Color.A > 0 && isSelected)
+                HighlightLineWithRay(gr, ww, fx1, fy1, fx2, fy2, rayType, penHalo);
+
+            gr.DrawLine(pen, fx1, fy1, fx2, fy2);
+            DrawRays(gr, ww, fx1, fy1, fx2, fy2, rayType, penRay ?? pen);
         }
 
         /// <summary>
@@ -449,6 +453,43 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
         /// <summary>
+        /// Draws the text label turned by angle degrees (clockwise, as Graphics rotates) about the
+        /// anchor, with its unturned top left corner at the position; labels along sloped or
+        /// vertical lines use it. Returns the upright rectangle around the turned label, which
+        /// the drawing keeps for click tests.
+        /// </summary>
+        protected Rectangle DrawBilletWithText(Graphics gr, string text, Font font, Point position, int angle, Point anchor, Color color = default)
+        {
+            if (angle % 360 == 0)
+                return DrawBilletWithText(gr, text, font, position, color);
+            if (string.IsNullOrEmpty(text) || font == null)
+                return Rectangle.Empty;
+
+            var state = gr.Save();
+            try
+            {
+                gr.TranslateTransform(anchor.X, anchor.Y);
+                gr.RotateTransform(angle);
+                gr.TranslateTransform(-anchor.X, -anchor.Y);
+                var rect = DrawBilletWithText(gr, text, font, position, color);
+
+                // The four corners as they land on screen give the label's upright bounds.
+                var corners = new[] { new PointF(rect.Left, rect.Top), new PointF(rect.Right, rect.Top), new PointF(rect.Right, rect.Bottom), new PointF(rect.Left, rect.Bottom) };
+                using (var matrix = new Matrix())
+                {
+                    matrix.RotateAt(angle, anchor);
+                    matrix.TransformPoints(corners);
+                }
+                float left = corners.Min(c => c.X), top = corners.Min(c => c.Y), right = corners.Max(c => c.X), bottom = corners.Max(c => c.Y);
+                return Rectangle.FromLTRB((int)Math.Floor(left), (int)Math.Floor(top), (int)Math.Ceiling(right), (int)Math.Ceiling(bottom));
+            }
+            finally
+            {
+                gr.Restore(state);
+            }
+        }
+
+        /// <summary>
         /// Text of a Fibonacci level: the level in percent, e.g. 61.8.
         /// </summary>
         public static string FormatFibonacciText(double level, double[][] points, string symbolName)
@@ -505,10 +546,18 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         protected bool IsSelectedLineWithRay(Point p1, Point p2, Rectangle screenRect, int x, int y)
         {
+            return IsSelectedLineWithRay(p1, p2, this.dataCacheTool.RayType, screenRect, x, y);
+        }
+
+        /// <summary>
+        /// The same test with the given ray type, for lines whose rays are not the drawing's own
+        /// (a horizontal line's left ray, an angled line's).
+        /// </summary>
+        protected bool IsSelectedLineWithRay(Point p1, Point p2, DrawingRayType rayType, Rectangle screenRect, int x, int y)
+        {
             if (ChartMath.CalcDistanceFromPointToSection(p1, p2, x, y) <= this.HitTestSize)
                 return true;
 
-            var rayType = this.dataCacheTool.RayType;
             if (rayType == DrawingRayType.NoRay || p1 == p2)
                 return false;
 

@@ -97,7 +97,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             m_list.ForEach(delegate (DataCacheTool drawing)
             {
-                drawing.ThemeChanged(force: true);
+                drawing.ThemeChanged(applyToTable: true);
             });
         }
 

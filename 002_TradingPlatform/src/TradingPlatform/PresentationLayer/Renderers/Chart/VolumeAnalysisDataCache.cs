@@ -130,7 +130,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 				// Background extremes are gathered only when a coloured background is drawn; both
 				// fields are set to the same field above, so each min/max pair comes out equal.
-				if (_Settings.BackGround != ClusterChartRendererBackGround.Blank)
+				if (_Settings.BackGround != ClusterChartRendererBackGround.None)
 				{
 					value = kv.Value.GetValue(BackMaxValueField);
 					if (value > MaxValue)

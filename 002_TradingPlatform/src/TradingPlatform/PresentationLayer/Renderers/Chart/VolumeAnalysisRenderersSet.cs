@@ -1166,23 +1166,23 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			}
 			if (VwapRenderer1.Visible)
 			{
-				VwapRenderer1?.Reload(forceReload);
+				VwapRenderer1?.CalculateHistory(forceReload);
 			}
 			if (VwapRenderer2.Visible)
 			{
-				VwapRenderer2?.Reload(forceReload);
+				VwapRenderer2?.CalculateHistory(forceReload);
 			}
 			if (VwapRenderer3.Visible)
 			{
-				VwapRenderer3?.Reload(forceReload);
+				VwapRenderer3?.CalculateHistory(forceReload);
 			}
 			if (VwapRenderer4.Visible)
 			{
-				VwapRenderer4?.Reload(forceReload);
+				VwapRenderer4?.CalculateHistory(forceReload);
 			}
 			if (VwapRenderer5.Visible)
 			{
-				VwapRenderer5?.Reload(forceReload);
+				VwapRenderer5?.CalculateHistory(forceReload);
 			}
 			// Without a symbol the line tools are skipped, because each tool is matched to the
 			// chart by symbol name.
@@ -1205,9 +1205,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 					where tool.dataCacheTool.Symbol.Name == symbolName
 					select tool)
 				{
-					// force is always true for POC line tools, while forceReload is passed on
+					// reload is always true for POC line tools, while forceReload is passed on
 					// unchanged.
-					item3.ReloadData(force: true, forceReload, chart.Model.SessionsContainer, chart.Model.CurrentTimeZone);
+					item3.ReloadData(reload: true, forceReload, chart.Model.SessionsContainer, chart.Model.CurrentTimeZone);
 				}
 			}
 		}

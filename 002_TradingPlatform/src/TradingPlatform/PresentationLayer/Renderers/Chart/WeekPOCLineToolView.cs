@@ -44,7 +44,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             WeekPOCLineDataCacheTool tool = dataCacheTool as WeekPOCLineDataCacheTool;
 
             // LeftRay chooses whether the segment also extends as a ray or stays a plain segment.
-            DrawingRayType rayType = tool.LeftRay ? DrawingRayType.SegmentRay : DrawingRayType.Segment;
+            DrawingRayType rayType = tool.LeftRay ? DrawingRayType.LeftRay : DrawingRayType.NoRay;
             Dictionary<int, bool> usedScreenY = new Dictionary<int, bool>();
 
             // Items with NaN price are dropped; descending price order means top-to-bottom

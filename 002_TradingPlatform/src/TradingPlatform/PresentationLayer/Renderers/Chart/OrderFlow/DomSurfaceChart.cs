@@ -407,7 +407,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
             if (mainPriceRenderer != null && marketDepthDataRenderer != null && marketDepthDataRenderer.OrderFlowRendererSettings != null)
             {
                 mainPriceRenderer.Visible = marketDepthDataRenderer.OrderFlowRendererSettings.ShowBidAskLine;
-                ChartSpreadRenderer.PriceIndicatorDrawingType = marketDepthDataRenderer.OrderFlowRendererSettings.ShowBidAskLine ? ChartPriceIndicatorType.Line : ChartPriceIndicatorType.Bar;
+                ChartSpreadRenderer.PriceIndicatorDrawingType = marketDepthDataRenderer.OrderFlowRendererSettings.ShowBidAskLine ? ChartPriceIndicatorType.ScaleMarkerWithLine : ChartPriceIndicatorType.ScaleMarker;
                 mainPriceRenderer.wickUpBorderColorPen.Color = marketDepthDataRenderer.OrderFlowRendererSettings.BidLineColor.Color ;
                 mainPriceRenderer.wickDownBorderColorPen.Color = marketDepthDataRenderer.OrderFlowRendererSettings.AskLineColor.Color;
             }

@@ -107,7 +107,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
 
         #region Trade markers
 
-        private TradesOrderFlowTradesSizeMode tradesSizeMode = TradesOrderFlowTradesSizeMode.MinMax;
+        private TradesOrderFlowTradesSizeMode tradesSizeMode = TradesOrderFlowTradesSizeMode.Auto;
         /// <summary>
         /// Custom trade size mode
         /// </summary>
@@ -127,7 +127,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
             set => customTradeSize = value;
         }
 
-        private Level2OrderFlowSizeMode level2SizeMode = Level2OrderFlowSizeMode.Real;
+        private Level2OrderFlowSizeMode level2SizeMode = Level2OrderFlowSizeMode.Auto;
         /// <summary>
         /// DOM level size mode
         /// </summary>
@@ -524,7 +524,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
                 // down. That is harmless because each list is its own selector item.
                 var levelSize = new List<SelectItem>
                 {
-                    new SelectItem(BridgeMessages.LocalStrings.LS240, (int) Level2OrderFlowSizeMode.Real),
+                    new SelectItem(BridgeMessages.LocalStrings.LS240, (int) Level2OrderFlowSizeMode.Auto),
                     new SelectItem(BridgeMessages.LocalStrings.LS241, (int) Level2OrderFlowSizeMode.Custom),
                 };
 
@@ -744,7 +744,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
 
                 var tradesSizeModes = new List<SelectItem>
                 {
-                    new SelectItem(BridgeMessages.LocalStrings.LS240, (int) TradesOrderFlowTradesSizeMode.MinMax),
+                    new SelectItem(BridgeMessages.LocalStrings.LS240, (int) TradesOrderFlowTradesSizeMode.Auto),
                     new SelectItem(BridgeMessages.LocalStrings.LS241, (int) TradesOrderFlowTradesSizeMode.Custom)
                 };
 

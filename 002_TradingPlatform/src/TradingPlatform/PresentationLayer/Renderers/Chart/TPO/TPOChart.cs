@@ -540,11 +540,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
 
 				if (this.TPOChartSettings.ShowVA)
 				{
-					this.VolumeAnalysisRenderersSet.UpdateVolumeAnalysisVisible();
+					this.VolumeAnalysisRenderersSet.StartCalculation(false, false);
 				}
 				else
 				{
-					this.VolumeAnalysisRenderersSet.HideVolumeAnalysis();
+					this.VolumeAnalysisRenderersSet.StopCalculationIfUnused();
 
 					var cache = this.cashItem as TPOChartCasheItem;
 					if (cache != null)

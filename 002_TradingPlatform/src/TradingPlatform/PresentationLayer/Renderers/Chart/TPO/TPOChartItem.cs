@@ -374,7 +374,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
 
                 var letter = new TPOChartLetter()
                 {
-                    Identifier = IColcItem.Letters[this.letterIndex].ToString(),
+                    Identifier = TPOChartLetter.LETTERS[this.letterIndex].ToString(),
                     Direction = direction,
                     BarIndex = barIndex,
                     LetterType = letterType

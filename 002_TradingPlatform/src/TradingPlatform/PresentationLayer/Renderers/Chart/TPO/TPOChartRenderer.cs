@@ -823,7 +823,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
 
             // The initial balance is measured from the profile's first bar time. A bar whose start
             // lies less than initialBalanceRange ticks after currentTicksX counts as part of it.
-            if (this.TPOChartSettings.ShowInitialBalance && this.TPOChartSettings.InitialBalanceStyle == TPOChartInitialBalanceStyle.Letter)
+            if (this.TPOChartSettings.ShowInitialBalance && this.TPOChartSettings.InitialBalanceStyle == TPOChartInitialBalanceStyle.Area)
             {
                 if (priceData[barIndex, SeekOriginHistory.Begin].TicksLeft - currentTicksX < initialBalanceRange)
                 {
@@ -1334,7 +1334,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
         /// </summary>
         private void RevertAllMergesHandler(NativeMenuItem obj)
         {
-            ((TPOChartCasheItem)this.TPOChart.MainCashItemSeries?.CashItem)?.RecalculateProfiles();
+            ((TPOChartCasheItem)this.TPOChart.MainCashItemSeries?.CashItem)?.RecalculateProfiles(true);
             ((TPOChartCasheItem)this.TPOChart.MainCashItemSeries?.CashItem)?.ApplySessions();
             this.TPOChart.RedrawBuffer();
         }

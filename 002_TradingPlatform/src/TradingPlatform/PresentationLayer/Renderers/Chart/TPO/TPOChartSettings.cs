@@ -683,8 +683,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
         private List<SelectItem> GetInitialBalanceStyles()
         {
             return new List<SelectItem> {
-                new SelectItem(MoreChartsResources.AllWindowsInChart,(int)TPOChartInitialBalanceStyle.AllWindows1stSession),
-                new SelectItem(MoreChartsResources.Only1stSessionInChart,(int)TPOChartInitialBalanceStyle.Window1stSession),
+                new SelectItem(MoreChartsResources.AllWindowsInChart,(int)TPOChartInitialBalanceStyle.Area),
+                new SelectItem(MoreChartsResources.Only1stSessionInChart,(int)TPOChartInitialBalanceStyle.Bar),
             };
         }
 

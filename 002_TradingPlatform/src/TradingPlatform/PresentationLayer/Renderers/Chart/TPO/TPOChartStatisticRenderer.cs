@@ -864,9 +864,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
 
 				var settings = new List<SettingItem>();
 
-				var enabled = new SettingItemRelationVisibility(nameof(Visibility), new object[] { true });
+				var enabled = new SettingItemRelationVisibility(nameof(Visible), new object[] { true });
 
-				settings.Add(new SettingItemBoolean(nameof(Visibility), this.Visible)
+				settings.Add(new SettingItemBoolean(nameof(Visible), this.Visible)
 				{
 					Text = string.Format(loc._(Resources.EnablePlugin)),
 					SeparatorGroup = groupHighlight,
@@ -930,7 +930,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
 			}
 			set
 			{
-				if (value.GetItemByName(nameof(Visibility)) is SettingItemBoolean switchOffon)
+				if (value.GetItemByName(nameof(Visible)) is SettingItemBoolean switchOffon)
 					this.Visible = (bool)switchOffon.Value;
 
 				if (value.GetItemByName(nameof(ProfileColor)) is SettingItemColor background)

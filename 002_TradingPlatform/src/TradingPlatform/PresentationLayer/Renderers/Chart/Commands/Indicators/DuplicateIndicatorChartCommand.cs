@@ -54,7 +54,7 @@ public class DuplicateIndicatorChartCommand : IChartCommand, IDisposable
 			Indicator indicator2 = BusinessLayer.Core.Instance.Indicators.CreateIndicator(indicator.Key);
 			// The copy takes the source settings before it is added, so it starts identical.
 			indicator2.Settings = indicator.Settings;
-			_chart.AddIndicator(indicator2, addToSettings: false, null, wasAddedByUser: false, _renderer.Visible);
+			_chart.AddIndicator(indicator2, setupProperties: false, null, isRestored: false, _renderer.Visible);
 		}
 		catch (Exception ex)
 		{

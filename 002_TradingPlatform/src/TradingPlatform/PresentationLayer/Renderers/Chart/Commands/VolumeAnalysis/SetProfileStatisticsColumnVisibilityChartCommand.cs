@@ -17,7 +17,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.VolumeAnaly
             _field = field;
         }
         
-        public bool IsActive => _renderer?.GetColumnVisibility(_field) ?? false;
+        public bool IsActive => _renderer?.IsColumnVisible(_field) ?? false;
         public bool Visible => _renderer != null;
         public bool Enabled => _renderer != null;
         /// <summary>
@@ -27,7 +27,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.VolumeAnaly
 
         public void Execute()
         {
-            _renderer.SetColumnVisibility(_field, !_renderer.GetColumnVisibility(_field));
+            _renderer.SetColumnVisibility(_field, !_renderer.IsColumnVisible(_field));
         }
         
         public bool CanUndo()

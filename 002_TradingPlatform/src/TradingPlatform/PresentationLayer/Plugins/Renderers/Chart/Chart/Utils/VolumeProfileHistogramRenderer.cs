@@ -321,7 +321,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
 
                         if (settings.LabelPosition == LabelPosition.Right)
                         {
-                            if (settings.LabelToBarPosition == LabelToBarPosition.Inside_Border)
+                            if (settings.LabelToBarPosition == LabelToBarPosition.Outside)
                             {
                                 labelRect.X = histogramRect.Right + settings.LabelOffset;
                             }
@@ -332,7 +332,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
                         }
                         else if (settings.LabelPosition == LabelPosition.Left)
                         {
-                            if (settings.LabelToBarPosition == LabelToBarPosition.Inside_Border)
+                            if (settings.LabelToBarPosition == LabelToBarPosition.Outside)
                             {
                                 labelRect.X = histogramRect.X - labelRect.Width - settings.LabelOffset;
                             }
@@ -715,7 +715,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
                 histPen = settings.TradePen;
                 color = settings.TradeColor;
             }
-            else if (group == VolumeAnalysisResultItemFieldTypeGroup.Volume || group == VolumeAnalysisResultItemFieldTypeGroup.Level)
+            else if (group == VolumeAnalysisResultItemFieldTypeGroup.Volume || group == VolumeAnalysisResultItemFieldTypeGroup.Undefined)
             {
                 histPen = settings.VolumePen;
                 color = settings.VolumeColor;

@@ -33,6 +33,19 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
             public const string MIN_DEVIATION_POC_TICKS = "MinimumDeviationPOCTicks";
         }
 
+        // Names of the value area rows, histogram lines and border items the custom profile
+        // drawing regroups; this version of GetLocalizedSettings builds none of them, so its
+        // lookups by these names find nothing and leave the list as it is.
+        public const string ValueAreaRowsColorName = "ValueAreaRowsColor";
+        public const string HistogramBorderColorName = "HistogramBorderColor";
+        public const string HistogramLinesColorName = "HistogramLinesColor";
+        public const string HistogramAlternativeLinesColorName = "HistogramAlternativeLinesColor";
+        public const string ValueAreaRowsHidingOptionName = "ValueAreaRowsHidingOption";
+        public const string LinesFillOpacityName = "LinesFillOpacity";
+        public const string LinesLocationName = "LinesLocation";
+        public const string LinesWidthName = "LinesWidth";
+        public const string LinesLabelName = "LinesLabel";
+
         public VolumeAnalysisField Field { get; set; }
         public HistogramPosition Position { get; set; }
         public LabelPosition LabelPosition { get; set; }

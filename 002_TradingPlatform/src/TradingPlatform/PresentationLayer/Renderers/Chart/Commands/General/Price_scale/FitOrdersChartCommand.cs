@@ -39,7 +39,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Pri
         /// <value>
         ///   <c>true</c> if visible; otherwise, <c>false</c>.
         /// </value>
-        public bool Visible => priceScaleRenderer.WindowType == ChartPriceScaleRendererWindowType.MainWindow && priceScaleRenderer.Chart is { } chart && chart is not TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow.DomSurfaceChart && chart is not TradingPlatform.PresentationLayer.Renderers.Chart.TPO.TPOChart;
+        public bool Visible => priceScaleRenderer.WindowType == ChartPriceScaleRendererWindowType.Main && priceScaleRenderer.Chart is { } chart && chart is not TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow.DomSurfaceChart && chart is not TradingPlatform.PresentationLayer.Renderers.Chart.TPO.TPOChart;
 
         /// <summary>
         /// Gets a value indicating whether this <see cref="IChartCommand" /> is enabled.

@@ -32,7 +32,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
             // Searches only the main window's renderers. FirstOrDefault gives null when none is a
             // ChartDayHighLowRenderer, and the checks below treat null as visible false and
             // enabled false.
-            dayHighLowRenderer = chart.windowsContainer.mainWindow.GetAllRenderers.FirstOrDefault(a => a is ChartDayHighLowRenderer).Cast<ChartDayHighLowRenderer>();
+            dayHighLowRenderer = chart.windowsContainer.mainWindow.GetAllRenderers.OfType<ChartDayHighLowRenderer>().FirstOrDefault();
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
             // Switches between exactly two modes. Any value other than SeparateWindow becomes
             // SeparateWindow, so a toggle from a third value would not undo back to it.
             infoWindowRenderer.DisplayVariants = infoWindowRenderer.DisplayVariants == DisplayVariants.SeparateWindow
-                ? DisplayVariants.MainWindow
+                ? DisplayVariants.AttachedToCursor
                 : DisplayVariants.SeparateWindow;
         }
 

@@ -31,7 +31,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
             this.chart = chart;
             // The chart must not be null here, because windowsContainer is dereferenced. Having no
             // matching renderer in the main window leaves the field null.
-            dayHighLowRenderer = chart.windowsContainer.mainWindow.GetAllRenderers.FirstOrDefault(a => a is ChartDayHighLowRenderer).Cast<ChartDayHighLowRenderer>();
+            dayHighLowRenderer = chart.windowsContainer.mainWindow.GetAllRenderers.OfType<ChartDayHighLowRenderer>().FirstOrDefault();
         }
 
         /// <summary>

@@ -1,6 +1,0 @@
-namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
-{
-    public interface IColcItem
-    {
-    }
-}

@@ -1,6 +1,0 @@
-namespace TradingPlatform.PresentationLayer.Renderers.Chart
-{
-    public class VwapRendererCalculator
-    {
-    }
-}
