@@ -7,8 +7,8 @@ namespace CSharpAPI
     /// </summary>
     public class ImbalanceLevelsBrush
     {
-        public Brush BuyBrush { get; set; }
+        public SolidBrush BuyBrush { get; set; }
 
-        public Brush SellBrush { get; set; }
+        public SolidBrush SellBrush { get; set; }
     }
 }

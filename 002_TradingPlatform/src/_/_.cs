@@ -353,14 +353,14 @@ namespace 걼
 			};
 			// Applies the theme in the constructor, so every brush and pen exists before the first
 			// draw.
-			this.겅();
+			this.Refresh();
 		}
 
 		/// <summary>
 		/// Runs again on a theme change; a colour that stays the same keeps its brush because of
 		/// the setter check.
 		/// </summary>
-		public override void 겅()
+		public override void Refresh()
 		{
 			this.Font = TradingPlatform.PresentationLayer.Plugins.Resources.Fonts.Regular10F;
 
@@ -385,7 +385,7 @@ namespace 걼
 			this.ClickedBackgroundColor = TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor;
 		}
 
-		internal virtual void 겅(ChartMouseNativeEventArgs e)
+		internal virtual void MouseMove(ChartMouseNativeEventArgs e)
 		{
 			if (this.ClientRectangle.Contains(e.Location))
 			{
@@ -404,12 +404,12 @@ namespace 걼
 			}
 		}
 
-		internal void 걤(ChartMouseNativeEventArgs e)
+		internal virtual void MouseDown(ChartMouseNativeEventArgs e)
 		{
 			if (this.ClientRectangle.Contains(e.Location))
 			{
 				// The state is changed only when the base check passes for this event.
-				if (!base.걤(e))
+				if (!base.CheckMouseButton(e))
 				{
 					return;
 				}
@@ -418,11 +418,11 @@ namespace 걼
 			}
 		}
 
-		internal virtual void 걼(ChartMouseNativeEventArgs e)
+		internal virtual void MouseUp(ChartMouseNativeEventArgs e)
 		{
 			if (this.ClientRectangle.Contains(e.Location))
 			{
-				if (!base.걤(e))
+				if (!base.CheckMouseButton(e))
 				{
 					return;
 				}
@@ -436,11 +436,11 @@ namespace 걼
 			}
 		}
 
-		public override void 겅(Graphics graphics, int x, int y)
+		public override void Draw(Graphics graphics, int x, int y)
 		{
 			// Layout comes first, so that ClientRectangle holds the new position before it is
 			// drawn and hit-tested.
-			this.걼(graphics, x, y);
+			this.UpdateClientRectangle(graphics, x, y);
 
 			if (this.IsActive)
 			{

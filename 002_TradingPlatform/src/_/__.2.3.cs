@@ -18,7 +18,7 @@ namespace 걤
         /// <summary>
         ///     Occurs when the button pressed.
         /// </summary>
-        internal override event Action<global::걼.걼겞> Pressed;
+        internal override event Action<global::걼.걼겞> ActiveChanged;
 
 
         public override string Text
@@ -44,8 +44,8 @@ namespace 걤
                 if (!CheckMouseButton(e))
                     return;
 
-                // Pressed fires before the menu items are requested.
-                Pressed?.Invoke(this);
+                // The event fires on the press, before the menu items are requested.
+                ActiveChanged?.Invoke(this);
 
                 // show context menu
                 var items = MenuItemsProvider?.Invoke();

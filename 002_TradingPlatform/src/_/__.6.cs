@@ -74,7 +74,7 @@ namespace 걤
 			this.histogramRectangle = default;
 			this.fieldSelector = new 걤걭()
 			{
-				걿겣 = this.GetFieldMenuItems,
+				MenuItemsProvider = this.GetFieldMenuItems,
 			};
 			this.valueAreaButton = new 걼겞()
 			{
@@ -85,9 +85,9 @@ namespace 걤
 			this.pocRayButton.ActiveChanged += this.OnPocRayToggled;
 			this.stepSelector = new 걤걹()
 			{
-				걿걨 = this.GetStepSettingItem,
+				SettingItemProvider = this.GetStepSettingItem,
 			};
-			this.stepSelector.겅(this.OnCustomStepChanged);
+			this.stepSelector.ContextMenuSettingsChanged += this.OnCustomStepChanged;
 			this.statusLabel = new 걼겡();
 			this.totalLabel = new 걼겡()
 			{
@@ -138,7 +138,7 @@ namespace 걤
 					dummyTime = 0;
 					cashItemSeries.GetTime(rightBarIndex, ref dummyTime, ref endTime);
 
-					this.profileDataCacheTool.겅(
+					this.profileDataCacheTool.StartRecalculate(
 						parameters.Symbol,
 						new DateTime(startTime, DateTimeKind.Utc),
 						new DateTime(endTime, DateTimeKind.Utc),
@@ -168,10 +168,10 @@ namespace 걤
 
 			if (this.selection.CurrentState == SelectionState.Selected)
 			{
-				this.fieldSelector.겅(graphics, (int)this.histogramRectangle.X, (int)this.histogramRectangle.Bottom + 8);
-				this.valueAreaButton.겅(graphics, this.fieldSelector.ClientRectangle.Right + 5, this.fieldSelector.ClientRectangle.Y);
-				this.pocRayButton.겅(graphics, this.valueAreaButton.ClientRectangle.Right + 5, this.valueAreaButton.ClientRectangle.Y);
-				this.stepSelector.겅(graphics, this.pocRayButton.ClientRectangle.Right + 5, this.pocRayButton.ClientRectangle.Y);
+				this.fieldSelector.Draw(graphics, (int)this.histogramRectangle.X, (int)this.histogramRectangle.Bottom + 8);
+				this.valueAreaButton.Draw(graphics, this.fieldSelector.ClientRectangle.Right + 5, this.fieldSelector.ClientRectangle.Y);
+				this.pocRayButton.Draw(graphics, this.valueAreaButton.ClientRectangle.Right + 5, this.valueAreaButton.ClientRectangle.Y);
+				this.stepSelector.Draw(graphics, this.pocRayButton.ClientRectangle.Right + 5, this.pocRayButton.ClientRectangle.Y);
 			}
 
 			// Only one status is shown, in the order waiting, loading, empty, and each one skips
@@ -255,7 +255,7 @@ namespace 걤
 					this.totalLabel.Text = VolumeAnalysisUtils.GetValueString(totalValue, param.Settings.Field, parameters.Symbol, parameters.formattedValueProvider);
 					// The total label is placed at the same point as the field selector, offset 3
 					// pixels to the left.
-					this.totalLabel.겅(graphics, (int)this.histogramRectangle.X - 3, (int)this.histogramRectangle.Bottom + 8);
+					this.totalLabel.Draw(graphics, (int)this.histogramRectangle.X - 3, (int)this.histogramRectangle.Bottom + 8);
 				}
 			}
 		}
@@ -338,12 +338,12 @@ namespace 걤
 		{
 			base.OnThemeChanged();
 
-			this.fieldSelector.겅();
-			this.valueAreaButton.겅();
-			this.stepSelector.겅();
-			this.pocRayButton.겅();
-			this.statusLabel.겅();
-			this.totalLabel.겅();
+			this.fieldSelector.Refresh();
+			this.valueAreaButton.Refresh();
+			this.stepSelector.Refresh();
+			this.pocRayButton.Refresh();
+			this.statusLabel.Refresh();
+			this.totalLabel.Refresh();
 		}
 
 		public override void Localize()
@@ -394,7 +394,7 @@ namespace 걤
 		private void DrawStatus(Graphics graphics, string text)
 		{
 			this.statusLabel.Text = text;
-			this.statusLabel.겅(graphics, this.stepSelector.ClientRectangle.Right + 5, this.stepSelector.ClientRectangle.Y);
+			this.statusLabel.Draw(graphics, this.stepSelector.ClientRectangle.Right + 5, this.stepSelector.ClientRectangle.Y);
 		}
 
 		public override bool IsSelectCheck(int x, int y, Rectangle screenRect)
@@ -485,7 +485,7 @@ namespace 걤
 
 		private void OnValueAreaToggled(걼겞 button)
 		{
-			this.profileDataCacheTool.HistogramSettings.ValueAreaView = button.IsActive ? VolumeProfileValueAreaView.Lines : VolumeProfileValueAreaView.None;
+			this.profileDataCacheTool.HistogramSettings.ValueAreaView = button.IsActive ? VolumeProfileValueAreaView.BordersOnly : VolumeProfileValueAreaView.None;
 		}
 
 		private void OnCustomStepChanged(object value)
@@ -557,10 +557,10 @@ namespace 걤
 				return;
 			}
 
-			this.fieldSelector.겅(e);
-			this.valueAreaButton.겅(e);
-			((걼겞)this.stepSelector).겅(e);
-			this.pocRayButton.겅(e);
+			this.fieldSelector.MouseMove(e);
+			this.valueAreaButton.MouseMove(e);
+			((걼겞)this.stepSelector).MouseMove(e);
+			this.pocRayButton.MouseMove(e);
 		}
 
 		private void OnChartMouseDown(object sender, ChartMouseNativeEventArgs e)
@@ -570,10 +570,10 @@ namespace 걤
 				return;
 			}
 
-			this.fieldSelector.걤(e);
-			this.valueAreaButton.걤(e);
-			this.stepSelector.걤(e);
-			this.pocRayButton.걤(e);
+			this.fieldSelector.MouseDown(e);
+			this.valueAreaButton.MouseDown(e);
+			this.stepSelector.MouseDown(e);
+			this.pocRayButton.MouseDown(e);
 		}
 
 		private void OnChartMouseClick(object sender, ChartMouseNativeEventArgs e)
@@ -583,10 +583,10 @@ namespace 걤
 				return;
 			}
 
-			this.fieldSelector.걼(e);
-			this.valueAreaButton.걼(e);
-			((걼겞)this.stepSelector).걼(e);
-			this.pocRayButton.걼(e);
+			this.fieldSelector.MouseUp(e);
+			this.valueAreaButton.MouseUp(e);
+			((걼겞)this.stepSelector).MouseUp(e);
+			this.pocRayButton.MouseUp(e);
 		}
 
 		private bool CanProcessMouse()

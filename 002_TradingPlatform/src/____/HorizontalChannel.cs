@@ -108,14 +108,14 @@ namespace Тулы
                     parallelLinesPoints[2].Y = (int)_pointLineMin.Y;
 
                     if (_myChannel.fill)
-                    { GraphicsExtension.FillPolygon(gr, _myChannel.FillBrush, parallelLinesPoints, ww.ClientRectangle); }
+                    { ChartGraphicsExtensions.FillPolygon(gr, _myChannel.FillBrush, parallelLinesPoints, ww.ClientRectangle); }
 
-                    GraphicsExtension.DrawPolygon(gr, _myChannel.Pen, parallelLinesPoints, ww.ClientRectangle);
+                    ChartGraphicsExtensions.DrawPolygon(gr, _myChannel.Pen, parallelLinesPoints, ww.ClientRectangle);
                 }
             }
             // The polyline is drawn after the fill, so the channel lines stay on top of the
             // triangle.
-            GraphicsExtension.DrawLine(gr, dataCacheTool.Pen, screenPointsHorChannel, ww.ClientRectangle);
+            ChartGraphicsExtensions.DrawLine(gr, dataCacheTool.Pen, screenPointsHorChannel, ww.ClientRectangle);
             base.Draw(gr, ww, param);
         }
         public override bool IsSelectCheck(int x, int y, Rectangle screenRect) => base.IsSelectCheck(x, y, screenRect) ||

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading;
 
 using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 
 namespace ChartTemplates.Managers

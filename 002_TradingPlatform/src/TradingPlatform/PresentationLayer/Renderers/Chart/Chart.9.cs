@@ -45,7 +45,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 								// connection no longer returns.
 								throw new InvalidOperationException("Rollover symbol is not found: " + x.Name);
 							}
-							base.CommandProcessor.ExecuteCommand(new RolloverChartCommand(this, symbol, priceAdjustment, contractsNum));
+							this.CommandProcessor.ExecuteCommand(new RolloverChartCommand(this, symbol, priceAdjustment, contractsNum));
 						})
 					});
 				}

@@ -525,7 +525,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             if (Visible && RectZone.Box.Contains(e.Location))
             {
                 var command = new ShowEndOfBarChartCommand(_mainChart).ToNativeMenuItem(_mainChart.CommandProcessor, NativeMenuClickType.Close);
-                command.Text = T("Disable EOBT");
+                command.Text = loc._("Disable EOBT");
                 return new NativeContextMenu(Array.Empty<NativeMenuItem>()) { Items = new List<NativeMenuItem>() { command } };
             }
 
@@ -644,9 +644,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public override void Localize()
         {
             base.Localize();
-            _daySell = Language.T("S");
-            _dayBuy = Language.T("B");
-            _start = Language.T("Start");
+            _daySell = loc._("S");
+            _dayBuy = loc._("B");
+            _start = loc._("Start");
         }
 
         /// <summary>

@@ -108,6 +108,84 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
         }
 
+        /// <summary>
+        /// The same closed curve through whole-pixel points.
+        /// </summary>
+        public static void ForceDrawClosedCurve(this Graphics gr, Pen pen, Point[] points, Rectangle clip)
+        {
+            gr.ForceDrawClosedCurve(pen, ToPointF(points), clip);
+        }
+
+        /// <summary>
+        /// The same filled closed curve through whole-pixel points.
+        /// </summary>
+        public static void ForceFillClosedCurve(this Graphics gr, Brush brush, Point[] points, Rectangle clip)
+        {
+            gr.ForceFillClosedCurve(brush, ToPointF(points), clip);
+        }
+
+        /// <summary>
+        /// The outline of the polygon through the points, clipped to clip.
+        /// </summary>
+        public static void DrawPolygon(this Graphics gr, Pen pen, Point[] points, Rectangle clip)
+        {
+            if (gr == null || pen == null || points == null || points.Length < 2)
+                return;
+            var state = gr.Save();
+            try
+            {
+                gr.SetClip(clip, CombineMode.Intersect);
+                gr.DrawPolygon(pen, points);
+            }
+            catch (OverflowException)
+            {
+            }
+            finally
+            {
+                gr.Restore(state);
+            }
+        }
+
+        /// <summary>
+        /// Fills the polygon through the points, clipped to clip.
+        /// </summary>
+        public static void FillPolygon(this Graphics gr, Brush brush, Point[] points, Rectangle clip)
+        {
+            if (gr == null || brush == null || points == null || points.Length < 3)
+                return;
+            var state = gr.Save();
+            try
+            {
+                gr.SetClip(clip, CombineMode.Intersect);
+                gr.FillPolygon(brush, points);
+            }
+            catch (OverflowException)
+            {
+            }
+            finally
+            {
+                gr.Restore(state);
+            }
+        }
+
+        /// <summary>
+        /// The polyline through whole-pixel points, each segment cut to clip.
+        /// </summary>
+        public static void DrawLine(this Graphics gr, Pen pen, Point[] points, Rectangle clip)
+        {
+            gr.DrawLineCustomized(pen, ToPointF(points), clip);
+        }
+
+        private static PointF[] ToPointF(Point[] points)
+        {
+            if (points == null)
+                return null;
+            var result = new PointF[points.Length];
+            for (int i = 0; i < points.Length; i++)
+                result[i] = points[i];
+            return result;
+        }
+
         private static bool IsFar(PointF[] points, Rectangle clip)
         {
             float limit = 100 * Math.Max(1, Math.Max(clip.Width, clip.Height));

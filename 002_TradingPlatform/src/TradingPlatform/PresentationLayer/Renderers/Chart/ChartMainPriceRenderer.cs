@@ -442,7 +442,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                             }
                             // A per-bar BarAppearance colour replaces the default line pen. It is
                             // dimmed to alpha 51 while hovered.
-                            BarAppearance barAppearance = chartCashItemSeries.ChartScreenData[i].BarAppearance;
+                            IndicatorBarAppearance barAppearance = chartCashItemSeries.ChartScreenData[i].BarAppearance;
                             if (barAppearance != null)
                             {
                                 Color tempColor = barAppearance.BarColor;
@@ -513,7 +513,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                                 drawHighLine = true;
                                 doDrawLine = false;
                             }
-                            BarAppearance barAppearance = chartCashItemSeries.ChartScreenData[i].BarAppearance;
+                            IndicatorBarAppearance barAppearance = chartCashItemSeries.ChartScreenData[i].BarAppearance;
                             if (barAppearance != null)
                             {
                                 Color tempColor = barAppearance.BarColor;

@@ -901,7 +901,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// <summary>Calculates scale step.</summary>
         public double CalcScaleStep(double maxV, double minV, double maxC, double minC, int itemHeight = 38, decimal? minChange = null)
         {
-            return ChartPriceScaleRenderer.CalcStep(maxV, minV, maxC, minC, itemHeight, minChange);
+            return this.CalcStep(maxV, minV, maxC, minC, itemHeight, minChange);
         }
 
         /// <summary>Does safety checks and optimizations for scale's step.</summary>

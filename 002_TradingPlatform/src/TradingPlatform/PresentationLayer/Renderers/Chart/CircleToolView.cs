@@ -42,7 +42,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			bool flag = this.lastCurvePoints == null;
 			if (!flag)
 			{
-				bool flag2 = 겚갽.걪걌 >= 0;
+				bool flag2 = DebugSettings.Level >= 0;
 				if (flag2)
 				{
 					int centerX;

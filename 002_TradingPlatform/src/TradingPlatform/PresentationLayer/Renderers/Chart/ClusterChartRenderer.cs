@@ -31,7 +31,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         private bool visible;
         private Chart chart;
         private ClusterChartRendererDataSourceMode dataSourceMode;
-        private PocHighlightType imbalancePOCType;
+        private ImbalancePOCType imbalancePOCType;
         private const int TextPadding = 5;
         private const string TrimmingText = "...";
         private VolumeAnalysisField dataSource1 = VolumeAnalysisField.Volume;
@@ -87,7 +87,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
 
-        internal PocHighlightType ImbalancePOCType
+        internal ImbalancePOCType ImbalancePOCType
         {
             get
             {
@@ -334,7 +334,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // Any imbalance setting change requests a full zone reload on the next Update.
             imbalancePropertiesSettings.SettingsUpdated += OnImbalanceSettingsChanged;
             imbalanceZoneManager = new 걼.ImbalanceZonesCalculator(imbalancePropertiesSettings);
-            ImbalancePOCType = PocHighlightType.Default;
+            ImbalancePOCType = ImbalancePOCType.Default;
             _VolumeAnalysisDataSourceManager = new VolumeAnalysisStatisticsContext() { CalculationMode = VolumeAnalysisCalculationMode.Default };
             HightLightMaxi = true;
             HistogramSettings.HighlightMaxValue = HightLightMaxi;
@@ -431,7 +431,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     {
                         if (!chartScreenData[i].Hole && chartScreenData[i].Close != chartScreenData[i].Open)
                         {
-                            var converter = chart.cashItemSeriesSettings.relativeDataConverter;
+                            ChartSeriesDataConverter converter = chart.cashItemSeriesSettings.relativeDataConverter;
                             if (chart.cashItemSeriesSettings.DataType == ChartCashItemSeriesDataType.Log)
                                 converter = chart.cashItemSeriesSettings.logDataConverter;
                             var calcClose = converter.Revert(chartScreenData[i].Close);
@@ -1766,7 +1766,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 }
                 if (mSettingsHolder.TryGetValue(RendererStrings.PocTypeSettingName(), out SettingItem item6))
                 {
-                    ImbalancePOCType = (PocHighlightType)(int)((SelectItem)item6.Value).Value;
+                    ImbalancePOCType = (ImbalancePOCType)(int)((SelectItem)item6.Value).Value;
                 }
                 if (mSettingsHolder.TryGetValue(RendererStrings.RegularColorSettingName(), out SettingItem item7))
                 {

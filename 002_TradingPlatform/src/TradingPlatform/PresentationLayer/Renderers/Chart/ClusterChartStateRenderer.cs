@@ -36,11 +36,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             tobeginRect.Y -= 22;
 
             // The two icon-font glyphs show the active and inactive states.
-            TradingPlatform.PresentationLayer.Plugins.Renderer.Draw(
+            BaseDrawHelper.FillRoundedRectangle(
                 gr,
                 tobeginRect,
                 10,
-                _clusterChartMaxView.IsActive ? '\ue69b' : '\ue61b',
+                (_clusterChartMaxView.IsActive ? '\ue69b' : '\ue61b').ToString(),
                 backBrush,
                 contentColor,
                 null,

@@ -23,14 +23,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             this.Color = Color.FromArgb(7, 130, 160);
             // Background and border start the same color; the same pairing is repeated on theme
             // change.
-            this.SetColors(this.Color, Color.FromArgb(7, 130, 160));
+            this.UpdateColors(this.Color, Color.FromArgb(7, 130, 160));
 			InitPoints(2);
 		}
 
         /// <summary>
         /// Creates new brush and pen objects on each call, replacing the previous ones.
         /// </summary>
-        internal override void SetColors(Color brushColor, Color penColor)
+        internal override void UpdateColors(Color brushColor, Color penColor)
         {
             this.BackGroundBrush = new SolidBrush(brushColor);
             this.BorderPen = new Pen(penColor);
@@ -111,7 +111,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // The theme accent color overrides the fixed color set in the constructor whenever the
             // theme changes.
             this.Color = ThemeManager.Instance.CurrentTheme.AccentColor;
-            this.SetColors(this.Color, ThemeManager.Instance.CurrentTheme.AccentColor);
+            this.UpdateColors(this.Color, ThemeManager.Instance.CurrentTheme.AccentColor);
         }
     }
 }

@@ -50,11 +50,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         public override void Draw(Graphics gr, ChartWindow ww, ChartRendererDrawingAdvancedParams param)
         {
-            this.걼(gr);
+            this.UpdateTextSize(gr);
             // The text box is centred on point 1.
             var x = screenPoints[1][0] - TextSize.Width / 2.0f;
             var y = screenPoints[1][1] - TextSize.Height/ 2.0f;
-            this.겅(x, y);
+            this.SetTextLocation(x, y);
             // The connector is drawn only when point 0 lies outside the text box.
             if (!TextArea.Contains(screenPoints[0][0], screenPoints[0][1]))
             {
@@ -99,7 +99,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 DrawAllPoints(gr, ww); 
             }
-            this.겅(gr, TextArea, SelectedArea);
+            this.DrawTextArea(gr, TextArea, SelectedArea);
         }
 
         protected override void MoveScreenPoints(ChartWindow ww, int pointNo, double newX, double newY, ChartCashItemSeries cashItemSeries = null, bool callFireUpdate = true, bool callUpdateAdditionalPoints = true)

@@ -450,7 +450,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             if (dataCacheTool.ForceUpdateAdditionalPoints == true)
             {
                 dataCacheTool.ForceUpdateAdditionalPoints = false;
-                this.UpdatePoints(ww, -1, cashItemSeries);
+                this.UpdateAdditionalPoints(ww, -1, cashItemSeries);
             }
         }
 

@@ -16,6 +16,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     {
         public override DrawingType Type => DrawingType.FiboPhiChanel;
 
+        /// <summary>
+        /// Whether the levels' captions show their percentage (Percent) or nothing (None); the
+        /// channel's lines have no single price to show.
+        /// </summary>
+        public DataDisplayVariants displayVariants = DataDisplayVariants.Percent;
+
         public FibonacciPhiChannelDataCacheTool()
         {
             BilletPosition = DrawingBilletPosition.FixedLeft;
@@ -31,5 +37,26 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public override int MinPointsCount => 3;
 
         public override int MaxPointsCount => 3;
+
+        public override IList<SettingItem> Settings
+        {
+            get
+            {
+                var list = base.Settings;
+                var variants = new List<SelectItem>
+                {
+                    new SelectItem(loc._("None"), (int)DataDisplayVariants.None),
+                    new SelectItem(loc._("Percent"), (int)DataDisplayVariants.Percent)
+                };
+                list.Add(new SettingItemSelectorLocalized("DisplayVariants", variants.GetItemByValue((int)this.displayVariants), variants, 5) { Text = loc._("Show") });
+                return list;
+            }
+            set
+            {
+                base.Settings = value;
+                if (new SettingsHolder(value).TryGetValue("DisplayVariants", out SettingItem variant) && variant.Value is SelectItem selected)
+                    this.displayVariants = (DataDisplayVariants)selected.Value;
+            }
+        }
     }
 }

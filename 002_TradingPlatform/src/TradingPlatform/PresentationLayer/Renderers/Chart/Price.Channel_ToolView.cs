@@ -168,10 +168,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         this.secondMiddlePoint.X,
                         this.secondMiddlePoint.Y,
                         this.priceChannelTool.RayType,
-                        this.priceChannelTool.MiddleLinePen,
-                        this.priceChannelTool.MiddleLinePenRay,
+                        this.priceChannelTool.MiddlePen,
+                        this.priceChannelTool.MiddleRayPen,
                         isHover,
-                        this.priceChannelTool.MiddleLinePenRay);
+                        this.priceChannelTool.MiddleRayPen);
 
                     if (this.priceChannelTool.fill)
                     {

@@ -118,7 +118,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             this.toolInstance.FormatedPrice = param.Symbol.FormatPrice(val);
             // Price is parsed back from the formatted text, so it holds the rounded, displayed
             // value. If parsing fails it becomes 0.
-            double.TryParse(this.toolInstance.FormatedPrice, out this.toolInstance.Price);
+            double.TryParse(this.toolInstance.FormatedPrice, out this.toolInstance.Points[0][1]);
 
             // beVal is synced here so that Draw does not take this update as an external price
             // change.

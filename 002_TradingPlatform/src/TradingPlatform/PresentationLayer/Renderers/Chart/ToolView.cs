@@ -717,6 +717,15 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
         /// <summary>
+        /// Marks the drawing selected without a press on it (e.g. after the drawings are shown
+        /// again), so its selection marks and settings toolbar apply.
+        /// </summary>
+        public void SelectTool()
+        {
+            this.selection.CurrentState = SelectionState.Selected;
+        }
+
+        /// <summary>
         /// The drawing leaves the set of moving drawings.
         /// </summary>
         public virtual void ProcessDeactivate()

@@ -109,7 +109,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 ToolView.DrawLineWithRay(gr, ww, screenPoints[0][0], currentLineScreenY, clientRect.Right, currentLineScreenY, rayType, item.Pen, item.Pen, false, dataCacheTool.PenHalo);
 
                 // Draw billet
-                string strBillet = $"{item.Label} {chart.Model.Symbol.FormatPrice(item.POCPrice)} V {item.POCValue.FormatAsNumber(tool.Field, chart.Model.Symbol, chart.FormattedValueProvider)}";
+                string strBillet = $"{item.Label} {chart.Model.Symbol.FormatPrice(item.POCPrice)} V {VolumeAnalysisUtils.GetValueString(item.POCValue, tool.Field, chart.Model.Symbol, chart.FormattedValueProvider)}";
 
                 HorizontalLineToolView.CalculatePosForBillet(gr, ww, clientRect, tool.BilletPosition, strBillet, tool.RayType, tool.Font, 
                     screenPoints[0][0], originalScreenY, 0, 0, out int x, out int y);

@@ -57,6 +57,17 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.OptionsAnalyserCha
                 item.Value = value ?? string.Empty;
         }
 
+        /// <summary>
+        /// Shows or hides the item with that id (rows that have nothing to show are hidden);
+        /// unknown ids are ignored.
+        /// </summary>
+        public void SetItemValue(string id, bool visible)
+        {
+            var item = this.items.FirstOrDefault(i => i.Id == id);
+            if (item != null)
+                item.Visible = visible;
+        }
+
         public void Update(string id, string value) => this.SetItemValue(id, value);
 
         public void Draw(Graphics gr, Point location, Rectangle clip)

@@ -20,18 +20,18 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
             DomSurfaceHistoricalData data = chart?.MainCashItemSeries?.CashItem?.historicalData as DomSurfaceHistoricalData;
             if (data != null)
             {
-                if (data.BidArr.Length > 0)
+                if (data.Level2Bids.Length > 0)
                 {
-                    bid = data.BidArr[0].Price;
+                    bid = data.Level2Bids[0].Price;
                 }
                 else
                 {
                     bid = symbol.Bid;
                 }
 
-                if (data.AskArr.Length > 0)
+                if (data.Level2Asks.Length > 0)
                 {
-                    ask = data.AskArr[0].Price;
+                    ask = data.Level2Asks[0].Price;
                 }
                 else
                 {

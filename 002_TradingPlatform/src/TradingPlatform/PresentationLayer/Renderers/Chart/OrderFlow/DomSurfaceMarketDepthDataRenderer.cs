@@ -178,9 +178,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
             // gets an empty book instead of null.
             var aggragatedData = 
                 this._chart?.MainCashItemSeries?.CashItem?.historicalData
-                    as DOMSurface.DomSurfaceHistoricalData;
+                    as DomSurfaceHistoricalData;
             if(aggragatedData != null)
-                return (Ask: aggragatedData._DOMData_ask, Bid: aggragatedData._DOMData_bid);
+                return (Ask: aggragatedData.Level2Asks, Bid: aggragatedData.Level2Bids);
             else
                 return (Ask: new Level2Item[0], Bid: new Level2Item[0]);
         }

@@ -41,9 +41,10 @@ public class ShowSelectedDrawingSettingsChartCommand : IChartCommand
     public void Execute()
     {
         var tool = this.GetSelectedTool();
-        // A HighLowTool takes the symbol's volume type before its settings are shown; it is left
-        // unchanged when the chart has no symbol.
-        if (tool is ToolsRenderer.HighLowTool higLowTool)
+        // A drawing that calculates the symbol's volumes (걼걳, the custom volume profile) takes
+        // the symbol's volume type before its settings are shown; it is left unchanged when the
+        // chart has no symbol.
+        if (tool is global::걤.걼걳 higLowTool)
         {
             if (this.chart.Model.Symbol != null)
                 higLowTool.SymbolVolumeType = this.chart.Model.Symbol.VolumeType;
@@ -56,7 +57,7 @@ public class ShowSelectedDrawingSettingsChartCommand : IChartCommand
             {
                 Name = StringTable.DrawingSettings,
                 Parameters = new PluginParameters()
-                    .Add(nameof(Plugin.Customizable), drawingCustomizableProvider)
+                    .Add(nameof(PluginOpenArgs.Customizable), drawingCustomizableProvider)
                     .Add(nameof(PluginOpenArgs.Title), string.Format(loc._(StringTable.DrawingSettingsTitleFormat, null, StringTable.DrawingSettingsContext), loc._(tool.Title, null, StringTable.DrawingSettingsContext))),
                 Marker = tool.dataCacheTool?.Id
             });

@@ -91,7 +91,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General
                 scrollableChart.MainWindow.ZoomIn(this.isMainStep);
                 switch (zoomableChart.ZoomingType)
                 {
-                    case SeriesChartZoomingType.FixedBarCount:
+                    case SeriesChartZoomingType.SaveMiddle:
                     case SeriesChartZoomingType.SaveHoveredBar:
                         SeriesChart.HandleFixedBarZooming(scrollableChart, hoverValue, i1BeforeZoomIn, imBeforeZoomIn, scrollableChart.MainWindow.im);
                         break;

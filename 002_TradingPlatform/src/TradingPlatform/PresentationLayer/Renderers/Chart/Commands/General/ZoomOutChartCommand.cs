@@ -89,7 +89,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General
                 scrollableChart.MainWindow.ZoomOut(this.isMainStep);
                 switch (zoomableChart.ZoomingType)
                 {
-                    case SeriesChartZoomingType.FixedBarCount:
+                    case SeriesChartZoomingType.SaveMiddle:
                     case SeriesChartZoomingType.SaveHoveredBar:
                         SeriesChart.HandleFixedBarZooming(scrollableChart, hoverValue, i1BeforeZoomOut, imBeforeZoomOut, scrollableChart.MainWindow.im);
                         break;

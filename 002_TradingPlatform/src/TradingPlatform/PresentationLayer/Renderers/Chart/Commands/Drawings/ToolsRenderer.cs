@@ -1,6 +1,0 @@
-namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings
-{
-    public class ToolsRenderer
-    {
-    }
-}

@@ -1,6 +1,0 @@
-namespace TradingPlatform.PresentationLayer.Renderers.Chart
-{
-    public static class UI
-    {
-    }
-}
