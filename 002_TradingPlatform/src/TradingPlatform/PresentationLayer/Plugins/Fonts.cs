@@ -38,6 +38,11 @@ public class Fonts
 
     public FontFamily UbuntuBold => _ubuntu;
 
+    /// <summary>
+    /// The family that the ladder draws its texts in.
+    /// </summary>
+    public string ScalperFont => FontFamilyNames.Ubuntu;
+
     public Font TableDefault { get; }
     public Font InfoWindowDefault { get; }
     public Font IconsFont7 { get; }
@@ -163,6 +168,17 @@ public class Fonts
             Core.Instance.Loggers.Log(exception, "Could not initialize fonts.");
         }
     }
+
+    #endregion
+
+    #region Public methods
+
+    /// <summary>
+    /// The family of that name among those loaded from the font files, or the Ubuntu family when
+    /// none was loaded under that name.
+    /// </summary>
+    public FontFamily GetFontByFamilyName(string familyName) =>
+        _fonts.SelectMany(collection => collection.Families).FirstOrDefault(family => family.Name == familyName) ?? _ubuntu;
 
     #endregion
 
