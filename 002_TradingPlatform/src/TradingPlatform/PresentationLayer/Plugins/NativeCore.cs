@@ -251,6 +251,11 @@ namespace TradingPlatform.PresentationLayer.Plugins
 		}
 
 		/// <summary>
+		/// Gets or sets the colour of the item's text; Color.Empty leaves the menu's own colour.
+		/// </summary>
+		public Color Color { get; set; }
+
+		/// <summary>
 		/// Gets or sets the image path.
 		/// </summary>
 		public string ImagePath
