@@ -13,7 +13,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// asks every renderer in turn; a renderer that handles an event returns true and so stops the
     /// others from getting it.
     /// </summary>
-    public class ChartBaseRenderer
+    public class ChartBaseRenderer : ICustomizable, System.IDisposable
     {
         /// <summary>
         /// Area of the renderer inside the chart, for renderers that are placed by the container
@@ -52,6 +52,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// Data the renderer draws (the chart's bars, an indicator's lines, a diagram's points).
         /// </summary>
         public ISeries Series { get; set; }
+
+        /// <summary>
+        /// When set, finds the renderer's value range for autoscaling instead of the renderer
+        /// (diagrams share one scaler among their lines).
+        /// </summary>
+        public IChartScaler ChartScaler { get; set; }
 
         public virtual IList<SettingItem> Settings
         {
