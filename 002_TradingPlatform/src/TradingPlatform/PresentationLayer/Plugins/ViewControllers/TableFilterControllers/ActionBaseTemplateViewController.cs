@@ -303,13 +303,13 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableFilterC
                     settingsHolder = new SettingsHolder(CloseShortPositionAction.DefaultSettings);
                     break;
                 case TableAlertActionCodes.PlaceOrderAction:
-                    settingsHolder = new SettingsHolder(PlaceOrderAction.DefaultSettings);
+                    settingsHolder = new SettingsHolder(PlaceOrderRequestAction.DefaultSettings);
                     break;
                 case TableAlertActionCodes.PlaceBuyMarkerOrder:
-                    settingsHolder = new SettingsHolder(PlaceBuyMarkerOrderAction.DefaultSettings);
+                    settingsHolder = new SettingsHolder(걤.걤갽.DefaultSettings);
                     break;
                 case TableAlertActionCodes.PlaceSellMarkerOrder:
-                    settingsHolder = new SettingsHolder(PlaceSellMarkerOrderAction.DefaultSettings);
+                    settingsHolder = new SettingsHolder(PlaceSellOrderAction.DefaultSettings);
                     break;
                 default:
                     settingsHolder = null;
