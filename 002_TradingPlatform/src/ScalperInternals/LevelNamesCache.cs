@@ -60,7 +60,7 @@ namespace ScalperInternals
                 {
                     // Matched by substring and case-insensitively, so any numbered group name
                     // qualifies.
-                    if (settingItem.Name.Contains("PlaceholderA", StringComparison.InvariantCultureIgnoreCase))
+                    if (settingItem.Name.IndexOf("PlaceholderA", StringComparison.InvariantCultureIgnoreCase) >= 0)
                     {
                         if (settingItem.Value is IList<SettingItem> items)
                         {

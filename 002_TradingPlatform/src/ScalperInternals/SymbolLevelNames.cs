@@ -183,7 +183,7 @@ namespace ScalperInternals
                         // A hard cast: a setting with this name of another type throws here.
                         symbol = ((SettingItemSymbol)settingItem).Value as Symbol;
                     }
-                    else if (settingItem.Name.Contains("PlaceholderE", StringComparison.InvariantCultureIgnoreCase))
+                    else if (settingItem.Name.IndexOf("PlaceholderE", StringComparison.InvariantCultureIgnoreCase) >= 0)
                     {
                         if (settingItem.Value is IList<SettingItem> items)
                         {

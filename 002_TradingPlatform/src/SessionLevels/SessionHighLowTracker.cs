@@ -119,7 +119,7 @@ namespace SessionLevels
                 // Default defers to the symbol's own history type.
                 if (HistoryType == ChartHistoryType.Default)
                     historyType = Symbol.HistoryType;
-                else historyType = HistoryType;
+                else historyType = (TradingPlatform.BusinessLayer.HistoryType)HistoryType;
 
                 //Request history
                 historicalData = Symbol.GetHistory(new HistoryRequestParameters

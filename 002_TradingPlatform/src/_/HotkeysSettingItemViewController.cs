@@ -32,6 +32,8 @@ namespace 걤
         private NativeKey previousKey;
         private NativeModifierKeys previousModifiers;
         private CustomHotkeysContainerViewController customHotkeysController;
+        /// <summary>Element id of the custom hotkeys container (a missing key: its value is its own name).</summary>
+        private const string mz = nameof(mz);
 
         internal bool HasCustomHotkeys => customHotkeysContainer != null;
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom.Collection;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;

@@ -29,7 +29,7 @@ namespace 겱
             settingsButton.Enabled = true;
         }
 
-        protected override void 겅(object sender, EventArgs e)
+        protected override void OnSettingsButtonClick(object sender, EventArgs e)
         {
             Application.Instance.SendCommand(new ApplicationCommandOpenPlugin()
             {

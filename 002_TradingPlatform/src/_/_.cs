@@ -409,7 +409,7 @@ namespace 걼
 			if (this.ClientRectangle.Contains(e.Location))
 			{
 				// The state is changed only when the base check passes for this event.
-				if (!base.걤(e))
+				if (!base.CheckMouseButton(e))
 				{
 					return;
 				}
@@ -422,7 +422,7 @@ namespace 걼
 		{
 			if (this.ClientRectangle.Contains(e.Location))
 			{
-				if (!base.걤(e))
+				if (!base.CheckMouseButton(e))
 				{
 					return;
 				}
@@ -440,7 +440,7 @@ namespace 걼
 		{
 			// Layout comes first, so that ClientRectangle holds the new position before it is
 			// drawn and hit-tested.
-			this.걼(graphics, x, y);
+			this.UpdateClientRectangle(graphics, x, y);
 
 			if (this.IsActive)
 			{

@@ -18,7 +18,7 @@ namespace 걤
         /// <summary>
         ///     Occurs when the button pressed.
         /// </summary>
-        internal override event Action<global::걼.걼겞> Pressed;
+        internal override event Action<global::걼.걼겞> ActiveChanged;
 
 
         public override string Text
@@ -37,7 +37,7 @@ namespace 걤
             }
         }
 
-        internal override void MouseDown(ChartMouseNativeEventArgs e)
+        internal override void 걼(ChartMouseNativeEventArgs e)
         {
             if (ClientRectangle.Contains(e.Location))
             {
@@ -45,7 +45,7 @@ namespace 걤
                     return;
 
                 // Pressed fires before the menu items are requested.
-                Pressed?.Invoke(this);
+                ActiveChanged?.Invoke(this);
 
                 // show context menu
                 var items = MenuItemsProvider?.Invoke();

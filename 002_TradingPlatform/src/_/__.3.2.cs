@@ -42,7 +42,7 @@ namespace 걤
 
         private bool isPluginActive;
 
-        internal override void MouseDown(ChartMouseNativeEventArgs e)
+        internal override void 걼(ChartMouseNativeEventArgs e)
         {
             if (ClientRectangle.Contains(e.Location))
             {
@@ -91,12 +91,12 @@ namespace 걤
             plugin.Window.VisibleChangedNative -= Callback;
         }
 
-        internal override void MouseMove(ChartMouseNativeEventArgs e)
+        internal override void 겅(ChartMouseNativeEventArgs e)
         {
             // Hover handling is suppressed while the popup is open so the active state is not
             // overwritten.
             if (!IsPluginActive)
-                base.MouseMove(e);
+                base.겅(e);
         }
 
         private void Callback(object customObject)

@@ -107,7 +107,7 @@ namespace 걼
         /// <summary>
         /// Reloads theme.
         /// </summary>
-        public virtual void Refresh()
+        public virtual void 겅()
         {
         }
 
@@ -117,7 +117,7 @@ namespace 걼
         /// <param name="graphics"></param>
         /// <param name="x"></param>
         /// <param name="y"></param>
-        public virtual void Draw(Graphics graphics, int x, int y)
+        public virtual void 겅(Graphics graphics, int x, int y)
         {
             UpdateClientRectangle(graphics, x, y);
         }

@@ -822,7 +822,7 @@ namespace 겱
 				// gates the brackets, so turning it off suppresses both the colours and the
 				// brackets.
 				bool isLastItem = item.AdditionalType.HasFlag(ScalperDataItemAdditionalType.Last) && LastVisible;
-				if(item.AdditionalType != ScalperDataItemAdditionalType.NotSet)
+				if(item.AdditionalType != ScalperDataItemAdditionalType.None)
 				{
 					bool isBestBid = item.AdditionalType.HasFlag(ScalperDataItemAdditionalType.BestBid);
 					bool isBestAsk = item.AdditionalType.HasFlag(ScalperDataItemAdditionalType.BestAsk);

@@ -74,7 +74,7 @@ namespace 걤
 			this.histogramRectangle = default;
 			this.fieldSelector = new 걤걭()
 			{
-				걿겣 = this.GetFieldMenuItems,
+				MenuItemsProvider = this.GetFieldMenuItems,
 			};
 			this.valueAreaButton = new 걼겞()
 			{
@@ -85,9 +85,9 @@ namespace 걤
 			this.pocRayButton.ActiveChanged += this.OnPocRayToggled;
 			this.stepSelector = new 걤걹()
 			{
-				걿걨 = this.GetStepSettingItem,
+				SettingItemProvider = this.GetStepSettingItem,
 			};
-			this.stepSelector.겅(this.OnCustomStepChanged);
+			this.stepSelector.ContextMenuSettingsChanged += this.OnCustomStepChanged;
 			this.statusLabel = new 걼겡();
 			this.totalLabel = new 걼겡()
 			{

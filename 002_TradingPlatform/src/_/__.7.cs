@@ -71,19 +71,19 @@ namespace 걼
         {
             // Colours are unset until Refresh runs, so the brush and pen must be built here before
             // the first Draw.
-            Refresh();
+            겅();
         }
 
-        public override void Draw(Graphics graphics, int x, int y)
+        public override void 겅(Graphics graphics, int x, int y)
         {
-            base.Draw(graphics, x, y);
+            base.겅(graphics, x, y);
             // Base Draw must run first so ClientRectangle is re-measured for the current text and
             // position before painting.
             걼걽.겅(graphics, ClientRectangle, 5, Text, backgroundBrush, TextColor, borderPen, false, stringFormat,
                 Font, false, false);
         }
 
-        public override void Refresh()
+        public override void 겅()
         {
             // Reapplies the theme; each colour setter rebuilds its brush or pen only when the
             // theme colour differs.

@@ -252,7 +252,7 @@ namespace Platform.Renderers.LadderView.Model
 					Color rowDefaultColor = this.RowDefaultColor;
 					Color rowFontDefaultColor = this.RowFontDefaultColor;
 					Pen seperator = this.SeparatorDefaultPen;
-					if (this.rowColoringMethod == MDRowColoringMethodEnum.ByLevel)
+					if (this.rowColoringMethod == MDRowColoringMethodEnum.ByPriceLVL)
 					{
 						// The index advances one style per row and stays on the last style once
 						// the list runs out. If that style's MinSize exceeds the row size, the
@@ -290,8 +290,8 @@ namespace Platform.Renderers.LadderView.Model
 						Price = level2Item.Price,
 						Size = level2Item.Size,
 						QuoteDateTime = level2Item.QuoteTime,
-						filterTotal = num9,
-						filterAvaragePrice = num13,
+						valTL = num9,
+						valTR = num13,
 						Broker = level2Item.MMID,
 						BackColor = rowDefaultColor,
 						FontColor = rowFontDefaultColor,
@@ -308,7 +308,7 @@ namespace Platform.Renderers.LadderView.Model
 					Color rowDefaultColor = this.RowDefaultColor;
 					Color rowFontDefaultColor = this.RowFontDefaultColor;
 					Pen seperator = this.SeparatorDefaultPen;
-					if (this.rowColoringMethod == MDRowColoringMethodEnum.ByLevel)
+					if (this.rowColoringMethod == MDRowColoringMethodEnum.ByPriceLVL)
 					{
 						num16++;
 						if (num16 > this.levelStyles.Count - 1)
@@ -341,8 +341,8 @@ namespace Platform.Renderers.LadderView.Model
 						Price = level2Item.Price,
 						Size = level2Item.Size,
 						QuoteDateTime = level2Item.QuoteTime,
-						filterTotal = num10,
-						filterAvaragePrice = num14,
+						valTL = num10,
+						valTR = num14,
 						Broker = level2Item.MMID,
 						BackColor = rowDefaultColor,
 						FontColor = rowFontDefaultColor,

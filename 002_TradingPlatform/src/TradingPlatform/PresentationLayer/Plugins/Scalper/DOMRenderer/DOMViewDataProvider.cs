@@ -340,7 +340,7 @@ internal class DOMViewDataProvider :
         // History starts one VWAP period back from the current UTC time. With a one-day period, a
         // request made at 10:00 starts at 10:00 the previous day. A default ToTime leaves the end
         // open.
-        vwapProvider!.RequestVwap(new()
+        vwapProvider!.Start(new()
         {
             Aggregation = new HistoryAggregationVwap(vwapParameters),
             FromTime = global::TradingPlatform.BusinessLayer.Core.Instance.TimeUtils.DateTimeUtcNow.AddTicks(-vwapSettings.Period.Ticks),
@@ -360,7 +360,7 @@ internal class DOMViewDataProvider :
 
     internal void ResetVwap()
     {
-        vwapProvider!.Reset();
+        vwapProvider!.Stop();
         ResetVwapValue();
     }
 
@@ -449,8 +449,8 @@ internal class DOMViewDataProvider :
             {
                 r.SeparatorGroup = new SettingItemSeparatorGroup(loc._("Volume Weighted Average Price"), 0);
             }
-            var vwapSourceSettings = vwapSettings!.GetSettingItems().ToList();
-            vwapSourceSettings.RemoveAll(s => s.Name == PresentationLayer.Renderers.Chart.VolumeAnalysisRenderers.VWAPRenreder.VwapRendererSettings.StandardDeviationSettingName || s.Name == PresentationLayer.Renderers.Chart.VolumeAnalysisRenderers.VWAPRenreder.VwapRendererSettings.StandardDeviationCalculationSettingName);
+            var vwapSourceSettings = vwapSettings!.Settings.ToList();
+            vwapSourceSettings.RemoveAll(s => s.Name == PresentationLayer.Renderers.Chart.VolumeAnalysisRenderers.VWAPRenreder.VwapRendererSettings.SettingNames.SHOW_STD_LINES_SI || s.Name == PresentationLayer.Renderers.Chart.VolumeAnalysisRenderers.VWAPRenreder.VwapRendererSettings.SettingNames.STD_CALCULATION_TYPE_SI);
             vwapSourceSettings.ForEach(ApplySourceSeparator);
             settings.Add(new SettingItemGroup("VWAP Source", vwapSourceSettings, 0));
 

@@ -2024,7 +2024,7 @@ public class DOMDataModelBase : Level2ModelBase
     public override void TimerTick()
     {
         base.TimerTick();
-        _highLowBySessionData?.Update();
+        _highLowBySessionData?.CheckSession();
         _vwapScalperDataModel?.OnTimer();
         RecentCumulativeLevelsCache?.SizeIsAccumulated();
         LiquidityChangesCache?.SizeIsAccumulated();

@@ -183,7 +183,7 @@ public class PositionInfoDataObject
         }
 
         // In points mode ticks are scaled by tick size, for example 8 ticks at 0.25 show as 2.
-        if (PositionInfoRenderer.PriceUnitsType == OffsetModeView.Points)
+        if (global::TradingPlatform.PresentationLayer.Renderers.Scalper.Helpers.ScalperFormatting.OffsetLabelsMode == OffsetModeView.Points)
         {
             PLByTicks = profitTicks * Instrument.TickSize;
         }

@@ -132,7 +132,7 @@ public class PositionInfoItem : ICustomizable, ILocalizable
             Trimming = StringTrimming.EllipsisCharacter,
             FormatFlags = StringFormatFlags.NoWrap
         };
-        _captionFont = new Font(Resources.Fonts.GetFontByFamilyName(Resources.Fonts.ScalperFont), 9, GraphicsUnit.Pixel);
+        _captionFont = new Font(Resources.Fonts.FontFamilyName, 9, GraphicsUnit.Pixel);
         _textFont = Resources.Fonts.UbuntuBold12;
         ThemeChanged(true);
         Localize();
@@ -191,7 +191,7 @@ public class PositionInfoItem : ICustomizable, ILocalizable
             // value.
             if (textForBackGroundFormatting is not null && gr.MeasureString(text, _textFont).Width >= textRect.Width)
             {
-                text = PositionInfoRenderer.FormatQuantityInKilos((double)textForBackGroundFormatting, text, true);
+                text = global::TradingPlatform.PresentationLayer.Renderers.Scalper.Helpers.ScalperFormatting.FormatAbbreviated((double)textForBackGroundFormatting, text, true);
             }
         }
 
@@ -296,8 +296,8 @@ public class PositionInfoItem : ICustomizable, ILocalizable
                 // Kilo form is forced when enabled globally or when the formatted quantity is at
                 // least as wide as the tile.
                 var width = TextRenderer.MeasureText(netText!, _textFont).Width;
-                netText = PositionInfoRenderer.FormatQuantityInKilos(value, netText,
-                    PositionInfoRenderer.KiloEnabled || DrawingRect.Width <= width);
+                netText = global::TradingPlatform.PresentationLayer.Renderers.Scalper.Helpers.ScalperFormatting.FormatAbbreviated(value, netText,
+                    global::TradingPlatform.PresentationLayer.Renderers.Scalper.Helpers.ScalperFormatting.AbbreviateLargeValues || DrawingRect.Width <= width);
 
                 return netText;
             case PositionInfoTypeEnum.LongQTY:
