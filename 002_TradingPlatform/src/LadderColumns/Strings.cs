@@ -12,7 +12,8 @@ internal static class Strings
     public const string BackColor = "BackColor";
     public static string BackColorText() => "BackColorText";
     public const string ColumnIndexToStyle = "ColumnIndexToStyle";
-    public const string Comma = "Comma";
+    // The table's fill action joins column indexes with it and splits them back on ','.
+    public const string Comma = ",";
     public const string CumulativeDeltaReset = "CumulativeDeltaReset";
     public const string CumulativeDeltaResetType = "CumulativeDeltaResetType";
     public const string CustomStep = "CustomStep";

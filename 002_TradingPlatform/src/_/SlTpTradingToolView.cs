@@ -986,7 +986,7 @@ namespace 걤
 				ShowLockTradingMessage();
 				return;
 			}
-			orderActionHandler.ChartVisualTrading(parentOrder, isSl ? ChartTradingOperation.RemoveStopLoss : ChartTradingOperation.RemoveTakeProfit);
+			orderActionHandler.ChartVisualTrading(parentOrder, isSl ? ChartTradingOperation.RemoveSL : ChartTradingOperation.RemoveTP);
 			// The flag is raised only around synchronous command dispatch. It is cleared right
 			// after, not on completion.
 			isBusy = true;

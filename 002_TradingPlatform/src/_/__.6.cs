@@ -138,7 +138,7 @@ namespace 걤
 					dummyTime = 0;
 					cashItemSeries.GetTime(rightBarIndex, ref dummyTime, ref endTime);
 
-					this.profileDataCacheTool.겅(
+					this.profileDataCacheTool.StartRecalculate(
 						parameters.Symbol,
 						new DateTime(startTime, DateTimeKind.Utc),
 						new DateTime(endTime, DateTimeKind.Utc),
@@ -485,7 +485,7 @@ namespace 걤
 
 		private void OnValueAreaToggled(걼겞 button)
 		{
-			this.profileDataCacheTool.HistogramSettings.ValueAreaView = button.IsActive ? VolumeProfileValueAreaView.Lines : VolumeProfileValueAreaView.None;
+			this.profileDataCacheTool.HistogramSettings.ValueAreaView = button.IsActive ? VolumeProfileValueAreaView.BordersOnly : VolumeProfileValueAreaView.None;
 		}
 
 		private void OnCustomStepChanged(object value)
