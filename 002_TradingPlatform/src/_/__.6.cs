@@ -74,7 +74,7 @@ namespace 걤
 			this.histogramRectangle = default;
 			this.fieldSelector = new 걤걭()
 			{
-				걿겣 = this.GetFieldMenuItems,
+				MenuItemsProvider = this.GetFieldMenuItems,
 			};
 			this.valueAreaButton = new 걼겞()
 			{
@@ -85,9 +85,9 @@ namespace 걤
 			this.pocRayButton.ActiveChanged += this.OnPocRayToggled;
 			this.stepSelector = new 걤걹()
 			{
-				걿걨 = this.GetStepSettingItem,
+				SettingItemProvider = this.GetStepSettingItem,
 			};
-			this.stepSelector.겅(this.OnCustomStepChanged);
+			this.stepSelector.ContextMenuSettingsChanged += this.OnCustomStepChanged;
 			this.statusLabel = new 걼겡();
 			this.totalLabel = new 걼겡()
 			{
@@ -138,7 +138,7 @@ namespace 걤
 					dummyTime = 0;
 					cashItemSeries.GetTime(rightBarIndex, ref dummyTime, ref endTime);
 
-					this.profileDataCacheTool.겅(
+					this.profileDataCacheTool.StartRecalculate(
 						parameters.Symbol,
 						new DateTime(startTime, DateTimeKind.Utc),
 						new DateTime(endTime, DateTimeKind.Utc),
@@ -485,7 +485,7 @@ namespace 걤
 
 		private void OnValueAreaToggled(걼겞 button)
 		{
-			this.profileDataCacheTool.HistogramSettings.ValueAreaView = button.IsActive ? VolumeProfileValueAreaView.Lines : VolumeProfileValueAreaView.None;
+			this.profileDataCacheTool.HistogramSettings.ValueAreaView = button.IsActive ? VolumeProfileValueAreaView.BordersOnly : VolumeProfileValueAreaView.None;
 		}
 
 		private void OnCustomStepChanged(object value)
