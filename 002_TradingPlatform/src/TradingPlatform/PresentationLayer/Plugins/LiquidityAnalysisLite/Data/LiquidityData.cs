@@ -5,7 +5,6 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
-using Resources = TradingPlatform.PresentationLayer.Plugins.Properties.Resources;
 using ScalperInternals;
 
 namespace TradingPlatform.PresentationLayer.Plugins.LiquidityAnalysisLite.Data

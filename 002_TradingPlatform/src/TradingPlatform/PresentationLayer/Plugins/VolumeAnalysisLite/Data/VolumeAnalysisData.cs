@@ -7,7 +7,6 @@ using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
-using Resources = TradingPlatform.PresentationLayer.Plugins.Properties.Resources;
 using ScalperInternals;
 using ScalperInternals.Recent;
 
