@@ -353,14 +353,14 @@ namespace 걼
 			};
 			// Applies the theme in the constructor, so every brush and pen exists before the first
 			// draw.
-			this.Refresh();
+			this.겅();
 		}
 
 		/// <summary>
 		/// Runs again on a theme change; a colour that stays the same keeps its brush because of
 		/// the setter check.
 		/// </summary>
-		public override void Refresh()
+		public override void 겅()
 		{
 			this.Font = TradingPlatform.PresentationLayer.Plugins.Resources.Fonts.Regular10F;
 
@@ -385,7 +385,7 @@ namespace 걼
 			this.ClickedBackgroundColor = TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentColor;
 		}
 
-		internal virtual void MouseMove(ChartMouseNativeEventArgs e)
+		internal virtual void 겅(ChartMouseNativeEventArgs e)
 		{
 			if (this.ClientRectangle.Contains(e.Location))
 			{
@@ -404,7 +404,7 @@ namespace 걼
 			}
 		}
 
-		internal virtual void MouseDown(ChartMouseNativeEventArgs e)
+		internal void 걤(ChartMouseNativeEventArgs e)
 		{
 			if (this.ClientRectangle.Contains(e.Location))
 			{
@@ -418,7 +418,7 @@ namespace 걼
 			}
 		}
 
-		internal virtual void MouseUp(ChartMouseNativeEventArgs e)
+		internal virtual void 걼(ChartMouseNativeEventArgs e)
 		{
 			if (this.ClientRectangle.Contains(e.Location))
 			{
@@ -436,7 +436,7 @@ namespace 걼
 			}
 		}
 
-		public override void Draw(Graphics graphics, int x, int y)
+		public override void 겅(Graphics graphics, int x, int y)
 		{
 			// Layout comes first, so that ClientRectangle holds the new position before it is
 			// drawn and hit-tested.

@@ -37,14 +37,14 @@ namespace 걤
             }
         }
 
-        internal override void MouseDown(ChartMouseNativeEventArgs e)
+        internal override void 걼(ChartMouseNativeEventArgs e)
         {
             if (ClientRectangle.Contains(e.Location))
             {
                 if (!CheckMouseButton(e))
                     return;
 
-                // The event fires on the press, before the menu items are requested.
+                // Pressed fires before the menu items are requested.
                 ActiveChanged?.Invoke(this);
 
                 // show context menu

@@ -86,6 +86,14 @@ namespace TradingPlatform.PresentationLayer.Plugins
                     return new OpenPluginCustomHotkeyInformation(type);
                 case CustomHotkeysType.ApplyDrawingTool:
                     return new ApplyDrawingToolCustomHotkeyInformation(type);
+                case CustomHotkeysType.ChangeSymbol:
+                    return new ChangeSymbolCustomHotkeyInformation();
+                case CustomHotkeysType.AddIndicator:
+                    return new AddIndicatorCustomHotkeyInformation();
+                case CustomHotkeysType.ApplySymbolList:
+                    return new ApplySymbolListCustomHotkeyInformation();
+                case CustomHotkeysType.ApplyAggregation:
+                    return new ApplyAggregationCustomHotkeyInformation();
                 default:
                     return null;
             }
