@@ -219,7 +219,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.AccountPerformanceChart
             if (alignment == NativeHorizontalAlignment.Right)
                 rec.X -= width;
             SolidBrush brush = new SolidBrush(TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.SecondaryBackColor);
-            global::PanelDrawing.PanelRenderer.DrawPanel(gr, rec, 10, Resources.Strings.Panel_text, brush, Color.White, null, false, null, null, false, false, 2);
+            BaseDrawHelper.FillRoundedRectangle(gr, rec, 10, Resources.Strings.Panel_text, brush, Color.White, null, false, null, null, false, false, 2);
             // Text area is 4 px shorter than the panel, which lifts the centred text slightly
             // above the panel's middle.
             rec.Height -= 4;

@@ -59,6 +59,37 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         public IChartScaler ChartScaler { get; set; }
 
+        /// <summary>
+        /// The column of Series the renderer draws; column 0 holds the points' X (a diagram's
+        /// time or number), so lines start at 1.
+        /// </summary>
+        public int SeriesLineIndex { get; set; } = 1;
+
+        /// <summary>
+        /// Screen points of the series' line (SeriesLineIndex), one per item; empty without a
+        /// series. Diagrams override it to keep to the visible items.
+        /// </summary>
+        protected virtual PointF[] GetPoints(ChartWindow window)
+        {
+            if (this.Series == null || window?.PointsConverter == null)
+                return new PointF[0];
+
+            var points = new PointF[this.Series.Count];
+            for (int i = 0; i < points.Length; i++)
+                points[i] = this.GetPoint(i, window);
+            return points;
+        }
+
+        /// <summary>
+        /// Screen point of the series' item: X from its index in the window, Y from its value in
+        /// SeriesLineIndex.
+        /// </summary>
+        protected PointF GetPoint(int index, ChartWindow window)
+        {
+            var converter = window.PointsConverter;
+            return new PointF((float)converter.GetScreenX(index), (float)converter.GetScreenY(this.Series.GetValue(index, this.SeriesLineIndex)));
+        }
+
         public virtual IList<SettingItem> Settings
         {
             get => new List<SettingItem>();

@@ -449,6 +449,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
         /// <summary>
+        /// Drops the zones of a hidden renderer: a running load is cancelled, the live feed is
+        /// detached and the list emptied.
+        /// </summary>
+        internal void ClearPowerTrades()
+        {
+            UnbindHistoryItems();
+            ClearPowerTradesAreas();
+        }
+
+        /// <summary>
         /// The cancelled source is replaced so the next load gets a live token. The handler is
         /// detached before the history is disposed.
         /// </summary>

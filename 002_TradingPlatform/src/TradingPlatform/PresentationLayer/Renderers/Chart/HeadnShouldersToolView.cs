@@ -107,7 +107,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             // The halo is shown only when no point is focused and the mouse is up, so it stays
             // hidden while a point is being dragged.
-            if (dataCacheTool.DragDropManager.FocusedElement == -1 && !dataCacheTool.DragDropManager.IsMousePressed)
+            if (this.movement.SelectedPointIndex == -1 && !this.movement.IsSelected)
                 for (int i = 0; i < this.drawPoints.Length - 1; i++)
                     ToolView.HighlightLineWithRay(gr, ww, drawPoints[i].X, drawPoints[i].Y, drawPoints[i + 1].X, drawPoints[i + 1].Y, dataCacheTool.RayType, dataCacheTool.PenHalo);
             DrawAllPoints(gr, ww);

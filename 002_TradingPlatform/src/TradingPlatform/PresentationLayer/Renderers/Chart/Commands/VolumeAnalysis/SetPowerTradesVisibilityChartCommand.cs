@@ -57,7 +57,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.VolumeAnaly
             // Showing recomputes the trades from current settings; hiding clears the cached
             // trades.
             if (visibility) 
-                _chart.PowerTradesRenderer.OnPowerTradesSettingsChanged(false);
+                _chart.PowerTradesRenderer.LoadAreas(false);
             else 
                 _chart.PowerTradesRenderer.ClearPowerTrades();
         }
