@@ -132,7 +132,7 @@ public class PositionInfoItem : ICustomizable, ILocalizable
             Trimming = StringTrimming.EllipsisCharacter,
             FormatFlags = StringFormatFlags.NoWrap
         };
-        _captionFont = new Font(Resources.Fonts.FontFamilyName, 9, GraphicsUnit.Pixel);
+        _captionFont = new Font(Resources.Fonts.GetFontByFamilyName(Resources.Fonts.ScalperFont), 9, GraphicsUnit.Pixel);
         _textFont = Resources.Fonts.UbuntuBold12;
         ThemeChanged(true);
         Localize();
