@@ -42,6 +42,16 @@ namespace TradingPlatform.BusinessLayer
         public const string fontName6 = nameof(fontName6);
         public const string ChartTradingToolPLRendererStyle = nameof(ChartTradingToolPLRendererStyle);
         public const string ChartTradingToolRREarlyRendererStyle = nameof(ChartTradingToolRREarlyRendererStyle);
+        public const string currentstrikes_bearbutton = nameof(currentstrikes_bearbutton);
+        public const string currentstrikes_bullbutton = nameof(currentstrikes_bullbutton);
+        public const string currentstrikes_buttontitle = nameof(currentstrikes_buttontitle);
+        public const string currentstrikes_facedown_data_missed = nameof(currentstrikes_facedown_data_missed);
+        public const string currentstrikes_facedown_each = nameof(currentstrikes_facedown_each);
+        public const string currentstrikes_facedown_lossiftimprice_title = nameof(currentstrikes_facedown_lossiftimprice_title);
+        public const string currentstrikes_facedown_points = nameof(currentstrikes_facedown_points);
+        public const string currentstrikes_gridheader = nameof(currentstrikes_gridheader);
+        public const string currentstrikes_gridtitle = nameof(currentstrikes_gridtitle);
+        public const string GeneralSansRegular = nameof(GeneralSansRegular);
 
         /// <summary>
         /// The text for key: defaultValue when the code gives one, else the key. args fills a

@@ -22,7 +22,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
             {
                 get
                 {
-                    return textBrushHolder.Brush;
+                    return levelTextColor.Brush;
                 }
             }
 
@@ -76,8 +76,8 @@ namespace TradingPlatform.PresentationLayer.Plugins
             /// </summary>
             public override void OnThemeChanged()
             {
-                levelBrushHolder.Color = ThemeManager.Instance.CurrentTheme.BuyColor;
-                textBrushHolder.Color = ThemeManager.Instance.CurrentTheme.PrimaryTextColor;
+                levelBackColor.Color = ThemeManager.Instance.CurrentTheme.BuyColor;
+                levelTextColor.Color = ThemeManager.Instance.CurrentTheme.PrimaryTextColor;
 
                 base.OnThemeChanged();
             }
@@ -93,7 +93,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
             {
                 get
                 {
-                    return textBrushHolder.Brush;
+                    return levelTextColor.Brush;
                 }
             }
 
@@ -141,8 +141,8 @@ namespace TradingPlatform.PresentationLayer.Plugins
 
             public override void OnThemeChanged()
             {
-                levelBrushHolder.Color = ThemeManager.Instance.CurrentTheme.SellColor;
-                textBrushHolder.Color = ThemeManager.Instance.CurrentTheme.PrimaryTextColor;
+                levelBackColor.Color = ThemeManager.Instance.CurrentTheme.SellColor;
+                levelTextColor.Color = ThemeManager.Instance.CurrentTheme.PrimaryTextColor;
 
                 base.OnThemeChanged();
             }

@@ -178,7 +178,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         public static void InitializeDefaultPosition(TPAStrategyDataCacheTool tpaTool, Chart chart)
         {
-            var dateTimeTicksSetting = tpaTool.tpaStrategy.Settings.GetItemByName(Strategy.Settings.tpaDateTimeTicksName) as SettingItemDouble;
+            var dateTimeTicksSetting = tpaTool.tpaStrategy.Settings.GetItemByName(j.ll.겇걽()) as SettingItemDouble;
             if (dateTimeTicksSetting != null && (double)dateTimeTicksSetting.Value == 0)
             {
                 // Needs at least one bar of history; it is called after history has loaded.
@@ -200,7 +200,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             // Matches by name and connection id instead of by reference, so the same instrument
             // from another connection does not match.
-            if (strategy.Settings.GetItemByName(Strategy.Settings.tpaSymbolName) is SettingItemSymbol symbolSetting)
+            if (strategy.Settings.GetItemByName(j.ll.겪()) is SettingItemSymbol symbolSetting)
                 if (symbolSetting.Value is Symbol symbol)
                     return symbol != null && symbol.Name == chart.Model.Symbol.Name && symbol.ConnectionId == chart.Model.Symbol.ConnectionId;
             return false;
