@@ -55,7 +55,7 @@ namespace TradingPlatform.Start
 
         /// <summary>
         /// ThemeManager reads the colours file of the themes folder. While the folder's name is a
-        /// hidden string (the table ships blank), that path can't be built; the theme then takes the
+        /// hidden string (the table ships blank), that folder can't be found; the theme then takes the
         /// same file's colours, shipped in Themes/ beside the program, through Theme.ApplyColors.
         /// </summary>
         internal static void LoadTheme()
@@ -64,7 +64,7 @@ namespace TradingPlatform.Start
             {
                 ThemeManager.Instance.ReloadTheme(ThemeName);
             }
-            catch (ArgumentException ex)
+            catch (Exception ex) when (ex is ArgumentException || ex is IOException)
             {
                 Console.Error.WriteLine($"themes folder: {ex.Message}");
             }

@@ -4,8 +4,10 @@ namespace j
     /// The accessors that callers use beyond the first 353 of ll.cs, in the same pattern: each its
     /// own next index, its range starting where the one before ends, each with a length that no other
     /// entry has. The table's data is a resource that is not shipped with the program; the static
-    /// constructor gives every index a slot and a buffer of zero bytes as long as the ranges, as a blank
-    /// placeholder, so callers run and show blanks where those strings would stand.
+    /// constructor gives every index a slot and a buffer as long as the ranges, as a blank placeholder,
+    /// so callers run and show blanks where those strings would stand. The buffer holds blanks (spaces):
+    /// bytes of zero decode to NUL characters, which every path built from the table refuses, so the
+    /// fonts and files the program finds by those paths threw before their own missing-file fallbacks.
     /// </summary>
     internal partial class ll
     {
@@ -19,6 +21,8 @@ namespace j
         {
             ll.cache = new string[ll.SlotCount];
             ll.data = new byte[ll.DataLength];
+            for (int i = 0; i < ll.data.Length; i++)
+                ll.data[i] = (byte)' ';
         }
 
         public static string i12() { return ll.cache[353] ?? ll.Decode(353, 8127, 28); }

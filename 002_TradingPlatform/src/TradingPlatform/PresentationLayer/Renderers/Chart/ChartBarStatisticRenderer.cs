@@ -157,7 +157,7 @@ public class ChartBarStatisticRenderer : VolumeAnalysisBaseRenderer, IChartDocka
 
     /// <summary>
     /// Builds one settings entry per allowed field, all hidden at first, then turns on the default
-    /// rows. The fields named below must be among the allowed ones, or the indexer throws.
+    /// rows. The default rows are added to the allowed fields where that list lacks them.
     /// ThemeChanged must have run first so the fill colors are set.
     /// </summary>
     private void SetColumnsData()
@@ -165,7 +165,7 @@ public class ChartBarStatisticRenderer : VolumeAnalysisBaseRenderer, IChartDocka
         ColumnsSettings = new Dictionary<VolumeAnalysisField, ChartBarStatisticRendererColumnSettings>();
 
         var allAllowedFields = VolumeAnalysisUtils.VolumeAnalysisResultItemFieldTypes(true, true, false, true);
-        foreach (var field in allAllowedFields)
+        foreach (var field in allAllowedFields.Union(new[] { VolumeAnalysisField.TotalTrades, VolumeAnalysisField.TotalVolumeSum, VolumeAnalysisField.BuyVolume, VolumeAnalysisField.SellVolume, VolumeAnalysisField.Delta, VolumeAnalysisField.CumulDelta, VolumeAnalysisField.AvgDelta }))
         {
             ColumnsSettings[field] = new ChartBarStatisticRendererColumnSettings { Visible = false };
         }
