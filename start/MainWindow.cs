@@ -18,6 +18,8 @@ namespace TradingPlatform.Start
         private readonly TabControl main = new TabControl { Dock = DockStyle.Fill };
         private readonly TabControl side = new TabControl { Dock = DockStyle.Fill };
         private readonly TabControl bottom = new TabControl { Dock = DockStyle.Fill };
+        private readonly SplitContainer upper = new SplitContainer { Dock = DockStyle.Fill };
+        private readonly SplitContainer lower = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal };
         private readonly ToolStripStatusLabel status = new ToolStripStatusLabel { Spring = true, TextAlign = ContentAlignment.MiddleLeft };
 
         public MainWindow(string title)
@@ -25,15 +27,15 @@ namespace TradingPlatform.Start
             this.Text = title;
             this.StartPosition = FormStartPosition.Manual;
             this.Bounds = Screen.PrimaryScreen.WorkingArea;
-            var upper = new SplitContainer { Dock = DockStyle.Fill, SplitterDistance = this.Width * 2 / 3 };
-            upper.Panel1.Controls.Add(this.main);
-            upper.Panel2.Controls.Add(this.side);
-            var lower = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal, SplitterDistance = this.Height * 2 / 3 };
-            lower.Panel1.Controls.Add(upper);
-            lower.Panel2.Controls.Add(this.bottom);
+            this.upper.SplitterDistance = this.Width * 2 / 3;
+            this.upper.Panel1.Controls.Add(this.main);
+            this.upper.Panel2.Controls.Add(this.side);
+            this.lower.SplitterDistance = this.Height * 2 / 3;
+            this.lower.Panel1.Controls.Add(this.upper);
+            this.lower.Panel2.Controls.Add(this.bottom);
             var statusStrip = new StatusStrip();
             statusStrip.Items.Add(this.status);
-            this.Controls.Add(lower);
+            this.Controls.Add(this.lower);
             this.Controls.Add(statusStrip);
         }
 
@@ -57,7 +59,26 @@ namespace TradingPlatform.Start
             tabs.TabPages.Add(page);
             window.TextChanged += (s, e) => page.Text = window.Text;
             window.FormClosed += (s, e) => tabs.TabPages.Remove(page);
+            plugin.Window.WindowStateChanged += () => this.Follow(plugin.Window.WindowState, area);
             window.Show();
+        }
+
+        /// <summary>
+        /// A docked panel's caption buttons: maximized, its area fills the main window; normal, the
+        /// areas come back; minimized, the main window minimizes.
+        /// </summary>
+        private void Follow(NativeWindowState state, PanelArea area)
+        {
+            if (state == NativeWindowState.Minimized)
+            {
+                this.WindowState = FormWindowState.Minimized;
+                return;
+            }
+            bool maximized = state == NativeWindowState.Maximized;
+            this.lower.Panel1Collapsed = maximized && area == PanelArea.Bottom;
+            this.lower.Panel2Collapsed = maximized && area != PanelArea.Bottom;
+            this.upper.Panel1Collapsed = maximized && area == PanelArea.Side;
+            this.upper.Panel2Collapsed = maximized && area == PanelArea.Main;
         }
     }
 }

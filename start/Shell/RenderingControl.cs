@@ -68,6 +68,11 @@ namespace TradingPlatform.Start.Shell
             }
         }
 
+        /// <summary>
+        /// The renderer that draws on this control (it takes the mouse from it).
+        /// </summary>
+        public object Renderer => this.MouseDownNative?.GetInvocationList()[0].Target;
+
         public Point PointToScreen(int x, int y) => this.PointToScreen(new Point(x, y));
 
         public bool CaptureMouse()

@@ -20,6 +20,8 @@ namespace TradingPlatform.Start.Shell
         private readonly HashSet<NativeKey> keysDown = new HashSet<NativeKey>();
         private NativeGridDefinition grid;
         private PluginClosingContext closingContext;
+        private NativeWindowState embeddedState;
+        private NativeWindowCaptionButtonType hoveredCaptionButton;
         private bool loaded;
 
         public ShellWindow(NativeWindowParameters parameters, INativeScreens screens, IClipboardManager clipboard)
@@ -69,10 +71,22 @@ namespace TradingPlatform.Start.Shell
 
         public bool ShowInTaskbarNative { get => this.ShowInTaskbar; set => this.ShowInTaskbar = value; }
 
+        /// <summary>
+        /// A window docked in the main window keeps its state itself; the main window follows it.
+        /// </summary>
         NativeWindowState INativeWindow.WindowState
         {
-            get => (NativeWindowState)(int)this.WindowState;
-            set => this.WindowState = (FormWindowState)(int)value;
+            get => this.TopLevel ? (NativeWindowState)(int)this.WindowState : this.embeddedState;
+            set
+            {
+                if (this.TopLevel)
+                    this.WindowState = (FormWindowState)(int)value;
+                else if (this.embeddedState != value)
+                {
+                    this.embeddedState = value;
+                    this.WindowStateChanged?.Invoke();
+                }
+            }
         }
 
         public INativeWindow OwnerNative { get; set; }
@@ -143,7 +157,50 @@ namespace TradingPlatform.Start.Shell
             var control = new RenderingControl(name);
             this.Controls.Add(control);
             ((INativeControl)control).Layout.Margin = new NativeThickness();
+            if (name == Plugin.ID_WINDOW_TITLE)
+            {
+                control.MouseMoveNative += e => this.HoverCaptionButton(this.CaptionButtonAt(control, e.Location));
+                control.MouseLeaveNative += e => this.HoverCaptionButton(NativeWindowCaptionButtonType.Default);
+                control.MouseClickNative += e => this.ClickCaptionButton(e.Button == NativeMouseButtons.Left ? this.CaptionButtonAt(control, e.Location) : NativeWindowCaptionButtonType.Default);
+            }
             return control;
+        }
+
+        /// <summary>
+        /// The window's own caption buttons, as a non-client hit test finds them: the caption renderer
+        /// lays them out last, right-aligned, as minimize, maximize/restore and close.
+        /// </summary>
+        private NativeWindowCaptionButtonType CaptionButtonAt(RenderingControl control, Point point)
+        {
+            if (!(control.Renderer is PresentationLayer.Renderers.Toolbar.WindowCaptionRenderer caption))
+                return NativeWindowCaptionButtonType.Default;
+            List<PresentationLayer.Renderers.Toolbar.ToolBarRendererBaseItem> items = caption.Items;
+            int fromEnd = items.Count - items.IndexOf(caption.HitTest(point.X, point.Y));
+            return fromEnd == 1 ? NativeWindowCaptionButtonType.Close : fromEnd == 2 ? NativeWindowCaptionButtonType.Max
+                : fromEnd == 3 ? NativeWindowCaptionButtonType.Minimize : NativeWindowCaptionButtonType.Default;
+        }
+
+        private void HoverCaptionButton(NativeWindowCaptionButtonType button)
+        {
+            if (button == this.hoveredCaptionButton)
+                return;
+            this.hoveredCaptionButton = button;
+            this.OnCaptionButtonHoveredChanged?.Invoke(button);
+        }
+
+        /// <summary>
+        /// Close closes the window as its owner does (PluginClosingContext.User); maximize toggles
+        /// Normal and Maximized, minimize minimizes.
+        /// </summary>
+        private void ClickCaptionButton(NativeWindowCaptionButtonType button)
+        {
+            var window = (INativeWindow)this;
+            if (button == NativeWindowCaptionButtonType.Close)
+                this.Close(PluginClosingContext.User);
+            else if (button == NativeWindowCaptionButtonType.Max)
+                window.WindowState = window.WindowState == NativeWindowState.Maximized ? NativeWindowState.Normal : NativeWindowState.Maximized;
+            else if (button == NativeWindowCaptionButtonType.Minimize)
+                window.WindowState = NativeWindowState.Minimized;
         }
 
         public IHTMLNativeControl CreateHTMLControl(string name) => null;
