@@ -37,6 +37,7 @@ namespace TradingPlatform.Start
             new Entry { Name = Plugin.LADDER_VIEW, Area = PanelArea.Side, TypeName = "LadderPanel" },
             new Entry { Name = "Level1", Area = PanelArea.Side, TypeName = "Level1Panel" },
             new Entry { Name = Plugin.MARKET_DEPTH, Area = PanelArea.Bottom, TypeName = "MarketDepthPanel" },
+            new Entry { Name = Plugin.TIMES_SALES, Area = PanelArea.Bottom, TypeName = "TimeAndSalesPanel" },
         };
 
         /// <summary>

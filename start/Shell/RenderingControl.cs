@@ -147,6 +147,16 @@ namespace TradingPlatform.Start.Shell
         }
 
         /// <summary>
+        /// Coming into view (a tab brought forward), the renderer draws what it skipped while hidden.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (this.Visible)
+                this.resize?.Invoke();
+        }
+
+        /// <summary>
         /// Arrow keys and the like reach the window's key events rather than moving the focus.
         /// </summary>
         protected override bool IsInputKey(Keys keyData) => true;

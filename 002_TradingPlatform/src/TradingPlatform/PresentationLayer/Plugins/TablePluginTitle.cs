@@ -17,6 +17,6 @@ namespace TradingPlatform.PresentationLayer.Plugins
 
         public ICustomPluginTitleType Type => ICustomPluginTitleType.Add;
 
-        public ICustomPluginTitleUpdateType UpdateType => ICustomPluginTitleUpdateType.ByTimer;
+        public ICustomPluginTitleUpdateType UpdateType => ICustomPluginTitleUpdateType.WithSimpleFormatting;
     }
 }

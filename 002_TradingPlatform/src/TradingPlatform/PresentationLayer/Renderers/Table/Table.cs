@@ -758,7 +758,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         /// Holds row keys, not rows. Entries are resolved against the row map when read, so a key
         /// can outlive its row.
         /// </summary>
-        private readonly List<string> Selected;
+        private readonly List<string> Selected = new List<string>();
 
         public bool DefaultExpandGroupRow;
         public bool AutoSort;
