@@ -38,6 +38,9 @@ namespace TradingPlatform.Start
             new Entry { Name = "Level1", Area = PanelArea.Side, TypeName = "Level1Panel" },
             new Entry { Name = Plugin.MARKET_DEPTH, Area = PanelArea.Bottom, TypeName = "MarketDepthPanel" },
             new Entry { Name = Plugin.TIMES_SALES, Area = PanelArea.Bottom, TypeName = "TimeAndSalesPanel" },
+            new Entry { Name = Plugin.ORDERS_PANEL, Area = PanelArea.Bottom, TypeName = "OrdersPanel" },
+            new Entry { Name = Plugin.POSITIONS_PANEL, Area = PanelArea.Bottom, TypeName = "PositionsPanel" },
+            new Entry { Name = Plugin.TRADES_PANEL, Area = PanelArea.Bottom, TypeName = "TradesPanel" },
         };
 
         /// <summary>

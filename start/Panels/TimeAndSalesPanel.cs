@@ -10,9 +10,20 @@ namespace TradingPlatform.Start
     /// </summary>
     internal sealed class TimeAndSalesPanel : TablePlugin
     {
+        private static long count;
         private Symbol symbol;
 
-        protected override TableItem AssociatedTableItem => new LastItem(null, null);
+        private ObjectColumn<Last>[] columns;
+
+        private ObjectColumn<Last>[] Columns => this.columns ??= new[]
+        {
+            ObjectColumn<Last>.Of("Time", TableComparingType.DateTime, l => l.Time.ToSelectedTimeZone(), l => l.Time.ToSelectedTimeZone().ToString("HH:mm:ss.fff")),
+            ObjectColumn<Last>.Of("Price", TableComparingType.Double, l => l.Price, l => this.symbol.FormatPrice(l.Price)),
+            ObjectColumn<Last>.Of("Size", TableComparingType.Double, l => l.Size, l => this.symbol.FormatQuantity(l.Size)),
+            ObjectColumn<Last>.Of("Side", TableComparingType.String, l => l.AggressorFlag.ToString()),
+        };
+
+        protected override TableItem AssociatedTableItem => new ObjectItem<Last>(Columns);
 
         public override Symbol CurrentSymbol
         {
@@ -29,63 +40,14 @@ namespace TradingPlatform.Start
             }
         }
 
-        private void OnNewLast(Symbol symbol, Last last) => this.table?.AddItem(new LastItem(symbol, last));
+        private void OnNewLast(Symbol symbol, Last last) =>
+            this.table?.AddItem(new ObjectItem<Last>(Columns, last, Interlocked.Increment(ref count).ToString(), symbol));
 
         public override void Dispose()
         {
-            this.symbol = null;
+            if (this.symbol != null)
+                this.symbol.NewLast -= this.OnNewLast;
             base.Dispose();
-        }
-
-        /// <summary>
-        /// One trade: time, price, size and the aggressor's side.
-        /// </summary>
-        private sealed class LastItem : TableItem
-        {
-            private static readonly TableColumnDefinition[] Columns =
-            {
-                new TableColumnDefinition { HeaderText = loc._("Time"), HeaderKey = "Time", ColumnType = TableComparingType.DateTime },
-                new TableColumnDefinition { HeaderText = loc._("Price"), HeaderKey = "Price", ColumnType = TableComparingType.Double },
-                new TableColumnDefinition { HeaderText = loc._("Size"), HeaderKey = "Size", ColumnType = TableComparingType.Double, ShowTotal = true },
-                new TableColumnDefinition { HeaderText = loc._("Side"), HeaderKey = "Side" },
-            };
-
-            private static long count;
-            private readonly string id = Interlocked.Increment(ref count).ToString();
-            private readonly Symbol symbol;
-            private readonly Last last;
-
-            public LastItem(Symbol symbol, Last last)
-            {
-                this.symbol = symbol;
-                this.last = last;
-            }
-
-            public override string ItemId => this.id;
-
-            public override object DataObject => this.last;
-
-            public override Symbol CurrentSymbol => this.symbol;
-
-            public override int ColumnCount => Columns.Length;
-
-            public override TableColumnDefinition GetColumnDefinition(int columnIndex) => Columns[columnIndex];
-
-            public override (object value, string text) GetCellValue(int columnIndex, bool formatted)
-            {
-                switch (columnIndex)
-                {
-                    case 0:
-                        var time = this.last.Time.ToSelectedTimeZone();
-                        return (time, time.ToString("HH:mm:ss.fff"));
-                    case 1:
-                        return (this.last.Price, this.symbol.FormatPrice(this.last.Price));
-                    case 2:
-                        return (this.last.Size, this.symbol.FormatQuantity(this.last.Size));
-                    default:
-                        return (this.last.AggressorFlag.ToString(), this.last.AggressorFlag.ToString());
-                }
-            }
         }
     }
 }
