@@ -109,7 +109,7 @@ namespace TradingPlatform.Start
             Panels.Entry entry = Panels.Find(command.Name);
             if (entry == null)
                 return null;
-            Plugin plugin = command.UseExisting ? this.plugins.FirstOrDefault(p => p.Name == command.Name) : null;
+            Plugin plugin = command.UseExisting ? this.plugins.FirstOrDefault(p => p.Name == entry.Name) : null;
             if (plugin == null)
             {
                 plugin = entry.Create();

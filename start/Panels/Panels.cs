@@ -12,6 +12,10 @@ namespace TradingPlatform.Start
         internal sealed class Entry
         {
             public string Name;
+            /// <summary>
+            /// The panel's other name, where the code opens it under one (PluginNames, the header menu's Create items).
+            /// </summary>
+            public string Alias;
             public PanelArea Area;
             public string TypeName;
 
@@ -37,7 +41,7 @@ namespace TradingPlatform.Start
             new Entry { Name = Plugin.LADDER_VIEW, Area = PanelArea.Side, TypeName = "LadderPanel" },
             new Entry { Name = "Level1", Area = PanelArea.Side, TypeName = "Level1Panel" },
             new Entry { Name = Plugin.MARKET_DEPTH, Area = PanelArea.Bottom, TypeName = "MarketDepthPanel" },
-            new Entry { Name = Plugin.TIMES_SALES, Area = PanelArea.Bottom, TypeName = "TimeAndSalesPanel" },
+            new Entry { Name = Plugin.TIMES_SALES, Area = PanelArea.Bottom, TypeName = "TimeAndSalesPanel", Alias = PluginNames.TIMES_SALES },
             new Entry { Name = Plugin.ORDERS_PANEL, Area = PanelArea.Bottom, TypeName = "OrdersPanel" },
             new Entry { Name = Plugin.POSITIONS_PANEL, Area = PanelArea.Bottom, TypeName = "PositionsPanel" },
             new Entry { Name = Plugin.TRADES_PANEL, Area = PanelArea.Bottom, TypeName = "TradesPanel" },
@@ -48,6 +52,6 @@ namespace TradingPlatform.Start
         /// </summary>
         public static Entry[] Built => All.Where(e => e.Type != null && !(e.TypeName == "Level1Panel" && Find(Plugin.LADDER_VIEW) != null)).ToArray();
 
-        public static Entry Find(string name) => All.FirstOrDefault(e => e.Name == name && e.Type != null);
+        public static Entry Find(string name) => All.FirstOrDefault(e => (e.Name == name || e.Alias == name) && e.Type != null);
     }
 }
