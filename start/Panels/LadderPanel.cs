@@ -22,7 +22,14 @@ namespace TradingPlatform.Start
             this.level1.Initialize();
             this.dom = new DOMControl(this.Window.CreateRenderingControl("DOM"), new OrderContext(LADDER_VIEW, () => this.CurrentSymbol, () => this.CurrentAccount), this.Window, new FormattedValueProvider());
             this.dom.Initialize();
+            this.dom.Localize();
             this.dom.ContextMenuReady += this.ShowContextMenu;
+        }
+
+        public override void Localize()
+        {
+            base.Localize();
+            this.dom?.Localize();
         }
 
         public override Symbol CurrentSymbol

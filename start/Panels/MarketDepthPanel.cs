@@ -18,7 +18,14 @@ namespace TradingPlatform.Start
             base.Initialize();
             this.depth = new MarketDepthControl(this.Window.CreateRenderingControl("MarketDepth"), new OrderContext(MARKET_DEPTH, () => this.CurrentSymbol, () => this.CurrentAccount), new FormattedValueProvider());
             this.depth.Initialize();
+            this.depth.Localize();
             this.depth.ContextMenuReady += this.ShowContextMenu;
+        }
+
+        public override void Localize()
+        {
+            base.Localize();
+            this.depth?.Localize();
         }
 
         public override Symbol CurrentSymbol

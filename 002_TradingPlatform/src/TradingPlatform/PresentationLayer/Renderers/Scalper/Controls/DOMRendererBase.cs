@@ -215,6 +215,41 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
             return true;
         }
 
+        /// <summary>
+        /// The wheel over the column scrolls the ladder by TicksToScroll per notch (down raises
+        /// the offset), as the scalper columns do; not while auto-centering holds the view.
+        /// </summary>
+        public override bool ProcessMouseWheel(ScalperMouseNativeEventArgs e)
+        {
+            if (this.model == null || !this.Visible || !this.Rectangle.Contains(e.Location))
+                return base.ProcessMouseWheel(e);
+
+            if (this.model is DOMDataModelBase dom && dom.AutoCenteringMode == AutoCenteringMode.AutoCentering)
+                return false;
+
+            int ticks = Math.Abs(e.Delta / 120) * this.generalSettings.TicksToScroll;
+            if (e.Delta < 0)
+                this.model.ScrollUp(ticks);
+            else if (e.Delta > 0)
+                this.model.ScrollDown(ticks);
+            return true;
+        }
+
+        /// <summary>
+        /// Up and Down move the ladder one price level.
+        /// </summary>
+        public override bool ProcessKeyDown(NativeKeyEventArgs e)
+        {
+            if (this.model == null || (e.Key != NativeKey.Up && e.Key != NativeKey.Down))
+                return base.ProcessKeyDown(e);
+
+            if (e.Key == NativeKey.Up)
+                this.model.ScrollDown(1);
+            else
+                this.model.ScrollUp(1);
+            return true;
+        }
+
         public override NativeCursors GetCursor(Point location)
         {
             if (this.resizing || (this.IsOverResizeZone(location.X) && location.Y >= this.Rectangle.Top && location.Y <= this.Rectangle.Bottom))
