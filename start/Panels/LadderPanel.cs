@@ -24,6 +24,7 @@ namespace TradingPlatform.Start
             this.dom.Initialize();
             this.dom.Localize();
             this.dom.ContextMenuReady += this.ShowContextMenu;
+            this.dom.ContextMenuRequested = this.dom.GetHoverRendererContextMenu;
         }
 
         public override void Localize()
