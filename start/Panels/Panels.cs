@@ -35,14 +35,13 @@ namespace TradingPlatform.Start
         {
             new Entry { Name = Plugin.CHART, Area = PanelArea.Main, TypeName = "ChartPanel" },
             new Entry { Name = Plugin.LADDER_VIEW, Area = PanelArea.Side, TypeName = "LadderPanel" },
-            new Entry { Name = "Level1", Area = PanelArea.Side, TypeName = "Level1Panel" },
             new Entry { Name = Plugin.MARKET_DEPTH, Area = PanelArea.Bottom, TypeName = "MarketDepthPanel" },
         };
 
         /// <summary>
-        /// The panels whose files are in the build; the Level 1 bar alone only while the ladder is not.
+        /// The panels whose files are in the build.
         /// </summary>
-        public static Entry[] Built => All.Where(e => e.Type != null && !(e.TypeName == "Level1Panel" && Find(Plugin.LADDER_VIEW) != null)).ToArray();
+        public static Entry[] Built => All.Where(e => e.Type != null).ToArray();
 
         public static Entry Find(string name) => All.FirstOrDefault(e => e.Name == name && e.Type != null);
     }
