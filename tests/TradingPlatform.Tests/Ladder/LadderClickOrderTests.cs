@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Native;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Renderers;
+using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
+using TradingPlatform.PresentationLayer.Renderers.Scalper;
+using TradingPlatform.PresentationLayer.Renderers.Scalper.Controls;
+using TradingPlatform.Start;
+using TradingPlatform.Tests.Views;
+using Xunit;
+
+namespace TradingPlatform.Tests.Ladder
+{
+    public class LadderClickOrderTests
+    {
+        /// <summary>
+        /// A click on the ladder's bid size cell of a price places a buy limit order of that price
+        /// on the symbol's connection.
+        /// </summary>
+        [Fact]
+        public void ClickOnBidCellPlacesBuyLimitAtThatPrice()
+        {
+            string feed = Path.GetTempFileName();
+            File.WriteAllLines(feed, new[]
+            {
+                "# symbol=LADTEST tick=0.25 account=LadDemo balance=100000",
+                "2026-12-07T14:30:00Z,buy,100.00,1",
+                "2026-12-07T14:30:01Z,ask,100.25,2",
+                "2026-12-07T14:30:01Z,bid,100.00,4",
+                "2026-12-07T14:30:01Z,bid,99.75,6"
+            });
+            Resources.Initialize();
+            Program.LoadTheme();
+            var connection = Core.Instance.Connections.Connect(feed);
+            var native = new NativeControlStub { Size = new System.Drawing.Size(400, 400) };
+            Symbol symbol = Core.Instance.Symbols.First(s => s.Name == "LADTEST");
+            Account account = Core.Instance.Accounts.First(a => a.Name == "LadDemo");
+            var dom = new DOMControl(native, new OrderContext(Plugin.LADDER_VIEW, () => symbol, () => account), null, new FormattedValueProvider());
+            try
+            {
+                dom.Initialize();
+                dom.OnThemeChanged();
+                dom.Symbol = symbol;
+                dom.Account = account;
+                dom.Populate();
+                dom.OnResize();
+                var bidColumn = (SizeColumnRenderer)Field(dom, typeof(DOMControl), "_bidSizeColumnRenderer");
+                var model = (Level2ModelBase)Field(dom, typeof(ScalperControlBase), "model");
+                for (int i = 0; i < 100 && !model.Items.Any(it => it.Price == 99.75); i++)
+                    Thread.Sleep(50);
+                int row = model.Items.FindIndex(it => it.Price == 99.75);
+
+                var click = (Action<NativeMouseEventArgs>)Field(native, typeof(NativeControlStub), "MouseClickNative");
+                click(new NativeMouseEventArgs(NativeMouseButtons.Left, 1, bidColumn.Rectangle.X + bidColumn.Rectangle.Width / 2, bidColumn.Rectangle.Y + row * model.Tick_HeightPixel + 2, 0));
+
+                Order order = Core.Instance.Orders.Single(o => o.Symbol == symbol);
+                Assert.Equal(Side.Buy, order.Side);
+                Assert.Equal(99.75, order.Price);
+                Assert.Equal(OrderTypeBehavior.Limit, order.OrderType.Behavior);
+            }
+            finally
+            {
+                dom.Dispose();
+                Core.Instance.Connections.RemoveConnection(connection);
+                File.Delete(feed);
+            }
+        }
+
+        private static object Field(object o, Type type, string name) => type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+    }
+}
