@@ -216,8 +216,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
         }
 
         /// <summary>
-        /// The wheel over the column scrolls the ladder by TicksToScroll per notch (down raises
-        /// the offset), as the scalper columns do; not while auto-centering holds the view.
+        /// The wheel over the column scrolls the rows by TicksToScroll per notch, as the scalper
+        /// columns do; not while auto-centering holds the view.
         /// </summary>
         public override bool ProcessMouseWheel(ScalperMouseNativeEventArgs e)
         {
@@ -228,26 +228,33 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
                 return false;
 
             int ticks = Math.Abs(e.Delta / 120) * this.generalSettings.TicksToScroll;
-            if (e.Delta < 0)
-                this.model.ScrollUp(ticks);
-            else if (e.Delta > 0)
-                this.model.ScrollDown(ticks);
+            if (e.Delta != 0)
+                this.Scroll(e.Delta < 0, ticks);
             return true;
         }
 
         /// <summary>
-        /// Up and Down move the ladder one price level.
+        /// Up and Down move the rows by one.
         /// </summary>
         public override bool ProcessKeyDown(NativeKeyEventArgs e)
         {
             if (this.model == null || (e.Key != NativeKey.Up && e.Key != NativeKey.Down))
                 return base.ProcessKeyDown(e);
 
-            if (e.Key == NativeKey.Up)
-                this.model.ScrollDown(1);
-            else
-                this.model.ScrollUp(1);
+            this.Scroll(e.Key == NativeKey.Down, 1);
             return true;
+        }
+
+        /// <summary>
+        /// Shows the rows below (down) or above: on the price ladder ScrollUp lowers the top price,
+        /// in the market depth list ScrollDown takes the top a level deeper.
+        /// </summary>
+        private void Scroll(bool down, int count)
+        {
+            if (down == (this.model is DOMDataModelBase))
+                this.model.ScrollUp(count);
+            else
+                this.model.ScrollDown(count);
         }
 
         public override NativeCursors GetCursor(Point location)
