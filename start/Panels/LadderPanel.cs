@@ -23,6 +23,7 @@ namespace TradingPlatform.Start
             this.dom = new DOMControl(this.Window.CreateRenderingControl("DOM"), new OrderContext(LADDER_VIEW, () => this.CurrentSymbol, () => this.CurrentAccount), this.Window, new FormattedValueProvider());
             this.dom.Initialize();
             this.dom.Localize();
+            this.dom.OnThemeChanged();
             this.dom.ContextMenuReady += this.ShowContextMenu;
             this.dom.ContextMenuRequested = this.dom.GetHoverRendererContextMenu;
         }

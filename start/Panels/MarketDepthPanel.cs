@@ -19,6 +19,7 @@ namespace TradingPlatform.Start
             this.depth = new MarketDepthControl(this.Window.CreateRenderingControl("MarketDepth"), new OrderContext(MARKET_DEPTH, () => this.CurrentSymbol, () => this.CurrentAccount), new FormattedValueProvider());
             this.depth.Initialize();
             this.depth.Localize();
+            this.depth.OnThemeChanged();
             this.depth.ContextMenuReady += this.ShowContextMenu;
         }
 
