@@ -58,7 +58,13 @@ namespace TradingPlatform.Start
             page.Controls.Add(window);
             tabs.TabPages.Add(page);
             window.TextChanged += (s, e) => page.Text = window.Text;
-            window.FormClosed += (s, e) => tabs.TabPages.Remove(page);
+            window.FormClosed += (s, e) =>
+            {
+                // Another tab comes forward first: under Mono the tab that follows a removed selected tab stays hidden.
+                if (tabs.SelectedTab == page && tabs.TabCount > 1)
+                    tabs.SelectedIndex = tabs.SelectedIndex == 0 ? 1 : tabs.SelectedIndex - 1;
+                tabs.TabPages.Remove(page);
+            };
             plugin.Window.WindowStateChanged += () => this.Follow(plugin.Window.WindowState, area);
             window.Show();
         }
