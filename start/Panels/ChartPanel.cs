@@ -22,6 +22,7 @@ namespace TradingPlatform.Start
             base.Initialize();
             this.toolbar = new ToolBarRenderer(this.Window.CreateRenderingControl("ChartToolbar"));
             this.chart = new Chart(this.Window.CreateRenderingControl("Chart"), new OrderContext(CHART, () => this.CurrentSymbol, () => this.CurrentAccount), new FormattedValueProvider());
+            this.chart.Model.Aggregation = new HistoryAggregationTime(Period.MIN1);
             this.chart.ContextMenuReady += this.ShowContextMenu;
             this.chart.IndicatorLookupRequested += this.ShowIndicators;
             foreach (IChartCommand command in new IChartCommand[] { new OpenIndicatorsLookupChartCommand(this.chart), new ZoomInChartCommand(this.chart, true), new ZoomOutChartCommand(this.chart, true), new RefreshChartCommand(this.chart, true) })
