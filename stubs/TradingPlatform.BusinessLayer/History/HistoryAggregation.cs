@@ -96,10 +96,15 @@ namespace TradingPlatform.BusinessLayer
         internal void Book(FeedRow row)
         {
             var side = row.Kind == FeedRowKind.Bid ? this.bids : this.asks;
+            var other = row.Kind == FeedRowKind.Bid ? this.asks : this.bids;
             if (row.Size > 0)
                 side[row.Price] = row.Size;
             else
                 side.Remove(row.Price);
+            // As the live book: size resting at a price leaves no level of the other side at or beyond it.
+            if (row.Size > 0)
+                foreach (double price in other.Keys.Where(p => row.Kind == FeedRowKind.Bid ? p <= row.Price : p >= row.Price).ToList())
+                    other.Remove(price);
             double bid = double.NaN, ask = double.NaN, bidSize = 0, askSize = 0;
             foreach (var kv in this.bids)
             {

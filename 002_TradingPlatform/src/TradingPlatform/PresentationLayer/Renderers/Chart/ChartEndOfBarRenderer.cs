@@ -16,7 +16,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// <summary>
     /// Renders a chart panel that places an order when the current bar closes.
     /// </summary>
-    public class ChartEndOfBarRenderer : ChartBaseRenderer, ITradingStatusListener, IAsyncTickListener
+    public class ChartEndOfBarRenderer : ChartBaseRenderer, ITradingStatusListener, IAsyncTickListener, IInstrumentableRenderer
     {
         private Chart _mainChart;
         private IGetOrderParameters _chartPanelContext;

@@ -26,7 +26,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// symbol, one item per strike price, each with an expandable popup to buy the call or put at
     /// market and to close an open position.
     /// </summary>
-    public class ChartEventTradingRenderer : ChartBaseRenderer, 겅.겯
+    public class ChartEventTradingRenderer : ChartBaseRenderer, 겅.겯, IInstrumentableRenderer
     {
         private Chart _chart;
         private ChartEventTradingRendererItem _hoveredItem;

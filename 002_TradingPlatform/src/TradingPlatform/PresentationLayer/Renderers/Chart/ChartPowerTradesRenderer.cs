@@ -23,7 +23,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// and ratios for the zone under the mouse. Zones come from a background history load, then
     /// from that history's live feed.
     /// </summary>
-    public class ChartPowerTradesRenderer : ChartBaseRenderer, IChartPowerTradesRenderer
+    public class ChartPowerTradesRenderer : ChartBaseRenderer, IChartPowerTradesRenderer, IInstrumentableRenderer
     {
         #region Constants
 

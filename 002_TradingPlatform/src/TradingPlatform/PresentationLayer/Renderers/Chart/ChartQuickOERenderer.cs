@@ -14,7 +14,7 @@ using TradingPlatform.PresentationLayer.Renderers.LadderView;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
-	public class ChartQuickOERenderer : ChartBaseRenderer, IMouseRenderer, INavigable
+	public class ChartQuickOERenderer : ChartBaseRenderer, IMouseRenderer, INavigable, IInstrumentableRenderer
 	{
 		private TradingPlatform.PresentationLayer.Renderers.Chart.Chart chart;
 		private IGetOrderParameters kernel;

@@ -20,7 +20,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// per drawing of the symbol, and it is refilled on a symbol change and kept current from the
     /// chart's Added and Removed events.
     /// </summary>
-    public class ChartToolRenderer : ChartBaseRenderer, IReadableData , ISnapToCandle, ILifeless
+    public class ChartToolRenderer : ChartBaseRenderer, IReadableData , ISnapToCandle, ILifeless, IInstrumentableRenderer
     {
         private IModifierKeys modifierKeys;
         public long chartID;

@@ -16,7 +16,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// <summary>
     /// Renderer for the volume bars
     /// </summary>
-    public class ChartVolumeBarsRenderer : ChartBaseRenderer, IVolumeBarsRenderer
+    public class ChartVolumeBarsRenderer : ChartBaseRenderer, IVolumeBarsRenderer, IInstrumentableRenderer
     {
         private bool abbreviateVolumes;
 

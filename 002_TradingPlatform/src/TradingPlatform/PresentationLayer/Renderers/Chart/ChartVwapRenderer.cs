@@ -14,7 +14,7 @@ using TradingPlatform.PresentationLayer.Plugins;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
-    public class ChartVwapRenderer : VolumeAnalysisBaseRenderer, ILocalizable
+    public class ChartVwapRenderer : VolumeAnalysisBaseRenderer, ILocalizable, IInstrumentableRenderer
     {
         public const string RENDERER_NAME = "VWAP";
         private Symbol instrument;

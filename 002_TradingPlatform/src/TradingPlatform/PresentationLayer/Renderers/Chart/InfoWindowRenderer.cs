@@ -18,7 +18,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// Shows the values of the bar under the cursor as a chart overlay. Three components share one
     /// set of settings, and the docking type picks which one is drawn and hit-tested.
     /// </summary>
-    public class InfoWindowRenderer : ChartBaseRenderer, IInfoWindow, ISupportsContextMenu, ILifeless
+    public class InfoWindowRenderer : ChartBaseRenderer, IInfoWindow, ISupportsContextMenu, ILifeless, IInstrumentableRenderer
     {
         /// <summary>
         /// Maps each chart kind to the ordered fields shown for it. Draw indexes it directly, so

@@ -8,7 +8,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// Draws the instrument name, description and aggregation faintly in the centre of the chart
     /// window.
     /// </summary>
-    public class SymbolDescriptionOnChartRenderer : ChartBaseRenderer, IInstrumentProvider
+    public class SymbolDescriptionOnChartRenderer : ChartBaseRenderer, IInstrumentProvider, IInstrumentableRenderer
     {
         private Font currentMarketFont;
         private Font symbolDescriptionOnChartFont;
