@@ -2,6 +2,8 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
+using TradingPlatform.BusinessLayer.Chart;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Indicators;
 using TradingPlatform.PresentationLayer.Renderers.Toolbar;
@@ -25,10 +27,10 @@ namespace TradingPlatform.Start
             this.chart.Model.Aggregation = new HistoryAggregationTime(Period.MIN1);
             this.chart.ContextMenuReady += this.ShowContextMenu;
             this.chart.IndicatorLookupRequested += this.ShowIndicators;
-            foreach (IChartCommand command in new IChartCommand[] { new OpenIndicatorsLookupChartCommand(this.chart), new ZoomInChartCommand(this.chart, true), new ZoomOutChartCommand(this.chart, true), new RefreshChartCommand(this.chart, true) })
+            foreach (IChartCommand command in new IChartCommand[] { new OpenIndicatorsLookupChartCommand(this.chart), new ZoomInChartCommand(this.chart, true), new ZoomOutChartCommand(this.chart, true), new RefreshChartCommand(this.chart, true), new CreationDrawingChartCommand(this.chart, DrawingType.Line), new CreationDrawingChartCommand(this.chart, DrawingType.HorizontalLine) })
             {
                 var button = new ToolBarRendererButtonItem { Text = command.VisualName };
-                button.OnMouseClick += _ => command.Execute();
+                button.OnMouseClick += _ => this.chart.CommandProcessor.ExecuteCommand(command);
                 this.toolbar.AddItem(button);
             }
         }
