@@ -216,8 +216,8 @@ public class ChartScrollerRenderer : ChartBaseRenderer
 		{
 			return false;
 		}
-		// Scrolling happens only when the wheel action set for the held modifier is Zoom.
-		if ((Utils.ChartMouseWheelAction == ChartMouseWheelAction.Zoom && modifierKeys.ModifierKeys == NativeModifierKeys.None) || (Utils.ChartMouseWheelActionCTRL == ChartMouseWheelAction.Zoom && modifierKeys.ModifierKeys == NativeModifierKeys.Control) || (Utils.ChartMouseWheelActionShift == ChartMouseWheelAction.Zoom && modifierKeys.ModifierKeys == NativeModifierKeys.Shift))
+		// Scrolling happens only when the wheel action set for the held modifier is Scroll.
+		if ((Utils.ChartMouseWheelAction == ChartMouseWheelAction.Scroll && modifierKeys.ModifierKeys == NativeModifierKeys.None) || (Utils.ChartMouseWheelActionCTRL == ChartMouseWheelAction.Scroll && modifierKeys.ModifierKeys == NativeModifierKeys.Control) || (Utils.ChartMouseWheelActionShift == ChartMouseWheelAction.Scroll && modifierKeys.ModifierKeys == NativeModifierKeys.Shift))
 		{
 			double shift = CalcShiftByWheel(e.Delta);
 			chart.CheckAndSeti1(shift);
