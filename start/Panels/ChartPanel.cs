@@ -3,6 +3,7 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.BusinessLayer.Chart;
+using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Indicators;
@@ -23,7 +24,10 @@ namespace TradingPlatform.Start
         {
             base.Initialize();
             this.toolbar = new ToolBarRenderer(this.Window.CreateRenderingControl("ChartToolbar"));
+            // A new chart has no saved layout: its renderers take the theme's colours and brushes as on a layout reset.
+            Utils.ResetLayouts = true;
             this.chart = new Chart(this.Window.CreateRenderingControl("Chart"), new OrderContext(CHART, () => this.CurrentSymbol, () => this.CurrentAccount), new FormattedValueProvider());
+            Utils.ResetLayouts = false;
             this.chart.Model.Aggregation = new HistoryAggregationTime(Period.MIN1);
             this.chart.ContextMenuReady += this.ShowContextMenu;
             this.chart.IndicatorLookupRequested += this.ShowIndicators;
