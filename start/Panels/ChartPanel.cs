@@ -33,7 +33,7 @@ namespace TradingPlatform.Start
             this.chart.IndicatorLookupRequested += this.ShowIndicators;
             foreach (IChartCommand command in new IChartCommand[] { new OpenIndicatorsLookupChartCommand(this.chart), new ZoomInChartCommand(this.chart, true), new ZoomOutChartCommand(this.chart, true), new RefreshChartCommand(this.chart, true), new CreationDrawingChartCommand(this.chart, DrawingType.Line), new CreationDrawingChartCommand(this.chart, DrawingType.HorizontalLine) })
             {
-                var button = new ToolBarRendererButtonItem { Text = command.VisualName };
+                var button = new ToolBarRendererButtonItem { Text = command.VisualName, ContentType = ToolBarRendererButtonItemContentType.Text };
                 button.OnMouseClick += _ => this.chart.CommandProcessor.ExecuteCommand(command);
                 this.toolbar.AddItem(button);
             }
