@@ -2,6 +2,9 @@ using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
+using TradingPlatform.BusinessLayer.Chart;
+using TradingPlatform.BusinessLayer.Utils;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Indicators;
 using TradingPlatform.PresentationLayer.Renderers.Toolbar;
@@ -21,13 +24,17 @@ namespace TradingPlatform.Start
         {
             base.Initialize();
             this.toolbar = new ToolBarRenderer(this.Window.CreateRenderingControl("ChartToolbar"));
+            // A new chart has no saved layout: its renderers take the theme's colours and brushes as on a layout reset.
+            Utils.ResetLayouts = true;
             this.chart = new Chart(this.Window.CreateRenderingControl("Chart"), new OrderContext(CHART, () => this.CurrentSymbol, () => this.CurrentAccount), new FormattedValueProvider());
+            Utils.ResetLayouts = false;
+            this.chart.Model.Aggregation = new HistoryAggregationTime(Period.MIN1);
             this.chart.ContextMenuReady += this.ShowContextMenu;
             this.chart.IndicatorLookupRequested += this.ShowIndicators;
-            foreach (IChartCommand command in new IChartCommand[] { new OpenIndicatorsLookupChartCommand(this.chart), new ZoomInChartCommand(this.chart, true), new ZoomOutChartCommand(this.chart, true), new RefreshChartCommand(this.chart, true) })
+            foreach (IChartCommand command in new IChartCommand[] { new OpenIndicatorsLookupChartCommand(this.chart), new ZoomInChartCommand(this.chart, true), new ZoomOutChartCommand(this.chart, true), new RefreshChartCommand(this.chart, true), new CreationDrawingChartCommand(this.chart, DrawingType.Line), new CreationDrawingChartCommand(this.chart, DrawingType.HorizontalLine) })
             {
-                var button = new ToolBarRendererButtonItem { Text = command.VisualName };
-                button.OnMouseClick += _ => command.Execute();
+                var button = new ToolBarRendererButtonItem { Text = command.VisualName, ContentType = ToolBarRendererButtonItemContentType.Text };
+                button.OnMouseClick += _ => this.chart.CommandProcessor.ExecuteCommand(command);
                 this.toolbar.AddItem(button);
             }
         }
