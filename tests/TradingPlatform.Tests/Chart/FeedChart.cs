@@ -1,0 +1,68 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.Start;
+using TradingPlatform.Tests.Views;
+using PlatformChart = TradingPlatform.PresentationLayer.Renderers.Chart.Chart;
+
+namespace TradingPlatform.Tests.Chart
+{
+    /// <summary>
+    /// A chart set up as the start's chart panel sets it up (as in <see cref="ChartBarsTests"/>), on a feed
+    /// of a few minute bars around 200, with its history loaded.
+    /// </summary>
+    internal sealed class FeedChart : IDisposable
+    {
+        private readonly string feed = Path.GetTempFileName();
+        private readonly Connection connection;
+        private readonly PropertyInfo instance = typeof(Application).GetProperty(nameof(Application.Instance));
+        private readonly object host;
+        public readonly NativeControlStub Native = new NativeControlStub { Size = new Size(600, 400) };
+        public readonly PlatformChart Chart;
+
+        public FeedChart()
+        {
+            var minute = DateTime.UtcNow.AddHours(-2);
+            minute = new DateTime(minute.Year, minute.Month, minute.Day, minute.Hour, minute.Minute, 0, DateTimeKind.Utc);
+            string At(int minutes) => minute.AddMinutes(minutes).ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
+            File.WriteAllLines(this.feed, new[] { "# symbol=FEEDCHART tick=0.25 account=FeedDemo balance=100000" }
+                .Concat(Enumerable.Range(0, 10).Select(i => $"{At(i)},buy,{200 + (i % 3) * 2}.00,1")));
+            this.connection = Core.Instance.Connections.Connect(this.feed);
+            Resources.Initialize();
+            this.host = this.instance.GetValue(null);
+            Symbol symbol = Core.Instance.Symbols.First(s => s.Name == "FEEDCHART");
+            // The start's IApplication with the settings its constructor gives it, without the constructor's window timer.
+            var application = FormatterServices.GetUninitializedObject(typeof(StartApplication));
+            typeof(StartApplication).GetField("<Settings>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(application, new SettingsStore(symbol));
+            this.instance.SetValue(null, application);
+            this.Chart = new PlatformChart(this.Native, null, new FormattedValueProvider());
+            this.Chart.Model.Aggregation = new HistoryAggregationTime(Period.MIN1);
+            this.Chart.Model.Symbol = symbol;
+            this.Chart.RefreshChart();
+            var wait = Stopwatch.StartNew();
+            while ((this.Chart.MainCashItemSeries?.CashItem?.historicalData?.Count ?? 0) < 10 && wait.Elapsed < TimeSpan.FromSeconds(20))
+                Thread.Sleep(50);
+            this.Chart.OnResize();
+            // One frame, as the chart's drawing thread paints it: the windows' scales are worked out.
+            using (var bitmap = new Bitmap(this.Native.Size.Width, this.Native.Size.Height))
+            using (var graphics = Graphics.FromImage(bitmap))
+                this.Chart.DrawBitmap(graphics);
+        }
+
+        public void Dispose()
+        {
+            this.Chart.Dispose();
+            this.instance.SetValue(null, this.host);
+            Core.Instance.Connections.RemoveConnection(this.connection);
+            File.Delete(this.feed);
+        }
+    }
+}
