@@ -1,0 +1,52 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Linq;
+using System.Threading;
+using TradingPlatform.BusinessLayer;
+using Xunit;
+
+namespace TradingPlatform.Tests.Chart
+{
+    public class ChartIndicatorLookupTests
+    {
+        /// <summary>
+        /// An indicator picked from Core.Instance.Indicators and added as the chart panel's indicator lookup
+        /// adds it goes on the chart's main window, and, unlicensed, the chart's frame shows its notice.
+        /// </summary>
+        [Fact]
+        public void IndicatorPickedFromTheLookupGoesOnTheChartAndDrawsItsNotice()
+        {
+            using (var feed = new FeedChart())
+            {
+                var chart = feed.Chart;
+                Assert.Equal(0, NoticePixels(chart));
+                IndicatorInfo info = Core.Instance.Indicators.All.Single(i => i.Name == new ATR_Distance.ATR_Distance().Name);
+
+                Indicator indicator = chart.AddIndicator(info);
+
+                Assert.Same(indicator, chart.MainWindow.IndicatorStorageRenderer.Indicators.Single().Indicator);
+                var wait = Stopwatch.StartNew();
+                while (NoticePixels(chart) == 0 && wait.Elapsed < TimeSpan.FromSeconds(10))
+                    Thread.Sleep(100);
+                Assert.NotEqual(0, NoticePixels(chart));
+            }
+        }
+
+        /// <summary>The notice's OrangeRed pixels in a frame of the chart.</summary>
+        private static int NoticePixels(PresentationLayer.Renderers.Chart.Chart chart)
+        {
+            using (var bitmap = new Bitmap(chart.Bounds.Width, chart.Bounds.Height))
+            using (var graphics = Graphics.FromImage(bitmap))
+            {
+                chart.DrawBitmap(graphics);
+                int count = 0;
+                for (int x = 0; x < bitmap.Width; x++)
+                    for (int y = 0; y < bitmap.Height; y++)
+                        if (bitmap.GetPixel(x, y).ToArgb() == Color.OrangeRed.ToArgb())
+                            count++;
+                return count;
+            }
+        }
+    }
+}
