@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
@@ -22,20 +23,49 @@ namespace TradingPlatform.Tests.Chart
             using (var feed = new FeedChart())
             {
                 var chart = feed.Chart;
+                int before = chart.Drawings.GetAll(null).Count;
                 chart.CommandProcessor.ExecuteCommand(new CreationDrawingChartCommand(chart, DrawingType.HorizontalLine));
                 var window = chart.MainWindow;
                 int x = window.ClientRectangle.Left + window.ClientRectangle.Width / 2, y = window.ClientRectangle.Top + window.ClientRectangle.Height / 3;
                 double price = window.PointsConverter.GetDataY(y);
 
-                // A left click as the control raises it: the mouse comes in over the point, then presses, releases, clicks.
-                foreach (string name in new[] { "MouseEnterNative", "MouseMoveNative", "MouseDownNative", "MouseUpNative", "MouseClickNative" })
-                    ((Action<NativeMouseEventArgs>)typeof(NativeControlStub).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(feed.Native))
-                        (new NativeMouseEventArgs(name.EndsWith("Enter" + "Native") || name.StartsWith("MouseMove") ? NativeMouseButtons.None : NativeMouseButtons.Left, 1, x, y, 0));
+                Click(feed, x, y);
 
-                var line = chart.Drawings.GetAll(null).Cast<DataCacheTool>().Single();
+                Assert.Equal(before + 1, chart.Drawings.GetAll(null).Count);
+                var line = (DataCacheTool)chart.Drawings.GetAll(null).Last();
                 Assert.Equal(DrawingType.HorizontalLine, line.Type);
                 Assert.Equal(price, line.Points[0][1]);
             }
+        }
+
+        /// <summary>
+        /// Escape, as the chart panel passes keys on, cancels a trend line after its first anchor: nothing is
+        /// being drawn any more and the chart holds no new drawing.
+        /// </summary>
+        [Fact]
+        public void EscapeCancelsALineBeingDrawn()
+        {
+            using (var feed = new FeedChart())
+            {
+                var chart = feed.Chart;
+                int before = chart.Drawings.GetAll(null).Count;
+                chart.CommandProcessor.ExecuteCommand(new CreationDrawingChartCommand(chart, DrawingType.Line));
+                Click(feed, chart.MainWindow.ClientRectangle.Width / 3, chart.MainWindow.ClientRectangle.Height / 2);
+                Assert.NotNull(chart.NewToolStrategy.CurrentTool);
+
+                chart.ProcessKeyDown(new NativeKeyEventArgs(NativeKey.Escape, default));
+
+                Assert.Null(chart.NewToolStrategy.CurrentTool);
+                Assert.Equal(before, chart.Drawings.GetAll(null).Count);
+            }
+        }
+
+        /// <summary>A left click as the control raises it: the mouse comes in over the point, then presses, releases, clicks.</summary>
+        private static void Click(FeedChart feed, int x, int y)
+        {
+            foreach (string name in new[] { "MouseEnterNative", "MouseMoveNative", "MouseDownNative", "MouseUpNative", "MouseClickNative" })
+                ((Action<NativeMouseEventArgs>)typeof(NativeControlStub).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(feed.Native))
+                    (new NativeMouseEventArgs(name == "MouseEnterNative" || name == "MouseMoveNative" ? NativeMouseButtons.None : NativeMouseButtons.Left, 1, x, y, 0));
         }
     }
 }

@@ -9,6 +9,7 @@ using System.Runtime.Serialization;
 using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Views;
 using PlatformChart = TradingPlatform.PresentationLayer.Renderers.Chart.Chart;
@@ -59,6 +60,8 @@ namespace TradingPlatform.Tests.Chart
 
         public void Dispose()
         {
+            // All charts share one command processor: a drawing command left running ends with its chart.
+            this.Chart.CancelAction(CancelReason.Unknown);
             this.Chart.Dispose();
             this.instance.SetValue(null, this.host);
             Core.Instance.Connections.RemoveConnection(this.connection);
