@@ -10,6 +10,7 @@ using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
 using TradingPlatform.PresentationLayer.Renderers.Scalper;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Controls;
+using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Views;
 using Xunit;
@@ -24,6 +25,53 @@ namespace TradingPlatform.Tests.Ladder
         /// </summary>
         [Fact]
         public void ClickOnBidCellPlacesBuyLimitAtThatPrice()
+        {
+            WithLadder((dom, native, symbol, bidColumn, model) =>
+            {
+                for (int i = 0; i < 100 && !model.Items.Any(it => it.Price == 99.75); i++)
+                    Thread.Sleep(50);
+                int row = model.Items.FindIndex(it => it.Price == 99.75);
+
+                var click = (Action<NativeMouseEventArgs>)Field(native, typeof(NativeControlStub), "MouseClickNative");
+                click(new NativeMouseEventArgs(NativeMouseButtons.Left, 1, bidColumn.Rectangle.X + bidColumn.Rectangle.Width / 2, bidColumn.Rectangle.Y + row * model.Tick_HeightPixel + 2, 0));
+
+                Order order = Core.Instance.Orders.Single(o => o.Symbol == symbol);
+                Assert.Equal(Side.Buy, order.Side);
+                Assert.Equal(99.75, order.Price);
+                Assert.Equal(OrderTypeBehavior.Limit, order.OrderType.Behavior);
+            });
+        }
+
+        /// <summary>
+        /// Three wheel notches down over the ladder move its top price down by three times the ladder's
+        /// scroll step (TicksToScroll, here 2) of ticks; three notches up move it back.
+        /// </summary>
+        [Fact]
+        public void WheelMovesTheTopPriceByTheScrollStepPerNotch()
+        {
+            WithLadder((dom, native, symbol, bidColumn, model) =>
+            {
+                var dommodel = (DOMDataModelBase)model;
+                // The scroll step as the ladder's settings give it (the ticks-to-scroll item).
+                ((ScalperGeneralSettings)Field(dom, typeof(ScalperControlBase), "GeneralSettings")).Settings = new[] { new SettingItemInteger("PlaceholderZ", 2) };
+                for (int i = 0; i < 100 && double.IsNaN(dommodel.Tick_Top); i++)
+                    Thread.Sleep(50);
+                double top = dommodel.Tick_Top;
+                var wheel = (Action<NativeMouseEventArgs>)Field(native, typeof(NativeControlStub), "MouseWheelNative");
+                var at = new System.Drawing.Point(bidColumn.Rectangle.X + 2, bidColumn.Rectangle.Y + 10);
+
+                wheel(new NativeMouseEventArgs(NativeMouseButtons.None, 0, at.X, at.Y, -360));
+                Assert.Equal(top - 6 * 0.25, dommodel.Tick_Top, 6);
+                wheel(new NativeMouseEventArgs(NativeMouseButtons.None, 0, at.X, at.Y, 360));
+                Assert.Equal(top, dommodel.Tick_Top, 6);
+            });
+        }
+
+        /// <summary>
+        /// A ladder (DOMControl) on a feed of a few levels around 100 (tick 0.25), set up as the start's ladder panel
+        /// sets it up; gives the control, its native control, the symbol, the bid size column and the model.
+        /// </summary>
+        private static void WithLadder(Action<DOMControl, NativeControlStub, Symbol, SizeColumnRenderer, Level2ModelBase> test)
         {
             string feed = Path.GetTempFileName();
             File.WriteAllLines(feed, new[]
@@ -51,17 +99,7 @@ namespace TradingPlatform.Tests.Ladder
                 dom.OnResize();
                 var bidColumn = (SizeColumnRenderer)Field(dom, typeof(DOMControl), "_bidSizeColumnRenderer");
                 var model = (Level2ModelBase)Field(dom, typeof(ScalperControlBase), "model");
-                for (int i = 0; i < 100 && !model.Items.Any(it => it.Price == 99.75); i++)
-                    Thread.Sleep(50);
-                int row = model.Items.FindIndex(it => it.Price == 99.75);
-
-                var click = (Action<NativeMouseEventArgs>)Field(native, typeof(NativeControlStub), "MouseClickNative");
-                click(new NativeMouseEventArgs(NativeMouseButtons.Left, 1, bidColumn.Rectangle.X + bidColumn.Rectangle.Width / 2, bidColumn.Rectangle.Y + row * model.Tick_HeightPixel + 2, 0));
-
-                Order order = Core.Instance.Orders.Single(o => o.Symbol == symbol);
-                Assert.Equal(Side.Buy, order.Side);
-                Assert.Equal(99.75, order.Price);
-                Assert.Equal(OrderTypeBehavior.Limit, order.OrderType.Behavior);
+                test(dom, native, symbol, bidColumn, model);
             }
             finally
             {
