@@ -33,6 +33,24 @@ namespace TradingPlatform.Tests.Chart
             }
         }
 
+        /// <summary>
+        /// Without a licence rule a chart window takes two indicators: a third picked from the lookup is refused.
+        /// </summary>
+        [Fact]
+        public void WithoutLicenceRuleAThirdIndicatorIsRefused()
+        {
+            using (var feed = new FeedChart())
+            {
+                var chart = feed.Chart;
+                IndicatorInfo info = Core.Instance.Indicators.All.Single(i => i.Name == new ATR_Distance.ATR_Distance().Name);
+                Assert.NotNull(chart.AddIndicator(info));
+                Assert.NotNull(chart.AddIndicator(info));
+
+                Assert.Null(chart.AddIndicator(info));
+                Assert.Equal(2, chart.MainWindow.IndicatorStorageRenderer.Indicators.Count);
+            }
+        }
+
         /// <summary>The notice's OrangeRed pixels in a frame of the chart.</summary>
         private static int NoticePixels(PresentationLayer.Renderers.Chart.Chart chart)
         {
