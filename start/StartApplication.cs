@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer;
+using TradingPlatform.PresentationLayer.Exporting;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers;
 
@@ -20,6 +21,7 @@ namespace TradingPlatform.Start
         private readonly INativeWindowFactory factory;
         private readonly MainWindow mainWindow;
         private readonly List<Plugin> plugins = new List<Plugin>();
+        private readonly List<IExporter> exporters = new List<IExporter> { new SeparatedValuesExporter() };
         private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = PresentationLayer.Plugins.Application.TIMER_PERIOD };
 
         public StartApplication(INativeWindowFactory factory, MainWindow mainWindow, Symbol symbol)
@@ -86,6 +88,12 @@ namespace TradingPlatform.Start
                 case ApplicationCommandApplySymbolLinking linking:
                     this.Link(linking.plugin, linking.Symbol);
                     break;
+                case ApplicationCommandGetExporters getExporters:
+                    getExporters.Callback?.Invoke(this.exporters);
+                    break;
+                case ApplicationCommandExport export:
+                    this.exporters.First(e => e.Name == export.ExporterName).Export(export.exporterParams);
+                    break;
                 case ApplicationCommandOpenFile openFile:
                     string path = this.factory.CreateNativeOpenFileDialog().Show(openFile.Filter, openFile.extensions, openFile.FileName, openFile.InitialDirectory);
                     if (path != null)
@@ -106,6 +114,11 @@ namespace TradingPlatform.Start
                 this.factory.DisplayContextMenu(menu);
                 return null;
             }
+            if (command.Name == ExportPlugin.EXPORT_SCREEN)
+            {
+                this.Export(command.Parameters.GetValue<ExporterData>(PluginArgNames.plugin, null));
+                return null;
+            }
             Panels.Entry entry = Panels.Find(command.Name);
             if (entry == null)
                 return null;
@@ -118,6 +131,7 @@ namespace TradingPlatform.Start
                 plugin.Window.NativeKeyDown += plugin.OnKeyDown;
                 plugin.Window.NativeKeyUp += plugin.OnKeyUp;
                 plugin.BeforeDispose += p => this.plugins.Remove(p);
+                plugin.AllowDataExport = plugin is TablePlugin;
                 plugin.Initialize();
                 plugin.Populate(command.Parameters);
                 this.plugins.Add(plugin);
@@ -126,6 +140,17 @@ namespace TradingPlatform.Start
             }
             command.CommandCallback?.Invoke(plugin);
             return plugin;
+        }
+
+        /// <summary>
+        /// The export screen the shortest way: the file is asked for with the save dialog and the
+        /// panel's data is written there as comma separated values.
+        /// </summary>
+        private void Export(ExporterData data)
+        {
+            string path = this.factory.CreateNativeSaveFileDialog().Show("CSV files (*.csv)|*.csv|All files (*.*)|*.*", data.PanelName + ".csv");
+            if (path != null)
+                this.exporters[0].Export(new ExporterParams { exporterData = data, SeparatorItem = ExporterSeparatorItem.Comma, FilePath = path });
         }
 
         /// <summary>
