@@ -27,16 +27,17 @@ namespace TradingPlatform.Start
             this.Text = title;
             this.StartPosition = FormStartPosition.Manual;
             this.Bounds = Screen.PrimaryScreen.WorkingArea;
-            this.upper.SplitterDistance = this.Width * 2 / 3;
             this.upper.Panel1.Controls.Add(this.main);
             this.upper.Panel2.Controls.Add(this.side);
-            this.lower.SplitterDistance = this.Height * 2 / 3;
             this.lower.Panel1.Controls.Add(this.upper);
             this.lower.Panel2.Controls.Add(this.bottom);
             var statusStrip = new StatusStrip();
             statusStrip.Items.Add(this.status);
             this.Controls.Add(this.lower);
             this.Controls.Add(statusStrip);
+            // Set once the split containers have their size from the window; before, the distances were cut to their default size.
+            this.lower.SplitterDistance = this.lower.Height * 2 / 3;
+            this.upper.SplitterDistance = this.upper.Width * 2 / 3;
         }
 
         public string Status

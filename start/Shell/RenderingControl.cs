@@ -175,7 +175,14 @@ namespace TradingPlatform.Start.Shell
 
         protected override void OnMouseClick(MouseEventArgs e) => this.MouseClickNative?.Invoke(new NativeMouseEventArgs(e));
 
-        protected override void OnMouseEnter(EventArgs e) => this.MouseEnterNative?.Invoke(this.MouseHere());
+        /// <summary>
+        /// The hovered control takes the focus, so the wheel (sent to the focused control under Mono) reaches it.
+        /// </summary>
+        protected override void OnMouseEnter(EventArgs e)
+        {
+            this.Focus();
+            this.MouseEnterNative?.Invoke(this.MouseHere());
+        }
 
         protected override void OnMouseLeave(EventArgs e) => this.MouseLeaveNative?.Invoke(this.MouseHere());
 
