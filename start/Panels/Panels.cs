@@ -39,7 +39,7 @@ namespace TradingPlatform.Start
         {
             new Entry { Name = Plugin.CHART, Area = PanelArea.Main, TypeName = "ChartPanel" },
             new Entry { Name = Plugin.LADDER_VIEW, Area = PanelArea.Side, TypeName = "LadderPanel" },
-            new Entry { Name = Plugin.MARKET_DEPTH, Area = PanelArea.Bottom, TypeName = "MarketDepthPanel" },
+            new Entry { Name = Plugin.MARKET_DEPTH, Area = PanelArea.Bottom, TypeName = "MarketDepthPanel", Alias = PluginNames.MARKET_DEPTH },
             new Entry { Name = Plugin.TIMES_SALES, Area = PanelArea.Bottom, TypeName = "TimeAndSalesPanel", Alias = PluginNames.TIMES_SALES },
             new Entry { Name = Plugin.ORDERS_PANEL, Area = PanelArea.Bottom, TypeName = "OrdersPanel" },
             new Entry { Name = Plugin.POSITIONS_PANEL, Area = PanelArea.Bottom, TypeName = "PositionsPanel" },
