@@ -15,7 +15,7 @@ namespace TradingPlatform.Start
     /// The chart panel: a toolbar of chart commands over the chart of the symbol. The chart's
     /// indicator lookup lists the indicators there are and adds the one picked.
     /// </summary>
-    internal sealed class ChartPanel : Plugin
+    internal class ChartPanel : Plugin
     {
         private ToolBarRenderer toolbar;
         private Chart chart;
@@ -26,7 +26,7 @@ namespace TradingPlatform.Start
             this.toolbar = new ToolBarRenderer(this.Window.CreateRenderingControl("ChartToolbar"));
             // A new chart has no saved layout: its renderers take the theme's colours and brushes as on a layout reset.
             Utils.ResetLayouts = true;
-            this.chart = new Chart(this.Window.CreateRenderingControl("Chart"), new OrderContext(CHART, () => this.CurrentSymbol, () => this.CurrentAccount), new FormattedValueProvider());
+            this.chart = this.CreateChart(this.Window.CreateRenderingControl("Chart"), new OrderContext(CHART, () => this.CurrentSymbol, () => this.CurrentAccount));
             Utils.ResetLayouts = false;
             this.chart.Model.Aggregation = new HistoryAggregationTime(Period.MIN1);
             this.chart.ContextMenuReady += this.ShowContextMenu;
@@ -38,6 +38,8 @@ namespace TradingPlatform.Start
                 this.toolbar.AddItem(button);
             }
         }
+
+        protected virtual Chart CreateChart(IRenderingNativeControl control, OrderContext orderContext) => new Chart(control, orderContext, new FormattedValueProvider());
 
         public override Symbol CurrentSymbol
         {
