@@ -26,11 +26,7 @@ namespace _Generated
         public const string errorText = "errorText";
         public const string errorWrapper = "errorWrapper";
         public const string externalValueFormat = "externalValueFormat";
-        /// <summary>
-        /// The escape put before each allowed character of the filter's character class ("[\,\.\-\+]"),
-        /// so a separator or sign that is special in a class, such as '-', stands for itself.
-        /// </summary>
-        public const string Groops = @"\";
+        public const string Groops = "Groops";
     }
 
     public static class cls
