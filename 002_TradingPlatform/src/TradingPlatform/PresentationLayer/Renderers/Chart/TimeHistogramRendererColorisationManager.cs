@@ -141,7 +141,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 // A criteria of 0 picks absolute volume levels; any other value picks per-tick
                 // levels.
-                var criteria = clusterCriteria == 0 ? FIRST_GROUP_ID : SECOND_GROUP_ID;
+                var criteria = clusterCriteria == 0 ? loc.LEVEL_FIRST_COLUMN : loc.LEVEL_SECON_COLUMN;
 
                 foreach (var criteriaItem in _customLevels[criteria])
                 {
