@@ -39,8 +39,7 @@ public partial class ChartMvcModel
     private const string string_82 = "Kagi";
     private const string string_83 = "Points & Figures";
 
-    // Part of the name of the branding that offers the Mitano style.
-    private const string string_127 = "quant";
+    private const string string_127 = nameof(string_127);
 
     // Settings.
     private const string string_128 = "Data";
