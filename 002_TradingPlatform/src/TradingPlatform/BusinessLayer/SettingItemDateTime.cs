@@ -1,5 +1,5 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
-// It names presentation-layer types, so it is compiled with the presentation layer (see notes/bl-settings.md).
+// It names presentation-layer types, so it is compiled with the presentation layer (see the README's Stand-ins section).
 using System;
 using TradingPlatform.PresentationLayer;
 
