@@ -7,7 +7,10 @@ namespace TradingPlatform.Tests.Indicators
 {
     public class LicenceNoticeTests
     {
-        /// <summary>Without a licence either indicator draws only the notice (OrangeRed, at 100, 200) and sets no line.</summary>
+        /// <summary>
+        /// The licence stand-in refuses, so either indicator draws only the notice (OrangeRed, at 100, 200)
+        /// and computes nothing: after more bars than the ATR period, no line holds a value on any bar.
+        /// </summary>
         [Theory]
         [InlineData(typeof(ATR_Distance.ATR_Distance))]
         [InlineData(typeof(VolumenJeSekunde.VolumenJeSekunde))]
@@ -16,7 +19,8 @@ namespace TradingPlatform.Tests.Indicators
             var history = new BarsHistory();
             var indicator = (Indicator)Activator.CreateInstance(indicatorType);
             history.AddIndicator(indicator);
-            history.Add(102, 98, 100);
+            for (int i = 0; i < 20; i++)
+                history.Add(102 + i, 98 + i, 100 + i);
 
             using (var bitmap = new Bitmap(640, 260))
             using (var graphics = Graphics.FromImage(bitmap))
@@ -27,7 +31,9 @@ namespace TradingPlatform.Tests.Indicators
                 Assert.False(HasPixel(bitmap, Color.OrangeRed, new Rectangle(0, 0, 640, 190)));
                 Assert.False(HasPixel(bitmap, Color.AliceBlue, new Rectangle(0, 0, 640, 260)));
             }
-            Assert.True(double.IsNaN(indicator.GetValue(0, 0)));
+            for (int offset = 0; offset < history.Count; offset++)
+                for (int line = 0; line < indicator.LinesSeries.Length; line++)
+                    Assert.True(double.IsNaN(indicator.GetValue(offset, line)));
         }
 
         private static bool HasPixel(Bitmap bitmap, Color color, Rectangle area)
