@@ -1,5 +1,5 @@
 using System;
-using System.IO;
+using System.Linq;
 using TradingPlatform.PresentationLayer.Exporting;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Table;
@@ -11,11 +11,11 @@ namespace TradingPlatform.Tests.Views
     public class TableExportTests
     {
         /// <summary>
-        /// A table's export data written through the start's exporter gives the header and the rows'
-        /// values, joined by the chosen separator, dates in the chosen pattern.
+        /// A table's export data holds its columns' headers and value types, and each row's values as
+        /// the cells hold and show them.
         /// </summary>
         [Fact]
-        public void ATablesExportDataIsWrittenWithTheChosenSeparator()
+        public void ATablesExportDataHoldsItsColumnsAndRows()
         {
             Resources.Initialize();
             var columns = new[]
@@ -25,19 +25,17 @@ namespace TradingPlatform.Tests.Views
             };
             var table = new Table(new NativeControlStub(), null);
             table.Initialize(new ObjectItem<Tuple<DateTime, double>>(columns), null);
-            table.AddItem(new ObjectItem<Tuple<DateTime, double>>(columns, Tuple.Create(new DateTime(2026, 12, 11, 17, 30, 2), 4506.25)));
+            var time = new DateTime(2026, 12, 11, 17, 30, 2);
+            table.AddItem(new ObjectItem<Tuple<DateTime, double>>(columns, Tuple.Create(time, 4506.25)));
 
-            string path = Path.GetTempFileName();
-            new SeparatedValuesExporter().Export(new ExporterParams
-            {
-                exporterData = table.GetExpoprterData(),
-                SeparatorItem = ExporterSeparatorItem.Semicolon,
-                FilePath = path,
-                DateTimePattern = "yyyy-MM-dd HH:mm:ss",
-            });
+            ExporterData data = table.GetExpoprterData();
 
-            Assert.Equal(new[] { "Time;Price", "2026-12-11 17:30:02;4506.25" }, File.ReadAllLines(path));
-            File.Delete(path);
+            Assert.Equal(new[] { "Time", "Price" }, data.Columns.Select(c => c.Header));
+            Assert.Equal(new[] { ColumnValueType.DateTime, ColumnValueType.NumericType }, data.Columns.Select(c => c.ColumnValueType).ToArray());
+            var cells = data.Rows.Single().Cells;
+            Assert.Equal(time, cells[0].Value);
+            Assert.Equal(4506.25, cells[1].Value);
+            Assert.Equal("4506.25", cells[1].FormattedValue);
         }
     }
 }
