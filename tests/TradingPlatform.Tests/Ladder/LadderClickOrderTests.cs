@@ -69,14 +69,15 @@ namespace TradingPlatform.Tests.Ladder
 
         /// <summary>
         /// A ladder (DOMControl) on a feed of a few levels around 100 (tick 0.25), set up as the start's ladder panel
-        /// sets it up; gives the control, its native control, the symbol, the bid size column and the model.
+        /// sets it up (the session's high 100.50); gives the control, its native control, the symbol, the bid size column and the model.
         /// </summary>
-        private static void WithLadder(Action<DOMControl, NativeControlStub, Symbol, SizeColumnRenderer, Level2ModelBase> test)
+        internal static void WithLadder(Action<DOMControl, NativeControlStub, Symbol, SizeColumnRenderer, Level2ModelBase> test)
         {
             string feed = Path.GetTempFileName();
             File.WriteAllLines(feed, new[]
             {
                 "# symbol=LADTEST tick=0.25 account=LadDemo balance=100000",
+                "2026-12-07T14:29:00Z,buy,100.50,1",
                 "2026-12-07T14:30:00Z,buy,100.00,1",
                 "2026-12-07T14:30:01Z,ask,100.25,2",
                 "2026-12-07T14:30:01Z,bid,100.00,4",
@@ -109,6 +110,6 @@ namespace TradingPlatform.Tests.Ladder
             }
         }
 
-        private static object Field(object o, Type type, string name) => type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        internal static object Field(object o, Type type, string name) => type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
     }
 }

@@ -14,7 +14,7 @@ namespace TradingPlatform.Tests.Views
         public Size Size { get; set; } = new Size(400, 300);
         public INativeLayout Layout => null;
         public bool FocusedNative => false;
-        public TradingPlatform.BusinessLayer.NativeModifierKeys ModifierKeys => default;
+        public TradingPlatform.BusinessLayer.NativeModifierKeys ModifierKeys { get; set; }
         public string ToolTip { get; set; }
         public NativeCursors CursorNative { get; set; }
         public bool Visible { get; set; } = true;

@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Native;
+using TradingPlatform.PresentationLayer.Renderers;
+using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
+using TradingPlatform.PresentationLayer.Renderers.Scalper.Controls;
+using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
+using TradingPlatform.Tests.Views;
+using Xunit;
+using static TradingPlatform.Tests.Ladder.LadderClickOrderTests;
+
+namespace TradingPlatform.Tests.Ladder
+{
+    /// <summary>
+    /// The ladder's price column, the platform's own (겱것) as the DOM control places it.
+    /// </summary>
+    public class LadderPriceColumnTests
+    {
+        /// <summary>
+        /// After the ladder was scrolled away, a double click on the price column centres it on the
+        /// price again, for the control's height.
+        /// </summary>
+        [Fact]
+        public void DoubleClickOnPriceColumnCentresTheLadder()
+        {
+            WithPriceColumn((dom, native, model, price) =>
+            {
+                dom.ResetScale();
+                double centred = model.Tick_Top;
+                model.ScrollUp(10);
+                Assert.NotEqual(centred, model.Tick_Top);
+
+                Mouse(native, "MouseDownNative", price, model, 3, clicks: 2);
+
+                Assert.Equal(centred, model.Tick_Top, 6);
+            });
+        }
+
+        /// <summary>
+        /// Dragging down over the price column by three rows shows prices three ticks higher at the
+        /// top; once the button is up, moving the mouse scrolls no more.
+        /// </summary>
+        [Fact]
+        public void DragOnPriceColumnScrollsByTheRowsCrossed()
+        {
+            WithPriceColumn((dom, native, model, price) =>
+            {
+                double top = model.Tick_Top;
+
+                Mouse(native, "MouseDownNative", price, model, 5, clicks: 1);
+                Mouse(native, "MouseMoveNative", price, model, 8, clicks: 0);
+                Mouse(native, "MouseUpNative", price, model, 8, clicks: 0);
+                Assert.Equal(top + 3 * 0.25, model.Tick_Top, 6);
+
+                Mouse(native, "MouseMoveNative", price, model, 2, clicks: 0);
+                Assert.Equal(top + 3 * 0.25, model.Tick_Top, 6);
+            });
+        }
+
+        /// <summary>
+        /// Shift+click on the price column marks the price under the mouse; another Shift+click on it
+        /// takes the mark off.
+        /// </summary>
+        [Fact]
+        public void ShiftClickOnPriceColumnTogglesTheMarkOfThatPrice()
+        {
+            WithPriceColumn((dom, native, model, price) =>
+            {
+                var column = Field(price, typeof(PriceColumnRenderer), "column");
+                var marks = (HashSet<double>)column.GetType().GetField("markedPrices", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(column);
+                native.ModifierKeys = NativeModifierKeys.Shift;
+
+                Mouse(native, "MouseMoveNative", price, model, 4, clicks: 0);
+                Mouse(native, "MouseDownNative", price, model, 4, clicks: 1);
+                Assert.Equal(new[] { model.Items[4].Price }, marks.ToArray());
+
+                Mouse(native, "MouseDownNative", price, model, 4, clicks: 1);
+                Assert.Empty(marks);
+            });
+        }
+
+        /// <summary>
+        /// The row of the session's high is drawn in the theme's high colour while the ladder shows
+        /// the day's high and low, and plainly once it doesn't.
+        /// </summary>
+        [Fact]
+        public void SessionHighRowIsMarkedWhileHighLowIsShown()
+        {
+            WithPriceColumn((dom, native, model, price) =>
+            {
+                int row = model.Items.FindIndex(it => it.Price == 100.50);
+                var accent = ThemeManager.Instance.CurrentTheme.AccentColor.ToArgb();
+                Func<int> pixel = () =>
+                {
+                    using (var bitmap = new Bitmap(native.Size.Width, native.Size.Height))
+                    {
+                        using (var gr = Graphics.FromImage(bitmap))
+                            price.Draw(gr);
+                        return bitmap.GetPixel(price.Rectangle.X + 8, price.Rectangle.Y + row * model.Tick_HeightPixel + 4).ToArgb();
+                    }
+                };
+
+                Assert.True(row >= 0);
+                Assert.Equal(accent, pixel());
+                dom.DayHighLowVisible = false;
+                Assert.NotEqual(accent, pixel());
+            });
+        }
+
+        /// <summary>
+        /// The ladder of LadderClickOrderTests, its rows built, with its price column and model.
+        /// </summary>
+        private static void WithPriceColumn(Action<DOMControl, NativeControlStub, DOMDataModelBase, PriceColumnRenderer> test)
+        {
+            WithLadder((dom, native, symbol, bidColumn, level2) =>
+            {
+                var model = (DOMDataModelBase)level2;
+                for (int i = 0; i < 100 && !model.Items.Any(it => it.Price == 100.50); i++)
+                    Thread.Sleep(50);
+                test(dom, native, model, (PriceColumnRenderer)Field(dom, typeof(DOMControl), "_priceColumnRenderer"));
+            });
+        }
+
+        /// <summary>
+        /// Raises the native control's mouse event at the middle of the price column's row.
+        /// </summary>
+        private static void Mouse(NativeControlStub native, string mouseEvent, PriceColumnRenderer price, Level2ModelBase model, int row, int clicks)
+        {
+            var raise = (Action<NativeMouseEventArgs>)Field(native, typeof(NativeControlStub), mouseEvent);
+            raise(new NativeMouseEventArgs(NativeMouseButtons.Left, clicks, price.Rectangle.X + price.Rectangle.Width / 2, price.Rectangle.Y + row * model.Tick_HeightPixel + model.Tick_HeightPixel / 2, 0));
+        }
+    }
+}
