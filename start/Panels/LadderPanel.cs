@@ -14,6 +14,7 @@ namespace TradingPlatform.Start
         private Level1BarManager level1;
         private DOMControl dom;
         private Account account;
+        private bool centred;
 
         public override void Initialize()
         {
@@ -42,6 +43,7 @@ namespace TradingPlatform.Start
                 this.level1.Symbol = value;
                 this.dom.Symbol = value;
                 this.dom.Populate();
+                this.centred = false;
             }
         }
 
@@ -63,6 +65,13 @@ namespace TradingPlatform.Start
         public override void OnAsyncTimer()
         {
             base.OnAsyncTimer();
+            // Setting the symbol centres the ladder on the price for the control's height, which it
+            // gets only when its window is laid out: centre it again once it has its size.
+            if (this.dom != null && !this.centred && this.CurrentSymbol != null && this.dom.Bounds.Height > 0)
+            {
+                this.dom.ResetScale();
+                this.centred = true;
+            }
             this.dom?.OnTimerTick();
         }
 
