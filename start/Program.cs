@@ -14,26 +14,29 @@ namespace TradingPlatform.Start
     internal static class Program
     {
         /// <summary>
-        /// Starts the stand-in connection on the feed file named on the command line, what the
+        /// Starts a stand-in connection on each feed file named on the command line, what the
         /// platform's code needs at start, the IApplication and the main window with the panels
         /// this program has.
         /// </summary>
         [STAThread]
         private static int Main(string[] args)
         {
-            if (args.Length != 1 || !File.Exists(args[0]))
+            if (args.Length == 0 || !args.All(File.Exists))
             {
-                Console.Error.WriteLine("usage: TradingPlatform.Start <feed file>   (format: README.md, sample: stubs/TradingPlatform.BusinessLayer/sample-es.csv)");
+                Console.Error.WriteLine("usage: TradingPlatform.Start <feed file>...   (one symbol a file; format: README.md, samples: stubs/TradingPlatform.BusinessLayer/sample-es.csv, sample-nq.csv)");
                 return 2;
             }
-            try
+            foreach (string feed in args)
             {
-                Core.Instance.Connections.Connect(Path.GetFullPath(args[0]));
-            }
-            catch (Exception ex) when (ex is FormatException || ex is IOException)
-            {
-                Console.Error.WriteLine($"{args[0]}: {ex.Message}");
-                return 1;
+                try
+                {
+                    Core.Instance.Connections.Connect(Path.GetFullPath(feed));
+                }
+                catch (Exception ex) when (ex is FormatException || ex is IOException)
+                {
+                    Console.Error.WriteLine($"{feed}: {ex.Message}");
+                    return 1;
+                }
             }
             AppDomain.CurrentDomain.Load("ATRDistance");
             WinForms.Application.EnableVisualStyles();

@@ -99,6 +99,23 @@ namespace TradingPlatform.Start
                     if (path != null)
                         openFile.callBack?.Invoke(path);
                     break;
+                case ApplicationCommandGetPlugins getPlugins:
+                    getPlugins.CommandCallback?.Invoke(Panels.Built.Select(e => (IPluginInfoBase)e.Info()).ToArray());
+                    break;
+                case ApplicationCommandSaveTemplate saveTemplate:
+                    string name = PanelTemplates.AskName(this.mainWindow, saveTemplate.ProposedName);
+                    foreach (Plugin panel in name == null ? new List<IPlugin>() : saveTemplate.Panels)
+                        PanelTemplates.Save(panel.PluginInfo.Name, name, panel.SettingsToDuplicate);
+                    break;
+                case ApplicationCommandGetTemplatesForPlugin getTemplates:
+                    getTemplates.Callback?.Invoke(PanelTemplates.Names(getTemplates.PluginName));
+                    break;
+                case ApplicationCommandGetSettingsFromTemplate fromTemplate:
+                    fromTemplate.Callback?.Invoke(PanelTemplates.Settings(fromTemplate.PluginName, fromTemplate.TemplateName));
+                    break;
+                default:
+                    Core.Instance.Loggers.Log($"{command.GetType().Name} ({command.CommandType}): this program does not carry it out");
+                    break;
             }
             return null;
         }
@@ -121,7 +138,10 @@ namespace TradingPlatform.Start
             }
             Panels.Entry entry = Panels.Find(command.Name);
             if (entry == null)
+            {
+                Core.Instance.Loggers.Log($"{nameof(ApplicationCommandOpenPlugin)}: this program has no panel named '{command.Name}'");
                 return null;
+            }
             Plugin plugin = command.UseExisting ? this.plugins.FirstOrDefault(p => p.Name == entry.Name) : null;
             if (plugin == null)
             {
@@ -134,6 +154,9 @@ namespace TradingPlatform.Start
                 plugin.AllowDataExport = plugin is TablePlugin;
                 plugin.Initialize();
                 plugin.Populate(command.Parameters);
+                // A duplicate takes the settings of the panel it is made from.
+                if (command.CreatePluginInitialInfo?.Settings != null)
+                    plugin.Settings = command.CreatePluginInitialInfo.Settings;
                 this.plugins.Add(plugin);
                 this.mainWindow.Dock(plugin, entry.Area);
                 plugin.UpdateLayout();

@@ -23,6 +23,8 @@ namespace TradingPlatform.Start
         public override void Initialize()
         {
             base.Initialize();
+            // The panel shows a symbol: it takes part in symbol linking.
+            this.AllowSymbolLinking = true;
             this.toolbar = new ToolBarRenderer(this.Window.CreateRenderingControl("ChartToolbar"));
             // A new chart has no saved layout: its renderers take the theme's colours and brushes as on a layout reset.
             Utils.ResetLayouts = true;
@@ -50,6 +52,7 @@ namespace TradingPlatform.Start
             {
                 this.chart.Model.Symbol = value;
                 this.chart.RefreshChart();
+                this.SymbolLinking_Out(value);
             }
         }
 

@@ -18,6 +18,8 @@ namespace TradingPlatform.Start
         public override void Initialize()
         {
             base.Initialize();
+            // The panel shows a symbol: it takes part in symbol linking.
+            this.AllowSymbolLinking = true;
             this.level1 = new Level1BarManager(this.Window) { FormattedValueProvider = new FormattedValueProvider() };
             this.level1.Initialize();
             this.dom = new DOMControl(this.Window.CreateRenderingControl("DOM"), new OrderContext(LADDER_VIEW, () => this.CurrentSymbol, () => this.CurrentAccount), this.Window, new FormattedValueProvider());
@@ -42,6 +44,7 @@ namespace TradingPlatform.Start
                 this.level1.Symbol = value;
                 this.dom.Symbol = value;
                 this.dom.Populate();
+                this.SymbolLinking_Out(value);
             }
         }
 

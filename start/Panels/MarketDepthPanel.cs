@@ -16,6 +16,8 @@ namespace TradingPlatform.Start
         public override void Initialize()
         {
             base.Initialize();
+            // The panel shows a symbol: it takes part in symbol linking.
+            this.AllowSymbolLinking = true;
             this.depth = new MarketDepthControl(this.Window.CreateRenderingControl("MarketDepth"), new OrderContext(MARKET_DEPTH, () => this.CurrentSymbol, () => this.CurrentAccount), new FormattedValueProvider());
             this.depth.Initialize();
             this.depth.Localize();
@@ -36,6 +38,7 @@ namespace TradingPlatform.Start
             {
                 this.depth.Symbol = this.symbol = value;
                 this.depth.Populate();
+                this.SymbolLinking_Out(value);
             }
         }
 

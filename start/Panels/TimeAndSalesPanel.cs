@@ -23,6 +23,13 @@ namespace TradingPlatform.Start
             ObjectColumn<Last>.Of("Side", TableComparingType.String, l => l.AggressorFlag.ToString()),
         };
 
+        public override void Initialize()
+        {
+            base.Initialize();
+            // The panel shows a symbol: it takes part in symbol linking.
+            this.AllowSymbolLinking = true;
+        }
+
         protected override TableItem AssociatedTableItem => new ObjectItem<Last>(Columns);
 
         public override Symbol CurrentSymbol
@@ -37,6 +44,7 @@ namespace TradingPlatform.Start
                 if (value != null)
                     value.NewLast += this.OnNewLast;
                 this.UpdateTitle();
+                this.SymbolLinking_Out(value);
             }
         }
 

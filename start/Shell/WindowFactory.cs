@@ -154,13 +154,21 @@ namespace TradingPlatform.Start.Shell
             }
         }
 
+        private Bitmap clipboardImage;
+
+        /// <summary>
+        /// Mono hands the clipboard's image out when another program asks for it, so the picture
+        /// stays alive until the next screenshot takes its place.
+        /// </summary>
         public void SaveScreentshotToClipboard(INativeWindow window)
         {
             if (!(window is Form form))
                 return;
-            using var bitmap = new Bitmap(form.Width, form.Height);
+            var bitmap = new Bitmap(form.Width, form.Height);
             form.DrawToBitmap(bitmap, new Rectangle(Point.Empty, form.Size));
             Clipboard.SetImage(bitmap);
+            this.clipboardImage?.Dispose();
+            this.clipboardImage = bitmap;
         }
 
         public void OnThemeChanged()

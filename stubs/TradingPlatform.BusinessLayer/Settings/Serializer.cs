@@ -34,7 +34,8 @@ namespace TradingPlatform.BusinessLayer
         /// </summary>
         public static List<IXElementSerialization> DeserializeXML(string path, ref double version, Func<XElement, IXElementSerialization> fabric)
         {
-            var root = XDocument.Load(path).Root;
+            // Whitespace is kept: a name or value made of blanks reads back as it was written.
+            var root = XDocument.Load(path, LoadOptions.PreserveWhitespace).Root;
             if (root == null)
                 return new List<IXElementSerialization>();
             if (double.TryParse((string)root.Attribute(VersionName), NumberStyles.Float, CultureInfo.InvariantCulture, out var fileVersion))

@@ -13,7 +13,8 @@ namespace TradingPlatform.BusinessLayer
     /// <summary>
     /// How a setting item is written to XML and read back: its kind, name, text, order and value.
     /// Values of the kinds settings hold (numbers, text, dates, enums, colours, fonts, colour
-    /// pairs, select items, line options, lists of settings) are kept; others are left out.
+    /// pairs, select items, line options, lists of settings, objects that write themselves to XML)
+    /// are kept; others are left out.
     /// </summary>
     internal static class SettingItemXml
     {
@@ -76,6 +77,8 @@ namespace TradingPlatform.BusinessLayer
                     return null;
                 case IList<SettingItem> items:
                     return new XElement("Items", items.Where(i => i != null).Select(i => i.ToXElement()));
+                case IXElementSerialization serializable:
+                    return new XElement("Object", new XAttribute("Type", serializable.GetType().AssemblyQualifiedName), serializable.ToXElement());
                 case Color color:
                     return new XElement("Color", color.ToArgb().ToString(Inv));
                 case Font font:
@@ -118,6 +121,14 @@ namespace TradingPlatform.BusinessLayer
                 case "Items":
                     var fabric = info?.Fabric ?? Create;
                     result = value.Elements().Select(fabric).OfType<SettingItem>().ToList();
+                    return true;
+                case "Object":
+                    var objectType = Type.GetType((string)value.Attribute("Type"), false);
+                    if (objectType == null)
+                        return false;
+                    var serializable = (IXElementSerialization)Activator.CreateInstance(objectType);
+                    serializable.FromXElement(value.Elements().FirstOrDefault(), info);
+                    result = serializable;
                     return true;
                 case "Color":
                     result = Color.FromArgb(int.Parse(text, Inv));

@@ -47,8 +47,8 @@ namespace TradingPlatform.BusinessLayer.Utils
         public List<ActionWrapper> Actions { get; set; } = new List<ActionWrapper>();
 
         /// <summary>
-        /// The alert's name, id, switches and conditions; a condition's columns are written as their
-        /// places in Columns.
+        /// The alert's name, id, switches, conditions, columns and actions; a condition's columns are
+        /// written as their places in Columns.
         /// </summary>
         public XElement ToXElement()
         {
@@ -80,12 +80,16 @@ namespace TradingPlatform.BusinessLayer.Utils
                 groups.Add(items);
             }
             element.Add(groups);
+            element.Add(new XElement(nameof(this.Columns), this.Columns.Select(c => new XElement("Column",
+                new XAttribute(nameof(c.Name), c.Name ?? string.Empty), new XAttribute(nameof(c.Type), c.Type),
+                new XAttribute(nameof(c.HeaderText), c.HeaderText ?? string.Empty), new XAttribute(nameof(c.IsCustom), c.IsCustom)))));
+            element.Add(new XElement(nameof(this.Actions), this.Actions.Select(a => new XElement("Action", a.Items.Select(i => i.ToXElement())))));
             return element;
         }
 
         /// <summary>
         /// Reads what ToXElement wrote (directly or inside another element); condition columns are
-        /// taken from this alert's Columns by place.
+        /// taken from the columns read (or, where none were written, this alert's Columns) by place.
         /// </summary>
         public void FromXElement(XElement element, DeserializationInfo info)
         {
@@ -99,6 +103,12 @@ namespace TradingPlatform.BusinessLayer.Utils
             this.NeedConfirmTrading = (bool?)data.Element(nameof(this.NeedConfirmTrading)) ?? false;
             this.FilterAlert = (bool?)data.Element(nameof(this.FilterAlert)) ?? false;
             this.SearchAlert = (bool?)data.Element(nameof(this.SearchAlert)) ?? false;
+            this.Columns = data.Element(nameof(this.Columns))?.Elements("Column").Select(c => new ColumnBaseInformation((string)c.Attribute("Name"),
+                (TableBaseType)Enum.Parse(typeof(TableBaseType), (string)c.Attribute("Type")), (string)c.Attribute("HeaderText"), (bool)c.Attribute("IsCustom"))).ToList()
+                ?? this.Columns;
+            this.Actions = data.Element(nameof(this.Actions))?.Elements("Action")
+                .Select(a => new ActionWrapper { Items = a.Elements().Select(info?.Fabric ?? SettingItem.DesserrializationFabric).OfType<SettingItem>().ToList() }).ToList()
+                ?? new List<ActionWrapper>();
             this.Groups = data.Element(nameof(this.Groups))?.Elements(nameof(ConditionGroup))
                 .Select(g => new ConditionGroup { ConditionItems = g.Elements(nameof(ConditionItem)).Select(this.ReadCondition).ToList() })
                 .ToList() ?? new List<ConditionGroup>();
