@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
 using System.Media;
 using System.Threading;
@@ -157,18 +161,61 @@ namespace TradingPlatform.Start.Shell
         private Bitmap clipboardImage;
 
         /// <summary>
-        /// Mono hands the clipboard's image out when another program asks for it, so the picture
-        /// stays alive until the next screenshot takes its place.
+        /// The window's picture goes to the clipboard. Mono's clipboard hands no image to other
+        /// programs (its X selection answers no image format), so on X the picture goes as PNG to
+        /// xclip, which serves it until the clipboard changes; where xclip is missing, to Mono's
+        /// clipboard, which reads the picture when it is asked for it, so it stays alive until the
+        /// next screenshot takes its place.
         /// </summary>
         public void SaveScreentshotToClipboard(INativeWindow window)
         {
             if (!(window is Form form))
                 return;
             var bitmap = new Bitmap(form.Width, form.Height);
-            form.DrawToBitmap(bitmap, new Rectangle(Point.Empty, form.Size));
+            DrawWithControls(form, bitmap, Point.Empty);
+            if (Environment.OSVersion.Platform == PlatformID.Unix && ToXClipboard(bitmap))
+            {
+                bitmap.Dispose();
+                return;
+            }
             Clipboard.SetImage(bitmap);
             this.clipboardImage?.Dispose();
             this.clipboardImage = bitmap;
+        }
+
+        /// <summary>
+        /// Mono's DrawToBitmap paints the control alone, not the controls on it: they are drawn after
+        /// it, each at its place, the back of the z-order first (.NET's draws them itself).
+        /// </summary>
+        private static void DrawWithControls(Control control, Bitmap bitmap, Point at)
+        {
+            control.DrawToBitmap(bitmap, new Rectangle(at, control.Size));
+            if (Type.GetType("Mono.Runtime") == null)
+                return;
+            foreach (Control child in control.Controls.Cast<Control>().Reverse().Where(c => c.Visible))
+                DrawWithControls(child, bitmap, new Point(at.X + child.Left, at.Y + child.Top));
+        }
+
+        private static bool ToXClipboard(Bitmap bitmap)
+        {
+            try
+            {
+                using (var png = new MemoryStream())
+                using (Process xclip = Process.Start(new ProcessStartInfo("xclip", "-selection clipboard -t image/png -i") { UseShellExecute = false, RedirectStandardInput = true }))
+                {
+                    bitmap.Save(png, ImageFormat.Png);
+                    png.WriteTo(xclip.StandardInput.BaseStream);
+                    xclip.StandardInput.Close();
+                    // xclip reads the picture, then leaves a process of its own to serve it.
+                    xclip.WaitForExit(5000);
+                    return xclip.HasExited && xclip.ExitCode == 0;
+                }
+            }
+            catch (Exception ex) when (ex is Win32Exception || ex is IOException)
+            {
+                Console.Error.WriteLine($"screenshot: xclip: {ex.Message}");
+                return false;
+            }
         }
 
         public void OnThemeChanged()
