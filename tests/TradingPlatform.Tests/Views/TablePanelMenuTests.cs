@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Utils;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Renderers.Table;
+using TradingPlatform.Start;
+using Xunit;
+
+namespace TradingPlatform.Tests.Views
+{
+    public class TablePanelMenuTests
+    {
+        private static readonly ObjectColumn<string[]>[] Columns =
+        {
+            ObjectColumn<string[]>.Of("Time", TableComparingType.String, t => t[0]),
+            ObjectColumn<string[]>.Of("Side", TableComparingType.String, t => t[1]),
+        };
+
+        private static Table NewTable()
+        {
+            Resources.Initialize();
+            var table = new Table(new NativeControlStub(), null);
+            table.Initialize(new ObjectItem<string[]>(Columns), null);
+            return table;
+        }
+
+        /// <summary>
+        /// A table's alerts (its filter and search alert, which every table holds) are read back from
+        /// the settings they are written under, as Duplicate, Save Template and Save panel as default do.
+        /// </summary>
+        [Fact]
+        public void ATablesAlertsAreReadFromTheSettingsTheyAreWrittenUnder()
+        {
+            List<AlertData> alerts = NewTable().GetAletrsData();
+
+            Assert.Single(alerts, a => a.FilterAlert);
+            Assert.Single(alerts, a => a.SearchAlert);
+            Assert.All(alerts, a => Assert.Equal(new[] { "Time", "Side" }, a.Columns.Select(c => c.Name)));
+        }
+
+        /// <summary>
+        /// Rows the feed adds to a grouped table go under their own group's header row.
+        /// </summary>
+        [Fact]
+        public void RowsAddedToAGroupedTableGoUnderTheirOwnGroup()
+        {
+            Table table = NewTable();
+            table.AddItem(new ObjectItem<string[]>(Columns, new[] { "17:30:01", "Sell" }));
+            table.GroupIndex = 1;
+            table.Regroup();
+            foreach (string[] trade in new[] { new[] { "17:30:02", "Buy" }, new[] { "17:30:03", "Sell" }, new[] { "17:30:04", "Buy" } })
+                table.AddItem(new ObjectItem<string[]>(Columns, trade));
+
+            string group = null;
+            foreach (TableRow row in table.RowsArray)
+            {
+                if (row is TableGroupRow header)
+                    group = header.GroupValue;
+                else
+                    Assert.Equal(group, row.cells[1].FormattedValue);
+            }
+            Assert.Equal(new[] { "Buy", "Sell" }, table.RowsArray.OfType<TableGroupRow>().Select(g => g.GroupValue));
+        }
+
+        /// <summary>
+        /// A template saved from a table's settings is kept in the program's templates folder and,
+        /// read back from there, applies to another table.
+        /// </summary>
+        [Fact]
+        public void ATemplateSavedFromATableAppliesToAnotherReadBackFromItsFile()
+        {
+            Table saved = NewTable();
+            saved.Asc = false;
+            saved.GroupIndex = 1;
+
+            PanelTemplates.Save("TemplateTestPanel", "descending", new List<SettingItem> { new SettingItemGroup("Settings", saved.Settings) });
+            Table applied = NewTable();
+            applied.Settings = (IList<SettingItem>)PanelTemplates.Settings("TemplateTestPanel", "descending").Single().Value;
+
+            Assert.Contains("descending", PanelTemplates.Names("TemplateTestPanel"));
+            Assert.False(applied.Asc);
+            Assert.Equal(1, applied.GroupIndex);
+            File.Delete(Path.Combine(FilesHelper.PathTemplatesFolder, "TemplateTestPanel.xml"));
+        }
+    }
+}
