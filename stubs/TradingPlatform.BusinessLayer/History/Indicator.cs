@@ -44,8 +44,8 @@ namespace TradingPlatform.BusinessLayer
 
         public IndicatorUpdateType UpdateType => IndicatorUpdateType.OnEachTick;
 
-        /// <summary>The aggregations the indicator is shown on; null for all.</summary>
-        public TimeFrameConfig TFConfig { get; set; }
+        /// <summary>The aggregations the indicator is shown on; an empty list for all.</summary>
+        public TimeFrameConfig TFConfig { get; set; } = new TimeFrameConfig();
 
         public LineSeries[] LinesSeries => this.lines.ToArray();
 

@@ -77,8 +77,6 @@ namespace TradingPlatform.BusinessLayer
             }
         }
 
-        internal bool IsReplaying => this.replayThread != null && this.replayThread.IsAlive;
-
         public void Disconnect()
         {
             if (this.State == ConnectionState.Disconnected)

@@ -11,12 +11,12 @@ namespace TradingPlatform.BusinessLayer
         {
         }
 
-        /// <summary>Now, in UTC: the server clock of a replaying connection (the replay's time), else the machine's clock.</summary>
+        /// <summary>Now, in UTC: the server clock of a connected connection (the replay's time, running on after the replay ends), else the machine's clock.</summary>
         public DateTime DateTimeUtcNow
         {
             get
             {
-                Connection replaying = Core.Instance.Connections.All.FirstOrDefault(c => c.IsReplaying);
+                Connection replaying = Core.Instance.Connections.All.FirstOrDefault(c => c.State == ConnectionState.Connected);
                 return replaying != null ? replaying.Now : DateTime.UtcNow;
             }
         }

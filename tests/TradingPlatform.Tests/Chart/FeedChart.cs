@@ -18,7 +18,7 @@ namespace TradingPlatform.Tests.Chart
 {
     /// <summary>
     /// A chart set up as the start's chart panel sets it up (as in <see cref="ChartBarsTests"/>), on a feed
-    /// of a few minute bars around 200, with its history loaded.
+    /// of ten minute bars around 200 (from two hours ago unless another start is given), with its history loaded.
     /// </summary>
     internal sealed class FeedChart : IDisposable
     {
@@ -29,9 +29,9 @@ namespace TradingPlatform.Tests.Chart
         public readonly NativeControlStub Native = new NativeControlStub { Size = new Size(600, 400) };
         public readonly PlatformChart Chart;
 
-        public FeedChart()
+        public FeedChart(DateTime? from = null)
         {
-            var minute = DateTime.UtcNow.AddHours(-2);
+            var minute = from ?? DateTime.UtcNow.AddHours(-2);
             minute = new DateTime(minute.Year, minute.Month, minute.Day, minute.Hour, minute.Minute, 0, DateTimeKind.Utc);
             string At(int minutes) => minute.AddMinutes(minutes).ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
             File.WriteAllLines(this.feed, new[] { "# symbol=FEEDCHART tick=0.25 account=FeedDemo balance=100000" }

@@ -5,7 +5,7 @@ namespace TradingPlatform.BusinessLayer.Utils
 {
     /// <summary>
     /// A span of time (UTC). Given by its ends it stays fixed; given by a period it follows the
-    /// clock, recomputed by Update: Rolling and Today reach back one period from now, Current and
+    /// platform's clock (the connection's server time), recomputed by Update: Rolling and Today reach back one period from now, Current and
     /// Fixed are the calendar period (day, week from Monday, month...) that holds now, Previous the
     /// one before it. A shift moves the span back by that much.
     /// </summary>
@@ -84,7 +84,7 @@ namespace TradingPlatform.BusinessLayer.Utils
         {
             if (!this.ByPeriod)
                 return;
-            DateTime now = DateTime.UtcNow;
+            DateTime now = Core.Instance.TimeUtils.DateTimeUtcNow;
             DateTime from, to;
             switch (this.RangeType)
             {
@@ -115,6 +115,11 @@ namespace TradingPlatform.BusinessLayer.Utils
         public override bool Equals(object obj) =>
             obj is DateTimeRange other && other.ByPeriod == this.ByPeriod && other.RangeType == this.RangeType &&
             (this.ByPeriod ? other.Period == this.Period && Nullable.Equals(other.shift, this.shift) : other.From == this.From && other.To == this.To);
+
+        /// <summary>Ranges are alike when they are equal, so a range menu finds the item of the range it holds.</summary>
+        public static bool operator ==(DateTimeRange left, DateTimeRange right) => left?.Equals(right) ?? right is null;
+
+        public static bool operator !=(DateTimeRange left, DateTimeRange right) => !(left == right);
 
         public override int GetHashCode() => this.ByPeriod ? this.Period.GetHashCode() ^ (int)this.RangeType : this.From.GetHashCode() ^ this.To.GetHashCode();
 

@@ -57,11 +57,10 @@ namespace TradingPlatform.PresentationLayer.Plugins.Chart.Plates
             var bounds = rectangle.IsEmpty ? this.clientRectangle : rectangle;
             if (bounds.IsEmpty)
                 return;
-            if (brush != null)
-                graphics.FillRectangle(brush, bounds);
+            // The group hands the plate's background as the pen and the colour of its text as the brush.
             if (pen != null)
-                graphics.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
-            var color = this.TextColor.IsEmpty ? global::TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance?.CurrentTheme?.PrimaryTextColor ?? Color.White : this.TextColor;
+                graphics.FillRectangle(pen.Brush, bounds);
+            var color = brush?.Color ?? (this.TextColor.IsEmpty ? global::TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance?.CurrentTheme?.PrimaryTextColor ?? Color.White : this.TextColor);
             System.Windows.Forms.TextRenderer.DrawText(graphics, this.lastText, this.Font, bounds, color,
                 System.Windows.Forms.TextFormatFlags.VerticalCenter | System.Windows.Forms.TextFormatFlags.Left | System.Windows.Forms.TextFormatFlags.EndEllipsis | System.Windows.Forms.TextFormatFlags.NoPadding | System.Windows.Forms.TextFormatFlags.LeftAndRightPadding);
         }
