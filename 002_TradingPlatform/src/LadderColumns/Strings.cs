@@ -1,6 +1,6 @@
 /// <summary>
 /// Keys and texts shared by the ladder, the tables and the chart tools; each value is its own name
-/// (the text resources are not shipped). Declared outside any namespace because its callers live
+/// (the text resources are not shipped), but the glyphs of the missing icon font, which are blank. Declared outside any namespace because its callers live
 /// in many namespaces.
 /// </summary>
 internal static class Strings
@@ -23,7 +23,7 @@ internal static class Strings
     public const string Default = "Default";
     public const string DeltaCalculationType = "DeltaCalculationType";
     public const string DeltaType = "DeltaType";
-    public static string DownArrowIcon() => "DownArrowIcon";
+    public static string DownArrowIcon() => "";
     public const string EmailAddresses = "EmailAddresses";
     public const string EmailSubject = "EmailSubject";
     public const string EmptyString = "EmptyString";
@@ -78,7 +78,7 @@ internal static class Strings
     public static string TickSizeText() => "TickSizeText";
     public const string TimerAlert = "TimerAlert";
     public const string TitleTextPointABC = "TitleTextPointABC";
-    public static string UpArrowIcon() => "UpArrowIcon";
+    public static string UpArrowIcon() => "";
     public const string Visible = "Visible";
     public const string VisualProperties = "VisualProperties";
     public const string VolumeAlert = "VolumeAlert";

@@ -77,10 +77,10 @@ public static partial class Resources
 
     /// <summary>
     /// Glyphs of the chart's pictures, drawn as text in the renderer's glyph font (the no-data
-    /// picture is Renderer.NoDataGlyph); each value is its own name.
+    /// picture is Renderer.NoDataGlyph); the glyph font is not shipped, so each is blank.
     /// </summary>
     public static class Images
     {
-        public const string NoCandles256x256 = nameof(NoCandles256x256);
+        public const string NoCandles256x256 = "";
     }
 }

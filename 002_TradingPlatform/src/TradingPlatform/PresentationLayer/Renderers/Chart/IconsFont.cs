@@ -1,11 +1,11 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
     /// <summary>
-    /// Keys used by the chart; each value is the key itself.
+    /// Glyphs of the chart's icon font, which is not shipped: each is blank, like missing art.
     /// </summary>
     public static class IconsFont
     {
-        public const string Close = "Close";
-        public const string Next = "Next";
+        public const string Close = "";
+        public const string Next = "";
     }
 }

@@ -1,7 +1,7 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
     /// <summary>
-    /// Keys used by the chart; each value is the key itself.
+    /// Keys used by the chart; each value is the key itself; the glyphs of the missing icon font are blank.
     /// </summary>
     public static class RendererStrings
     {
@@ -9,7 +9,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public static string BackColorLabel() => "BackColorLabel";
         public static string BackgroundSettingName() => "BackgroundSettingName";
         public static string BackgroundText() => "BackgroundText";
-        public static string BuyArrowIcon() => "BuyArrowIcon";
+        public static string BuyArrowIcon() => "";
         public static string BuyColorLabel() => "BuyColorLabel";
         public static string ClusterDeltaPrefix() => "ClusterDeltaPrefix";
         public static string ClusterVolumePrefix() => "ClusterVolumePrefix";
@@ -49,7 +49,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public static string MaxBorderText() => "MaxBorderText";
         public static string MaxColorsSettingName() => "MaxColorsSettingName";
         public static string MaxColorsText() => "MaxColorsText";
-        public static string NeutralArrowIcon() => "NeutralArrowIcon";
+        public static string NeutralArrowIcon() => "";
         public static string NoneColoring() => "NoneColoring";
         public static string PocTypeFirstOption() => "PocTypeFirstOption";
         public static string PocTypeSecondOption() => "PocTypeSecondOption";
@@ -59,7 +59,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public static string RegularColorText() => "RegularColorText";
         public static string RendererTitle() => "RendererTitle";
         public static string SelectedItemText() => "SelectedItemText";
-        public static string SellArrowIcon() => "SellArrowIcon";
+        public static string SellArrowIcon() => "";
         public static string SellColorLabel() => "SellColorLabel";
         public static string ShowImbalanceZonesSettingName() => "ShowImbalanceZonesSettingName";
         public static string SingleViewType() => "SingleViewType";

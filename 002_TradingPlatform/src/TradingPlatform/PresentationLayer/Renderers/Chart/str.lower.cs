@@ -1,7 +1,9 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
     /// <summary>
-    /// Keys used by the chart; each value is the key itself.
+    /// Keys used by the chart; each value is the key itself, but the time scale's date formats
+    /// (scaleDateFormatYear, tickScaleFormat, timescaleFormat, timeScaleSecondsFormat), which hold
+    /// the formats its labels need.
     /// </summary>
     public static class str
     {
@@ -19,14 +21,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public const string scaleAxisColor = "scaleAxisColor";
         public const string scaleBackColor = "scaleBackColor";
         public const string scaleCustomYMarkingValue = "scaleCustomYMarkingValue";
-        public const string scaleDateFormatYear = "scaleDateFormatYear";
+        public const string scaleDateFormatYear = "yyyy";
         public const string scaleFont = "scaleFont";
         public const string scaleTextColor = "scaleTextColor";
         public const string scaleUseCustomYMarking = "scaleUseCustomYMarking";
         public const string text = "text";
-        public const string tickScaleFormat = "tickScaleFormat";
-        public const string timescaleFormat = "timescaleFormat";
-        public const string timeScaleSecondsFormat = "timeScaleSecondsFormat";
+        public const string tickScaleFormat = "HH:mm:ss";
+        public const string timescaleFormat = "MMM";
+        public const string timeScaleSecondsFormat = "{0:HH:mm:ss}";
         public const string yAxisGrid = "yAxisGrid";
     }
 }
