@@ -730,6 +730,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
       _tableBrushGridInHeader = new SolidBrush(ThemeManager.Instance.CurrentTheme.PrimaryTextColor);
       _tableBrushWhite = new SolidBrush(ThemeManager.Instance.CurrentTheme.AccentTextColor);
       _backGroundSolidBrush = new SolidBrush(ThemeManager.Instance.CurrentTheme.SecondaryBackColor);
+      // The corner between the two scrollbars, painted while the horizontal one shows.
+      EmptySpaceBackground = _backGroundSolidBrush;
       _tableBrushBack = new SolidBrush(ThemeManager.Instance.CurrentTheme.MiddleBackColor);
       _tableGridPen = new Pen(ThemeManager.Instance.CurrentTheme.AccentColor);
 
