@@ -15,7 +15,7 @@ namespace TradingPlatform.Start
     /// The chart panel: a toolbar of chart commands over the chart of the symbol. The chart's
     /// indicator lookup lists the indicators there are and adds the one picked.
     /// </summary>
-    internal class ChartPanel : Plugin
+    internal partial class ChartPanel : Plugin
     {
         private ToolBarRenderer toolbar;
         private Chart chart;
@@ -33,6 +33,7 @@ namespace TradingPlatform.Start
             this.chart.IndicatorLookupRequested += this.ShowIndicators;
             // The chart's export command asks its host for a picture of the chart's window, as the panel menu's screenshot item does.
             this.chart.ExportScreenRequested += () => Application.Instance.SendCommand(new ApplicationCommandMakeScreenshot { Window = this.Window });
+            this.AnswerChartRequests();
             foreach (IChartCommand command in new IChartCommand[] { new OpenIndicatorsLookupChartCommand(this.chart), new ZoomInChartCommand(this.chart, true), new ZoomOutChartCommand(this.chart, true), new RefreshChartCommand(this.chart, true), new CreationDrawingChartCommand(this.chart, DrawingType.Line), new CreationDrawingChartCommand(this.chart, DrawingType.HorizontalLine) })
             {
                 var button = new ToolBarRendererButtonItem { Text = command.VisualName, ContentType = ToolBarRendererButtonItemContentType.Text };
@@ -80,13 +81,14 @@ namespace TradingPlatform.Start
             this.toolbar.Layout.Margin = this.NonClientMargin;
             this.toolbar.Layout.VerticalAlignment = NativeVerticalAlignment.Top;
             this.toolbar.Layout.Height = PANEL_TOOLBAR_HEIGHT;
-            this.chart.Layout.Margin = new NativeThickness(this.NonClientMargin).AddTop(PANEL_TOOLBAR_HEIGHT);
+            this.LayOutChart();
         }
 
         public override void OnAsyncTimer()
         {
             base.OnAsyncTimer();
             this.chart?.TickAsync();
+            this.timeSales?.OnTickAsync();
         }
 
         public override void OnKeyDown(NativeKeyEventArgs ev)
@@ -97,6 +99,7 @@ namespace TradingPlatform.Start
 
         public override void Dispose()
         {
+            this.DisposeTimeSales();
             this.chart?.Dispose();
             this.toolbar?.Dispose();
             base.Dispose();

@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
@@ -15,11 +16,16 @@ namespace TradingPlatform.Start
 
         private ObjectColumn<Last>[] columns;
 
-        private ObjectColumn<Last>[] Columns => this.columns ??= new[]
+        private ObjectColumn<Last>[] Columns => this.columns ??= ColumnsOf(() => this.symbol);
+
+        /// <summary>
+        /// The columns of the trades of the symbol that symbol gives (the chart panel's time and sales has them too).
+        /// </summary>
+        internal static ObjectColumn<Last>[] ColumnsOf(Func<Symbol> symbol) => new[]
         {
             ObjectColumn<Last>.Of("Time", TableComparingType.DateTime, l => l.Time.ToSelectedTimeZone(), l => l.Time.ToSelectedTimeZone().ToString("HH:mm:ss.fff")),
-            ObjectColumn<Last>.Of("Price", TableComparingType.Double, l => l.Price, l => this.symbol.FormatPrice(l.Price)),
-            ObjectColumn<Last>.Of("Size", TableComparingType.Double, l => l.Size, l => this.symbol.FormatQuantity(l.Size)),
+            ObjectColumn<Last>.Of("Price", TableComparingType.Double, l => l.Price, l => symbol().FormatPrice(l.Price)),
+            ObjectColumn<Last>.Of("Size", TableComparingType.Double, l => l.Size, l => symbol().FormatQuantity(l.Size)),
             ObjectColumn<Last>.Of("Side", TableComparingType.String, l => l.AggressorFlag.ToString()),
         };
 
@@ -40,8 +46,13 @@ namespace TradingPlatform.Start
             }
         }
 
-        private void OnNewLast(Symbol symbol, Last last) =>
-            this.table?.AddItem(new ObjectItem<Last>(Columns, last, Interlocked.Increment(ref count).ToString(), symbol));
+        private void OnNewLast(Symbol symbol, Last last) => this.table?.AddItem(RowOf(this.Columns, symbol, last));
+
+        /// <summary>
+        /// A trade's row, with an id of its own.
+        /// </summary>
+        internal static TableItem RowOf(ObjectColumn<Last>[] columns, Symbol symbol, Last last) =>
+            new ObjectItem<Last>(columns, last, Interlocked.Increment(ref count).ToString(), symbol);
 
         public override void Dispose()
         {
