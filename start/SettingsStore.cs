@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 
 namespace TradingPlatform.Start
 {
@@ -20,6 +21,10 @@ namespace TradingPlatform.Start
             this.values["UseDefaultSymbol"] = symbol != null;
             this.values["DefaultSymbol"] = symbol;
             this.values["UseDefaultAccount"] = false;
+            // The general settings that the platform reads by name, with the defaults its code implies.
+            this.values["Display quantity in lots"] = false;
+            this.values[j.ll.건겏()] = false;
+            this.values[SettingKeys.OnlyDisplayNetworkTimeout] = false;
         }
 
         public object GetSettingValue(string settingKey) => this.values.TryGetValue(settingKey, out object value) ? value : null;

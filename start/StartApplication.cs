@@ -16,7 +16,7 @@ namespace TradingPlatform.Start
     /// The program's IApplication: opens the panels it knows into the main window and carries out
     /// the commands the platform sends, as far as this program has them.
     /// </summary>
-    internal sealed class StartApplication : IApplication, INotificator, IBrandingInformation, IApplicationEnvironment
+    internal sealed partial class StartApplication : IApplication, INotificator, IBrandingInformation, IApplicationEnvironment
     {
         private readonly INativeWindowFactory factory;
         private readonly MainWindow mainWindow;
@@ -32,6 +32,7 @@ namespace TradingPlatform.Start
             this.timer.Tick += (s, e) => this.plugins.ToList().ForEach(p => p.OnAsyncTimer());
             this.timer.Start();
             ThemeManager.Instance.ThemeChanged += this.OnThemeChanged;
+            Core.Instance.AlertReceived += this.OnAlert;
         }
 
         public ISettingsProvider Settings { get; }
@@ -114,6 +115,8 @@ namespace TradingPlatform.Start
                 this.factory.DisplayContextMenu(menu);
                 return null;
             }
+            if (this.OpenEditor(command))
+                return null;
             if (command.Name == ExportPlugin.EXPORT_SCREEN)
             {
                 this.Export(command.Parameters.GetValue<ExporterData>(PluginArgNames.plugin, null));

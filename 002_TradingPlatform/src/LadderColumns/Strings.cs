@@ -112,7 +112,7 @@ internal static class Strings
         public static string ClosePositionMarkerPrefix() => "ClosePositionMarkerPrefix";
         public static string ClosePositionPluginName() => "ClosePositionPluginName";
         public static string ClosePositionSendingSource() => "ClosePositionSendingSource";
-        public static string DisplayQuantityInLotsSettingName() => "DisplayQuantityInLotsSettingName";
+        public static string DisplayQuantityInLotsSettingName() => "Display quantity in lots";
         public static string ModifyOrderTitle() => "ModifyOrderTitle";
         public static string NoProfitText() => "NoProfitText";
         public static string OrderMarkerPrefix() => "OrderMarkerPrefix";

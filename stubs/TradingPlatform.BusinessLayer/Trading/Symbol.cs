@@ -119,7 +119,8 @@ namespace TradingPlatform.BusinessLayer
 
         public double MinLot => this.LotStep;
 
-        public double MaxLot => double.MaxValue;
+        // The feed names no limit: the stand-in takes 10000 lots, a size the order entries' editors can hold as a decimal.
+        public double MaxLot => 10000;
 
         public double NotionalValueStep => this.LotStep * this.LotSize;
 

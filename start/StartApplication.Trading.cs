@@ -1,0 +1,52 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.Start.Shell;
+
+namespace TradingPlatform.Start
+{
+    /// <summary>
+    /// The small editors the chart's order entry opens by name, and the alerts the platform raises.
+    /// </summary>
+    internal sealed partial class StartApplication
+    {
+        /// <summary>
+        /// "SelectorPlugin" (a menu of choices under "Selector") is shown as a context menu at its
+        /// position, or at the mouse where it has none; "EditBoxPlugin" (a number setting under
+        /// "Selector") as a number box that hands the value entered to the "Action".
+        /// </summary>
+        private bool OpenEditor(ApplicationCommandOpenPlugin command)
+        {
+            PluginParameters parameters = command.Parameters;
+            Point position = parameters.GetValue("Position", Point.Empty);
+            if (position == Point.Empty)
+                position = Control.MousePosition;
+            switch (command.Name)
+            {
+                case "SelectorPlugin":
+                    NativeContextMenu menu = parameters.GetValue<NativeContextMenu>("Selector");
+                    menu.Position = position;
+                    this.factory.DisplayContextMenu(menu);
+                    return true;
+                case "EditBoxPlugin":
+                    new NumberBox(parameters.GetValue<SettingItemDouble>("Selector"), parameters.GetValue<Action<object>>("Action"))
+                    {
+                        Location = position,
+                        Size = parameters.GetValue("Size", new Size(110, 30)),
+                    }.Show(this.mainWindow);
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        /// <summary>
+        /// An alert (a chart's alert line crossed, ...) is shown as a notification; it comes on the
+        /// thread of the quote that raised it.
+        /// </summary>
+        private void OnAlert(string message, string symbolName, string connectionName, Action action, string title) =>
+            this.mainWindow.BeginInvoke((Action)(() => this.ShowNotification(new NotificationParameters { Title = title, Text = $"{message} ({symbolName})" })));
+    }
+}
