@@ -5,8 +5,9 @@ using TradingPlatform.PresentationLayer.Renderers.LadderView;
 namespace TradingPlatform.Start
 {
     /// <summary>
-    /// The orders that the chart and the ladder place: one lot of the panel's symbol on its account,
-    /// sent to the connection; an order's action button cancels it.
+    /// The orders that the chart and the ladder place: one lot of the panel's symbol on its account
+    /// unless the caller hands another quantity, sent to the connection; the operations of their
+    /// trading views on an order.
     /// </summary>
     internal sealed class OrderContext : IGetOrderParameters
     {
@@ -31,10 +32,40 @@ namespace TradingPlatform.Start
             SendingSource = this.SendingSource,
         };
 
+        /// <summary>
+        /// Carries out an operation of the chart's or the ladder's trading views on an order
+        /// through the connection: cancel it (its action button), move it to a price, remove its
+        /// stop loss or take profit, close its position.
+        /// </summary>
         public void ChartVisualTrading(IOrder parentOrder, ChartTradingOperation tradingOperation, ChartTradingOperationValues tradingOperationValues = null)
         {
-            if (tradingOperation == ChartTradingOperation.ActionButton || tradingOperation == ChartTradingOperation.CancelOrder)
-                Core.Instance.CancelOrder(new CancelOrderRequestParameters { Order = parentOrder, SendingSource = this.SendingSource });
+            double price = tradingOperationValues?.price ?? double.NaN;
+            var modify = parentOrder == null ? null : new ModifyOrderRequestParameters(parentOrder) { SendingSource = this.SendingSource };
+            switch (parentOrder == null ? ChartTradingOperation.None : tradingOperation)
+            {
+                case ChartTradingOperation.ActionButton:
+                case ChartTradingOperation.CancelOrder:
+                    Core.Instance.CancelOrder(new CancelOrderRequestParameters { Order = parentOrder, SendingSource = this.SendingSource });
+                    break;
+                case ChartTradingOperation.MoveOrder:
+                    // A stop order (and a stop limit's trigger) moves by its trigger price, any other by its price.
+                    if (parentOrder.OrderType?.Behavior == OrderTypeBehavior.Stop || parentOrder.OrderType?.Behavior == OrderTypeBehavior.StopLimit)
+                        modify.TriggerPrice = price;
+                    else
+                        modify.Price = price;
+                    Core.Instance.ModifyOrder(modify);
+                    break;
+                case ChartTradingOperation.RemoveSL:
+                case ChartTradingOperation.RemoveTP:
+                    (tradingOperation == ChartTradingOperation.RemoveSL ? modify.StopLossItems : modify.TakeProfitItems).Clear();
+                    Core.Instance.ModifyOrder(modify);
+                    break;
+                case ChartTradingOperation.ClosePosition:
+                    Position position = Core.Instance.GetPositionById(parentOrder.PositionId, parentOrder.ConnectionId);
+                    if (position != null)
+                        Core.Instance.ClosePosition(new ClosePositionRequestParameters { Position = position, CloseQuantity = position.Quantity, SendingSource = this.SendingSource });
+                    break;
+            }
             tradingOperationValues?.Callback?.Invoke();
         }
 

@@ -49,9 +49,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings
 
         public bool CancelExecuting(CancelReason reason)
         {
-            // A resize finishes through ProcessMoveFinish, a plain move through ProcessClick; both
-            // then deactivate and leave the moving set.
-            if (this.movingTool.MovementState.SelectedPointIndex != -1)
+            // A drag (the tool moved past its start distance) or a press on one of its points
+            // finishes through ProcessMoveFinish, a plain click through ProcessClick (an order's
+            // plate sends its change only from the former); both then deactivate and leave the
+            // moving set.
+            if (this.movingTool.MovementState.Moving || this.movingTool.MovementState.SelectedPointIndex != -1)
             {
                 this.movingTool.ProcessMoveFinish();
             }
