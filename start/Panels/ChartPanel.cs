@@ -15,7 +15,7 @@ namespace TradingPlatform.Start
     /// The chart panel: a toolbar of chart commands over the chart of the symbol. The chart's
     /// indicator lookup lists the indicators there are and adds the one picked.
     /// </summary>
-    internal class ChartPanel : Plugin
+    internal partial class ChartPanel : Plugin
     {
         private ToolBarRenderer toolbar;
         private Chart chart;
@@ -39,6 +39,7 @@ namespace TradingPlatform.Start
                 button.OnMouseClick += _ => this.chart.CommandProcessor.ExecuteCommand(command);
                 this.toolbar.AddItem(button);
             }
+            this.InitializeTrading();
         }
 
         protected virtual Chart CreateChart(IRenderingNativeControl control, OrderContext orderContext) => new Chart(control, orderContext, new FormattedValueProvider());
@@ -81,6 +82,7 @@ namespace TradingPlatform.Start
             this.toolbar.Layout.VerticalAlignment = NativeVerticalAlignment.Top;
             this.toolbar.Layout.Height = PANEL_TOOLBAR_HEIGHT;
             this.chart.Layout.Margin = new NativeThickness(this.NonClientMargin).AddTop(PANEL_TOOLBAR_HEIGHT);
+            this.LayoutTradingToolbar();
         }
 
         public override void OnAsyncTimer()

@@ -45,12 +45,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         private bool toolsToolBarVisible = true;
 
         /// <summary>
-        /// The panel hosting the chart shows or hides its trading row on this; the chart keeps
-        /// only the state the view commands toggle.
-        /// </summary>
-        public event System.Action<bool> TradingRowVisibleChanged;
-
-        /// <summary>
         /// The panel hosting the chart shows or hides its drawing tools toolbar on this.
         /// </summary>
         public event System.Action<bool> ToolsToolBarVisibleChanged;
@@ -59,8 +53,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         public void ChangeTradingRowVisible()
         {
+            // The chart keeps only the state the view commands toggle; the panel hosting it shows or
+            // hides its trading toolbar on the request.
             this.tradingRowVisible = !this.tradingRowVisible;
-            this.TradingRowVisibleChanged?.Invoke(this.tradingRowVisible);
+            this.CallShowTradingToolbarRequested();
         }
 
         public bool IsToolsToolBarVisible() => this.toolsToolBarVisible;

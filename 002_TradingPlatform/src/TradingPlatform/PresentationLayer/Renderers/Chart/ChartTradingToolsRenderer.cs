@@ -4,6 +4,8 @@ using System.Drawing;
 using System.Linq;
 using TradeMarkers;
 using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Chart;
+using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools;
 using TradingPlatform.PresentationLayer.Renderers.LadderView;
@@ -36,6 +38,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         private bool showOrders = true;
         private bool showPositions = true;
         private bool showTrades = true;
+        private Point? mouseTradingPress;
 
         public ChartTradingToolsRenderer(IGetOrderParameters getOrderParameters, Chart chart, ChartNewToolRenderer newToolRenderer, IModifierKeys modifierKeys)
             : base(chart?.ChartID ?? 0, chart, null, newToolRenderer, modifierKeys)
@@ -316,6 +319,51 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 default:
                     return false;
             }
+        }
+
+        /// <summary>
+        /// With mouse trading on, a press on the chart that no plate takes is kept for the click
+        /// that follows (and the chart does not start scrolling).
+        /// </summary>
+        public override bool ProcessMouseDown(ChartMouseNativeEventArgs e)
+        {
+            this.mouseTradingPress = null;
+            if (base.ProcessMouseDown(e))
+                return true;
+            if (!this.MouseTradeEnabled || this.NotTradingContext || e.Window == null || !e.Window.ClientRectangle.Contains(e.Location) || (e.Button != NativeMouseButtons.Left && e.Button != NativeMouseButtons.Right))
+                return false;
+            this.mouseTradingPress = e.Location;
+            return true;
+        }
+
+        /// <summary>
+        /// Mouse trading: a left click buys and a right click sells at the price under the mouse,
+        /// a limit order on the near side of the market and a stop order beyond it, of the
+        /// quantity the order entry hands. A press that moved is no click.
+        /// </summary>
+        public override bool ProcessMouseClick(ChartMouseNativeEventArgs e)
+        {
+            Point? press = this.mouseTradingPress;
+            this.mouseTradingPress = null;
+            Symbol symbol = base.Instrument;
+            if (press == null || symbol == null || Math.Abs(press.Value.X - e.Location.X) > 3 || Math.Abs(press.Value.Y - e.Location.Y) > 3)
+                return base.ProcessMouseClick(e);
+            double price = symbol.RoundPriceToTickSize(((ChartWindow)e.Window).PointsConverter.GetDataY(e.Location.Y));
+            Side side = e.Button == NativeMouseButtons.Left ? Side.Buy : Side.Sell;
+            bool limit = side == Side.Buy ? price < symbol.Ask : price > symbol.Bid;
+            OrderTypeBehavior behavior = limit ? OrderTypeBehavior.Limit : OrderTypeBehavior.Stop;
+            OrderType orderType = Core.Instance.OrderTypes.FirstOrDefault(ot => ot.Behavior == behavior && ot.ConnectionId == symbol.ConnectionId);
+            PlaceOrderRequestParameters request = orderType == null ? null : this.getOrderParameters?.CurrentPlaceOrderParameters(orderType);
+            if (request == null)
+                return true;
+            request.Side = side;
+            if (limit)
+                request.Price = price;
+            else
+                request.TriggerPrice = price;
+            this.getOrderParameters.TryPlaceOrder(request);
+            e.NeedRedraw = true;
+            return true;
         }
 
         public override void ThemeChanged(bool applyToTable)
