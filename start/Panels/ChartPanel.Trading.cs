@@ -2,6 +2,7 @@ using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.View;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Trading;
 using TradingPlatform.PresentationLayer.Renderers.Toolbar;
 
@@ -35,11 +36,12 @@ namespace TradingPlatform.Start
         }
 
         /// <summary>
-        /// The toolbar takes a row at the bottom of the panel while the chart shows its trading row.
+        /// The toolbar takes a row at the bottom of the panel while the chart shows its trading row
+        /// (a chart that has none, the DOM surface, never shows it).
         /// </summary>
         private void LayoutTradingToolbar()
         {
-            bool visible = this.chart.IsTradingRowVisible();
+            bool visible = this.chart.IsTradingRowVisible() && new ShowTradingToolbarChartCommand(this.chart).Visible;
             this.tradingToolbar.Layout.Visible = visible;
             if (!visible)
                 return;

@@ -39,6 +39,7 @@ namespace TradingPlatform.Start
         {
             new Entry { Name = Plugin.CHART, Area = PanelArea.Main, TypeName = "ChartPanel", Alias = PluginNames.CHART },
             new Entry { Name = Plugin.TPO_CHART, Area = PanelArea.Main, TypeName = "TPOChartPanel", Alias = PluginNames.TPO_CHART },
+            new Entry { Name = Plugin.DOM_SURFACE, Area = PanelArea.Main, TypeName = "DomSurfacePanel" },
             new Entry { Name = Plugin.LADDER_VIEW, Area = PanelArea.Side, TypeName = "LadderPanel" },
             new Entry { Name = Plugin.MARKET_DEPTH, Area = PanelArea.Bottom, TypeName = "MarketDepthPanel", Alias = PluginNames.MARKET_DEPTH },
             new Entry { Name = Plugin.TIMES_SALES, Area = PanelArea.Bottom, TypeName = "TimeAndSalesPanel", Alias = PluginNames.TIMES_SALES },

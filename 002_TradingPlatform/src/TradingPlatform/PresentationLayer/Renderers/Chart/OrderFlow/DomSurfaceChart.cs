@@ -531,7 +531,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
                 DateTime hoverDateTime = Core.Instance.TimeUtils.ConvertFromUTCToTimeZone(new DateTime((long)HoverWindowXValue, DateTimeKind.Utc), CurrentTimeZone);
                 // A year of 1 means the tick value converted to DateTime.MinValue's year, so a
                 // placeholder string is shown instead.
-                string hoverTime = hoverDateTime.Year > 1 ? hoverDateTime.ToString("d MMM'yy, HH:mm") : j.ll.걳겓();
+                string hoverTime = hoverDateTime.Year > 1 ? hoverDateTime.ToString("d MMM\\'yy, HH:mm") : j.ll.걳겓();
 
                 infoWindowRenderer.SetItemValue(j.ll.걼걯(), hoverTime);
 

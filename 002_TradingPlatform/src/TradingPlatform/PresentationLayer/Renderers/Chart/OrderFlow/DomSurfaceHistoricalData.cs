@@ -12,7 +12,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
     /// </summary>
     public class DomSurfaceHistoricalData : HistoricalData
     {
-        internal Level2Item[] Level2Asks, Level2Bids;
+        /// <summary>
+        /// The book of the last snapshot; empty until the first one.
+        /// </summary>
+        internal Level2Item[] Level2Asks = new Level2Item[0], Level2Bids = new Level2Item[0];
 
         internal DomSurfaceHistoryItemBidAskItem[] AskItems, BidItems;
 
