@@ -157,29 +157,30 @@ public class ChartBarStatisticRenderer : VolumeAnalysisBaseRenderer, IChartDocka
 
     /// <summary>
     /// Builds one settings entry per allowed field, all hidden at first, then turns on the default
-    /// rows. The default rows are added to the allowed fields where that list lacks them.
-    /// ThemeChanged must have run first so the fill colors are set.
+    /// rows. The default rows are named as the allowed fields name them (the total volume, the
+    /// ask and bid volumes, the bar's delta and the cumulative delta); the average delta, which
+    /// that list lacks, is added to it. ThemeChanged must have run first so the fill colors are set.
     /// </summary>
     private void SetColumnsData()
     {
         ColumnsSettings = new Dictionary<VolumeAnalysisField, ChartBarStatisticRendererColumnSettings>();
 
         var allAllowedFields = VolumeAnalysisUtils.VolumeAnalysisResultItemFieldTypes(true, true, false, true);
-        foreach (var field in allAllowedFields.Union(new[] { VolumeAnalysisField.TotalTrades, VolumeAnalysisField.TotalVolumeSum, VolumeAnalysisField.BuyVolume, VolumeAnalysisField.SellVolume, VolumeAnalysisField.Delta, VolumeAnalysisField.CumulDelta, VolumeAnalysisField.AvgDelta }))
+        foreach (var field in allAllowedFields.Union(new[] { VolumeAnalysisField.AvgDelta }))
         {
             ColumnsSettings[field] = new ChartBarStatisticRendererColumnSettings { Visible = false };
         }
 
         ColumnsSettings[VolumeAnalysisField.TotalTrades].Visible = true;
-        ColumnsSettings[VolumeAnalysisField.TotalVolumeSum].Visible = true;
-        ColumnsSettings[VolumeAnalysisField.BuyVolume].Visible = true;
-        ColumnsSettings[VolumeAnalysisField.SellVolume].Visible = true;
+        ColumnsSettings[VolumeAnalysisField.TotalVolume].Visible = true;
+        ColumnsSettings[VolumeAnalysisField.AskVolume].Visible = true;
+        ColumnsSettings[VolumeAnalysisField.BidVolume].Visible = true;
 
-        ColumnsSettings[VolumeAnalysisField.Delta].Visible = true;
-        ColumnsSettings[VolumeAnalysisField.Delta].UseNegativeHightLight = true;
+        ColumnsSettings[VolumeAnalysisField.DeltaCandle].Visible = true;
+        ColumnsSettings[VolumeAnalysisField.DeltaCandle].UseNegativeHightLight = true;
 
-        ColumnsSettings[VolumeAnalysisField.CumulDelta].Visible = true;
-        ColumnsSettings[VolumeAnalysisField.CumulDelta].UseNegativeHightLight = true;
+        ColumnsSettings[VolumeAnalysisField.CumulativeDelta].Visible = true;
+        ColumnsSettings[VolumeAnalysisField.CumulativeDelta].UseNegativeHightLight = true;
 
         ColumnsSettings[VolumeAnalysisField.MaxDelta].UseNegativeHightLight = true;
         ColumnsSettings[VolumeAnalysisField.MinDelta].UseNegativeHightLight = true;
@@ -694,7 +695,7 @@ public class ChartBarStatisticRenderer : VolumeAnalysisBaseRenderer, IChartDocka
             var group = new SettingItemSeparatorGroup(string.Empty, 10);
             settings.Add(new SettingItemColor(FillColorVolume, fillColorVolume)
             {
-                Text = String.Format(loc._("Highlight {0}", null, NativeTextFormat.Capitalize), VolumeAnalysisUtils.GetLocalized(VolumeAnalysisField.TotalVolumeSum, SymbolVolumeType)),
+                Text = String.Format(loc._("Highlight {0}", null, NativeTextFormat.Capitalize), VolumeAnalysisUtils.GetLocalized(VolumeAnalysisField.TotalVolume, SymbolVolumeType)),
                 ColorText = loc._("Highlight Saturation", null, NativeTextFormat.Capitalize),
                 SeparatorGroup = group
             });
