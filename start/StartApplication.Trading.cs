@@ -19,6 +19,8 @@ namespace TradingPlatform.Start
         /// </summary>
         private bool OpenEditor(ApplicationCommandOpenPlugin command)
         {
+            if (command.Name != "SelectorPlugin" && command.Name != "EditBoxPlugin")
+                return false;
             PluginParameters parameters = command.Parameters;
             Point position = parameters.GetValue("Position", Point.Empty);
             if (position == Point.Empty)
@@ -30,15 +32,13 @@ namespace TradingPlatform.Start
                     menu.Position = position;
                     this.factory.DisplayContextMenu(menu);
                     return true;
-                case "EditBoxPlugin":
+                default:
                     new NumberBox(parameters.GetValue<SettingItemDouble>("Selector"), parameters.GetValue<Action<object>>("Action"))
                     {
                         Location = position,
                         Size = parameters.GetValue("Size", new Size(110, 30)),
                     }.Show(this.mainWindow);
                     return true;
-                default:
-                    return false;
             }
         }
 

@@ -10,6 +10,7 @@ using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
+using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Views;
 using PlatformChart = TradingPlatform.PresentationLayer.Renderers.Chart.Chart;
@@ -18,7 +19,7 @@ namespace TradingPlatform.Tests.Chart
 {
     /// <summary>
     /// A chart set up as the start's chart panel sets it up (as in <see cref="ChartBarsTests"/>), on a feed
-    /// of a few minute bars around 200, with its history loaded.
+    /// of a few minute bars around 200, with its history loaded; orders go through the order entry given.
     /// </summary>
     internal sealed class FeedChart : IDisposable
     {
@@ -29,7 +30,7 @@ namespace TradingPlatform.Tests.Chart
         public readonly NativeControlStub Native = new NativeControlStub { Size = new Size(600, 400) };
         public readonly PlatformChart Chart;
 
-        public FeedChart()
+        public FeedChart(IGetOrderParameters orderParameters = null)
         {
             var minute = DateTime.UtcNow.AddHours(-2);
             minute = new DateTime(minute.Year, minute.Month, minute.Day, minute.Hour, minute.Minute, 0, DateTimeKind.Utc);
@@ -44,7 +45,7 @@ namespace TradingPlatform.Tests.Chart
             var application = FormatterServices.GetUninitializedObject(typeof(StartApplication));
             typeof(StartApplication).GetField("<Settings>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(application, new SettingsStore(symbol));
             this.instance.SetValue(null, application);
-            this.Chart = new PlatformChart(this.Native, null, new FormattedValueProvider());
+            this.Chart = new PlatformChart(this.Native, orderParameters, new FormattedValueProvider());
             this.Chart.Model.Aggregation = new HistoryAggregationTime(Period.MIN1);
             this.Chart.Model.Symbol = symbol;
             this.Chart.RefreshChart();
