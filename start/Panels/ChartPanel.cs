@@ -42,6 +42,7 @@ namespace TradingPlatform.Start
                 button.OnMouseClick += _ => this.chart.CommandProcessor.ExecuteCommand(command);
                 this.toolbar.AddItem(button);
             }
+            this.InitializeTrading();
         }
 
         protected virtual Chart CreateChart(IRenderingNativeControl control, OrderContext orderContext) => new Chart(control, orderContext, new FormattedValueProvider());
@@ -85,6 +86,7 @@ namespace TradingPlatform.Start
             this.toolbar.Layout.VerticalAlignment = NativeVerticalAlignment.Top;
             this.toolbar.Layout.Height = PANEL_TOOLBAR_HEIGHT;
             this.LayOutChart();
+            this.LayoutTradingToolbar();
         }
 
         public override void OnAsyncTimer()

@@ -10,6 +10,7 @@ using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
+using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Views;
 using PlatformChart = TradingPlatform.PresentationLayer.Renderers.Chart.Chart;
@@ -18,7 +19,8 @@ namespace TradingPlatform.Tests.Chart
 {
     /// <summary>
     /// A chart set up as the start's chart panel sets it up (as in <see cref="ChartBarsTests"/>), on a feed
-    /// of ten minute bars around 200 (from two hours ago unless another start is given), with its history loaded.
+    /// of ten minute bars around 200 (from two hours ago unless another start is given), with its history loaded;
+    /// orders go through the order entry given.
     /// </summary>
     internal sealed class FeedChart : IDisposable
     {
@@ -29,7 +31,7 @@ namespace TradingPlatform.Tests.Chart
         public readonly NativeControlStub Native = new NativeControlStub { Size = new Size(600, 400) };
         public readonly PlatformChart Chart;
 
-        public FeedChart(DateTime? from = null)
+        public FeedChart(DateTime? from = null, IGetOrderParameters orderParameters = null)
         {
             var minute = from ?? DateTime.UtcNow.AddHours(-2);
             minute = new DateTime(minute.Year, minute.Month, minute.Day, minute.Hour, minute.Minute, 0, DateTimeKind.Utc);
@@ -44,7 +46,7 @@ namespace TradingPlatform.Tests.Chart
             var application = FormatterServices.GetUninitializedObject(typeof(StartApplication));
             typeof(StartApplication).GetField("<Settings>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(application, new SettingsStore(symbol));
             this.instance.SetValue(null, application);
-            this.Chart = new PlatformChart(this.Native, null, new FormattedValueProvider());
+            this.Chart = new PlatformChart(this.Native, orderParameters, new FormattedValueProvider());
             this.Chart.Model.Aggregation = new HistoryAggregationTime(Period.MIN1);
             this.Chart.Model.Symbol = symbol;
             this.Chart.RefreshChart();
