@@ -23,6 +23,7 @@ namespace TradingPlatform.Start.Shell
         private NativeWindowState embeddedState;
         private NativeWindowCaptionButtonType hoveredCaptionButton;
         private bool loaded;
+        private readonly HtmlPage.Page browser;
 
         public ShellWindow(NativeWindowParameters parameters, INativeScreens screens, IClipboardManager clipboard)
         {
@@ -34,6 +35,9 @@ namespace TradingPlatform.Start.Shell
             this.FormBorderStyle = parameters.WindowStyle == NativeWindowStyle.None ? FormBorderStyle.None : FormBorderStyle.Sizable;
             this.TopMost = parameters.Topmost;
             this.ShowInTaskbar = parameters.ShowInTaskbar;
+            // A window whose plugin draws an HTML view shows it on the stand-in page.
+            if (parameters.BrowserUsageType != BrowserUsageType.None)
+                this.Controls.Add(this.browser = new HtmlPage.Page());
         }
 
         public event Action<NativeKeyEventArgs> NativeKeyDown;
@@ -103,7 +107,7 @@ namespace TradingPlatform.Start.Shell
 
         public Color BorderInternalColor { get; set; }
 
-        public IHTMLNativeControl Browser => null;
+        public IHTMLNativeControl Browser => this.browser;
 
         public INativeScreens Screen { get; }
 
@@ -203,7 +207,12 @@ namespace TradingPlatform.Start.Shell
                 window.WindowState = NativeWindowState.Minimized;
         }
 
-        public IHTMLNativeControl CreateHTMLControl(string name) => null;
+        public IHTMLNativeControl CreateHTMLControl(string name)
+        {
+            var page = new HtmlPage.Page { Name = name };
+            this.Controls.Add(page);
+            return page;
+        }
 
         public INativeControl CreateSplitterControl(NativeSplitterType slitterType)
         {
