@@ -5,9 +5,9 @@ using TradingPlatform.PresentationLayer.Plugins;
 namespace TradingPlatform.Start
 {
     /// <summary>
-    /// Where a panel stands in the main window.
+    /// Where a panel stands in the main window; Window: in a window of its own (the HTML views).
     /// </summary>
-    internal enum PanelArea { Main, Side, Bottom }
+    internal enum PanelArea { Main, Side, Bottom, Window }
 
     /// <summary>
     /// The main window: three areas of tabs (the chart's, the ladder's, the tables') that hold the
@@ -51,6 +51,12 @@ namespace TradingPlatform.Start
         public void Dock(IPlugin plugin, PanelArea area)
         {
             var window = (Form)plugin.Window;
+            if (area == PanelArea.Window)
+            {
+                window.StartPosition = window.Location == Point.Empty ? FormStartPosition.CenterParent : FormStartPosition.Manual;
+                window.Show(this);
+                return;
+            }
             window.TopLevel = false;
             window.FormBorderStyle = FormBorderStyle.None;
             window.Dock = DockStyle.Fill;

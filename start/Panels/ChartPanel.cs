@@ -15,7 +15,7 @@ namespace TradingPlatform.Start
     /// The chart panel: a toolbar of chart commands over the chart of the symbol. The chart's
     /// indicator lookup lists the indicators there are and adds the one picked.
     /// </summary>
-    internal class ChartPanel : Plugin
+    internal partial class ChartPanel : Plugin
     {
         private ToolBarRenderer toolbar;
         private Chart chart;
@@ -31,6 +31,7 @@ namespace TradingPlatform.Start
             this.chart.Model.Aggregation = new HistoryAggregationTime(Period.MIN1);
             this.chart.ContextMenuReady += this.ShowContextMenu;
             this.chart.IndicatorLookupRequested += this.ShowIndicators;
+            this.InitializeViews();
             // The chart's export command asks its host for a picture of the chart's window, as the panel menu's screenshot item does.
             this.chart.ExportScreenRequested += () => Application.Instance.SendCommand(new ApplicationCommandMakeScreenshot { Window = this.Window });
             foreach (IChartCommand command in new IChartCommand[] { new OpenIndicatorsLookupChartCommand(this.chart), new ZoomInChartCommand(this.chart, true), new ZoomOutChartCommand(this.chart, true), new RefreshChartCommand(this.chart, true), new CreationDrawingChartCommand(this.chart, DrawingType.Line), new CreationDrawingChartCommand(this.chart, DrawingType.HorizontalLine) })

@@ -8,7 +8,7 @@ namespace TradingPlatform.Start
     /// <summary>
     /// The DOM ladder panel: the symbol's Level 1 bar over the price ladder with its Level 2 sizes.
     /// </summary>
-    internal sealed class LadderPanel : Plugin
+    internal sealed partial class LadderPanel : Plugin
     {
         private const int Level1Height = 45;
         private Level1BarManager level1;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Renderers.Chart;
 
 namespace TradingPlatform.Start
 {
@@ -16,6 +17,10 @@ namespace TradingPlatform.Start
             /// The panel's other name, where the code opens it under one (PluginNames, the header menu's Create items).
             /// </summary>
             public string Alias;
+            /// <summary>
+            /// More names the code opens the plugin under (some of them hidden strings).
+            /// </summary>
+            public string[] OtherNames = new string[0];
             public PanelArea Area;
             public string TypeName;
 
@@ -31,7 +36,9 @@ namespace TradingPlatform.Start
                 Name = this.Name,
                 Title = this.Name,
                 FolderName = this.Name,
-                WindowParameters = new NativeWindowParameters(NativeWindowParameters.Panel) { BrowserUsageType = BrowserUsageType.None },
+                WindowParameters = this.Area == PanelArea.Window
+                    ? new NativeWindowParameters { WindowStyle = NativeWindowStyle.SingleBorderWindow, BrowserUsageType = BrowserUsageType.Default }
+                    : new NativeWindowParameters(NativeWindowParameters.Panel) { BrowserUsageType = BrowserUsageType.None },
             };
         }
 
@@ -45,13 +52,16 @@ namespace TradingPlatform.Start
             new Entry { Name = Plugin.ORDERS_PANEL, Area = PanelArea.Bottom, TypeName = "OrdersPanel" },
             new Entry { Name = Plugin.POSITIONS_PANEL, Area = PanelArea.Bottom, TypeName = "PositionsPanel" },
             new Entry { Name = Plugin.TRADES_PANEL, Area = PanelArea.Bottom, TypeName = "TradesPanel" },
+            new Entry { Name = Plugin.SETTINGS_SCREEN, Area = PanelArea.Window, TypeName = "SettingsScreenPlugin", OtherNames = new[] { StringTable.DrawingSettings, j.ll.걩겞() } },
+            new Entry { Name = "ColorPicker", Area = PanelArea.Window, TypeName = "ColorPickerPlugin", OtherNames = new[] { j.ll.겕겲() } },
+            new Entry { Name = "DropDown", Area = PanelArea.Window, TypeName = "DropDownPlugin", OtherNames = new[] { j.ll.겕겚() } },
         };
 
         /// <summary>
-        /// The panels whose files are in the build.
+        /// The panels of the main window whose files are in the build.
         /// </summary>
-        public static Entry[] Built => All.Where(e => e.Type != null).ToArray();
+        public static Entry[] Built => All.Where(e => e.Type != null && e.Area != PanelArea.Window).ToArray();
 
-        public static Entry Find(string name) => All.FirstOrDefault(e => (e.Name == name || e.Alias == name) && e.Type != null);
+        public static Entry Find(string name) => All.FirstOrDefault(e => (e.Name == name || e.Alias == name || e.OtherNames.Contains(name)) && e.Type != null);
     }
 }

@@ -107,7 +107,7 @@ namespace TradingPlatform.Start.Shell
 
         public Color BorderInternalColor { get; set; }
 
-        public IHTMLNativeControl Browser => this.browser;
+        public IHTMLNativeControl Browser => this.browser?.Model;
 
         public INativeScreens Screen { get; }
 
@@ -211,7 +211,7 @@ namespace TradingPlatform.Start.Shell
         {
             var page = new HtmlPage.Page { Name = name };
             this.Controls.Add(page);
-            return page;
+            return page.Model;
         }
 
         public INativeControl CreateSplitterControl(NativeSplitterType slitterType)

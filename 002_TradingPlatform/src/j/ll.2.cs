@@ -23,6 +23,7 @@ namespace j
             ll.data = new byte[ll.DataLength];
             for (int i = 0; i < ll.data.Length; i++)
                 ll.data[i] = (byte)' ';
+            ll.SetDistinctBlanks();
         }
 
         public static string i12() { return ll.cache[353] ?? ll.Decode(353, 8127, 28); }

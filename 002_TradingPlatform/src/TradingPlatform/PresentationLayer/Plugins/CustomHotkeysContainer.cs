@@ -60,13 +60,15 @@ namespace TradingPlatform.PresentationLayer.Plugins
         /// </summary>
         public void Populate(IEnumerable<CustomHotkey> hotkeys)
         {
+            // Taken first: the settings may hand back this container's own list.
+            var incoming = hotkeys?.ToList() ?? new List<CustomHotkey>();
             foreach (var old in customHotkeys.ToList())
             {
                 customHotkeys.Remove(old);
                 OnCustomHotkeyRemoved?.Invoke(old);
             }
 
-            foreach (var hotkey in hotkeys ?? Enumerable.Empty<CustomHotkey>())
+            foreach (var hotkey in incoming)
                 겅(hotkey.CustomHotkeyInfo);
         }
 

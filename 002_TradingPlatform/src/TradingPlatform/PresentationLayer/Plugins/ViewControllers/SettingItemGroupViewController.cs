@@ -1,20 +1,24 @@
 namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 {
+    using System;
     using System.Collections.Generic;
     using TradingPlatform.BusinessLayer;
     /// <summary>
     /// Edits a setting that holds other settings (a group, a list of levels ...): one editor per
-    /// inner setting, below the setting's text. A change of any inner setting is a change of this one.
+    /// inner setting shown in the settings UI, below the setting's text, made by the factory it is
+    /// given first. A change of any inner setting is a change of this one.
     /// </summary>
     public class SettingItemGroupViewController : SettingItemViewController
     {
         private const string TEMPLATE_NAME = "Setting.GroupViewController";
 
         private readonly List<SettingItemViewController> controllers = new List<SettingItemViewController>();
+        private readonly ViewControllerFactory customFactory;
 
-        public SettingItemGroupViewController(IHtmlBindable bindedObject, SettingItem settingItem, string parentId = null)
+        public SettingItemGroupViewController(IHtmlBindable bindedObject, SettingItem settingItem, string parentId = null, ViewControllerFactory customFactory = null)
             : base(bindedObject, settingItem, TEMPLATE_NAME, parentId)
         {
+            this.customFactory = customFactory;
         }
 
         protected override void OnInitialize()
@@ -24,7 +28,19 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             {
                 foreach (var item in items)
                 {
-                    var controller = CreateController(BindedObject, item, ContainerId);
+                    if (item.VisibilityMode == VisibilityMode.HiddenInSettingsUI)
+                        continue;
+                    SettingItemViewController controller;
+                    try
+                    {
+                        controller = CreateController(BindedObject, item, ContainerId, customFactory);
+                    }
+                    catch (Exception ex)
+                    {
+                        // A setting with no editor is left out; the others are still shown.
+                        Core.Instance.Loggers.Log(ex);
+                        continue;
+                    }
                     if (controller == null)
                         continue;
 

@@ -26,7 +26,12 @@ namespace _Generated
         public const string errorText = "errorText";
         public const string errorWrapper = "errorWrapper";
         public const string externalValueFormat = "externalValueFormat";
-        public const string Groops = "Groops";
+        /// <summary>
+        /// The start of each entry of the numeric field's filter class (NumericViewController.CreateAllowedSymbols):
+        /// the class "[^\d\,^\d\.^\d\-^\d\+]" matches what is not a digit, a separator or a sign, and
+        /// the field strips those matches from the text. Its own name made a reversed range and the Regex threw.
+        /// </summary>
+        public const string Groops = @"^\d\";
     }
 
     public static class cls
