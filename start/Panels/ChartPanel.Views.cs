@@ -1,12 +1,16 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 
 namespace TradingPlatform.Start
 {
     /// <summary>
-    /// The chart panel's HTML views: its settings (the panel's and the chart's) and the chart's
-    /// requests for its settings and its volume-analysis settings.
+    /// The chart panel's HTML views: its settings (the panel's and the chart's), and the chart's
+    /// requests for its settings, its volume-analysis settings, the indicator lookup and the symbol
+    /// lookup.
     /// </summary>
     internal partial class ChartPanel
     {
@@ -32,6 +36,25 @@ namespace TradingPlatform.Start
 
         private void InitializeViews()
         {
+            this.chart.IndicatorLookupRequested += () => Application.Instance.SendCommand(new ApplicationCommandOpenPlugin
+            {
+                Name = INDICATORS_LOOKUP,
+                Owner = this,
+                Parameters = new PluginParameters(PluginParameterKeys.IndicatorLookupCallback, new Action<IndicatorInfo>(info => this.chart.AddIndicator(info)))
+                    .Add(PluginArgNames.position, this.Window.Mouse.Position),
+            });
+            this.chart.SymbolChangingRequested += () => Application.Instance.SendCommand(new ApplicationCommandOpenPlugin
+            {
+                Name = SYMBOLS_LOOKUP,
+                Owner = this,
+                Parameters = new PluginParameters("callback", new Action<IList<Symbol>>(symbols =>
+                {
+                    if (symbols.FirstOrDefault() is Symbol symbol)
+                        this.CurrentSymbol = symbol;
+                }))
+                    .Add(PluginArgNames.position, this.Window.Mouse.Position)
+                    .Add("SelectedSymbol", this.CurrentSymbol),
+            });
             this.chart.SettingsRequested += this.ShowPanelSettings;
             this.chart.VASettingsRequested += group => Application.Instance.SendCommand(new ApplicationCommandOpenPlugin
             {

@@ -12,8 +12,7 @@ using TradingPlatform.PresentationLayer.Renderers.Toolbar;
 namespace TradingPlatform.Start
 {
     /// <summary>
-    /// The chart panel: a toolbar of chart commands over the chart of the symbol. The chart's
-    /// indicator lookup lists the indicators there are and adds the one picked.
+    /// The chart panel: a toolbar of chart commands over the chart of the symbol.
     /// </summary>
     internal partial class ChartPanel : Plugin
     {
@@ -30,7 +29,6 @@ namespace TradingPlatform.Start
             Utils.ResetLayouts = false;
             this.chart.Model.Aggregation = new HistoryAggregationTime(Period.MIN1);
             this.chart.ContextMenuReady += this.ShowContextMenu;
-            this.chart.IndicatorLookupRequested += this.ShowIndicators;
             this.InitializeViews();
             // The chart's export command asks its host for a picture of the chart's window, as the panel menu's screenshot item does.
             this.chart.ExportScreenRequested += () => Application.Instance.SendCommand(new ApplicationCommandMakeScreenshot { Window = this.Window });
@@ -58,19 +56,6 @@ namespace TradingPlatform.Start
         {
             get => this.chart?.Model.Account;
             set => this.chart.Model.Account = value;
-        }
-
-        /// <summary>
-        /// The indicators of the loaded assemblies as a menu; the one picked goes on the chart.
-        /// </summary>
-        private void ShowIndicators()
-        {
-            var menu = new NativeContextMenu(Core.Instance.Indicators.All.Select(info => new NativeMenuItem
-            {
-                Text = info.Name,
-                Action = _ => this.chart.AddIndicator(info),
-            }).ToArray()) { Position = this.Window.Mouse.Position };
-            this.ShowContextMenu(menu);
         }
 
         protected override void OnLayoutUpdated()

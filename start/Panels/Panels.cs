@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 
 namespace TradingPlatform.Start
@@ -55,6 +56,10 @@ namespace TradingPlatform.Start
             new Entry { Name = Plugin.SETTINGS_SCREEN, Area = PanelArea.Window, TypeName = "SettingsScreenPlugin", OtherNames = new[] { StringTable.DrawingSettings, j.ll.걩겞() } },
             new Entry { Name = "ColorPicker", Area = PanelArea.Window, TypeName = "ColorPickerPlugin", OtherNames = new[] { j.ll.겕겲() } },
             new Entry { Name = "DropDown", Area = PanelArea.Window, TypeName = "DropDownPlugin", OtherNames = new[] { j.ll.겕겚() } },
+            new Entry { Name = Plugin.SYMBOLS_LOOKUP, Area = PanelArea.Window, TypeName = "SymbolsLookupPlugin", OtherNames = new[] { "Symbols Lookup", j.ll.건겡() } },
+            new Entry { Name = Plugin.ACCOUNTS_LOOKUP, Area = PanelArea.Window, TypeName = "AccountsLookupPlugin", OtherNames = new[] { "account_lookup", Localization.AccountsList } },
+            new Entry { Name = Plugin.INDICATORS_LOOKUP, Area = PanelArea.Window, TypeName = "IndicatorScreenPlugin" },
+            new Entry { Name = PluginKeys.IndicatorLookupView, Area = PanelArea.Window, TypeName = "IndicatorLookupPlugin" },
         };
 
         /// <summary>

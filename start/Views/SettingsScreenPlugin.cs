@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
@@ -50,6 +51,7 @@ namespace TradingPlatform.Start
     internal sealed class SettingsView : IDisposable
     {
         private readonly List<SettingItemViewController> controllers = new List<SettingItemViewController>();
+        private readonly SynchronizationContext ui = SynchronizationContext.Current;
         private readonly ICustomizable customizable;
         private readonly IList<SettingItem> settings;
 
@@ -90,11 +92,16 @@ namespace TradingPlatform.Start
 
         /// <summary>
         /// The hotkey editor changes the hotkeys themselves as the keys are pressed; applying the
-        /// list then would rebuild the editor's rows under it.
+        /// list then would rebuild the editor's rows under it. A symbol picked in a symbol field
+        /// arrives on a worker thread; it is applied on the screen's.
         /// </summary>
         private void OnValueChanged(ViewController sender)
         {
-            if (!(sender is 걤.HotkeysSettingItemViewController))
+            if (sender is 걤.HotkeysSettingItemViewController)
+                return;
+            if (this.ui != null && SynchronizationContext.Current != this.ui)
+                this.ui.Post(state => this.Apply(), null);
+            else
                 this.Apply();
         }
 
