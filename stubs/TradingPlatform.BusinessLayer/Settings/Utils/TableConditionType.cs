@@ -17,14 +17,17 @@ namespace TradingPlatform.BusinessLayer.Utils
         GreaterNumber,
         LessNumber,
         GreaterDate,
-        Equal,
-        NotEqual,
-        MoreEqual,
-        MoreThan,
-        LessEqual,
-        LessThan,
         Flat,
         CrossUp,
         CrossDown,
+
+        // The names the table's alert check compares by; the conditions are made under the names
+        // first (the alert editor, the search, a column's filter), so each is the same value.
+        Equal = Equals,
+        NotEqual = NotEquals,
+        MoreEqual = GreaterEquals,
+        MoreThan = Greater,
+        LessEqual = LessEquals,
+        LessThan = Less,
     }
 }

@@ -636,7 +636,9 @@ public partial class Table
 
                 if (!LockFilter && AllowFilter && movingType == TableMovingType.None && lineColumn.AllowFiltering)
                 {
-                    var filterGlyphSize = graphics.MeasureString("", GlyphsFont);
+                    // The filter glyph (a letter of the icon font) is missing art and its text is
+                    // empty; an em space, as blank, keeps a glyph's room to click in the header.
+                    var filterGlyphSize = graphics.MeasureString("\u2003", GlyphsFont);
 
                     lineColumn.FilterRect.X = lineColumn.HeaderDisplayRect.Right - (int)filterGlyphSize.Width;
                     lineColumn.FilterRect.Y = lineColumn.HeaderDisplayRect.Top + 2;
