@@ -128,7 +128,7 @@ namespace TradingPlatform.Start
                 plugin = entry.Create();
                 plugin.PluginInfo = entry.Info();
                 plugin.Window = this.factory.CreateNativeWindow(plugin.PluginInfo.WindowParameters);
-                plugin.Window.NativeKeyDown += plugin.OnKeyDown;
+                plugin.Window.NativeKeyDown += args => PanelHotkeys.OnKeyDown(plugin, args);
                 plugin.Window.NativeKeyUp += plugin.OnKeyUp;
                 plugin.BeforeDispose += p => this.plugins.Remove(p);
                 plugin.AllowDataExport = plugin is TablePlugin;

@@ -3,17 +3,37 @@ using System.Collections.Generic;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Plugins.Hotkeys;
+using TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 
 namespace TradingPlatform.Start
 {
     /// <summary>
-    /// The chart panel's HTML views: its settings (the panel's and the chart's), and the chart's
-    /// requests for its settings, its volume-analysis settings, the indicator lookup and the symbol
-    /// lookup.
+    /// The chart panel's HTML views: its settings (the panel's and the chart's) and its custom
+    /// hotkeys, and the chart's requests for its settings, its volume-analysis settings, the
+    /// indicator lookup and the symbol lookup.
     /// </summary>
-    internal partial class ChartPanel
+    internal partial class ChartPanel : IIndicatorSupportedPlugin
     {
+        /// <summary>
+        /// The chart has no hotkeys of its own; the custom hotkeys the user makes on the settings
+        /// screen are of the kinds a chart carries out.
+        /// </summary>
+        public List<Hotkey> Hotkeys { get; } = new List<Hotkey>();
+
+        public static CustomHotkeysContainer CustomHotkeys { get; } = new CustomHotkeysContainer(CustomHotkeysType.ChangeSymbol, CustomHotkeysType.AddIndicator);
+
+        /// <summary>
+        /// The indicator goes on the chart, with the settings given, if any.
+        /// </summary>
+        public void AddIndicator(IndicatorInfo info, IList<SettingItem> settings)
+        {
+            Indicator indicator = this.chart.AddIndicator(info);
+            if (indicator != null && settings != null)
+                indicator.Settings = settings;
+        }
+
         /// <summary>
         /// The chart's settings stand in the group "Settings", as a table panel keeps its table's.
         /// </summary>
@@ -40,7 +60,7 @@ namespace TradingPlatform.Start
             {
                 Name = INDICATORS_LOOKUP,
                 Owner = this,
-                Parameters = new PluginParameters(PluginParameterKeys.IndicatorLookupCallback, new Action<IndicatorInfo>(info => this.chart.AddIndicator(info)))
+                Parameters = new PluginParameters(PluginParameterKeys.IndicatorLookupCallback, new Action<IndicatorInfo>(info => this.AddIndicator(info, null)))
                     .Add(PluginArgNames.position, this.Window.Mouse.Position),
             });
             this.chart.SymbolChangingRequested += () => Application.Instance.SendCommand(new ApplicationCommandOpenPlugin

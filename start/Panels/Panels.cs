@@ -40,7 +40,7 @@ namespace TradingPlatform.Start
                 WindowParameters = this.Area == PanelArea.Window
                     ? new NativeWindowParameters { WindowStyle = NativeWindowStyle.SingleBorderWindow, BrowserUsageType = BrowserUsageType.Default }
                     : new NativeWindowParameters(NativeWindowParameters.Panel) { BrowserUsageType = BrowserUsageType.None },
-            };
+            }.WithHotkeys();
         }
 
         public static readonly Entry[] All =

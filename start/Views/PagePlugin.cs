@@ -19,7 +19,15 @@ namespace TradingPlatform.Start
         {
             base.Populate(args);
             Point? position = args?.Values.OfType<Point>().Cast<Point?>().FirstOrDefault();
-            this.Window.RestoreBoundsNative = new Rectangle(position ?? Point.Empty, this.DefaultSize);
+            var bounds = new Rectangle(position ?? Point.Empty, this.DefaultSize);
+            if (position.HasValue)
+            {
+                // Kept on the screen, as a popup near the screen's edge opens towards its middle.
+                Rectangle screen = System.Windows.Forms.Screen.FromPoint(position.Value).WorkingArea;
+                bounds.X = Math.Max(screen.Left, Math.Min(bounds.X, screen.Right - bounds.Width));
+                bounds.Y = Math.Max(screen.Top, Math.Min(bounds.Y, screen.Bottom - bounds.Height));
+            }
+            this.Window.RestoreBoundsNative = bounds;
         }
 
         /// <summary>

@@ -221,7 +221,13 @@ namespace HtmlPage
                     return edit;
                 case ElementKind.Button:
                     var button = new Button { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink };
-                    button.Click += (s, e) => this.Model.Click(id);
+                    button.Click += (s, e) =>
+                    {
+                        // A clicked element takes the keyboard, as in a browser (the hotkey editor
+                        // reads the keys pressed after a click on a hotkey).
+                        button.Focus();
+                        this.Model.Click(id);
+                    };
                     return button;
                 default:
                     return new Label { AutoSize = true };

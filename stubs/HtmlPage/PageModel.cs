@@ -29,6 +29,7 @@ namespace HtmlPage
     public sealed class PageElement
     {
         public string Id { get; internal set; }
+        public string ParentId { get; internal set; }
         public string Template { get; internal set; }
         public string Text { get; internal set; }
         public string Value { get; internal set; }
@@ -273,7 +274,7 @@ namespace HtmlPage
                             bool shown = visible && e.Shown && !e.Classes.Contains(ViewController.CLASS_NONE) && !e.Classes.Contains("hidden");
                             list.Add(new PageElement
                             {
-                                Id = e.Id, Template = e.Template, Text = Plain(e.Text), Value = e.Value, Tooltip = e.Tooltip, Checked = e.Checked,
+                                Id = e.Id, ParentId = e.Parent?.Id, Template = e.Template, Text = Plain(e.Text), Value = e.Value, Tooltip = e.Tooltip, Checked = e.Checked,
                                 Visible = shown, Disabled = e.Disabled, Background = e.Background, Depth = depth, Kind = KindOf(e),
                             });
                             Walk(e.Children, depth + 1, shown);
