@@ -67,7 +67,7 @@ namespace TradingPlatform.Start
                     SettingItemViewController controller = SettingItemViewController.CreateController(page, item, null, this.CreateController);
                     controller.Populate();
                     controller.Localize();
-                    controller.ValueChanged += this.OnValueChanged;
+                    controller.ValueChanged += sender => this.OnValueChanged(item, sender);
                     this.controllers.Add(controller);
                 }
                 catch (InvalidOperationException ex)
@@ -91,18 +91,20 @@ namespace TradingPlatform.Start
         }
 
         /// <summary>
-        /// The hotkey editor changes the hotkeys themselves as the keys are pressed; applying the
-        /// list then would rebuild the editor's rows under it. A symbol picked in a symbol field
-        /// arrives on a worker thread; it is applied on the screen's.
+        /// The setting changed is given back alone (its owner leaves the settings a list does not
+        /// hold as they are), so a change does not apply the others again: the symbol again would
+        /// reload the panel. The hotkey editor changes the hotkeys themselves as the keys are
+        /// pressed; applying the list then would rebuild the editor's rows under it. A symbol picked
+        /// in a symbol field arrives on a worker thread; it is applied on the screen's.
         /// </summary>
-        private void OnValueChanged(ViewController sender)
+        private void OnValueChanged(SettingItem item, ViewController sender)
         {
             if (sender is 걤.HotkeysSettingItemViewController)
                 return;
             if (this.ui != null && SynchronizationContext.Current != this.ui)
-                this.ui.Post(state => this.Apply(), null);
+                this.ui.Post(state => this.customizable.Settings = new List<SettingItem> { item }, null);
             else
-                this.Apply();
+                this.customizable.Settings = new List<SettingItem> { item };
         }
 
         /// <summary>
