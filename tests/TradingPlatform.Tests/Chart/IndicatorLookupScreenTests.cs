@@ -6,6 +6,7 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 using TradingPlatform.Start;
+using TradingPlatform.Tests.Views;
 using Xunit;
 
 namespace TradingPlatform.Tests.Chart
@@ -21,8 +22,7 @@ namespace TradingPlatform.Tests.Chart
         {
             using (var feed = new FeedChart())
             {
-                var application = new OpeningApplication(PresentationLayer.Plugins.Application.Instance);
-                typeof(PresentationLayer.Plugins.Application).GetProperty(nameof(PresentationLayer.Plugins.Application.Instance)).SetValue(null, application);
+                var application = OpeningApplication.Install();
                 var page = new PageModel();
                 IndicatorScreenPlugin.ShowLookup(page, info => feed.Chart.AddIndicator(info));
 
@@ -33,32 +33,6 @@ namespace TradingPlatform.Tests.Chart
 
                 Assert.Equal(PluginKeys.IndicatorLookupView, list.Name);
                 Assert.Equal(atrDistance.Name, feed.Chart.MainWindow.IndicatorStorageRenderer.Indicators.Single().Indicator.Name);
-            }
-        }
-
-        /// <summary>
-        /// The program's IApplication with the plugins it is asked to open kept, as no window opens here.
-        /// </summary>
-        private sealed class OpeningApplication : IApplication
-        {
-            private readonly IApplication host;
-
-            public OpeningApplication(IApplication host) => this.host = host;
-
-            public List<ApplicationCommandOpenPlugin> Opened { get; } = new List<ApplicationCommandOpenPlugin>();
-
-            public IBrandingInformation BrandingInformation => this.host.BrandingInformation;
-            public IApplicationEnvironment Environment => this.host.Environment;
-            public INotificator Notifications => this.host.Notifications;
-            public ISettingsProvider Settings => this.host.Settings;
-            public PresentationLayer.PrivacySettings PrivacySettings => this.host.PrivacySettings;
-            public Account LastSelectedAccount => this.host.LastSelectedAccount;
-
-            public object SendCommand(ApplicationCommand command)
-            {
-                if (command is ApplicationCommandOpenPlugin open)
-                    this.Opened.Add(open);
-                return null;
             }
         }
     }

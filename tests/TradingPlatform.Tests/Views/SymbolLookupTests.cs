@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using HtmlPage;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.Start;
+using TradingPlatform.Tests.Chart;
+using Xunit;
+
+namespace TradingPlatform.Tests.Views
+{
+    public class SymbolLookupTests
+    {
+        /// <summary>
+        /// A panel's symbol field on its settings screen: the symbol picked in the symbol lookup it
+        /// opens becomes the panel's symbol.
+        /// </summary>
+        [Fact]
+        public void TheSymbolPickedInTheLookupBecomesThePanelsSymbol()
+        {
+            using (var first = new FeedChart())
+            using (var second = new FeedChart())
+            {
+                var application = OpeningApplication.Install();
+                var panel = new SymbolPanel { PluginInfo = new PluginInfo(typeof(SymbolPanel)), CurrentSymbol = first.Chart.Instrument };
+                var page = new PageModel();
+                using (new SettingsView(page, new PanelSettingsPlugin(panel)))
+                {
+                    page.Click(page.Elements.First(e => e.Kind == ElementKind.Button && e.Value == panel.CurrentSymbol.Name).Id);
+                    ApplicationCommandOpenPlugin lookup = application.Opened.Single();
+                    lookup.Parameters.Values.OfType<Action<IList<Symbol>>>().Single()(new List<Symbol> { second.Chart.Instrument });
+
+                    var wait = Stopwatch.StartNew();
+                    while (panel.CurrentSymbol.ConnectionId != second.Chart.Instrument.ConnectionId && wait.Elapsed < TimeSpan.FromSeconds(10))
+                        Thread.Sleep(50);
+                    Assert.Equal(Plugin.SYMBOLS_LOOKUP, Panels.Find(lookup.Name).Name);
+                    Assert.Equal(second.Chart.Instrument.ConnectionId, panel.CurrentSymbol.ConnectionId);
+                }
+            }
+        }
+
+        private sealed class SymbolPanel : Plugin
+        {
+            public override Symbol CurrentSymbol { get; set; }
+        }
+    }
+}
