@@ -43,6 +43,7 @@ namespace j
                     ll.data[at + 2] = (byte)(0x82 + number % 9);
                 }
             }
+            ll.SetDistinctBlanks();
         }
 
         public static string i12() { return ll.cache[353] ?? ll.Decode(353, 8127, 12); }
