@@ -683,7 +683,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             this.GetOrderParametersObject = getOrderParametersObject;
             this.formattedValueProvider = formattedValueProvider;
-            this.commandProcessor = new UndoRedoChartCommandProcessor();
+            this.commandProcessor = new UndoRedoChartCommandProcessor { IsUndoRedoAllowed = true };
             this.alertsToolsCache = new AlertsToolsCache(this);
             this.dataCacheToolsManagers = new DataCacheToolsManagers(this);
             this.NewToolStrategy = new NewToolStrategy(this.CreateDataCacheTool, this);

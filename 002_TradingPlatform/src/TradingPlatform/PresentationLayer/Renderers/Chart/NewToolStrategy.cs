@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings;
 
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
@@ -61,8 +62,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             if (!this.TryGetPoint(e, out double time, out double price))
                 return false;
             // The anchor being placed follows the mouse, so the tool is seen as it will be.
-            tool.Points[this.placedPoints][0] = time;
-            tool.Points[this.placedPoints][1] = price;
+            tool.SetPoint(this.placedPoints, new DateTime((long)time), price);
             tool.PointsInitialized = this.placedPoints + 1;
             e.NeedRedraw = true;
             return true;
@@ -79,23 +79,20 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 this.ToolWindow = e.Window as ChartWindow;
             if (this.placedPoints < tool.PointLevel)
             {
-                tool.Points[this.placedPoints][0] = time;
-                tool.Points[this.placedPoints][1] = price;
+                tool.SetPoint(this.placedPoints, new DateTime((long)time), price);
                 this.placedPoints++;
                 tool.PointsInitialized = this.placedPoints;
             }
             e.NeedRedraw = true;
+            // Anchors not placed take the last placed one: a tool being drawn has none at time zero,
+            // and one finished early ends there.
+            for (int i = this.placedPoints; i < tool.PointLevel; i++)
+                tool.SetPoint(i, new DateTime((long)time), price);
             bool finished = forceFinished && this.placedPoints >= Math.Min(tool.MinPointsCount, tool.PointLevel)
                 || this.placedPoints >= tool.PointLevel;
             if (!finished)
                 return true;
 
-            // Anchors not placed (a tool finished early) take the last placed one.
-            for (int i = this.placedPoints; i < tool.PointLevel; i++)
-            {
-                tool.Points[i][0] = tool.Points[this.placedPoints - 1][0];
-                tool.Points[i][1] = tool.Points[this.placedPoints - 1][1];
-            }
             tool.PointsInitialized = tool.PointLevel;
             if (this.ToolWindow != null && this.chart?.windowsContainer != null)
                 tool.WinNum = this.chart.windowsContainer.Windows.IndexOf(this.ToolWindow);
@@ -103,10 +100,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             this.CurrentTool = null;
             this.ToolWindow = null;
             this.placedPoints = 0;
-            this.chart?.Drawings.Add(tool);
+            // Added through the chart's command processor, so that undo removes it again.
+            this.chart?.CommandProcessor.ExecuteCommand(new AddDrawingChartCommand(this.chart.Drawings, tool));
             this.ToolCreated?.Invoke(tool);
             if (stayInDrawingMode)
                 this.Reset(type);
+            else
+                this.chart?.CommandProcessor.Cancel(CancelReason.Unknown); // the drawing command is done
             return true;
         }
 
