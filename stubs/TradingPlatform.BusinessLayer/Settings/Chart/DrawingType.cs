@@ -1,4 +1,6 @@
 // Stand-in for the host platform's business layer (TradingPlatform.BusinessLayer), which can't be had here.
+using System.ComponentModel;
+
 namespace TradingPlatform.BusinessLayer.Chart
 {
     /// <summary>
@@ -12,10 +14,7 @@ namespace TradingPlatform.BusinessLayer.Chart
         Level,
         Arrow,
         ABCPattern,
-        Custom46,
-        Custom9,
         AndrewsPitchfork,
-        Custom45,
         ButterflyGartley,
         TrendLine,
         TrendSegment,
@@ -114,7 +113,6 @@ namespace TradingPlatform.BusinessLayer.Chart
         VIPAnalysis,
         LineFlat,
         FiboBar,
-        Custom27,
         EWBillet,
         FibonacciArc,
         FibonacciPriceExpansion,
@@ -129,7 +127,6 @@ namespace TradingPlatform.BusinessLayer.Chart
         GeneralPolygon,
         SymbolNote,
         BasedTool,
-        Custom26,
         VIP_ANALYSIS_DATA_CACHE_TOOL,
         VIP_Line,
         Wave59,
@@ -147,5 +144,12 @@ namespace TradingPlatform.BusinessLayer.Chart
         FibLine,
         HighlightSession,
         EllipseAndRectangle,
+
+        // The names under which some tools report the kind that the tools' factory makes them for.
+        [Description(nameof(AndrewsPitchfork))] Custom9 = AndrewsPitchfork,
+        [Description(nameof(AngledLine))] Custom45 = AngledLine,
+        [Description(nameof(AlertHorizontalLine))] Custom46 = AlertHorizontalLine,
+        [Description(nameof(UpArrow))] Custom26 = UpArrow,
+        [Description(nameof(DownArrow))] Custom27 = DownArrow,
     }
 }

@@ -194,6 +194,61 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 case DrawingType.FiboBar:
                     return new FiboBarDataCacheTool();
                 default:
+                    return CreateUnderOtherName(toolType);
+            }
+        }
+
+        /// <summary>
+        /// The tools that the chart's Drawings menu, and some tools' own Type, name otherwise than
+        /// the cases above; null for a type with no tool.
+        /// </summary>
+        private static DataCacheTool CreateUnderOtherName(DrawingType toolType)
+        {
+            switch (toolType)
+            {
+                case DrawingType.TrendLine:
+                case DrawingType.TrendSegment:
+                    return new LineDataCacheTool();
+                case DrawingType.RayLine:
+                    return new LineDataCacheTool { RayType = DrawingRayType.RightRay };
+                case DrawingType.HorizontalRayLine:
+                    return new HorizontalLineDataCacheTool();
+                case DrawingType.ParallelChannel:
+                    return new Тулы.HorizontalChannelDataCacheTool();
+                case DrawingType.FibonacciRetracement:
+                    return new FibonacciRetracementDataCacheTool();
+                case DrawingType.FibonacciExtension:
+                    return new FibonacciPriceExtensionDataCacheTool();
+                case DrawingType.FibonacciArcs:
+                    return new FibonacciArcDataCacheTool();
+                case DrawingType.FibonacciTimeZones:
+                    return new FibonacciTimeZoneDataCacheTool();
+                case DrawingType.FibonacciFans:
+                    return new FibonacciFansDataCacheTool();
+                case DrawingType.FibonacciChannel:
+                    return new FibonacciPhiChannelDataCacheTool();
+                case DrawingType.GartleyPattern:
+                case DrawingType.Butterfly:
+                    return new ButterflyGartleyDataCacheTool();
+                case DrawingType.LinearRegressionChannel:
+                case DrawingType.StandardDeviationChannel:
+                    return new RegressionChanelDataCacheTool();
+                case DrawingType.GannBox:
+                    return new GannBoxDataCacheTool();
+                case DrawingType.TrendByAngle:
+                    return new LineAngleDataCacheTool();
+                case DrawingType.ElliottWave:
+                    return new ElliottWave12345DataCacheTool();
+                case DrawingType.ElliottWaveCorrection:
+                    return new ElliottWaveABCDataCacheTool();
+                case DrawingType.Abcd:
+                    return new ABCPatternDataCacheTool();
+                case DrawingType.Head_Shoulders:
+                    return new HeadnShouldersDataCacheTool();
+                case DrawingType.XABCD:
+                case DrawingType.XABCD_m_Pattern:
+                    return new XABCD_m_PatternDataCacheTool();
+                default:
                     return null;
             }
         }

@@ -43,6 +43,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     new SelectItem(loc._("Angle"), (int)DataFormat.Degree)
                 };
                 list.Add(new SettingItemSelectorLocalized("Value", format.GetItemByValue((int)this.dataFormat), format, 5) { Text = loc._("Format") });
+                // The rays, which the drawing toolbar's extend buttons switch.
+                list.Add(new SettingItemBoolean(StringTable.BackwardRayKey(), this.RayType == DrawingRayType.LeftRay || this.RayType == DrawingRayType.DoubleRay, 3) { Text = loc._(Constants.ShowLeft, comment: Constants.Tools) });
+                list.Add(new SettingItemBoolean(StringTable.ForwardRayKey(), this.RayType == DrawingRayType.RightRay || this.RayType == DrawingRayType.DoubleRay, 3) { Text = loc._(Constants.ShowRight, comment: Constants.Tools) });
                 return list;
             }
             set
@@ -50,6 +53,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 base.Settings = value;
                 if (new SettingsHolder(value).TryGetValue("Value", out SettingItem formatSetting) && formatSetting.Value is SelectItem selected)
                     this.dataFormat = (DataFormat)selected.Value;
+                this.RayType = GetRayType(value, this.RayType);
             }
         }
     }
