@@ -8,7 +8,7 @@ namespace TradingPlatform.BusinessLayer.Utils
     /// </summary>
     public class IxvevioFibonacciLevelOptions : FibonacciLevelOptions
     {
-        public bool ShowBaseLevel { get; set; }
+        public bool ShowBaseLevel { get; set; } = true;
 
         public string BaseLevelText { get; set; }
 

@@ -10,7 +10,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// <summary>
     /// A Gann box between two corner points.
     /// </summary>
-    public class GannBoxDataCacheTool : BaseGannDataCacheTool
+    public class GannBoxDataCacheTool : FillableDataCacheTool
     {
         public override DrawingType Type => DrawingType.GannBox;
 

@@ -25,6 +25,15 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             InitPoints(2);
         }
 
+        /// <summary>
+        /// The renderer of the figures takes the theme's colours and brushes with the tool.
+        /// </summary>
+        public override void ThemeChanged(bool applyToTable)
+        {
+            base.ThemeChanged(applyToTable);
+            this.Renderer?.ThemeChanged(applyToTable);
+        }
+
         public override int MinPointsCount => 2;
 
         public override int MaxPointsCount => 2;

@@ -10,7 +10,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// <summary>
     /// A line that keeps a set angle: the first point anchors it, the second gives its length.
     /// </summary>
-    public class LineAngleDataCacheTool : DataCacheTool
+    public class LineAngleDataCacheTool : LineDataCacheTool
     {
         public override DrawingType Type => DrawingType.LineAngle;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
@@ -10,13 +11,15 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// <summary>
     /// A line from one point to another that ends in an arrow.
     /// </summary>
-    public class LineArrowDataCacheTool : DataCacheTool
+    public class LineArrowDataCacheTool : LineDataCacheTool
     {
         public override DrawingType Type => DrawingType.LineArrow;
 
         public LineArrowDataCacheTool()
         {
             InitPoints(2);
+            // The arrow head at the second point: the view keeps this cap and puts it back.
+            this.Pen.CustomEndCap = new AdjustableArrowCap(4, 4);
         }
 
         public override int MinPointsCount => 2;

@@ -121,6 +121,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 PolygonDataCacheTool _ => new PolygonToolView(dataCacheTool),
                 LabelDataCacheTool _ => new LabelToolView(dataCacheTool),
                 ButterflyGartleyDataCacheTool _ => new ButterflyGartleyToolView(dataCacheTool),
+                HeadnShouldersDataCacheTool _ => new HeadnShouldersToolView(dataCacheTool),
                 TPAStrategyDataCacheTool _ => new TPAStrategyToolView(dataCacheTool),
                 Тулы.HorizontalChannelDataCacheTool _ => new Тулы.HorizontalChannel(dataCacheTool),
                 TextDataCacheTool _ => new TextToolView(dataCacheTool),
@@ -295,10 +296,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         #region Drawing
 
         /// <summary>
-        /// Draws the drawing; the base draws the selection marks, so subclasses call it last.
+        /// Draws the drawing; the base draws the lines that join its points and the selection
+        /// marks, so subclasses call it last.
         /// </summary>
         public virtual void Draw(Graphics gr, ChartWindow ww, ChartRendererDrawingAdvancedParams param)
         {
+            this.DrawGeneralLines(gr, ww);
             if (this.AllowSelection())
                 this.DrawSelection(gr, ww, param);
         }
@@ -312,12 +315,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
         /// <summary>
-        /// Thin lines that join the drawing's points.
+        /// Lines that join the drawing's points, for the drawings that have them (a pattern's legs,
+        /// a Fibonacci tool's base line); the others draw none.
         /// </summary>
         protected virtual void DrawGeneralLines(Graphics gr, ChartWindow ww)
         {
-            for (int i = 1; i < this.screenPoints.Length; i++)
-                gr.DrawLine(this.dataCacheTool.PenGeneral, this.screenPoints[i - 1][0], this.screenPoints[i - 1][1], this.screenPoints[i][0], this.screenPoints[i][1]);
         }
 
         protected virtual void DrawAllPoints(Graphics gr, ChartWindow ww)
