@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
@@ -15,7 +16,7 @@ namespace TradingPlatform.Start
     /// The chart panel: a toolbar of chart commands over the chart of the symbol. The chart's
     /// indicator lookup lists the indicators there are and adds the one picked.
     /// </summary>
-    internal class ChartPanel : Plugin
+    internal partial class ChartPanel : Plugin
     {
         private ToolBarRenderer toolbar;
         private Chart chart;
@@ -33,12 +34,14 @@ namespace TradingPlatform.Start
             this.chart.IndicatorLookupRequested += this.ShowIndicators;
             // The chart's export command asks its host for a picture of the chart's window, as the panel menu's screenshot item does.
             this.chart.ExportScreenRequested += () => Application.Instance.SendCommand(new ApplicationCommandMakeScreenshot { Window = this.Window });
-            foreach (IChartCommand command in new IChartCommand[] { new OpenIndicatorsLookupChartCommand(this.chart), new ZoomInChartCommand(this.chart, true), new ZoomOutChartCommand(this.chart, true), new RefreshChartCommand(this.chart, true), new CreationDrawingChartCommand(this.chart, DrawingType.Line), new CreationDrawingChartCommand(this.chart, DrawingType.HorizontalLine) })
+            // A click runs a new command: the processor disposes a command that it has run or cancelled.
+            foreach (Func<IChartCommand> command in new Func<IChartCommand>[] { () => new OpenIndicatorsLookupChartCommand(this.chart), () => new ZoomInChartCommand(this.chart, true), () => new ZoomOutChartCommand(this.chart, true), () => new RefreshChartCommand(this.chart, true), () => new CreationDrawingChartCommand(this.chart, DrawingType.Line), () => new CreationDrawingChartCommand(this.chart, DrawingType.HorizontalLine) })
             {
-                var button = new ToolBarRendererButtonItem { Text = command.VisualName, ContentType = ToolBarRendererButtonItemContentType.Text };
-                button.OnMouseClick += _ => this.chart.CommandProcessor.ExecuteCommand(command);
+                var button = new ToolBarRendererButtonItem { Text = command().VisualName, ContentType = ToolBarRendererButtonItemContentType.Text };
+                button.OnMouseClick += _ => this.chart.CommandProcessor.ExecuteCommand(command());
                 this.toolbar.AddItem(button);
             }
+            this.InitializeObjectsToolbar();
         }
 
         protected virtual Chart CreateChart(IRenderingNativeControl control, OrderContext orderContext) => new Chart(control, orderContext, new FormattedValueProvider());
@@ -81,6 +84,7 @@ namespace TradingPlatform.Start
             this.toolbar.Layout.VerticalAlignment = NativeVerticalAlignment.Top;
             this.toolbar.Layout.Height = PANEL_TOOLBAR_HEIGHT;
             this.chart.Layout.Margin = new NativeThickness(this.NonClientMargin).AddTop(PANEL_TOOLBAR_HEIGHT);
+            this.LayoutObjectsToolbar();
         }
 
         public override void OnAsyncTimer()
@@ -99,6 +103,7 @@ namespace TradingPlatform.Start
         {
             this.chart?.Dispose();
             this.toolbar?.Dispose();
+            this.objectsToolbar?.Dispose();
             base.Dispose();
         }
     }

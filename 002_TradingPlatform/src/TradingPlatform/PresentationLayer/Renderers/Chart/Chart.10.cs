@@ -42,18 +42,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         #region Toolbars of the panel
 
         private bool tradingRowVisible = true;
-        private bool toolsToolBarVisible = true;
 
         /// <summary>
         /// The panel hosting the chart shows or hides its trading row on this; the chart keeps
         /// only the state the view commands toggle.
         /// </summary>
         public event System.Action<bool> TradingRowVisibleChanged;
-
-        /// <summary>
-        /// The panel hosting the chart shows or hides its drawing tools toolbar on this.
-        /// </summary>
-        public event System.Action<bool> ToolsToolBarVisibleChanged;
 
         public bool IsTradingRowVisible() => this.tradingRowVisible;
 
@@ -63,13 +57,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             this.TradingRowVisibleChanged?.Invoke(this.tradingRowVisible);
         }
 
-        public bool IsToolsToolBarVisible() => this.toolsToolBarVisible;
+        /// <summary>
+        /// The drawing tools toolbar is the panel's: the chart asks it (ShowObjectsToolbarStatusRequested)
+        /// and asks it to show or hide the toolbar (ShowObjectsToolbarRequested).
+        /// </summary>
+        public bool IsToolsToolBarVisible() => this.CallShowObjectsToolbarStatusRequested();
 
-        public void ChangeToolsToolBarVisible()
-        {
-            this.toolsToolBarVisible = !this.toolsToolBarVisible;
-            this.ToolsToolBarVisibleChanged?.Invoke(this.toolsToolBarVisible);
-        }
+        public void ChangeToolsToolBarVisible() => this.CallShowObjectsToolbarRequested();
 
         #endregion Toolbars of the panel
 
