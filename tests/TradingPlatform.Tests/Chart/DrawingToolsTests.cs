@@ -1,0 +1,231 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Chart;
+using TradingPlatform.BusinessLayer.Native;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Renderers.Chart;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings;
+using TradingPlatform.Start;
+using TradingPlatform.Tests.Views;
+using Xunit;
+using PlatformChart = TradingPlatform.PresentationLayer.Renderers.Chart.Chart;
+
+namespace TradingPlatform.Tests.Chart
+{
+    public class DrawingToolsTests
+    {
+        /// <summary>
+        /// A finished line ends its drawing command: one press of the next tool starts that tool.
+        /// </summary>
+        [Fact]
+        public void AfterADrawingOnePressStartsTheNextTool()
+        {
+            using (var feed = new FeedChart())
+            {
+                var chart = feed.Chart;
+                Draw(feed, DrawingType.Line);
+
+                chart.CommandProcessor.ExecuteCommand(new CreationDrawingChartCommand(chart, DrawingType.Line));
+
+                Assert.Equal(DrawingType.Line, chart.NewToolStrategy.CurrentTool?.Type);
+            }
+        }
+
+        /// <summary>
+        /// Ctrl+Z takes back a drawn line, and Ctrl+Y puts it back at the price it was drawn at.
+        /// </summary>
+        [Fact]
+        public void UndoTakesBackADrawnLineAndRedoRestoresIt()
+        {
+            using (var feed = new FeedChart())
+            {
+                var chart = feed.Chart;
+                int before = chart.Drawings.GetAll(null).Count;
+                double price = Draw(feed, DrawingType.Line);
+
+                chart.ProcessKeyDown(new NativeKeyEventArgs(NativeKey.Z, NativeModifierKeys.Control));
+                Assert.True(WaitFor(() => chart.Drawings.GetAll(null).Count == before));
+                chart.ProcessKeyDown(new NativeKeyEventArgs(NativeKey.Y, NativeModifierKeys.Control));
+                Assert.True(WaitFor(() => chart.Drawings.GetAll(null).Count == before + 1));
+
+                Assert.Equal(price, ((DataCacheTool)chart.Drawings.GetAll(null).Last()).Points[0][1]);
+            }
+        }
+
+        /// <summary>
+        /// Delete removes the selected drawings and Ctrl+Z brings them back.
+        /// </summary>
+        [Fact]
+        public void UndoBringsBackADeletedDrawing()
+        {
+            using (var feed = new FeedChart())
+            {
+                var chart = feed.Chart;
+                Draw(feed, DrawingType.FiboRetracement);
+                int drawn = chart.Drawings.GetAll(null).Count;
+                chart.ProcessKeyDown(new NativeKeyEventArgs(NativeKey.A, NativeModifierKeys.Control));
+                chart.ProcessKeyDown(new NativeKeyEventArgs(NativeKey.Delete, default));
+                Assert.True(drawn > chart.Drawings.GetAll(null).Count);
+
+                chart.ProcessKeyDown(new NativeKeyEventArgs(NativeKey.Z, NativeModifierKeys.Control));
+
+                Assert.True(WaitFor(() => chart.Drawings.GetAll(null).Count == drawn));
+            }
+        }
+
+        /// <summary>
+        /// Each kind the tools' factory makes a tool for (the Drawings menu's names and the objects toolbar's),
+        /// drawn with a click for each of its points, is added with its first point at the clicked price, and a
+        /// frame of the chart then logs no error. The TPA strategy tool is left out: it runs on the host's
+        /// strategy, which the program doesn't have.
+        /// </summary>
+        [Fact]
+        public void EveryToolIsDrawnAtTheClickedPriceWithoutAnError()
+        {
+            Program.LoadTheme();
+            using (var feed = new FeedChart())
+            {
+                var chart = feed.Chart;
+                var failures = Enum.GetValues(typeof(DrawingType)).Cast<DrawingType>().Distinct()
+                    .Where(type => type != DrawingType.TPAStrategy && DataCacheTool.Create(type) != null)
+                    .Select(type => type + ": " + DrawLogged(feed, type)).Where(result => !result.EndsWith(": ")).ToList();
+
+                Assert.Empty(failures);
+            }
+        }
+
+        /// <summary>
+        /// Of the 45 kinds of the chart's Drawings menu, the 29 that have a tool in the program start drawing it
+        /// (22 of them have it under another name); the rest start nothing.
+        /// </summary>
+        [Fact]
+        public void DrawingsMenuItemsStartTheirTools()
+        {
+            using (var feed = new FeedChart())
+            {
+                var chart = feed.Chart;
+                var menu = (List<NativeMenuItem>)typeof(PlatformChart).GetMethod("GetDefaultChartMenu", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(chart, null);
+                var items = menu.Single(item => item.Text == "ChartDrawings").Items.Where(group => group.Items != null).SelectMany(group => group.Items).ToList();
+                int started = 0;
+                foreach (var item in items)
+                {
+                    item.ExecuteAction();
+                    if (chart.NewToolStrategy.CurrentTool != null)
+                        started++;
+                    chart.CancelAction(CancelReason.Unknown);
+                }
+
+                Assert.Equal((45, 29), (items.Count, started));
+            }
+        }
+
+        /// <summary>
+        /// The ABC pattern's legs, which its view draws as its general lines, are drawn between its points.
+        /// </summary>
+        [Fact]
+        public void AbcPatternLegsAreDrawn()
+        {
+            Program.LoadTheme();
+            using (var feed = new FeedChart())
+            {
+                Draw(feed, DrawingType.ABCPattern);
+                var tool = (DataCacheTool)feed.Chart.Drawings.GetAll(null).Last();
+                using (var bitmap = Frame(feed))
+                {
+                    var converter = feed.Chart.MainWindow.PointsConverter;
+                    int x = (int)((converter.GetScreenX(tool.Points[0][0]) + converter.GetScreenX(tool.Points[1][0])) / 2);
+                    int y = (int)((converter.GetScreenY(tool.Points[0][1]) + converter.GetScreenY(tool.Points[1][1])) / 2);
+                    Assert.Contains(Enumerable.Range(-2, 5), dx => Close(bitmap.GetPixel(x + dx, y), tool.Pen.Color));
+                }
+            }
+        }
+
+        /// <summary>Draws a tool of the kind with a click for each of its points; gives the price of the first click.</summary>
+        private static double Draw(FeedChart feed, DrawingType type, Action afterFirstClick = null)
+        {
+            var chart = feed.Chart;
+            chart.CommandProcessor.ExecuteCommand(new CreationDrawingChartCommand(chart, type));
+            for (int i = 0; chart.NewToolStrategy.CurrentTool != null && i < 10; i++)
+            {
+                Mouse(feed, ClickPoint(feed, i), "MouseEnterNative", "MouseMoveNative", "MouseDownNative", "MouseUpNative", "MouseClickNative");
+                if (i == 0)
+                    afterFirstClick?.Invoke();
+            }
+            return chart.MainWindow.PointsConverter.GetDataY(ClickPoint(feed, 0).Y);
+        }
+
+        /// <summary>What went wrong drawing a tool of the kind and painting it; empty when nothing did.</summary>
+        private static string DrawLogged(FeedChart feed, DrawingType type)
+        {
+            var chart = feed.Chart;
+            var log = new StringWriter();
+            var error = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                int before = chart.Drawings.GetAll(null).Count;
+                // A frame while the tool is being drawn, its next point under the mouse: the chart draws it as it will be.
+                double price = Draw(feed, type, () =>
+                {
+                    Mouse(feed, ClickPoint(feed, 1), "MouseMoveNative");
+                    Frame(feed).Dispose();
+                });
+                Frame(feed).Dispose();
+                var drawings = chart.Drawings.GetAll(null);
+                if (drawings.Count != before + 1)
+                    return "not added";
+                if (((DataCacheTool)drawings.Last()).Points[0][1] != price)
+                    return "first point at " + ((DataCacheTool)drawings.Last()).Points[0][1] + ", clicked " + price;
+                return log.ToString().Split('\n').FirstOrDefault(line => line.Contains("Exception")) ?? string.Empty;
+            }
+            finally
+            {
+                Console.SetError(error);
+                foreach (var drawing in chart.Drawings.GetAll(null).ToList())
+                    chart.Drawings.Remove(drawing);
+            }
+        }
+
+        /// <summary>
+        /// The i-th point of a drawing: left of the chart's trading panels, 25 px apart, up and down in turn.
+        /// </summary>
+        private static Point ClickPoint(FeedChart feed, int i)
+        {
+            var window = feed.Chart.MainWindow.ClientRectangle;
+            return new Point(window.Left + 60 + 25 * i, window.Top + window.Height * (i % 2 + 1) / 3);
+        }
+
+        private static Bitmap Frame(FeedChart feed)
+        {
+            var bitmap = new Bitmap(feed.Native.Size.Width, feed.Native.Size.Height);
+            using (var graphics = Graphics.FromImage(bitmap))
+                feed.Chart.DrawBitmap(graphics);
+            return bitmap;
+        }
+
+        private static bool Close(Color a, Color b) => Math.Abs(a.R - b.R) + Math.Abs(a.G - b.G) + Math.Abs(a.B - b.B) < 120;
+
+        private static bool WaitFor(Func<bool> condition)
+        {
+            var wait = Stopwatch.StartNew();
+            while (!condition() && wait.Elapsed < TimeSpan.FromSeconds(5))
+                Thread.Sleep(20);
+            return condition();
+        }
+
+        /// <summary>The control's mouse events at the point, with the left button for presses and clicks.</summary>
+        private static void Mouse(FeedChart feed, Point point, params string[] events)
+        {
+            foreach (string name in events)
+                ((Action<NativeMouseEventArgs>)typeof(NativeControlStub).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(feed.Native))
+                    (new NativeMouseEventArgs(name == "MouseEnterNative" || name == "MouseMoveNative" ? NativeMouseButtons.None : NativeMouseButtons.Left, 1, point.X, point.Y, 0));
+        }
+    }
+}
