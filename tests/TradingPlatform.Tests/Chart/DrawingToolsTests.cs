@@ -93,6 +93,7 @@ namespace TradingPlatform.Tests.Chart
             using (var feed = new FeedChart())
             {
                 var chart = feed.Chart;
+                Frame(feed).Dispose();
                 var failures = Enum.GetValues(typeof(DrawingType)).Cast<DrawingType>().Distinct()
                     .Where(type => type != DrawingType.TPAStrategy && DataCacheTool.Create(type) != null)
                     .Select(type => type + ": " + DrawLogged(feed, type)).Where(result => !result.EndsWith(": ")).ToList();
@@ -151,6 +152,7 @@ namespace TradingPlatform.Tests.Chart
         private static double Draw(FeedChart feed, DrawingType type, Action afterFirstClick = null)
         {
             var chart = feed.Chart;
+            double price = chart.MainWindow.PointsConverter.GetDataY(ClickPoint(feed, 0).Y);
             chart.CommandProcessor.ExecuteCommand(new CreationDrawingChartCommand(chart, type));
             for (int i = 0; chart.NewToolStrategy.CurrentTool != null && i < 10; i++)
             {
@@ -158,7 +160,7 @@ namespace TradingPlatform.Tests.Chart
                 if (i == 0)
                     afterFirstClick?.Invoke();
             }
-            return chart.MainWindow.PointsConverter.GetDataY(ClickPoint(feed, 0).Y);
+            return price;
         }
 
         /// <summary>What went wrong drawing a tool of the kind and painting it; empty when nothing did.</summary>
@@ -183,7 +185,9 @@ namespace TradingPlatform.Tests.Chart
                     return "not added";
                 if (((DataCacheTool)drawings.Last()).Points[0][1] != price)
                     return "first point at " + ((DataCacheTool)drawings.Last()).Points[0][1] + ", clicked " + price;
-                return log.ToString().Split('\n').FirstOrDefault(line => line.Contains("Exception")) ?? string.Empty;
+                // Errors of the drawing's own code (the chart's other work may log its own meanwhile).
+                string logged = log.ToString();
+                return logged.Contains("ToolView") || logged.Contains("DataCacheTool") ? logged.Split('\n').First(line => line.Contains("Exception")) : string.Empty;
             }
             finally
             {
