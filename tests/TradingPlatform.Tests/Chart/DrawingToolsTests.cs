@@ -179,6 +179,8 @@ namespace TradingPlatform.Tests.Chart
                     Mouse(feed, ClickPoint(feed, 1), "MouseMoveNative");
                     Frame(feed).Dispose();
                 });
+                // The mouse over the drawing just made, as it is after the last click.
+                Mouse(feed, ClickPoint(feed, 0), "MouseMoveNative");
                 Frame(feed).Dispose();
                 var drawings = chart.Drawings.GetAll(null);
                 if (drawings.Count != before + 1)

@@ -74,10 +74,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public override bool IsSelectCheck(int x, int y, Rectangle screenRect)
         {
             // Level lines are tested first, using the x1, y1, x2, y2 screen points that DrawLevels
-            // stored for each level.
+            // stored for each level; a level not drawn yet has none and is skipped.
             foreach (FibonacciLevelOptions fibLevelOption in (dataCacheTool as FibonacciPhiChannelDataCacheTool).levelsOptions)
             {
-                if (IsSelectedLineWithRay(new Point(fibLevelOption.screenPoints[0], fibLevelOption.screenPoints[1]), new Point(fibLevelOption.screenPoints[2], fibLevelOption.screenPoints[3]), screenRect, x, y) == true)
+                if (fibLevelOption.screenPoints != null && IsSelectedLineWithRay(new Point(fibLevelOption.screenPoints[0], fibLevelOption.screenPoints[1]), new Point(fibLevelOption.screenPoints[2], fibLevelOption.screenPoints[3]), screenRect, x, y) == true)
                     return true;
             }
 

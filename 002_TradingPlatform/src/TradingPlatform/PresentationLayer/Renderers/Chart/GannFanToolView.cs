@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
@@ -50,7 +51,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         public override bool IsSelectCheck(int x, int y, Rectangle screenRect)
         {
-            foreach (double[] bullet in this._lineParams)
+            // The fan's lines are known once it is drawn; until then (or while its points coincide) none is hit.
+            foreach (double[] bullet in this._lineParams.Where(line => line != null))
             {
                 if (this.IsSelectedLineWithRay(new Point((int)bullet[0], (int)bullet[1]), new Point((int)bullet[2], (int)bullet[3]), screenRect, x, y))
                     return true;
