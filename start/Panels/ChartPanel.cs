@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
@@ -35,13 +36,15 @@ namespace TradingPlatform.Start
             // The chart's export command asks its host for a picture of the chart's window, as the panel menu's screenshot item does.
             this.chart.ExportScreenRequested += () => Application.Instance.SendCommand(new ApplicationCommandMakeScreenshot { Window = this.Window });
             this.AnswerChartRequests();
-            foreach (IChartCommand command in new IChartCommand[] { new OpenIndicatorsLookupChartCommand(this.chart), new ZoomInChartCommand(this.chart, true), new ZoomOutChartCommand(this.chart, true), new RefreshChartCommand(this.chart, true), new CreationDrawingChartCommand(this.chart, DrawingType.Line), new CreationDrawingChartCommand(this.chart, DrawingType.HorizontalLine) })
+            // A click runs a new command: the processor disposes a command that it has run or cancelled.
+            foreach (Func<IChartCommand> command in new Func<IChartCommand>[] { () => new OpenIndicatorsLookupChartCommand(this.chart), () => new ZoomInChartCommand(this.chart, true), () => new ZoomOutChartCommand(this.chart, true), () => new RefreshChartCommand(this.chart, true), () => new CreationDrawingChartCommand(this.chart, DrawingType.Line), () => new CreationDrawingChartCommand(this.chart, DrawingType.HorizontalLine) })
             {
-                var button = new ToolBarRendererButtonItem { Text = command.VisualName, ContentType = ToolBarRendererButtonItemContentType.Text };
-                button.OnMouseClick += _ => this.chart.CommandProcessor.ExecuteCommand(command);
+                var button = new ToolBarRendererButtonItem { Text = command().VisualName, ContentType = ToolBarRendererButtonItemContentType.Text };
+                button.OnMouseClick += _ => this.chart.CommandProcessor.ExecuteCommand(command());
                 this.toolbar.AddItem(button);
             }
             this.InitializeTrading();
+            this.InitializeObjectsToolbar();
         }
 
         protected virtual Chart CreateChart(IRenderingNativeControl control, OrderContext orderContext) => new Chart(control, orderContext, new FormattedValueProvider());
@@ -72,6 +75,7 @@ namespace TradingPlatform.Start
             this.toolbar.Layout.VerticalAlignment = NativeVerticalAlignment.Top;
             this.toolbar.Layout.Height = PANEL_TOOLBAR_HEIGHT;
             this.LayOutChart();
+            this.LayoutObjectsToolbar();
             this.LayoutTradingToolbar();
         }
 
@@ -93,6 +97,7 @@ namespace TradingPlatform.Start
             this.DisposeTimeSales();
             this.chart?.Dispose();
             this.toolbar?.Dispose();
+            this.objectsToolbar?.Dispose();
             base.Dispose();
         }
     }
