@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
+using TradingPlatform.PresentationLayer.Renderers;
 
 namespace TradingPlatform.Start.Shell
 {
@@ -28,6 +29,7 @@ namespace TradingPlatform.Start.Shell
                 SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             this.ui = SynchronizationContext.Current;
             System.Windows.Forms.Application.AddMessageFilter(this);
+            System.Windows.Forms.Application.Idle += ReleaseDrawingLock;
         }
 
         public event Action SystemTimeChanged;
@@ -169,17 +171,31 @@ namespace TradingPlatform.Start.Shell
                 window.OnThemeChanged();
         }
 
+        /// <summary>
+        /// WinForms draws its text (menus, tabs, tooltips) through the same libgdiplus as the renderers'
+        /// frames, which must not lay out text on two threads at once (BufferedGraphic.DrawingLock):
+        /// the UI thread holds the renderers' lock from its first message until its queue is empty.
+        /// </summary>
         public bool PreFilterMessage(ref Message m)
         {
+            if (!Monitor.IsEntered(BufferedGraphic.DrawingLock))
+                Monitor.Enter(BufferedGraphic.DrawingLock);
             // WM_KEYDOWN .. WM_KEYUP and the mouse button messages count as input.
             if ((m.Msg >= 0x0100 && m.Msg <= 0x0101) || (m.Msg >= 0x0201 && m.Msg <= 0x020A))
                 Interlocked.Exchange(ref this.lastInputTime, DateTime.Now.Ticks);
             return false;
         }
 
+        private static void ReleaseDrawingLock(object sender, EventArgs e)
+        {
+            if (Monitor.IsEntered(BufferedGraphic.DrawingLock))
+                Monitor.Exit(BufferedGraphic.DrawingLock);
+        }
+
         public void Dispose()
         {
             System.Windows.Forms.Application.RemoveMessageFilter(this);
+            System.Windows.Forms.Application.Idle -= ReleaseDrawingLock;
             foreach (ShellWindow window in this.windows.ToArray())
                 window.Dispose();
         }

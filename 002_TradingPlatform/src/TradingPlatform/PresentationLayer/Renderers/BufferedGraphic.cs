@@ -16,6 +16,13 @@ namespace TradingPlatform.PresentationLayer.Renderers
         /// </summary>
         private static readonly BufferedGraphicsManager manager;
 
+        /// <summary>
+        /// Held while a frame is drawn, so frames are drawn one at a time: under Mono, libgdiplus lays
+        /// out all text through one pango font map, which breaks when two threads use it at once. A
+        /// host whose UI thread draws text through the same library holds it while it does.
+        /// </summary>
+        internal static readonly object DrawingLock = new object();
+
         private Bitmap bmp;
         private Bitmap bmp1;
         private bool IsFirst;
@@ -151,7 +158,8 @@ namespace TradingPlatform.PresentationLayer.Renderers
                     Bitmap bm = this.IsFirst ? this.bmp1 : this.bmp;
 
                     Graphics graphics = Graphics.FromImage(bm);
-                    this._prepareImage(graphics);
+                    lock (DrawingLock)
+                        this._prepareImage(graphics);
                     graphics.Dispose();
                     if (this._lastImage != IntPtr.Zero)
                     {
