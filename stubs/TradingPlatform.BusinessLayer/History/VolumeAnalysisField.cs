@@ -5,15 +5,6 @@ namespace TradingPlatform.BusinessLayer
     public enum VolumeAnalysisField
     {
         None,
-        Volume,
-        Trades,
-        Delta,
-        Buy,
-        Sell,
-        BuyVolume,
-        SellVolume,
-        Ask,
-        Bid,
         Trade,
         Total,
         TotalVolume,
@@ -67,7 +58,19 @@ namespace TradingPlatform.BusinessLayer
         GTradedQty,
         GDelta,
         GAsk,
-        GBid
+        GBid,
+
+        // One field under two names: the cells ask for Volume, Trades, Delta, BuyVolume and
+        // SellVolume, which the field pickers and the value formatter name as below.
+        Volume = TotalVolume,
+        Trades = TotalTrades,
+        Delta = DeltaCandle,
+        Buy = AskVolume,
+        Sell = BidVolume,
+        BuyVolume = AskVolume,
+        SellVolume = BidVolume,
+        Ask = AskVolume,
+        Bid = BidVolume,
     }
 
     public static class VolumeAnalysisFieldExtensions

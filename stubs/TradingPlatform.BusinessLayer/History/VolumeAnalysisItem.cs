@@ -41,7 +41,6 @@ namespace TradingPlatform.BusinessLayer
         {
             switch (field)
             {
-                case VolumeAnalysisField.Volume:
                 case VolumeAnalysisField.Total:
                 case VolumeAnalysisField.TotalVolume:
                 case VolumeAnalysisField.TotalVolumeSum:
@@ -49,12 +48,10 @@ namespace TradingPlatform.BusinessLayer
                 case VolumeAnalysisField.BuySellVolume:
                 case VolumeAnalysisField.GTradedQty:
                     return this.Volume;
-                case VolumeAnalysisField.Trades:
                 case VolumeAnalysisField.Trade:
                 case VolumeAnalysisField.TotalTrades:
                 case VolumeAnalysisField.TradesCount:
                     return this.Trades;
-                case VolumeAnalysisField.Delta:
                 case VolumeAnalysisField.TotalDelta:
                 case VolumeAnalysisField.BarDelta:
                 case VolumeAnalysisField.VolumeDelta:
@@ -62,15 +59,9 @@ namespace TradingPlatform.BusinessLayer
                 case VolumeAnalysisField.DeltaProfile:
                 case VolumeAnalysisField.GDelta:
                     return this.Delta;
-                case VolumeAnalysisField.Buy:
-                case VolumeAnalysisField.BuyVolume:
-                case VolumeAnalysisField.Ask:
                 case VolumeAnalysisField.AskVolume:
                 case VolumeAnalysisField.GAsk:
                     return this.BuyVolume;
-                case VolumeAnalysisField.Sell:
-                case VolumeAnalysisField.SellVolume:
-                case VolumeAnalysisField.Bid:
                 case VolumeAnalysisField.BidVolume:
                 case VolumeAnalysisField.GBid:
                     return this.SellVolume;
