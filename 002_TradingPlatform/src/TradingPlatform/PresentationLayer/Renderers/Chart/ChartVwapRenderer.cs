@@ -194,10 +194,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 var defaultsSettings = VwapSettings.Settings;
 
-                // The visibility switch is built fresh on every read and placed in the same
+                // The visibility switch (named as the base's setter reads it back) is built fresh on every read and placed in the same
                 // separator group as the settings' own enabled item, ahead of the remaining
                 // settings.
-                SettingItemBooleanSwitcher option = new SettingItemBooleanSwitcher("enabled", Visible)
+                SettingItemBooleanSwitcher option = new SettingItemBooleanSwitcher(nameof(Visible), Visible)
                 {
                     Text = string.Format("Show VWAP{{SandBox::({0})}}",
                         loc._(ChartCommand.VisualName, null, "General"))
