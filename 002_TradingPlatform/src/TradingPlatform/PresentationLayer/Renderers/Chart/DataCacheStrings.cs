@@ -1,11 +1,11 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
     /// <summary>
-    /// Keys used by the chart; each value is the key itself.
+    /// Keys used by the chart; each value is the key itself, but the formats, which are those their callers need.
     /// </summary>
     public static class DataCacheStrings
     {
-        public static string DateonlyDateFormat() => "DateonlyDateFormat";
+        public static string DateonlyDateFormat() => "d";
         public static string DatePicker() => "DatePicker";
         public static string File() => "File";
         public static string InProcess() => "InProcess";
@@ -15,7 +15,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public static string Parameters() => "Parameters";
         public static string POCLine() => "POCLine";
         public static string Polygon() => "Polygon";
-        public static string TimeonlyDateFormat() => "TimeonlyDateFormat";
+        public static string TimeonlyDateFormat() => "{0:HH:mm}";
         public static string Triangle() => "Triangle";
     }
 }

@@ -1,10 +1,10 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
     /// <summary>
-    /// Keys used by the chart; each value is the key itself.
+    /// Separators the chart draws between a label and its value.
     /// </summary>
     public static class Uid
     {
-        public const string 符doubleDot = "符doubleDot";
+        public const string 符doubleDot = ": ";
     }
 }
