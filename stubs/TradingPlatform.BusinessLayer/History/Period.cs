@@ -7,6 +7,7 @@ namespace TradingPlatform.BusinessLayer
     /// A length of time (or of ticks): a base period times a multiplier. Months count 30 days and years
     /// 365, so that every period has a length in ticks to compare and step by.
     /// </summary>
+    [Serializable]
     public struct Period : IEquatable<Period>, IComparable<Period>
     {
         public static readonly Period TICK1 = new Period(BasePeriod.Tick, 1);

@@ -13,13 +13,16 @@ namespace TradingPlatform.BusinessLayer
     /// <summary>
     /// How a setting item is written to XML and read back: its kind, name, text, order and value.
     /// Values of the kinds settings hold (numbers, text, dates, enums, colours, fonts, colour
-    /// pairs, select items, line options, lists of settings, objects that write themselves to XML)
-    /// are kept; others are left out.
+    /// pairs, select items, line options, lists of settings, objects that write themselves to XML,
+    /// other serializable objects by their fields: periods, ranges, colouring levels; not
+    /// collections, nor delegates and others that serialize themselves) are kept;
+    /// others are left out.
     /// </summary>
     internal static class SettingItemXml
     {
         private const string ItemName = "SettingItem";
         private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+        private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
         public static XElement Write(SettingItem item)
         {
@@ -80,18 +83,18 @@ namespace TradingPlatform.BusinessLayer
                 case IXElementSerialization serializable:
                     return new XElement("Object", new XAttribute("Type", serializable.GetType().AssemblyQualifiedName), serializable.ToXElement());
                 case Color color:
-                    return new XElement("Color", color.ToArgb().ToString(Inv));
+                    return new XElement("Color", ColorText(color));
                 case Font font:
                     return new XElement("Font", new XAttribute("Family", font.FontFamily.Name), new XAttribute("Size", font.Size.ToString(Inv)),
                         new XAttribute("Style", font.Style), new XAttribute("Unit", font.Unit));
                 case PairColor pair:
-                    return new XElement("PairColor", new XAttribute("Color1", pair.Color1.ToArgb()), new XAttribute("Color2", pair.Color2.ToArgb()),
+                    return new XElement("PairColor", new XAttribute("Color1", ColorText(pair.Color1)), new XAttribute("Color2", ColorText(pair.Color2)),
                         new XAttribute("Text1", pair.Text1 ?? string.Empty), new XAttribute("Text2", pair.Text2 ?? string.Empty));
                 case SelectItem selectItem:
                     var inner = WriteValue(selectItem.Value);
-                    return inner == null ? null : new XElement("SelectItem", new XAttribute("Text", selectItem.Text ?? string.Empty), inner);
+                    return inner == null && selectItem.Value != null ? null : new XElement("SelectItem", new XAttribute("Text", selectItem.Text ?? string.Empty), inner);
                 case LineOptions line:
-                    return new XElement("LineOptions", new XAttribute("Color", line.Color.ToArgb()), new XAttribute("LineStyle", line.LineStyle),
+                    return new XElement("LineOptions", new XAttribute("Color", ColorText(line.Color)), new XAttribute("LineStyle", line.LineStyle),
                         new XAttribute("Width", line.Width), new XAttribute("Enabled", line.Enabled));
                 case Enum e:
                     return new XElement("Enum", new XAttribute("Type", e.GetType().AssemblyQualifiedName), e.ToString());
@@ -107,10 +110,19 @@ namespace TradingPlatform.BusinessLayer
                 case double _:
                 case decimal _:
                     return new XElement(value.GetType().Name, Convert.ToString(value, Inv));
+                case object serializable when serializable.GetType().IsSerializable && !(serializable is System.Collections.IEnumerable || serializable is System.Runtime.Serialization.ISerializable):
+                    return new XElement("Fields", new XAttribute("Type", serializable.GetType().AssemblyQualifiedName),
+                        serializable.GetType().GetFields(Fields).Select(f => (f.Name, Value: WriteValue(f.GetValue(serializable))))
+                            .Where(f => f.Value != null).Select(f => new XElement("Field", new XAttribute("Name", f.Name), f.Value)));
                 default:
                     return null;
             }
         }
+
+        // An empty colour (one that stands for the theme's) stays empty.
+        private static string ColorText(Color color) => color.IsEmpty ? nameof(Color.Empty) : color.ToArgb().ToString(Inv);
+
+        private static Color ColorOf(string text) => text == nameof(Color.Empty) ? Color.Empty : Color.FromArgb(int.Parse(text, Inv));
 
         private static bool TryReadValue(XElement value, DeserializationInfo info, out object result)
         {
@@ -131,26 +143,27 @@ namespace TradingPlatform.BusinessLayer
                     result = serializable;
                     return true;
                 case "Color":
-                    result = Color.FromArgb(int.Parse(text, Inv));
+                    result = ColorOf(text);
                     return true;
                 case "Font":
                     result = new Font((string)value.Attribute("Family"), float.Parse((string)value.Attribute("Size"), Inv),
                         (FontStyle)Enum.Parse(typeof(FontStyle), (string)value.Attribute("Style")), (GraphicsUnit)Enum.Parse(typeof(GraphicsUnit), (string)value.Attribute("Unit")));
                     return true;
                 case "PairColor":
-                    result = new PairColor(Color.FromArgb((int)value.Attribute("Color1")), Color.FromArgb((int)value.Attribute("Color2")),
+                    result = new PairColor(ColorOf((string)value.Attribute("Color1")), ColorOf((string)value.Attribute("Color2")),
                         (string)value.Attribute("Text1"), (string)value.Attribute("Text2"));
                     return true;
                 case "SelectItem":
                     var inner = value.Elements().FirstOrDefault();
-                    if (inner == null || !TryReadValue(inner, info, out object selected))
+                    object selected = null;
+                    if (inner != null && !TryReadValue(inner, info, out selected))
                         return false;
                     result = new SelectItem((string)value.Attribute("Text"), selected);
                     return true;
                 case "LineOptions":
                     result = new LineOptions
                     {
-                        Color = Color.FromArgb((int)value.Attribute("Color")),
+                        Color = ColorOf((string)value.Attribute("Color")),
                         LineStyle = (LineStyle)Enum.Parse(typeof(LineStyle), (string)value.Attribute("LineStyle")),
                         Width = (int)value.Attribute("Width"),
                         Enabled = (bool)value.Attribute("Enabled"),
@@ -167,6 +180,17 @@ namespace TradingPlatform.BusinessLayer
                     return true;
                 case "TimeSpan":
                     result = new TimeSpan(long.Parse(text, Inv));
+                    return true;
+                case "Fields":
+                    var fieldsType = Type.GetType((string)value.Attribute("Type"), false);
+                    if (fieldsType == null)
+                        return false;
+                    result = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(fieldsType);
+                    foreach (var field in value.Elements("Field"))
+                    {
+                        if (fieldsType.GetField((string)field.Attribute("Name"), Fields) is FieldInfo fieldInfo && TryReadValue(field.Elements().First(), info, out object fieldValue))
+                            fieldInfo.SetValue(result, fieldValue);
+                    }
                     return true;
                 case nameof(String):
                     result = text;

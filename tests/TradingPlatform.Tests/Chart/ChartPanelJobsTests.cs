@@ -1,8 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Utils;
+using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
+using TradingPlatform.Start;
 using Xunit;
 
 namespace TradingPlatform.Tests.Chart
@@ -51,6 +56,60 @@ namespace TradingPlatform.Tests.Chart
                 hour.Execute();
 
                 Assert.Same(hour, items.Single(i => i.item.IsActive).item);
+            }
+        }
+
+        /// <summary>
+        /// A cluster cell shows its level's number under the cluster's own data source (the volume), which
+        /// the formatter knows under the name the field pickers give it.
+        /// </summary>
+        [Fact]
+        public void AClusterCellShowsItsLevelsVolume()
+        {
+            using (var feed = new FeedChart())
+            {
+                ClusterChartRenderer cluster = feed.Chart.VolumeAnalysisRenderersSet.ClusterChartRenderer;
+
+                Assert.Equal("7", VolumeAnalysisUtils.GetValueString(7, cluster.DataSource1, feed.Chart.Model.Symbol));
+            }
+        }
+
+        /// <summary>
+        /// The chart's settings applied as they are (Panel Settings' Apply) leave its VWAP hidden: another
+        /// renderer's "Visible" in the chart's list does not switch it on.
+        /// </summary>
+        [Fact]
+        public void ApplyingTheChartsSettingsLeavesItsVwapHidden()
+        {
+            Utils.ResetLayouts = true;
+            using (var feed = new FeedChart())
+            {
+                Utils.ResetLayouts = false;
+
+                feed.Chart.Settings = feed.Chart.Settings;
+
+                Assert.False(feed.Chart.VolumeAnalysisRenderersSet.VwapRenderer1.Visible);
+            }
+        }
+
+        /// <summary>
+        /// A template saved from a chart's settings and read back from its file gives the chart its period
+        /// (and its volume analysis colouring levels) again.
+        /// </summary>
+        [Fact]
+        public void AChartTemplateReadBackFromItsFileGivesTheChartItsPeriod()
+        {
+            Utils.ResetLayouts = true;
+            using (var feed = new FeedChart())
+            {
+                Utils.ResetLayouts = false;
+                PanelTemplates.Save("ChartTemplateTestPanel", "minute", new List<SettingItem> { new SettingItemGroup("Settings", feed.Chart.Settings) });
+                feed.Chart.Model.Aggregation = new HistoryAggregationTime(Period.MIN15);
+
+                feed.Chart.Settings = (IList<SettingItem>)PanelTemplates.Settings("ChartTemplateTestPanel", "minute").Single().Value;
+
+                Assert.Equal(Period.MIN1, feed.Chart.Model.Aggregation.Period);
+                File.Delete(Path.Combine(FilesHelper.PathTemplatesFolder, "ChartTemplateTestPanel.xml"));
             }
         }
     }

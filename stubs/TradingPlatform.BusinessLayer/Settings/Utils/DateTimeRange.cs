@@ -9,6 +9,7 @@ namespace TradingPlatform.BusinessLayer.Utils
     /// Fixed are the calendar period (day, week from Monday, month...) that holds now, Previous the
     /// one before it. A shift moves the span back by that much.
     /// </summary>
+    [Serializable]
     public class DateTimeRange
     {
         private Period? shift;
