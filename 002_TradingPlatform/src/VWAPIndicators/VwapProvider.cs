@@ -98,6 +98,7 @@ internal class VwapProvider : IDisposable
         // it while other code reads it.
         this.LastRangeItemIndexes.Clear();
         this.LastVwapItem = null;
+        this.IsLoadedSuccessfully = false;
     }
 
     private void HistoricalData_NewHistoryItem(object sender, HistoryEventArgs e)
