@@ -17,8 +17,8 @@ namespace TradingPlatform.BusinessLayer.Utils
 
         public bool Enabled { get; set; } = true;
 
-        /// <summary>The editor shows a check box for Enabled.</summary>
-        public bool WithCheckBox { get; set; }
+        /// <summary>The editor shows a check box for Enabled (the callers that want none say so).</summary>
+        public bool WithCheckBox { get; set; } = true;
 
         /// <summary>The editor shows the colour.</summary>
         public bool WithColor { get; set; } = true;
