@@ -14,9 +14,6 @@ namespace TradingPlatform.BusinessLayer.Utils
         EndsWith,
         Contains,
         NotContains,
-        GreaterNumber,
-        LessNumber,
-        GreaterDate,
         Flat,
         CrossUp,
         CrossDown,
@@ -29,5 +26,11 @@ namespace TradingPlatform.BusinessLayer.Utils
         MoreThan = Greater,
         LessEqual = LessEquals,
         LessThan = Less,
+
+        // A column filter's range (a number's at least / less than, a date's from / to), which
+        // the same check compares.
+        GreaterNumber = GreaterEquals,
+        LessNumber = Less,
+        GreaterDate = GreaterEquals,
     }
 }
