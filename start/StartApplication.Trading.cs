@@ -1,14 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 using TradingPlatform.Start.Shell;
 
 namespace TradingPlatform.Start
 {
     /// <summary>
-    /// The small editors the chart's order entry opens by name, and the alerts the platform raises.
+    /// The small editors the chart's order entry and the toolbars open by name, and the alerts the platform raises.
     /// </summary>
     internal sealed partial class StartApplication
     {
@@ -19,6 +21,12 @@ namespace TradingPlatform.Start
         /// </summary>
         private bool OpenEditor(ApplicationCommandOpenPlugin command)
         {
+            // A toolbar's combo box: its items as a native list under it; the toolbar learns when it closes.
+            if (command.Name == "ComboboxPopupForm")
+            {
+                this.factory.DisplayComboBox(command.Parameters.GetValue<List<ComboItem>>("items"), command.Parameters.GetValue<Point>("parentPoint"), command.Parameters.GetValue<Size>("size"), () => command.CommandCallback?.Invoke(null));
+                return true;
+            }
             if (command.Name != "SelectorPlugin" && command.Name != "EditBoxPlugin")
                 return false;
             PluginParameters parameters = command.Parameters;

@@ -123,10 +123,13 @@ namespace TradingPlatform.Start
 
         /// <summary>
         /// A context menu is shown natively; a panel this program has is created, initialized,
-        /// populated and docked into the main window.
+        /// populated and docked into the main window (on the UI thread).
         /// </summary>
         private Plugin Open(ApplicationCommandOpenPlugin command)
         {
+            // Windows are made on the UI thread, whichever thread the command comes from.
+            if (this.mainWindow.InvokeRequired)
+                return (Plugin)this.mainWindow.Invoke((Func<Plugin>)(() => this.Open(command)));
             if (command.Parameters?.GetValue<NativeContextMenu>(PluginArgNames.sender, null) is NativeContextMenu menu)
             {
                 this.factory.DisplayContextMenu(menu);
@@ -164,7 +167,11 @@ namespace TradingPlatform.Start
                 this.mainWindow.Dock(plugin, entry.Area);
                 plugin.UpdateLayout();
             }
-            command.CommandCallback?.Invoke(plugin);
+            // A pop-up's opener (a drop-down list's field) is called back when it closes, a panel's when it opens.
+            if (entry.Area == PanelArea.Window)
+                plugin.BeforeDispose += p => command.CommandCallback?.Invoke(p);
+            else
+                command.CommandCallback?.Invoke(plugin);
             return plugin;
         }
 

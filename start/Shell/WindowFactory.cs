@@ -128,7 +128,7 @@ namespace TradingPlatform.Start.Shell
             foreach (ComboItem comboItem in comboItems)
             {
                 var item = new ToolStripMenuItem(comboItem.Title) { Checked = comboItem.Selected, Enabled = comboItem.Enabled };
-                item.Click += (s, e) => comboItem.Selected = true;
+                item.Click += (s, e) => comboItem.Action?.Invoke();
                 strip.Items.Add(item);
             }
             strip.Closed += (s, e) => onPopupClosed?.Invoke();
