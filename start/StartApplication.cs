@@ -128,7 +128,7 @@ namespace TradingPlatform.Start
         private Plugin Open(ApplicationCommandOpenPlugin command)
         {
             // Windows are made on the UI thread, whichever thread the command comes from.
-            if (this.mainWindow.InvokeRequired)
+            if (this.mainWindow?.InvokeRequired == true)
                 return (Plugin)this.mainWindow.Invoke((Func<Plugin>)(() => this.Open(command)));
             if (command.Parameters?.GetValue<NativeContextMenu>(PluginArgNames.sender, null) is NativeContextMenu menu)
             {
