@@ -3,16 +3,17 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// <summary>
     /// Keys used by the chart; each value is the key itself, but the time scale's date formats
     /// (scaleDateFormatYear, tickScaleFormat, timescaleFormat, timeScaleSecondsFormat), which hold
-    /// the formats its labels need.
+    /// the formats its labels need, and its date options (dateOptionDay ... dateOptionYear), the
+    /// words whose first letter its separator flags show.
     /// </summary>
     public static class str
     {
         public const string background = "background";
         public const string border = "border";
-        public const string dateOptionDay = "dateOptionDay";
-        public const string dateOptionMonth = "dateOptionMonth";
-        public const string dateOptionWeek = "dateOptionWeek";
-        public const string dateOptionYear = "dateOptionYear";
+        public const string dateOptionDay = "Day";
+        public const string dateOptionMonth = "Month";
+        public const string dateOptionWeek = "Week";
+        public const string dateOptionYear = "Year";
         public const string font = "font";
         public const string grid = "grid";
         public const string gridLines = "gridLines";
