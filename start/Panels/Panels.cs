@@ -54,7 +54,7 @@ namespace TradingPlatform.Start
             new Entry { Name = Plugin.ORDERS_PANEL, Area = PanelArea.Bottom, TypeName = "OrdersPanel" },
             new Entry { Name = Plugin.POSITIONS_PANEL, Area = PanelArea.Bottom, TypeName = "PositionsPanel" },
             new Entry { Name = Plugin.TRADES_PANEL, Area = PanelArea.Bottom, TypeName = "TradesPanel" },
-            new Entry { Name = Plugin.SETTINGS_SCREEN, Area = PanelArea.Window, TypeName = "SettingsScreenPlugin", OtherNames = new[] { StringTable.DrawingSettings, j.ll.걩겞() } },
+            new Entry { Name = Plugin.SETTINGS_SCREEN, Area = PanelArea.Window, TypeName = "SettingsScreenPlugin", OtherNames = new[] { StringTable.DrawingSettings, j.ll.걩겞(), "TradingPlatform.PresentationLayer.Plugins.CustomDialog.View.CustomDialogView" } },
             new Entry { Name = "ColorPicker", Area = PanelArea.Window, TypeName = "ColorPickerPlugin", OtherNames = new[] { j.ll.겕겲() } },
             new Entry { Name = "DropDown", Area = PanelArea.Window, TypeName = "DropDownPlugin", OtherNames = new[] { j.ll.겕겚() } },
             new Entry { Name = Plugin.SYMBOLS_LOOKUP, Area = PanelArea.Window, TypeName = "SymbolsLookupPlugin", OtherNames = new[] { "Symbols Lookup", j.ll.건겡() } },

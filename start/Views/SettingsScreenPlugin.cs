@@ -24,7 +24,7 @@ namespace TradingPlatform.Start
         public override void Populate(PluginParameters args = null)
         {
             base.Populate(args);
-            this.CustomTitle = new[] { "title", "header", PluginOpenArgs.Title }.Select(key => args?.GetValue<string>(key)).FirstOrDefault(title => title != null);
+            this.CustomTitle = new[] { "title", "header", "Caption", PluginOpenArgs.Title }.Select(key => args?.GetValue<string>(key)).FirstOrDefault(title => title != null);
             var customizable = Find<ICustomizable>(args);
             if (customizable == null)
                 return;

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Threading;
 using TradingPlatform.BusinessLayer;
+using TradingPlatform.Tests.Views;
 using Xunit;
 
 namespace TradingPlatform.Tests.Chart
@@ -19,6 +20,7 @@ namespace TradingPlatform.Tests.Chart
         {
             using (var feed = new FeedChart())
             {
+                OpeningApplication.Install();
                 var chart = feed.Chart;
                 Assert.Equal(0, NoticePixels(chart));
                 IndicatorInfo info = Core.Instance.Indicators.All.Single(i => i.Name == new ATR_Distance.ATR_Distance().Name);
@@ -41,6 +43,7 @@ namespace TradingPlatform.Tests.Chart
         {
             using (var feed = new FeedChart())
             {
+                OpeningApplication.Install();
                 var chart = feed.Chart;
                 IndicatorInfo info = Core.Instance.Indicators.All.Single(i => i.Name == new ATR_Distance.ATR_Distance().Name);
                 Assert.NotNull(chart.AddIndicator(info));

@@ -8,6 +8,7 @@ using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
 using TradingPlatform.Start;
+using TradingPlatform.Tests.Views;
 using Xunit;
 
 namespace TradingPlatform.Tests.Chart
@@ -33,6 +34,7 @@ namespace TradingPlatform.Tests.Chart
         {
             using (var feed = new FeedChart())
             {
+                OpeningApplication.Install();
                 IndicatorInfo info = Core.Instance.Indicators.All.Single(i => i.Name == new ATR_Distance.ATR_Distance().Name);
 
                 feed.Chart.AddIndicator(info);

@@ -15,7 +15,7 @@ namespace TradingPlatform.Tests.Chart
     {
         /// <summary>
         /// The indicator lookup's page: a click on its IndicatorLookupViewController opens the list of
-        /// indicators, and the one picked there goes on the chart.
+        /// indicators, and the one picked there goes on the chart, its settings opened on the settings screen.
         /// </summary>
         [Fact]
         public void AnIndicatorPickedThroughTheLookupGoesOnTheChart()
@@ -33,6 +33,7 @@ namespace TradingPlatform.Tests.Chart
 
                 Assert.Equal(PluginKeys.IndicatorLookupView, list.Name);
                 Assert.Equal(atrDistance.Name, feed.Chart.MainWindow.IndicatorStorageRenderer.Indicators.Single().Indicator.Name);
+                Assert.Equal(Plugin.SETTINGS_SCREEN, Panels.Find(application.Opened.Last().Name)?.Name);
             }
         }
     }
