@@ -15,8 +15,9 @@ namespace TradingPlatform.Start
     internal sealed partial class StartApplication
     {
         /// <summary>
-        /// "SelectorPlugin" (a menu of choices under "Selector") is shown as a context menu at its
-        /// position, or at the mouse where it has none; "EditBoxPlugin" (a number setting under
+        /// "SelectorPlugin" (a menu of choices under "Selector") and "Context Menu" (the chart order
+        /// box's pickers: the menu under "Parameter") are shown as a context menu at their position,
+        /// or at the mouse where they have none; "EditBoxPlugin" (a number setting under
         /// "Selector") as a number box that hands the value entered to the "Action".
         /// </summary>
         private bool OpenEditor(ApplicationCommandOpenPlugin command)
@@ -27,16 +28,17 @@ namespace TradingPlatform.Start
                 this.factory.DisplayComboBox(command.Parameters.GetValue<List<ComboItem>>("items"), command.Parameters.GetValue<Point>("parentPoint"), command.Parameters.GetValue<Size>("size"), () => command.CommandCallback?.Invoke(null));
                 return true;
             }
-            if (command.Name != "SelectorPlugin" && command.Name != "EditBoxPlugin")
+            if (command.Name != "SelectorPlugin" && command.Name != "EditBoxPlugin" && command.Name != "Context Menu")
                 return false;
             PluginParameters parameters = command.Parameters;
-            Point position = parameters.GetValue("Position", Point.Empty);
+            Point position = parameters.GetValue("Position", parameters.GetValue("Location", Point.Empty));
             if (position == Point.Empty)
                 position = Control.MousePosition;
             switch (command.Name)
             {
                 case "SelectorPlugin":
-                    NativeContextMenu menu = parameters.GetValue<NativeContextMenu>("Selector");
+                case "Context Menu":
+                    NativeContextMenu menu = parameters.GetValue<NativeContextMenu>(command.Name == "SelectorPlugin" ? "Selector" : "Parameter");
                     menu.Position = position;
                     this.factory.DisplayContextMenu(menu);
                     return true;
