@@ -16,6 +16,7 @@ namespace TradingPlatform.Start
             ObjectColumn<Order>.Of("Type", TableComparingType.String, o => o.OrderType.Name),
             ObjectColumn<Order>.Of("Quantity", TableComparingType.Double, o => o.TotalQuantity, o => o.Symbol.FormatQuantity(o.TotalQuantity)),
             ObjectColumn<Order>.Of("Price", TableComparingType.Double, o => o.Price, o => o.Symbol.FormatPrice(o.Price)),
+            ObjectColumn<Order>.Of("TIF", TableComparingType.String, o => o.TimeInForce.Format(o.ExpirationTime)),
             ObjectColumn<Order>.Of("Order ID", TableComparingType.String, o => o.Id),
         };
 
