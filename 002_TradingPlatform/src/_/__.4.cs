@@ -1616,6 +1616,7 @@ namespace 겱
 			// this, the second click of a double click never starts a drag capture.
 			if(e.Clicks > 1)
 			{
+				e.NeedRecalculateItems = true;
 				domModel?.ResetScale();
 				return true;
 			}

@@ -23,7 +23,8 @@ namespace TradingPlatform.Tests.Ladder
     {
         /// <summary>
         /// After the ladder was scrolled away, a double click on the price column centres it on the
-        /// price again, for the control's height.
+        /// price again, for the control's height, and its rows show the centred prices at once,
+        /// without a quote coming (the feed is quiet).
         /// </summary>
         [Fact]
         public void DoubleClickOnPriceColumnCentresTheLadder()
@@ -31,13 +32,17 @@ namespace TradingPlatform.Tests.Ladder
             WithPriceColumn((dom, native, model, price) =>
             {
                 dom.ResetScale();
-                double centred = model.Tick_Top;
+                double centred = model.Tick_Top, centredRow = model.Items[0].Price;
                 model.ScrollUp(10);
+                model.RecalculateItems();
                 Assert.NotEqual(centred, model.Tick_Top);
 
                 Mouse(native, "MouseDownNative", price, model, 3, clicks: 2);
 
                 Assert.Equal(centred, model.Tick_Top, 6);
+                for (int i = 0; i < 20 && model.Items[0].Price != centredRow; i++)
+                    Thread.Sleep(50);
+                Assert.Equal(centredRow, model.Items[0].Price);
             });
         }
 

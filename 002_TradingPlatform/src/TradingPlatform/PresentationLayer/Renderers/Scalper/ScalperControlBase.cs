@@ -507,6 +507,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper
 
             if (needRedraw)
             {
+                if (e.NeedRecalculateItems)
+                    this.needUpdateLevel2 = true;
                 this.RedrawBuffer();
                 if (e.NeedMouseCapture)
                     this.NativeControl.CaptureMouse();
