@@ -39,16 +39,17 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>
-        /// Ctrl+Z takes back a drawn line, and Ctrl+Y puts it back at the price it was drawn at.
+        /// Ctrl+Z takes back a drawing, and Ctrl+Y puts it back at the price it was drawn at (rebuilt from the kind its
+        /// tool reports, which for the Drawings menu's Fibonacci arcs is not the menu's kind).
         /// </summary>
         [Fact]
-        public void UndoTakesBackADrawnLineAndRedoRestoresIt()
+        public void UndoTakesBackADrawingAndRedoRestoresIt()
         {
             using (var feed = new FeedChart())
             {
                 var chart = feed.Chart;
                 int before = chart.Drawings.GetAll(null).Count;
-                double price = Draw(feed, DrawingType.Line);
+                double price = Draw(feed, DrawingType.FibonacciArcs);
 
                 chart.ProcessKeyDown(new NativeKeyEventArgs(NativeKey.Z, NativeModifierKeys.Control));
                 Assert.True(WaitFor(() => chart.Drawings.GetAll(null).Count == before));
@@ -60,7 +61,7 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>
-        /// Delete removes the selected drawings and Ctrl+Z brings them back.
+        /// Delete removes the selected drawings and Ctrl+Z brings them back (rebuilt from the kind their tools report).
         /// </summary>
         [Fact]
         public void UndoBringsBackADeletedDrawing()
@@ -68,7 +69,7 @@ namespace TradingPlatform.Tests.Chart
             using (var feed = new FeedChart())
             {
                 var chart = feed.Chart;
-                Draw(feed, DrawingType.FiboRetracement);
+                Draw(feed, DrawingType.FibonacciTimeZones);
                 int drawn = chart.Drawings.GetAll(null).Count;
                 chart.ProcessKeyDown(new NativeKeyEventArgs(NativeKey.A, NativeModifierKeys.Control));
                 chart.ProcessKeyDown(new NativeKeyEventArgs(NativeKey.Delete, default));
@@ -81,10 +82,10 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>
-        /// Each kind the tools' factory makes a tool for (the Drawings menu's names and the objects toolbar's),
-        /// drawn with a click for each of its points, is added with its first point at the clicked price, and a
-        /// frame of the chart then logs no error. The TPA strategy tool is left out: it runs on the host's
-        /// strategy, which the program doesn't have.
+        /// Each kind the tools' factory makes a tool for (the Drawings menu's names) and each kind the objects toolbar
+        /// offers (the kind its tool reports), drawn with a click for each of its points, is added with its first point
+        /// at the clicked price, and a frame of the chart then logs no error. The TPA strategy tool is left out: it runs
+        /// on the host's strategy, which the program doesn't have.
         /// </summary>
         [Fact]
         public void EveryToolIsDrawnAtTheClickedPriceWithoutAnError()
@@ -94,8 +95,9 @@ namespace TradingPlatform.Tests.Chart
             {
                 var chart = feed.Chart;
                 Frame(feed).Dispose();
-                var failures = Enum.GetValues(typeof(DrawingType)).Cast<DrawingType>().Distinct()
-                    .Where(type => type != DrawingType.TPAStrategy && DataCacheTool.Create(type) != null)
+                var toolbar = ((Lazy<DrawingType[]>)typeof(Program).Assembly.GetType("TradingPlatform.Start.ChartPanel").GetField("ObjectsToolbarTools", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Value;
+                var failures = Enum.GetValues(typeof(DrawingType)).Cast<DrawingType>().Where(type => DataCacheTool.Create(type) != null)
+                    .Concat(toolbar).Distinct().Where(type => type != DrawingType.TPAStrategy)
                     .Select(type => type + ": " + DrawLogged(feed, type)).Where(result => !result.EndsWith(": ")).ToList();
 
                 Assert.Empty(failures);
