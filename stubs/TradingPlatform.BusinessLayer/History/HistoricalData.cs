@@ -48,14 +48,17 @@ namespace TradingPlatform.BusinessLayer
 
             if (!this.NeedSubscribe || this.Symbol == null)
                 return;
-            // The rows so far are read and the live events subscribed under the feed's lock, which
+            // The history rows never change: they are read without the feed's lock, so that loads
+            // of the history run side by side and the replay goes on meanwhile.
+            var progress = parameters.ProgressInfo;
+            var history = this.Symbol.HistoryRows;
+            this.Load(history, progress, 0, history.Count + this.Symbol.ReplayedRows.Count);
+            // The replayed rows are read and the live events subscribed under the feed's lock, which
             // the replay holds while it applies a row: no row is lost or taken twice.
             lock (this.Symbol.FeedLock)
             {
-                var progress = parameters.ProgressInfo;
                 var replayed = this.Symbol.ReplayedRows;
-                this.Load(this.Symbol.HistoryRows, progress, 0, this.Symbol.HistoryRows.Count + replayed.Count);
-                this.Load(replayed, progress, this.Symbol.HistoryRows.Count, this.Symbol.HistoryRows.Count + replayed.Count);
+                this.Load(replayed, progress, history.Count, history.Count + replayed.Count);
                 if (progress != null)
                     progress.ProgressValue = 100;
                 // Live trades are added while the range reaches past the newest row.

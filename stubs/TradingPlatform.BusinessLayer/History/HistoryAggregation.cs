@@ -84,7 +84,8 @@ namespace TradingPlatform.BusinessLayer
     internal abstract class HistoryBuilder
     {
         protected readonly HistoricalData data;
-        private readonly SortedDictionary<double, double> bids = new SortedDictionary<double, double>();
+        // Each side best first (bids from the highest price), so that the best level and the levels a row crosses come first.
+        private readonly SortedDictionary<double, double> bids = new SortedDictionary<double, double>(Comparer<double>.Create((a, b) => b.CompareTo(a)));
         private readonly SortedDictionary<double, double> asks = new SortedDictionary<double, double>();
 
         internal double BestBid = double.NaN;
@@ -103,13 +104,14 @@ namespace TradingPlatform.BusinessLayer
                 side.Remove(row.Price);
             // As the live book: size resting at a price leaves no level of the other side at or beyond it.
             if (row.Size > 0)
-                foreach (double price in other.Keys.Where(p => row.Kind == FeedRowKind.Bid ? p <= row.Price : p >= row.Price).ToList())
+                foreach (double price in other.Keys.TakeWhile(p => row.Kind == FeedRowKind.Bid ? p <= row.Price : p >= row.Price).ToList())
                     other.Remove(price);
             double bid = double.NaN, ask = double.NaN, bidSize = 0, askSize = 0;
             foreach (var kv in this.bids)
             {
                 bid = kv.Key;
                 bidSize = kv.Value;
+                break;
             }
             foreach (var kv in this.asks)
             {

@@ -17,7 +17,7 @@ namespace TradingPlatform.BusinessLayer
         private sealed class VolumeAnalysisCalculationTask : IVolumeAnalysisCalculationTask, IVolumeAnalysisCalculationProgress
         {
             private readonly VolumeAnalysisCalculationRequest request;
-            private readonly HistoricalData trades;
+            private HistoricalData trades;
             private readonly ManualResetEventSlim finished = new ManualResetEventSlim();
             private int counted;
             private double previousPrice = double.NaN;
@@ -26,14 +26,6 @@ namespace TradingPlatform.BusinessLayer
             internal VolumeAnalysisCalculationTask(VolumeAnalysisCalculationRequest request)
             {
                 this.request = request;
-                this.trades = new HistoricalData(new HistoryRequestParameters
-                {
-                    Symbol = request.Symbol,
-                    FromTime = request.From,
-                    ToTime = request.To,
-                    Aggregation = new HistoryAggregationTick(1),
-                    HistoryType = HistoryType.Last
-                });
                 Task.Run(this.Run);
             }
 
@@ -59,8 +51,13 @@ namespace TradingPlatform.BusinessLayer
             {
                 this.IsAborted = true;
                 this.finished.Set();
-                this.trades.NewHistoryItem -= this.OnNewTrade;
-                this.trades.Dispose();
+                lock (this.finished)
+                {
+                    if (this.trades == null)
+                        return;
+                    this.trades.NewHistoryItem -= this.OnNewTrade;
+                    this.trades.Dispose();
+                }
             }
 
             public void Dispose() => this.AbortLoading();
@@ -70,7 +67,26 @@ namespace TradingPlatform.BusinessLayer
                 try
                 {
                     this.Set(VolumeAnalysisCalculationState.Processing);
-                    this.trades.NewHistoryItem += this.OnNewTrade;
+                    // The trades are read here, on the worker: reading them may wait for the feed, which the caller (the UI) must not.
+                    var trades = new HistoricalData(new HistoryRequestParameters
+                    {
+                        Symbol = this.request.Symbol,
+                        FromTime = this.request.From,
+                        ToTime = this.request.To,
+                        Aggregation = new HistoryAggregationTick(1),
+                        HistoryType = HistoryType.Last
+                    });
+                    // Under this lock an abort meanwhile and this run agree on which of them disposes the trades.
+                    lock (this.finished)
+                    {
+                        this.trades = trades;
+                        if (this.IsAborted)
+                        {
+                            trades.Dispose();
+                            return;
+                        }
+                        trades.NewHistoryItem += this.OnNewTrade;
+                    }
                     this.CountNewTrades();
                     this.ProgressChanged?.Invoke(this, new VolumeAnalysisTaskEventArgs(this.State));
                     this.ProgressBarIndex = 0;

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
@@ -89,6 +92,41 @@ namespace TradingPlatform.Tests.Chart
                 feed.Chart.Settings = feed.Chart.Settings;
 
                 Assert.False(feed.Chart.VolumeAnalysisRenderersSet.VwapRenderer1.Visible);
+            }
+        }
+
+        /// <summary>
+        /// The chart's settings are applied without waiting for a busy feed (its lock held, as by the replay or
+        /// another history's load): the volume analysis they restart reads the feed's trades on its own worker.
+        /// </summary>
+        [Fact]
+        public void ApplyingTheChartsSettingsDoesNotWaitForABusyFeed()
+        {
+            Utils.ResetLayouts = true;
+            using (var feed = new FeedChart())
+            using (var held = new ManualResetEventSlim())
+            using (var release = new ManualResetEventSlim())
+            {
+                Utils.ResetLayouts = false;
+                object feedLock = typeof(Symbol).GetField("FeedLock", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(feed.Chart.Model.Symbol);
+                var busy = new Thread(() =>
+                {
+                    lock (feedLock)
+                    {
+                        held.Set();
+                        release.Wait(TimeSpan.FromSeconds(10));
+                    }
+                });
+                busy.Start();
+                held.Wait();
+                var applying = Stopwatch.StartNew();
+
+                feed.Chart.Settings = feed.Chart.Settings;
+
+                applying.Stop();
+                release.Set();
+                busy.Join();
+                Assert.True(applying.Elapsed < TimeSpan.FromSeconds(5), $"the settings took {applying.Elapsed} to apply");
             }
         }
 
