@@ -16,7 +16,7 @@ namespace TradingPlatform.Start
         /// <summary>
         /// Starts a stand-in connection on each feed file named on the command line, what the
         /// platform's code needs at start, the IApplication and the main window with the panels
-        /// this program has.
+        /// this program has; the connections' replays start once the main window is shown.
         /// </summary>
         [STAThread]
         private static int Main(string[] args)
@@ -50,6 +50,8 @@ namespace TradingPlatform.Start
 
             foreach (Panels.Entry panel in Panels.Built)
                 application.SendCommand(new ApplicationCommandOpenPlugin { Name = panel.Name, Parameters = new PluginParameters().Add("symbol", symbol) });
+            // The panels listen to the symbols now: the replays start, and none of their trades goes unseen.
+            mainWindow.Shown += (sender, e) => Core.Instance.Connections.StartReplays();
             WinForms.Application.Run(mainWindow);
             return 0;
         }

@@ -93,13 +93,20 @@ namespace TradingPlatform.BusinessLayer
 
         public override string ToString() => this.Name;
 
-        /// <summary>Connects and starts the replay of the live rows.</summary>
+        /// <summary>Connects; the server's clock stands at the replay's start until StartReplay.</summary>
         internal void Connect()
         {
             this.SetState(ConnectionState.Connecting);
             this.LastConnectionResult = new ConnectionResult(ConnectionState.Connected, null);
             this.SetState(ConnectionState.Connected);
             this.stopReplay.Reset();
+        }
+
+        /// <summary>Starts the replay of the live rows, and the clock with it, unless it runs or the connection is not connected.</summary>
+        internal void StartReplay()
+        {
+            if (this.State != ConnectionState.Connected || this.replayThread != null)
+                return;
             lock (this.sinceLastRow)
                 this.sinceLastRow.Restart();
             this.replayThread = new Thread(this.Replay) { IsBackground = true, Name = "Replay " + this.Name };

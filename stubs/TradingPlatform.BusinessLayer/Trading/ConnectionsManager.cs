@@ -35,8 +35,8 @@ namespace TradingPlatform.BusinessLayer
         public event Action<ConnectionInfo> ConnectionInfoRenamed;
 
         /// <summary>
-        /// For the program's start: adds the stand-in connection of a feed file, connects it and starts the replay
-        /// of its live rows. A file that can't be read or parsed throws (IOException, FormatException naming the line).
+        /// For the program's start: adds the stand-in connection of a feed file and connects it; its live rows are
+        /// replayed from StartReplays on. A file that can't be read or parsed throws (IOException, FormatException naming the line).
         /// </summary>
         public Connection Connect(string feedFile)
         {
@@ -55,6 +55,16 @@ namespace TradingPlatform.BusinessLayer
             this.ConnectionAdded?.Invoke(connection);
             connection.Connect();
             return connection;
+        }
+
+        /// <summary>
+        /// For the program's start, once what shows the live rows is made: starts the replay of each connected
+        /// connection, so that none of its rows is replayed before they listen.
+        /// </summary>
+        public void StartReplays()
+        {
+            foreach (Connection connection in this.All)
+                connection.StartReplay();
         }
 
         public void RemoveConnection(Connection connection)
