@@ -6,8 +6,8 @@ namespace TradingPlatform.BusinessLayer
     public static class TimeUtils
     {
         /// <summary>
-        /// The time now, in UTC.
+        /// The time now, in UTC: the platform's clock (the connection's, see TimeUtilsManager).
         /// </summary>
-        public static DateTime DateTimeUtcNow => DateTime.UtcNow;
+        public static DateTime DateTimeUtcNow => Core.Instance.TimeUtils.DateTimeUtcNow;
     }
 }
