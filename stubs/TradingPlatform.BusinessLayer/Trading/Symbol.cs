@@ -32,6 +32,7 @@ namespace TradingPlatform.BusinessLayer
         {
             this.Name = feed.SymbolName;
             this.Id = feed.SymbolName;
+            this.Exchange = new Exchange(connection.Name);
             this.TickSize = feed.TickSize;
             this.precision = DecimalsOf(feed.TickSize);
             this.VariableTickList = new List<VariableTick> { new VariableTick(double.NegativeInfinity, double.PositiveInfinity, feed.TickSize, this.precision) };
@@ -70,7 +71,7 @@ namespace TradingPlatform.BusinessLayer
 
         public string Root => this.Name;
 
-        public Exchange Exchange => null;
+        public Exchange Exchange { get; }
 
         public Symbol Underlier => null;
 
