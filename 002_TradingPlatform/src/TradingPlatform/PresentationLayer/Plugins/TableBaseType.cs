@@ -1,15 +1,16 @@
 namespace TradingPlatform.PresentationLayer.Plugins
 {
     /// <summary>
-    /// Value type of a table column, as conditions and filters compare it.
+    /// Value type of a table column, as conditions and filters compare it. The table names its
+    /// column types Numeric and Date, the alert condition Number and DateTime: one type each.
     /// </summary>
     public enum TableBaseType
     {
         Text,
         Numeric,
-        Number,
         Date,
-        DateTime,
         Bool,
+        Number = Numeric,
+        DateTime = Date,
     }
 }
