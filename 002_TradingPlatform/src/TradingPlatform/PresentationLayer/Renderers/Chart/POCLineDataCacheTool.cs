@@ -12,7 +12,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
     /// <summary>
     /// A horizontal line at the point of control (the price level with the largest value of
     /// Field) of the volume analysis over Range; a second line may mark the next best level.
-    /// ReloadData starts the calculation, TickAsync picks up its results.
+    /// ReloadData starts the calculation, TickAsync picks up its results; the POC is the one of a
+    /// week POC item over Range.
     /// </summary>
     public class POCLineDataCacheTool : HorizontalLineDataCacheTool
     {
@@ -37,9 +38,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             VolumeAnalysisField.Delta
         };
 
-        private IVolumeAnalysisCalculationTask volumeAnalysisCalculationTask;
-        private VolumeAnalysisField field = VolumeAnalysisField.Volume;
-        private bool calculationChanged;
+        private readonly WeekPOCLineDataCacheToolItem poc = new WeekPOCLineDataCacheToolItem(p_field, null, null) { Field = VolumeAnalysisField.Volume };
         private Color poc2Color;
         private LineStyle poc2Style = LineStyle.Dash;
         private int poc2Width = 1;
@@ -59,10 +58,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public POCLineDataCacheTool()
         {
             this.Range = new DateTimeRange(Period.DAY1, DateTimeRangeType.Current);
-            this.POCPrice = double.NaN;
-            this.POCValue = double.NaN;
-            this.POC2Price = double.NaN;
-            this.POC2Value = double.NaN;
+            this.AbortTask();
             this.ApplyPoc2Style();
         }
 
@@ -75,20 +71,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         public virtual VolumeAnalysisField Field
         {
-            get => this.field;
-            set
-            {
-                this.field = value;
-                this.calculationChanged = true;
-            }
+            get => this.poc.Field;
+            set => this.poc.Field = value;
         }
 
-        public double POCPrice { get; private set; }
+        public double POCPrice => this.poc.POCPrice;
 
         /// <summary>
         /// Value of Field at the POC; double.MinValue when the range holds no levels.
         /// </summary>
-        public double POCValue { get; private set; }
+        public double POCValue => this.poc.POCValue;
 
         public double POC2Price { get; private set; }
 
@@ -113,9 +105,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         public bool AllowSecondaryPOCConfiguration { get; set; } = true;
 
-        public virtual bool LoadingTaskWasInitiazed => this.volumeAnalysisCalculationTask != null;
+        public virtual bool LoadingTaskWasInitiazed => this.poc.LoadingTaskWasInitiazed;
 
-        public virtual bool LoadingTaskInProcess => this.volumeAnalysisCalculationTask != null && this.volumeAnalysisCalculationTask.Progress.State != VolumeAnalysisCalculationState.Completed;
+        public virtual bool LoadingTaskInProcess => this.poc.LoadingTaskInProcess;
 
         public Color POC2Color
         {
@@ -187,98 +179,47 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public virtual void ReloadData(ISessionsContainer sessionsContainer, bool reload, bool forceReload, TimeZone timeZone)
         {
             this.AbortTask();
-            if (this.Symbol == null || this.Range == null)
-                return;
-            if (this.Range.From > Core.Instance.TimeUtils.DateTimeUtcNow)
-                return;
-            this.volumeAnalysisCalculationTask = Core.Instance.VolumeAnalysis.CalculateProfile(new VolumeAnalysisCalculationRequest
-            {
-                Symbol = this.Symbol,
-                From = this.Range.From,
-                To = this.Range.To,
-                DeltaCalculationType = this.Symbol.GetDeltaCalculationTypeForVolumeAnalysis(),
-                CalculatePriceLevels = true,
-                SessionsContainer = sessionsContainer,
-                ForceReload = forceReload
-            });
-            this.volumeAnalysisCalculationTask.Result.ItemUpdated += this.OnItemUpdated;
-            this.volumeAnalysisCalculationTask.Progress.StateChanged += this.OnProgressStateChanged;
-            this.calculationChanged = true;
+            if (this.Symbol != null && this.Range != null)
+                this.poc.ReloadData(this.Symbol, this.Range.From, this.Range.To, this.Field, sessionsContainer, forceReload);
         }
 
         /// <summary>
         /// Takes the POC again from the loaded levels, after Field changed.
         /// </summary>
-        public void RecacheValues()
-        {
-            this.calculationChanged = false;
-            this.RecalculatePOC();
-        }
+        public void RecacheValues() => this.TickAsync();
 
         /// <summary>
-        /// Called by the view on the chart's timer; recalculates once per tick when the data or the
-        /// field changed.
+        /// Called by the view on the chart's timer; when the item took the POC again (the data or
+        /// the field changed), the second line is taken as the best of the other levels.
         /// </summary>
         public virtual void TickAsync()
         {
-            if (!this.calculationChanged)
+            if (!this.poc.TickAsync() || this.poc.PriceLevels == null)
                 return;
-            this.calculationChanged = false;
-            this.RecalculatePOC();
-        }
-
-        private void RecalculatePOC()
-        {
-            var task = this.volumeAnalysisCalculationTask;
-            if (task?.Progress == null || task.Progress.State != VolumeAnalysisCalculationState.Completed)
-                return;
-            double best = double.MinValue, second = double.MinValue;
-            double bestPrice = double.NaN, secondPrice = double.NaN;
-            foreach (var level in task.Result.PriceLevels.OrderBy(l => l.Key))
+            double second = double.MinValue, secondPrice = double.NaN;
+            foreach (var level in this.poc.PriceLevels)
             {
                 double value = level.Value.GetValue(this.Field);
-                if (value > best)
-                {
-                    second = best;
-                    secondPrice = bestPrice;
-                    best = value;
-                    bestPrice = level.Key;
-                }
-                else if (value > second)
+                if (level.Key != this.POCPrice && value > second)
                 {
                     second = value;
                     secondPrice = level.Key;
                 }
             }
-            this.POCValue = best;
-            this.POCPrice = bestPrice;
             this.POC2Value = second;
             this.POC2Price = secondPrice;
             // The line stands at the POC.
-            if (!double.IsNaN(bestPrice) && this.Points.Length > 0)
-                this.Points[0][1] = bestPrice;
+            if (!double.IsNaN(this.POCPrice) && this.Points.Length > 0)
+                this.Points[0][1] = this.POCPrice;
             this.CallDisplayedParametersChanged();
         }
 
         private void AbortTask()
         {
-            if (this.volumeAnalysisCalculationTask != null)
-            {
-                this.volumeAnalysisCalculationTask.Result.ItemUpdated -= this.OnItemUpdated;
-                this.volumeAnalysisCalculationTask.Progress.StateChanged -= this.OnProgressStateChanged;
-                this.volumeAnalysisCalculationTask.Progress?.AbortLoading();
-                this.volumeAnalysisCalculationTask.Dispose();
-                this.volumeAnalysisCalculationTask = null;
-            }
-            this.POCPrice = double.NaN;
-            this.POCValue = double.NaN;
+            this.poc.AbortTask();
             this.POC2Price = double.NaN;
             this.POC2Value = double.NaN;
         }
-
-        private void OnProgressStateChanged(object sender, VolumeAnalysisTaskEventArgs e) => this.calculationChanged = true;
-
-        private void OnItemUpdated(object sender, VolumeAnalysisDataEventArgs e) => this.calculationChanged = true;
 
         private void ApplyPoc2Style()
         {

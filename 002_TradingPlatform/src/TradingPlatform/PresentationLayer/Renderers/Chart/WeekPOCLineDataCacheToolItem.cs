@@ -169,6 +169,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
         /// <summary>
+        /// Price levels of the finished calculation; null until it finishes.
+        /// </summary>
+        public IDictionary<double, VolumeAnalysisItem> PriceLevels
+        {
+            get { return this.LoadingTaskFinished ? this.volumeAnalysisCalculationTask.Result.PriceLevels : null; }
+        }
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="WeekPOCLineDataCacheToolItem"/> class.
         /// </summary>
         /// <param name="id">Item ID.</param>
@@ -390,9 +398,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
         /// <summary>
-        /// Method invokes each 50, 100, 150, etc ms.
+        /// Method invokes each 50, 100, 150, etc ms; true when it recalculated the POC.
         /// </summary>
-        public void TickAsync()
+        public bool TickAsync()
         {
             if (this.calculationChanged)
             {
@@ -400,7 +408,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // recalculation triggers another pass on the next tick.
                 this.calculationChanged = false;
                 this.RecalculatePOC();
+                return true;
             }
+            return false;
         }
     }
 }
