@@ -416,9 +416,9 @@ namespace j
         public static string 걤겧() { return ll.cache[351] ?? ll.Decode(351, 8101, 14); }
         /// <summary>
         /// The last entry of this piece ends at byte 8115 + 12 = 8127; the entries of ll.2.cs go on
-        /// from there, up to byte 589563 and index 1372. Data must therefore hold at least 589563
+        /// from there, up to byte 20367 and index 1372. Data must therefore hold at least 20367
         /// bytes, and cache at least 1373 slots (indices 0 to 1372). Adding an entry means growing
-        /// both, and the new entry should start at 589563 to keep the ranges contiguous.
+        /// both, and the new entry should start at 20367 to keep the ranges contiguous.
         /// </summary>
         public static string 걤겸() { return ll.cache[352] ?? ll.Decode(352, 8115, 12); }
 

@@ -2,17 +2,18 @@
 namespace TradingPlatform.BusinessLayer
 {
     /// <summary>
-    /// Texts of the business layer. A text that a comment beside its use gives is that text; the
-    /// others are keys, each its own name.
+    /// Texts of the business layer. A text that a comment beside its use gives is that text (where
+    /// the comment names a server product, it says "the server"); the others are keys, each its own
+    /// name.
     /// </summary>
     public static class Localization
     {
         public const string g104 = "Please, select any symbol and charting mode from the toolbox!";
         public const string g171 = "Please, select an instrument on the toolbox";
         public const string g106 = "Loading data from server:";
-        public const string g107 = "Please, wait until all data will be loaded from NerveCenter{0}";
+        public const string g107 = "Please, wait until all data will be loaded from the server{0}";
         public const string g108 = "There is no data for symbol: '{0}'";
-        public const string g109 = "Please, select the different symbol or chart type ('Settings->Symbol') or check you '{0}' account.{0}Press 'F5' if you want to reload data from NeveCenter.{0}Try to change the period of time by pressing Ctrl+Left/Right Arrow,  ";
+        public const string g109 = "Please, select the different symbol or chart type ('Settings->Symbol') or check you '{0}' account.{0}Press 'F5' if you want to reload data from the server.{0}Try to change the period of time by pressing Ctrl+Left/Right Arrow,  ";
 
         public const string Style = nameof(Style);
         public const string AggregationTick = nameof(AggregationTick);
