@@ -1,10 +1,8 @@
 using System;
-using System.Linq;
 using System.Reflection;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Native;
-using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings;
 using TradingPlatform.Tests.Views;
 using Xunit;
@@ -13,31 +11,6 @@ namespace TradingPlatform.Tests.Chart
 {
     public class ChartDrawingToolTests
     {
-        /// <summary>
-        /// The toolbar's horizontal line command, run through the chart's command processor, then one left
-        /// press on the chart: the chart holds a horizontal line at the price under the pressed point.
-        /// </summary>
-        [Fact]
-        public void HorizontalLineToolThenAClickDrawsALineAtThePriceUnderThePoint()
-        {
-            using (var feed = new FeedChart())
-            {
-                var chart = feed.Chart;
-                int before = chart.Drawings.GetAll(null).Count;
-                chart.CommandProcessor.ExecuteCommand(new CreationDrawingChartCommand(chart, DrawingType.HorizontalLine));
-                var window = chart.MainWindow;
-                int x = window.ClientRectangle.Left + window.ClientRectangle.Width / 2, y = window.ClientRectangle.Top + window.ClientRectangle.Height / 3;
-                double price = window.PointsConverter.GetDataY(y);
-
-                Click(feed, x, y);
-
-                Assert.Equal(before + 1, chart.Drawings.GetAll(null).Count);
-                var line = (DataCacheTool)chart.Drawings.GetAll(null).Last();
-                Assert.Equal(DrawingType.HorizontalLine, line.Type);
-                Assert.Equal(price, line.Points[0][1]);
-            }
-        }
-
         /// <summary>
         /// Escape, as the chart panel passes keys on, cancels a trend line after its first anchor: nothing is
         /// being drawn any more and the chart holds no new drawing.

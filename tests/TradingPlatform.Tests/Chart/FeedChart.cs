@@ -5,12 +5,10 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization;
 using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
-using TradingPlatform.PresentationLayer.Renderers.LadderView;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Views;
 using PlatformChart = TradingPlatform.PresentationLayer.Renderers.Chart.Chart;
@@ -18,9 +16,9 @@ using PlatformChart = TradingPlatform.PresentationLayer.Renderers.Chart.Chart;
 namespace TradingPlatform.Tests.Chart
 {
     /// <summary>
-    /// A chart set up as the start's chart panel sets it up (as in <see cref="ChartBarsTests"/>), on a feed
-    /// of ten minute bars around 200 (from two hours ago unless another start is given), with its history loaded;
-    /// orders go through the order entry given.
+    /// A chart as the start's chart panel creates it and sets it up, on a feed of ten minute bars around
+    /// 200 (from two hours ago unless another start is given), with its history loaded; orders go through
+    /// the order entry given.
     /// </summary>
     internal sealed class FeedChart : IDisposable
     {
@@ -31,7 +29,7 @@ namespace TradingPlatform.Tests.Chart
         public readonly NativeControlStub Native = new NativeControlStub { Size = new Size(600, 400) };
         public readonly PlatformChart Chart;
 
-        public FeedChart(DateTime? from = null, IGetOrderParameters orderParameters = null)
+        public FeedChart(DateTime? from = null, OrderContext orderParameters = null)
         {
             var minute = from ?? DateTime.UtcNow.AddHours(-2);
             minute = new DateTime(minute.Year, minute.Month, minute.Day, minute.Hour, minute.Minute, 0, DateTimeKind.Utc);
@@ -42,11 +40,9 @@ namespace TradingPlatform.Tests.Chart
             Resources.Initialize();
             this.host = this.instance.GetValue(null);
             Symbol symbol = Core.Instance.Symbols.First(s => s.Name == "FEEDCHART");
-            // The start's IApplication with the settings its constructor gives it, without the constructor's window timer.
-            var application = FormatterServices.GetUninitializedObject(typeof(StartApplication));
-            typeof(StartApplication).GetField("<Settings>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(application, new SettingsStore(symbol));
-            this.instance.SetValue(null, application);
-            this.Chart = new PlatformChart(this.Native, orderParameters, new FormattedValueProvider());
+            // The start's IApplication with the settings its constructor gives it.
+            OpeningApplication.Install(new SettingsStore(symbol));
+            this.Chart = (PlatformChart)typeof(ChartPanel).GetMethod("CreateChart", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new ChartPanel(), new object[] { this.Native, orderParameters });
             this.Chart.Model.Aggregation = new HistoryAggregationTime(Period.MIN1);
             this.Chart.Model.Symbol = symbol;
             this.Chart.RefreshChart();

@@ -27,22 +27,24 @@ namespace TradingPlatform.Tests.Indicators
             {
                 graphics.Clear(Color.Black);
                 indicator.PaintChart(new PaintChartEventArgs(graphics, new Rectangle(0, 0, 640, 260), Point.Empty, 0));
-                Assert.True(HasPixel(bitmap, Color.OrangeRed, new Rectangle(100, 200, 540, 60)));
-                Assert.False(HasPixel(bitmap, Color.OrangeRed, new Rectangle(0, 0, 640, 190)));
-                Assert.False(HasPixel(bitmap, Color.AliceBlue, new Rectangle(0, 0, 640, 260)));
+                var notice = new Rectangle(100, 200, 540, 60);
+                Assert.True(Pixels(bitmap, (x, y) => notice.Contains(x, y) && bitmap.GetPixel(x, y).ToArgb() == Color.OrangeRed.ToArgb()) > 0);
+                // Nothing else is drawn: outside the notice every pixel is still the background.
+                Assert.Equal(0, Pixels(bitmap, (x, y) => !notice.Contains(x, y) && bitmap.GetPixel(x, y).ToArgb() != Color.Black.ToArgb()));
             }
             for (int offset = 0; offset < history.Count; offset++)
                 for (int line = 0; line < indicator.LinesSeries.Length; line++)
                     Assert.True(double.IsNaN(indicator.GetValue(offset, line)));
         }
 
-        private static bool HasPixel(Bitmap bitmap, Color color, Rectangle area)
+        private static int Pixels(Bitmap bitmap, Func<int, int, bool> which)
         {
-            for (int x = area.Left; x < area.Right; x++)
-                for (int y = area.Top; y < area.Bottom; y++)
-                    if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb())
-                        return true;
-            return false;
+            int count = 0;
+            for (int x = 0; x < bitmap.Width; x++)
+                for (int y = 0; y < bitmap.Height; y++)
+                    if (which(x, y))
+                        count++;
+            return count;
         }
     }
 }

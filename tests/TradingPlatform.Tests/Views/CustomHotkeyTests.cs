@@ -1,56 +1,65 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.Hotkeys;
 using TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom;
-using TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom.Collection;
+using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 using TradingPlatform.Start;
+using TradingPlatform.Tests.Chart;
 using Xunit;
+using PlatformChart = TradingPlatform.PresentationLayer.Renderers.Chart.Chart;
 
 namespace TradingPlatform.Tests.Views
 {
     public class CustomHotkeyTests
     {
         /// <summary>
-        /// A custom hotkey made on a panel's settings screen: the key pressed there after a click on
-        /// the hotkey's key is the one that, pressed in the panel, runs the hotkey (adds its indicator).
+        /// A custom hotkey made on the chart panel's settings screen (its kind picked from the add
+        /// button's list, its indicator from the indicator field's lookup, its key pressed after a
+        /// click on the hotkey's key): the key pressed in the panel adds the indicator to its chart.
         /// </summary>
         [Fact]
         public void ACustomHotkeySetOnTheSettingsScreenRunsItsActionInThePanel()
         {
-            var panel = new IndicatorPanel { PluginInfo = new PluginInfo(typeof(IndicatorPanel)).WithHotkeys() };
-            var page = new PageModel();
-            AddIndicatorCustomHotkeyInformation hotkey;
-            using (new SettingsView(page, new PanelSettingsPlugin(panel)))
+            using (var feed = new FeedChart())
             {
-                // What the screen's add button and the hotkey's indicator field do.
-                IndicatorPanel.CustomHotkeys.겅(CustomHotkeysType.AddIndicator);
-                hotkey = (AddIndicatorCustomHotkeyInformation)IndicatorPanel.CustomHotkeys.CustomHotkeys.Single().CustomHotkeyInfo;
-                hotkey.ScriptInfo = Core.Instance.Indicators.All.First();
-                // The hotkey's key shows "none" in the element the key goes to.
-                PageElement noKey = page.Elements.Last(e => e.Template != null);
+                var application = OpeningApplication.Install();
+                var panel = NativeWindowStub.Open(Plugin.CHART);
+                IndicatorInfo atrDistance = Core.Instance.Indicators.All.Single(i => i.Name == new ATR_Distance.ATR_Distance().Name);
+                var page = new PageModel();
+                try
+                {
+                    using (new SettingsView(page, new PanelSettingsPlugin(panel)))
+                    {
+                        page.Click(page.Elements.Single(e => e.Kind == ElementKind.Button && e.Id.Contains(j.ll.걬겸())).Id);
+                        application.Opened.Last().Parameters.Values.OfType<List<ComboItem>>().Single()
+                            .Single(i => (CustomHotkeysType)i.Value == CustomHotkeysType.AddIndicator).Action();
+                        // The hotkey's indicator field (the last lookup of the page) opens the indicators' list.
+                        string field = page.Elements.Last(e => e.Id.EndsWith(_Generated.wdg._valueText)).Id;
+                        page.Click(field.Substring(0, field.Length - _Generated.wdg._valueText.Length) + ".Value");
+                        application.Opened.Last().Parameters.Values.OfType<Action<IndicatorInfo>>().Single()(atrDistance);
+                        // The hotkey's key shows "none" in the element the key goes to.
+                        PageElement noKey = page.Elements.Last(e => e.Template != null);
+                        page.Click(noKey.ParentId);
+                        page.Key(true, (int)Keys.A);
+                        page.Key(false, (int)Keys.A);
+                    }
 
-                page.Click(noKey.ParentId);
-                page.Key(true, (int)Keys.A);
-                page.Key(false, (int)Keys.A);
+                    PanelHotkeys.OnKeyDown(panel, new NativeKeyEventArgs(NativeKey.A, NativeModifierKeys.None));
+
+                    var chart = (PlatformChart)typeof(ChartPanel).GetField("chart", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+                    Assert.Equal(atrDistance.Name, chart.MainWindow.IndicatorStorageRenderer.Indicators.Single().Indicator.Name);
+                }
+                finally
+                {
+                    ChartPanel.CustomHotkeys.Populate(null);
+                    panel.Dispose();
+                }
             }
-            PanelHotkeys.OnKeyDown(panel, new NativeKeyEventArgs(NativeKey.A, NativeModifierKeys.None));
-
-            Assert.Same(hotkey.ScriptInfo, panel.Added.Single());
-        }
-
-        private sealed class IndicatorPanel : Plugin, IIndicatorSupportedPlugin
-        {
-            public List<Hotkey> Hotkeys { get; } = new List<Hotkey>();
-
-            public static CustomHotkeysContainer CustomHotkeys { get; } = new CustomHotkeysContainer(CustomHotkeysType.AddIndicator);
-
-            public List<IndicatorInfo> Added { get; } = new List<IndicatorInfo>();
-
-            public void AddIndicator(IndicatorInfo info, IList<SettingItem> settings) => this.Added.Add(info);
         }
     }
 }

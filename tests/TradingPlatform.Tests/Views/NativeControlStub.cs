@@ -12,7 +12,7 @@ namespace TradingPlatform.Tests.Views
     {
         public Rectangle Bounds => new Rectangle(Point.Empty, Size);
         public Size Size { get; set; } = new Size(400, 300);
-        public INativeLayout Layout => null;
+        public INativeLayout Layout { get; set; }
         public bool FocusedNative => false;
         public TradingPlatform.BusinessLayer.NativeModifierKeys ModifierKeys { get; set; }
         public string ToolTip { get; set; }
@@ -28,6 +28,9 @@ namespace TradingPlatform.Tests.Views
         public void RenderImage(nint imageDescriptor) { }
         public bool CaptureMouse() => false;
         public void ReleaseMouseCapture() { }
-        public bool IsDisplayed() => false;
+        public bool IsDisplayed() => this.Displayed;
+
+        /// <summary>Whether the control counts as shown: a renderer's frames are drawn only then.</summary>
+        public bool Displayed { get; set; }
     }
 }

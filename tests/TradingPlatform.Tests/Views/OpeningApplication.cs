@@ -1,6 +1,9 @@
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.Start;
 
 namespace TradingPlatform.Tests.Views
 {
@@ -12,11 +15,25 @@ namespace TradingPlatform.Tests.Views
     {
         private readonly IApplication host;
 
-        private OpeningApplication(IApplication host) => this.host = host;
-
-        public static OpeningApplication Install()
+        private OpeningApplication(IApplication host, ISettingsProvider settings, PrivacySettings privacySettings)
         {
-            var application = new OpeningApplication(Application.Instance);
+            this.host = host;
+            this.Settings = settings;
+            this.PrivacySettings = privacySettings;
+        }
+
+        public static OpeningApplication Install() =>
+            Install(new OpeningApplication(Application.Instance, Application.Instance.Settings, Application.Instance.PrivacySettings));
+
+        /// <summary>
+        /// The start's IApplication with the settings given and what else its constructor gives it,
+        /// without the constructor's window timer (the tests have no display).
+        /// </summary>
+        public static OpeningApplication Install(ISettingsProvider settings) =>
+            Install(new OpeningApplication((IApplication)FormatterServices.GetUninitializedObject(typeof(StartApplication)), settings, new PrivacySettings()));
+
+        private static OpeningApplication Install(OpeningApplication application)
+        {
             typeof(Application).GetProperty(nameof(Application.Instance)).SetValue(null, application);
             return application;
         }
@@ -26,14 +43,18 @@ namespace TradingPlatform.Tests.Views
         public IBrandingInformation BrandingInformation => this.host.BrandingInformation;
         public IApplicationEnvironment Environment => this.host.Environment;
         public INotificator Notifications => this.host.Notifications;
-        public ISettingsProvider Settings => this.host.Settings;
-        public PresentationLayer.PrivacySettings PrivacySettings => this.host.PrivacySettings;
+        public ISettingsProvider Settings { get; }
+        public PrivacySettings PrivacySettings { get; }
         public Account LastSelectedAccount => this.host.LastSelectedAccount;
 
+        /// <summary>
+        /// An open is kept; the program carries out the other commands.
+        /// </summary>
         public object SendCommand(ApplicationCommand command)
         {
-            if (command is ApplicationCommandOpenPlugin open)
-                this.Opened.Add(open);
+            if (!(command is ApplicationCommandOpenPlugin open))
+                return this.host.SendCommand(command);
+            this.Opened.Add(open);
             return null;
         }
     }

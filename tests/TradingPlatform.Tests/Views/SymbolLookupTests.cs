@@ -15,8 +15,8 @@ namespace TradingPlatform.Tests.Views
     public class SymbolLookupTests
     {
         /// <summary>
-        /// A panel's symbol field on its settings screen: the symbol picked in the symbol lookup it
-        /// opens becomes the panel's symbol.
+        /// The chart panel's symbol field on its settings screen: the symbol picked in the symbol
+        /// lookup it opens becomes the panel's symbol.
         /// </summary>
         [Fact]
         public void TheSymbolPickedInTheLookupBecomesThePanelsSymbol()
@@ -25,26 +25,28 @@ namespace TradingPlatform.Tests.Views
             using (var second = new FeedChart())
             {
                 var application = OpeningApplication.Install();
-                var panel = new SymbolPanel { PluginInfo = new PluginInfo(typeof(SymbolPanel)), CurrentSymbol = first.Chart.Instrument };
+                var panel = NativeWindowStub.Open(Plugin.CHART, new PluginParameters("symbol", first.Chart.Instrument));
                 var page = new PageModel();
-                using (new SettingsView(page, new PanelSettingsPlugin(panel)))
+                try
                 {
-                    page.Click(page.Elements.First(e => e.Kind == ElementKind.Button && e.Value == panel.CurrentSymbol.Name).Id);
-                    ApplicationCommandOpenPlugin lookup = application.Opened.Single();
-                    lookup.Parameters.Values.OfType<Action<IList<Symbol>>>().Single()(new List<Symbol> { second.Chart.Instrument });
+                    using (new SettingsView(page, new PanelSettingsPlugin(panel)))
+                    {
+                        page.Click(page.Elements.First(e => e.Kind == ElementKind.Button && e.Value == panel.CurrentSymbol.Name).Id);
+                        ApplicationCommandOpenPlugin lookup = application.Opened.Single();
+                        lookup.Parameters.Values.OfType<Action<IList<Symbol>>>().Single()(new List<Symbol> { second.Chart.Instrument });
 
-                    var wait = Stopwatch.StartNew();
-                    while (panel.CurrentSymbol.ConnectionId != second.Chart.Instrument.ConnectionId && wait.Elapsed < TimeSpan.FromSeconds(10))
-                        Thread.Sleep(50);
-                    Assert.Equal(Plugin.SYMBOLS_LOOKUP, Panels.Find(lookup.Name).Name);
-                    Assert.Equal(second.Chart.Instrument.ConnectionId, panel.CurrentSymbol.ConnectionId);
+                        var wait = Stopwatch.StartNew();
+                        while (panel.CurrentSymbol.ConnectionId != second.Chart.Instrument.ConnectionId && wait.Elapsed < TimeSpan.FromSeconds(10))
+                            Thread.Sleep(50);
+                        Assert.Equal(Plugin.SYMBOLS_LOOKUP, Panels.Find(lookup.Name).Name);
+                        Assert.Equal(second.Chart.Instrument.ConnectionId, panel.CurrentSymbol.ConnectionId);
+                    }
+                }
+                finally
+                {
+                    panel.Dispose();
                 }
             }
-        }
-
-        private sealed class SymbolPanel : Plugin
-        {
-            public override Symbol CurrentSymbol { get; set; }
         }
     }
 }

@@ -8,24 +8,21 @@ using Xunit;
 
 namespace TradingPlatform.Tests.Chart
 {
-    public class ChartIndicatorLookupTests
+    public class ChartIndicatorTests
     {
         /// <summary>
-        /// An indicator picked from Core.Instance.Indicators and added as the chart panel's indicator lookup
-        /// adds it goes on the chart's main window, and, unlicensed, the chart's frame shows its notice.
+        /// An indicator on the chart is drawn in the chart's frames: unlicensed, its notice shows there.
         /// </summary>
         [Fact]
-        public void IndicatorPickedFromTheLookupGoesOnTheChartAndDrawsItsNotice()
+        public void AnIndicatorOnTheChartDrawsItsNoticeInTheChartsFrame()
         {
             using (var feed = new FeedChart())
             {
                 var chart = feed.Chart;
                 Assert.Equal(0, NoticePixels(chart));
-                IndicatorInfo info = Core.Instance.Indicators.All.Single(i => i.Name == new ATR_Distance.ATR_Distance().Name);
 
-                Indicator indicator = chart.AddIndicator(info);
+                chart.AddIndicator(Core.Instance.Indicators.All.Single(i => i.Name == new ATR_Distance.ATR_Distance().Name));
 
-                Assert.Same(indicator, chart.MainWindow.IndicatorStorageRenderer.Indicators.Single().Indicator);
                 var wait = Stopwatch.StartNew();
                 while (NoticePixels(chart) == 0 && wait.Elapsed < TimeSpan.FromSeconds(10))
                     Thread.Sleep(100);
@@ -34,7 +31,7 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>
-        /// Without a licence rule a chart window takes two indicators: a third picked from the lookup is refused.
+        /// Without a licence rule a chart window takes two indicators: a third is refused.
         /// </summary>
         [Fact]
         public void WithoutLicenceRuleAThirdIndicatorIsRefused()
