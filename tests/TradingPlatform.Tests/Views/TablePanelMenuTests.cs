@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using HtmlPage;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 using TradingPlatform.PresentationLayer.Renderers.Table;
 using TradingPlatform.Start;
 using Xunit;
@@ -38,6 +40,49 @@ namespace TradingPlatform.Tests.Views
             Assert.Single(alerts, a => a.FilterAlert);
             Assert.Single(alerts, a => a.SearchAlert);
             Assert.All(alerts, a => Assert.Equal(new[] { "Time", "Side" }, a.Columns.Select(c => c.Name)));
+        }
+
+        /// <summary>
+        /// A condition of a table's alert: the Price column picked in its column list offers the number
+        /// comparisons, and the group hands the change on.
+        /// </summary>
+        [Fact]
+        public void ThePriceColumnPickedInAnAlertConditionOffersTheNumberComparisons()
+        {
+            Resources.Initialize();
+            var columns = new[]
+            {
+                ObjectColumn<object[]>.Of("Time", TableComparingType.DateTime, t => t[0]),
+                ObjectColumn<object[]>.Of("Price", TableComparingType.Double, t => t[1]),
+            };
+            var table = new Table(new NativeControlStub(), null);
+            table.Initialize(new ObjectItem<object[]>(columns), null);
+            List<ColumnBaseInformation> catalog = table.GetAletrsData().Single(a => a.FilterAlert).Columns;
+            var page = new PageModel();
+            IApplication host = Application.Instance;
+            OpeningApplication application = OpeningApplication.Install();
+            try
+            {
+                var group = new ConditionGroupViewController(page, new ConditionGroup { ConditionItems = { new ConditionItem { Column = catalog[0] } } }, catalog, null);
+                int changes = 0;
+                group.ValueChanged += v => changes++;
+                group.Initialize();
+                group.Populate();
+                List<ComboItem> Open(string list)
+                {
+                    page.Click(page.Elements.Single(e => e.Id.EndsWith(list + ".Value")).Id);
+                    return application.Opened.Last().Parameters.Values.OfType<List<ComboItem>>().Single();
+                }
+
+                Open("columnCombobox").Single(i => i.Title == "Price").Action();
+
+                Assert.Contains("MoreThan", Open("conditionCombobox").Select(i => i.Title));
+                Assert.Equal(1, changes);
+            }
+            finally
+            {
+                typeof(Application).GetProperty(nameof(Application.Instance)).SetValue(null, host);
+            }
         }
 
         /// <summary>

@@ -231,7 +231,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         
         private void OnValueChanged(ViewController viewController)
         {
-            this.OnValueChanged(null);
+            base.OnValueChanged(null);
         }
         #endregion
     }
