@@ -60,7 +60,7 @@ namespace TradingPlatform.Tests.Views
             List<ColumnBaseInformation> catalog = table.GetAletrsData().Single(a => a.FilterAlert).Columns;
             var page = new PageModel();
             IApplication host = Application.Instance;
-            OpeningApplication application = OpeningApplication.Install();
+            OpeningApplication application = OpeningApplication.Install(new SettingsStore(null));
             try
             {
                 var group = new ConditionGroupViewController(page, new ConditionGroup { ConditionItems = { new ConditionItem { Column = catalog[0] } } }, catalog, null);
