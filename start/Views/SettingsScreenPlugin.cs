@@ -112,9 +112,23 @@ namespace TradingPlatform.Start
         /// </summary>
         public void Apply() => this.customizable.Settings = this.settings.ToList();
 
+        /// <summary>
+        /// A controller's fault is logged, as the page logs a handler's, and the others are still
+        /// disposed: closing the screen goes on.
+        /// </summary>
         public void Dispose()
         {
-            this.controllers.ForEach(c => c.Dispose());
+            foreach (SettingItemViewController controller in this.controllers)
+            {
+                try
+                {
+                    controller.Dispose();
+                }
+                catch (Exception ex)
+                {
+                    Core.Instance.Loggers.Log(ex);
+                }
+            }
             this.controllers.Clear();
         }
     }

@@ -217,7 +217,12 @@ namespace HtmlPage
                         if (e.KeyCode == Keys.Enter)
                             Commit();
                     };
-                    edit.Leave += (s, e) => Commit();
+                    edit.Leave += (s, e) =>
+                    {
+                        Commit();
+                        if (!this.syncing)
+                            this.Model.Blur(id);
+                    };
                     return edit;
                 case ElementKind.Button:
                     var button = new Button { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink };
@@ -237,6 +242,8 @@ namespace HtmlPage
         private static void Fill(Control row, PageElement element)
         {
             row.Enabled = !element.Disabled;
+            // A mistake is shown in red.
+            row.ForeColor = element.Error ? Color.Red : SystemColors.ControlText;
             row.BackColor = element.Background.IsEmpty ? SystemColors.Control : Color.FromArgb(255, element.Background);
             switch (row)
             {

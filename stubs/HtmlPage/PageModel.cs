@@ -37,6 +37,7 @@ namespace HtmlPage
         public bool? Checked { get; internal set; }
         public bool Visible { get; internal set; }
         public bool Disabled { get; internal set; }
+        public bool Error { get; internal set; }
         public Color Background { get; internal set; }
         public int Depth { get; internal set; }
         public ElementKind Kind { get; internal set; }
@@ -57,6 +58,11 @@ namespace HtmlPage
             KeyDownEvent, KeyUpEvent, FocusLostEvent,
         };
 
+        /// <summary>
+        /// The class a view controller puts on an element that holds a mistake (ViewController's CLASS_ERROR).
+        /// </summary>
+        private const string ErrorClass = "error";
+
         private static readonly HashSet<string> EditEvents = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "input", "change", "onchange" };
 
         private static readonly HashSet<string> ClickEvents = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "click", "onclick" };
@@ -71,6 +77,11 @@ namespace HtmlPage
         {
             public string Id, Template, Text, Value, Tooltip;
             public Element Parent;
+
+            /// <summary>
+            /// Of an element made on demand: the template inserted last before it, whose markup holds it.
+            /// </summary>
+            public Element Holder;
             public bool? Checked;
             public bool Shown = true, Disabled, Inserted;
             public Color Background = Color.Empty;
@@ -83,6 +94,7 @@ namespace HtmlPage
         private readonly object sync = new object();
         private readonly Dictionary<string, Element> elements = new Dictionary<string, Element>();
         private readonly List<Element> roots = new List<Element>();
+        private Element lastInserted;
 
         /// <summary>
         /// Raised after each change of the page.
@@ -142,6 +154,10 @@ namespace HtmlPage
             lock (this.sync)
             {
                 Element parent = parentNodeId == null ? null : this.GetOrCreate(parentNodeId);
+                // A part of a template's markup that the page made on demand, and that no id tells the
+                // place of, stands in the template inserted last before it was made.
+                if (parent != null && !parent.Inserted && parent.Parent == null && parent.Holder != null && this.elements.TryGetValue(parent.Holder.Id, out Element holder) && holder == parent.Holder)
+                    this.Move(parent, holder);
                 if (elementId != null && this.elements.TryGetValue(elementId, out Element old))
                     this.Remove(old);
                 var element = new Element { Id = elementId ?? templateName + "#" + this.elements.Count, Template = templateName, Inserted = true };
@@ -149,6 +165,10 @@ namespace HtmlPage
                 List<Element> siblings = element.Parent?.Children ?? this.roots;
                 siblings.Insert(position == HtmlInsertPosition.AfterBegin ? 0 : siblings.Count, element);
                 this.elements[element.Id] = element;
+                this.lastInserted = element;
+                // Its parts that were made before it (a control's constructor names its parts).
+                foreach (Element part in this.roots.Where(r => !r.Inserted && IsPartOf(r.Id, element.Id)).OrderBy(r => r.Id.Length).ToList())
+                    this.Move(part, this.PrefixParent(part.Id));
             }
             this.Changed?.Invoke();
         }
@@ -275,7 +295,7 @@ namespace HtmlPage
                             list.Add(new PageElement
                             {
                                 Id = e.Id, ParentId = e.Parent?.Id, Template = e.Template, Text = Plain(e.Text), Value = e.Value, Tooltip = e.Tooltip, Checked = e.Checked,
-                                Visible = shown, Disabled = e.Disabled, Background = e.Background, Depth = depth, Kind = KindOf(e),
+                                Visible = shown, Disabled = e.Disabled, Error = e.Classes.Contains(ErrorClass), Background = e.Background, Depth = depth, Kind = KindOf(e),
                             });
                             Walk(e.Children, depth + 1, shown);
                         }
@@ -302,6 +322,11 @@ namespace HtmlPage
         public void Click(string elementId) => this.Fire(elementId, e => { }, null);
 
         /// <summary>
+        /// A text box losing the focus: the element's "blur" handlers.
+        /// </summary>
+        public void Blur(string elementId) => this.Fire(elementId, e => { }, null, HtmlEvent.Blur);
+
+        /// <summary>
         /// A key going down or up on the page, reported as the page's script does.
         /// </summary>
         public void Key(bool down, int keyCode)
@@ -313,7 +338,10 @@ namespace HtmlPage
 
         public void FocusLost() => this.FireAll(FocusLostEvent, null);
 
-        private void Fire(string elementId, Action<Element> change, object value)
+        /// <summary>
+        /// The element's handlers of the event named, else of every event that an edit, check or click raises.
+        /// </summary>
+        private void Fire(string elementId, Action<Element> change, object value, string eventName = null)
         {
             List<JavaScriptHandler> handlers;
             lock (this.sync)
@@ -321,7 +349,8 @@ namespace HtmlPage
                 if (!this.elements.TryGetValue(elementId, out Element element))
                     return;
                 change(element);
-                handlers = element.Handlers.Where(h => !PassiveEvents.Contains(h.Key ?? string.Empty)).Select(h => h.Value).ToList();
+                handlers = element.Handlers.Where(h => eventName == null ? !PassiveEvents.Contains(h.Key ?? string.Empty) : string.Equals(h.Key, eventName, StringComparison.OrdinalIgnoreCase))
+                    .Select(h => h.Value).ToList();
             }
             foreach (JavaScriptHandler handler in handlers)
                 Call(handler, elementId, value);
@@ -355,7 +384,7 @@ namespace HtmlPage
         {
             if (this.elements.TryGetValue(id, out Element element))
                 return element;
-            element = new Element { Id = id, Parent = this.PrefixParent(id) };
+            element = new Element { Id = id, Parent = this.PrefixParent(id), Holder = this.lastInserted };
             (element.Parent?.Children ?? this.roots).Add(element);
             this.elements[id] = element;
             return element;
@@ -369,9 +398,23 @@ namespace HtmlPage
         {
             Element parent = null;
             foreach (Element candidate in this.elements.Values)
-                if (candidate.Id.Length < id.Length && (parent == null || candidate.Id.Length > parent.Id.Length) && id.StartsWith(candidate.Id, StringComparison.Ordinal))
+                if ((parent == null || candidate.Id.Length > parent.Id.Length) && IsPartOf(id, candidate.Id))
                     parent = candidate;
             return parent;
+        }
+
+        /// <summary>
+        /// Whether an id names a part of the element: it begins with the element's id, and not with
+        /// more digits of it (template ids are numbered: "x_21" is no part of "x_2").
+        /// </summary>
+        private static bool IsPartOf(string id, string elementId) =>
+            id.Length > elementId.Length && id.StartsWith(elementId, StringComparison.Ordinal) && !char.IsDigit(id[elementId.Length]);
+
+        private void Move(Element element, Element parent)
+        {
+            (element.Parent?.Children ?? this.roots).Remove(element);
+            element.Parent = parent;
+            (parent?.Children ?? this.roots).Add(element);
         }
 
         private void Remove(Element element)

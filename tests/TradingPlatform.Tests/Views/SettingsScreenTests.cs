@@ -1,6 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using HtmlPage;
+using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom;
+using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Chart;
@@ -31,6 +36,96 @@ namespace TradingPlatform.Tests.Views
 
                     Assert.Equal(25, feed.Chart.Settings.First(s => s.Name == Str.ChartRightMargin).Value);
                 }
+            }
+        }
+
+        /// <summary>
+        /// A number that is no number shows as a mistake, and the box has its old value back when it
+        /// loses the focus.
+        /// </summary>
+        [Fact]
+        public void ABadNumberShowsAsAMistakeUntilTheBoxLosesTheFocus()
+        {
+            Utils.ResetLayouts = true;
+            using (var feed = new FeedChart())
+            {
+                Utils.ResetLayouts = false;
+                var page = new PageModel();
+                using (new SettingsView(page, feed.Chart))
+                {
+                    string field = page.Elements.SkipWhile(e => e.Text != "RightMargin").First(e => e.Kind == ElementKind.Edit).Id;
+                    string old = page.Elements.Single(e => e.Id == field).Value;
+
+                    page.Edit(field, "abc");
+                    bool shown = page.Elements.Single(e => e.Id == field).Error;
+                    page.Blur(field);
+
+                    Assert.True(shown);
+                    Assert.Equal(old, page.Elements.Single(e => e.Id == field).Value);
+                    Assert.False(page.Elements.Single(e => e.Id == field).Error);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The volume-analysis settings: a selector's list holds its choices, and the one picked (as
+        /// the drop-down list runs it) is the time histogram's field.
+        /// </summary>
+        [Fact]
+        public void AChoicePickedInASelectorsListTakesEffect()
+        {
+            using (var feed = new FeedChart())
+            {
+                var application = OpeningApplication.Install();
+                var page = new PageModel();
+                VolumeAnalysisRenderersSet analysis = feed.Chart.VolumeAnalysisRenderersSet;
+                using (new SettingsView(page, analysis))
+                {
+                    page.Click(page.Elements.SkipWhile(e => e.Text != "Volume type").First(e => e.Kind == ElementKind.Button).Id);
+                    List<ComboItem> items = application.Opened.Single().Parameters.Values.OfType<List<ComboItem>>().Single();
+
+                    items.Single(i => (int)i.Value == (int)VolumeAnalysisField.Delta).Action();
+
+                    Assert.Equal(VolumeAnalysisField.Delta, analysis.TimeHistogramRenderer.HistogramSettings.Field);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Every volume-analysis setting has its editor: the cluster's line of text is shown.
+        /// </summary>
+        [Fact]
+        public void TheVolumeAnalysisSettingsShowTheirLinesOfText()
+        {
+            using (var feed = new FeedChart())
+            {
+                var page = new PageModel();
+                using (new SettingsView(page, feed.Chart.VolumeAnalysisRenderersSet))
+                    Assert.Contains(page.Elements, e => e.Kind == ElementKind.Label && e.Text == "Settings for Imbalance Cluster from Footprint plugin");
+            }
+        }
+
+        /// <summary>
+        /// The chart panel's settings with a "change symbol" custom hotkey: its editor stands in the
+        /// hotkey list's part of the page, and the screen closes without a fault.
+        /// </summary>
+        [Fact]
+        public void TheCustomHotkeysEditorStandsInTheHotkeyListAndTheScreenCloses()
+        {
+            var panel = new ChartPanel { PluginInfo = new PluginInfo(typeof(ChartPanel)).WithHotkeys() };
+            ChartPanel.CustomHotkeys.겅(CustomHotkeysType.ChangeSymbol);
+            try
+            {
+                var page = new PageModel();
+                var view = new SettingsView(page, new PanelSettingsPlugin(panel));
+                string list = page.Elements.Single(e => e.Text == "HotkeysList").ParentId;
+
+                Assert.Equal(list, page.Elements.Single(e => e.Id == "mz").ParentId);
+                Assert.Null(Record.Exception(() => view.Dispose()));
+            }
+            finally
+            {
+                ChartPanel.CustomHotkeys.Populate(null);
             }
         }
     }

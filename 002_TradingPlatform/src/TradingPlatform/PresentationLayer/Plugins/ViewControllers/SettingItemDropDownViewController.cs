@@ -17,7 +17,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         /// Created once in the constructor and shared by the binding, event and lifetime methods
         /// below.
         /// </summary>
-        private readonly DropDownViewController dropDown;
+        protected readonly DropDownViewController dropDown;
 
         /// <summary>
         /// Default c-tor

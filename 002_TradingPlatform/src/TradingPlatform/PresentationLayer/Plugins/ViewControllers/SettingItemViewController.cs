@@ -49,6 +49,9 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         SettingItemViewController viewController;
         switch (settingItem.Type)
         {
+          case SettingItemType.Label:
+            viewController = new SettingItemTextViewController(bindedObject, settingItem, parentId);
+            break;
           case SettingItemType.Boolean:
             viewController = new SettingItemBooleanViewController(bindedObject, settingItem, parentId);
             break;

@@ -125,6 +125,7 @@ public sealed class SymbolLookupViewController : LookupViewController
 		{
 			cancellationTokenSource.Cancel();
 			cancellationTokenSource.Dispose();
+			cancellationTokenSource = null;
 		}
 		if (SelectedSymbol != null)
 		{
