@@ -339,7 +339,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// <summary>
         /// Mouse trading: a left click buys and a right click sells at the price under the mouse,
         /// a limit order on the near side of the market and a stop order beyond it, of the
-        /// quantity the order entry hands. A press that moved is no click.
+        /// quantity the panel's order parameters hand (one lot; the quick order entry's own quantity
+        /// is its own). A press that moved is no click.
         /// </summary>
         public override bool ProcessMouseClick(ChartMouseNativeEventArgs e)
         {
