@@ -25,9 +25,12 @@ namespace TradingPlatform.Start
             this.text = new TextBoxViewController(this.Page, "color");
             this.text.Initialize();
             this.text.Label = loc._("Colour (#rrggbb or name)");
-            this.text.Text = color.IsEmpty ? string.Empty : ColorTranslator.ToHtml(Color.FromArgb(color.ToArgb()));
+            string shown = this.text.Text = color.IsEmpty ? string.Empty : ColorTranslator.ToHtml(Color.FromArgb(color.ToArgb()));
+            bool restoring = false;
             this.text.ValueChanged += sender =>
             {
+                if (restoring)
+                    return;
                 Color picked;
                 try
                 {
@@ -41,6 +44,16 @@ namespace TradingPlatform.Start
                 callback?.Invoke(Color.FromArgb(color.IsEmpty ? 255 : color.A, picked));
                 this.Window.Close(PluginClosingContext.User);
             };
+            // As a number box does: on blur a text that is not a colour gives way to the setting's colour.
+            this.Page.AddEventHandler("color.Value", HtmlEvent.Blur, (id, a) =>
+            {
+                if (string.IsNullOrEmpty(this.text.Error))
+                    return;
+                restoring = true;
+                this.text.Text = shown;
+                restoring = false;
+                this.text.SetError(string.Empty);
+            });
         }
 
         public override void Dispose()

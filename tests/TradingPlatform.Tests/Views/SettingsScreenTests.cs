@@ -68,6 +68,43 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
+        /// The time and sales panel's colour field opens the colour picker: a text that is no colour shows
+        /// as a mistake there, and the box has the field's colour back when it loses the focus.
+        /// </summary>
+        [Fact]
+        public void ABadColourGivesWayToTheFieldsColourWhenThePickersBoxLosesTheFocus()
+        {
+            using (new FeedChart())
+            {
+                var application = OpeningApplication.Install();
+                Program.LoadTheme();
+                var panel = NativeWindowStub.Open(Plugin.TIMES_SALES);
+                var page = new PageModel();
+                using (new SettingsView(page, new PanelSettingsPlugin(panel)))
+                {
+                    page.Click(page.Elements.SkipWhile(e => e.Text != "Color").Last(e => e.Kind == ElementKind.Button).Id);
+                    PluginParameters parameters = application.Opened.Single().Parameters;
+                    // Without a display no screen keeps the picker on it: it opens without a position.
+                    parameters.Remove(parameters.Single(p => p.Value is System.Drawing.Point).Key);
+                    var picker = new PageModel();
+                    Plugin plugin = NativeWindowStub.Open(application.Opened.Single().Name, parameters, picker);
+                    string box = picker.Elements.Single(e => e.Kind == ElementKind.Edit).Id;
+                    string old = picker.Elements.Single(e => e.Id == box).Value;
+
+                    picker.Edit(box, "blurple");
+                    bool shown = picker.Elements.Single(e => e.Id == box).Error;
+                    picker.Blur(box);
+
+                    Assert.True(shown);
+                    Assert.Equal(old, picker.Elements.Single(e => e.Id == box).Value);
+                    Assert.False(picker.Elements.Single(e => e.Id == box).Error);
+                    plugin.Dispose();
+                }
+                panel.Dispose();
+            }
+        }
+
+        /// <summary>
         /// The volume-analysis settings: a selector's list holds its choices, and the one picked (as
         /// the drop-down list runs it) is the time histogram's field.
         /// </summary>
