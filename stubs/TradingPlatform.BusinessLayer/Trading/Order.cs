@@ -63,6 +63,9 @@ namespace TradingPlatform.BusinessLayer
         /// <summary>Whether a stop order's trigger has been reached (it then works as its limit or market part).</summary>
         internal bool Triggered { get; set; }
 
+        /// <summary>The price at which a limit order rests in the book (a trade passed it there without reaching it), or NaN.</summary>
+        internal double RestingPrice { get; set; } = double.NaN;
+
         public override string ToString() => $"{this.Id} {this.Side} {this.TotalQuantity} {this.Symbol} {this.OrderType?.Name}";
     }
 }

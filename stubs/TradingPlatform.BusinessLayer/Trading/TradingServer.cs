@@ -141,7 +141,11 @@ namespace TradingPlatform.BusinessLayer
             return result.State == ValidateState.Ok ? null : result.Reason;
         }
 
-        /// <summary>Fills the working orders that a replayed trade reaches (replay thread).</summary>
+        /// <summary>
+        /// Fills the working orders that a replayed trade reaches (replay thread): a limit resting in the book (a trade
+        /// has passed its price without reaching it) and a triggered stop limit at their own price; a market order, a
+        /// stop and a limit placed through the market at the trade's.
+        /// </summary>
         internal void OnTrade(FeedRow trade)
         {
             var events = new List<Action>();
@@ -149,8 +153,13 @@ namespace TradingPlatform.BusinessLayer
             {
                 foreach (Order order in this.orders.ToArray())
                 {
-                    if (this.orders.Contains(order) && Reaches(order, trade.Price))
-                        this.Fill(order, trade.Price, trade.Time, events);
+                    if (!this.orders.Contains(order))
+                        continue;
+                    OrderTypeBehavior behavior = order.OrderType.Behavior;
+                    if (Reaches(order, trade.Price))
+                        this.Fill(order, behavior == OrderTypeBehavior.StopLimit || order.RestingPrice == order.Price ? order.Price : trade.Price, trade.Time, events);
+                    else if (behavior == OrderTypeBehavior.Limit)
+                        order.RestingPrice = order.Price;
                 }
             }
             foreach (Action raise in events)

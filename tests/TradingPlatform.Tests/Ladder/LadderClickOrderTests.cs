@@ -28,17 +28,40 @@ namespace TradingPlatform.Tests.Ladder
         {
             WithLadder((dom, native, symbol, bidColumn, model) =>
             {
-                for (int i = 0; i < 100 && !model.Items.Any(it => it.Price == 99.75); i++)
-                    Thread.Sleep(50);
-                int row = model.Items.FindIndex(it => it.Price == 99.75);
-
-                var click = (Action<NativeMouseEventArgs>)Field(native, typeof(NativeControlStub), "MouseClickNative");
-                click(new NativeMouseEventArgs(NativeMouseButtons.Left, 1, bidColumn.Rectangle.X + bidColumn.Rectangle.Width / 2, bidColumn.Rectangle.Y + row * model.Tick_HeightPixel + 2, 0));
+                ClickBid(native, bidColumn, model, 99.75);
 
                 Order order = Core.Instance.Orders.Single(o => o.Symbol == symbol);
                 Assert.Equal(Side.Buy, order.Side);
                 Assert.Equal(99.75, order.Price);
                 Assert.Equal(OrderTypeBehavior.Limit, order.OrderType.Behavior);
+            });
+        }
+
+        /// <summary>
+        /// A buy limit placed by a click on the ladder's bid size rests below the market: the replayed trade
+        /// that crosses it fills it at its own price, as the trades panel shows.
+        /// </summary>
+        [Fact]
+        public void ARestingLimitFillsAtItsOwnPriceInTheTradesPanel()
+        {
+            WithLadder((dom, native, symbol, bidColumn, model) =>
+            {
+                OpeningApplication.Install(new SettingsStore(symbol));
+                var trades = (TablePlugin)NativeWindowStub.Open(Plugin.TRADES_PANEL);
+                try
+                {
+                    ClickBid(native, bidColumn, model, 99.75);
+
+                    Core.Instance.Connections.StartReplays();
+
+                    for (int i = 0; i < 100 && trades.Table.GetItems<Trade>().Count == 0; i++)
+                        Thread.Sleep(50);
+                    Assert.Equal(99.75, trades.Table.GetItems<Trade>().Single().Price);
+                }
+                finally
+                {
+                    trades.Dispose();
+                }
             });
         }
 
@@ -68,20 +91,35 @@ namespace TradingPlatform.Tests.Ladder
         }
 
         /// <summary>
+        /// A click on the bid size cell of the price, once the ladder shows it, as the control raises it.
+        /// </summary>
+        private static void ClickBid(NativeControlStub native, SizeColumnRenderer bidColumn, Level2ModelBase model, double price)
+        {
+            for (int i = 0; i < 100 && !model.Items.Any(it => it.Price == price); i++)
+                Thread.Sleep(50);
+            int row = model.Items.FindIndex(it => it.Price == price);
+            var click = (Action<NativeMouseEventArgs>)Field(native, typeof(NativeControlStub), "MouseClickNative");
+            click(new NativeMouseEventArgs(NativeMouseButtons.Left, 1, bidColumn.Rectangle.X + bidColumn.Rectangle.Width / 2, bidColumn.Rectangle.Y + row * model.Tick_HeightPixel + 2, 0));
+        }
+
+        /// <summary>
         /// A ladder (DOMControl) on a feed of a few levels around 100 (tick 0.25), set up as the start's ladder panel
-        /// sets it up (the session's high 100.50); gives the control, its native control, the symbol, the bid size column and the model.
+        /// sets it up (the session's high 100.50), with two trades to replay (at 100.25, then down through the
+        /// bids at 99.50); gives the control, its native control, the symbol, the bid size column and the model.
         /// </summary>
         internal static void WithLadder(Action<DOMControl, NativeControlStub, Symbol, SizeColumnRenderer, Level2ModelBase> test)
         {
             string feed = Path.GetTempFileName();
             File.WriteAllLines(feed, new[]
             {
-                "# symbol=LADTEST tick=0.25 account=LadDemo balance=100000",
+                "# symbol=LADTEST tick=0.25 account=LadDemo balance=100000 replay=2026-12-07T14:30:02Z",
                 "2026-12-07T14:29:00Z,buy,100.50,1",
                 "2026-12-07T14:30:00Z,buy,100.00,1",
                 "2026-12-07T14:30:01Z,ask,100.25,2",
                 "2026-12-07T14:30:01Z,bid,100.00,4",
-                "2026-12-07T14:30:01Z,bid,99.75,6"
+                "2026-12-07T14:30:01Z,bid,99.75,6",
+                "2026-12-07T14:30:02.2Z,buy,100.25,1",
+                "2026-12-07T14:30:02.4Z,sell,99.50,1"
             });
             Resources.Initialize();
             Program.LoadTheme();
