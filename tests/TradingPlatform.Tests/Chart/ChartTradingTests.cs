@@ -75,6 +75,29 @@ namespace TradingPlatform.Tests.Chart
             }
         }
 
+        /// <summary>
+        /// A click on the order box, which stands over the quick order entry at the chart's bottom centre, is the
+        /// box's alone: the entry's buy button under it places no order.
+        /// </summary>
+        [Fact]
+        public void AClickOnTheOrderBoxPlacesNoOrderThroughTheEntryUnderIt()
+        {
+            using (var feed = new FeedChart(orderParameters: Context()))
+            {
+                var chart = feed.Chart;
+                Draw(feed);
+                var buy = ((MouseZone)typeof(ChartQuickOERenderer).GetField("BuyButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(chart.QuickOERenderer)).Bounds;
+                var under = Rectangle.Intersect(buy, chart.EndofBarRenderer.FullRectangle);
+                var at = new Point(under.X + under.Width / 2, under.Y + under.Height / 2);
+
+                Mouse(feed, NativeMouseButtons.Left, at, at);
+
+                Assert.False(under.IsEmpty);
+                Assert.DoesNotContain(Core.Instance.Positions, p => p.Symbol == chart.Instrument);
+                Assert.DoesNotContain(Core.Instance.Orders, o => o.Symbol == chart.Instrument);
+            }
+        }
+
         private static OrderContext Context() => new OrderContext("Chart", () => Core.Instance.Symbols.First(s => s.Name == "FEEDCHART"), () => Core.Instance.Accounts.First(a => a.Name == "FeedDemo"));
 
         private static void Draw(FeedChart feed)

@@ -102,7 +102,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         private BasePriceType BasePriceType { get => _rangeValueFrom; set => _rangeValueFrom = value; }
         private bool Minimized { get => _minimized; set => _minimized = value; }
         private bool Activated { get => _activated; set => _activated = value; }
-        private Rectangle FullRectangle { get => RectZone.Box; }
+        internal Rectangle FullRectangle { get => RectZone.Box; }
         private OrderType SelectedOrderType { get => _selectedOrderType; set => _selectedOrderType = value; }
         private bool _allowTradingUI = true;
         private TradingStatus _tradingStatus;

@@ -401,8 +401,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		{
 			if (e.Button == NativeMouseButtons.Left && this.Visible)
 			{
-				// A click that ends a drag does not fire the hovered button's action.
-				if (this.mouseState != MouseState.Move && this.HoveredZone != null)
+				// A click that ends a drag does not fire the hovered button's action, nor does a click
+				// on the chart's order box, which is drawn over this entry and asked after it.
+				ChartEndOfBarRenderer orderBox = this.chart.EndofBarRenderer;
+				if (this.mouseState != MouseState.Move && this.HoveredZone != null && !(orderBox != null && orderBox.Visible && orderBox.FullRectangle.Contains(e.Location)))
 				{
 					this.HoveredZone.Action?.Invoke();
 				}
