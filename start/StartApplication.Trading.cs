@@ -18,7 +18,8 @@ namespace TradingPlatform.Start
         /// "SelectorPlugin" (a menu of choices under "Selector") and "Context Menu" (the chart order
         /// box's pickers: the menu under "Parameter") are shown as a context menu at their position,
         /// or at the mouse where they have none; "EditBoxPlugin" (a number setting under
-        /// "Selector") as a number box that hands the value entered to the "Action".
+        /// "Selector") as a number box that hands the value entered to the "Action", and the order box's
+        /// "Text Box Handler" (its setting under "Parameter") as one that hands it to the "Handler".
         /// </summary>
         private bool OpenEditor(ApplicationCommandOpenPlugin command)
         {
@@ -28,7 +29,7 @@ namespace TradingPlatform.Start
                 this.factory.DisplayComboBox(command.Parameters.GetValue<List<ComboItem>>("items"), command.Parameters.GetValue<Point>("parentPoint"), command.Parameters.GetValue<Size>("size"), () => command.CommandCallback?.Invoke(null));
                 return true;
             }
-            if (command.Name != "SelectorPlugin" && command.Name != "EditBoxPlugin" && command.Name != "Context Menu")
+            if (command.Name != "SelectorPlugin" && command.Name != "EditBoxPlugin" && command.Name != "Context Menu" && command.Name != "Text Box Handler")
                 return false;
             PluginParameters parameters = command.Parameters;
             Point position = parameters.GetValue("Position", parameters.GetValue("Location", Point.Empty));
@@ -43,7 +44,8 @@ namespace TradingPlatform.Start
                     this.factory.DisplayContextMenu(menu);
                     return true;
                 default:
-                    new NumberBox(parameters.GetValue<SettingItemDouble>("Selector"), parameters.GetValue<Action<object>>("Action"))
+                    bool editBox = command.Name == "EditBoxPlugin";
+                    new NumberBox(parameters.GetValue<SettingItem>(editBox ? "Selector" : "Parameter"), parameters.GetValue<Action<object>>(editBox ? "Action" : "Handler"))
                     {
                         Location = position,
                         Size = parameters.GetValue("Size", new Size(110, 30)),

@@ -2,14 +2,18 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Native;
+using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.Controls;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Trading;
 using TradingPlatform.Start;
+using TradingPlatform.Start.Shell;
 using TradingPlatform.Tests.Views;
 using Xunit;
+using WinForms = System.Windows.Forms;
 
 namespace TradingPlatform.Tests.Chart
 {
@@ -95,6 +99,45 @@ namespace TradingPlatform.Tests.Chart
                 Assert.False(under.IsEmpty);
                 Assert.DoesNotContain(Core.Instance.Positions, p => p.Symbol == chart.Instrument);
                 Assert.DoesNotContain(Core.Instance.Orders, o => o.Symbol == chart.Instrument);
+            }
+        }
+
+        /// <summary>
+        /// The order box's quantity and, once the box is set to a limit order, its offset clicked: the start opens
+        /// its number box for each, and the number typed there comes back to the box in the setting's own type.
+        /// </summary>
+        [DisplayFact]
+        public void TheOrderBoxsQuantityAndOffsetAreTypedInTheStartsNumberBox()
+        {
+            using (var feed = new FeedChart(orderParameters: Context()))
+            {
+                var box = feed.Chart.EndofBarRenderer;
+                var opened = ((OpeningApplication)Application.Instance).Opened;
+                var start = (IApplication)FormatterServices.GetUninitializedObject(typeof(StartApplication));
+                object Field(string name) => typeof(ChartEndOfBarRenderer).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+                void Click(string zone)
+                {
+                    Draw(feed);
+                    Rectangle bounds = ((BoundingZoneActiveZove)Field(zone)).Box;
+                    var at = new Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
+                    Mouse(feed, NativeMouseButtons.Left, at, at);
+                }
+                void TypeIn(string zone, string number)
+                {
+                    Click(zone);
+                    start.SendCommand(opened.Last());
+                    WinForms.NumericUpDown editor = WinForms.Application.OpenForms.OfType<NumberBox>().Single().Controls.OfType<WinForms.NumericUpDown>().Single();
+                    editor.Text = number;
+                    typeof(WinForms.Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { new WinForms.KeyEventArgs(WinForms.Keys.Enter) });
+                }
+                Click("OrderTypeZone");
+                opened.Last().Parameters.GetValue<NativeContextMenu>("Parameter").Items.Single(i => i.Text == "Limit").Action(null);
+
+                TypeIn("QuantityZone", "3");
+                TypeIn("RangeStyleZone", "5");
+
+                Assert.Equal(3d, Field("_quantity"));
+                Assert.Equal(5, Field("_1priceOffset"));
             }
         }
 
