@@ -150,6 +150,43 @@ namespace TradingPlatform.Tests.Chart
             }
         }
 
+        /// <summary>
+        /// A selected circle has handles on the points placed, and its edge's handle resizes it; its outline has none
+        /// (a handle's fill would hide the outline there), and a drag from its outline moves the whole circle.
+        /// </summary>
+        [Fact]
+        public void ASelectedCircleHasHandlesOnlyOnItsPlacedPoints()
+        {
+            Program.LoadTheme();
+            using (var feed = new FeedChart())
+            {
+                Frame(feed).Dispose();
+                Draw(feed, DrawingType.Circle);
+                var tool = (DataCacheTool)feed.Chart.Drawings.GetAll(null).Last();
+                Frame(feed).Dispose();
+                Point edge = ClickPoint(feed, 1);
+                double edgeTime = tool.Points[1][0];
+                Mouse(feed, ClickPoint(feed, 0), "MouseMoveNative", "MouseDownNative", "MouseUpNative", "MouseClickNative");
+                Drag(feed, edge, 20, 0);
+                Assert.NotEqual(edgeTime, tool.Points[1][0]);
+
+                using (var bitmap = Frame(feed))
+                {
+                    var converter = feed.Chart.MainWindow.PointsConverter;
+                    var screen = tool.Points.Select(p => new Point((int)Math.Round(converter.GetScreenX(p[0])), (int)Math.Round(converter.GetScreenY(p[1])))).ToList();
+                    var window = feed.Chart.MainWindow.ClientRectangle;
+                    // Clear of the window's edges, of the info line at its top and of the placed points' handles.
+                    var inside = new Rectangle(window.Left + 20, window.Top + 40, window.Width - 40, window.Height - 60);
+                    var outline = screen.Skip(tool.PointLevel).Where(p => inside.Contains(p) && screen.Take(tool.PointLevel).All(q => Math.Abs(p.X - q.X) + Math.Abs(p.Y - q.Y) > 12)).ToList();
+                    Assert.All(outline, p => Assert.Contains(Enumerable.Range(0, 9), i => Close(bitmap.GetPixel(p.X + i % 3 - 1, p.Y + i / 3 - 1), tool.Pen.Color)));
+
+                    double centre = tool.Points[0][1];
+                    Drag(feed, outline[0], 0, 30);
+                    Assert.NotEqual(centre, tool.Points[0][1]);
+                }
+            }
+        }
+
         /// <summary>Draws a tool of the kind with a click for each of its points; gives the price of the first click.</summary>
         private static double Draw(FeedChart feed, DrawingType type, Action afterFirstClick = null)
         {
@@ -226,6 +263,14 @@ namespace TradingPlatform.Tests.Chart
             while (!condition() && wait.Elapsed < TimeSpan.FromSeconds(5))
                 Thread.Sleep(20);
             return condition();
+        }
+
+        /// <summary>A drag with the left button from the point by (dx, dy): it starts once the mouse has gone a few pixels.</summary>
+        private static void Drag(FeedChart feed, Point from, int dx, int dy)
+        {
+            Mouse(feed, from, "MouseMoveNative", "MouseDownNative");
+            Mouse(feed, new Point(from.X + Math.Sign(dx) * 5, from.Y + Math.Sign(dy) * 5), "MouseMoveNative");
+            Mouse(feed, new Point(from.X + dx, from.Y + dy), "MouseMoveNative", "MouseMoveNative", "MouseUpNative");
         }
 
         /// <summary>The control's mouse events at the point, with the left button for presses and clicks.</summary>

@@ -53,6 +53,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			this.lastCurvePoints = list;
 		}
 
+		// The points from PointLevel on are the curve's samples: only the placed points have handles.
+		protected override int HandlesCount => this.dataCacheTool.PointLevel;
+
 		public override bool IsSelectCheck(int x, int y, Rectangle screenRect)
 		{
 			try

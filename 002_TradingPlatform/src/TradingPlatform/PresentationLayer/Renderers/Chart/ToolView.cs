@@ -322,9 +322,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
         }
 
+        /// <summary>
+        /// Number of the drawing's first points that have a handle: drawn when it is selected, taken by a press.
+        /// </summary>
+        protected virtual int HandlesCount => this.screenPoints.Length;
+
         protected virtual void DrawAllPoints(Graphics gr, ChartWindow ww)
         {
-            for (int i = 0; i < this.screenPoints.Length; i++)
+            for (int i = 0; i < this.HandlesCount; i++)
                 this.DrawPoint(gr, ww, this.screenPoints[i][0], this.screenPoints[i][1], i == this.movement.SelectedPointIndex);
         }
 
@@ -609,7 +614,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         protected virtual int FindSelectedPoint(int x, int y)
         {
-            for (int i = this.screenPoints.Length - 1; i >= 0; i--)
+            for (int i = this.HandlesCount - 1; i >= 0; i--)
             {
                 if (Math.Abs(this.screenPoints[i][0] - x) <= this.HitTestSize && Math.Abs(this.screenPoints[i][1] - y) <= this.HitTestSize)
                     return i;
