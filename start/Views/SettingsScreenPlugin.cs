@@ -60,7 +60,7 @@ namespace TradingPlatform.Start
             this.customizable = customizable;
             this.settings = customizable.Settings;
             (customizable as ICustomizableVisualGroups)?.ProcessSettingsVisualGroups(this.settings);
-            foreach (SettingItem item in this.settings.Where(i => i.VisibilityMode != VisibilityMode.HiddenInSettingsUI))
+            foreach (SettingItem item in this.settings.Where(i => i.VisibilityMode is not (VisibilityMode.HiddenInSettingsUI or VisibilityMode.Hidden or VisibilityMode.Hide)))
             {
                 try
                 {

@@ -188,7 +188,7 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>Draws a tool of the kind with a click for each of its points; gives the price of the first click.</summary>
-        private static double Draw(FeedChart feed, DrawingType type, Action afterFirstClick = null)
+        internal static double Draw(FeedChart feed, DrawingType type, Action afterFirstClick = null)
         {
             var chart = feed.Chart;
             double price = chart.MainWindow.PointsConverter.GetDataY(ClickPoint(feed, 0).Y);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom;
@@ -88,6 +89,24 @@ namespace TradingPlatform.Tests.Views
 
                     Assert.Equal(VolumeAnalysisField.Delta, analysis.TimeHistogramRenderer.HistogramSettings.Field);
                 }
+            }
+        }
+
+        /// <summary>
+        /// A drawing's settings screen has no row for the settings that the drawing hides (its id, kind, state,
+        /// window, number of points ...).
+        /// </summary>
+        [Fact]
+        public void ADrawingsSettingsScreenShowsNoneOfItsHiddenSettings()
+        {
+            using (var feed = new FeedChart())
+            {
+                DrawingToolsTests.Draw(feed, DrawingType.Line);
+                var drawing = (DataCacheTool)feed.Chart.Drawings.GetAll(null).Last();
+                var hidden = drawing.Settings.Where(s => s.VisibilityMode == VisibilityMode.Hidden).Select(s => s.Text).ToList();
+                var page = new PageModel();
+                using (new SettingsView(page, drawing))
+                    Assert.DoesNotContain(page.Elements, e => hidden.Contains(e.Text));
             }
         }
 
