@@ -187,6 +187,28 @@ namespace TradingPlatform.Tests.Chart
             }
         }
 
+        /// <summary>
+        /// A label placed as the objects toolbar places it shows its text at its corner, the top left one.
+        /// </summary>
+        [Fact]
+        public void ALabelShowsItsTextAtItsCorner()
+        {
+            Program.LoadTheme();
+            using (var feed = new FeedChart())
+            {
+                Mouse(feed, ClickPoint(feed, 0), "MouseEnterNative", "MouseMoveNative");
+                using (var before = Frame(feed))
+                {
+                    Draw(feed, DrawingType.Label);
+                    var label = (LabelDataCacheTool)feed.Chart.Drawings.GetAll(null).Last();
+                    var window = feed.Chart.MainWindow.ClientRectangle;
+                    var corner = new Point(window.Left + label.XDistance, window.Top + label.YDistance);
+                    using (var after = Frame(feed))
+                        Assert.True(Enumerable.Range(0, 30 * 15).Count(i => after.GetPixel(corner.X + i % 30, corner.Y + i / 30) != before.GetPixel(corner.X + i % 30, corner.Y + i / 30)) > 20);
+                }
+            }
+        }
+
         /// <summary>Draws a tool of the kind with a click for each of its points; gives the price of the first click.</summary>
         internal static double Draw(FeedChart feed, DrawingType type, Action afterFirstClick = null)
         {

@@ -30,6 +30,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
 
             var labelTool = dataCacheTool as LabelDataCacheTool;
+            this.UpdateTextSize(gr);
             SizeF textSize = GetTextSize(gr);
             // CornerNum 0 to 3 picks the corner: top-left, top-right, bottom-left, bottom-right.
             // Right and bottom corners subtract the text size so the distance is measured to the
@@ -38,22 +39,27 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 int left = ww.ClientRectangle.Left + labelTool.XDistance;
                 int top2 = ww.ClientRectangle.Top + labelTool.YDistance;
+                this.SetTextLocation(left, top2);
             }
             else if ((dataCacheTool as LabelDataCacheTool).CornerNum == 1)
             {
                 int left = ww.ClientRectangle.Right - labelTool.XDistance - (int)textSize.Width;
                 int top2 = ww.ClientRectangle.Top + labelTool.YDistance;
+                this.SetTextLocation(left, top2);
             }
             else if (labelTool.CornerNum == 2)
             {
                 int left = ww.ClientRectangle.Left + labelTool.XDistance;
                 int top2 = ww.ClientRectangle.Bottom - (int)textSize.Height - labelTool.YDistance;
+                this.SetTextLocation(left, top2);
             }
             else if (labelTool.CornerNum == 3)
             {
                 int left = ww.ClientRectangle.Right - labelTool.XDistance - (int)textSize.Width;
                 int top2 = ww.ClientRectangle.Bottom - (int)textSize.Height - labelTool.YDistance;
+                this.SetTextLocation(left, top2);
             }
+            this.DrawTextArea(gr, TextArea, SelectedArea);
         }
 
         #endregion Methods
