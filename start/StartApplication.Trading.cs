@@ -54,9 +54,30 @@ namespace TradingPlatform.Start
 
         /// <summary>
         /// An alert (a chart's alert line crossed, ...) is shown as a notification; it comes on the
-        /// thread of the quote that raised it.
+        /// thread of the quote that raised it. One that hands an action (a table alert's order where
+        /// the alert asks to confirm trading) asks Yes/No first (Confirmation).
         /// </summary>
         private void OnAlert(string message, string symbolName, string connectionName, Action action, string title) =>
-            this.mainWindow.BeginInvoke((Action)(() => this.ShowNotification(new NotificationParameters { Title = title, Text = $"{message} ({symbolName})" })));
+            this.mainWindow.BeginInvoke((Action)(() =>
+            {
+                if (action == null)
+                    this.ShowNotification(new NotificationParameters { Title = title, Text = $"{message} ({symbolName})" });
+                else
+                    this.ShowMessageBox(Confirmation($"{message} ({symbolName})", action));
+            }));
+
+        /// <summary>
+        /// The Yes/No question an alert's action waits for: Yes runs it, No drops it.
+        /// </summary>
+        internal static MessageBoxParameters Confirmation(string message, Action action) => new MessageBoxParameters
+        {
+            Message = message,
+            Buttons = MessageBoxButton.YesNo,
+            Callback = result =>
+            {
+                if (result == MessageBoxResult.Yes)
+                    action();
+            },
+        };
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer;
 using TradingPlatform.PresentationLayer.Renderers.Table;
 
 namespace TradingPlatform.Start
@@ -23,13 +24,14 @@ namespace TradingPlatform.Start
 
     /// <summary>
     /// A table row that shows one object of the connection (a trade, an order, a position) in the
-    /// columns its panel gives.
+    /// columns its panel gives. Its symbol is the one the table's trading alert actions trade on
+    /// (OrderAlertAction asks the row for its ICurrentSymbol).
     /// </summary>
-    internal sealed class ObjectItem<T> : TableItem where T : class
+    internal sealed class ObjectItem<T> : TableItem, ICurrentSymbol where T : class
     {
         private readonly ObjectColumn<T>[] columns;
         private readonly string id;
-        private readonly Symbol symbol;
+        private Symbol symbol;
 
         public ObjectItem(ObjectColumn<T>[] columns, T data = null, string id = null, Symbol symbol = null)
         {
@@ -46,6 +48,12 @@ namespace TradingPlatform.Start
         public override object DataObject => this.Data;
 
         public override Symbol CurrentSymbol => this.symbol;
+
+        Symbol ICurrentSymbol.CurrentSymbol
+        {
+            get => this.symbol;
+            set => this.symbol = value;
+        }
 
         public override int ColumnCount => this.columns.Length;
 

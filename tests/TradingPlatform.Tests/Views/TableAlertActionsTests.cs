@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using HtmlPage;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Utils;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableAlertActions;
+using TradingPlatform.PresentationLayer.Renderers.Table;
+using TradingPlatform.Start;
+using Xunit;
+
+namespace TradingPlatform.Tests.Views
+{
+    public class TableAlertActionsTests
+    {
+        /// <summary>
+        /// A buy-market action of a positions table's alert, run on the position's row: the position
+        /// grows by the action's quantity.
+        /// </summary>
+        [Fact]
+        public void ABuyMarketActionOnAPositionsRowAddsItsQuantity()
+        {
+            WithPosition((table, symbol, account) =>
+            {
+                Alert(table, 걤.걤갽.DefaultSettings);
+
+                Assert.True(WaitFor(() => Core.Instance.Positions.Single(p => p.Symbol == symbol).Quantity == 3));
+            });
+        }
+
+        /// <summary>
+        /// Where the alert asks to confirm trading, the market order waits for the start's question
+        /// and is placed on its Yes.
+        /// </summary>
+        [Fact]
+        public void AConfirmedBuyMarketActionTradesOnYes()
+        {
+            WithPosition((table, symbol, account) =>
+            {
+                Action asked = null;
+                Action<string, string, string, Action, string> alert = (message, name, connection, action, title) => asked = action;
+                Core.Instance.AlertReceived += alert;
+                try
+                {
+                    Alert(table, 걤.걤갽.DefaultSettings, confirm: true);
+                    Assert.True(WaitFor(() => asked != null));
+                    Thread.Sleep(1000);
+                    Assert.Equal(2, Core.Instance.Positions.Single(p => p.Symbol == symbol).Quantity);
+
+                    StartApplication.Confirmation("", asked).Callback(MessageBoxResult.Yes);
+
+                    Assert.True(WaitFor(() => Core.Instance.Positions.Single(p => p.Symbol == symbol).Quantity == 3));
+                }
+                finally
+                {
+                    Core.Instance.AlertReceived -= alert;
+                }
+            });
+        }
+
+        /// <summary>
+        /// A Cancel orders action cancels the working order of the row's symbol.
+        /// </summary>
+        [Fact]
+        public void ACancelOrdersActionCancelsTheWorkingOrder()
+        {
+            WithPosition((table, symbol, account) =>
+            {
+                Alert(table, Kind(CancelAllOrdersAction.DefaultSettings, TableAlertActionCodes.CancelAllOrdersAction));
+
+                Assert.True(WaitFor(() => !Core.Instance.Orders.Any(o => o.Symbol == symbol)));
+            });
+        }
+
+        /// <summary>
+        /// A Close negative positions action closes the position that is at a loss (a long marked at
+        /// the bid below its price).
+        /// </summary>
+        [Fact]
+        public void ACloseNegativePositionsActionClosesAPositionAtALoss()
+        {
+            WithPosition((table, symbol, account) =>
+            {
+                Assert.True(Core.Instance.Positions.Single(p => p.Symbol == symbol).NetPnL.Value < 0);
+
+                Alert(table, Kind(CloseNegativePositionsAction.DefaultSettings, TableAlertActionCodes.CloseNegativePositionsAction));
+
+                Assert.True(WaitFor(() => !Core.Instance.Positions.Any(p => p.Symbol == symbol)));
+            });
+        }
+
+        /// <summary>
+        /// The start's positions panel on a feed that trades at 100.00 every half second under a book
+        /// of 99.75 / 100.25, with a long of 2 (bought at 100.00, so at a loss at the bid) and a buy
+        /// limit of 1 at 90 working; gives the panel's table, the symbol and the account.
+        /// </summary>
+        private static void WithPosition(Action<Table, Symbol, Account> test)
+        {
+            string feed = Path.GetTempFileName();
+            var start = new DateTime(2026, 12, 7, 14, 30, 0, DateTimeKind.Utc);
+            string At(double seconds) => start.AddSeconds(seconds).ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
+            File.WriteAllLines(feed, new[] { "# symbol=ALERTS tick=0.25 account=AlertsDemo balance=100000 replay=" + At(0), At(-60) + ",buy,100.00,1", At(0) + ",bid,99.75,5", At(0) + ",ask,100.25,5" }
+                .Concat(Enumerable.Range(1, 60).Select(i => At(i * 0.5) + ",buy,100.00,1")));
+            Resources.Initialize();
+            Connection connection = Core.Instance.Connections.Connect(feed);
+            Symbol symbol = Core.Instance.Symbols.First(s => s.Name == "ALERTS");
+            Account account = Core.Instance.Accounts.First(a => a.Name == "AlertsDemo");
+            IApplication host = Application.Instance;
+            OpeningApplication.Install(new SettingsStore(symbol));
+            Plugin panel = null;
+            try
+            {
+                Core.Instance.Connections.StartReplays();
+                string Type(OrderTypeBehavior behavior) => symbol.GetAlowedOrderTypes(OrderTypeUsage.Order).First(t => t.Behavior == behavior).Id;
+                Core.Instance.PlaceOrder(new PlaceOrderRequestParameters { Symbol = symbol, Account = account, Side = Side.Buy, OrderTypeId = Type(OrderTypeBehavior.Market), Quantity = 2 });
+                Core.Instance.PlaceOrder(new PlaceOrderRequestParameters { Symbol = symbol, Account = account, Side = Side.Buy, OrderTypeId = Type(OrderTypeBehavior.Limit), Price = 90, Quantity = 1 });
+                Assert.True(WaitFor(() => Core.Instance.Positions.Any(p => p.Symbol == symbol)));
+                panel = NativeWindowStub.Open(Plugin.POSITIONS_PANEL);
+                test((Table)typeof(TablePlugin).GetField("table", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel), symbol, account);
+            }
+            finally
+            {
+                panel?.Dispose();
+                typeof(Application).GetProperty(nameof(Application.Instance)).SetValue(null, host);
+                Core.Instance.Connections.RemoveConnection(connection);
+                File.Delete(feed);
+            }
+        }
+
+        /// <summary>
+        /// An alert on the table whose condition (a quantity of at least 0) each position row meets,
+        /// with the action of the settings given, as the alert editor hands it to the table.
+        /// </summary>
+        private static void Alert(Table table, IList<SettingItem> action, bool confirm = false)
+        {
+            List<ColumnBaseInformation> columns = table.GetAletrsData().Single(a => a.FilterAlert).Columns;
+            var condition = new ConditionItem { Column = columns.Single(c => c.Name == "Quantity"), ConditionType = TableConditionType.MoreEqual, ConditionValue = 0d };
+            table.SetAlertsData(new List<AlertData>
+            {
+                new AlertData { Name = "alert", Enabled = true, NeedConfirmTrading = confirm, Columns = columns, Groups = { new ConditionGroup { ConditionItems = { condition } } }, Actions = { new ActionWrapper { Items = action.ToList() } } }
+            });
+        }
+
+        /// <summary>
+        /// A kind's settings with its code where the editor's rows carry it (TemplateViewController.TypeId).
+        /// </summary>
+        private static IList<SettingItem> Kind(IList<SettingItem> settings, TableAlertActionCodes code)
+        {
+            if (settings.GetItemByName(ConditionItem.ACTION_CODE) == null)
+                settings.Add(new SettingItemInteger(ConditionItem.ACTION_CODE, (int)code));
+            return settings;
+        }
+
+        private static bool WaitFor(Func<bool> condition)
+        {
+            var wait = Stopwatch.StartNew();
+            while (!condition() && wait.Elapsed < TimeSpan.FromSeconds(5))
+                Thread.Sleep(20);
+            return condition();
+        }
+    }
+}
