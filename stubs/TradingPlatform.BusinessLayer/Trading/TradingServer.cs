@@ -87,6 +87,9 @@ namespace TradingPlatform.BusinessLayer
 
         internal TradingOperationResult CancelOrder(IOrder target)
         {
+            // A market order is being filled (a broker fills it at once; here it waits for the next trade).
+            if (target?.OrderType?.Behavior == OrderTypeBehavior.Market)
+                return TradingOperationResult.CreateError("A market order is filled, not cancelled");
             Order order;
             lock (this.sync)
             {

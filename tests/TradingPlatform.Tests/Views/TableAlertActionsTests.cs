@@ -96,6 +96,21 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
+        /// Flatten cancels the working order and closes the position (its close, a market order that
+        /// fills at the next trade, is not taken by the cancel sent beside it).
+        /// </summary>
+        [Fact]
+        public void FlattenCancelsTheOrderAndClosesThePosition()
+        {
+            WithPosition((table, symbol, account) =>
+            {
+                Alert(table, Kind(FlattenAction.DefaultSettings, TableAlertActionCodes.Flatten));
+
+                Assert.True(WaitFor(() => !Core.Instance.Orders.Any(o => o.Symbol == symbol) && !Core.Instance.Positions.Any(p => p.Symbol == symbol)));
+            });
+        }
+
+        /// <summary>
         /// The start's positions panel on a feed that trades at 100.00 every half second under a book
         /// of 99.75 / 100.25, with a long of 2 (bought at 100.00, so at a loss at the bid) and a buy
         /// limit of 1 at 90 working; gives the panel's table, the symbol and the account.
