@@ -62,6 +62,7 @@ namespace TradingPlatform.Start
             new Entry { Name = Plugin.INDICATORS_LOOKUP, Area = PanelArea.Window, TypeName = "IndicatorScreenPlugin" },
             new Entry { Name = PluginKeys.IndicatorLookupView, Area = PanelArea.Window, TypeName = "IndicatorLookupPlugin" },
             new Entry { Name = Plugin.TABLE_FILTER_MENU, Area = PanelArea.Window, TypeName = "FilterPopupPlugin" },
+            new Entry { Name = "OrderEntry", Area = PanelArea.Window, TypeName = "OrderEntryPlugin", OtherNames = new[] { j.ll.걩걨() } },
         };
 
         /// <summary>

@@ -10,20 +10,20 @@ namespace TradingPlatform.Tests.Views
 {
     /// <summary>
     /// A window that is never shown: a panel can be initialized in it without a display. Its
-    /// rendering controls are never-shown controls too; it has no page (browser).
+    /// rendering controls are never-shown controls too; its page (browser) is the one given, if any.
     /// </summary>
     internal sealed class NativeWindowStub : INativeWindow
     {
         /// <summary>
         /// The panel of that name as the program opens it (its PluginInfo, its window, Initialize,
-        /// Populate), in a window of this kind.
+        /// Populate), in a window of this kind with the page given.
         /// </summary>
-        public static Plugin Open(string name, PluginParameters parameters = null)
+        public static Plugin Open(string name, PluginParameters parameters = null, IHTMLNativeControl page = null)
         {
             Panels.Entry entry = Panels.Find(name);
             Plugin panel = entry.Create();
             panel.PluginInfo = entry.Info();
-            panel.Window = new NativeWindowStub();
+            panel.Window = new NativeWindowStub { Browser = page };
             panel.Initialize();
             panel.Populate(parameters);
             return panel;
@@ -46,7 +46,7 @@ namespace TradingPlatform.Tests.Views
         public Color BorderExternalColor { get; set; }
         public Color BorderExternalFocusedColor { get; set; }
         public Color BorderInternalColor { get; set; }
-        public IHTMLNativeControl Browser => null;
+        public IHTMLNativeControl Browser { get; private set; }
         public INativeScreens Screen => null;
         public Stream IconStream { set { } }
         public IClipboardManager ClipboardManager => null;

@@ -111,6 +111,45 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
+        /// The Place order action's order button opens the start's order entry; the symbol and
+        /// account picked there and the quantity typed are the order the action places.
+        /// </summary>
+        [Fact]
+        public void PlaceOrderPlacesTheOrderGivenInTheOrderEntry()
+        {
+            WithPosition((table, symbol, account) =>
+            {
+                var application = OpeningApplication.Install();
+                var editorPage = new PageModel();
+                var editor = new PlaceOrderActionTemplateViewController(editorPage, TableAlertActionCodes.PlaceOrderAction, new ActionWrapper { Items = PlaceOrderRequestAction.DefaultSettings.ToList() }, new List<ColumnBaseInformation>());
+                editor.Initialize();
+                editorPage.Click(editorPage.Elements.Single(e => e.Kind == ElementKind.Button && e.Id.Contains(j.ll.걪걎())).Id);
+                ApplicationCommandOpenPlugin open = application.Opened.Last();
+                var page = new PageModel();
+                Plugin entry = NativeWindowStub.Open(open.Name, open.Parameters, page);
+                try
+                {
+                    page.Click(Field(page, "Symbol", ElementKind.Button));
+                    application.Opened.Last().Parameters.Values.OfType<Action<IList<Symbol>>>().Single()(new List<Symbol> { symbol });
+                    page.Click(Field(page, "Account", ElementKind.Button));
+                    application.Opened.Last().Parameters.Values.OfType<Action<Account>>().Single()(account);
+                    page.Edit(Field(page, "Quantity", ElementKind.Edit), "2");
+                    page.Click("settings_ok");
+                    Assert.True(WaitFor(() => editor.ActionWrapper.Items.Select(i => i.Value).OfType<OrderRequestParameters>().Single().Quantity == 2));
+
+                    Alert(table, editor.ActionWrapper.Items);
+
+                    Assert.True(WaitFor(() => Core.Instance.Positions.Single(p => p.Symbol == symbol).Quantity == 4));
+                }
+                finally
+                {
+                    entry.Dispose();
+                    editor.Dispose();
+                }
+            });
+        }
+
+        /// <summary>
         /// The start's positions panel on a feed that trades at 100.00 every half second under a book
         /// of 99.75 / 100.25, with a long of 2 (bought at 100.00, so at a loss at the bid) and a buy
         /// limit of 1 at 90 working; gives the panel's table, the symbol and the account.
@@ -171,6 +210,9 @@ namespace TradingPlatform.Tests.Views
                 settings.Add(new SettingItemInteger(ConditionItem.ACTION_CODE, (int)code));
             return settings;
         }
+
+        /// <summary>The field of the setting shown under that label.</summary>
+        private static string Field(PageModel page, string label, ElementKind kind) => page.Elements.SkipWhile(e => e.Text != label).First(e => e.Kind == kind).Id;
 
         private static bool WaitFor(Func<bool> condition)
         {
