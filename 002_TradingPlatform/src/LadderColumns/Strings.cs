@@ -1,7 +1,8 @@
 /// <summary>
 /// Keys and texts shared by the ladder, the tables and the chart tools; each value is its own name
-/// (the text resources are not shipped), but the glyphs of the missing icon font, which are blank. Declared outside any namespace because its callers live
-/// in many namespaces.
+/// (the text resources are not shipped), but the glyphs of the missing icon font, which are blank, and the keys of a table
+/// alert action's settings that the alert editor and the table read under hidden names, which are those names. Declared
+/// outside any namespace because its callers live in many namespaces.
 /// </summary>
 internal static class Strings
 {
@@ -9,9 +10,9 @@ internal static class Strings
     public const string AmpFuturesVendorName = "AmpFuturesVendorName";
     public const string AngleTextAngledLine = "AngleTextAngledLine";
     public const string AutoTradingConditionsPluginNew = "AutoTradingConditionsPluginNew";
-    public const string BackColor = "BackColor";
+    public static readonly string BackColor = j.ll.걉걕();
     public static string BackColorText() => "BackColorText";
-    public const string ColumnIndexToStyle = "ColumnIndexToStyle";
+    public static readonly string ColumnIndexToStyle = j.ll.걺걯();
     // The table's fill action joins column indexes with it and splits them back on ','.
     public const string Comma = ",";
     public const string CumulativeDeltaReset = "CumulativeDeltaReset";
@@ -26,13 +27,13 @@ internal static class Strings
     public static string DownArrowIcon() => "";
     public const string EmailAddresses = "EmailAddresses";
     public const string EmailSubject = "EmailSubject";
-    public const string EmptyString = "EmptyString";
+    public const string EmptyString = "";
     public const string Era_2056 = "Era_2056";
     public const string ExMarkWithWhitespace = "ExMarkWithWhitespace";
     public const string FilterType = "FilterType";
     public const string FilteredOperations = "FilteredOperations";
     public static string FontColorText() => "FontColorText";
-    public const string ForeColor = "ForeColor";
+    public static readonly string ForeColor = j.ll.걳걑();
     public const string FromPlatform = "FromPlatform";
     public const string From_Renderer = "From_Renderer";
     public const string IfFillAllColumns = "IfFillAllColumns";
@@ -43,10 +44,10 @@ internal static class Strings
     public const string IndicatorAlert = "IndicatorAlert";
     public const string IndicatorPositionSetting = "IndicatorPositionSetting";
     public static string LabelSeparator() => "LabelSeparator";
-    public const string ListType = "ListType";
+    public static readonly string ListType = j.ll.겊();
     public const string MainSettings = "MainSettings";
     public static string MarkPriceModeText() => "MarkPriceModeText";
-    public const string Message = "Message";
+    public static readonly string Message = j.ll.걧();
     public static string MessageFontFamily() => "MessageFontFamily";
     public static string NotificationLocalizationGroup() => "NotificationLocalizationGroup";
     public const string Null = "Null";

@@ -12,7 +12,7 @@ namespace 걤
     /// </summary>
     internal class 걤갽 : OrderAlertAction
     {
-        private const string QuantitySettingName = "Quantity";
+        private static readonly string QuantitySettingName = j.ll.겵걖();
 
         private double quantity = 1d;
 

@@ -2,11 +2,11 @@
 namespace TradingPlatform.BusinessLayer
 {
     /// <summary>
-    /// Names of the settings of a table action; each name is its own key.
+    /// Names of the settings of a table action.
     /// </summary>
     public static class SettingItemActionStatus
     {
-        /// <summary>The setting that switches the action on and off.</summary>
-        public const string SettingIdentifier = nameof(SettingIdentifier);
+        /// <summary>The setting that switches the action on and off: the key ActionBase writes it under.</summary>
+        public const string SettingIdentifier = "Enabled";
     }
 }

@@ -39,7 +39,7 @@ internal class CancelAllOrdersAction : TradingTableAlertAction
         get
         {
             IList<SettingItem> settings = TradingTableAlertAction.DefaultSettings;
-            settings.Add(new SettingItemInteger(loc._("Type code"), 11, 0));
+            settings.Add(new SettingItemInteger(j.ll.겊(), 11, 0));
             return settings;
         }
     }

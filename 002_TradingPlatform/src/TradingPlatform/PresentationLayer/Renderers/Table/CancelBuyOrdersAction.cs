@@ -37,7 +37,7 @@ internal class CancelBuyOrdersAction : TradingTableAlertAction
         get
         {
             IList<SettingItem> settings = TradingTableAlertAction.DefaultSettings;
-            settings.Add(new SettingItemInteger(loc._("Type code"), 12, 0));
+            settings.Add(new SettingItemInteger(j.ll.겊(), 12, 0));
             return settings;
         }
     }

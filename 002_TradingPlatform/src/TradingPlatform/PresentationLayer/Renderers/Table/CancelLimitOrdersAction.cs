@@ -37,7 +37,7 @@ internal class CancelLimitOrdersAction : TradingTableAlertAction
         get
         {
             IList<SettingItem> settings = TradingTableAlertAction.DefaultSettings;
-            settings.Add(new SettingItemInteger(loc._("Type code"), 14, 0));
+            settings.Add(new SettingItemInteger(j.ll.겊(), 14, 0));
             return settings;
         }
     }

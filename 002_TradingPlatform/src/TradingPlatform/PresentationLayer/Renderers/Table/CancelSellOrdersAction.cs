@@ -37,7 +37,7 @@ internal class CancelSellOrdersAction : TradingTableAlertAction
         get
         {
             IList<SettingItem> settings = TradingTableAlertAction.DefaultSettings;
-            settings.Add(new SettingItemInteger(loc._("Type code"), 13, 0));
+            settings.Add(new SettingItemInteger(j.ll.겊(), 13, 0));
             return settings;
         }
     }

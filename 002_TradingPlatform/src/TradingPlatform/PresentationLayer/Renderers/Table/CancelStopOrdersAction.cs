@@ -37,7 +37,7 @@ internal class CancelStopOrdersAction : TradingTableAlertAction
         get
         {
             IList<SettingItem> settings = TradingTableAlertAction.DefaultSettings;
-            settings.Add(new SettingItemInteger(loc._("Type code"), 15, 0));
+            settings.Add(new SettingItemInteger(j.ll.겊(), 15, 0));
             return settings;
         }
     }

@@ -38,7 +38,7 @@ internal class CloseAllPositionsAction : TradingTableAlertAction
         get
         {
             IList<SettingItem> settings = TradingTableAlertAction.DefaultSettings;
-            settings.Add(new SettingItemInteger(loc._("Type code"), 16, 0));
+            settings.Add(new SettingItemInteger(j.ll.겊(), 16, 0));
             return settings;
         }
     }

@@ -37,7 +37,7 @@ internal class CloseLongPositionsAction : TradingTableAlertAction
         get
         {
             IList<SettingItem> settings = TradingTableAlertAction.DefaultSettings;
-            settings.Add(new SettingItemInteger(loc._("Type code"), 20, 0));
+            settings.Add(new SettingItemInteger(j.ll.겊(), 20, 0));
             return settings;
         }
     }

@@ -38,7 +38,7 @@ internal class CloseNegativePositionsAction : TradingTableAlertAction
         get
         {
             IList<SettingItem> settings = TradingTableAlertAction.DefaultSettings;
-            settings.Add(new SettingItemInteger(loc._("Type code"), 18, 0));
+            settings.Add(new SettingItemInteger(j.ll.겊(), 18, 0));
             return settings;
         }
     }

@@ -38,7 +38,7 @@ internal class ClosePositionBySymbolAction : TradingTableAlertAction
         get
         {
             IList<SettingItem> settings = TradingTableAlertAction.DefaultSettings;
-            settings.Add(new SettingItemInteger(loc._("Type code"), 24, 0));
+            settings.Add(new SettingItemInteger(j.ll.겊(), 24, 0));
             return settings;
         }
     }

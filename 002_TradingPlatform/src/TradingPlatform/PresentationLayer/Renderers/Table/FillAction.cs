@@ -262,12 +262,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         }
 
         /// <summary>
-        /// Tokens that fail to parse are skipped silently, so "1,x,4" gives [1,4].
+        /// Tokens that fail to parse are skipped silently, so "1,x,4" gives [1,4]. The alert editor
+        /// separates the columns it picks with its own separator.
         /// </summary>
         private static List<int> GetColumnIndexFromString(string columns)
         {
             List<int> columnIndex = new List<int>();
-            string[] array = columns.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] array = columns.Split(new[] { ",", j.ll.갽() }, StringSplitOptions.RemoveEmptyEntries);
             int index = 0;
             for (int i = 0; i < array.Length; i++)
             {

@@ -463,11 +463,12 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableFilterC
             color1 = System.Drawing.Color.Empty;
          color1ButtonViewController.Color = color1;
 
-         // The column choice is stored as a comma-separated list of column positions, for example
-         // "0,2," for the first and third columns; empty entries from the trailing separator are
-         // dropped, and a non-numeric entry makes int.Parse throw.
+         // The column choice is stored as a list of column positions, each followed by the
+         // separator AplyFiltration writes (FillAction writes commas), for example "0,2," for the
+         // first and third columns; empty entries from the trailing separator are dropped, and a
+         // non-numeric entry makes int.Parse throw.
          var indexes = settingsHolder[j.ll.걺걯()].Value.ToString()
-            .Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+            .Split(new[] { ",", j.ll.갽() }, StringSplitOptions.RemoveEmptyEntries)
             .Select(a => int.Parse(a)).ToList();
 
          bool atLeastOneColumnIsChecked = false;
