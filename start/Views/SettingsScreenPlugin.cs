@@ -47,17 +47,30 @@ namespace TradingPlatform.Start
     /// <summary>
     /// The settings of an ICustomizable on a page, each through the view controller that
     /// SettingItemViewController.CreateController picks for it; each change is given back at once.
+    /// A visual group with actions (a table's alerts: Add alert, an alert's Clone and Delete) shows
+    /// its name and a button per action; a click runs it, and the page then shows the settings that
+    /// it changed. The alerts' editor names its parts by fixed ids, so one alert's editor is shown at
+    /// a time: the one its name's button picks, or that an action made.
     /// </summary>
     internal sealed class SettingsView : IDisposable
     {
         private readonly List<SettingItemViewController> controllers = new List<SettingItemViewController>();
         private readonly SynchronizationContext ui = SynchronizationContext.Current;
         private readonly ICustomizable customizable;
-        private readonly IList<SettingItem> settings;
+        private readonly PageParts page;
+        private readonly HashSet<ISettingsGroup> groupsShown = new HashSet<ISettingsGroup>();
+        private IList<SettingItem> settings;
+        private string alertShown;
 
         public SettingsView(IHtmlBindable page, ICustomizable customizable)
         {
+            this.page = new PageParts(page);
             this.customizable = customizable;
+            this.Show();
+        }
+
+        private void Show()
+        {
             this.settings = customizable.Settings;
             (customizable as ICustomizableVisualGroups)?.ProcessSettingsVisualGroups(this.settings);
             foreach (SettingItem item in this.settings.Where(i => i.VisibilityMode != VisibilityMode.HiddenInSettingsUI))
@@ -83,11 +96,120 @@ namespace TradingPlatform.Start
         /// </summary>
         private SettingItemViewController CreateController(IHtmlBindable page, SettingItem item, string parentId)
         {
+            var group = item.VisualGroup as SettingItemVisualGroup;
+            bool alert = item.Type == SettingItemType.AlertData;
+            if (group != null && (alert || group.FirstActionInfo != null || group.SecondActionInfo != null) && this.groupsShown.Add(group))
+                this.AddGroup(page, group, parentId, alert);
+            if (alert && (this.alertShown ?? (this.alertShown = group?.Name)) != group?.Name)
+                return new ClosedAlertViewController(page, item, parentId);
             if (item is SettingItemHotkeyList)
                 return new 걤.HotkeysSettingItemViewController(page, item, parentId);
             if (item.Type == SettingItemType.Group)
                 return new SettingItemGroupViewController(page, item, parentId, this.CreateController);
             return null;
+        }
+
+        /// <summary>
+        /// The group's name (of an alert, a button that shows its editor) and its actions' buttons.
+        /// </summary>
+        private void AddGroup(IHtmlBindable page, SettingItemVisualGroup group, string parentId, bool alert)
+        {
+            string id = "visualGroup_" + this.groupsShown.Count;
+            page.InsertTemplate("Setting.VisualGroup", id, parentId);
+            page.UpdateHtml(id + ".name", HtmlAction.SetInnerHtml, group.Name);
+            if (alert)
+                page.AddEventHandler(id + ".name", HtmlEvent.Click, (e, a) => this.Reshow(group.Name));
+            foreach (var action in new[] { group.FirstActionInfo, group.SecondActionInfo }.OfType<GroupActionInfo>().Select((action, i) => (action, id: id + ".action" + i)))
+            {
+                page.UpdateHtml(action.id, HtmlAction.SetInnerHtml, action.action.Tooltip);
+                page.UpdateHtml(action.id, HtmlAction.SetTooltip, action.action.Tooltip);
+                page.AddEventHandler(action.id, HtmlEvent.Click, (e, a) => this.Run(action.action));
+            }
+        }
+
+        /// <summary>
+        /// The action, after a Yes where it asks first; the page then shows what it made (or the
+        /// alert it names).
+        /// </summary>
+        private void Run(GroupActionInfo action)
+        {
+            if (action.NeedActionConfirmation)
+                Application.Instance.Notifications.ShowConfirmation(action.ConfirmationText, result =>
+                {
+                    if (result == MessageBoxResult.Yes)
+                        this.Reshow(action.Execute());
+                });
+            else
+                this.Reshow(action.Execute());
+        }
+
+        /// <summary>
+        /// The settings read again and shown in place of the old, with the alert named open (else
+        /// the first).
+        /// </summary>
+        private void Reshow(string alert)
+        {
+            this.Dispose();
+            this.page.Clear();
+            this.groupsShown.Clear();
+            this.alertShown = alert;
+            this.Show();
+        }
+
+        /// <summary>
+        /// The page as the view's controllers see it, with the elements they name kept, so that the
+        /// view takes them all off it (some editors put parts at its top level).
+        /// </summary>
+        private sealed class PageParts : IHtmlBindable
+        {
+            private readonly IHtmlBindable page;
+            private readonly HashSet<string> ids = new HashSet<string>();
+
+            public PageParts(IHtmlBindable page) => this.page = page;
+
+            public void Clear()
+            {
+                foreach (string id in this.ids)
+                    this.page.UpdateHtml(id, HtmlAction.RemoveElement);
+                this.ids.Clear();
+            }
+
+            public void AddEventHandler(string elementId, string eventName, JavaScriptHandler handler, bool stopPropogation = true, bool addPrefix = false)
+            {
+                this.ids.Add(elementId);
+                this.page.AddEventHandler(elementId, eventName, handler, stopPropogation, addPrefix);
+            }
+
+            public void RemoveEventHandler(string elementId, string eventName, JavaScriptHandler handler) => this.page.RemoveEventHandler(elementId, eventName, handler);
+
+            public void UpdateHtml(string elementId, HtmlAction htmlAction, string value = null)
+            {
+                this.ids.Add(elementId);
+                this.page.UpdateHtml(elementId, htmlAction, value);
+            }
+
+            public void InsertTemplate(string templateName, string elementId, string parentNodeId = null, HtmlInsertPosition position = HtmlInsertPosition.BeforeEnd)
+            {
+                this.ids.Add(elementId);
+                this.page.InsertTemplate(templateName, elementId, parentNodeId, position);
+            }
+
+            public NativeJavascriptResponse GetHtmlValue(string elementId, HtmlGetValueAction htmlAction, string additionalParam = null) => this.page.GetHtmlValue(elementId, htmlAction, additionalParam);
+        }
+
+        /// <summary>
+        /// The place of an alert whose editor is not shown: an empty element.
+        /// </summary>
+        private sealed class ClosedAlertViewController : SettingItemViewController
+        {
+            public ClosedAlertViewController(IHtmlBindable page, SettingItem item, string parentId)
+                : base(page, item, "Setting.ClosedAlert", parentId)
+            {
+            }
+
+            public override void Localize()
+            {
+            }
         }
 
         /// <summary>
