@@ -61,7 +61,7 @@ namespace TradingPlatform.Start
             new Entry { Name = Plugin.ACCOUNTS_LOOKUP, Area = PanelArea.Window, TypeName = "AccountsLookupPlugin", OtherNames = new[] { "account_lookup", Localization.AccountsList } },
             new Entry { Name = Plugin.INDICATORS_LOOKUP, Area = PanelArea.Window, TypeName = "IndicatorScreenPlugin" },
             new Entry { Name = PluginKeys.IndicatorLookupView, Area = PanelArea.Window, TypeName = "IndicatorLookupPlugin" },
-            new Entry { Name = Plugin.TABLE_FILTER_MENU, Area = PanelArea.Window, TypeName = "FilterPopupPlugin" },
+            new Entry { Name = Plugin.TABLE_FILTER_MENU, Area = PanelArea.Window, TypeName = "FilterPopupPlugin", OtherNames = new[] { "MARS QuikView" } },
         };
 
         /// <summary>

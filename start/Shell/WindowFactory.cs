@@ -146,13 +146,17 @@ namespace TradingPlatform.Start.Shell
         public string GetDeviceId() => Environment.MachineName;
 
         /// <summary>
-        /// Plays a wave file; where no sound device answers, the sound is skipped.
+        /// Plays a wave file; where no sound device answers, the sound is skipped. The file is read
+        /// here: Mono's player reads it on a worker thread otherwise, where a missing file's fault is
+        /// unhandled and ends the program.
         /// </summary>
         public void PlaySound(string filePath)
         {
             try
             {
-                new SoundPlayer(filePath).Play();
+                var player = new SoundPlayer(filePath);
+                player.Load();
+                player.Play();
             }
             catch (Exception ex)
             {
@@ -299,9 +303,13 @@ namespace TradingPlatform.Start.Shell
         {
             public string Show() => this.Show(null, null, null, null);
 
+            /// <summary>
+            /// A filter without its description and pattern (the sound action's is a blank hidden
+            /// name, which the dialog refuses) shows every file.
+            /// </summary>
             public string Show(string filter, List<string> extensions, string fileName, string initialDirectory)
             {
-                using var dialog = new OpenFileDialog { Filter = filter ?? string.Empty, FileName = fileName ?? string.Empty, InitialDirectory = initialDirectory ?? string.Empty };
+                using var dialog = new OpenFileDialog { Filter = filter?.Contains("|") == true ? filter : string.Empty, FileName = fileName ?? string.Empty, InitialDirectory = initialDirectory ?? string.Empty };
                 return dialog.ShowDialog() == DialogResult.OK ? dialog.FileName : null;
             }
         }

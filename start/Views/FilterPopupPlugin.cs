@@ -9,13 +9,19 @@ using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 namespace TradingPlatform.Start
 {
     /// <summary>
-    /// A table column's filter (Plugin.TABLE_FILTER_MENU): the menu the table hands over, on the page
+    /// A table column's filter (Plugin.TABLE_FILTER_MENU), and the columns an alert's cell colouring
+    /// colours ("MARS QuikView", its column button's list): the menu the table hands over, on the page
     /// through the platform's check box and text box controllers. A text column's values to let
     /// through and a text they contain, a number column's range, a date column's period; each change
     /// goes back to the menu at once, and Clear takes the column's filter off.
     /// </summary>
     internal sealed class FilterPopupPlugin : PagePlugin
     {
+        /// <summary>
+        /// Raised as the menu closes; the column button listens to it once the menu is closing.
+        /// </summary>
+        private const string MenuClosed = "MenuClosed";
+
         private readonly List<ViewController> controllers = new List<ViewController>();
 
         public override Size DefaultSize => new Size(260, 420);
@@ -23,6 +29,7 @@ namespace TradingPlatform.Start
         public override void Populate(PluginParameters args = null)
         {
             base.Populate(args);
+            this.PluginInfo.SupportedEvents = new[] { MenuClosed };
             var menu = Find<TableFilterMenu>(args);
             if (menu == null)
                 return;
@@ -99,6 +106,7 @@ namespace TradingPlatform.Start
         public override void Dispose()
         {
             this.controllers.ForEach(c => c.Dispose());
+            this.RizeEvent(MenuClosed);
             base.Dispose();
         }
     }
