@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
+using HtmlPage;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Utils;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
+using TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableFilterControllers;
+using TradingPlatform.PresentationLayer.Renderers.Table;
+using TradingPlatform.Start;
+using TradingPlatform.Start.Shell;
+using Xunit;
+
+namespace TradingPlatform.Tests.Views
+{
+    public class TableAlertTests
+    {
+        private static readonly Color Blue = Color.FromArgb(33, 150, 243);
+
+        /// <summary>
+        /// A time and sales panel's settings: an alert added with the Alerts group's button, whose
+        /// condition is a price above 100 and whose action (the one Add makes) colours the row, colours
+        /// the row of a trade at 100.25 once it is switched on.
+        /// </summary>
+        [Fact]
+        public void AnAlertAddedOnTheSettingsScreenColoursTheRowsItsConditionMeets()
+        {
+            WithAlert((page, pick, table) =>
+            {
+                page.Check(j.ll.걎걯() + ".Value", true);
+
+                Assert.True(Wait(() => table.RowsArray.Any(r => r.BackColor.ToArgb() == Blue.ToArgb())));
+            });
+        }
+
+        /// <summary>
+        /// Each kind the action's list offers can be picked: its editor shows without a fault, and the
+        /// table's alert then holds an action of that kind.
+        /// </summary>
+        [Fact]
+        public void EveryOfferedActionKindCanBePickedAndTheTableTakesIt()
+        {
+            WithAlert((page, pick, table) =>
+            {
+                var log = new StringWriter();
+                TextWriter error = Console.Error;
+                Console.SetError(log);
+                try
+                {
+                    foreach (TableAlertActionCodes code in ActionsContainerTemplateViewController.RegisteredActions)
+                    {
+                        pick(".actionType.Value", code.GetDescription());
+
+                        AlertData alert = table.GetAletrsData().Single(a => a.Name == "Action 1");
+                        Assert.Equal((int)code, alert.Actions.Single().Items.GetItemByName(ConditionItem.ACTION_CODE).Value);
+                    }
+                }
+                finally
+                {
+                    Console.SetError(error);
+                }
+                Assert.Equal(string.Empty, log.ToString());
+            });
+        }
+
+        /// <summary>
+        /// A cell colouring with the Size column also picked in its column list colours the row's
+        /// Size cell.
+        /// </summary>
+        [Fact]
+        public void ACellColouringColoursTheColumnPickedInItsList()
+        {
+            WithAlert((page, pick, table) =>
+            {
+                pick(".actionType.Value", "Coloring cell");
+                var menu = (TableStringFilterMenu)pick(j.ll.걎겈(), null).Parameters.Values.OfType<TableFilterMenu>().Single();
+                TableStringFilterMenuItem size = menu.Items.Single(i => i.Key == "Size");
+                size.IsChecked = true;
+                menu.ItemCheckedChanged(size);
+                page.Check(j.ll.걎걯() + ".Value", true);
+
+                Assert.True(Wait(() => table.RowsArray.Any(r => r.cells[2].BackColorRecover.ToArgb() == Blue.ToArgb())));
+            });
+        }
+
+        /// <summary>
+        /// A sound whose file is missing (as the sound action's default, a blank hidden name) is
+        /// reported as it is asked for, and the program goes on.
+        /// </summary>
+        [Fact]
+        public void AMissingSoundFileIsReportedAndTheProgramGoesOn()
+        {
+            var factory = (WindowFactory)FormatterServices.GetUninitializedObject(typeof(WindowFactory));
+            string missing = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".wav");
+            var log = new StringWriter();
+            TextWriter error = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                factory.PlaySound(missing);
+            }
+            finally
+            {
+                Console.SetError(error);
+            }
+            Thread.Sleep(500);
+
+            Assert.StartsWith("sound " + missing, log.ToString());
+        }
+
+        /// <summary>
+        /// A time and sales panel on a feed with one trade replayed at 100.25, its Panel Settings on the
+        /// page with an alert added with the Alerts group's button: condition Price MoreThan 100, one
+        /// action (the colouring of the row that the action list's Add makes), not switched on; the
+        /// trade is replayed two seconds later. The test
+        /// gets the page, a pick (a click on the element whose id ends so, and the item of that title
+        /// taken from the list it opens; the open command is given back) and the panel's table.
+        /// </summary>
+        private static void WithAlert(Action<PageModel, Func<string, string, ApplicationCommandOpenPlugin>, Table> test)
+        {
+            string feed = Path.GetTempFileName();
+            File.WriteAllLines(feed, new[]
+            {
+                "# symbol=ALERTTEST tick=0.25 account=AlertDemo balance=100000 replay=2026-12-07T14:30:00Z",
+                "2026-12-07T14:29:00Z,buy,100.00,1",
+                "2026-12-07T14:30:02Z,buy,100.25,2",
+            });
+            Resources.Initialize();
+            IApplication host = Application.Instance;
+            Connection connection = Core.Instance.Connections.Connect(feed);
+            Symbol symbol = Core.Instance.Symbols.First(s => s.Name == "ALERTTEST");
+            OpeningApplication application = OpeningApplication.Install(new SettingsStore(symbol));
+            Plugin panel = NativeWindowStub.Open(Plugin.TIMES_SALES, new PluginParameters("symbol", symbol));
+            var page = new PageModel();
+            var view = new SettingsView(page, new PanelSettingsPlugin(panel));
+            try
+            {
+                ApplicationCommandOpenPlugin Pick(string id, string title)
+                {
+                    page.Click(page.Elements.Single(e => e.Id.EndsWith(id)).Id);
+                    ApplicationCommandOpenPlugin opened = application.Opened.Last();
+                    opened.Parameters.Values.OfType<List<ComboItem>>().SingleOrDefault()?.Single(i => i.Title == title).Action();
+                    return opened;
+                }
+                page.Click(page.Elements.Single(e => e.Text == "Add alert").Id);
+                page.Click(page.Elements.Single(e => e.Kind == ElementKind.Button && e.Id.StartsWith(j.ll.걎겲() + "_") && e.Id.Contains(j.ll.걮검())).Id);
+                Pick("columnCombobox.Value", "Price");
+                Pick("conditionCombobox.Value", "MoreThan");
+                page.Edit(page.Elements.Single(e => e.Id.EndsWith("valueTextField.Value")).Id, "100");
+                page.Click(page.Elements.Single(e => e.Text == "Actions_Container_Add").Id);
+                Core.Instance.Connections.StartReplays();
+                test(page, Pick, (Table)typeof(TablePlugin).GetField("table", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel));
+            }
+            finally
+            {
+                view.Dispose();
+                panel.Dispose();
+                typeof(Application).GetProperty(nameof(Application.Instance)).SetValue(null, host);
+                Core.Instance.Connections.RemoveConnection(connection);
+                File.Delete(feed);
+            }
+        }
+
+        private static bool Wait(Func<bool> done)
+        {
+            var wait = Stopwatch.StartNew();
+            while (!done() && wait.Elapsed < TimeSpan.FromSeconds(10))
+                Thread.Sleep(50);
+            return done();
+        }
+    }
+}
