@@ -106,7 +106,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         /// <summary>
         /// Puts the colours kept for the item back on its row's cells; without columns given, every
-        /// cell of the row gets its kept colour or none.
+        /// cell of the row gets its kept colour or none, and the row its own colours (a row colouring's).
         /// </summary>
         public void ResetColors() => ResetColors(null);
 
@@ -116,6 +116,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             if (QuickTableRow?.cells == null)
                 return;
 
+            if (columns == null)
+                QuickTableRow.BackColor = QuickTableRow.ForeColor = Color.Empty;
             var cells = QuickTableRow.cells;
             for (int i = 0; i < cells.Count; i++)
             {
