@@ -24,8 +24,10 @@ namespace TradingPlatform.Start
 
     /// <summary>
     /// A table row that shows one object of the connection (a trade, an order, a position) in the
-    /// columns its panel gives. Its symbol is the one the table's trading alert actions trade on
-    /// (OrderAlertAction asks the row for its ICurrentSymbol).
+    /// columns its panel gives, keyed by the object's id after its connection's (each connection
+    /// numbers its orders, positions and trades from 1, and the table keeps one row per key). Its
+    /// symbol is the one the table's trading alert actions trade on (OrderAlertAction asks the row
+    /// for its ICurrentSymbol).
     /// </summary>
     internal sealed class ObjectItem<T> : TableItem, ICurrentSymbol where T : class
     {
@@ -37,7 +39,7 @@ namespace TradingPlatform.Start
         {
             this.columns = columns;
             this.Data = data;
-            this.id = id;
+            this.id = id == null ? null : symbol?.ConnectionId + "/" + id;
             this.symbol = symbol;
         }
 
