@@ -48,7 +48,8 @@ namespace TradingPlatform.BusinessLayer.Utils
 
         /// <summary>
         /// The alert's name, id, switches, conditions, columns and actions; a condition's columns are
-        /// written as their places in Columns.
+        /// written as the places of the columns of their keys in Columns (the table hands its
+        /// conditions' columns and its Columns as objects of their own).
         /// </summary>
         public XElement ToXElement()
         {
@@ -67,8 +68,8 @@ namespace TradingPlatform.BusinessLayer.Utils
                 foreach (var item in group.ConditionItems)
                 {
                     var condition = new XElement(nameof(ConditionItem),
-                        new XAttribute(nameof(item.Column), this.Columns.IndexOf(item.Column)),
-                        new XAttribute(nameof(item.Column2), item.Column2 == null ? -1 : this.Columns.IndexOf(item.Column2)),
+                        new XAttribute(nameof(item.Column), this.Columns.FindIndex(c => c.Name == item.Column?.Name)),
+                        new XAttribute(nameof(item.Column2), item.Column2 == null ? -1 : this.Columns.FindIndex(c => c.Name == item.Column2.Name)),
                         new XAttribute(nameof(item.Column1Offset), item.Column1Offset),
                         new XAttribute(nameof(item.Column2Offset), item.Column2Offset),
                         new XAttribute(nameof(item.ConditionType), item.ConditionType));
