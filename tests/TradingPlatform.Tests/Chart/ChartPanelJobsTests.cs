@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
@@ -86,11 +85,8 @@ namespace TradingPlatform.Tests.Chart
         [Fact]
         public void ApplyingTheChartsSettingsLeavesItsVwapHidden()
         {
-            Utils.ResetLayouts = true;
             using (var feed = new FeedChart())
             {
-                Utils.ResetLayouts = false;
-
                 feed.Chart.Settings = feed.Chart.Settings;
 
                 Assert.False(feed.Chart.VolumeAnalysisRenderersSet.VwapRenderer1.Visible);
@@ -104,12 +100,10 @@ namespace TradingPlatform.Tests.Chart
         [Fact]
         public void ApplyingTheChartsSettingsDoesNotWaitForABusyFeed()
         {
-            Utils.ResetLayouts = true;
             using (var feed = new FeedChart())
             using (var held = new ManualResetEventSlim())
             using (var release = new ManualResetEventSlim())
             {
-                Utils.ResetLayouts = false;
                 object feedLock = typeof(Symbol).GetField("FeedLock", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(feed.Chart.Model.Symbol);
                 var busy = new Thread(() =>
                 {
@@ -139,10 +133,8 @@ namespace TradingPlatform.Tests.Chart
         [Fact]
         public void AChartTemplateReadBackFromItsFileGivesTheChartItsPeriod()
         {
-            Utils.ResetLayouts = true;
             using (var feed = new FeedChart())
             {
-                Utils.ResetLayouts = false;
                 PanelTemplates.Save("ChartTemplateTestPanel", "minute", new List<SettingItem> { new SettingItemGroup("Settings", feed.Chart.Settings) });
                 feed.Chart.Model.Aggregation = new HistoryAggregationTime(Period.MIN15);
 

@@ -1,13 +1,10 @@
-using System;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.Controls;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Trading;
-using TradingPlatform.Start;
 using TradingPlatform.Tests.Views;
 using Xunit;
 
@@ -22,7 +19,7 @@ namespace TradingPlatform.Tests.Chart
         [Fact]
         public void MouseTradingClickPlacesABuyOrderAtTheClickedPrice()
         {
-            using (var feed = new FeedChart(orderParameters: Context()))
+            using (var feed = new FeedChart())
             {
                 var chart = feed.Chart;
                 chart.CommandProcessor.ExecuteCommand(new MouseTradingChartCommand(chart));
@@ -30,7 +27,7 @@ namespace TradingPlatform.Tests.Chart
                 int x = window.ClientRectangle.Left + window.ClientRectangle.Width / 2, y = window.ClientRectangle.Top + window.ClientRectangle.Height / 3;
                 double price = chart.Instrument.RoundPriceToTickSize(window.PointsConverter.GetDataY(y));
 
-                Mouse(feed, NativeMouseButtons.Left, new Point(x, y), new Point(x, y));
+                feed.Native.Click(new Point(x, y));
 
                 Order order = Core.Instance.Orders.Single(o => o.Symbol == chart.Instrument);
                 Assert.Equal(Side.Buy, order.Side);
@@ -47,7 +44,7 @@ namespace TradingPlatform.Tests.Chart
         [Fact]
         public void DraggingAnOrderPlateModifiesTheOrder()
         {
-            using (var feed = new FeedChart(orderParameters: Context()))
+            using (var feed = new FeedChart())
             {
                 var chart = feed.Chart;
                 var window = chart.MainWindow;
@@ -59,43 +56,19 @@ namespace TradingPlatform.Tests.Chart
                 Assert.True(chart.GetOrderParametersObject.TryPlaceOrder(request));
                 Order order = Core.Instance.Orders.Single(o => o.Symbol == chart.Instrument);
                 // Two frames, as the chart paints: the first makes the order's plate, the second lays it out.
-                Draw(feed);
-                Draw(feed);
+                feed.Frame().Dispose();
+                feed.Frame().Dispose();
                 var plate = chart.EvnorixChartTradingToolsRenderer.겅(order.Id, null);
                 var info = ((MouseProcessingObject)typeof(TradingToolViewBase).GetField("tradingObjectController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(plate)).Rectangle;
                 var from = new Point(info.X + 32, info.Y + info.Height / 2);
                 int to = from.Y + (int)window.PointsConverter.GetScreenY(price - 4 * chart.Instrument.TickSize) - (int)window.PointsConverter.GetScreenY(price);
 
-                Mouse(feed, NativeMouseButtons.Left, from, new Point(from.X, to));
+                feed.Native.Click(from, new Point(from.X, to));
 
-                for (int i = 0; i < 100 && order.Price == price; i++)
-                    System.Threading.Thread.Sleep(50);
+                NativeControlStub.WaitFor(() => order.Price != price);
                 Assert.Equal(price - 4 * chart.Instrument.TickSize, order.Price);
                 Core.Instance.CancelOrder(new CancelOrderRequestParameters { Order = order });
             }
-        }
-
-        private static OrderContext Context() => new OrderContext("Chart", () => Core.Instance.Symbols.First(s => s.Name == "FEEDCHART"), () => Core.Instance.Accounts.First(a => a.Name == "FeedDemo"));
-
-        private static void Draw(FeedChart feed)
-        {
-            using (var bitmap = new Bitmap(feed.Native.Size.Width, feed.Native.Size.Height))
-            using (var graphics = Graphics.FromImage(bitmap))
-                feed.Chart.DrawBitmap(graphics);
-        }
-
-        /// <summary>A press at one point and a release at another, moving there in steps, then the click, as the control raises them.</summary>
-        private static void Mouse(FeedChart feed, NativeMouseButtons button, Point from, Point to)
-        {
-            void Raise(string name, NativeMouseButtons pressed, Point at) =>
-                ((Action<NativeMouseEventArgs>)typeof(NativeControlStub).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(feed.Native))(new NativeMouseEventArgs(pressed, 1, at.X, at.Y, 0));
-            Raise("MouseEnterNative", NativeMouseButtons.None, from);
-            Raise("MouseMoveNative", NativeMouseButtons.None, from);
-            Raise("MouseDownNative", button, from);
-            for (int step = 1; step <= 5; step++)
-                Raise("MouseMoveNative", button, new Point(from.X + (to.X - from.X) * step / 5, from.Y + (to.Y - from.Y) * step / 5));
-            Raise("MouseUpNative", button, to);
-            Raise("MouseClickNative", button, to);
         }
     }
 }

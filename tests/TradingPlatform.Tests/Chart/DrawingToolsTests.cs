@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.BusinessLayer.Native;
@@ -52,9 +49,9 @@ namespace TradingPlatform.Tests.Chart
                 double price = Draw(feed, DrawingType.FibonacciArcs);
 
                 chart.ProcessKeyDown(new NativeKeyEventArgs(NativeKey.Z, NativeModifierKeys.Control));
-                Assert.True(WaitFor(() => chart.Drawings.GetAll(null).Count == before));
+                Assert.True(NativeControlStub.WaitFor(() => chart.Drawings.GetAll(null).Count == before));
                 chart.ProcessKeyDown(new NativeKeyEventArgs(NativeKey.Y, NativeModifierKeys.Control));
-                Assert.True(WaitFor(() => chart.Drawings.GetAll(null).Count == before + 1));
+                Assert.True(NativeControlStub.WaitFor(() => chart.Drawings.GetAll(null).Count == before + 1));
 
                 Assert.Equal(price, ((DataCacheTool)chart.Drawings.GetAll(null).Last()).Points[0][1]);
             }
@@ -77,7 +74,7 @@ namespace TradingPlatform.Tests.Chart
 
                 chart.ProcessKeyDown(new NativeKeyEventArgs(NativeKey.Z, NativeModifierKeys.Control));
 
-                Assert.True(WaitFor(() => chart.Drawings.GetAll(null).Count == drawn));
+                Assert.True(NativeControlStub.WaitFor(() => chart.Drawings.GetAll(null).Count == drawn));
             }
         }
 
@@ -94,7 +91,7 @@ namespace TradingPlatform.Tests.Chart
             using (var feed = new FeedChart())
             {
                 var chart = feed.Chart;
-                Frame(feed).Dispose();
+                feed.Frame().Dispose();
                 var toolbar = ((Lazy<DrawingType[]>)typeof(Program).Assembly.GetType("TradingPlatform.Start.ChartPanel").GetField("ObjectsToolbarTools", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Value;
                 var failures = Enum.GetValues(typeof(DrawingType)).Cast<DrawingType>().Where(type => DataCacheTool.Create(type) != null)
                     .Concat(toolbar).Distinct().Where(type => type != DrawingType.TPAStrategy)
@@ -140,7 +137,7 @@ namespace TradingPlatform.Tests.Chart
             {
                 Draw(feed, DrawingType.ABCPattern);
                 var tool = (DataCacheTool)feed.Chart.Drawings.GetAll(null).Last();
-                using (var bitmap = Frame(feed))
+                using (var bitmap = feed.Frame())
                 {
                     var converter = feed.Chart.MainWindow.PointsConverter;
                     int x = (int)((converter.GetScreenX(tool.Points[0][0]) + converter.GetScreenX(tool.Points[1][0])) / 2);
@@ -158,7 +155,7 @@ namespace TradingPlatform.Tests.Chart
             chart.CommandProcessor.ExecuteCommand(new CreationDrawingChartCommand(chart, type));
             for (int i = 0; chart.NewToolStrategy.CurrentTool != null && i < 10; i++)
             {
-                Mouse(feed, ClickPoint(feed, i), "MouseEnterNative", "MouseMoveNative", "MouseDownNative", "MouseUpNative", "MouseClickNative");
+                feed.Native.Click(ClickPoint(feed, i));
                 if (i == 0)
                     afterFirstClick?.Invoke();
             }
@@ -169,33 +166,32 @@ namespace TradingPlatform.Tests.Chart
         private static string DrawLogged(FeedChart feed, DrawingType type)
         {
             var chart = feed.Chart;
-            var log = new StringWriter();
-            var error = Console.Error;
-            Console.SetError(log);
             try
             {
                 int before = chart.Drawings.GetAll(null).Count;
-                // A frame while the tool is being drawn, its next point under the mouse: the chart draws it as it will be.
-                double price = Draw(feed, type, () =>
+                double price = 0;
+                string logged = NativeControlStub.Logged(() =>
                 {
-                    Mouse(feed, ClickPoint(feed, 1), "MouseMoveNative");
-                    Frame(feed).Dispose();
+                    // A frame while the tool is being drawn, its next point under the mouse: the chart draws it as it will be.
+                    price = Draw(feed, type, () =>
+                    {
+                        feed.Native.Move(ClickPoint(feed, 1));
+                        feed.Frame().Dispose();
+                    });
+                    // The mouse over the drawing just made, as it is after the last click.
+                    feed.Native.Move(ClickPoint(feed, 0));
+                    feed.Frame().Dispose();
                 });
-                // The mouse over the drawing just made, as it is after the last click.
-                Mouse(feed, ClickPoint(feed, 0), "MouseMoveNative");
-                Frame(feed).Dispose();
                 var drawings = chart.Drawings.GetAll(null);
                 if (drawings.Count != before + 1)
                     return "not added";
                 if (((DataCacheTool)drawings.Last()).Points[0][1] != price)
                     return "first point at " + ((DataCacheTool)drawings.Last()).Points[0][1] + ", clicked " + price;
                 // Errors of the drawing's own code (the chart's other work may log its own meanwhile).
-                string logged = log.ToString();
                 return logged.Contains("ToolView") || logged.Contains("DataCacheTool") ? logged.Split('\n').First(line => line.Contains("Exception")) : string.Empty;
             }
             finally
             {
-                Console.SetError(error);
                 foreach (var drawing in chart.Drawings.GetAll(null).ToList())
                     chart.Drawings.Remove(drawing);
             }
@@ -210,30 +206,6 @@ namespace TradingPlatform.Tests.Chart
             return new Point(window.Left + 60 + 25 * i, window.Top + window.Height * (i % 2 + 1) / 3);
         }
 
-        private static Bitmap Frame(FeedChart feed)
-        {
-            var bitmap = new Bitmap(feed.Native.Size.Width, feed.Native.Size.Height);
-            using (var graphics = Graphics.FromImage(bitmap))
-                feed.Chart.DrawBitmap(graphics);
-            return bitmap;
-        }
-
         private static bool Close(Color a, Color b) => Math.Abs(a.R - b.R) + Math.Abs(a.G - b.G) + Math.Abs(a.B - b.B) < 120;
-
-        private static bool WaitFor(Func<bool> condition)
-        {
-            var wait = Stopwatch.StartNew();
-            while (!condition() && wait.Elapsed < TimeSpan.FromSeconds(5))
-                Thread.Sleep(20);
-            return condition();
-        }
-
-        /// <summary>The control's mouse events at the point, with the left button for presses and clicks.</summary>
-        private static void Mouse(FeedChart feed, Point point, params string[] events)
-        {
-            foreach (string name in events)
-                ((Action<NativeMouseEventArgs>)typeof(NativeControlStub).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(feed.Native))
-                    (new NativeMouseEventArgs(name == "MouseEnterNative" || name == "MouseMoveNative" ? NativeMouseButtons.None : NativeMouseButtons.Left, 1, point.X, point.Y, 0));
-        }
     }
 }

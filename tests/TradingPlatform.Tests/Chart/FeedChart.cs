@@ -1,13 +1,12 @@
 using System;
-using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Views;
@@ -16,9 +15,8 @@ using PlatformChart = TradingPlatform.PresentationLayer.Renderers.Chart.Chart;
 namespace TradingPlatform.Tests.Chart
 {
     /// <summary>
-    /// A chart as the start's chart panel creates it and sets it up, on a feed of ten minute bars around
-    /// 200 (from two hours ago unless another start is given), with its history loaded; orders go through
-    /// the order entry given.
+    /// The chart of the start's chart panel, opened on a feed of ten minute bars around 200 (from two hours ago
+    /// unless another start is given), with its history loaded.
     /// </summary>
     internal sealed class FeedChart : IDisposable
     {
@@ -26,10 +24,11 @@ namespace TradingPlatform.Tests.Chart
         private readonly Connection connection;
         private readonly PropertyInfo instance = typeof(Application).GetProperty(nameof(Application.Instance));
         private readonly object host;
-        public readonly NativeControlStub Native = new NativeControlStub { Size = new Size(600, 400) };
+        private readonly Plugin panel;
+        public readonly NativeControlStub Native;
         public readonly PlatformChart Chart;
 
-        public FeedChart(DateTime? from = null, OrderContext orderParameters = null)
+        public FeedChart(DateTime? from = null)
         {
             var minute = from ?? DateTime.UtcNow.AddHours(-2);
             minute = new DateTime(minute.Year, minute.Month, minute.Day, minute.Hour, minute.Minute, 0, DateTimeKind.Utc);
@@ -39,28 +38,31 @@ namespace TradingPlatform.Tests.Chart
             this.connection = Core.Instance.Connections.Connect(this.feed);
             Resources.Initialize();
             this.host = this.instance.GetValue(null);
-            Symbol symbol = Core.Instance.Symbols.First(s => s.Name == "FEEDCHART");
-            // The start's IApplication with the settings its constructor gives it.
-            OpeningApplication.Install(new SettingsStore(symbol));
-            this.Chart = (PlatformChart)typeof(ChartPanel).GetMethod("CreateChart", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new ChartPanel(), new object[] { this.Native, orderParameters });
-            this.Chart.Model.Aggregation = new HistoryAggregationTime(Period.MIN1);
-            this.Chart.Model.Symbol = symbol;
-            this.Chart.RefreshChart();
-            var wait = Stopwatch.StartNew();
-            while ((this.Chart.MainCashItemSeries?.CashItem?.historicalData?.Count ?? 0) < 10 && wait.Elapsed < TimeSpan.FromSeconds(20))
-                Thread.Sleep(50);
+            // The start's IApplication with the settings its constructor gives it: the feed's symbol is the default.
+            OpeningApplication.Install(new SettingsStore(Core.Instance.Symbols.First(s => s.Name == "FEEDCHART")));
+            this.panel = NativeWindowStub.Open(Plugin.CHART);
+            this.Chart = (PlatformChart)typeof(ChartPanel).GetField("chart", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this.panel);
+            this.Native = (NativeControlStub)typeof(Renderer).GetProperty("NativeControl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this.Chart);
+            NativeControlStub.WaitFor(() => (this.Chart.MainCashItemSeries?.CashItem?.historicalData?.Count ?? 0) >= 10, 20);
             this.Chart.OnResize();
             // One frame, as the chart's drawing thread paints it: the windows' scales are worked out.
-            using (var bitmap = new Bitmap(this.Native.Size.Width, this.Native.Size.Height))
+            this.Frame().Dispose();
+        }
+
+        /// <summary>A frame of the chart, as its drawing thread paints it.</summary>
+        public Bitmap Frame()
+        {
+            var bitmap = new Bitmap(this.Native.Size.Width, this.Native.Size.Height);
             using (var graphics = Graphics.FromImage(bitmap))
                 this.Chart.DrawBitmap(graphics);
+            return bitmap;
         }
 
         public void Dispose()
         {
             // All charts share one command processor: a drawing command left running ends with its chart.
             this.Chart.CancelAction(CancelReason.Unknown);
-            this.Chart.Dispose();
+            this.panel.Dispose();
             this.instance.SetValue(null, this.host);
             Core.Instance.Connections.RemoveConnection(this.connection);
             File.Delete(this.feed);

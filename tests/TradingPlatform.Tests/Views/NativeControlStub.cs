@@ -1,5 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
+using System.IO;
+using System.Threading;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
 
@@ -32,5 +35,50 @@ namespace TradingPlatform.Tests.Views
 
         /// <summary>Whether the control counts as shown: a renderer's frames are drawn only then.</summary>
         public bool Displayed { get; set; }
+
+        /// <summary>The mouse moved to the point, no button held.</summary>
+        public void Move(Point at) => this.MouseMoveNative?.Invoke(new NativeMouseEventArgs(NativeMouseButtons.None, 1, at.X, at.Y, 0));
+
+        /// <summary>
+        /// A click at the point, or with a second point a drag there, as the control raises it: the mouse comes in
+        /// over the point and presses, moves to the second point in steps with the button held, releases and clicks.
+        /// </summary>
+        public void Click(Point at, Point? to = null, NativeMouseButtons button = NativeMouseButtons.Left)
+        {
+            Point end = to ?? at;
+            this.MouseEnterNative?.Invoke(new NativeMouseEventArgs(NativeMouseButtons.None, 1, at.X, at.Y, 0));
+            this.Move(at);
+            this.MouseDownNative?.Invoke(new NativeMouseEventArgs(button, 1, at.X, at.Y, 0));
+            for (int step = 1; end != at && step <= 5; step++)
+                this.MouseMoveNative?.Invoke(new NativeMouseEventArgs(button, 1, at.X + (end.X - at.X) * step / 5, at.Y + (end.Y - at.Y) * step / 5, 0));
+            this.MouseUpNative?.Invoke(new NativeMouseEventArgs(button, 1, end.X, end.Y, 0));
+            this.MouseClickNative?.Invoke(new NativeMouseEventArgs(button, 1, end.X, end.Y, 0));
+        }
+
+        /// <summary>Whether the condition comes true within the seconds given, as the renderers' own threads get to it.</summary>
+        public static bool WaitFor(Func<bool> condition, int seconds = 5)
+        {
+            var wait = Stopwatch.StartNew();
+            while (!condition() && wait.Elapsed < TimeSpan.FromSeconds(seconds))
+                Thread.Sleep(20);
+            return condition();
+        }
+
+        /// <summary>What the program logs (its log is the standard error stream) while the action runs.</summary>
+        public static string Logged(Action action)
+        {
+            var log = new StringWriter();
+            TextWriter error = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetError(error);
+            }
+            return log.ToString();
+        }
     }
 }

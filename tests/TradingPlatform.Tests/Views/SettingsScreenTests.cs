@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
@@ -22,11 +21,8 @@ namespace TradingPlatform.Tests.Views
         [Fact]
         public void ANumberEditedOnThePageTakesEffectOnTheChart()
         {
-            // A new chart panel's chart takes its renderers' colours and brushes as on a layout reset.
-            Utils.ResetLayouts = true;
             using (var feed = new FeedChart())
             {
-                Utils.ResetLayouts = false;
                 var page = new PageModel();
                 using (new SettingsView(page, feed.Chart))
                 {
@@ -40,16 +36,32 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
+        /// A boolean's check box ticked on the page: the chart's drawings count in its auto scale at once.
+        /// </summary>
+        [Fact]
+        public void ACheckBoxTickedOnThePageTakesEffectOnTheChart()
+        {
+            using (var feed = new FeedChart())
+            {
+                var page = new PageModel();
+                using (new SettingsView(page, feed.Chart))
+                {
+                    page.Check(page.Elements.SkipWhile(e => e.Text != "DrawingsMaximumMinimum").First(e => e.Kind == ElementKind.Check).Id, true);
+
+                    Assert.True(feed.Chart.ToolsRenderer.UseInAutoScale);
+                }
+            }
+        }
+
+        /// <summary>
         /// A number that is no number shows as a mistake, and the box has its old value back when it
         /// loses the focus.
         /// </summary>
         [Fact]
         public void ABadNumberShowsAsAMistakeUntilTheBoxLosesTheFocus()
         {
-            Utils.ResetLayouts = true;
             using (var feed = new FeedChart())
             {
-                Utils.ResetLayouts = false;
                 var page = new PageModel();
                 using (new SettingsView(page, feed.Chart))
                 {
@@ -119,9 +131,11 @@ namespace TradingPlatform.Tests.Views
                 var page = new PageModel();
                 var view = new SettingsView(page, new PanelSettingsPlugin(panel));
                 string list = page.Elements.Single(e => e.Text == "HotkeysList").ParentId;
+                // The custom hotkeys' editor: its element's id (HotkeysSettingItemViewController.mz) is its own name.
+                string customHotkeysEditor = "mz";
 
-                Assert.Equal(list, page.Elements.Single(e => e.Id == "mz").ParentId);
-                Assert.Null(Record.Exception(() => view.Dispose()));
+                Assert.Equal(list, page.Elements.Single(e => e.Id == customHotkeysEditor).ParentId);
+                Assert.Equal(string.Empty, NativeControlStub.Logged(view.Dispose));
             }
             finally
             {

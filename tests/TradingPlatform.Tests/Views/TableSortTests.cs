@@ -1,10 +1,5 @@
-using System;
-using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
-using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Table;
 using TradingPlatform.Start;
@@ -34,13 +29,13 @@ namespace TradingPlatform.Tests.Views
                 table.AddItem(new ObjectItem<double[]>(columns, trade));
             table.OnResize();
             // The header is laid out by the table's first frame.
-            Assert.True(WaitFor(() => table.HitTest(Center(table, 1)).ColumnIndex == 1));
+            Assert.True(NativeControlStub.WaitFor(() => table.HitTest(Center(table, 1)).ColumnIndex == 1));
 
-            Click(native, Center(table, 1));
-            Assert.True(WaitFor(() => table.GetItems<double[]>().Select(t => t[1]).SequenceEqual(new[] { 4505.25, 4506.0, 4506.5 })));
+            native.Click(Center(table, 1));
+            Assert.True(NativeControlStub.WaitFor(() => table.GetItems<double[]>().Select(t => t[1]).SequenceEqual(new[] { 4505.25, 4506.0, 4506.5 })));
 
-            Click(native, Center(table, 1));
-            Assert.True(WaitFor(() => table.GetItems<double[]>().Select(t => t[0]).SequenceEqual(new[] { 8, 3, 1.0 })));
+            native.Click(Center(table, 1));
+            Assert.True(NativeControlStub.WaitFor(() => table.GetItems<double[]>().Select(t => t[0]).SequenceEqual(new[] { 8, 3, 1.0 })));
             table.Dispose();
         }
 
@@ -48,22 +43,6 @@ namespace TradingPlatform.Tests.Views
         {
             Rectangle header = table.columns[column].HeaderDisplayRect;
             return new Point(header.Left + header.Width / 2, header.Top + header.Height / 2);
-        }
-
-        /// <summary>A left click as the control raises it: one press, then the release at the same point.</summary>
-        private static void Click(NativeControlStub native, Point point)
-        {
-            foreach (string name in new[] { "MouseDownNative", "MouseUpNative" })
-                ((Action<NativeMouseEventArgs>)typeof(NativeControlStub).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(native))
-                    (new NativeMouseEventArgs(NativeMouseButtons.Left, 1, point.X, point.Y, 0));
-        }
-
-        private static bool WaitFor(Func<bool> condition)
-        {
-            var wait = Stopwatch.StartNew();
-            while (!condition() && wait.Elapsed < TimeSpan.FromSeconds(5))
-                Thread.Sleep(20);
-            return condition();
         }
     }
 }
