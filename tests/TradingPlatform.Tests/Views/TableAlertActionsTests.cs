@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
@@ -26,11 +23,11 @@ namespace TradingPlatform.Tests.Views
         [Fact]
         public void ABuyMarketActionOnAPositionsRowAddsItsQuantity()
         {
-            WithPosition((table, symbol, account) =>
+            WithPosition((table, symbol, account, application) =>
             {
                 Alert(table, 걤.걤갽.DefaultSettings);
 
-                Assert.True(WaitFor(() => Core.Instance.Positions.Single(p => p.Symbol == symbol).Quantity == 3));
+                Assert.True(NativeControlStub.WaitFor(() => Core.Instance.Positions.Single(p => p.Symbol == symbol).Quantity == 3));
             });
         }
 
@@ -41,7 +38,7 @@ namespace TradingPlatform.Tests.Views
         [Fact]
         public void AConfirmedBuyMarketActionTradesOnYes()
         {
-            WithPosition((table, symbol, account) =>
+            WithPosition((table, symbol, account, application) =>
             {
                 Action asked = null;
                 Action<string, string, string, Action, string> alert = (message, name, connection, action, title) => asked = action;
@@ -49,13 +46,13 @@ namespace TradingPlatform.Tests.Views
                 try
                 {
                     Alert(table, 걤.걤갽.DefaultSettings, confirm: true);
-                    Assert.True(WaitFor(() => asked != null));
+                    Assert.True(NativeControlStub.WaitFor(() => asked != null));
                     Thread.Sleep(1000);
                     Assert.Equal(2, Core.Instance.Positions.Single(p => p.Symbol == symbol).Quantity);
 
                     StartApplication.Confirmation("", asked).Callback(MessageBoxResult.Yes);
 
-                    Assert.True(WaitFor(() => Core.Instance.Positions.Single(p => p.Symbol == symbol).Quantity == 3));
+                    Assert.True(NativeControlStub.WaitFor(() => Core.Instance.Positions.Single(p => p.Symbol == symbol).Quantity == 3));
                 }
                 finally
                 {
@@ -70,11 +67,11 @@ namespace TradingPlatform.Tests.Views
         [Fact]
         public void ACancelOrdersActionCancelsTheWorkingOrder()
         {
-            WithPosition((table, symbol, account) =>
+            WithPosition((table, symbol, account, application) =>
             {
-                Alert(table, Kind(CancelAllOrdersAction.DefaultSettings, TableAlertActionCodes.CancelAllOrdersAction));
+                Alert(table, CancelAllOrdersAction.DefaultSettings);
 
-                Assert.True(WaitFor(() => !Core.Instance.Orders.Any(o => o.Symbol == symbol)));
+                Assert.True(NativeControlStub.WaitFor(() => !Core.Instance.Orders.Any(o => o.Symbol == symbol)));
             });
         }
 
@@ -85,13 +82,13 @@ namespace TradingPlatform.Tests.Views
         [Fact]
         public void ACloseNegativePositionsActionClosesAPositionAtALoss()
         {
-            WithPosition((table, symbol, account) =>
+            WithPosition((table, symbol, account, application) =>
             {
                 Assert.True(Core.Instance.Positions.Single(p => p.Symbol == symbol).NetPnL.Value < 0);
 
-                Alert(table, Kind(CloseNegativePositionsAction.DefaultSettings, TableAlertActionCodes.CloseNegativePositionsAction));
+                Alert(table, CloseNegativePositionsAction.DefaultSettings);
 
-                Assert.True(WaitFor(() => !Core.Instance.Positions.Any(p => p.Symbol == symbol)));
+                Assert.True(NativeControlStub.WaitFor(() => !Core.Instance.Positions.Any(p => p.Symbol == symbol)));
             });
         }
 
@@ -102,11 +99,11 @@ namespace TradingPlatform.Tests.Views
         [Fact]
         public void FlattenCancelsTheOrderAndClosesThePosition()
         {
-            WithPosition((table, symbol, account) =>
+            WithPosition((table, symbol, account, application) =>
             {
-                Alert(table, Kind(FlattenAction.DefaultSettings, TableAlertActionCodes.Flatten));
+                Alert(table, FlattenAction.DefaultSettings);
 
-                Assert.True(WaitFor(() => !Core.Instance.Orders.Any(o => o.Symbol == symbol) && !Core.Instance.Positions.Any(p => p.Symbol == symbol)));
+                Assert.True(NativeControlStub.WaitFor(() => !Core.Instance.Orders.Any(o => o.Symbol == symbol) && !Core.Instance.Positions.Any(p => p.Symbol == symbol)));
             });
         }
 
@@ -117,12 +114,12 @@ namespace TradingPlatform.Tests.Views
         [Fact]
         public void PlaceOrderPlacesTheOrderGivenInTheOrderEntry()
         {
-            WithPosition((table, symbol, account) =>
+            WithPosition((table, symbol, account, application) =>
             {
-                var application = OpeningApplication.Install();
                 var editorPage = new PageModel();
                 var editor = new PlaceOrderActionTemplateViewController(editorPage, TableAlertActionCodes.PlaceOrderAction, new ActionWrapper { Items = PlaceOrderRequestAction.DefaultSettings.ToList() }, new List<ColumnBaseInformation>());
                 editor.Initialize();
+                editor.Populate();
                 editorPage.Click(editorPage.Elements.Single(e => e.Kind == ElementKind.Button && e.Id.Contains(j.ll.걪걎())).Id);
                 ApplicationCommandOpenPlugin open = application.Opened.Last();
                 var page = new PageModel();
@@ -135,11 +132,11 @@ namespace TradingPlatform.Tests.Views
                     application.Opened.Last().Parameters.Values.OfType<Action<Account>>().Single()(account);
                     page.Edit(Field(page, "Quantity", ElementKind.Edit), "2");
                     page.Click("settings_ok");
-                    Assert.True(WaitFor(() => editor.ActionWrapper.Items.Select(i => i.Value).OfType<OrderRequestParameters>().Single().Quantity == 2));
+                    Assert.True(NativeControlStub.WaitFor(() => editor.ActionWrapper.Items.Select(i => i.Value).OfType<OrderRequestParameters>().Single().Quantity == 2));
 
                     Alert(table, editor.ActionWrapper.Items);
 
-                    Assert.True(WaitFor(() => Core.Instance.Positions.Single(p => p.Symbol == symbol).Quantity == 4));
+                    Assert.True(NativeControlStub.WaitFor(() => Core.Instance.Positions.Single(p => p.Symbol == symbol).Quantity == 4));
                 }
                 finally
                 {
@@ -152,39 +149,22 @@ namespace TradingPlatform.Tests.Views
         /// <summary>
         /// The start's positions panel on a feed that trades at 100.00 every half second under a book
         /// of 99.75 / 100.25, with a long of 2 (bought at 100.00, so at a loss at the bid) and a buy
-        /// limit of 1 at 90 working; gives the panel's table, the symbol and the account.
+        /// limit of 1 at 90 working; gives the panel's table, the symbol, the account and the application.
         /// </summary>
-        private static void WithPosition(Action<Table, Symbol, Account> test)
+        private static void WithPosition(Action<Table, Symbol, Account, OpeningApplication> test)
         {
-            string feed = Path.GetTempFileName();
             var start = new DateTime(2026, 12, 7, 14, 30, 0, DateTimeKind.Utc);
             string At(double seconds) => start.AddSeconds(seconds).ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
-            File.WriteAllLines(feed, new[] { "# symbol=ALERTS tick=0.25 account=AlertsDemo balance=100000 replay=" + At(0), At(-60) + ",buy,100.00,1", At(0) + ",bid,99.75,5", At(0) + ",ask,100.25,5" }
-                .Concat(Enumerable.Range(1, 60).Select(i => At(i * 0.5) + ",buy,100.00,1")));
-            Resources.Initialize();
-            Connection connection = Core.Instance.Connections.Connect(feed);
-            Symbol symbol = Core.Instance.Symbols.First(s => s.Name == "ALERTS");
-            Account account = Core.Instance.Accounts.First(a => a.Name == "AlertsDemo");
-            IApplication host = Application.Instance;
-            OpeningApplication.Install(new SettingsStore(symbol));
-            Plugin panel = null;
-            try
+            var trades = new[] { At(-60) + ",buy,100.00,1", At(0) + ",bid,99.75,5", At(0) + ",ask,100.25,5" }.Concat(Enumerable.Range(1, 60).Select(i => At(i * 0.5) + ",buy,100.00,1"));
+            TableAlertTests.WithPanel(Plugin.POSITIONS_PANEL, trades, (panel, symbol, account, application) =>
             {
                 Core.Instance.Connections.StartReplays();
                 string Type(OrderTypeBehavior behavior) => symbol.GetAlowedOrderTypes(OrderTypeUsage.Order).First(t => t.Behavior == behavior).Id;
                 Core.Instance.PlaceOrder(new PlaceOrderRequestParameters { Symbol = symbol, Account = account, Side = Side.Buy, OrderTypeId = Type(OrderTypeBehavior.Market), Quantity = 2 });
                 Core.Instance.PlaceOrder(new PlaceOrderRequestParameters { Symbol = symbol, Account = account, Side = Side.Buy, OrderTypeId = Type(OrderTypeBehavior.Limit), Price = 90, Quantity = 1 });
-                Assert.True(WaitFor(() => Core.Instance.Positions.Any(p => p.Symbol == symbol)));
-                panel = NativeWindowStub.Open(Plugin.POSITIONS_PANEL);
-                test((Table)typeof(TablePlugin).GetField("table", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel), symbol, account);
-            }
-            finally
-            {
-                panel?.Dispose();
-                typeof(Application).GetProperty(nameof(Application.Instance)).SetValue(null, host);
-                Core.Instance.Connections.RemoveConnection(connection);
-                File.Delete(feed);
-            }
+                Assert.True(NativeControlStub.WaitFor(() => panel.Table.GetItems<Position>().Any(p => p.Symbol == symbol)));
+                test(panel.Table, symbol, account, application);
+            });
         }
 
         /// <summary>
@@ -201,25 +181,7 @@ namespace TradingPlatform.Tests.Views
             });
         }
 
-        /// <summary>
-        /// A kind's settings with its code where the editor's rows carry it (TemplateViewController.TypeId).
-        /// </summary>
-        private static IList<SettingItem> Kind(IList<SettingItem> settings, TableAlertActionCodes code)
-        {
-            if (settings.GetItemByName(ConditionItem.ACTION_CODE) == null)
-                settings.Add(new SettingItemInteger(ConditionItem.ACTION_CODE, (int)code));
-            return settings;
-        }
-
         /// <summary>The field of the setting shown under that label.</summary>
         private static string Field(PageModel page, string label, ElementKind kind) => page.Elements.SkipWhile(e => e.Text != label).First(e => e.Kind == kind).Id;
-
-        private static bool WaitFor(Func<bool> condition)
-        {
-            var wait = Stopwatch.StartNew();
-            while (!condition() && wait.Elapsed < TimeSpan.FromSeconds(5))
-                Thread.Sleep(20);
-            return condition();
-        }
     }
 }

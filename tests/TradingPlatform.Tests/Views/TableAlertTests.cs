@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.Serialization;
-using System.Threading;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
@@ -36,7 +33,7 @@ namespace TradingPlatform.Tests.Views
             {
                 page.Check(j.ll.걎걯() + ".Value", true);
 
-                Assert.True(Wait(() => table.RowsArray.Any(r => r.BackColor.ToArgb() == Blue.ToArgb())));
+                Assert.True(NativeControlStub.WaitFor(() => table.RowsArray.Any(r => r.BackColor.ToArgb() == Blue.ToArgb()), 10));
             });
         }
 
@@ -49,10 +46,7 @@ namespace TradingPlatform.Tests.Views
         {
             WithAlert((page, pick, table) =>
             {
-                var log = new StringWriter();
-                TextWriter error = Console.Error;
-                Console.SetError(log);
-                try
+                string logged = NativeControlStub.Logged(() =>
                 {
                     foreach (TableAlertActionCodes code in ActionsContainerTemplateViewController.RegisteredActions)
                     {
@@ -61,12 +55,8 @@ namespace TradingPlatform.Tests.Views
                         AlertData alert = table.GetAletrsData().Single(a => a.Name == "Action 1");
                         Assert.Equal((int)code, alert.Actions.Single().Items.GetItemByName(ConditionItem.ACTION_CODE).Value);
                     }
-                }
-                finally
-                {
-                    Console.SetError(error);
-                }
-                Assert.Equal(string.Empty, log.ToString());
+                });
+                Assert.Equal(string.Empty, logged);
             });
         }
 
@@ -86,7 +76,7 @@ namespace TradingPlatform.Tests.Views
                 menu.ItemCheckedChanged(size);
                 page.Check(j.ll.걎걯() + ".Value", true);
 
-                Assert.True(Wait(() => table.RowsArray.Any(r => r.cells[2].BackColorRecover.ToArgb() == Blue.ToArgb())));
+                Assert.True(NativeControlStub.WaitFor(() => table.RowsArray.Any(r => r.cells[2].BackColorRecover.ToArgb() == Blue.ToArgb()), 10));
             });
         }
 
@@ -99,81 +89,71 @@ namespace TradingPlatform.Tests.Views
         {
             var factory = (WindowFactory)FormatterServices.GetUninitializedObject(typeof(WindowFactory));
             string missing = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".wav");
-            var log = new StringWriter();
-            TextWriter error = Console.Error;
-            Console.SetError(log);
-            try
-            {
-                factory.PlaySound(missing);
-            }
-            finally
-            {
-                Console.SetError(error);
-            }
-            Thread.Sleep(500);
+            string logged = NativeControlStub.Logged(() => factory.PlaySound(missing));
 
-            Assert.StartsWith("sound " + missing, log.ToString());
+            Assert.StartsWith("sound " + missing, logged);
         }
 
         /// <summary>
-        /// A time and sales panel on a feed with one trade replayed at 100.25, its Panel Settings on the
-        /// page with an alert added with the Alerts group's button: condition Price MoreThan 100, one
-        /// action (the colouring of the row that the action list's Add makes), not switched on; the
-        /// trade is replayed two seconds later. The test
+        /// A time and sales panel with one trade replayed at 100.25, its Panel Settings on the page with an alert
+        /// added with the Alerts group's button: condition Price MoreThan 100, one action (the colouring of the row
+        /// that the action list's Add makes), not switched on; the trade is replayed two seconds later. The test
         /// gets the page, a pick (a click on the element whose id ends so, and the item of that title
         /// taken from the list it opens; the open command is given back) and the panel's table.
         /// </summary>
         private static void WithAlert(Action<PageModel, Func<string, string, ApplicationCommandOpenPlugin>, Table> test)
         {
-            string feed = Path.GetTempFileName();
-            File.WriteAllLines(feed, new[]
+            WithPanel(Plugin.TIMES_SALES, new[] { "2026-12-07T14:29:00Z,buy,100.00,1", "2026-12-07T14:30:02Z,buy,100.25,2" }, (panel, symbol, account, application) =>
             {
-                "# symbol=ALERTTEST tick=0.25 account=AlertDemo balance=100000 replay=2026-12-07T14:30:00Z",
-                "2026-12-07T14:29:00Z,buy,100.00,1",
-                "2026-12-07T14:30:02Z,buy,100.25,2",
+                var page = new PageModel();
+                using (new SettingsView(page, new PanelSettingsPlugin(panel)))
+                {
+                    ApplicationCommandOpenPlugin Pick(string id, string title)
+                    {
+                        page.Click(page.Elements.Single(e => e.Id.EndsWith(id)).Id);
+                        ApplicationCommandOpenPlugin opened = application.Opened.Last();
+                        opened.Parameters.Values.OfType<List<ComboItem>>().SingleOrDefault()?.Single(i => i.Title == title).Action();
+                        return opened;
+                    }
+                    page.Click(page.Elements.Single(e => e.Text == "Add alert").Id);
+                    page.Click(page.Elements.Single(e => e.Kind == ElementKind.Button && e.Id.StartsWith(j.ll.걎겲() + "_") && e.Id.Contains(j.ll.걮검())).Id);
+                    Pick("columnCombobox.Value", "Price");
+                    Pick("conditionCombobox.Value", "MoreThan");
+                    page.Edit(page.Elements.Single(e => e.Id.EndsWith("valueTextField.Value")).Id, "100");
+                    page.Click(page.Elements.Single(e => e.Text == "Actions_Container_Add").Id);
+                    Core.Instance.Connections.StartReplays();
+                    test(page, Pick, panel.Table);
+                }
             });
+        }
+
+        /// <summary>
+        /// The start's table panel of that name on the symbol ALERTS (tick 0.25, account AlertsDemo) of a feed of
+        /// the lines given, replayed from 14:30 on 2026-12-07 once the test starts the replays, with the start's
+        /// IApplication in place; gives the panel, the symbol, the account and the application, which keeps what
+        /// the program opens.
+        /// </summary>
+        internal static void WithPanel(string name, IEnumerable<string> lines, Action<TablePlugin, Symbol, Account, OpeningApplication> test)
+        {
+            string feed = Path.GetTempFileName();
+            File.WriteAllLines(feed, new[] { "# symbol=ALERTS tick=0.25 account=AlertsDemo balance=100000 replay=2026-12-07T14:30:00Z" }.Concat(lines));
             Resources.Initialize();
             IApplication host = Application.Instance;
             Connection connection = Core.Instance.Connections.Connect(feed);
-            Symbol symbol = Core.Instance.Symbols.First(s => s.Name == "ALERTTEST");
+            Symbol symbol = Core.Instance.Symbols.First(s => s.Name == "ALERTS");
             OpeningApplication application = OpeningApplication.Install(new SettingsStore(symbol));
-            Plugin panel = NativeWindowStub.Open(Plugin.TIMES_SALES, new PluginParameters("symbol", symbol));
-            var page = new PageModel();
-            var view = new SettingsView(page, new PanelSettingsPlugin(panel));
+            var panel = (TablePlugin)NativeWindowStub.Open(name, new PluginParameters("symbol", symbol));
             try
             {
-                ApplicationCommandOpenPlugin Pick(string id, string title)
-                {
-                    page.Click(page.Elements.Single(e => e.Id.EndsWith(id)).Id);
-                    ApplicationCommandOpenPlugin opened = application.Opened.Last();
-                    opened.Parameters.Values.OfType<List<ComboItem>>().SingleOrDefault()?.Single(i => i.Title == title).Action();
-                    return opened;
-                }
-                page.Click(page.Elements.Single(e => e.Text == "Add alert").Id);
-                page.Click(page.Elements.Single(e => e.Kind == ElementKind.Button && e.Id.StartsWith(j.ll.걎겲() + "_") && e.Id.Contains(j.ll.걮검())).Id);
-                Pick("columnCombobox.Value", "Price");
-                Pick("conditionCombobox.Value", "MoreThan");
-                page.Edit(page.Elements.Single(e => e.Id.EndsWith("valueTextField.Value")).Id, "100");
-                page.Click(page.Elements.Single(e => e.Text == "Actions_Container_Add").Id);
-                Core.Instance.Connections.StartReplays();
-                test(page, Pick, (Table)typeof(TablePlugin).GetField("table", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel));
+                test(panel, symbol, Core.Instance.Accounts.First(a => a.Name == "AlertsDemo"), application);
             }
             finally
             {
-                view.Dispose();
                 panel.Dispose();
                 typeof(Application).GetProperty(nameof(Application.Instance)).SetValue(null, host);
                 Core.Instance.Connections.RemoveConnection(connection);
                 File.Delete(feed);
             }
-        }
-
-        private static bool Wait(Func<bool> done)
-        {
-            var wait = Stopwatch.StartNew();
-            while (!done() && wait.Elapsed < TimeSpan.FromSeconds(10))
-                Thread.Sleep(50);
-            return done();
         }
     }
 }
