@@ -1,8 +1,5 @@
-using System;
-using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
-using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.Tests.Views;
 using Xunit;
@@ -20,15 +17,12 @@ namespace TradingPlatform.Tests.Chart
             using (var feed = new FeedChart())
             {
                 OpeningApplication.Install();
-                var chart = feed.Chart;
-                Assert.Equal(0, NoticePixels(chart));
+                Assert.Equal(0, NoticePixels(feed));
 
-                chart.AddIndicator(Core.Instance.Indicators.All.Single(i => i.Name == new ATR_Distance.ATR_Distance().Name));
+                feed.Chart.AddIndicator(Core.Instance.Indicators.All.Single(i => i.Name == new ATR_Distance.ATR_Distance().Name));
 
-                var wait = Stopwatch.StartNew();
-                while (NoticePixels(chart) == 0 && wait.Elapsed < TimeSpan.FromSeconds(10))
-                    Thread.Sleep(100);
-                Assert.NotEqual(0, NoticePixels(chart));
+                NativeControlStub.WaitFor(() => NoticePixels(feed) > 0, 10);
+                Assert.NotEqual(0, NoticePixels(feed));
             }
         }
 
@@ -52,12 +46,10 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>The notice's OrangeRed pixels in a frame of the chart.</summary>
-        private static int NoticePixels(PresentationLayer.Renderers.Chart.Chart chart)
+        private static int NoticePixels(FeedChart feed)
         {
-            using (var bitmap = new Bitmap(chart.Bounds.Width, chart.Bounds.Height))
-            using (var graphics = Graphics.FromImage(bitmap))
+            using (var bitmap = feed.Frame())
             {
-                chart.DrawBitmap(graphics);
                 int count = 0;
                 for (int x = 0; x < bitmap.Width; x++)
                     for (int y = 0; y < bitmap.Height; y++)

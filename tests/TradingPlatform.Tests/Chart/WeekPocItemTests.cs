@@ -1,11 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
+using TradingPlatform.Tests.Views;
 using Xunit;
 
 namespace TradingPlatform.Tests.Chart
@@ -39,9 +39,7 @@ namespace TradingPlatform.Tests.Chart
                 var day = new DateTime(2026, 12, 7, 0, 0, 0, DateTimeKind.Utc);
 
                 item.ReloadData(symbol, day, day.AddDays(1), VolumeAnalysisField.Volume, symbol.FindSessionsContainer(), false);
-                var deadline = DateTime.UtcNow.AddSeconds(10);
-                while (!item.LoadingTaskFinished && DateTime.UtcNow < deadline)
-                    Thread.Sleep(20);
+                NativeControlStub.WaitFor(() => item.LoadingTaskFinished, 10);
                 item.TickAsync();
 
                 Assert.True(item.LoadingTaskFinished);
@@ -73,9 +71,7 @@ namespace TradingPlatform.Tests.Chart
             try
             {
                 tool.ReloadData(symbol.FindSessionsContainer(), false, false, null);
-                var deadline = DateTime.UtcNow.AddSeconds(10);
-                while (tool.LoadingTaskInProcess && DateTime.UtcNow < deadline)
-                    Thread.Sleep(20);
+                NativeControlStub.WaitFor(() => !tool.LoadingTaskInProcess, 10);
                 tool.TickAsync();
 
                 Assert.Equal((100.25, 15d), (tool.POCPrice, tool.POCValue));

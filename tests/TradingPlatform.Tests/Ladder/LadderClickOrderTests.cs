@@ -1,10 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using TradingPlatform.BusinessLayer;
-using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
@@ -54,8 +53,7 @@ namespace TradingPlatform.Tests.Ladder
 
                     Core.Instance.Connections.StartReplays();
 
-                    for (int i = 0; i < 100 && trades.Table.GetItems<Trade>().Count == 0; i++)
-                        Thread.Sleep(50);
+                    NativeControlStub.WaitFor(() => trades.Table.GetItems<Trade>().Count > 0);
                     Assert.Equal(99.75, trades.Table.GetItems<Trade>().Single().Price);
                 }
                 finally
@@ -77,29 +75,35 @@ namespace TradingPlatform.Tests.Ladder
                 var dommodel = (DOMDataModelBase)model;
                 // The scroll step as the ladder's settings give it (the ticks-to-scroll item).
                 ((ScalperGeneralSettings)Field(dom, typeof(ScalperControlBase), "GeneralSettings")).Settings = new[] { new SettingItemInteger("PlaceholderZ", 2) };
-                for (int i = 0; i < 100 && double.IsNaN(dommodel.Tick_Top); i++)
-                    Thread.Sleep(50);
+                NativeControlStub.WaitFor(() => !double.IsNaN(dommodel.Tick_Top));
                 double top = dommodel.Tick_Top;
-                var wheel = (Action<NativeMouseEventArgs>)Field(native, typeof(NativeControlStub), "MouseWheelNative");
                 var at = new System.Drawing.Point(bidColumn.Rectangle.X + 2, bidColumn.Rectangle.Y + 10);
 
-                wheel(new NativeMouseEventArgs(NativeMouseButtons.None, 0, at.X, at.Y, -360));
+                native.Wheel(at, -360);
                 Assert.Equal(top - 6 * 0.25, dommodel.Tick_Top, 6);
-                wheel(new NativeMouseEventArgs(NativeMouseButtons.None, 0, at.X, at.Y, 360));
+                native.Wheel(at, 360);
                 Assert.Equal(top, dommodel.Tick_Top, 6);
             });
         }
 
         /// <summary>
-        /// A click on the bid size cell of the price, once the ladder shows it, as the control raises it.
+        /// A click on the bid size cell of the price, once the ladder shows it.
         /// </summary>
         private static void ClickBid(NativeControlStub native, SizeColumnRenderer bidColumn, Level2ModelBase model, double price)
         {
-            for (int i = 0; i < 100 && !model.Items.Any(it => it.Price == price); i++)
-                Thread.Sleep(50);
-            int row = model.Items.FindIndex(it => it.Price == price);
-            var click = (Action<NativeMouseEventArgs>)Field(native, typeof(NativeControlStub), "MouseClickNative");
-            click(new NativeMouseEventArgs(NativeMouseButtons.Left, 1, bidColumn.Rectangle.X + bidColumn.Rectangle.Width / 2, bidColumn.Rectangle.Y + row * model.Tick_HeightPixel + 2, 0));
+            NativeControlStub.WaitFor(() => Rows(model).Any(it => it.Price == price));
+            int row = Rows(model).FindIndex(it => it.Price == price);
+            native.Click(new System.Drawing.Point(bidColumn.Rectangle.X + bidColumn.Rectangle.Width / 2, bidColumn.Rectangle.Y + row * model.Tick_HeightPixel + 2));
+        }
+
+        /// <summary>
+        /// The ladder's rows as its last build left them: the ladder's thread swaps in each build under the
+        /// model's lock and clears the rows it replaces, so they are read under that lock, as the ladder draws them.
+        /// </summary>
+        internal static List<ScalperDataItemBase> Rows(Level2ModelBase model)
+        {
+            lock (model.ObjectSynchronizer)
+                return model.Items.ToList();
         }
 
         /// <summary>

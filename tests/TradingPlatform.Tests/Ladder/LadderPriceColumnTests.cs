@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Renderers;
@@ -32,17 +31,17 @@ namespace TradingPlatform.Tests.Ladder
             WithPriceColumn((dom, native, model, price) =>
             {
                 dom.ResetScale();
-                double centred = model.Tick_Top, centredRow = model.Items[0].Price;
+                double centred = model.Tick_Top, centredRow = Rows(model)[0].Price;
                 model.ScrollUp(10);
                 model.RecalculateItems();
                 Assert.NotEqual(centred, model.Tick_Top);
 
-                Mouse(native, "MouseDownNative", price, model, 3, clicks: 2);
+                native.Click(Row(price, model, 3));
+                native.Click(Row(price, model, 3), clicks: 2);
 
                 Assert.Equal(centred, model.Tick_Top, 6);
-                for (int i = 0; i < 20 && model.Items[0].Price != centredRow; i++)
-                    Thread.Sleep(50);
-                Assert.Equal(centredRow, model.Items[0].Price);
+                NativeControlStub.WaitFor(() => Rows(model)[0].Price == centredRow, 1);
+                Assert.Equal(centredRow, Rows(model)[0].Price);
             });
         }
 
@@ -57,12 +56,10 @@ namespace TradingPlatform.Tests.Ladder
             {
                 double top = model.Tick_Top;
 
-                Mouse(native, "MouseDownNative", price, model, 5, clicks: 1);
-                Mouse(native, "MouseMoveNative", price, model, 8, clicks: 0);
-                Mouse(native, "MouseUpNative", price, model, 8, clicks: 0);
+                native.Click(Row(price, model, 5), Row(price, model, 8));
                 Assert.Equal(top + 3 * 0.25, model.Tick_Top, 6);
 
-                Mouse(native, "MouseMoveNative", price, model, 2, clicks: 0);
+                native.Move(Row(price, model, 2));
                 Assert.Equal(top + 3 * 0.25, model.Tick_Top, 6);
             });
         }
@@ -80,11 +77,10 @@ namespace TradingPlatform.Tests.Ladder
                 var marks = (HashSet<double>)column.GetType().GetField("markedPrices", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(column);
                 native.ModifierKeys = NativeModifierKeys.Shift;
 
-                Mouse(native, "MouseMoveNative", price, model, 4, clicks: 0);
-                Mouse(native, "MouseDownNative", price, model, 4, clicks: 1);
-                Assert.Equal(new[] { model.Items[4].Price }, marks.ToArray());
+                native.Click(Row(price, model, 4));
+                Assert.Equal(new[] { Rows(model)[4].Price }, marks.ToArray());
 
-                Mouse(native, "MouseDownNative", price, model, 4, clicks: 1);
+                native.Click(Row(price, model, 4));
                 Assert.Empty(marks);
             });
         }
@@ -98,7 +94,7 @@ namespace TradingPlatform.Tests.Ladder
         {
             WithPriceColumn((dom, native, model, price) =>
             {
-                int row = model.Items.FindIndex(it => it.Price == 100.50);
+                int row = Rows(model).FindIndex(it => it.Price == 100.50);
                 var accent = ThemeManager.Instance.CurrentTheme.AccentColor.ToArgb();
                 Func<int> pixel = () =>
                 {
@@ -125,19 +121,15 @@ namespace TradingPlatform.Tests.Ladder
             WithLadder((dom, native, symbol, bidColumn, level2) =>
             {
                 var model = (DOMDataModelBase)level2;
-                for (int i = 0; i < 100 && !model.Items.Any(it => it.Price == 100.50); i++)
-                    Thread.Sleep(50);
+                NativeControlStub.WaitFor(() => Rows(model).Any(it => it.Price == 100.50));
                 test(dom, native, model, (PriceColumnRenderer)Field(dom, typeof(DOMControl), "_priceColumnRenderer"));
             });
         }
 
         /// <summary>
-        /// Raises the native control's mouse event at the middle of the price column's row.
+        /// The middle of the price column's row.
         /// </summary>
-        private static void Mouse(NativeControlStub native, string mouseEvent, PriceColumnRenderer price, Level2ModelBase model, int row, int clicks)
-        {
-            var raise = (Action<NativeMouseEventArgs>)Field(native, typeof(NativeControlStub), mouseEvent);
-            raise(new NativeMouseEventArgs(NativeMouseButtons.Left, clicks, price.Rectangle.X + price.Rectangle.Width / 2, price.Rectangle.Y + row * model.Tick_HeightPixel + model.Tick_HeightPixel / 2, 0));
-        }
+        private static Point Row(PriceColumnRenderer price, Level2ModelBase model, int row) =>
+            new Point(price.Rectangle.X + price.Rectangle.Width / 2, price.Rectangle.Y + row * model.Tick_HeightPixel + model.Tick_HeightPixel / 2);
     }
 }

@@ -42,18 +42,24 @@ namespace TradingPlatform.Tests.Views
         /// <summary>
         /// A click at the point, or with a second point a drag there, as the control raises it: the mouse comes in
         /// over the point and presses, moves to the second point in steps with the button held, releases and clicks.
+        /// With two clicks, the second press of a double click: the control hands on no click after it (WinForms
+        /// raises a double click there, which the control doesn't raise).
         /// </summary>
-        public void Click(Point at, Point? to = null, NativeMouseButtons button = NativeMouseButtons.Left)
+        public void Click(Point at, Point? to = null, NativeMouseButtons button = NativeMouseButtons.Left, int clicks = 1)
         {
             Point end = to ?? at;
             this.MouseEnterNative?.Invoke(new NativeMouseEventArgs(NativeMouseButtons.None, 1, at.X, at.Y, 0));
             this.Move(at);
-            this.MouseDownNative?.Invoke(new NativeMouseEventArgs(button, 1, at.X, at.Y, 0));
+            this.MouseDownNative?.Invoke(new NativeMouseEventArgs(button, clicks, at.X, at.Y, 0));
             for (int step = 1; end != at && step <= 5; step++)
                 this.MouseMoveNative?.Invoke(new NativeMouseEventArgs(button, 1, at.X + (end.X - at.X) * step / 5, at.Y + (end.Y - at.Y) * step / 5, 0));
             this.MouseUpNative?.Invoke(new NativeMouseEventArgs(button, 1, end.X, end.Y, 0));
-            this.MouseClickNative?.Invoke(new NativeMouseEventArgs(button, 1, end.X, end.Y, 0));
+            if (clicks == 1)
+                this.MouseClickNative?.Invoke(new NativeMouseEventArgs(button, 1, end.X, end.Y, 0));
         }
+
+        /// <summary>The mouse wheel turned over the point by the delta given (120 a notch, negative towards the user).</summary>
+        public void Wheel(Point at, int delta) => this.MouseWheelNative?.Invoke(new NativeMouseEventArgs(NativeMouseButtons.None, 0, at.X, at.Y, delta));
 
         /// <summary>Whether the condition comes true within the seconds given, as the renderers' own threads get to it.</summary>
         public static bool WaitFor(Func<bool> condition, int seconds = 5)

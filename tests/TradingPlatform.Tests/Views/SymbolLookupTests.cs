@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
@@ -35,9 +33,7 @@ namespace TradingPlatform.Tests.Views
                         ApplicationCommandOpenPlugin lookup = application.Opened.Single();
                         lookup.Parameters.Values.OfType<Action<IList<Symbol>>>().Single()(new List<Symbol> { second.Chart.Instrument });
 
-                        var wait = Stopwatch.StartNew();
-                        while (panel.CurrentSymbol.ConnectionId != second.Chart.Instrument.ConnectionId && wait.Elapsed < TimeSpan.FromSeconds(10))
-                            Thread.Sleep(50);
+                        NativeControlStub.WaitFor(() => panel.CurrentSymbol.ConnectionId == second.Chart.Instrument.ConnectionId, 10);
                         Assert.Equal(Plugin.SYMBOLS_LOOKUP, Panels.Find(lookup.Name).Name);
                         Assert.Equal(second.Chart.Instrument.ConnectionId, panel.CurrentSymbol.ConnectionId);
                     }
