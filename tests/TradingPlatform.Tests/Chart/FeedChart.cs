@@ -62,7 +62,7 @@ namespace TradingPlatform.Tests.Chart
         {
             // All charts share one command processor: a drawing command left running ends with its chart.
             this.Chart.CancelAction(CancelReason.Unknown);
-            this.panel.Dispose();
+            this.panel.Window.Close();
             this.instance.SetValue(null, this.host);
             Core.Instance.Connections.RemoveConnection(this.connection);
             File.Delete(this.feed);

@@ -58,7 +58,7 @@ namespace TradingPlatform.Tests.Ladder
                 }
                 finally
                 {
-                    trades.Dispose();
+                    trades.Window.Close();
                 }
             });
         }

@@ -57,7 +57,7 @@ namespace TradingPlatform.Tests.Views
                 finally
                 {
                     ChartPanel.CustomHotkeys.Populate(null);
-                    panel.Dispose();
+                    panel.Window.Close();
                 }
             }
         }

@@ -67,7 +67,24 @@ namespace TradingPlatform.Tests.Views
 #pragma warning restore CS0067
         public void Show(IPlugin owner = null, bool noActivation = false) { }
         public void ShowModal() { }
-        public void Close(PluginClosingContext context = PluginClosingContext.Unknown) { }
+
+        /// <summary>
+        /// Closes the window as the start's form does: its closing, which the panel may cancel, then its closed
+        /// (on which the panel is disposed); a closed window closes no more.
+        /// </summary>
+        public void Close(PluginClosingContext context = PluginClosingContext.Unknown)
+        {
+            var closing = new NativeCancelEventArgs { Context = context };
+            if (!this.closed)
+                this.ClosingNative?.Invoke(closing);
+            if (this.closed || closing.Cancel)
+                return;
+            this.closed = true;
+            this.ClosedNative?.Invoke();
+        }
+
+        private bool closed;
+
         public void Hide() { }
         public void Restore() { }
         public Guid GetWindowDesktopId() => Guid.Empty;

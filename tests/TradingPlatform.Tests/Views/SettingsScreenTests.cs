@@ -111,9 +111,9 @@ namespace TradingPlatform.Tests.Views
                     Assert.True(shown);
                     Assert.Equal(old, picker.Elements.Single(e => e.Id == box).Value);
                     Assert.False(picker.Elements.Single(e => e.Id == box).Error);
-                    plugin.Dispose();
+                    plugin.Window.Close();
                 }
-                panel.Dispose();
+                panel.Window.Close();
             }
         }
 

@@ -40,7 +40,7 @@ namespace TradingPlatform.Tests.Views
                 }
                 finally
                 {
-                    panel.Dispose();
+                    panel.Window.Close();
                 }
             }
         }

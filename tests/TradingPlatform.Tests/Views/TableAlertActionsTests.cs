@@ -140,7 +140,7 @@ namespace TradingPlatform.Tests.Views
                 }
                 finally
                 {
-                    entry.Dispose();
+                    entry.Window?.Close();
                     editor.Dispose();
                 }
             });

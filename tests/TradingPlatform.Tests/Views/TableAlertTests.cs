@@ -149,7 +149,7 @@ namespace TradingPlatform.Tests.Views
             }
             finally
             {
-                panel.Dispose();
+                panel.Window.Close();
                 typeof(Application).GetProperty(nameof(Application.Instance)).SetValue(null, host);
                 Core.Instance.Connections.RemoveConnection(connection);
                 File.Delete(feed);

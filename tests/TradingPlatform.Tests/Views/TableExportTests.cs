@@ -23,7 +23,7 @@ namespace TradingPlatform.Tests.Views
                 ObjectColumn<Tuple<DateTime, double>>.Of("Time", TableComparingType.DateTime, t => t.Item1),
                 ObjectColumn<Tuple<DateTime, double>>.Of("Price", TableComparingType.Double, t => t.Item2, t => t.Item2.ToString("0.00")),
             };
-            var table = new Table(new NativeControlStub(), null);
+            using var table = new Table(new NativeControlStub(), null);
             table.Initialize(new ObjectItem<Tuple<DateTime, double>>(columns), null);
             var time = new DateTime(2026, 12, 11, 17, 30, 2);
             table.AddItem(new ObjectItem<Tuple<DateTime, double>>(columns, Tuple.Create(time, 4506.25)));

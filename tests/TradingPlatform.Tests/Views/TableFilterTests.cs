@@ -20,7 +20,7 @@ namespace TradingPlatform.Tests.Views
         {
             Resources.Initialize();
             var columns = new[] { ObjectColumn<string>.Of("Side", TableComparingType.String, t => t) };
-            var table = new Table(new NativeControlStub(), null);
+            using var table = new Table(new NativeControlStub(), null);
             table.Initialize(new ObjectItem<string>(columns), null);
             foreach (string side in new[] { "Buy", "Sell", "Buy" })
                 table.AddItem(new ObjectItem<string>(columns, side));
@@ -45,7 +45,7 @@ namespace TradingPlatform.Tests.Views
         {
             Resources.Initialize();
             var columns = new[] { ObjectColumn<object>.Of("Price", TableComparingType.Double, p => p) };
-            var table = new Table(new NativeControlStub(), null);
+            using var table = new Table(new NativeControlStub(), null);
             table.Initialize(new ObjectItem<object>(columns), null);
             foreach (double price in new[] { 4505.5, 4506, 4506.5, 4507 })
                 table.AddItem(new ObjectItem<object>(columns, price));

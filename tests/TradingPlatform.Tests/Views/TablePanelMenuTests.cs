@@ -35,7 +35,8 @@ namespace TradingPlatform.Tests.Views
         [Fact]
         public void ATablesAlertsAreReadFromTheSettingsTheyAreWrittenUnder()
         {
-            List<AlertData> alerts = NewTable().GetAletrsData();
+            using Table table = NewTable();
+            List<AlertData> alerts = table.GetAletrsData();
 
             Assert.Single(alerts, a => a.FilterAlert);
             Assert.Single(alerts, a => a.SearchAlert);
@@ -55,7 +56,7 @@ namespace TradingPlatform.Tests.Views
                 ObjectColumn<object[]>.Of("Time", TableComparingType.DateTime, t => t[0]),
                 ObjectColumn<object[]>.Of("Price", TableComparingType.Double, t => t[1]),
             };
-            var table = new Table(new NativeControlStub(), null);
+            using var table = new Table(new NativeControlStub(), null);
             table.Initialize(new ObjectItem<object[]>(columns), null);
             List<ColumnBaseInformation> catalog = table.GetAletrsData().Single(a => a.FilterAlert).Columns;
             var page = new PageModel();
@@ -91,7 +92,7 @@ namespace TradingPlatform.Tests.Views
         [Fact]
         public void RowsAddedToAGroupedTableGoUnderTheirOwnGroup()
         {
-            Table table = NewTable();
+            using Table table = NewTable();
             table.AddItem(new ObjectItem<string[]>(Columns, new[] { "17:30:01", "Sell" }));
             table.GroupIndex = 1;
             table.Regroup();
@@ -116,12 +117,12 @@ namespace TradingPlatform.Tests.Views
         [Fact]
         public void ATemplateSavedFromATableAppliesToAnotherReadBackFromItsFile()
         {
-            Table saved = NewTable();
+            using Table saved = NewTable();
             saved.Asc = false;
             saved.GroupIndex = 1;
 
             PanelTemplates.Save("TemplateTestPanel", "descending", new List<SettingItem> { new SettingItemGroup("Settings", saved.Settings) });
-            Table applied = NewTable();
+            using Table applied = NewTable();
             applied.Settings = (IList<SettingItem>)PanelTemplates.Settings("TemplateTestPanel", "descending").Single().Value;
 
             Assert.Contains("descending", PanelTemplates.Names("TemplateTestPanel"));

@@ -12,7 +12,7 @@ namespace TradingPlatform.Tests.Views
         public void CheckingAFolderChecksItsNodesAndAPartlyCheckedFolderIsIndeterminate()
         {
             Resources.Initialize();
-            var tree = new Tree(new NativeControlStub());
+            using var tree = new Tree(new NativeControlStub());
             var futures = new TreeNode("Futures");
             var es = new TreeNode("ES");
             var nq = new TreeNode("NQ");
