@@ -91,7 +91,7 @@ namespace TradingPlatform.Tests.Views
             string missing = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".wav");
             string logged = NativeControlStub.Logged(() => factory.PlaySound(missing));
 
-            Assert.StartsWith("sound " + missing, logged);
+            Assert.Contains("sound " + missing + ": ", logged);
         }
 
         /// <summary>
