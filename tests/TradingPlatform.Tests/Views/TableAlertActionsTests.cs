@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using HtmlPage;
@@ -142,6 +143,34 @@ namespace TradingPlatform.Tests.Views
                 {
                     entry.Window?.Close();
                     editor.Dispose();
+                }
+            });
+        }
+
+        /// <summary>
+        /// A second connection's position, numbered P1 as the first's is, gets a row of its own.
+        /// </summary>
+        [Fact]
+        public void ThePositionOfASecondConnectionHasItsOwnRow()
+        {
+            WithPosition((table, symbol, account, application) =>
+            {
+                string feed = Path.GetTempFileName();
+                File.WriteAllLines(feed, new[] { "# symbol=OTHER tick=0.25 account=OtherDemo balance=100000 replay=2026-12-07T14:30:00Z" }.Concat(Enumerable.Range(1, 30).Select(i => "2026-12-07T14:30:" + i.ToString("00") + "Z,buy,50.00,1")));
+                Connection connection = Core.Instance.Connections.Connect(feed);
+                try
+                {
+                    Core.Instance.Connections.StartReplays();
+                    Symbol other = Core.Instance.Symbols.Single(s => s.Name == "OTHER");
+                    Core.Instance.PlaceOrder(new PlaceOrderRequestParameters { Symbol = other, Account = Core.Instance.Accounts.Single(a => a.Name == "OtherDemo"), Side = Side.Buy, OrderTypeId = other.GetAlowedOrderTypes(OrderTypeUsage.Order).First(t => t.Behavior == OrderTypeBehavior.Market).Id, Quantity = 1 });
+                    Assert.True(NativeControlStub.WaitFor(() => Core.Instance.Positions.Count(p => p.Id == "P1") == 2));
+
+                    Assert.True(NativeControlStub.WaitFor(() => table.GetItems<Position>().Count == 2));
+                }
+                finally
+                {
+                    Core.Instance.Connections.RemoveConnection(connection);
+                    File.Delete(feed);
                 }
             });
         }

@@ -24,7 +24,8 @@ namespace TradingPlatform.Tests.Views
         /// <summary>
         /// A time and sales panel's settings: an alert added with the Alerts group's button, whose
         /// condition is a price above 100 and whose action (the one Add makes) colours the row, colours
-        /// the row of a trade at 100.25 once it is switched on.
+        /// the row of a trade at 100.25 once it is switched on, and no row once its condition is a
+        /// price above 200.
         /// </summary>
         [Fact]
         public void AnAlertAddedOnTheSettingsScreenColoursTheRowsItsConditionMeets()
@@ -34,6 +35,41 @@ namespace TradingPlatform.Tests.Views
                 page.Check(j.ll.걎걯() + ".Value", true);
 
                 Assert.True(NativeControlStub.WaitFor(() => table.RowsArray.Any(r => r.BackColor.ToArgb() == Blue.ToArgb()), 10));
+
+                page.Edit(page.Elements.Single(e => e.Id.EndsWith("valueTextField.Value")).Id, "200");
+
+                Assert.True(NativeControlStub.WaitFor(() => table.RowsArray.All(r => r.BackColor == Color.Empty && r.ForeColor == Color.Empty)));
+            });
+        }
+
+        /// <summary>
+        /// A condition added to a positions panel's alert starts on the table's first column, the
+        /// text column Symbol, without a fault, and offers the comparisons of text.
+        /// </summary>
+        [Fact]
+        public void AConditionOnATextColumnOffersTheComparisonsOfText()
+        {
+            WithScreen(Plugin.POSITIONS_PANEL, new string[0], (page, pick, panel) =>
+            {
+                Assert.Equal(string.Empty, NativeControlStub.Logged(() => AddCondition(page)));
+
+                var comparisons = pick("conditionCombobox.Value", null).Parameters.Values.OfType<List<ComboItem>>().Single();
+                Assert.Equal(new[] { "Equals", "NotEquals", "Contains", "NotContains" }, comparisons.Select(i => i.Title));
+            });
+        }
+
+        /// <summary>
+        /// The alert's Clone button adds to the table a copy of the alert with its condition on Price.
+        /// </summary>
+        [Fact]
+        public void CloneCopiesTheAlertWithItsCondition()
+        {
+            WithAlert((page, pick, table) =>
+            {
+                Assert.Equal(string.Empty, NativeControlStub.Logged(() => page.Click(page.Elements.Single(e => e.Text == "Clone").Id)));
+
+                AlertData clone = table.GetAletrsData().Single(a => a.Name == "Action 1 - clone");
+                Assert.Equal("Price", clone.Groups.Single().ConditionItems.Single().Column.Name);
             });
         }
 
@@ -98,12 +134,30 @@ namespace TradingPlatform.Tests.Views
         /// A time and sales panel with one trade replayed at 100.25, its Panel Settings on the page with an alert
         /// added with the Alerts group's button: condition Price MoreThan 100, one action (the colouring of the row
         /// that the action list's Add makes), not switched on; the trade is replayed two seconds later. The test
-        /// gets the page, a pick (a click on the element whose id ends so, and the item of that title
-        /// taken from the list it opens; the open command is given back) and the panel's table.
+        /// gets the page, a pick (as WithScreen's) and the panel's table.
         /// </summary>
         private static void WithAlert(Action<PageModel, Func<string, string, ApplicationCommandOpenPlugin>, Table> test)
         {
-            WithPanel(Plugin.TIMES_SALES, new[] { "2026-12-07T14:29:00Z,buy,100.00,1", "2026-12-07T14:30:02Z,buy,100.25,2" }, (panel, symbol, account, application) =>
+            WithScreen(Plugin.TIMES_SALES, new[] { "2026-12-07T14:29:00Z,buy,100.00,1", "2026-12-07T14:30:02Z,buy,100.25,2" }, (page, pick, panel) =>
+            {
+                AddCondition(page);
+                pick("columnCombobox.Value", "Price");
+                pick("conditionCombobox.Value", "MoreThan");
+                page.Edit(page.Elements.Single(e => e.Id.EndsWith("valueTextField.Value")).Id, "100");
+                page.Click(page.Elements.Single(e => e.Text == "Actions_Container_Add").Id);
+                Core.Instance.Connections.StartReplays();
+                test(page, pick, panel.Table);
+            });
+        }
+
+        /// <summary>
+        /// The table panel of that name (as WithPanel's) with its Panel Settings on the page. The test gets the
+        /// page, a pick (a click on the element whose id ends so, and the item of that title, if one is given,
+        /// taken from the list it opens; the open command is given back) and the panel.
+        /// </summary>
+        private static void WithScreen(string name, IEnumerable<string> lines, Action<PageModel, Func<string, string, ApplicationCommandOpenPlugin>, TablePlugin> test)
+        {
+            WithPanel(name, lines, (panel, symbol, account, application) =>
             {
                 var page = new PageModel();
                 using (new SettingsView(page, new PanelSettingsPlugin(panel)))
@@ -112,19 +166,20 @@ namespace TradingPlatform.Tests.Views
                     {
                         page.Click(page.Elements.Single(e => e.Id.EndsWith(id)).Id);
                         ApplicationCommandOpenPlugin opened = application.Opened.Last();
-                        opened.Parameters.Values.OfType<List<ComboItem>>().SingleOrDefault()?.Single(i => i.Title == title).Action();
+                        if (title != null)
+                            opened.Parameters.Values.OfType<List<ComboItem>>().SingleOrDefault()?.Single(i => i.Title == title).Action();
                         return opened;
                     }
-                    page.Click(page.Elements.Single(e => e.Text == "Add alert").Id);
-                    page.Click(page.Elements.Single(e => e.Kind == ElementKind.Button && e.Id.StartsWith(j.ll.걎겲() + "_") && e.Id.Contains(j.ll.걮검())).Id);
-                    Pick("columnCombobox.Value", "Price");
-                    Pick("conditionCombobox.Value", "MoreThan");
-                    page.Edit(page.Elements.Single(e => e.Id.EndsWith("valueTextField.Value")).Id, "100");
-                    page.Click(page.Elements.Single(e => e.Text == "Actions_Container_Add").Id);
-                    Core.Instance.Connections.StartReplays();
-                    test(page, Pick, panel.Table);
+                    test(page, Pick, panel);
                 }
             });
+        }
+
+        /// <summary>An alert added with the Alerts group's button, and a condition row added to it.</summary>
+        private static void AddCondition(PageModel page)
+        {
+            page.Click(page.Elements.Single(e => e.Text == "Add alert").Id);
+            page.Click(page.Elements.Single(e => e.Kind == ElementKind.Button && e.Id.StartsWith(j.ll.걎겲() + "_") && e.Id.Contains(j.ll.걮검())).Id);
         }
 
         /// <summary>
