@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers;
@@ -60,6 +61,35 @@ namespace TradingPlatform.Tests.Ladder
                 {
                     trades.Window.Close();
                 }
+            });
+        }
+
+        /// <summary>
+        /// A click on the bid size cell that comes while the ladder's thread swaps in a new build of its rows
+        /// (under the model's lock, where the rows replaced are cleared first) waits for the swap and places
+        /// its order at the price of the new rows.
+        /// </summary>
+        [Fact]
+        public void AClickDuringTheRowsSwapPlacesItsOrder()
+        {
+            WithLadder((dom, native, symbol, bidColumn, model) =>
+            {
+                NativeControlStub.WaitFor(() => Rows(model).Any(it => it.Price == 99.75));
+                int row = Rows(model).FindIndex(it => it.Price == 99.75);
+                var at = new System.Drawing.Point(bidColumn.Rectangle.X + bidColumn.Rectangle.Width / 2, bidColumn.Rectangle.Y + row * model.Tick_HeightPixel + 2);
+                Task click;
+                // The swap as RecalculateItems makes it: the rows replaced are cleared, then the new build goes in.
+                lock (model.ObjectSynchronizer)
+                {
+                    var build = model.Items.ToList();
+                    model.Items.Clear();
+                    click = Task.Run(() => native.Click(at));
+                    click.Wait(TimeSpan.FromSeconds(2));
+                    model.Items = build;
+                }
+                Assert.True(click.Wait(TimeSpan.FromSeconds(5)));
+
+                Assert.Equal(99.75, Core.Instance.Orders.Single(o => o.Symbol == symbol).Price);
             });
         }
 

@@ -62,10 +62,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
         public override bool ProcessMouseClick(ScalperMouseNativeEventArgs e)
         {
             int index = this.GetRowIndex(e.Location);
-            if (index < 0 || e.Button != TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Left || this.symbolComments == null || this.IsOverResizeZone(e.X))
+            double price = this.GetPrice(e.Location);
+            if (double.IsNaN(price) || e.Button != TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Left || this.symbolComments == null || this.IsOverResizeZone(e.X))
                 return base.ProcessMouseClick(e);
 
-            double price = this.model.Items[index].Price;
             var cell = this.GetRowRectangle(index);
             var comments = this.symbolComments;
 

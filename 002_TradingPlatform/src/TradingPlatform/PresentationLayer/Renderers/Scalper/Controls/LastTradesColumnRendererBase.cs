@@ -208,11 +208,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
 
         public override bool ProcessMouseClick(ScalperMouseNativeEventArgs e)
         {
-            int index = this.GetRowIndex(e.Location);
-            if (index < 0 || this.IsOverResizeZone(e.X))
+            double price = this.GetPrice(e.Location);
+            if (double.IsNaN(price) || this.IsOverResizeZone(e.X))
                 return base.ProcessMouseClick(e);
 
-            double price = this.model.Items[index].Price;
             if (e.Button == TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Middle)
             {
                 this.Close(price);

@@ -166,10 +166,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
             if (base.ProcessMouseMove(e))
                 return true;
 
-            int index = this.GetRowIndex(e.Location);
-            double price = index < 0 ? double.NaN : this.model.Items[index].Price;
-            if (index >= 0)
-                this.hoveredType = this.GetSide(this.model.Items[index]) == Side.Sell ? ScalperDataItemType.Ask : ScalperDataItemType.Bid;
+            double price;
+            lock (this.model.ObjectSynchronizer)
+            {
+                int index = this.GetRowIndex(e.Location);
+                price = index < 0 ? double.NaN : this.model.Items[index].Price;
+                if (index >= 0)
+                    this.hoveredType = this.GetSide(this.model.Items[index]) == Side.Sell ? ScalperDataItemType.Ask : ScalperDataItemType.Bid;
+            }
 
             if (price.Equals(this.MouseOnPrice))
                 return false;
@@ -191,14 +195,19 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
             if (this.orderParameters == null || e.Button != TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Left)
                 return base.ProcessMouseClick(e);
 
-            int index = this.GetRowIndex(e.Location);
-            if (index < 0 || this.IsOverResizeZone(e.X))
+            ScalperDataItemBase item = null;
+            lock (this.model.ObjectSynchronizer)
+            {
+                int index = this.GetRowIndex(e.Location);
+                if (index >= 0)
+                    item = this.model.Items[index];
+            }
+            if (item == null || this.IsOverResizeZone(e.X))
                 return base.ProcessMouseClick(e);
 
             if (this.model is DOMDataModelBase dom && dom.IsMouseTradingLocked)
                 return false;
 
-            var item = this.model.Items[index];
             var orderType = this.orderTypeProvider?.OrderType;
             if (orderType == null || !this.model.IsTradingAllowed)
             {
