@@ -49,6 +49,29 @@ namespace TradingPlatform.Tests.Rendering
             Assert.Equal(0, overlaps);
         }
 
+        /// <summary>
+        /// A graphic disposed, while a frame of it is in hand, on the thread that holds the drawing lock (the UI
+        /// thread holds it from a message until it is idle, and a panel is closed there) frees its bitmaps and
+        /// images only after that frame: freed under it, the frame drew into freed memory and crashed the program.
+        /// </summary>
+        [Fact]
+        public void AGraphicDisposedOnTheThreadHoldingTheDrawingLockFinishesItsFrameFirst()
+        {
+            var frameDue = new ManualResetEventSlim();
+            var locked = new ManualResetEventSlim();
+            bool shown = false;
+            var graphic = new BufferedGraphic(g => g.Clear(Color.Black), () => shown = true, image => GdipDisposeImage(image),
+                () => { frameDue.Set(); locked.Wait(); return true; }, BufferedGraphicRequiredThreadType.Default);
+            graphic.IsDirty = true;
+            Assert.True(frameDue.Wait(5000));
+            lock (BufferedGraphic.DrawingLock)
+            {
+                locked.Set();
+                graphic.Dispose();
+                Assert.True(shown);
+            }
+        }
+
         // The frames' images, made by Bitmap.GetHbitmap, are libgdiplus images under Mono.
         [DllImport("gdiplus.dll")]
         private static extern int GdipDisposeImage(nint image);

@@ -1,8 +1,6 @@
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Table;
 using TradingPlatform.Start;
 using Xunit;
@@ -38,10 +36,6 @@ namespace TradingPlatform.Tests.Views
 
             native.Click(Center(table, 1));
             Assert.True(NativeControlStub.WaitFor(() => table.GetItems<double[]>().Select(t => t[0]).SequenceEqual(new[] { 8, 3, 1.0 })));
-            // Shown no more, and its frame in hand drawn, before it is disposed: BufferedGraphic.Dispose frees the
-            // frame's bitmaps without waiting for the rendering thread, which then draws into freed memory.
-            native.Displayed = false;
-            ((BufferedGraphic)typeof(Table).GetField("Buffer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(table)).WaitForFinishDrawing();
             table.Dispose();
         }
 

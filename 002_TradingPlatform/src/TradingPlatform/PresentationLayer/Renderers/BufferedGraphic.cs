@@ -72,12 +72,13 @@ namespace TradingPlatform.PresentationLayer.Renderers
         }
 
         /// <summary>
-        /// Unregisters from the rendering thread before freeing images, so the loop stops picking
-        /// up this graphic.
+        /// Unregisters from the rendering thread and waits for a frame it is drawing before freeing
+        /// images, so the loop stops picking up this graphic and no frame draws into freed bitmaps.
         /// </summary>
         public void Dispose()
         {
             manager.RemoveBufferedGraphic(this);
+            WaitForFinishDrawing();
 
             //INSTANCES should be disposed in RENDERER'S code, then IT IS!
             if (_disposeImageFunc != null)
@@ -203,12 +204,16 @@ namespace TradingPlatform.PresentationLayer.Renderers
         // WaitForFinishDrawing
         public void WaitForFinishDrawing()
         {
-            // Polls at most 100 times, 10 ms apart, so it waits about one second before giving up.
+            // Polls at most 100 times, 10 ms apart, so it waits about one second before giving up. A
+            // caller holding DrawingLock (the UI thread) lets go of it meanwhile, so the frame can finish.
             int timeout = 0;
             while (isDrawing && timeout < 100)
             {
                 ++timeout;
-                System.Threading.Thread.Sleep(10);
+                if (System.Threading.Monitor.IsEntered(DrawingLock))
+                    System.Threading.Monitor.Wait(DrawingLock, 10);
+                else
+                    System.Threading.Thread.Sleep(10);
             }
         }
     }
