@@ -61,8 +61,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
 
         public override bool ProcessMouseClick(ScalperMouseNativeEventArgs e)
         {
-            int index = this.GetRowIndex(e.Location);
-            double price = this.GetPrice(e.Location);
+            int index;
+            double price;
+            lock (this.model.ObjectSynchronizer)
+            {
+                index = this.GetRowIndex(e.Location);
+                price = index < 0 ? double.NaN : this.model.Items[index].Price;
+            }
             if (double.IsNaN(price) || e.Button != TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Left || this.symbolComments == null || this.IsOverResizeZone(e.X))
                 return base.ProcessMouseClick(e);
 

@@ -143,9 +143,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
         protected Rectangle GetRowRectangle(int index) => new Rectangle(this.Rectangle.X, this.Rectangle.Y + index * this.model.Tick_HeightPixel, this.Rectangle.Width, this.model.Tick_HeightPixel);
 
         /// <summary>
-        /// Index of the row under the point, or -1 when the point is outside the column's rows. The
-        /// rows are read under the model's lock, under which the ladder's thread swaps in each build
-        /// and clears the rows it replaces; a caller that then reads the row holds the lock around both.
+        /// Index of the row under the point, or -1 when the point is outside the column's rows. A caller
+        /// that then reads the row holds the model's lock around both, under which the ladder's thread
+        /// swaps in each build and clears the rows it replaces.
         /// </summary>
         protected int GetRowIndex(Point point)
         {
@@ -153,8 +153,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
                 return -1;
 
             int index = (point.Y - this.Rectangle.Y) / this.model.Tick_HeightPixel;
-            lock (this.model.ObjectSynchronizer)
-                return index >= 0 && index < this.model.Items.Count ? index : -1;
+            return index >= 0 && index < this.model.Items.Count ? index : -1;
         }
 
         protected double GetPrice(Point point)
