@@ -9,6 +9,7 @@ using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings;
+using TradingPlatform.PresentationLayer.Renderers.Chart.InfoWindow;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Views;
 using Xunit;
@@ -185,7 +186,8 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>
-        /// A label placed as the objects toolbar places it shows its text at its corner, the top left one.
+        /// A label placed as the objects toolbar places it shows its text at its corner, the top left one, below the info
+        /// line docked at the chart's top.
         /// </summary>
         [Fact]
         public void ALabelShowsItsTextAtItsCorner()
@@ -199,7 +201,7 @@ namespace TradingPlatform.Tests.Chart
                     Draw(feed, DrawingType.Label);
                     var label = (LabelDataCacheTool)feed.Chart.Drawings.GetAll(null).Last();
                     var window = feed.Chart.MainWindow.ClientRectangle;
-                    var corner = new Point(window.Left + label.XDistance, window.Top + label.YDistance);
+                    var corner = new Point(window.Left + label.XDistance, window.Top + feed.Chart.InfoWindowRenderer.LastBounds.Height + label.YDistance);
                     using (var after = feed.Frame())
                         Assert.True(Enumerable.Range(0, 30 * 15).Count(i => after.GetPixel(corner.X + i % 30, corner.Y + i / 30) != before.GetPixel(corner.X + i % 30, corner.Y + i / 30)) > 20);
                 }
@@ -266,5 +268,28 @@ namespace TradingPlatform.Tests.Chart
         }
 
         private static bool Close(Color a, Color b) => Math.Abs(a.R - b.R) + Math.Abs(a.G - b.G) + Math.Abs(a.B - b.B) < 120;
+
+        /// <summary>
+        /// A label at the top left corner is drawn below the info line docked at the chart's top (which takes the clicks
+        /// on it), and a click on it there selects it.
+        /// </summary>
+        [Fact]
+        public void ALabelAtTheTopIsSelectedBelowTheInfoLine()
+        {
+            Program.LoadTheme();
+            using (var feed = new FeedChart())
+            {
+                Draw(feed, DrawingType.Label);
+                var label = (LabelDataCacheTool)feed.Chart.Drawings.GetAll(null).Last();
+                feed.Frame().Dispose();
+                var info = feed.Chart.InfoWindowRenderer;
+                Assert.Equal(InfoWindowDockingType.Top, info.Docked);
+                Assert.Empty(feed.Chart.AllWindowsSelectedTools);
+
+                feed.Native.Click(new Point(feed.Chart.MainWindow.ClientRectangle.Left + label.XDistance + 5, info.LastBounds.Bottom + label.YDistance + 5));
+
+                Assert.Single(feed.Chart.AllWindowsSelectedTools);
+            }
+        }
     }
 }

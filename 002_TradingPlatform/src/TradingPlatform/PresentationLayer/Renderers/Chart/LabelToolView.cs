@@ -17,7 +17,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         public override void Draw(Graphics gr, ChartWindow ww, ChartRendererDrawingAdvancedParams param)
         {
-            // Offset from an info window docked at the top; it is computed but not used below.
+            // Offset from an info window docked at the top; the top corners start below it.
             int top = 0;
             if (ww.IsMainWindow)
             {
@@ -38,13 +38,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             if (labelTool.CornerNum == 0)
             {
                 int left = ww.ClientRectangle.Left + labelTool.XDistance;
-                int top2 = ww.ClientRectangle.Top + labelTool.YDistance;
+                int top2 = ww.ClientRectangle.Top + top + labelTool.YDistance;
                 this.SetTextLocation(left, top2);
             }
             else if ((dataCacheTool as LabelDataCacheTool).CornerNum == 1)
             {
                 int left = ww.ClientRectangle.Right - labelTool.XDistance - (int)textSize.Width;
-                int top2 = ww.ClientRectangle.Top + labelTool.YDistance;
+                int top2 = ww.ClientRectangle.Top + top + labelTool.YDistance;
                 this.SetTextLocation(left, top2);
             }
             else if (labelTool.CornerNum == 2)
