@@ -43,6 +43,8 @@ namespace TradingPlatform.Start
             get => this.symbol;
             set
             {
+                if (value == this.symbol)
+                    return;
                 if (this.symbol != null)
                     this.symbol.NewLast -= this.OnNewLast;
                 this.table.ClearAll();

@@ -1,0 +1,31 @@
+using HtmlPage;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer.Plugins;
+using Xunit;
+
+namespace TradingPlatform.Tests.Views
+{
+    public class TimeAndSalesTests
+    {
+        /// <summary>
+        /// Apply on the time and sales panel's settings screen hands the panel its own symbol back: the
+        /// trades it shows stay.
+        /// </summary>
+        [Fact]
+        public void ApplyOnThePanelSettingsKeepsTheTrades()
+        {
+            TableAlertTests.WithPanel(Plugin.TIMES_SALES, new[] { "2026-12-07T14:30:00Z,buy,100.00,1", "2026-12-07T14:30:00Z,sell,100.25,2" }, (panel, symbol, account, application) =>
+            {
+                Core.Instance.Connections.StartReplays();
+                Assert.True(NativeControlStub.WaitFor(() => panel.Table.RowsArray.Count == 2));
+                var page = new PageModel();
+                Plugin screen = NativeWindowStub.Open(Plugin.SETTINGS_SCREEN, new PluginParameters(PluginArgNames.plugin, new PanelSettingsPlugin(panel)), page);
+
+                page.Click("settings_apply");
+
+                Assert.Equal(2, panel.Table.RowsArray.Count);
+                screen.Window.Close();
+            });
+        }
+    }
+}
