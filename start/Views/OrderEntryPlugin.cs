@@ -9,8 +9,9 @@ namespace TradingPlatform.Start
 {
     /// <summary>
     /// The order entry that the platform opens under a hidden name (a table alert's Place order
-    /// action, a place-order hotkey) with an order request and the callback that takes it back: the
-    /// request on the page (OrderEntry), each change made to it at once; OK hands it back and closes.
+    /// action, a place-order hotkey) with an order request and the callback that takes it back: a copy
+    /// of the request on the page (OrderEntry), each change made to the copy at once; OK hands the
+    /// copy back and closes, so closing without OK leaves the request as it was.
     /// </summary>
     internal sealed class OrderEntryPlugin : PagePlugin
     {
@@ -21,7 +22,7 @@ namespace TradingPlatform.Start
         public override void Populate(PluginParameters args = null)
         {
             base.Populate(args);
-            var request = Find<OrderRequestParameters>(args);
+            var request = Find<OrderRequestParameters>(args)?.Clone();
             if (request == null)
                 return;
             this.AddButton("settings_ok", loc._("OK"), () =>
