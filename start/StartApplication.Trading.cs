@@ -19,7 +19,10 @@ namespace TradingPlatform.Start
         /// box's pickers: the menu under "Parameter") are shown as a context menu at their position,
         /// or at the mouse where they have none; "EditBoxPlugin" (a number setting under
         /// "Selector") as a number box that hands the value entered to the "Action", and the order box's
-        /// "Text Box Handler" (its setting under "Parameter") as one that hands it to the "Handler".
+        /// "Text Box Handler" (its setting under "Parameter") as one that hands it to the "Handler"; the
+        /// edit box the ladder's comments, a table cell and a chart button open under a hidden name (a
+        /// number or string setting) as one that hands it to the Action under its hidden key (their
+        /// CommandCallback wants the editor as a plugin, which the box is not: it is not called).
         /// </summary>
         private bool OpenEditor(ApplicationCommandOpenPlugin command)
         {
@@ -29,10 +32,11 @@ namespace TradingPlatform.Start
                 this.factory.DisplayComboBox(command.Parameters.GetValue<List<ComboItem>>("items"), command.Parameters.GetValue<Point>("parentPoint"), command.Parameters.GetValue<Size>("size"), () => command.CommandCallback?.Invoke(null));
                 return true;
             }
-            if (command.Name != "SelectorPlugin" && command.Name != "EditBoxPlugin" && command.Name != "Context Menu" && command.Name != "Text Box Handler")
+            bool hidden = command.Name == j.ll.걳걱();
+            if (command.Name != "SelectorPlugin" && command.Name != "EditBoxPlugin" && command.Name != "Context Menu" && command.Name != "Text Box Handler" && !hidden)
                 return false;
             PluginParameters parameters = command.Parameters;
-            Point position = parameters.GetValue("Position", parameters.GetValue("Location", Point.Empty));
+            Point position = parameters.GetValue("Position", parameters.GetValue("Location", parameters.GetValue(j.ll.겵(), Point.Empty)));
             if (position == Point.Empty)
                 position = Control.MousePosition;
             switch (command.Name)
@@ -45,10 +49,10 @@ namespace TradingPlatform.Start
                     return true;
                 default:
                     bool editBox = command.Name == "EditBoxPlugin";
-                    new NumberBox(parameters.GetValue<SettingItem>(editBox ? "Selector" : "Parameter"), parameters.GetValue<Action<object>>(editBox ? "Action" : "Handler"))
+                    new NumberBox(parameters.GetValue<SettingItem>(hidden ? j.ll.걉() : editBox ? "Selector" : "Parameter"), parameters.GetValue<Action<object>>(hidden ? j.ll.걼겓() : editBox ? "Action" : "Handler"))
                     {
                         Location = position,
-                        Size = parameters.GetValue("Size", new Size(110, 30)),
+                        Size = parameters.GetValue(hidden ? j.ll.겕겥() : "Size", new Size(110, 30)),
                     }.Show(this.mainWindow);
                     return true;
             }
