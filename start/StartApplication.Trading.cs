@@ -71,7 +71,7 @@ namespace TradingPlatform.Start
         /// <summary>
         /// The Yes/No question an alert's action waits for: Yes runs it, No drops it.
         /// </summary>
-        internal static MessageBoxParameters Confirmation(string message, Action action) => new MessageBoxParameters
+        private static MessageBoxParameters Confirmation(string message, Action action) => new MessageBoxParameters
         {
             Message = message,
             Buttons = MessageBoxButton.YesNo,

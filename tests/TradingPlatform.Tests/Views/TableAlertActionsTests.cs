@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Threading;
+using System.Reflection;
+using System.Runtime.Serialization;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
@@ -12,6 +12,7 @@ using TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableAlertAction
 using TradingPlatform.PresentationLayer.Renderers.Table;
 using TradingPlatform.Start;
 using Xunit;
+using WinForms = System.Windows.Forms;
 
 namespace TradingPlatform.Tests.Views
 {
@@ -33,31 +34,48 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
-        /// Where the alert asks to confirm trading, the market order waits for the start's question
-        /// and is placed on its Yes.
+        /// Where the alert asks to confirm trading, the start's alert handler (put on the platform's alerts as
+        /// the start's constructor does) asks with the start's message box; the market order waits for it and
+        /// is placed when its Yes is clicked, a second on.
         /// </summary>
-        [Fact]
+        [DisplayFact]
         public void AConfirmedBuyMarketActionTradesOnYes()
         {
             WithPosition((table, symbol, account, application) =>
             {
-                Action asked = null;
-                Action<string, string, string, Action, string> alert = (message, name, connection, action, title) => asked = action;
-                Core.Instance.AlertReceived += alert;
-                try
+                // The start without its constructor (whose timer and handlers would outlive the test), as OpeningApplication has it.
+                var start = (StartApplication)FormatterServices.GetUninitializedObject(typeof(StartApplication));
+                var onAlert = (Action<string, string, string, Action, string>)Delegate.CreateDelegate(typeof(Action<string, string, string, Action, string>), start, "OnAlert");
+                double? beforeYes = null;
+                using (var window = new MainWindow(symbol.Name))
+                using (var answer = new WinForms.Timer { Interval = 1000 })
                 {
-                    Alert(table, 걤.걤갽.DefaultSettings, confirm: true);
-                    Assert.True(NativeControlStub.WaitFor(() => asked != null));
-                    Thread.Sleep(1000);
-                    Assert.Equal(2, Core.Instance.Positions.Single(p => p.Symbol == symbol).Quantity);
+                    typeof(StartApplication).GetField("mainWindow", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(start, window);
+                    // The handler asks on the window's thread, the test's: its messages are pumped below.
+                    _ = window.Handle;
+                    answer.Tick += (sender, e) =>
+                    {
+                        WinForms.Button yes = WinForms.Application.OpenForms.OfType<WinForms.Form>().SelectMany(f => f.Controls.OfType<WinForms.Button>()).FirstOrDefault(b => b.Text == "Yes");
+                        beforeYes = yes == null ? beforeYes : Core.Instance.Positions.Single(p => p.Symbol == symbol).Quantity;
+                        yes?.PerformClick();
+                    };
+                    answer.Start();
+                    Core.Instance.AlertReceived += onAlert;
+                    try
+                    {
+                        Alert(table, 걤.걤갽.DefaultSettings, confirm: true);
 
-                    StartApplication.Confirmation("", asked).Callback(MessageBoxResult.Yes);
-
-                    Assert.True(NativeControlStub.WaitFor(() => Core.Instance.Positions.Single(p => p.Symbol == symbol).Quantity == 3));
-                }
-                finally
-                {
-                    Core.Instance.AlertReceived -= alert;
+                        Assert.True(NativeControlStub.WaitFor(() =>
+                        {
+                            WinForms.Application.DoEvents();
+                            return Core.Instance.Positions.Single(p => p.Symbol == symbol).Quantity == 3;
+                        }));
+                        Assert.Equal(2, beforeYes);
+                    }
+                    finally
+                    {
+                        Core.Instance.AlertReceived -= onAlert;
+                    }
                 }
             });
         }
@@ -143,34 +161,6 @@ namespace TradingPlatform.Tests.Views
                 {
                     entry.Window?.Close();
                     editor.Dispose();
-                }
-            });
-        }
-
-        /// <summary>
-        /// A second connection's position, numbered P1 as the first's is, gets a row of its own.
-        /// </summary>
-        [Fact]
-        public void ThePositionOfASecondConnectionHasItsOwnRow()
-        {
-            WithPosition((table, symbol, account, application) =>
-            {
-                string feed = Path.GetTempFileName();
-                File.WriteAllLines(feed, new[] { "# symbol=OTHER tick=0.25 account=OtherDemo balance=100000 replay=2026-12-07T14:30:00Z" }.Concat(Enumerable.Range(1, 30).Select(i => "2026-12-07T14:30:" + i.ToString("00") + "Z,buy,50.00,1")));
-                Connection connection = Core.Instance.Connections.Connect(feed);
-                try
-                {
-                    Core.Instance.Connections.StartReplays();
-                    Symbol other = Core.Instance.Symbols.Single(s => s.Name == "OTHER");
-                    Core.Instance.PlaceOrder(new PlaceOrderRequestParameters { Symbol = other, Account = Core.Instance.Accounts.Single(a => a.Name == "OtherDemo"), Side = Side.Buy, OrderTypeId = other.GetAlowedOrderTypes(OrderTypeUsage.Order).First(t => t.Behavior == OrderTypeBehavior.Market).Id, Quantity = 1 });
-                    Assert.True(NativeControlStub.WaitFor(() => Core.Instance.Positions.Count(p => p.Id == "P1") == 2));
-
-                    Assert.True(NativeControlStub.WaitFor(() => table.GetItems<Position>().Count == 2));
-                }
-                finally
-                {
-                    Core.Instance.Connections.RemoveConnection(connection);
-                    File.Delete(feed);
                 }
             });
         }

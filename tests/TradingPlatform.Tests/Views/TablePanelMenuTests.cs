@@ -111,6 +111,38 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
+        /// A positions panel on two connections that shows the first's position P1: the second's position,
+        /// numbered P1 too, gets a row of its own.
+        /// </summary>
+        [Fact]
+        public void ThePositionOfASecondConnectionHasItsOwnRow()
+        {
+            var trades = Enumerable.Range(1, 30).Select(i => "2026-12-07T14:30:" + i.ToString("00") + "Z,buy,50.00,1").ToList();
+            TableAlertTests.WithPanel(Plugin.POSITIONS_PANEL, trades, (panel, symbol, account, application) =>
+            {
+                string feed = Path.GetTempFileName();
+                File.WriteAllLines(feed, new[] { "# symbol=OTHER tick=0.25 account=OtherDemo balance=100000 replay=2026-12-07T14:30:00Z" }.Concat(trades));
+                Connection connection = Core.Instance.Connections.Connect(feed);
+                try
+                {
+                    Core.Instance.Connections.StartReplays();
+                    void Buy(Symbol traded, Account owner) => Core.Instance.PlaceOrder(new PlaceOrderRequestParameters { Symbol = traded, Account = owner, Side = Side.Buy, OrderTypeId = traded.GetAlowedOrderTypes(OrderTypeUsage.Order).First(t => t.Behavior == OrderTypeBehavior.Market).Id, Quantity = 1 });
+                    Buy(symbol, account);
+                    Assert.True(NativeControlStub.WaitFor(() => panel.Table.GetItems<Position>().Count == 1));
+                    Buy(Core.Instance.Symbols.Single(s => s.Name == "OTHER"), Core.Instance.Accounts.Single(a => a.Name == "OtherDemo"));
+                    Assert.True(NativeControlStub.WaitFor(() => Core.Instance.Positions.Count(p => p.Id == "P1") == 2));
+
+                    Assert.True(NativeControlStub.WaitFor(() => panel.Table.GetItems<Position>().Count == 2));
+                }
+                finally
+                {
+                    Core.Instance.Connections.RemoveConnection(connection);
+                    File.Delete(feed);
+                }
+            });
+        }
+
+        /// <summary>
         /// A template saved from a table's settings is kept in the program's templates folder and,
         /// read back from there, applies to another table.
         /// </summary>
