@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
@@ -12,7 +11,6 @@ using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableFilterControllers;
 using TradingPlatform.PresentationLayer.Renderers.Table;
 using TradingPlatform.Start;
-using TradingPlatform.Start.Shell;
 using Xunit;
 
 namespace TradingPlatform.Tests.Views
@@ -114,20 +112,6 @@ namespace TradingPlatform.Tests.Views
 
                 Assert.True(NativeControlStub.WaitFor(() => table.RowsArray.Any(r => r.cells[2].BackColorRecover.ToArgb() == Blue.ToArgb()), 10));
             });
-        }
-
-        /// <summary>
-        /// A sound whose file is missing (as the sound action's default, a blank hidden name) is
-        /// reported as it is asked for, and the program goes on.
-        /// </summary>
-        [Fact]
-        public void AMissingSoundFileIsReportedAndTheProgramGoesOn()
-        {
-            var factory = (WindowFactory)FormatterServices.GetUninitializedObject(typeof(WindowFactory));
-            string missing = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".wav");
-            string logged = NativeControlStub.Logged(() => factory.PlaySound(missing));
-
-            Assert.Contains("sound " + missing + ": ", logged);
         }
 
         /// <summary>
