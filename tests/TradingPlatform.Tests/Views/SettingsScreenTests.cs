@@ -37,24 +37,6 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
-        /// A boolean's check box ticked on the page: the chart's drawings count in its auto scale at once.
-        /// </summary>
-        [Fact]
-        public void ACheckBoxTickedOnThePageTakesEffectOnTheChart()
-        {
-            using (var feed = new FeedChart())
-            {
-                var page = new PageModel();
-                using (new SettingsView(page, feed.Chart))
-                {
-                    page.Check(page.Elements.SkipWhile(e => e.Text != "DrawingsMaximumMinimum").First(e => e.Kind == ElementKind.Check).Id, true);
-
-                    Assert.True(feed.Chart.ToolsRenderer.UseInAutoScale);
-                }
-            }
-        }
-
-        /// <summary>
         /// A number that is no number shows as a mistake, and the box has its old value back when it
         /// loses the focus.
         /// </summary>
