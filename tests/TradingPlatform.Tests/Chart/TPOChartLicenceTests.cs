@@ -1,10 +1,9 @@
-using System;
-using System.Linq;
 using System.Reflection;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart.TPO;
 using TradingPlatform.Start;
+using TradingPlatform.Tests.Views;
 using Xunit;
 
 namespace TradingPlatform.Tests.Chart
@@ -20,12 +19,16 @@ namespace TradingPlatform.Tests.Chart
         {
             using (var feed = new FeedChart())
             {
-                var create = typeof(TPOChartPanel).GetMethod("CreateChart", BindingFlags.Instance | BindingFlags.NonPublic);
-                var chart = (TPOChart)create.Invoke(new TPOChartPanel(), new object[] { feed.Native, new OrderContext(Plugin.TPO_CHART, () => feed.Chart.Instrument, () => null) });
-                chart.Model.Symbol = feed.Chart.Instrument;
-                chart.RefreshChart();
-                Assert.True(chart.BlockedByLicense);
-                chart.Dispose();
+                Plugin panel = NativeWindowStub.Open(Plugin.TPO_CHART, new PluginParameters("symbol", feed.Chart.Instrument));
+                try
+                {
+                    panel.CurrentSymbol = feed.Chart.Instrument;
+                    Assert.True(((TPOChart)typeof(ChartPanel).GetField("chart", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).BlockedByLicense);
+                }
+                finally
+                {
+                    panel.Window.Close();
+                }
             }
         }
     }
