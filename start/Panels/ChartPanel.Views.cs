@@ -22,7 +22,7 @@ namespace TradingPlatform.Start
         /// </summary>
         public List<Hotkey> Hotkeys { get; } = new List<Hotkey>();
 
-        public static CustomHotkeysContainer CustomHotkeys { get; } = new CustomHotkeysContainer(CustomHotkeysType.ChangeSymbol, CustomHotkeysType.AddIndicator);
+        public static CustomHotkeysContainer CustomHotkeys { get; } = new CustomHotkeysContainer(CustomHotkeysType.ChangeSymbol, CustomHotkeysType.AddIndicator, CustomHotkeysType.PlaceCustomOrder);
 
         /// <summary>
         /// The indicator goes on the chart, with the settings given, if any.

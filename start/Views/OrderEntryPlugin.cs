@@ -11,7 +11,8 @@ namespace TradingPlatform.Start
     /// The order entry that the platform opens under a hidden name (a table alert's Place order
     /// action, a place-order hotkey) with an order request and the callback that takes it back: a copy
     /// of the request on the page (OrderEntry), each change made to the copy at once; OK hands the
-    /// copy back and closes, so closing without OK leaves the request as it was.
+    /// copy back and closes, so closing without OK leaves the request as it was. Handed no request (a
+    /// new place-order hotkey has none), it starts a new order on the first symbol and account.
     /// </summary>
     internal sealed class OrderEntryPlugin : PagePlugin
     {
@@ -22,9 +23,7 @@ namespace TradingPlatform.Start
         public override void Populate(PluginParameters args = null)
         {
             base.Populate(args);
-            var request = Find<OrderRequestParameters>(args)?.Clone();
-            if (request == null)
-                return;
+            var request = Find<OrderRequestParameters>(args)?.Clone() ?? new PlaceOrderRequestParameters { Symbol = Core.Instance.Symbols.FirstOrDefault(), Account = Core.Instance.Accounts.FirstOrDefault() };
             this.AddButton("settings_ok", loc._("OK"), () =>
             {
                 this.Window.Close(PluginClosingContext.User);

@@ -54,6 +54,9 @@ namespace TradingPlatform.Start
                 case AddIndicatorCustomHotkeyInformation addIndicator when plugin is IIndicatorSupportedPlugin indicators:
                     indicators.AddIndicator(addIndicator.ScriptInfo, null);
                     return true;
+                case PlaceOrderCustomHotkeyInformation placeOrder:
+                    Core.Instance.PlaceOrder(new PlaceOrderRequestParameters(placeOrder.PlaceOrderRequest) { SendingSource = plugin.Name });
+                    return true;
                 default:
                     return false;
             }

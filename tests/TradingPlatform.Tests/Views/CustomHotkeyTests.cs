@@ -61,5 +61,51 @@ namespace TradingPlatform.Tests.Views
                 }
             }
         }
+
+        /// <summary>
+        /// A place-order hotkey made on the chart panel's settings screen (its kind picked from the add
+        /// button's list, its order filled in on the order entry its settings button opens, OK, its key
+        /// pressed after a click on the hotkey's key): the key pressed in the panel places the order.
+        /// </summary>
+        [Fact]
+        public void APlaceOrderHotkeyPressedInTheChartPlacesItsOrder()
+        {
+            using (var feed = new FeedChart())
+            {
+                var application = OpeningApplication.Install();
+                var panel = NativeWindowStub.Open(Plugin.CHART);
+                var page = new PageModel();
+                var entryPage = new PageModel();
+                try
+                {
+                    using (new SettingsView(page, new PanelSettingsPlugin(panel)))
+                    {
+                        page.Click(page.Elements.Single(e => e.Kind == ElementKind.Button && e.Id.Contains(j.ll.걬겸())).Id);
+                        application.Opened.Last().Parameters.Values.OfType<List<ComboItem>>().Single()
+                            .Single(i => (CustomHotkeysType)i.Value == CustomHotkeysType.PlaceCustomOrder).Action();
+                        page.Click(page.Elements.Single(e => e.Kind == ElementKind.Button && e.Id.Contains(j.ll.갾걈())).Id);
+                        ApplicationCommandOpenPlugin open = application.Opened.Last();
+                        NativeWindowStub.Open(open.Name, open.Parameters, entryPage);
+                        entryPage.Click(entryPage.Elements.SkipWhile(e => e.Text != "Order type").First(e => e.Kind == ElementKind.Button).Id);
+                        application.Opened.Last().Parameters.Values.OfType<List<ComboItem>>().Single().First().Action();
+                        entryPage.Edit(entryPage.Elements.SkipWhile(e => e.Text != "Quantity").First(e => e.Kind == ElementKind.Edit).Id, "3");
+                        entryPage.Click("settings_ok");
+                        PageElement noKey = page.Elements.Last(e => e.Template != null);
+                        page.Click(noKey.ParentId);
+                        page.Key(true, (int)Keys.A);
+                        page.Key(false, (int)Keys.A);
+                    }
+
+                    PanelHotkeys.OnKeyDown(panel, new NativeKeyEventArgs(NativeKey.A, NativeModifierKeys.None));
+
+                    Assert.Equal(3, Core.Instance.Orders.Single(o => o.Symbol == feed.Chart.Instrument).TotalQuantity);
+                }
+                finally
+                {
+                    ChartPanel.CustomHotkeys.Populate(null);
+                    panel.Window.Close();
+                }
+            }
+        }
     }
 }
