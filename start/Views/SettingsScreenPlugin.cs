@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Threading;
 using TradingPlatform.BusinessLayer;
+using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings;
@@ -46,7 +47,9 @@ namespace TradingPlatform.Start
 
     /// <summary>
     /// The settings of an ICustomizable on a page, each through the view controller that
-    /// SettingItemViewController.CreateController picks for it; each change is given back at once.
+    /// SettingItemViewController.CreateController picks for it; each change is given back at once,
+    /// but one to a setting that waits for Apply (SettingItemApplyingType.Manual, as an alert), or to
+    /// a group that holds one: Apply and OK give that back.
     /// A visual group with actions (a table's alerts: Add alert, an alert's Clone and Delete) shows
     /// its name and a button per action; a click runs it, and the page then shows the settings that
     /// it changed. The alerts' editor names its parts by fixed ids, so one alert's editor is shown at
@@ -69,9 +72,11 @@ namespace TradingPlatform.Start
             this.Show();
         }
 
-        private void Show()
+        private void Show(IList<AlertData> shown = null)
         {
             this.settings = customizable.Settings;
+            foreach (SettingItem item in this.settings.SelectMany(WithInner).Where(i => i.Value is AlertData))
+                item.Value = shown?.FirstOrDefault(alert => alert.ID == ((AlertData)item.Value).ID) ?? item.Value;
             (customizable as ICustomizableVisualGroups)?.ProcessSettingsVisualGroups(this.settings);
             foreach (SettingItem item in this.settings.Where(i => i.VisibilityMode is not (VisibilityMode.HiddenInSettingsUI or VisibilityMode.Hidden or VisibilityMode.Hide)))
             {
@@ -145,16 +150,24 @@ namespace TradingPlatform.Start
 
         /// <summary>
         /// The settings read again and shown in place of the old, with the alert named open (else
-        /// the first).
+        /// the first). The actions change the owner's alerts, not those on the page, so an alert
+        /// still on the owner is shown as the page had it: an edit not yet applied is kept.
         /// </summary>
         private void Reshow(string alert)
         {
+            var shown = this.settings.SelectMany(WithInner).Select(i => i.Value).OfType<AlertData>().ToList();
             this.Dispose();
             this.page.Clear();
             this.groupsShown.Clear();
             this.alertShown = alert;
-            this.Show();
+            this.Show(shown);
         }
+
+        /// <summary>
+        /// The setting and, of a group, the settings it holds, at any depth.
+        /// </summary>
+        private static IEnumerable<SettingItem> WithInner(SettingItem item) =>
+            new[] { item }.Concat((item.Value as IEnumerable<SettingItem>)?.SelectMany(WithInner) ?? Enumerable.Empty<SettingItem>());
 
         /// <summary>
         /// The page as the view's controllers see it, with the elements they name kept, so that the
@@ -217,11 +230,12 @@ namespace TradingPlatform.Start
         /// hold as they are), so a change does not apply the others again: the symbol again would
         /// reload the panel. The hotkey editor changes the hotkeys themselves as the keys are
         /// pressed; applying the list then would rebuild the editor's rows under it. A symbol picked
-        /// in a symbol field arrives on a worker thread; it is applied on the screen's.
+        /// in a symbol field arrives on a worker thread; it is applied on the screen's. A change that
+        /// waits for Apply is left to Apply and OK: an alert's would run its actions on each edit.
         /// </summary>
         private void OnValueChanged(SettingItem item, ViewController sender)
         {
-            if (sender is 걤.HotkeysSettingItemViewController)
+            if (sender is 걤.HotkeysSettingItemViewController || WithInner(item).Any(i => i.ApplyingType == SettingItemApplyingType.Manual))
                 return;
             if (this.ui != null && SynchronizationContext.Current != this.ui)
                 this.ui.Post(state => this.customizable.Settings = new List<SettingItem> { item }, null);

@@ -24,8 +24,8 @@ namespace TradingPlatform.Tests.Views
         /// <summary>
         /// A time and sales panel's settings: an alert added with the Alerts group's button, whose
         /// condition is a price above 100 and whose action (the one Add makes) colours the row, colours
-        /// the row of a trade at 100.25 once it is switched on, and no row once its condition is a
-        /// price above 200.
+        /// the row of a trade at 100.25 once it is switched on and applied, and no row once its
+        /// condition is a price above 200 and applied.
         /// </summary>
         [Fact]
         public void AnAlertAddedOnTheSettingsScreenColoursTheRowsItsConditionMeets()
@@ -33,10 +33,12 @@ namespace TradingPlatform.Tests.Views
             WithAlert((page, pick, table) =>
             {
                 page.Check(j.ll.걎걯() + ".Value", true);
+                page.Click("settings_apply");
 
                 Assert.True(NativeControlStub.WaitFor(() => table.RowsArray.Any(r => r.BackColor.ToArgb() == Blue.ToArgb()), 10));
 
                 page.Edit(page.Elements.Single(e => e.Id.EndsWith("valueTextField.Value")).Id, "200");
+                page.Click("settings_apply");
 
                 Assert.True(NativeControlStub.WaitFor(() => table.RowsArray.All(r => r.BackColor == Color.Empty && r.ForeColor == Color.Empty)));
             });
@@ -59,13 +61,14 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
-        /// The alert's Clone button adds to the table a copy of the alert with its condition on Price.
+        /// The alert's Clone button adds to the table a copy of the alert (applied) with its condition on Price.
         /// </summary>
         [Fact]
         public void CloneCopiesTheAlertWithItsCondition()
         {
             WithAlert((page, pick, table) =>
             {
+                page.Click("settings_apply");
                 Assert.Equal(string.Empty, NativeControlStub.Logged(() => page.Click(page.Elements.Single(e => e.Text == "Clone").Id)));
 
                 AlertData clone = table.GetAletrsData().Single(a => a.Name == "Action 1 - clone");
@@ -75,7 +78,7 @@ namespace TradingPlatform.Tests.Views
 
         /// <summary>
         /// Each kind the action's list offers can be picked: its editor shows without a fault, and the
-        /// table's alert then holds an action of that kind.
+        /// table's alert then holds an action of that kind once applied.
         /// </summary>
         [Fact]
         public void EveryOfferedActionKindCanBePickedAndTheTableTakesIt()
@@ -87,6 +90,7 @@ namespace TradingPlatform.Tests.Views
                     foreach (TableAlertActionCodes code in ActionsContainerTemplateViewController.RegisteredActions)
                     {
                         pick(".actionType.Value", code.GetDescription());
+                        page.Click("settings_apply");
 
                         AlertData alert = table.GetAletrsData().Single(a => a.Name == "Action 1");
                         Assert.Equal((int)code, alert.Actions.Single().Items.GetItemByName(ConditionItem.ACTION_CODE).Value);
@@ -111,6 +115,7 @@ namespace TradingPlatform.Tests.Views
                 size.IsChecked = true;
                 menu.ItemCheckedChanged(size);
                 page.Check(j.ll.걎걯() + ".Value", true);
+                page.Click("settings_apply");
 
                 Assert.True(NativeControlStub.WaitFor(() => table.RowsArray.Any(r => r.cells[2].BackColorRecover.ToArgb() == Blue.ToArgb()), 10));
             });
@@ -151,7 +156,7 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
-        /// The table panel of that name (as WithPanel's) with its Panel Settings on the page. The test gets the
+        /// The table panel of that name (as WithPanel's) with its Panel Settings screen on the page. The test gets the
         /// page, a pick (a click on the element whose id ends so, and the item of that title, if one is given,
         /// taken from the list it opens; the open command is given back) and the panel.
         /// </summary>
@@ -160,7 +165,8 @@ namespace TradingPlatform.Tests.Views
             WithPanel(name, lines, (panel, symbol, account, application) =>
             {
                 var page = new PageModel();
-                using (new SettingsView(page, new PanelSettingsPlugin(panel)))
+                Plugin screen = NativeWindowStub.Open(Plugin.SETTINGS_SCREEN, new PluginParameters(PluginArgNames.plugin, new PanelSettingsPlugin(panel)), page);
+                try
                 {
                     ApplicationCommandOpenPlugin Pick(string id, string title)
                     {
@@ -171,6 +177,10 @@ namespace TradingPlatform.Tests.Views
                         return opened;
                     }
                     test(page, Pick, panel);
+                }
+                finally
+                {
+                    screen.Window.Close();
                 }
             });
         }
@@ -209,6 +219,33 @@ namespace TradingPlatform.Tests.Views
                 Core.Instance.Connections.RemoveConnection(connection);
                 File.Delete(feed);
             }
+        }
+
+        /// <summary>
+        /// An enabled message alert whose condition an orders panel's working order meets, its text
+        /// edited on the Panel Settings: nothing is said on the edit, the new text on Apply.
+        /// </summary>
+        [Fact]
+        public void AnEnabledAlertsEditRunsItsActionOnlyOnApply()
+        {
+            WithScreen(Plugin.ORDERS_PANEL, new string[0], (page, pick, panel) =>
+            {
+                Symbol symbol = Core.Instance.Symbols.First(s => s.Name == "ALERTS");
+                Core.Instance.PlaceOrder(new PlaceOrderRequestParameters { Symbol = symbol, Account = Core.Instance.Accounts.First(a => a.Name == "AlertsDemo"), Side = Side.Buy, OrderTypeId = symbol.GetAlowedOrderTypes(OrderTypeUsage.Order).First(t => t.Behavior == OrderTypeBehavior.Limit).Id, Price = 90, Quantity = 1 });
+                Assert.True(NativeControlStub.WaitFor(() => panel.Table.RowsArray.Count == 1));
+                AddCondition(page);
+                pick("columnCombobox.Value", "Price");
+                pick("conditionCombobox.Value", "MoreThan");
+                page.Edit(page.Elements.Single(e => e.Id.EndsWith("valueTextField.Value")).Id, "0");
+                page.Click(page.Elements.Single(e => e.Text == "Actions_Container_Add").Id);
+                pick(".actionType.Value", "Message");
+                page.Check(j.ll.걎걯() + ".Value", true);
+                page.Click("settings_apply");
+                string text = page.Elements.Single(e => e.Id.EndsWith(j.ll.걎검() + ".Value")).Id;
+
+                Assert.Equal(string.Empty, NativeControlStub.Logged(() => page.Edit(text, "m1")));
+                Assert.Contains("Alert Action 1: m1", NativeControlStub.Logged(() => page.Click("settings_apply")));
+            });
         }
     }
 }
