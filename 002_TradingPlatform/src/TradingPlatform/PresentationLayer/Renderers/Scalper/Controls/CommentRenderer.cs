@@ -66,7 +66,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
             lock (this.model.ObjectSynchronizer)
             {
                 index = this.GetRowIndex(e.Location);
-                price = index < 0 ? double.NaN : this.model.Items[index].Price;
+                price = this.GetPrice(e.Location);
             }
             if (double.IsNaN(price) || e.Button != TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Left || this.symbolComments == null || this.IsOverResizeZone(e.X))
                 return base.ProcessMouseClick(e);
