@@ -61,8 +61,11 @@ namespace TradingPlatform.Tests.Views
         /// <summary>The mouse wheel turned over the point by the delta given (120 a notch, negative towards the user).</summary>
         public void Wheel(Point at, int delta) => this.MouseWheelNative?.Invoke(new NativeMouseEventArgs(NativeMouseButtons.None, 0, at.X, at.Y, delta));
 
-        /// <summary>Whether the condition comes true within the seconds given, as the renderers' own threads get to it.</summary>
-        public static bool WaitFor(Func<bool> condition, int seconds = 5)
+        /// <summary>
+        /// Whether the condition comes true within the seconds given, as the renderers' own threads get to it
+        /// (a loaded machine's threads, and the one worker that sorts every table, can lag for seconds).
+        /// </summary>
+        public static bool WaitFor(Func<bool> condition, int seconds = 15)
         {
             var wait = Stopwatch.StartNew();
             while (!condition() && wait.Elapsed < TimeSpan.FromSeconds(seconds))

@@ -31,12 +31,11 @@ namespace TradingPlatform.Tests.Views
             // The header is laid out by the table's first frame.
             Assert.True(NativeControlStub.WaitFor(() => table.HitTest(Center(table, 1)).ColumnIndex == 1));
 
-            // Every table sorts on one shared worker, which a slow machine can keep busy for a while.
             native.Click(Center(table, 1));
-            Assert.True(NativeControlStub.WaitFor(() => table.GetItems<double[]>().Select(t => t[1]).SequenceEqual(new[] { 4505.25, 4506.0, 4506.5 }), 20), State(table));
+            Assert.True(NativeControlStub.WaitFor(() => table.GetItems<double[]>().Select(t => t[1]).SequenceEqual(new[] { 4505.25, 4506.0, 4506.5 })), State(table));
 
             native.Click(Center(table, 1));
-            Assert.True(NativeControlStub.WaitFor(() => table.GetItems<double[]>().Select(t => t[0]).SequenceEqual(new[] { 8, 3, 1.0 }), 20), State(table));
+            Assert.True(NativeControlStub.WaitFor(() => table.GetItems<double[]>().Select(t => t[0]).SequenceEqual(new[] { 8, 3, 1.0 })), State(table));
             table.Dispose();
         }
 
