@@ -70,7 +70,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
 
         public override bool ProcessMouseClick(ScalperMouseNativeEventArgs e)
         {
-            if (e.Button != TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Left || this.GetRowIndex(e.Location) < 0)
+            if (e.Button != TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Left || double.IsNaN(this.GetPrice(e.Location)))
                 return base.ProcessMouseClick(e);
 
             this.ResetRecentCumulativeSize?.Invoke();

@@ -65,7 +65,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
 
         public override bool ProcessMouseClick(ScalperMouseNativeEventArgs e)
         {
-            if (this.GetRowIndex(e.Location) < 0)
+            if (double.IsNaN(this.GetPrice(e.Location)))
                 return base.ProcessMouseClick(e);
 
             if (e.Button == TradingPlatform.BusinessLayer.Native.NativeMouseButtons.Left)
