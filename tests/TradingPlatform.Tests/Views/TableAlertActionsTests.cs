@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Serialization;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
@@ -43,14 +41,14 @@ namespace TradingPlatform.Tests.Views
         {
             WithPosition((table, symbol, account, application) =>
             {
-                // The start without its constructor (whose timer and handlers would outlive the test), as OpeningApplication has it.
-                var start = (StartApplication)FormatterServices.GetUninitializedObject(typeof(StartApplication));
-                var onAlert = (Action<string, string, string, Action, string>)Delegate.CreateDelegate(typeof(Action<string, string, string, Action, string>), start, "OnAlert");
                 double? beforeYes = null;
                 using (var window = new MainWindow(symbol.Name))
                 using (var answer = new WinForms.Timer { Interval = 1000 })
                 {
-                    typeof(StartApplication).GetField("mainWindow", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(start, window);
+                    // The start as the program makes it, without the window factory that nothing here uses; the alert
+                    // handler its constructor puts on the platform's alerts is taken off again at the end.
+                    var start = new StartApplication(null, window, symbol);
+                    var onAlert = (Action<string, string, string, Action, string>)Delegate.CreateDelegate(typeof(Action<string, string, string, Action, string>), start, "OnAlert");
                     // The handler asks on the window's thread, the test's: its messages are pumped below.
                     _ = window.Handle;
                     answer.Tick += (sender, e) =>
@@ -60,7 +58,6 @@ namespace TradingPlatform.Tests.Views
                         yes?.PerformClick();
                     };
                     answer.Start();
-                    Core.Instance.AlertReceived += onAlert;
                     try
                     {
                         Alert(table, 걤.걤갽.DefaultSettings, confirm: true);
