@@ -1,10 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using HtmlPage;
+using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
-using TradingPlatform.PresentationLayer.Renderers.Table;
-using TradingPlatform.Start;
 using Xunit;
 
 namespace TradingPlatform.Tests.Views
@@ -18,22 +17,13 @@ namespace TradingPlatform.Tests.Views
         [Fact]
         public void TheValueCheckedOnTheFilterPageIsTheOnlyOneTheRowsKeep()
         {
-            Resources.Initialize();
-            var columns = new[] { ObjectColumn<string>.Of("Side", TableComparingType.String, t => t) };
-            using var table = new Table(new NativeControlStub(), null);
-            table.Initialize(new ObjectItem<string>(columns), null);
-            foreach (string side in new[] { "Buy", "Sell", "Buy" })
-                table.AddItem(new ObjectItem<string>(columns, side));
-            TableFilterMenu menu = null;
-            table.TableFilterMenuReady += m => menu = m;
-            table.columns[0].ShowFilterMenu(default);
-            var page = new PageModel();
-            FilterPopupPlugin.ShowMenu(page, menu, new List<ViewController>());
+            WithFilterPage("Side", (page, shown) =>
+            {
+                PageElement buy = page.Elements.SkipWhile(e => e.Text != "Buy").First(e => e.Kind == ElementKind.Check);
+                page.Check(buy.Id, true);
 
-            PageElement buy = page.Elements.SkipWhile(e => e.Text != "Buy").First(e => e.Kind == ElementKind.Check);
-            page.Check(buy.Id, true);
-
-            Assert.Equal(new[] { "Buy", "Buy" }, table.RowsArray.Where(r => r.Visible).Select(r => r.item.DataObject));
+                Assert.Equal(new[] { 100.0, 100.5 }, shown());
+            });
         }
 
         /// <summary>
@@ -43,22 +33,39 @@ namespace TradingPlatform.Tests.Views
         [Fact]
         public void TheRangeTypedOnTheFilterPageIsTheOnlyOneTheRowsKeep()
         {
-            Resources.Initialize();
-            var columns = new[] { ObjectColumn<object>.Of("Price", TableComparingType.Double, p => p) };
-            using var table = new Table(new NativeControlStub(), null);
-            table.Initialize(new ObjectItem<object>(columns), null);
-            foreach (double price in new[] { 4505.5, 4506, 4506.5, 4507 })
-                table.AddItem(new ObjectItem<object>(columns, price));
-            TableFilterMenu menu = null;
-            table.TableFilterMenuReady += m => menu = m;
-            table.columns[0].ShowFilterMenu(default);
-            var page = new PageModel();
-            FilterPopupPlugin.ShowMenu(page, menu, new List<ViewController>());
+            WithFilterPage("Price", (page, shown) =>
+            {
+                page.Edit(page.Elements.SkipWhile(e => e.Text != "From (at least)").First(e => e.Kind == ElementKind.Edit).Id, "100.25");
+                page.Edit(page.Elements.SkipWhile(e => e.Text != "To (less than)").First(e => e.Kind == ElementKind.Edit).Id, "100.75");
 
-            page.Edit(page.Elements.SkipWhile(e => e.Text != "From (at least)").First(e => e.Kind == ElementKind.Edit).Id, "4506");
-            page.Edit(page.Elements.SkipWhile(e => e.Text != "To (less than)").First(e => e.Kind == ElementKind.Edit).Id, "4507");
+                Assert.Equal(new[] { 100.25, 100.5 }, shown());
+            });
+        }
 
-            Assert.Equal(new object[] { 4506.5, 4506.0 }, table.RowsArray.Where(r => r.Visible).Select(r => r.item.DataObject));
+        /// <summary>
+        /// The start's time and sales panel on a buy at 100.00, a sell at 100.25, a buy at 100.50 and a sell at
+        /// 100.75: the filter popup that the column's filter opens, on its page; gives the page and the prices
+        /// of the rows shown, lowest first.
+        /// </summary>
+        private static void WithFilterPage(string column, Action<PageModel, Func<IEnumerable<double>>> test)
+        {
+            string[] trades = { "2026-12-07T14:30:00Z,buy,100.00,1", "2026-12-07T14:30:00Z,sell,100.25,1", "2026-12-07T14:30:00Z,buy,100.50,1", "2026-12-07T14:30:00Z,sell,100.75,1" };
+            TableAlertTests.WithPanel(Plugin.TIMES_SALES, trades, (panel, symbol, account, application) =>
+            {
+                Core.Instance.Connections.StartReplays();
+                Assert.True(NativeControlStub.WaitFor(() => panel.Table.RowsArray.Count == 4));
+                panel.Table.columns.Single(c => c.HeaderText == column).ShowFilterMenu(default);
+                var page = new PageModel();
+                Plugin popup = NativeWindowStub.Open(application.Opened.Last().Name, application.Opened.Last().Parameters, page);
+                try
+                {
+                    test(page, () => panel.Table.RowsArray.Where(r => r.Visible).Select(r => ((Last)r.item.DataObject).Price).OrderBy(p => p));
+                }
+                finally
+                {
+                    popup.Window.Close();
+                }
+            });
         }
     }
 }
