@@ -24,9 +24,9 @@ namespace TradingPlatform.Tests.Chart
             {
                 var application = OpeningApplication.Install();
                 var page = new PageModel();
-                IndicatorScreenPlugin.ShowLookup(page, info => feed.Chart.AddIndicator(info));
+                NativeWindowStub.Open(Plugin.INDICATORS_LOOKUP, new PluginParameters(PluginParameterKeys.IndicatorLookupCallback, new Action<IndicatorInfo>(info => feed.Chart.AddIndicator(info))), page);
 
-                page.Click(page.Elements.Single(e => e.Kind == ElementKind.Button).Id);
+                page.Click("indicator_lookup.Value");
                 ApplicationCommandOpenPlugin list = application.Opened.Single();
                 IndicatorInfo atrDistance = Core.Instance.Indicators.All.Single(i => i.Name == new ATR_Distance.ATR_Distance().Name);
                 list.Parameters.Values.OfType<Action<IndicatorInfo>>().Single()(atrDistance);
