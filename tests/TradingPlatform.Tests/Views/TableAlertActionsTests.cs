@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableAlertActions;
+using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Table;
 using TradingPlatform.Start;
 using Xunit;
@@ -32,8 +34,8 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
-        /// Where the alert asks to confirm trading, the start's alert handler (put on the platform's alerts as
-        /// the start's constructor does) asks with the start's message box; the market order waits for it and
+        /// Where the alert asks to confirm trading, the start's alert handler (put on the platform's alerts by
+        /// the start's constructor) asks with the start's message box; the market order waits for it and
         /// is placed when its Yes is clicked, a second on.
         /// </summary>
         [DisplayFact]
@@ -45,10 +47,9 @@ namespace TradingPlatform.Tests.Views
                 using (var window = new MainWindow(symbol.Name))
                 using (var answer = new WinForms.Timer { Interval = 1000 })
                 {
-                    // The start as the program makes it, without the window factory that nothing here uses; the alert
-                    // handler its constructor puts on the platform's alerts is taken off again at the end.
+                    // The start as the program makes it, without the window factory that nothing here uses; what its
+                    // constructor puts on for the program's life (its alert and theme handlers, its timer) is taken off at the end.
                     var start = new StartApplication(null, window, symbol);
-                    var onAlert = (Action<string, string, string, Action, string>)Delegate.CreateDelegate(typeof(Action<string, string, string, Action, string>), start, "OnAlert");
                     // The handler asks on the window's thread, the test's: its messages are pumped below.
                     _ = window.Handle;
                     answer.Tick += (sender, e) =>
@@ -71,7 +72,9 @@ namespace TradingPlatform.Tests.Views
                     }
                     finally
                     {
-                        Core.Instance.AlertReceived -= onAlert;
+                        Core.Instance.AlertReceived -= (Action<string, string, string, Action, string>)Delegate.CreateDelegate(typeof(Action<string, string, string, Action, string>), start, "OnAlert");
+                        ThemeManager.Instance.ThemeChanged -= (Action)Delegate.CreateDelegate(typeof(Action), start, "OnThemeChanged");
+                        ((WinForms.Timer)typeof(StartApplication).GetField("timer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(start)).Dispose();
                     }
                 }
             });
