@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableAlertActions;
+using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Table;
 using TradingPlatform.Start;
 using Xunit;
@@ -34,8 +34,8 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
-        /// Where the alert asks to confirm trading, the start's alert handler (put on the platform's alerts as
-        /// the start's constructor does) asks with the start's message box; the market order waits for it and
+        /// Where the alert asks to confirm trading, the start's alert handler (put on the platform's alerts by
+        /// the start's constructor) asks with the start's message box; the market order waits for it and
         /// is placed when its Yes is clicked, a second on.
         /// </summary>
         [DisplayFact]
@@ -43,14 +43,13 @@ namespace TradingPlatform.Tests.Views
         {
             WithPosition((table, symbol, account, application) =>
             {
-                // The start without its constructor (whose timer and handlers would outlive the test), as OpeningApplication has it.
-                var start = (StartApplication)FormatterServices.GetUninitializedObject(typeof(StartApplication));
-                var onAlert = (Action<string, string, string, Action, string>)Delegate.CreateDelegate(typeof(Action<string, string, string, Action, string>), start, "OnAlert");
                 double? beforeYes = null;
                 using (var window = new MainWindow(symbol.Name))
                 using (var answer = new WinForms.Timer { Interval = 1000 })
                 {
-                    typeof(StartApplication).GetField("mainWindow", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(start, window);
+                    // The start as the program makes it, without the window factory that nothing here uses; what its
+                    // constructor puts on for the program's life (its alert and theme handlers, its timer) is taken off at the end.
+                    var start = new StartApplication(null, window, symbol);
                     // The handler asks on the window's thread, the test's: its messages are pumped below.
                     _ = window.Handle;
                     answer.Tick += (sender, e) =>
@@ -60,7 +59,6 @@ namespace TradingPlatform.Tests.Views
                         yes?.PerformClick();
                     };
                     answer.Start();
-                    Core.Instance.AlertReceived += onAlert;
                     try
                     {
                         Alert(table, 걤.걤갽.DefaultSettings, confirm: true);
@@ -74,7 +72,9 @@ namespace TradingPlatform.Tests.Views
                     }
                     finally
                     {
-                        Core.Instance.AlertReceived -= onAlert;
+                        Core.Instance.AlertReceived -= (Action<string, string, string, Action, string>)Delegate.CreateDelegate(typeof(Action<string, string, string, Action, string>), start, "OnAlert");
+                        ThemeManager.Instance.ThemeChanged -= (Action)Delegate.CreateDelegate(typeof(Action), start, "OnThemeChanged");
+                        ((WinForms.Timer)typeof(StartApplication).GetField("timer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(start)).Dispose();
                     }
                 }
             });
