@@ -207,7 +207,8 @@ namespace TradingPlatform.Tests.Views
 
         /// <summary>
         /// An enabled message alert whose condition an orders panel's working order meets, its text
-        /// edited on the Panel Settings: nothing is said on the edit, the new text on Apply.
+        /// edited on the Panel Settings: nothing is said on the edit, nor when Add alert shows the page again
+        /// with the edit still pending; the new text on Apply.
         /// </summary>
         [Fact]
         public void AnEnabledAlertsEditRunsItsActionOnlyOnApply()
@@ -228,6 +229,7 @@ namespace TradingPlatform.Tests.Views
                 string text = page.Elements.Single(e => e.Id.EndsWith(j.ll.걎검() + ".Value")).Id;
 
                 Assert.Equal(string.Empty, NativeControlStub.Logged(() => page.Edit(text, "m1")));
+                Assert.DoesNotContain("m1", NativeControlStub.Logged(() => page.Click(page.Elements.Single(e => e.Text == "Add alert").Id)));
                 Assert.Contains("Alert Action 1: m1", NativeControlStub.Logged(() => page.Click("settings_apply")));
             });
         }
