@@ -134,18 +134,26 @@ namespace TradingPlatform.Start
 
         /// <summary>
         /// The action, after a Yes where it asks first; the page then shows what it made (or the
-        /// alert it names).
+        /// alert it names). An action whose ManualChangesApplyingType is Immediately (Clone, Delete)
+        /// applies the changes waiting for Apply first, so a clone copies the alert as the page has
+        /// it; a Deferred one (Add alert) leaves them waiting.
         /// </summary>
         private void Run(GroupActionInfo action)
         {
+            void Execute()
+            {
+                if (action.ManualChangesApplyingType == ManualChangesApplyingType.Immediately)
+                    this.Apply();
+                this.Reshow(action.Execute());
+            }
             if (action.NeedActionConfirmation)
                 Application.Instance.Notifications.ShowConfirmation(action.ConfirmationText, result =>
                 {
                     if (result == MessageBoxResult.Yes)
-                        this.Reshow(action.Execute());
+                        Execute();
                 });
             else
-                this.Reshow(action.Execute());
+                Execute();
         }
 
         /// <summary>

@@ -208,10 +208,10 @@ namespace TradingPlatform.Tests.Views
         /// <summary>
         /// An enabled message alert whose condition an orders panel's working order meets, its text
         /// edited on the Panel Settings: nothing is said on the edit, nor when Add alert shows the page again
-        /// with the edit still pending; the new text on Apply.
+        /// with the edit still pending; the alert's Clone applies it first, so the alert and its clone say the new text.
         /// </summary>
         [Fact]
-        public void AnEnabledAlertsEditRunsItsActionOnlyOnApply()
+        public void AnEnabledAlertsEditRunsItsActionOnlyOnApplyOrClone()
         {
             WithScreen(Plugin.ORDERS_PANEL, new string[0], (page, pick, panel) =>
             {
@@ -230,7 +230,9 @@ namespace TradingPlatform.Tests.Views
 
                 Assert.Equal(string.Empty, NativeControlStub.Logged(() => page.Edit(text, "m1")));
                 Assert.DoesNotContain("m1", NativeControlStub.Logged(() => page.Click(page.Elements.Single(e => e.Text == "Add alert").Id)));
-                Assert.Contains("Alert Action 1: m1", NativeControlStub.Logged(() => page.Click("settings_apply")));
+                string logged = NativeControlStub.Logged(() => page.Click(page.Elements.Single(e => e.Text == "Action 1").Id.Replace(".name", ".action0")));
+                Assert.Contains("Alert Action 1: m1", logged);
+                Assert.Contains("Alert Action 1 - clone: m1", logged);
             });
         }
     }
