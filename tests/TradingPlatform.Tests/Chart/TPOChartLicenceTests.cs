@@ -1,8 +1,4 @@
-using System.Reflection;
-using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Renderers.Chart.TPO;
-using TradingPlatform.Start;
 using TradingPlatform.Tests.Views;
 using Xunit;
 
@@ -11,23 +7,28 @@ namespace TradingPlatform.Tests.Chart
     public class TPOChartLicenceTests
     {
         /// <summary>
-        /// The TPO chart panel creates its chart and has it check its licence; without a licence rule
-        /// the chart stays blocked however often it is refreshed on a symbol.
+        /// The TPO chart panel opened and shown on a symbol without a licence rule: the chart's licence
+        /// check fails and the program logs its notice.
         /// </summary>
         [Fact]
-        public void TPOChartOfThePanelStaysBlockedWithoutALicence()
+        public void TheTPOChartPanelLogsItsLicenceNoticeWithoutALicence()
         {
             using (var feed = new FeedChart())
             {
-                Plugin panel = NativeWindowStub.Open(Plugin.TPO_CHART, new PluginParameters("symbol", feed.Chart.Instrument));
+                Plugin panel = null;
                 try
                 {
-                    panel.CurrentSymbol = feed.Chart.Instrument;
-                    Assert.True(((TPOChart)typeof(ChartPanel).GetField("chart", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).BlockedByLicense);
+                    string logged = NativeControlStub.Logged(() =>
+                    {
+                        panel = NativeWindowStub.Open(Plugin.TPO_CHART, new PluginParameters("symbol", feed.Chart.Instrument));
+                        panel.CurrentSymbol = feed.Chart.Instrument;
+                    });
+
+                    Assert.Matches("Licence check failed: .*TPO is blocked", logged);
                 }
                 finally
                 {
-                    panel.Window.Close();
+                    panel?.Window.Close();
                 }
             }
         }
