@@ -1,10 +1,7 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
-using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Views;
 using Xunit;
@@ -14,26 +11,37 @@ namespace TradingPlatform.Tests.Chart
     public class IndicatorLookupScreenTests
     {
         /// <summary>
-        /// The indicator lookup's page: a click on its IndicatorLookupViewController opens the list of
-        /// indicators, and the one picked there goes on the chart, its settings opened on the settings screen.
+        /// The chart's own lookup request (as its toolbar and context menu raise it) opens the indicator lookup;
+        /// a click on its field opens the list of indicators, and the one picked there goes on the chart, its
+        /// settings opened on the settings screen.
         /// </summary>
         [Fact]
-        public void AnIndicatorPickedThroughTheLookupGoesOnTheChart()
+        public void AnIndicatorPickedThroughTheChartsLookupGoesOnTheChart()
         {
             using (var feed = new FeedChart())
             {
                 var application = OpeningApplication.Install();
-                var page = new PageModel();
-                NativeWindowStub.Open(Plugin.INDICATORS_LOOKUP, new PluginParameters(PluginParameterKeys.IndicatorLookupCallback, new Action<IndicatorInfo>(info => feed.Chart.AddIndicator(info))), page);
+                string atrDistance = new ATR_Distance.ATR_Distance().Name;
+                Plugin Open(PageModel page) => NativeWindowStub.Open(application.Opened.Last().Name, application.Opened.Last().Parameters, page);
+                var lookupPage = new PageModel();
+                var listPage = new PageModel();
+                Plugin lookup = null, list = null;
+                try
+                {
+                    feed.Chart.CallIndicatorLookupRequested();
+                    lookup = Open(lookupPage);
+                    lookupPage.Click("indicator_lookup.Value");
+                    list = Open(listPage);
+                    listPage.Click(listPage.Elements.Single(e => e.Text == atrDistance).Id);
 
-                page.Click("indicator_lookup.Value");
-                ApplicationCommandOpenPlugin list = application.Opened.Single();
-                IndicatorInfo atrDistance = Core.Instance.Indicators.All.Single(i => i.Name == new ATR_Distance.ATR_Distance().Name);
-                list.Parameters.Values.OfType<Action<IndicatorInfo>>().Single()(atrDistance);
-
-                Assert.Equal(PluginKeys.IndicatorLookupView, list.Name);
-                Assert.Equal(atrDistance.Name, feed.Chart.MainWindow.IndicatorStorageRenderer.Indicators.Single().Indicator.Name);
-                Assert.Equal(Plugin.SETTINGS_SCREEN, Panels.Find(application.Opened.Last().Name)?.Name);
+                    Assert.Equal(new[] { atrDistance }, feed.Chart.MainWindow.IndicatorStorageRenderer.Indicators.Select(i => i.Indicator.Name));
+                    Assert.Equal(Plugin.SETTINGS_SCREEN, Panels.Find(application.Opened.Last().Name)?.Name);
+                }
+                finally
+                {
+                    list?.Window?.Close();
+                    lookup?.Window?.Close();
+                }
             }
         }
     }

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding;
+using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.Start;
 
@@ -10,9 +11,10 @@ namespace TradingPlatform.Tests.Views
 {
     /// <summary>
     /// A window that is never shown: a panel can be initialized in it without a display. Its
-    /// rendering controls are never-shown controls too; its page (browser) is the one given, if any.
+    /// rendering controls are never-shown controls too; its page (browser) is the one given, if any; its
+    /// mouse rests at the corner, no button held.
     /// </summary>
-    internal sealed class NativeWindowStub : INativeWindow
+    internal sealed class NativeWindowStub : INativeWindow, INativeMouse
     {
         /// <summary>
         /// The panel of that name as the program opens it (its PluginInfo, its window, Initialize,
@@ -40,7 +42,9 @@ namespace TradingPlatform.Tests.Views
         public NativeWindowState WindowState { get; set; }
         public INativeWindow OwnerNative { get; set; }
         public Rectangle RestoreBoundsNative { get; set; }
-        public INativeMouse Mouse => null;
+        public INativeMouse Mouse => this;
+        Point INativeMouse.Position => Point.Empty;
+        NativeMouseButtons INativeMouse.Buttons => NativeMouseButtons.None;
         public INativeKeyboard KeyBoard => null;
         public Color BackColor { get; set; }
         public Color BorderExternalColor { get; set; }
