@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Renderers;
+using TradingPlatform.PresentationLayer.Renderers.Table;
 using Xunit;
 
 namespace TradingPlatform.Tests.Views
@@ -44,8 +48,8 @@ namespace TradingPlatform.Tests.Views
 
         /// <summary>
         /// The start's time and sales panel on a buy at 100.00, a sell at 100.25, a buy at 100.50 and a sell at
-        /// 100.75: the filter popup that the column's filter opens, on its page; gives the page and the prices
-        /// of the rows shown, lowest first.
+        /// 100.75: the filter popup that a press on the column header's filter zone opens, on its page; gives the
+        /// page and the prices of the rows shown, lowest first.
         /// </summary>
         private static void WithFilterPage(string column, Action<PageModel, Func<IEnumerable<double>>> test)
         {
@@ -54,7 +58,19 @@ namespace TradingPlatform.Tests.Views
             {
                 Core.Instance.Connections.StartReplays();
                 Assert.True(NativeControlStub.WaitFor(() => panel.Table.RowsArray.Count == 4));
-                panel.Table.columns.Single(c => c.HeaderText == column).ShowFilterMenu(default);
+                // The table's frames lay out the header's filter zones once its control is shown; the zone is pressed.
+                var native = (NativeControlStub)typeof(Renderer).GetProperty("NativeControl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel.Table);
+                native.Displayed = true;
+                panel.Table.OnResize();
+                Point zone = default;
+                Assert.True(NativeControlStub.WaitFor(() =>
+                {
+                    Rectangle filter = panel.Table.columns.Single(c => c.HeaderText == column).FilterRect;
+                    zone = new Point(filter.Left + filter.Width / 2, filter.Top + filter.Height / 2);
+                    return panel.Table.HitTest(zone).Zone == TableZone.HeaderFilter;
+                }));
+                native.Click(zone);
+                Assert.Equal(Plugin.TABLE_FILTER_MENU, application.Opened.LastOrDefault()?.Name);
                 var page = new PageModel();
                 Plugin popup = NativeWindowStub.Open(application.Opened.Last().Name, application.Opened.Last().Parameters, page);
                 try
