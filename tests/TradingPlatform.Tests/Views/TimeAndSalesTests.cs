@@ -20,11 +20,16 @@ namespace TradingPlatform.Tests.Views
                 Assert.True(NativeControlStub.WaitFor(() => panel.Table.RowsArray.Count == 2));
                 var page = new PageModel();
                 Plugin screen = NativeWindowStub.Open(Plugin.SETTINGS_SCREEN, new PluginParameters(PluginArgNames.plugin, new PanelSettingsPlugin(panel)), page);
+                try
+                {
+                    page.Click("settings_apply");
 
-                page.Click("settings_apply");
-
-                Assert.Equal(2, panel.Table.RowsArray.Count);
-                screen.Window.Close();
+                    Assert.Equal(2, panel.Table.RowsArray.Count);
+                }
+                finally
+                {
+                    screen.Window.Close();
+                }
             });
         }
     }
