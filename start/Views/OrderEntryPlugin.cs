@@ -12,7 +12,8 @@ namespace TradingPlatform.Start
     /// action, a place-order hotkey) with an order request and the callback that takes it back: a copy
     /// of the request on the page (OrderEntry), each change made to the copy at once; OK hands the
     /// copy back and closes, so closing without OK leaves the request as it was. Handed no request (a
-    /// new place-order hotkey has none), it starts a new order on the first symbol and account.
+    /// new place-order hotkey has none), it starts a new order as a table alert's order editor does:
+    /// the first symbol, its default account and its first allowed order type.
     /// </summary>
     internal sealed class OrderEntryPlugin : PagePlugin
     {
@@ -23,7 +24,8 @@ namespace TradingPlatform.Start
         public override void Populate(PluginParameters args = null)
         {
             base.Populate(args);
-            var request = Find<OrderRequestParameters>(args)?.Clone() ?? new PlaceOrderRequestParameters { Symbol = Core.Instance.Symbols.FirstOrDefault(), Account = Core.Instance.Accounts.FirstOrDefault() };
+            Symbol symbol = Core.Instance.Symbols.FirstOrDefault();
+            var request = Find<OrderRequestParameters>(args)?.Clone() ?? new PlaceOrderRequestParameters { Symbol = symbol, Account = symbol?.GetDefaultAccount(null), OrderTypeId = symbol?.GetAlowedOrderTypes(OrderTypeUsage.Order).FirstOrDefault()?.Id };
             this.AddButton("settings_ok", loc._("OK"), () =>
             {
                 this.Window.Close(PluginClosingContext.User);
