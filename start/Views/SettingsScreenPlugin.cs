@@ -14,7 +14,8 @@ namespace TradingPlatform.Start
     /// <summary>
     /// The settings screen (Plugin.SETTINGS_SCREEN, and the drawings' and indicators' settings): the
     /// settings of what it is opened with (a panel's PanelSettingsPlugin, a drawing's or an
-    /// indicator's ICustomizable) on the page. Apply gives them all back, OK too and closes the screen.
+    /// indicator's ICustomizable) on the page. Apply gives back those that wait for it, OK too and
+    /// closes the screen.
     /// </summary>
     internal sealed class SettingsScreenPlugin : PagePlugin
     {
@@ -48,8 +49,8 @@ namespace TradingPlatform.Start
     /// <summary>
     /// The settings of an ICustomizable on a page, each through the view controller that
     /// SettingItemViewController.CreateController picks for it; each change is given back at once,
-    /// but one to a setting that waits for Apply (SettingItemApplyingType.Manual, as an alert), or to
-    /// a group that holds one: Apply and OK give that back.
+    /// but one to a setting that waits for Apply (SettingItemApplyingType.Manual, as a VWAP item or
+    /// an alert): Apply and OK give those back.
     /// A visual group with actions (a table's alerts: Add alert, an alert's Clone and Delete) shows
     /// its name and a button per action; a click runs it, and the page then shows the settings that
     /// it changed. The alerts' editor names its parts by fixed ids, so one alert's editor is shown at
@@ -226,27 +227,58 @@ namespace TradingPlatform.Start
         }
 
         /// <summary>
-        /// The setting changed is given back alone (its owner leaves the settings a list does not
-        /// hold as they are), so a change does not apply the others again: the symbol again would
-        /// reload the panel. The hotkey editor changes the hotkeys themselves as the keys are
-        /// pressed; applying the list then would rebuild the editor's rows under it. A symbol picked
-        /// in a symbol field arrives on a worker thread; it is applied on the screen's. A change that
-        /// waits for Apply is left to Apply and OK: an alert's would run its actions on each edit.
+        /// The setting changed is given back alone, inside copies of the groups that hold it (its
+        /// owner leaves the settings a list does not hold as they are), so a change does not apply
+        /// the others again: the symbol again would reload the panel, and the chart's hidden
+        /// indicators, overlays and drawings would be added once more. The hotkey editor changes the
+        /// hotkeys themselves as the keys are pressed; applying the list then would rebuild the
+        /// editor's rows under it. A symbol picked in a symbol field arrives on a worker thread; it
+        /// is applied on the screen's. A change to a setting that waits for Apply (the editor's
+        /// sender's setting, or, where the sender is no setting's editor, any in the top-level
+        /// setting) is left to Apply and OK: an alert's would run its actions on each edit.
         /// </summary>
         private void OnValueChanged(SettingItem item, ViewController sender)
         {
-            if (sender is 걤.HotkeysSettingItemViewController || WithInner(item).Any(i => i.ApplyingType == SettingItemApplyingType.Manual))
+            SettingItem changed = (sender as SettingItemViewController)?.SettingItem;
+            if (changed == null || !WithInner(item).Contains(changed))
+                changed = item;
+            if (sender is 걤.HotkeysSettingItemViewController || WithInner(changed).Any(i => i.ApplyingType == SettingItemApplyingType.Manual))
                 return;
+            List<SettingItem> settings = Picked(new[] { item }, i => i == changed);
             if (this.ui != null && SynchronizationContext.Current != this.ui)
-                this.ui.Post(state => this.customizable.Settings = new List<SettingItem> { item }, null);
+                this.ui.Post(state => this.customizable.Settings = settings, null);
             else
-                this.customizable.Settings = new List<SettingItem> { item };
+                this.customizable.Settings = settings;
         }
 
         /// <summary>
-        /// A copy of the list: the owner's setter takes its merged groups out of the list it is given.
+        /// The settings that wait for Apply (SettingItemApplyingType.Manual) as the page has them, in
+        /// copies of the groups that hold them; the others went back as they changed, the hotkeys as
+        /// their editor changed them. A new list: the owner's setter takes its merged groups out of
+        /// the list it is given.
         /// </summary>
-        public void Apply() => this.customizable.Settings = this.settings.ToList();
+        public void Apply() => this.customizable.Settings = Picked(this.settings, i => i.ApplyingType == SettingItemApplyingType.Manual);
+
+        /// <summary>
+        /// The settings picked and copies of the groups that hold one, each copy with those alone. A
+        /// group the screen hides is left out with what it holds: the chart would add the indicators,
+        /// overlays and drawings of its hidden groups again, and take its volume analysis's settings
+        /// from the page as they were when it opened.
+        /// </summary>
+        private static List<SettingItem> Picked(IEnumerable<SettingItem> items, Func<SettingItem, bool> picked) =>
+            items.Select(i => picked(i) ? i
+                : i.Value is IEnumerable<SettingItem> inner && i.VisibilityMode is not (VisibilityMode.HiddenInSettingsUI or VisibilityMode.Hidden or VisibilityMode.Hide or VisibilityMode.Invisible)
+                    && Picked(inner, picked) is { Count: > 0 } some ? Copy(i, some) : null).Where(i => i != null).ToList();
+
+        /// <summary>
+        /// A copy of the group that holds the settings given.
+        /// </summary>
+        private static SettingItem Copy(SettingItem group, List<SettingItem> inner)
+        {
+            SettingItem copy = group.GetCopy();
+            copy.Value = inner;
+            return copy;
+        }
 
         /// <summary>
         /// A controller's fault is logged, as the page logs a handler's, and the others are still

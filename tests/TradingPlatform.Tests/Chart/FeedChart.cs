@@ -24,7 +24,7 @@ namespace TradingPlatform.Tests.Chart
         private readonly Connection connection;
         private readonly PropertyInfo instance = typeof(Application).GetProperty(nameof(Application.Instance));
         private readonly object host;
-        private readonly Plugin panel;
+        public readonly Plugin Panel;
         public readonly NativeControlStub Native;
         public readonly PlatformChart Chart;
 
@@ -40,8 +40,8 @@ namespace TradingPlatform.Tests.Chart
             this.host = this.instance.GetValue(null);
             // The start's IApplication with the settings its constructor gives it: the feed's symbol is the default.
             OpeningApplication.Install(new SettingsStore(Core.Instance.Symbols.First(s => s.Name == "FEEDCHART")));
-            this.panel = NativeWindowStub.Open(Plugin.CHART);
-            this.Chart = (PlatformChart)typeof(ChartPanel).GetField("chart", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this.panel);
+            this.Panel = NativeWindowStub.Open(Plugin.CHART);
+            this.Chart = (PlatformChart)typeof(ChartPanel).GetField("chart", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this.Panel);
             this.Native = (NativeControlStub)typeof(Renderer).GetProperty("NativeControl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this.Chart);
             NativeControlStub.WaitFor(() => (this.Chart.MainCashItemSeries?.CashItem?.historicalData?.Count ?? 0) >= 10, 20);
             this.Chart.OnResize();
@@ -62,7 +62,7 @@ namespace TradingPlatform.Tests.Chart
         {
             // All charts share one command processor: a drawing command left running ends with its chart.
             this.Chart.CancelAction(CancelReason.Unknown);
-            this.panel.Window.Close();
+            this.Panel.Window.Close();
             this.instance.SetValue(null, this.host);
             Core.Instance.Connections.RemoveConnection(this.connection);
             File.Delete(this.feed);

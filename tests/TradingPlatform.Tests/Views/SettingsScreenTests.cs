@@ -7,6 +7,7 @@ using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
+using TradingPlatform.PresentationLayer.Renderers.Chart.VolumeAnalysisRenderers.VWAPRenreder;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Chart;
 using Xunit;
@@ -16,23 +17,55 @@ namespace TradingPlatform.Tests.Views
     public class SettingsScreenTests
     {
         /// <summary>
-        /// The chart's settings on the settings screen's page: the right margin typed into its number
-        /// field is the chart's right margin at once.
+        /// The chart panel's settings screen, where the chart's settings stand in one group with the
+        /// VWAP's that wait for Apply: a VWAP's reset period typed there waits, the right margin typed
+        /// next is the chart's at once and does not take the period with it, and Apply gives it.
         /// </summary>
         [Fact]
-        public void ANumberEditedOnThePageTakesEffectOnTheChart()
+        public void APlainSettingTakesEffectAtOnceAndAVwapSettingOnApply()
         {
             using (var feed = new FeedChart())
             {
+                VwapRendererSettings vwap = feed.Chart.VolumeAnalysisRenderersSet.VwapRenderer1.VwapSettings;
                 var page = new PageModel();
-                using (new SettingsView(page, feed.Chart))
+                Plugin screen = NativeWindowStub.Open(Plugin.SETTINGS_SCREEN, new PluginParameters(PluginArgNames.plugin, new PanelSettingsPlugin(feed.Panel)), page);
+                try
                 {
-                    PageElement field = page.Elements.SkipWhile(e => e.Text != "RightMargin").First(e => e.Kind == ElementKind.Edit);
+                    page.Edit(page.Elements.SkipWhile(e => e.Text != "Reset").First(e => e.Kind == ElementKind.Edit).Id, "3");
+                    page.Edit(page.Elements.SkipWhile(e => e.Text != "RightMargin").First(e => e.Kind == ElementKind.Edit).Id, "25");
+                    object margin = feed.Chart.Settings.First(s => s.Name == Str.ChartRightMargin).Value;
+                    int waiting = vwap.PeriodValue;
+                    page.Click("settings_apply");
 
-                    page.Edit(field.Id, "25");
-
-                    Assert.Equal(25, feed.Chart.Settings.First(s => s.Name == Str.ChartRightMargin).Value);
+                    Assert.Equal(25, margin);
+                    Assert.Equal(1, waiting);
+                    Assert.Equal(3, vwap.PeriodValue);
                 }
+                finally
+                {
+                    screen.Window.Close();
+                }
+            }
+        }
+
+        /// <summary>
+        /// A chart panel with one indicator keeps one after a change, Apply and OK on its settings
+        /// screen: the chart adds the indicators of its hidden group on top of its own.
+        /// </summary>
+        [Fact]
+        public void AChangeApplyAndOkLeaveTheChartOneIndicator()
+        {
+            using (var feed = new FeedChart())
+            {
+                feed.Chart.AddIndicator(Core.Instance.Indicators.All.Single(i => i.Name == new ATR_Distance.ATR_Distance().Name));
+                var page = new PageModel();
+                NativeWindowStub.Open(Plugin.SETTINGS_SCREEN, new PluginParameters(PluginArgNames.plugin, new PanelSettingsPlugin(feed.Panel)), page);
+
+                page.Edit(page.Elements.SkipWhile(e => e.Text != "RightMargin").First(e => e.Kind == ElementKind.Edit).Id, "25");
+                page.Click("settings_apply");
+                page.Click("settings_ok");
+
+                Assert.Single(feed.Chart.MainWindow.IndicatorStorageRenderer.Indicators);
             }
         }
 
