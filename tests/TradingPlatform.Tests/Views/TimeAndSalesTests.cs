@@ -8,8 +8,7 @@ namespace TradingPlatform.Tests.Views
     public class TimeAndSalesTests
     {
         /// <summary>
-        /// Apply on the time and sales panel's settings screen hands the panel its own symbol back: the
-        /// trades it shows stay.
+        /// Apply on the time and sales panel's settings screen: the trades it shows stay.
         /// </summary>
         [Fact]
         public void ApplyOnThePanelSettingsKeepsTheTrades()
