@@ -8,7 +8,6 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
-using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.Start;
 using TradingPlatform.Start.Shell;
 using TradingPlatform.Tests.Chart;
@@ -122,10 +121,7 @@ namespace TradingPlatform.Tests.Views
                 {
                     ChartPanel.CustomHotkeys.Populate(null);
                     panel.Window.Close();
-                    // What the start's constructor puts on for the program's life is taken off.
-                    Core.Instance.AlertReceived -= (Action<string, string, string, Action, string>)Delegate.CreateDelegate(typeof(Action<string, string, string, Action, string>), start, "OnAlert");
-                    ThemeManager.Instance.ThemeChanged -= (Action)Delegate.CreateDelegate(typeof(Action), start, "OnThemeChanged");
-                    ((Timer)typeof(StartApplication).GetField("timer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(start)).Dispose();
+                    OpeningApplication.TakeOff(start);
                 }
             }
         }

@@ -1,8 +1,11 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Runtime.Serialization;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.Start;
 
 namespace TradingPlatform.Tests.Views
@@ -31,6 +34,17 @@ namespace TradingPlatform.Tests.Views
         /// </summary>
         public static OpeningApplication Install(ISettingsProvider settings) =>
             Install(new OpeningApplication((IApplication)FormatterServices.GetUninitializedObject(typeof(StartApplication)), settings, new PrivacySettings()));
+
+        /// <summary>
+        /// What the start's constructor puts on for the program's life (its alert and theme handlers,
+        /// its timer) taken off.
+        /// </summary>
+        public static void TakeOff(StartApplication start)
+        {
+            Core.Instance.AlertReceived -= (Action<string, string, string, Action, string>)Delegate.CreateDelegate(typeof(Action<string, string, string, Action, string>), start, "OnAlert");
+            ThemeManager.Instance.ThemeChanged -= (Action)Delegate.CreateDelegate(typeof(Action), start, "OnThemeChanged");
+            ((System.Windows.Forms.Timer)typeof(StartApplication).GetField("timer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(start)).Dispose();
+        }
 
         private static OpeningApplication Install(OpeningApplication application)
         {

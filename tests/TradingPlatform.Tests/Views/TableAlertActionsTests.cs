@@ -8,7 +8,6 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableAlertActions;
-using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.Table;
 using TradingPlatform.Start;
 using Xunit;
@@ -72,9 +71,7 @@ namespace TradingPlatform.Tests.Views
                     }
                     finally
                     {
-                        Core.Instance.AlertReceived -= (Action<string, string, string, Action, string>)Delegate.CreateDelegate(typeof(Action<string, string, string, Action, string>), start, "OnAlert");
-                        ThemeManager.Instance.ThemeChanged -= (Action)Delegate.CreateDelegate(typeof(Action), start, "OnThemeChanged");
-                        ((WinForms.Timer)typeof(StartApplication).GetField("timer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(start)).Dispose();
+                        OpeningApplication.TakeOff(start);
                     }
                 }
             });
