@@ -243,14 +243,20 @@ namespace TradingPlatform.Start
         /// editor's rows under it. A symbol picked in a symbol field arrives on a worker thread; it
         /// is applied on the screen's. A change to a setting that waits for Apply (the editor's
         /// sender's setting, or, where the sender is no setting's editor, any in the top-level
-        /// setting) is left to Apply and OK: an alert's would run its actions on each edit.
+        /// setting) is left to Apply and OK: an alert's would run its actions on each edit. Its
+        /// owner reads a list by name, the first of a name counting: a setting that shares its name
+        /// with an earlier one of its list would not count in the whole list and goes back in none.
+        /// Alone, a volume analysis renderer's flat "Visible" on the chart would reach the drawings,
+        /// the bar timer and every renderer that reads that name.
         /// </summary>
         private void OnValueChanged(SettingItem item, ViewController sender)
         {
             SettingItem changed = (sender as SettingItemViewController)?.SettingItem;
             if (changed == null || !WithInner(item).Contains(changed))
                 changed = item;
-            if (sender is 걤.HotkeysSettingItemViewController || WithInner(changed).Any(i => i.ApplyingType == SettingItemApplyingType.Manual))
+            IEnumerable<SettingItem> level = new[] { this.settings }.Concat(WithInner(item).Select(i => i.Value).OfType<IEnumerable<SettingItem>>()).First(l => l.Contains(changed));
+            if (sender is 걤.HotkeysSettingItemViewController || WithInner(changed).Any(i => i.ApplyingType == SettingItemApplyingType.Manual)
+                || level.TakeWhile(i => i != changed).Any(i => i.Name == changed.Name))
                 return;
             List<SettingItem> settings = Picked(new[] { item }, i => i == changed);
             if (this.ui != null && SynchronizationContext.Current != this.ui)

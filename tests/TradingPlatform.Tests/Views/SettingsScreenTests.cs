@@ -49,6 +49,27 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
+        /// The chart panel's settings screen lists each volume analysis renderer's "Visible" flat, after
+        /// the drawings' own of that name: ticking and unticking one there leaves the drawings shown.
+        /// </summary>
+        [Fact]
+        public void AFlatVolumeAnalysisSwitchOnTheChartLeavesTheDrawingsShown()
+        {
+            using (var feed = new FeedChart())
+            {
+                var page = new PageModel();
+                using (new SettingsView(page, new PanelSettingsPlugin(feed.Panel)))
+                {
+                    string show = page.Elements.SkipWhile(e => e.Text != "Volume Analysis").First(e => e.Kind == ElementKind.Check).Id;
+                    page.Check(show, true);
+                    page.Check(show, false);
+
+                    Assert.True(feed.Chart.ToolsRenderer.Visible);
+                }
+            }
+        }
+
+        /// <summary>
         /// A chart panel with one indicator keeps one after a change, Apply and OK on its settings
         /// screen: the chart adds the indicators of its hidden group on top of its own.
         /// </summary>
