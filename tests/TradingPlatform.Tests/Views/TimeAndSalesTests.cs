@@ -1,3 +1,4 @@
+using System.Linq;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
@@ -24,6 +25,39 @@ namespace TradingPlatform.Tests.Views
                     page.Click("settings_apply");
 
                     Assert.Equal(2, panel.Table.RowsArray.Count);
+                }
+                finally
+                {
+                    screen.Window.Close();
+                }
+            });
+        }
+
+        /// <summary>
+        /// A column unchecked on the time and sales panel's settings screen and checked again shows the
+        /// value of the trade that came while it was hidden.
+        /// </summary>
+        [Fact]
+        public void AColumnShownAgainShowsTheTradeThatCameWhileItWasHidden()
+        {
+            TableAlertTests.WithPanel(Plugin.TIMES_SALES, new[] { "2026-12-07T14:30:00Z,buy,100.00,7" }, (panel, symbol, account, application) =>
+            {
+                var page = new PageModel();
+                Plugin screen = NativeWindowStub.Open(Plugin.SETTINGS_SCREEN, new PluginParameters(PluginArgNames.plugin, new PanelSettingsPlugin(panel)), page);
+                try
+                {
+                    string size = page.Elements.First(e => e.Text == "Size" && e.Id.StartsWith("Setting.BooleanViewController")).ParentId + ".Value";
+                    page.Check(size, false);
+                    Core.Instance.Connections.StartReplays();
+                    Assert.True(NativeControlStub.WaitFor(() => panel.Table.RowsArray.Count == 1));
+                    page.Check(size, true);
+
+                    // The table fills the cells of a column shown again on its tick, which the start's timer gives the panel.
+                    Assert.True(NativeControlStub.WaitFor(() =>
+                    {
+                        panel.OnAsyncTimer();
+                        return panel.Table.RowsArray[0].cells[2].FormattedValue == "7";
+                    }));
                 }
                 finally
                 {

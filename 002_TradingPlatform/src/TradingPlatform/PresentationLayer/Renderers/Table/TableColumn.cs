@@ -72,10 +72,20 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
         #region Layout
         public bool visible = true;
+
+        /// <summary>
+        /// Whether the column is shown. A hidden column's cells are not kept up to date, so one
+        /// shown again is handed to the table's MonitoringNewColumns, which fills them on its next tick.
+        /// </summary>
         public bool Visible
         {
             get => visible;
-            set => visible = value;
+            set
+            {
+                if (value && !visible)
+                    table?.MonitoringNewColumns.AddNewColumn(index);
+                visible = value;
+            }
         }
 
         /// <summary>
@@ -303,7 +313,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 
                 var holder = new SettingsHolder(value);
                 if (holder.TryGetValue(nameof(Visible), out var item))
-                    visible = (bool)item.Value;
+                    Visible = (bool)item.Value;
                 if (holder.TryGetValue(nameof(Width), out item))
                     Width = (int)item.Value;
                 if (holder.TryGetValue(nameof(DisplayIndex), out item))
