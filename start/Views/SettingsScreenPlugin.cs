@@ -63,6 +63,7 @@ namespace TradingPlatform.Start
         private readonly ICustomizable customizable;
         private readonly PageParts page;
         private readonly HashSet<ISettingsGroup> groupsShown = new HashSet<ISettingsGroup>();
+        private readonly HashSet<SettingItem> waiting = new HashSet<SettingItem>();
         private IList<SettingItem> settings;
         private string alertShown;
 
@@ -77,7 +78,11 @@ namespace TradingPlatform.Start
         {
             this.settings = customizable.Settings;
             foreach (SettingItem item in this.settings.SelectMany(WithInner).Where(i => i.Value is AlertData))
-                item.Value = shown?.FirstOrDefault(alert => alert.ID == ((AlertData)item.Value).ID) ?? item.Value;
+                if (shown?.FirstOrDefault(alert => alert.ID == ((AlertData)item.Value).ID) is AlertData kept)
+                {
+                    item.Value = kept;
+                    this.waiting.Add(item);
+                }
             (customizable as ICustomizableVisualGroups)?.ProcessSettingsVisualGroups(this.settings);
             foreach (SettingItem item in this.settings.Where(i => i.VisibilityMode is not (VisibilityMode.HiddenInSettingsUI or VisibilityMode.Hidden or VisibilityMode.Hide)))
             {
@@ -160,11 +165,11 @@ namespace TradingPlatform.Start
         /// <summary>
         /// The settings read again and shown in place of the old, with the alert named open (else
         /// the first). The actions change the owner's alerts, not those on the page, so an alert
-        /// still on the owner is shown as the page had it: an edit not yet applied is kept.
+        /// edited and still on the owner is shown as the page had it: an edit not yet applied is kept.
         /// </summary>
         private void Reshow(string alert)
         {
-            var shown = this.settings.SelectMany(WithInner).Select(i => i.Value).OfType<AlertData>().ToList();
+            var shown = this.settings.SelectMany(WithInner).Where(this.waiting.Contains).Select(i => i.Value).OfType<AlertData>().ToList();
             this.Dispose();
             this.page.Clear();
             this.groupsShown.Clear();
@@ -255,6 +260,7 @@ namespace TradingPlatform.Start
             if (changed == null || !WithInner(item).Contains(changed))
                 changed = item;
             IEnumerable<SettingItem> level = new[] { this.settings }.Concat(WithInner(item).Select(i => i.Value).OfType<IEnumerable<SettingItem>>()).First(l => l.Contains(changed));
+            this.waiting.UnionWith(WithInner(changed).Where(i => i.ApplyingType == SettingItemApplyingType.Manual));
             if (sender is 걤.HotkeysSettingItemViewController || WithInner(changed).Any(i => i.ApplyingType == SettingItemApplyingType.Manual)
                 || level.TakeWhile(i => i != changed).Any(i => i.Name == changed.Name))
                 return;
@@ -266,12 +272,18 @@ namespace TradingPlatform.Start
         }
 
         /// <summary>
-        /// The settings that wait for Apply (SettingItemApplyingType.Manual) as the page has them, in
-        /// copies of the groups that hold them; the others went back as they changed, the hotkeys as
-        /// their editor changed them. A new list: the owner's setter takes its merged groups out of
-        /// the list it is given.
+        /// The settings that wait for Apply (SettingItemApplyingType.Manual) changed on the page since
+        /// the last Apply, as the page has them, in copies of the groups that hold them; the others
+        /// went back as they changed, the hotkeys as their editor changed them. One not changed goes
+        /// back in none: the chart hands its five VWAPs' settings, listed flat under one name each, to
+        /// every VWAP, which reads the first. A new list: the owner's setter takes its merged groups
+        /// out of the list it is given.
         /// </summary>
-        public void Apply() => this.customizable.Settings = Picked(this.settings, i => i.ApplyingType == SettingItemApplyingType.Manual);
+        public void Apply()
+        {
+            this.customizable.Settings = Picked(this.settings, this.waiting.Contains);
+            this.waiting.Clear();
+        }
 
         /// <summary>
         /// The settings picked and copies of the groups that hold one, each copy with those alone. A

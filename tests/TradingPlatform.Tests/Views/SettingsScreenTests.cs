@@ -71,13 +71,17 @@ namespace TradingPlatform.Tests.Views
 
         /// <summary>
         /// A chart panel with one indicator keeps one after a change, Apply and OK on its settings
-        /// screen: the chart adds the indicators of its hidden group on top of its own.
+        /// screen: the chart adds the indicators of its hidden group on top of its own. Its third VWAP
+        /// keeps its own period: the chart hands the five VWAPs' settings, listed flat under one name
+        /// each, to every VWAP, which reads the first.
         /// </summary>
         [Fact]
-        public void AChangeApplyAndOkLeaveTheChartOneIndicator()
+        public void AChangeApplyAndOkLeaveTheChartOneIndicatorAndItsVwaps()
         {
             using (var feed = new FeedChart())
             {
+                VwapRendererSettings vwap = feed.Chart.VolumeAnalysisRenderersSet.VwapRenderer3.VwapSettings;
+                var period = vwap.BasePeriod;
                 feed.Chart.AddIndicator(Core.Instance.Indicators.All.Single(i => i.Name == new ATR_Distance.ATR_Distance().Name));
                 var page = new PageModel();
                 NativeWindowStub.Open(Plugin.SETTINGS_SCREEN, new PluginParameters(PluginArgNames.plugin, new PanelSettingsPlugin(feed.Panel)), page);
@@ -87,6 +91,7 @@ namespace TradingPlatform.Tests.Views
                 page.Click("settings_ok");
 
                 Assert.Single(feed.Chart.MainWindow.IndicatorStorageRenderer.Indicators);
+                Assert.Equal(period, vwap.BasePeriod);
             }
         }
 
