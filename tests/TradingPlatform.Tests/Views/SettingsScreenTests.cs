@@ -50,7 +50,8 @@ namespace TradingPlatform.Tests.Views
 
         /// <summary>
         /// The chart panel's settings screen lists each volume analysis renderer's "Visible" flat, after
-        /// the drawings' own of that name: ticking and unticking one there leaves the drawings shown.
+        /// the drawings' own of that name, which it does not show: ticking and unticking the first
+        /// switch after the renderers' group leaves the drawings shown.
         /// </summary>
         [Fact]
         public void AFlatVolumeAnalysisSwitchOnTheChartLeavesTheDrawingsShown()
@@ -60,7 +61,7 @@ namespace TradingPlatform.Tests.Views
                 var page = new PageModel();
                 using (new SettingsView(page, new PanelSettingsPlugin(feed.Panel)))
                 {
-                    string show = page.Elements.SkipWhile(e => e.Text != "Volume Analysis").First(e => e.Kind == ElementKind.Check).Id;
+                    string show = page.Elements.SkipWhile(e => e.Text != "VolumeAnalysisMaximumMinimum").Where(e => e.Kind == ElementKind.Check).ElementAt(1).Id;
                     page.Check(show, true);
                     page.Check(show, false);
 

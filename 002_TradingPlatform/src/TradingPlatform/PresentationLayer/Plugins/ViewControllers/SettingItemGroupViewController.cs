@@ -28,7 +28,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             {
                 foreach (var item in items)
                 {
-                    if (item.VisibilityMode == VisibilityMode.HiddenInSettingsUI)
+                    if (item.VisibilityMode is VisibilityMode.HiddenInSettingsUI or VisibilityMode.Hidden or VisibilityMode.Hide)
                         continue;
                     SettingItemViewController controller;
                     try
