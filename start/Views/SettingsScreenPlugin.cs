@@ -84,7 +84,7 @@ namespace TradingPlatform.Start
                     this.waiting.Add(item);
                 }
             (customizable as ICustomizableVisualGroups)?.ProcessSettingsVisualGroups(this.settings);
-            foreach (SettingItem item in this.settings.Where(i => i.VisibilityMode is not (VisibilityMode.HiddenInSettingsUI or VisibilityMode.Hidden or VisibilityMode.Hide)))
+            foreach (SettingItem item in this.settings.Where(i => i.VisibilityMode is not (VisibilityMode.HiddenInSettingsUI or VisibilityMode.Hidden or VisibilityMode.Hide or VisibilityMode.Invisible)))
             {
                 try
                 {
@@ -286,15 +286,11 @@ namespace TradingPlatform.Start
         }
 
         /// <summary>
-        /// The settings picked and copies of the groups that hold one, each copy with those alone. A
-        /// group the screen hides is left out with what it holds: the chart would add the indicators,
-        /// overlays and drawings of its hidden groups again, and take its volume analysis's settings
-        /// from the page as they were when it opened.
+        /// The settings picked and copies of the groups that hold one, each copy with those alone.
         /// </summary>
         private static List<SettingItem> Picked(IEnumerable<SettingItem> items, Func<SettingItem, bool> picked) =>
             items.Select(i => picked(i) ? i
-                : i.Value is IEnumerable<SettingItem> inner && i.VisibilityMode is not (VisibilityMode.HiddenInSettingsUI or VisibilityMode.Hidden or VisibilityMode.Hide or VisibilityMode.Invisible)
-                    && Picked(inner, picked) is { Count: > 0 } some ? Copy(i, some) : null).Where(i => i != null).ToList();
+                : i.Value is IEnumerable<SettingItem> inner && Picked(inner, picked) is { Count: > 0 } some ? Copy(i, some) : null).Where(i => i != null).ToList();
 
         /// <summary>
         /// A copy of the group that holds the settings given.

@@ -51,13 +51,15 @@ namespace TradingPlatform.Tests.Views
         /// <summary>
         /// The chart panel's settings screen lists each volume analysis renderer's "Visible" flat, after
         /// the drawings' own of that name, which it does not show: ticking and unticking the first
-        /// switch after the renderers' group leaves the drawings shown.
+        /// switch after the renderers' group leaves the drawings shown. Nor does it show the drawings'
+        /// own group (Invisible), whose edits the chart would take as new drawings.
         /// </summary>
         [Fact]
         public void AFlatVolumeAnalysisSwitchOnTheChartLeavesTheDrawingsShown()
         {
             using (var feed = new FeedChart())
             {
+                DrawingToolsTests.Draw(feed, DrawingType.Line);
                 var page = new PageModel();
                 using (new SettingsView(page, new PanelSettingsPlugin(feed.Panel)))
                 {
@@ -66,6 +68,7 @@ namespace TradingPlatform.Tests.Views
                     page.Check(show, false);
 
                     Assert.True(feed.Chart.ToolsRenderer.Visible);
+                    Assert.DoesNotContain(page.Elements, e => e.Text == "Drawings");
                 }
             }
         }

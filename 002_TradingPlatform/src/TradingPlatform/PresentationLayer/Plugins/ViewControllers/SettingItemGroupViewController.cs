@@ -28,7 +28,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             {
                 foreach (var item in items)
                 {
-                    if (item.VisibilityMode is VisibilityMode.HiddenInSettingsUI or VisibilityMode.Hidden or VisibilityMode.Hide)
+                    if (item.VisibilityMode is VisibilityMode.HiddenInSettingsUI or VisibilityMode.Hidden or VisibilityMode.Hide or VisibilityMode.Invisible)
                         continue;
                     SettingItemViewController controller;
                     try
