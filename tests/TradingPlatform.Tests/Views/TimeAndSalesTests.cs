@@ -2,6 +2,8 @@ using System.Linq;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.Start;
+using TradingPlatform.Start.Shell;
 using Xunit;
 
 namespace TradingPlatform.Tests.Views
@@ -9,26 +11,34 @@ namespace TradingPlatform.Tests.Views
     public class TimeAndSalesTests
     {
         /// <summary>
-        /// Apply on the time and sales panel's settings screen: the trades it shows stay.
+        /// A time and sales panel opened by the start, linked (Red), given its own symbol again by a
+        /// panel that joins its colour: the trades it shows stay.
         /// </summary>
-        [Fact]
-        public void ApplyOnThePanelSettingsKeepsTheTrades()
+        [DisplayFact]
+        public void ItsOwnSymbolFromALinkedPanelKeepsTheTrades()
         {
             TableAlertTests.WithPanel(Plugin.TIMES_SALES, new[] { "2026-12-07T14:30:00Z,buy,100.00,1", "2026-12-07T14:30:00Z,sell,100.25,2" }, (panel, symbol, account, application) =>
             {
-                Core.Instance.Connections.StartReplays();
-                Assert.True(NativeControlStub.WaitFor(() => panel.Table.RowsArray.Count == 2));
-                var page = new PageModel();
-                Plugin screen = NativeWindowStub.Open(Plugin.SETTINGS_SCREEN, new PluginParameters(PluginArgNames.plugin, new PanelSettingsPlugin(panel)), page);
-                try
+                using (var factory = new WindowFactory())
+                using (var window = new MainWindow(symbol.Name))
                 {
-                    page.Click("settings_apply");
+                    var start = new StartApplication(factory, window, symbol);
+                    typeof(Application).GetProperty(nameof(Application.Instance)).SetValue(null, start);
+                    var linked = (TablePlugin)start.SendCommand(new ApplicationCommandOpenPlugin { Name = Plugin.TIMES_SALES, Parameters = new PluginParameters("symbol", symbol) });
+                    try
+                    {
+                        linked.SymbolLinkColor = LinkState.RedColor;
+                        Core.Instance.Connections.StartReplays();
+                        Assert.True(NativeControlStub.WaitFor(() => linked.Table.RowsArray.Count == 2));
+                        panel.SymbolLinkColor = LinkState.RedColor;
 
-                    Assert.Equal(2, panel.Table.RowsArray.Count);
-                }
-                finally
-                {
-                    screen.Window.Close();
+                        Assert.Equal(2, linked.Table.RowsArray.Count);
+                    }
+                    finally
+                    {
+                        linked.Window.Close();
+                        OpeningApplication.TakeOff(start);
+                    }
                 }
             });
         }
