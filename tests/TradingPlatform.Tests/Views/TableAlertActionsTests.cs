@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using HtmlPage;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Utils;
