@@ -277,12 +277,17 @@ namespace TradingPlatform.Start
         /// went back as they changed, the hotkeys as their editor changed them. One not changed goes
         /// back in none: the chart hands its five VWAPs' settings, listed flat under one name each, to
         /// every VWAP, which reads the first. A new list: the owner's setter takes its merged groups
-        /// out of the list it is given.
+        /// out of the list it is given. An alert given back may have a new name, which its button
+        /// takes from the owner's alerts: the page then shows the alerts again, the same alert open.
         /// </summary>
         public void Apply()
         {
-            this.customizable.Settings = Picked(this.settings, this.waiting.Contains);
+            List<SettingItem> applied = Picked(this.settings, this.waiting.Contains);
+            string shown = this.settings.SelectMany(WithInner).FirstOrDefault(i => i.Value is AlertData && (i.VisualGroup as SettingItemVisualGroup)?.Name == this.alertShown)?.Value is AlertData alert ? alert.ID : null;
+            this.customizable.Settings = applied;
             this.waiting.Clear();
+            if (applied.SelectMany(WithInner).Any(i => i.Value is AlertData))
+                this.Reshow((this.customizable.Settings.SelectMany(WithInner).FirstOrDefault(i => (i.Value as AlertData)?.ID == shown)?.VisualGroup as SettingItemVisualGroup)?.Name);
         }
 
         /// <summary>

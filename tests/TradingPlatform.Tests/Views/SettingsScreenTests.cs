@@ -88,11 +88,17 @@ namespace TradingPlatform.Tests.Views
                 var period = vwap.BasePeriod;
                 feed.Chart.AddIndicator(Core.Instance.Indicators.All.Single(i => i.Name == new ATR_Distance.ATR_Distance().Name));
                 var page = new PageModel();
-                NativeWindowStub.Open(Plugin.SETTINGS_SCREEN, new PluginParameters(PluginArgNames.plugin, new PanelSettingsPlugin(feed.Panel)), page);
-
-                page.Edit(page.Elements.SkipWhile(e => e.Text != "RightMargin").First(e => e.Kind == ElementKind.Edit).Id, "25");
-                page.Click("settings_apply");
-                page.Click("settings_ok");
+                Plugin screen = NativeWindowStub.Open(Plugin.SETTINGS_SCREEN, new PluginParameters(PluginArgNames.plugin, new PanelSettingsPlugin(feed.Panel)), page);
+                try
+                {
+                    page.Edit(page.Elements.SkipWhile(e => e.Text != "RightMargin").First(e => e.Kind == ElementKind.Edit).Id, "25");
+                    page.Click("settings_apply");
+                    page.Click("settings_ok");
+                }
+                finally
+                {
+                    screen.Window?.Close();
+                }
 
                 Assert.Single(feed.Chart.MainWindow.IndicatorStorageRenderer.Indicators);
                 Assert.Equal(period, vwap.BasePeriod);

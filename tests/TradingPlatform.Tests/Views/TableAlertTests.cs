@@ -209,9 +209,10 @@ namespace TradingPlatform.Tests.Views
         /// An enabled message alert whose condition an orders panel's working order meets, its text
         /// edited on the Panel Settings: nothing is said on the edit, nor when Add alert shows the page again
         /// with the edit still pending; the alert's Clone applies it first, so the alert and its clone say the new text.
+        /// The clone, renamed and applied, keeps its editor open, and its button shows the new name.
         /// </summary>
         [Fact]
-        public void AnEnabledAlertsEditRunsItsActionOnlyOnApplyOrClone()
+        public void AnEnabledAlertsEditWaitsThroughAddAlertAndCloneAppliesIt()
         {
             WithScreen(Plugin.ORDERS_PANEL, new string[0], (page, pick, panel) =>
             {
@@ -233,6 +234,12 @@ namespace TradingPlatform.Tests.Views
                 string logged = NativeControlStub.Logged(() => page.Click(page.Elements.Single(e => e.Text == "Action 1").Id.Replace(".name", ".action0")));
                 Assert.Contains("Alert Action 1: m1", logged);
                 Assert.Contains("Alert Action 1 - clone: m1", logged);
+
+                string name = page.Elements.Single(e => e.Kind == ElementKind.Edit && e.Value == "Action 1 - clone").Id;
+                page.Edit(name, "Zed");
+                page.Click("settings_apply");
+                Assert.Equal(new[] { "Alerts", "Action 1", "Action 2", "Zed", "Filter" }, page.Elements.Where(e => e.Id.EndsWith(".name")).Select(e => e.Text));
+                Assert.Equal("Zed", page.Elements.Single(e => e.Id == name).Value);
             });
         }
     }
