@@ -7,7 +7,7 @@ namespace TradingPlatform.Start
     /// <summary>
     /// The market depth panel: the symbol's Level 2 book by price levels.
     /// </summary>
-    internal sealed class MarketDepthPanel : Plugin
+    internal sealed partial class MarketDepthPanel : Plugin
     {
         private MarketDepthControl depth;
         private Symbol symbol;

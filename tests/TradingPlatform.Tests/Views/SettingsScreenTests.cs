@@ -8,9 +8,12 @@ using TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.VolumeAnalysisRenderers.VWAPRenreder;
+using TradingPlatform.PresentationLayer.Renderers.Scalper;
+using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Chart;
 using Xunit;
+using static TradingPlatform.Tests.Ladder.LadderClickOrderTests;
 
 namespace TradingPlatform.Tests.Views
 {
@@ -159,6 +162,33 @@ namespace TradingPlatform.Tests.Views
                     plugin.Window.Close();
                 }
                 panel.Window.Close();
+            }
+        }
+
+        /// <summary>
+        /// The market depth panel's settings screen shows its depth's settings: a font size typed
+        /// there is the depth's at once.
+        /// </summary>
+        [Fact]
+        public void AMarketDepthFontTypedOnItsPanelSettingsIsTheDepthsAtOnce()
+        {
+            using (new FeedChart())
+            {
+                Plugin panel = NativeWindowStub.Open(Plugin.MARKET_DEPTH);
+                var page = new PageModel();
+                Plugin screen = NativeWindowStub.Open(Plugin.SETTINGS_SCREEN, new PluginParameters(PluginArgNames.plugin, new PanelSettingsPlugin(panel)), page);
+                try
+                {
+                    page.Edit(page.Elements.SkipWhile(e => e.Text != "General settings").First(e => e.Kind == ElementKind.Edit).Id, "16");
+                    var depth = Field(panel, typeof(MarketDepthPanel), "depth");
+
+                    Assert.Equal(16, ((ScalperGeneralSettings)Field(depth, typeof(ScalperControlBase), "GeneralSettings")).MainTextFont.Size);
+                }
+                finally
+                {
+                    screen.Window.Close();
+                    panel.Window.Close();
+                }
             }
         }
 
