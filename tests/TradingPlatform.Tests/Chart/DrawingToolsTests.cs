@@ -208,6 +208,27 @@ namespace TradingPlatform.Tests.Chart
             }
         }
 
+        /// <summary>
+        /// A right click on a line that the mouse is over but that is not selected opens the line's menu with its entries:
+        /// its settings, set as default, remove, a separator, lock and availability.
+        /// </summary>
+        [Fact]
+        public void AHoveredLinesMenuHoldsItsEntries()
+        {
+            using (var feed = new FeedChart())
+            {
+                Draw(feed, DrawingType.Line);
+                feed.Frame().Dispose();
+                Point a = ClickPoint(feed, 0), b = ClickPoint(feed, 1);
+                feed.Native.Click(new Point(a.X, b.Y + 40));
+                feed.Native.Click(new Point((a.X + b.X) / 2, (a.Y + b.Y) / 2), button: NativeMouseButtons.Right);
+
+                var menu = ((OpeningApplication)Application.Instance).Opened.Last().Parameters.GetValue<NativeContextMenu>(PluginArgNames.sender);
+                Assert.Empty(feed.Chart.AllWindowsSelectedTools);
+                Assert.Equal(6, menu.Items.Count(item => item.Visible));
+            }
+        }
+
         /// <summary>Draws a tool of the kind with a click for each of its points; gives the price of the first click.</summary>
         internal static double Draw(FeedChart feed, DrawingType type, Action afterFirstClick = null)
         {

@@ -748,15 +748,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 {
                     finished = true;
 
-                    if(HoverTool != null && e.Window != null)
-                        HoverTool.ProcessUnHover(x, y, e.Window.ClientRectangle);
-
-                    // HoverTool is set before TryHover, so TryHover sees the old and new tool as
-                    // the same and only sends a hover-move, never a ProcessHover. Unhovering the
-                    // old tool is done just above for that reason.
-                    HoverTool = tool;
-
+                    // TryHover runs while HoverTool still holds the old tool, so it unhovers the
+                    // old tool and hovers the new one, or sends a hover-move when they are the same.
                     TryHover(e, tool, x, y);
+
+                    HoverTool = tool;
 
                     break;
                 }
