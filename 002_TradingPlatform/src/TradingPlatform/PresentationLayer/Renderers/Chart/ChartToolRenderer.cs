@@ -960,11 +960,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             for (int i = 0; i < tools.Count; i++)
             {
                 var tool = tools[i];
-                if (tool != null && tool.Selection.CurrentState == SelectionState.Selected)
+                if (tool != null && tool.Selection.CurrentState != default(SelectionState))
                 {
                     selectedToolsList.Add(tool);
-                    // When any selected tool is unlocked, all selected tools are locked. Only when
-                    // every selected tool is already locked are they all unlocked.
+                    // The hovered tool counts with the selected ones, as in the menu's Lock entry.
+                    // When any of them is unlocked, all are locked. Only when every one is already
+                    // locked are they all unlocked.
                     if (!tools[i].Locked)
                         setAll = true;
                 }
