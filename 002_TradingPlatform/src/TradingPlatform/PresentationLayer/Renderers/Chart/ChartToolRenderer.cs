@@ -748,15 +748,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 {
                     finished = true;
 
-                    if(HoverTool != null && e.Window != null)
-                        HoverTool.ProcessUnHover(x, y, e.Window.ClientRectangle);
-
-                    // HoverTool is set before TryHover, so TryHover sees the old and new tool as
-                    // the same and only sends a hover-move, never a ProcessHover. Unhovering the
-                    // old tool is done just above for that reason.
-                    HoverTool = tool;
-
+                    // TryHover runs while HoverTool still holds the old tool, so it unhovers the
+                    // old tool and hovers the new one, or sends a hover-move when they are the same.
                     TryHover(e, tool, x, y);
+
+                    HoverTool = tool;
 
                     break;
                 }
@@ -964,11 +960,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             for (int i = 0; i < tools.Count; i++)
             {
                 var tool = tools[i];
-                if (tool != null && tool.Selection.CurrentState == SelectionState.Selected)
+                if (tool != null && tool.Selection.CurrentState != default(SelectionState))
                 {
                     selectedToolsList.Add(tool);
-                    // When any selected tool is unlocked, all selected tools are locked. Only when
-                    // every selected tool is already locked are they all unlocked.
+                    // The hovered tool counts with the selected ones, as in the menu's Lock entry.
+                    // When any of them is unlocked, all are locked. Only when every one is already
+                    // locked are they all unlocked.
                     if (!tools[i].Locked)
                         setAll = true;
                 }
