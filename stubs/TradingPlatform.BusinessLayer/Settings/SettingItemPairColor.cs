@@ -13,7 +13,7 @@ namespace TradingPlatform.BusinessLayer
         {
         }
 
-        public override SettingItemType Type => SettingItemType.ColorCombo;
+        public override SettingItemType Type => SettingItemType.PairColor;
 
         public bool AllowDisableColor1 { get; set; }
 

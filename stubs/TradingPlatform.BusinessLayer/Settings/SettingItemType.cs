@@ -10,6 +10,7 @@ namespace TradingPlatform.BusinessLayer
         BooleanLocalized,
         CheckList,
         ColorCombo,
+        PairColor,
         Integer,
         Double,
         Long,

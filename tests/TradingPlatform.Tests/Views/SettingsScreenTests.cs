@@ -199,6 +199,41 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
+        /// The market depth panel's settings screen shows its general settings' text and back colours
+        /// as two colour fields: a back colour picked there is the depth's at once.
+        /// </summary>
+        [Fact]
+        public void AMarketDepthBackColourPickedOnItsPanelSettingsIsTheDepthsAtOnce()
+        {
+            using (new FeedChart())
+            {
+                var application = OpeningApplication.Install();
+                Plugin panel = NativeWindowStub.Open(Plugin.MARKET_DEPTH);
+                var page = new PageModel();
+                Plugin screen = NativeWindowStub.Open(Plugin.SETTINGS_SCREEN, new PluginParameters(PluginArgNames.plugin, new PanelSettingsPlugin(panel)), page);
+                try
+                {
+                    // The general settings' pair: the text colour's clear and picker buttons, then the back colour's.
+                    page.Click(page.Elements.SkipWhile(e => e.Template != "SettingItemPairColorTemplate").Where(e => e.Kind == ElementKind.Button).ElementAt(3).Id);
+                    PluginParameters parameters = application.Opened.Single().Parameters;
+                    // Without a display the picker opens without a position.
+                    parameters.Remove(parameters.Single(p => p.Value is System.Drawing.Point).Key);
+                    var picker = new PageModel();
+                    NativeWindowStub.Open(application.Opened.Single().Name, parameters, picker);
+                    picker.Edit(picker.Elements.Single(e => e.Kind == ElementKind.Edit).Id, "#FF0000");
+                    var depth = Field(panel, typeof(MarketDepthPanel), "depth");
+
+                    Assert.Equal(System.Drawing.Color.Red.ToArgb(), ((ScalperGeneralSettings)Field(depth, typeof(ScalperControlBase), "GeneralSettings")).BackgroundColor.Color.ToArgb());
+                }
+                finally
+                {
+                    screen.Window.Close();
+                    panel.Window.Close();
+                }
+            }
+        }
+
+        /// <summary>
         /// The volume-analysis settings: a selector's list holds its choices, and the one picked (as
         /// the drop-down list runs it) is the time histogram's field.
         /// </summary>

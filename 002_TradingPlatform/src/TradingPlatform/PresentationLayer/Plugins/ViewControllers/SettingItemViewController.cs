@@ -61,6 +61,9 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
           case SettingItemType.ColorCombo:
             viewController = new SettingItemIndicatorColorsViewController(bindedObject, settingItem, parentId);
             break;
+          case SettingItemType.PairColor:
+            viewController = new Plugins___ClassBuilder.Itemcontrols.SettingItemPairColorViewController(bindedObject, settingItem, parentId);
+            break;
           case SettingItemType.Integer:
             viewController = new SettingItemNumberViewController<int>(bindedObject, settingItem, parentId);
             break;
