@@ -73,6 +73,7 @@ namespace TradingPlatform.PresentationLayer.Plugins___ClassBuilder
 
                 _checkBox.Visible = _settingItemPairColor.WithCheckBox;
                 _checkBox.Checked = _settingItemPairColor.Checked;
+                _checkBox.Populate();
 
                 _colorEnabled1.Visible = _settingItemPairColor.AllowDisableColor1;
                 if (_settingItemPairColor.AllowDisableColor1)
