@@ -278,7 +278,9 @@ namespace HtmlPage
         /// <summary>
         /// The elements in the page's order: each after the one it stands in; within an element
         /// (not the page itself) its texts before its inputs, and both before the parts that hold
-        /// further elements, as a template lays out a caption and its control.
+        /// further elements, as a template lays out a caption and its control. A control whose value
+        /// part (its id and ".Value", where a view controller puts its enabled state) is disabled
+        /// shows all its parts disabled, and what they hold.
         /// </summary>
         public List<PageElement> Elements
         {
@@ -287,7 +289,7 @@ namespace HtmlPage
                 var list = new List<PageElement>();
                 lock (this.sync)
                 {
-                    void Walk(IEnumerable<Element> level, int depth, bool visible)
+                    void Walk(IEnumerable<Element> level, int depth, bool visible, bool disabled)
                     {
                         foreach (Element e in depth == 0 ? level : level.OrderBy(c => c.Children.Count > 0 ? 2 : KindOf(c) == ElementKind.Label ? 0 : 1))
                         {
@@ -295,12 +297,12 @@ namespace HtmlPage
                             list.Add(new PageElement
                             {
                                 Id = e.Id, ParentId = e.Parent?.Id, Template = e.Template, Text = Plain(e.Text), Value = e.Value, Tooltip = e.Tooltip, Checked = e.Checked,
-                                Visible = shown, Disabled = e.Disabled, Error = e.Classes.Contains(ErrorClass), Background = e.Background, Depth = depth, Kind = KindOf(e),
+                                Visible = shown, Disabled = disabled || e.Disabled, Error = e.Classes.Contains(ErrorClass), Background = e.Background, Depth = depth, Kind = KindOf(e),
                             });
-                            Walk(e.Children, depth + 1, shown);
+                            Walk(e.Children, depth + 1, shown, disabled || e.Disabled || (this.elements.TryGetValue(e.Id + ".Value", out Element value) && value.Disabled));
                         }
                     }
-                    Walk(this.roots, 0, true);
+                    Walk(this.roots, 0, true, false);
                 }
                 return list;
             }
