@@ -55,6 +55,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             if (typeof(T) == typeof(double))
                 Bind(this.settingValueViewController, nameof(NumericViewController.DecimalPlaces)).ApplyValue();
 
+            Bind(this.settingValueViewController, nameof(NumericViewController.Dimension)).ApplyValue();
             Bind(this.settingValueViewController, nameof(ViewController.Visible)).ApplyValue();
             Bind(this.settingValueViewController, nameof(NumericViewController.Value))
                 .WithConvertor(convertor)
