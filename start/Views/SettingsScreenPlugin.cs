@@ -84,6 +84,7 @@ namespace TradingPlatform.Start
                     this.waiting.Add(item);
                 }
             (customizable as ICustomizableVisualGroups)?.ProcessSettingsVisualGroups(this.settings);
+            this.Relate(null);
             foreach (SettingItem item in this.settings.Where(i => i.VisibilityMode is not (VisibilityMode.HiddenInSettingsUI or VisibilityMode.Hidden or VisibilityMode.Hide or VisibilityMode.Invisible)))
             {
                 try
@@ -92,12 +93,51 @@ namespace TradingPlatform.Start
                     controller.Populate();
                     controller.Localize();
                     controller.ValueChanged += sender => this.OnValueChanged(item, sender);
+                    controller.ValueChanged += sender => this.Relate((sender as SettingItemViewController)?.SettingItem ?? item);
                     this.controllers.Add(controller);
                 }
                 catch (InvalidOperationException ex)
                 {
                     Core.Instance.Loggers.Log(ex);
                 }
+            }
+            this.Follow(this.controllers);
+        }
+
+        /// <summary>
+        /// The settings' relations run (SettingItem.Relation): a setting whose relation names a
+        /// parent, by name in the list that holds it (the first of a name counting), has its
+        /// delegate called on showing (changed null, before the editors are made, so no value goes
+        /// back) for each parent found, and after a change, which has gone back by then, for the
+        /// changed setting; one whose delegate answers true is shown again. A value that a relation
+        /// changes (the chart's right margin on a switch of its unit) raises its editor's change,
+        /// so it goes back, or waits for Apply, as an edit does.
+        /// </summary>
+        private void Relate(SettingItem changed)
+        {
+            foreach (IEnumerable<SettingItem> list in new[] { this.settings }.Concat(this.settings.SelectMany(WithInner).Select(i => i.Value).OfType<IEnumerable<SettingItem>>()).ToList())
+                foreach (SettingItem dependent in list.Where(i => i.Relation?.RelationDelegate != null).ToList())
+                {
+                    Dictionary<SettingItem, IEnumerable<object>> parents = dependent.Relation.Dependencies
+                        .Select(d => (parent: list.FirstOrDefault(i => i.Name == d.Key), values: d.Value)).Where(p => p.parent != null).ToDictionary(p => p.parent, p => p.values);
+                    foreach (SettingItem parent in parents.Keys.Where(p => changed == null || p == changed).ToList())
+                        if (dependent.Relation.RelationDelegate(new SettingItemRelationParameters(parent, dependent, parents, changed == null)))
+                            dependent.Update();
+                }
+            this.Follow(this.controllers);
+        }
+
+        /// <summary>
+        /// Each editor, and those inside groups, shown and enabled as its setting is (inside a
+        /// disabled group, disabled).
+        /// </summary>
+        private void Follow(IEnumerable<SettingItemViewController> editors, bool enabled = true)
+        {
+            foreach (SettingItemViewController editor in editors)
+            {
+                editor.Visible = editor.SettingItem.Visible;
+                editor.Enabled = enabled && editor.SettingItem.Enabled;
+                this.Follow((editor as SettingItemGroupViewController)?.Controllers ?? Enumerable.Empty<SettingItemViewController>(), editor.Enabled);
             }
         }
 

@@ -10,6 +10,7 @@ using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.VolumeAnalysisRenderers.VWAPRenreder;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Chart;
+using TradingPlatform.Tests.Ladder;
 using Xunit;
 
 namespace TradingPlatform.Tests.Views
@@ -46,6 +47,37 @@ namespace TradingPlatform.Tests.Views
                     screen.Window.Close();
                 }
             }
+        }
+
+        /// <summary>
+        /// The ladder panel's settings screen hides its "Tick size" while "Show custom tick size" is off, and
+        /// shows it once that is ticked: the screen runs the settings' relations.
+        /// </summary>
+        [Fact]
+        public void TheLaddersTickSizeShowsOnceItsCustomTickSizeIsTicked()
+        {
+            LadderClickOrderTests.WithLadder((_, __, symbol, ___, ____) =>
+            {
+                OpeningApplication.Install(new SettingsStore(symbol));
+                Plugin ladder = NativeWindowStub.Open(Plugin.LADDER_VIEW);
+                var page = new PageModel();
+                Plugin screen = NativeWindowStub.Open(Plugin.SETTINGS_SCREEN, new PluginParameters(PluginArgNames.plugin, new PanelSettingsPlugin(ladder)), page);
+                try
+                {
+                    bool TickSizeShown() => page.Elements.First(e => e.Text == "Tick size").Visible;
+                    bool shown = TickSizeShown();
+
+                    page.Check(page.Elements.SkipWhile(e => e.Text != "Show custom tick size").First(e => e.Kind == ElementKind.Check).Id, true);
+
+                    Assert.False(shown);
+                    Assert.True(TickSizeShown());
+                }
+                finally
+                {
+                    screen.Window.Close();
+                    ladder.Window.Close();
+                }
+            });
         }
 
         /// <summary>
@@ -205,7 +237,8 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
-        /// Every volume-analysis setting has its editor: the cluster's line of text is shown.
+        /// Every volume-analysis setting has its editor: the cluster's line of text is on the page (shown
+        /// in the imbalance view).
         /// </summary>
         [Fact]
         public void TheVolumeAnalysisSettingsShowTheirLinesOfText()

@@ -21,6 +21,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             this.customFactory = customFactory;
         }
 
+        /// <summary>
+        /// The editors of the inner settings.
+        /// </summary>
+        public IEnumerable<SettingItemViewController> Controllers => controllers;
+
         protected override void OnInitialize()
         {
             base.OnInitialize();
