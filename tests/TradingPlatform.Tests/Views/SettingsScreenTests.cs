@@ -12,6 +12,7 @@ using TradingPlatform.PresentationLayer.Renderers.Scalper;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Chart;
+using TradingPlatform.Tests.Ladder;
 using Xunit;
 using static TradingPlatform.Tests.Ladder.LadderClickOrderTests;
 
@@ -49,6 +50,37 @@ namespace TradingPlatform.Tests.Views
                     screen.Window.Close();
                 }
             }
+        }
+
+        /// <summary>
+        /// The ladder panel's settings screen hides its "Tick size" while "Show custom tick size" is off, and
+        /// shows it once that is ticked: the screen runs the settings' relations.
+        /// </summary>
+        [Fact]
+        public void TheLaddersTickSizeShowsOnceItsCustomTickSizeIsTicked()
+        {
+            LadderClickOrderTests.WithLadder((_, __, symbol, ___, ____) =>
+            {
+                OpeningApplication.Install(new SettingsStore(symbol));
+                Plugin ladder = NativeWindowStub.Open(Plugin.LADDER_VIEW);
+                var page = new PageModel();
+                Plugin screen = NativeWindowStub.Open(Plugin.SETTINGS_SCREEN, new PluginParameters(PluginArgNames.plugin, new PanelSettingsPlugin(ladder)), page);
+                try
+                {
+                    bool TickSizeShown() => page.Elements.First(e => e.Text == "Tick size").Visible;
+                    bool shown = TickSizeShown();
+
+                    page.Check(page.Elements.SkipWhile(e => e.Text != "Show custom tick size").First(e => e.Kind == ElementKind.Check).Id, true);
+
+                    Assert.False(shown);
+                    Assert.True(TickSizeShown());
+                }
+                finally
+                {
+                    screen.Window.Close();
+                    ladder.Window.Close();
+                }
+            });
         }
 
         /// <summary>
@@ -276,7 +308,8 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
-        /// Every volume-analysis setting has its editor: the cluster's line of text is shown.
+        /// Every volume-analysis setting has its editor: the cluster's line of text is on the page (shown
+        /// in the imbalance view).
         /// </summary>
         [Fact]
         public void TheVolumeAnalysisSettingsShowTheirLinesOfText()
