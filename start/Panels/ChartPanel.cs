@@ -55,6 +55,7 @@ namespace TradingPlatform.Start
             set
             {
                 this.chart.Model.Symbol = value;
+                this.CurrentAccount = AccountOf(value, this.CurrentAccount);
                 this.chart.RefreshChart();
                 this.SymbolLinking_Out(value);
             }

@@ -44,6 +44,7 @@ namespace TradingPlatform.Start
             {
                 this.level1.Symbol = value;
                 this.dom.Symbol = value;
+                this.CurrentAccount = AccountOf(value, this.CurrentAccount);
                 this.dom.Populate();
                 this.centred = false;
                 this.SymbolLinking_Out(value);

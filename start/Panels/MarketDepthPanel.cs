@@ -37,6 +37,7 @@ namespace TradingPlatform.Start
             set
             {
                 this.depth.Symbol = this.symbol = value;
+                this.CurrentAccount = AccountOf(value, this.CurrentAccount);
                 this.depth.Populate();
                 this.SymbolLinking_Out(value);
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -12,8 +13,10 @@ using TradingPlatform.PresentationLayer.Renderers.Scalper;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Controls;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
 using TradingPlatform.Start;
+using TradingPlatform.Start.Shell;
 using TradingPlatform.Tests.Views;
 using Xunit;
+using WinForms = System.Windows.Forms;
 
 namespace TradingPlatform.Tests.Ladder
 {
@@ -94,6 +97,46 @@ namespace TradingPlatform.Tests.Ladder
         }
 
         /// <summary>
+        /// The start's ladder on one feed, linked (Red) to a panel of a second feed's symbol that joins its
+        /// colour: a click on its bid size cell places the order on the second feed's symbol, with that
+        /// feed's account, which its connection takes.
+        /// </summary>
+        [DisplayFact]
+        public void ALadderLinkedToASecondFeedsSymbolPlacesItsClickOnThatFeed()
+        {
+            WithLadder((_, __, first, ___, ____) => TableAlertTests.WithPanel(Plugin.TIMES_SALES, new[] { "2026-12-07T14:29:00Z,buy,100.00,1", "2026-12-07T14:29:00Z,bid,99.75,6" }, (panel, symbol, account, application) =>
+            {
+                using (var factory = new WindowFactory())
+                using (var window = new MainWindow(first.Name))
+                {
+                    var start = new StartApplication(factory, window, first);
+                    typeof(Application).GetProperty(nameof(Application.Instance)).SetValue(null, start);
+                    // Shown, as the program shows it, so that the ladder's tab has its size.
+                    window.Show();
+                    var ladder = (Plugin)start.SendCommand(new ApplicationCommandOpenPlugin { Name = Plugin.LADDER_VIEW });
+                    try
+                    {
+                        ladder.SymbolLinkColor = LinkState.RedColor;
+                        panel.SymbolLinkColor = LinkState.RedColor;
+                        var dom = (DOMControl)Field(ladder, typeof(LadderPanel), "dom");
+                        Point at = BidAt((SizeColumnRenderer)Field(dom, typeof(DOMControl), "_bidSizeColumnRenderer"), (Level2ModelBase)Field(dom, typeof(ScalperControlBase), "model"), 99.75);
+                        // The click as the start's rendering control takes it from WinForms.
+                        typeof(WinForms.Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(typeof(Renderer).GetProperty("NativeControl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dom), new object[] { new WinForms.MouseEventArgs(WinForms.MouseButtons.Left, 1, at.X, at.Y, 0) });
+
+                        Assert.Equal(account, Core.Instance.Orders.Single(o => o.Symbol == symbol).Account);
+                    }
+                    finally
+                    {
+                        // Hidden first: Mono's tab control, focused, fails to select another tab when the area's only one goes.
+                        window.Hide();
+                        ladder.Window.Close();
+                        OpeningApplication.TakeOff(start);
+                    }
+                }
+            }));
+        }
+
+        /// <summary>
         /// Three wheel notches down over the ladder move its top price down by three times the ladder's
         /// scroll step (TicksToScroll, here 2) of ticks; three notches up move it back.
         /// </summary>
@@ -119,11 +162,16 @@ namespace TradingPlatform.Tests.Ladder
         /// <summary>
         /// A click on the bid size cell of the price, once the ladder shows it.
         /// </summary>
-        private static void ClickBid(NativeControlStub native, SizeColumnRenderer bidColumn, Level2ModelBase model, double price)
+        private static void ClickBid(NativeControlStub native, SizeColumnRenderer bidColumn, Level2ModelBase model, double price) => native.Click(BidAt(bidColumn, model, price));
+
+        /// <summary>
+        /// The middle of the bid size cell of the price, once the ladder shows it.
+        /// </summary>
+        private static Point BidAt(SizeColumnRenderer bidColumn, Level2ModelBase model, double price)
         {
             NativeControlStub.WaitFor(() => Rows(model).Any(it => it.Price == price));
             int row = Rows(model).FindIndex(it => it.Price == price);
-            native.Click(new System.Drawing.Point(bidColumn.Rectangle.X + bidColumn.Rectangle.Width / 2, bidColumn.Rectangle.Y + row * model.Tick_HeightPixel + 2));
+            return new Point(bidColumn.Rectangle.X + bidColumn.Rectangle.Width / 2, bidColumn.Rectangle.Y + row * model.Tick_HeightPixel + 2);
         }
 
         /// <summary>

@@ -1249,12 +1249,23 @@ public abstract class Plugin : IPlugin, IDisposable, ILocalizable, IPluginEvents
             // An account on a different connection from the symbol is replaced by the symbol's own
             // default account. For example, a symbol on connection B with an account from A ends
             // up with B's default account. If nothing is found, the first account in Core is used.
-            if (preResult == null || CurrentSymbol.ConnectionId != preResult.ConnectionId)
-            {
-                preResult = CurrentSymbol.GetDefaultAccount();
-            }
+            preResult = AccountOf(CurrentSymbol, preResult);
         }
         return preResult ?? Core.Instance.Accounts.FirstOrDefault();
+    }
+
+    /// <summary>
+    /// The account, or the symbol's default account where the account is none or on another
+    /// connection than the symbol's: a connection takes orders only of its own accounts, so a panel
+    /// given a symbol later (a linked panel's, one picked) takes its account too.
+    /// </summary>
+    public static Account AccountOf(Symbol symbol, Account account)
+    {
+        if (symbol != null && (account == null || symbol.ConnectionId != account.ConnectionId))
+        {
+            return symbol.GetDefaultAccount();
+        }
+        return account;
     }
 
     public void PreLoadHTML()
