@@ -72,7 +72,10 @@ namespace TradingPlatform.Start
             {
                 var settings = new SettingsHolder(value);
                 if (settings.TryGetValue("Symbol", out SettingItem symbol))
+                {
                     this.request.Symbol = (Symbol)symbol.Value;
+                    this.request.Account = Plugin.AccountOf(this.request.Symbol, this.request.Account);
+                }
                 if (settings.TryGetValue("Account", out SettingItem account))
                     this.request.Account = (Account)account.Value;
                 if (settings.TryGetValue("Side", out SettingItem side))
