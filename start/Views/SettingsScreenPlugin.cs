@@ -269,6 +269,30 @@ namespace TradingPlatform.Start
                 this.ui.Post(state => this.customizable.Settings = settings, null);
             else
                 this.customizable.Settings = settings;
+            this.ShowAccount(changed);
+        }
+
+        /// <summary>
+        /// After a symbol is given back, the account shown as its owner then has it (one of another
+        /// connection gives way to the symbol's own), on the screen's thread once the symbol is applied.
+        /// </summary>
+        private void ShowAccount(SettingItem changed)
+        {
+            SettingItem shown = this.settings.FirstOrDefault(i => i.Type == SettingItemType.Account);
+            if (changed.Type != SettingItemType.Symbol || shown == null)
+                return;
+            SendOrPostCallback show = state =>
+            {
+                if (new SettingsHolder(this.customizable.Settings).TryGetValue(shown.Name, out SettingItem account))
+                {
+                    shown.Value = account.Value;
+                    shown.Update();
+                }
+            };
+            if (this.ui != null && SynchronizationContext.Current != this.ui)
+                this.ui.Post(show, null);
+            else
+                show(null);
         }
 
         /// <summary>
