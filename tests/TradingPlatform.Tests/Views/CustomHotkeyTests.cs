@@ -11,6 +11,7 @@ using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
 using TradingPlatform.Start;
 using TradingPlatform.Start.Shell;
 using TradingPlatform.Tests.Chart;
+using TradingPlatform.Tests.Ladder;
 using Xunit;
 using PlatformChart = TradingPlatform.PresentationLayer.Renderers.Chart.Chart;
 
@@ -55,15 +56,16 @@ namespace TradingPlatform.Tests.Views
 
         /// <summary>
         /// A place-order hotkey made on the chart panel's settings screen (its kind picked from the add
-        /// button's list, a quantity typed on the order entry its settings button opens, OK, its key
-        /// pressed after a click on the hotkey's key): the new hotkey's entry shows an order type; the
-        /// entry opened again, another quantity typed there and closed without OK, the key pressed in the
-        /// panel's window places the order of the entry's order type and the first quantity.
+        /// button's list, a second feed's symbol picked and a quantity typed on the order entry its settings
+        /// button opens, OK, its key pressed after a click on the hotkey's key): the new hotkey's entry shows
+        /// an order type, and with the symbol picked that feed's account; the entry opened again, another
+        /// quantity typed there and closed without OK, the key pressed in the panel's window places the order
+        /// of the entry's order type and the first quantity on that symbol.
         /// </summary>
         [DisplayFact]
         public void APlaceOrderHotkeyPressedInTheChartPlacesItsOrder()
         {
-            InTheStartsChart((feed, application, panel) =>
+            InTheStartsChart((feed, application, panel) => LadderClickOrderTests.WithLadder((_, __, symbol, ___, ____) =>
             {
                 var page = new PageModel();
                 string orderType = null;
@@ -79,6 +81,20 @@ namespace TradingPlatform.Tests.Views
                         var entryPage = new PageModel();
                         Plugin entry = NativeWindowStub.Open(open.Name, open.Parameters, entryPage);
                         orderType = orderType ?? entryPage.Elements.SkipWhile(e => e.Text != "Order type").First(e => e.Kind == ElementKind.Button).Text;
+                        if (ok)
+                        {
+                            entryPage.Click(entryPage.Elements.First(e => e.Kind == ElementKind.Button && e.Value == feed.Chart.Instrument.Name).Id);
+                            application.Opened.Last().Parameters.Values.OfType<Action<IList<Symbol>>>().Single()(new List<Symbol> { symbol });
+                            // The lookup loads the symbol on a worker and the screen applies it on its own thread, the test's:
+                            // its messages are pumped here, and the drawing lock the start's window factory takes for them is
+                            // let go, as the program's idle loop lets it go.
+                            Assert.True(NativeControlStub.WaitFor(() =>
+                            {
+                                System.Windows.Forms.Application.DoEvents();
+                                System.Windows.Forms.Application.RaiseIdle(EventArgs.Empty);
+                                return entryPage.Elements.Any(e => e.Kind == ElementKind.Button && e.Value == "LadDemo");
+                            }));
+                        }
                         entryPage.Edit(entryPage.Elements.SkipWhile(e => e.Text != "Quantity").First(e => e.Kind == ElementKind.Edit).Id, ok ? "2" : "5");
                         if (ok)
                             entryPage.Click("settings_ok");
@@ -93,10 +109,10 @@ namespace TradingPlatform.Tests.Views
 
                 Press(panel, Keys.A);
 
-                Order order = Core.Instance.Orders.Single(o => o.Symbol == feed.Chart.Instrument);
+                Order order = Core.Instance.Orders.Single(o => o.Symbol == symbol);
                 Assert.Equal(order.OrderType.Name, orderType);
                 Assert.Equal(2, order.TotalQuantity);
-            });
+            }));
         }
 
         /// <summary>
