@@ -136,7 +136,6 @@ namespace TradingPlatform.Start.Shell
         protected override void OnHandleCreated(EventArgs e)
         {
             base.OnHandleCreated(e);
-            this.RaiseThemeChanged();
             this.resize?.Invoke();
         }
 
