@@ -160,9 +160,6 @@ namespace TradingPlatform.Start
                 plugin.AllowDataExport = plugin is TablePlugin;
                 plugin.Initialize();
                 plugin.Populate(command.Parameters);
-                // A duplicate takes the settings of the panel it is made from.
-                if (command.CreatePluginInitialInfo?.Settings != null)
-                    plugin.Settings = command.CreatePluginInitialInfo.Settings;
                 this.plugins.Add(plugin);
                 this.mainWindow.Dock(plugin, entry.Area);
                 plugin.UpdateLayout();
@@ -172,6 +169,10 @@ namespace TradingPlatform.Start
                 plugin.BeforeDispose += p => command.CommandCallback?.Invoke(p);
             else
                 command.CommandCallback?.Invoke(plugin);
+            // A duplicate takes the settings of the panel it is made from after its opener's callback, which gives it
+            // the panel's symbol again: a depth or ladder given a symbol sets its info strip's items by the netting.
+            if (command.CreatePluginInitialInfo?.Settings != null)
+                plugin.Settings = command.CreatePluginInitialInfo.Settings;
             return plugin;
         }
 
