@@ -216,7 +216,7 @@ namespace HtmlPage
                     element.Shown = !(bool.TryParse(value, out bool visible) ? !visible : value == "hidden" || value == "none");
                     break;
                 case HtmlAction.SetHidden:
-                    element.Shown = !IsOn(value);
+                    element.Shown = bool.TryParse(value, out bool hidden) && !hidden;
                     break;
                 case HtmlAction.SetDisabled:
                     element.Disabled = IsOn(value);
