@@ -39,7 +39,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public static string TextSearchValue() => "TextSearchValue";
         public static string TextToolTitle() => "TextToolTitle";
         public static string TimeFrameConfigKey() => "TimeFrameConfigKey";
-        public static string TypeKey() => "TypeKey";
+        /// <summary>
+        /// A drawing's type, as the tools' cache reads it back (Resources.Type).
+        /// </summary>
+        public static string TypeKey() => Plugins.Resources.Type;
         public static string WinNumKey() => "WinNumKey";
     }
 }
