@@ -209,6 +209,23 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>
+        /// A chart given another's settings (as a duplicate or a template gives them) takes its line, with nothing logged.
+        /// </summary>
+        [Fact]
+        public void AChartGivenAnothersSettingsTakesItsLine()
+        {
+            using (var feed = new FeedChart())
+            using (var other = new FeedChart())
+            {
+                Draw(feed, DrawingType.Line);
+                int before = other.Chart.Drawings.GetAll(null).Count;
+
+                Assert.Equal(string.Empty, NativeControlStub.Logged(() => other.Chart.Settings = feed.Chart.Settings));
+                Assert.Equal(before + 1, other.Chart.Drawings.GetAll(null).Count);
+            }
+        }
+
+        /// <summary>
         /// A right click on a line that the mouse is over but that is not selected opens the line's menu with its entries:
         /// its settings, set as default, remove, a separator, lock and availability.
         /// </summary>
