@@ -48,6 +48,9 @@ namespace TradingPlatform.Start
             var application = new StartApplication(CreateWindowFactory(), mainWindow, symbol);
             typeof(PresentationLayer.Plugins.Application).GetProperty(nameof(PresentationLayer.Plugins.Application.Instance)).SetValue(null, application);
 
+            // The panels open and the main window shows (WinForms lays out their text) before the loop's first
+            // message, which takes the drawing lock: the UI thread takes it here, and lets go of it when idle.
+            System.Threading.Monitor.Enter(BufferedGraphic.DrawingLock);
             foreach (Panels.Entry panel in Panels.Built)
                 application.SendCommand(new ApplicationCommandOpenPlugin { Name = panel.Name, Parameters = new PluginParameters().Add("symbol", symbol) });
             // The panels listen to the symbols now: the replays start, and none of their trades goes unseen.
