@@ -209,7 +209,8 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>
-        /// A chart given another's settings (as a duplicate or a template gives them) takes its line, with nothing logged.
+        /// A chart given another's settings (as a duplicate or a template gives them) takes its drawings, its line and
+        /// those the symbol's charts share, with nothing logged.
         /// </summary>
         [Fact]
         public void AChartGivenAnothersSettingsTakesItsLine()
@@ -218,10 +219,10 @@ namespace TradingPlatform.Tests.Chart
             using (var other = new FeedChart())
             {
                 Draw(feed, DrawingType.Line);
-                int before = other.Chart.Drawings.GetAll(null).Count;
+                int expected = other.Chart.Drawings.GetAll(null).Count + feed.Chart.Drawings.GetAll(null).Count;
 
                 Assert.Equal(string.Empty, NativeControlStub.Logged(() => other.Chart.Settings = feed.Chart.Settings));
-                Assert.Equal(before + 1, other.Chart.Drawings.GetAll(null).Count);
+                Assert.Equal(expected, other.Chart.Drawings.GetAll(null).Count);
             }
         }
 
