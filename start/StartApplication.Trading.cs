@@ -67,7 +67,12 @@ namespace TradingPlatform.Start
             this.mainWindow.BeginInvoke((Action)(() =>
             {
                 if (action == null)
-                    this.ShowNotification(new NotificationParameters { Title = title, Text = $"{message} ({symbolName})" });
+                {
+                    // Like a timer's tick, a posted call runs past the factory's filter: the status
+                    // text is laid out under the drawing lock.
+                    lock (PresentationLayer.Renderers.BufferedGraphic.DrawingLock)
+                        this.ShowNotification(new NotificationParameters { Title = title, Text = $"{message} ({symbolName})" });
+                }
                 else
                     this.ShowMessageBox(Confirmation($"{message} ({symbolName})", action));
             }));

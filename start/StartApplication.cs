@@ -29,7 +29,13 @@ namespace TradingPlatform.Start
             this.factory = factory;
             this.mainWindow = mainWindow;
             this.Settings = new SettingsStore(symbol);
-            this.timer.Tick += (s, e) => this.plugins.ToList().ForEach(p => p.OnAsyncTimer());
+            // A tick runs inside Mono's message wait, past the factory's filter, so it takes the
+            // drawing lock itself: the panels' timers lay out text (the ladder's and tables' sizes).
+            this.timer.Tick += (s, e) =>
+            {
+                lock (BufferedGraphic.DrawingLock)
+                    this.plugins.ToList().ForEach(p => p.OnAsyncTimer());
+            };
             this.timer.Start();
             ThemeManager.Instance.ThemeChanged += this.OnThemeChanged;
             Core.Instance.AlertReceived += this.OnAlert;
