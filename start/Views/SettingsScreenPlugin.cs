@@ -64,6 +64,7 @@ namespace TradingPlatform.Start
         private readonly PageParts page;
         private readonly HashSet<ISettingsGroup> groupsShown = new HashSet<ISettingsGroup>();
         private readonly HashSet<SettingItem> waiting = new HashSet<SettingItem>();
+        private readonly HashSet<SettingItem> reshown = new HashSet<SettingItem>();
         private IList<SettingItem> settings;
         private string alertShown;
 
@@ -109,9 +110,10 @@ namespace TradingPlatform.Start
         /// parent, by name in the list that holds it (the first of a name counting), has its
         /// delegate called on showing (changed null, before the editors are made, so no value goes
         /// back) for each parent found, and after a change, which has gone back by then, for the
-        /// changed setting; one whose delegate answers true is shown again. A value that a relation
-        /// changes (the chart's right margin on a switch of its unit) raises its editor's change,
-        /// so it goes back, or waits for Apply, as an edit does.
+        /// changed setting; one whose delegate answers true is shown again, its editor filled in anew
+        /// (Update) and its texts put back (a colour pair's pickers blank theirs as they are filled in).
+        /// A value that a relation changes (the chart's right margin on a switch of its unit) raises
+        /// its editor's change, so it goes back, or waits for Apply, as an edit does.
         /// </summary>
         private void Relate(SettingItem changed)
         {
@@ -122,14 +124,17 @@ namespace TradingPlatform.Start
                         .Select(d => (parent: list.FirstOrDefault(i => i.Name == d.Key), values: d.Value)).Where(p => p.parent != null).ToDictionary(p => p.parent, p => p.values);
                     foreach (SettingItem parent in parents.Keys.Where(p => changed == null || p == changed).ToList())
                         if (dependent.Relation.RelationDelegate(new SettingItemRelationParameters(parent, dependent, parents, changed == null)))
+                        {
                             dependent.Update();
+                            this.reshown.Add(dependent);
+                        }
                 }
             this.Follow(this.controllers);
         }
 
         /// <summary>
         /// Each editor, and those inside groups, shown and enabled as its setting is (inside a
-        /// disabled group, disabled).
+        /// disabled group, disabled); one whose setting a relation showed again has its texts again.
         /// </summary>
         private void Follow(IEnumerable<SettingItemViewController> editors, bool enabled = true)
         {
@@ -137,6 +142,8 @@ namespace TradingPlatform.Start
             {
                 editor.Visible = editor.SettingItem.Visible;
                 editor.Enabled = enabled && editor.SettingItem.Enabled;
+                if (this.reshown.Remove(editor.SettingItem))
+                    editor.Localize();
                 this.Follow((editor as SettingItemGroupViewController)?.Controllers ?? Enumerable.Empty<SettingItemViewController>(), editor.Enabled);
             }
         }

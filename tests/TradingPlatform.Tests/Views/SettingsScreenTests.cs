@@ -323,6 +323,36 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
+        /// The volume analysis screen runs the settings' relations on each change: the delta colours that
+        /// the delta colouring shows have their captions back.
+        /// </summary>
+        [Fact]
+        public void TheVolumeAnalysisSettingsFollowTheirRelationsOnEachChange()
+        {
+            using (var feed = new FeedChart())
+            {
+                var application = OpeningApplication.Install();
+                var page = new PageModel();
+                Plugin screen = NativeWindowStub.Open(Plugin.SETTINGS_SCREEN, new PluginParameters(PluginArgNames.plugin, feed.Chart.VolumeAnalysisRenderersSet), page);
+                try
+                {
+                    void Pick(string selector, int value)
+                    {
+                        page.Click(page.Elements.SkipWhile(e => e.Text != selector).First(e => e.Kind == ElementKind.Button).Id);
+                        application.Opened.Last().Parameters.Values.OfType<List<ComboItem>>().Single().Single(i => (int)i.Value == value).Action();
+                    }
+                    Pick("BackgroundText", (int)ClusterChartRendererBackGround.ColoringByDelta);
+
+                    Assert.Contains(page.Elements, e => e.Visible && e.Text == "BuyColorLabel");
+                }
+                finally
+                {
+                    screen.Window.Close();
+                }
+            }
+        }
+
+        /// <summary>
         /// The chart panel's settings with a "change symbol" custom hotkey: its editor stands in the
         /// hotkey list's part of the page, and the screen closes without a fault.
         /// </summary>
