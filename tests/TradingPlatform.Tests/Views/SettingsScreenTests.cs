@@ -323,8 +323,9 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
-        /// The volume analysis screen runs the settings' relations on each change: the delta colours that
-        /// the delta colouring shows have their captions back.
+        /// The volume analysis screen runs the settings' relations on each change: in the imbalance view
+        /// the limit of its zones hides once its zones are unticked, and the delta colours that the delta
+        /// colouring shows have their captions back.
         /// </summary>
         [Fact]
         public void TheVolumeAnalysisSettingsFollowTheirRelationsOnEachChange()
@@ -341,8 +342,12 @@ namespace TradingPlatform.Tests.Views
                         page.Click(page.Elements.SkipWhile(e => e.Text != selector).First(e => e.Kind == ElementKind.Button).Id);
                         application.Opened.Last().Parameters.Values.OfType<List<ComboItem>>().Single().Single(i => (int)i.Value == value).Action();
                     }
+                    Pick("ViewTypeText", (int)ClusterChartRendererDataSourceMode.ImbalanceView);
+                    page.Check(page.Elements.SkipWhile(e => e.Text != "Show Imbalance Zones").First(e => e.Kind == ElementKind.Check).Id, false);
+                    bool limitShown = page.Elements.First(e => e.Text == "Limit visible Imbalance Zones").Visible;
                     Pick("BackgroundText", (int)ClusterChartRendererBackGround.ColoringByDelta);
 
+                    Assert.False(limitShown);
                     Assert.Contains(page.Elements, e => e.Visible && e.Text == "BuyColorLabel");
                 }
                 finally

@@ -1,7 +1,8 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
     /// <summary>
-    /// Keys used by the chart; each value is the key itself; the glyphs of the missing icon font are blank.
+    /// Keys used by the chart; each value is the key itself, but the name of a setting that ImbalanceCluster writes, which is
+    /// that setting's name; the glyphs of the missing icon font are blank.
     /// </summary>
     public static class RendererStrings
     {
@@ -61,7 +62,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public static string SelectedItemText() => "SelectedItemText";
         public static string SellArrowIcon() => "";
         public static string SellColorLabel() => "SellColorLabel";
-        public static string ShowImbalanceZonesSettingName() => "ShowImbalanceZonesSettingName";
+        public static string ShowImbalanceZonesSettingName() => "ImbalanceLevel_ShowImbalanceZones";
         public static string SingleViewType() => "SingleViewType";
         public static string TextColorLabel() => "TextColorLabel";
         public static string TimeAggregationName() => "TimeAggregationName";
