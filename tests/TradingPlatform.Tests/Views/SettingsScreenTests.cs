@@ -324,8 +324,8 @@ namespace TradingPlatform.Tests.Views
 
         /// <summary>
         /// The volume analysis screen runs the settings' relations on each change: in the imbalance view
-        /// the limit of its zones hides once its zones are unticked, and the delta colours that the delta
-        /// colouring shows have their captions back.
+        /// the limit of its zones hides once its zones are unticked, the histogram background's delta colours
+        /// stay hidden there, and the delta colours that the delta colouring shows have their captions back.
         /// </summary>
         [Fact]
         public void TheVolumeAnalysisSettingsFollowTheirRelationsOnEachChange()
@@ -345,9 +345,12 @@ namespace TradingPlatform.Tests.Views
                     Pick("ViewTypeText", (int)ClusterChartRendererDataSourceMode.ImbalanceView);
                     page.Check(page.Elements.SkipWhile(e => e.Text != "Show Imbalance Zones").First(e => e.Kind == ElementKind.Check).Id, false);
                     bool limitShown = page.Elements.First(e => e.Text == "Limit visible Imbalance Zones").Visible;
+                    Pick("BackgroundText", (int)ClusterChartRendererBackGround.Histogram);
+                    bool histogramDeltaShown = page.Elements.Any(e => e.Visible && e.Text == "PositiveColor");
                     Pick("BackgroundText", (int)ClusterChartRendererBackGround.ColoringByDelta);
 
                     Assert.False(limitShown);
+                    Assert.False(histogramDeltaShown);
                     Assert.Contains(page.Elements, e => e.Visible && e.Text == "BuyColorLabel");
                 }
                 finally

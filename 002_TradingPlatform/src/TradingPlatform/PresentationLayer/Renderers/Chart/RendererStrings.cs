@@ -1,8 +1,9 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
     /// <summary>
-    /// Keys used by the chart; each value is the key itself, but the name of a setting that ImbalanceCluster writes, which is
-    /// that setting's name; the glyphs of the missing icon font are blank.
+    /// Keys used by the chart; each value is the key itself, but the names of settings that ImbalanceCluster and the
+    /// histogram's settings (VolumeProfileHistogramSettings) write, which are those settings' names; the glyphs of the
+    /// missing icon font are blank.
     /// </summary>
     public static class RendererStrings
     {
@@ -24,7 +25,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public static string DeltaColoring() => "DeltaColoring";
         public static string DeltaColorsSettingName() => "DeltaColorsSettingName";
         public static string DeltaColorsText() => "DeltaColorsText";
-        public static string DeltaHistogramColorsSettingName() => "DeltaHistogramColorsSettingName";
+        public static string DeltaHistogramColorsSettingName() => "DeltaDefaultColor";
         public static string DoubleViewType() => "DoubleViewType";
         public static string ForcedAggregationSettingName() => "ForcedAggregationSettingName";
         public static string ForcedAggregationText() => "ForcedAggregationText";
@@ -68,7 +69,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public static string TimeAggregationName() => "TimeAggregationName";
         public static string TradesColoring() => "TradesColoring";
         public static string TradesColorSettingName() => "TradesColorSettingName";
-        public static string TradesHistogramColorSettingName() => "TradesHistogramColorSettingName";
+        public static string TradesHistogramColorSettingName() => "TradeColor";
         public static string ViewTypeSettingName() => "ViewTypeSettingName";
         public static string ViewTypeText() => "ViewTypeText";
         public static string VisibleSettingFormat() => "VisibleSettingFormat";
@@ -76,6 +77,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public static string VolumeAggregationNotSupported() => "VolumeAggregationNotSupported";
         public static string VolumeColoringKey() => "VolumeColoringKey";
         public static string VolumeColorSettingName() => "VolumeColorSettingName";
-        public static string VolumeHistogramColorSettingName() => "VolumeHistogramColorSettingName";
+        public static string VolumeHistogramColorSettingName() => "VolumeColor";
     }
 }
