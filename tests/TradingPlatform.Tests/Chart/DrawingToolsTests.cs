@@ -228,7 +228,7 @@ namespace TradingPlatform.Tests.Chart
 
         /// <summary>
         /// A right click on a line that the mouse is over but that is not selected opens the line's menu with its entries:
-        /// its settings, set as default, remove, a separator, lock and availability.
+        /// its settings, set as default, remove, a separator, lock and availability; its Lock locks that line.
         /// </summary>
         [Fact]
         public void AHoveredLinesMenuHoldsItsEntries()
@@ -244,6 +244,9 @@ namespace TradingPlatform.Tests.Chart
                 var menu = ((OpeningApplication)Application.Instance).Opened.Last().Parameters.GetValue<NativeContextMenu>(PluginArgNames.sender);
                 Assert.Empty(feed.Chart.AllWindowsSelectedTools);
                 Assert.Equal(6, menu.Items.Count(item => item.Visible));
+                var line = feed.Chart.AllWindowsHoverAndSelectedTools.Single();
+                menu.Items.Single(item => item.Visible && item.Text?.EndsWith("Lock") == true).Action(null);
+                Assert.True(line.Locked);
             }
         }
 
