@@ -157,8 +157,8 @@ namespace TradingPlatform.Start
             var group = item.VisualGroup as SettingItemVisualGroup;
             bool alert = item.Type == SettingItemType.AlertData;
             if (group != null && (alert || group.FirstActionInfo != null || group.SecondActionInfo != null) && this.groupsShown.Add(group))
-                this.AddGroup(page, group, parentId, alert);
-            if (alert && (this.alertShown ?? (this.alertShown = group?.Name)) != group?.Name)
+                this.AddGroup(page, group, parentId, alert ? ((AlertData)item.Value).ID : null);
+            if (alert && (this.alertShown ?? (this.alertShown = ((AlertData)item.Value).ID)) != ((AlertData)item.Value).ID)
                 return new ClosedAlertViewController(page, item, parentId);
             if (item is SettingItemHotkeyList)
                 return new 걤.HotkeysSettingItemViewController(page, item, parentId);
@@ -168,15 +168,15 @@ namespace TradingPlatform.Start
         }
 
         /// <summary>
-        /// The group's name (of an alert, a button that shows its editor) and its actions' buttons.
+        /// The group's name (of an alert, given its ID, a button that shows its editor) and its actions' buttons.
         /// </summary>
-        private void AddGroup(IHtmlBindable page, SettingItemVisualGroup group, string parentId, bool alert)
+        private void AddGroup(IHtmlBindable page, SettingItemVisualGroup group, string parentId, string alert)
         {
             string id = "visualGroup_" + this.groupsShown.Count;
             page.InsertTemplate("Setting.VisualGroup", id, parentId);
             page.UpdateHtml(id + ".name", HtmlAction.SetInnerHtml, group.Name);
-            if (alert)
-                page.AddEventHandler(id + ".name", HtmlEvent.Click, (e, a) => this.Reshow(group.Name));
+            if (alert != null)
+                page.AddEventHandler(id + ".name", HtmlEvent.Click, (e, a) => this.Reshow(alert));
             foreach (var action in new[] { group.FirstActionInfo, group.SecondActionInfo }.OfType<GroupActionInfo>().Select((action, i) => (action, id: id + ".action" + i)))
             {
                 page.UpdateHtml(action.id, HtmlAction.SetInnerHtml, action.action.Tooltip);
@@ -187,9 +187,9 @@ namespace TradingPlatform.Start
 
         /// <summary>
         /// The action, after a Yes where it asks first; the page then shows what it made (or the
-        /// alert it names). An action whose ManualChangesApplyingType is Immediately (Clone, Delete)
-        /// applies the changes waiting for Apply first, so a clone copies the alert as the page has
-        /// it; a Deferred one (Add alert) leaves them waiting.
+        /// first alert of the name it hands back). An action whose ManualChangesApplyingType is
+        /// Immediately (Clone, Delete) applies the changes waiting for Apply first, so a clone copies
+        /// the alert as the page has it; a Deferred one (Add alert) leaves them waiting.
         /// </summary>
         private void Run(GroupActionInfo action)
         {
@@ -197,7 +197,8 @@ namespace TradingPlatform.Start
             {
                 if (action.ManualChangesApplyingType == ManualChangesApplyingType.Immediately)
                     this.Apply();
-                this.Reshow(action.Execute());
+                string named = action.Execute();
+                this.Reshow((this.customizable.Settings.SelectMany(WithInner).FirstOrDefault(i => i.Value is AlertData && (i.VisualGroup as SettingItemVisualGroup)?.Name == named)?.Value as AlertData)?.ID);
             }
             if (action.NeedActionConfirmation)
                 Application.Instance.Notifications.ShowConfirmation(action.ConfirmationText, result =>
@@ -210,7 +211,7 @@ namespace TradingPlatform.Start
         }
 
         /// <summary>
-        /// The settings read again and shown in place of the old, with the alert named open (else
+        /// The settings read again and shown in place of the old, with the alert of that ID open (else
         /// the first). The actions change the owner's alerts, not those on the page, so an alert
         /// edited and still on the owner is shown as the page had it: an edit not yet applied is kept.
         /// </summary>
@@ -349,16 +350,16 @@ namespace TradingPlatform.Start
         /// back in none: the chart hands its five VWAPs' settings, listed flat under one name each, to
         /// every VWAP, which reads the first. A new list: the owner's setter takes its merged groups
         /// out of the list it is given. An alert given back may have a new name, which its button
-        /// takes from the owner's alerts: the page then shows the alerts again, the same alert open.
+        /// takes from the owner's alerts: the page then shows the alerts again, the same alert open (by
+        /// its ID: two alerts may share a name).
         /// </summary>
         public void Apply()
         {
             List<SettingItem> applied = Picked(this.settings, this.waiting.Contains);
-            string shown = this.settings.SelectMany(WithInner).FirstOrDefault(i => i.Value is AlertData && (i.VisualGroup as SettingItemVisualGroup)?.Name == this.alertShown)?.Value is AlertData alert ? alert.ID : null;
             this.customizable.Settings = applied;
             this.waiting.Clear();
             if (applied.SelectMany(WithInner).Any(i => i.Value is AlertData))
-                this.Reshow((this.customizable.Settings.SelectMany(WithInner).FirstOrDefault(i => (i.Value as AlertData)?.ID == shown)?.VisualGroup as SettingItemVisualGroup)?.Name);
+                this.Reshow(this.alertShown);
         }
 
         /// <summary>

@@ -209,7 +209,8 @@ namespace TradingPlatform.Tests.Views
         /// An enabled message alert whose condition an orders panel's working order meets, its text
         /// edited on the Panel Settings: nothing is said on the edit, nor when Add alert shows the page again
         /// with the edit still pending; the alert's Clone applies it first, so the alert and its clone say the new text.
-        /// The clone, renamed and applied, keeps its editor open, and its button shows the new name.
+        /// The clone, renamed and applied, keeps its editor open, and its button shows the new name. Renamed to the
+        /// first alert's name and applied, it stays the one open; the first's button opens the first, which takes an edit and Apply.
         /// </summary>
         [Fact]
         public void AnEnabledAlertsEditWaitsThroughAddAlertAndCloneAppliesIt()
@@ -240,6 +241,15 @@ namespace TradingPlatform.Tests.Views
                 page.Click("settings_apply");
                 Assert.Equal(new[] { "Alerts", "Action 1", "Action 2", "Zed", "Filter" }, page.Elements.Where(e => e.Id.EndsWith(".name")).Select(e => e.Text));
                 Assert.Equal("Zed", page.Elements.Single(e => e.Id == name).Value);
+
+                page.Edit(name, "Action 1");
+                page.Click("settings_apply");
+                Assert.Equal(3, page.Elements.Count(e => e.Template == "Setting.ClosedAlert"));
+                page.Click(page.Elements.First(e => e.Text == "Action 1").Id);
+                page.Edit(name, "Drei");
+                page.Click("settings_apply");
+                Assert.Equal(new[] { "Alerts", "Drei", "Action 2", "Action 1", "Filter" }, page.Elements.Where(e => e.Id.EndsWith(".name")).Select(e => e.Text));
+                Assert.Equal("Drei", page.Elements.Single(e => e.Id == name).Value);
             });
         }
     }
