@@ -237,7 +237,8 @@ namespace TradingPlatform.Tests.Chart
             {
                 Draw(feed, DrawingType.Line);
                 feed.Frame().Dispose();
-                Point a = ClickPoint(feed, 0), b = ClickPoint(feed, 1);
+                var drawn = (DataCacheTool)feed.Chart.Drawings.GetAll(null).Last();
+                Point a = ScreenPoint(feed, drawn, 0), b = ScreenPoint(feed, drawn, 1);
                 feed.Native.Click(new Point(a.X, b.Y + 40));
                 feed.Native.Click(new Point((a.X + b.X) / 2, (a.Y + b.Y) / 2), button: NativeMouseButtons.Right);
 
@@ -247,6 +248,36 @@ namespace TradingPlatform.Tests.Chart
                 var line = feed.Chart.AllWindowsHoverAndSelectedTools.Single();
                 menu.Items.Single(item => item.Visible && item.Text?.EndsWith("Lock") == true).Action(null);
                 Assert.True(line.Locked);
+            }
+        }
+
+        /// <summary>
+        /// A press takes a line of width 1 (a horizontal line, a trend line's handle) within a few pixels of it, and
+        /// not 20 px beside it.
+        /// </summary>
+        [Fact]
+        public void APressTakesALineOnlyAFewPixelsBesideIt()
+        {
+            using (var feed = new FeedChart())
+            {
+                Draw(feed, DrawingType.Line);
+                var line = (DataCacheTool)feed.Chart.Drawings.GetAll(null).Last();
+                Draw(feed, DrawingType.HorizontalLine);
+                feed.Frame().Dispose();
+                Point a = ScreenPoint(feed, line, 0), b = ScreenPoint(feed, line, 1);
+                // 20 px below the horizontal line, and 20 px each way past the trend line's end (28 px from it).
+                foreach (var beside in new[] { new Point(a.X + 60, a.Y + 20), new Point(b.X + 20, b.Y + 20) })
+                {
+                    feed.Native.Click(beside);
+                    Assert.Empty(feed.Chart.AllWindowsSelectedTools);
+                }
+
+                feed.Native.Click(new Point(a.X + 60, a.Y + 2));
+                Assert.Single(feed.Chart.AllWindowsSelectedTools);
+                double price = line.Points[1][1];
+                feed.Native.Click(new Point(b.X + 3, b.Y + 3));
+                feed.Native.Click(new Point(b.X + 3, b.Y + 3), new Point(b.X, b.Y + 40));
+                Assert.NotEqual(price, line.Points[1][1]);
             }
         }
 
@@ -307,6 +338,13 @@ namespace TradingPlatform.Tests.Chart
         {
             var window = feed.Chart.MainWindow.ClientRectangle;
             return new Point(window.Left + 60 + 25 * i, window.Top + window.Height * (i % 2 + 1) / 3);
+        }
+
+        /// <summary>Where the drawing's i-th point is on the screen (its time is that of the bar clicked).</summary>
+        private static Point ScreenPoint(FeedChart feed, DataCacheTool tool, int i)
+        {
+            var converter = feed.Chart.MainWindow.PointsConverter;
+            return new Point((int)Math.Round(converter.GetScreenX(tool.Points[i][0])), (int)Math.Round(converter.GetScreenY(tool.Points[i][1])));
         }
 
         private static bool Close(Color a, Color b) => Math.Abs(a.R - b.R) + Math.Abs(a.G - b.G) + Math.Abs(a.B - b.B) < 120;

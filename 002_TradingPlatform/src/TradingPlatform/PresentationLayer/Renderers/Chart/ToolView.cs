@@ -20,9 +20,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         #region Constants
 
         /// <summary>
-        /// Distance in pixels within which a point or line counts as hit.
+        /// Squared distance in pixels within which a point or line counts as hit (5 px), as the
+        /// drawing's HitTestSize is the square of its halo's width.
         /// </summary>
-        protected const int DefaultHitTestSize = 5;
+        protected const int DefaultHitTestSize = 25;
         private const int PointRadius = 4;
         private const int BilletPadding = 3;
 
@@ -534,7 +535,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             for (int i = 1; i < this.screenPoints.Length; i++)
             {
-                if (ChartMath.CalcDistanceFromPointToSection(this.screenPoints[i - 1], this.screenPoints[i], x, y) <= this.HitTestSize)
+                if (ChartMath.CalcDistanceSqrFromPointToSection(this.screenPoints[i - 1], this.screenPoints[i], x, y) <= this.HitTestSize)
                     return true;
             }
             return false;
@@ -562,7 +563,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         protected bool IsSelectedLineWithRay(Point p1, Point p2, DrawingRayType rayType, Rectangle screenRect, int x, int y)
         {
-            if (ChartMath.CalcDistanceFromPointToSection(p1, p2, x, y) <= this.HitTestSize)
+            if (ChartMath.CalcDistanceSqrFromPointToSection(p1, p2, x, y) <= this.HitTestSize)
                 return true;
 
             if (rayType == DrawingRayType.NoRay || p1 == p2)
@@ -571,13 +572,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             if (rayType == DrawingRayType.Ray || rayType == DrawingRayType.RightRay || rayType == DrawingRayType.DoubleRay)
             {
                 var end = RayEnd(p1.X, p1.Y, p2.X, p2.Y, screenRect);
-                if (ChartMath.CalcDistanceFromPointToSection(p2, Point.Round(end), x, y) <= this.HitTestSize)
+                if (ChartMath.CalcDistanceSqrFromPointToSection(p2, Point.Round(end), x, y) <= this.HitTestSize)
                     return true;
             }
             if (rayType == DrawingRayType.LeftRay || rayType == DrawingRayType.DoubleRay)
             {
                 var end = RayEnd(p2.X, p2.Y, p1.X, p1.Y, screenRect);
-                if (ChartMath.CalcDistanceFromPointToSection(p1, Point.Round(end), x, y) <= this.HitTestSize)
+                if (ChartMath.CalcDistanceSqrFromPointToSection(p1, Point.Round(end), x, y) <= this.HitTestSize)
                     return true;
             }
             return false;
@@ -614,9 +615,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         protected virtual int FindSelectedPoint(int x, int y)
         {
+            double size = Math.Sqrt(this.HitTestSize);
             for (int i = this.HandlesCount - 1; i >= 0; i--)
             {
-                if (Math.Abs(this.screenPoints[i][0] - x) <= this.HitTestSize && Math.Abs(this.screenPoints[i][1] - y) <= this.HitTestSize)
+                if (Math.Abs(this.screenPoints[i][0] - x) <= size && Math.Abs(this.screenPoints[i][1] - y) <= size)
                     return i;
             }
             return -1;
