@@ -14,9 +14,10 @@ namespace TradingPlatform.BusinessLayer
     /// How a setting item is written to XML and read back: its kind, name, text, order and value.
     /// Values of the kinds settings hold (numbers, text, dates, enums, colours, fonts, colour
     /// pairs, select items, line options, lists of settings, objects that write themselves to XML,
-    /// other serializable objects by their fields: periods, ranges, colouring levels; not
-    /// collections, nor delegates and others that serialize themselves) are kept;
-    /// others are left out.
+    /// other serializable objects by their fields: periods, ranges, colouring levels; a drawing's
+    /// points as rows of numbers and its time frames by their names; a symbol or account by its
+    /// id and its connection's, found again among the connections'; not other collections, nor
+    /// delegates and others that serialize themselves) are kept; others are left out.
     /// </summary>
     internal static class SettingItemXml
     {
@@ -107,9 +108,18 @@ namespace TradingPlatform.BusinessLayer
                 case int _:
                 case long _:
                 case ulong _:
-                case double _:
                 case decimal _:
                     return new XElement(value.GetType().Name, Convert.ToString(value, Inv));
+                case double number:
+                    return new XElement(nameof(Double), number.ToString("R", Inv));
+                case double[][] points:
+                    return new XElement("Points", points.Select(p => new XElement("Point", string.Join(" ", p.Select(v => v.ToString("R", Inv))))));
+                case Symbol symbol:
+                    return new XElement(nameof(Symbol), new XAttribute("Id", symbol.Id), new XAttribute("ConnectionId", symbol.ConnectionId));
+                case Account account:
+                    return new XElement(nameof(Account), new XAttribute("Id", account.Id), new XAttribute("ConnectionId", account.ConnectionId));
+                case TimeFrameConfig config:
+                    return new XElement(nameof(TimeFrameConfig), config.TFList.Select(t => new XElement("TimeFrame", t)));
                 case object serializable when serializable.GetType().IsSerializable && !(serializable is System.Collections.IEnumerable || serializable is System.Runtime.Serialization.ISerializable):
                     return new XElement("Fields", new XAttribute("Type", serializable.GetType().AssemblyQualifiedName),
                         serializable.GetType().GetFields(Fields).Select(f => (f.Name, Value: WriteValue(f.GetValue(serializable))))
@@ -191,6 +201,20 @@ namespace TradingPlatform.BusinessLayer
                         if (fieldsType.GetField((string)field.Attribute("Name"), Fields) is FieldInfo fieldInfo && TryReadValue(field.Elements().First(), info, out object fieldValue))
                             fieldInfo.SetValue(result, fieldValue);
                     }
+                    return true;
+                case "Points":
+                    result = value.Elements().Select(p => p.Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(v => double.Parse(v, Inv)).ToArray()).ToArray();
+                    return true;
+                case nameof(Symbol):
+                    result = Core.Instance.GetSymbol(new SymbolInfo((string)value.Attribute("ConnectionId"), (string)value.Attribute("Id")));
+                    return result != null;
+                case nameof(Account):
+                    result = Core.Instance.GetAccount(new AccountInfo((string)value.Attribute("ConnectionId"), (string)value.Attribute("Id")));
+                    return result != null;
+                case nameof(TimeFrameConfig):
+                    var config = new TimeFrameConfig();
+                    config.TFList.AddRange(value.Elements("TimeFrame").Select(t => t.Value));
+                    result = config;
                     return true;
                 case nameof(String):
                     result = text;
