@@ -6,6 +6,7 @@ using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Hotkeys;
 using TradingPlatform.PresentationLayer.Plugins.Hotkeys.Custom;
 using TradingPlatform.PresentationLayer.Plugins.ViewControllers;
+using TradingPlatform.PresentationLayer.Renderers.Chart;
 
 namespace TradingPlatform.Start
 {
@@ -52,6 +53,21 @@ namespace TradingPlatform.Start
                 if (this.chart != null && new SettingsHolder(value).TryGetValue("Settings", out SettingItem item))
                     this.chart.Settings = item.Value as IList<SettingItem>;
             }
+        }
+
+        /// <summary>
+        /// A template's drawings keep the symbol they were drawn on: applying a template takes every symbol out of its
+        /// settings, the drawings' too (ClearSymbols), and a drawing without one has no chart to show on. They are set
+        /// aside and loaded after the rest, as a paste loads drawings.
+        /// </summary>
+        protected override void ApplyTemplate(IList<SettingItem> settings)
+        {
+            var chartSettings = new SettingsHolder(settings).GetValueOrDefault("Settings")?.Value as IList<SettingItem>;
+            SettingItem drawings = new SettingsHolder(chartSettings).GetValueOrDefault(Resources.Drawings);
+            chartSettings?.Remove(drawings);
+            base.ApplyTemplate(settings);
+            if (drawings != null && this.chart.Drawings is CompositeToolsCache cache)
+                cache.LoadDrawings(new SettingsHolder(new[] { drawings }));
         }
 
         private void InitializeViews()

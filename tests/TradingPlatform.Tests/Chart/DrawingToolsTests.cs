@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using TradingPlatform.BusinessLayer;
@@ -223,6 +224,36 @@ namespace TradingPlatform.Tests.Chart
 
                 Assert.Equal(string.Empty, NativeControlStub.Logged(() => other.Chart.Settings = feed.Chart.Settings));
                 Assert.Equal(expected, other.Chart.Drawings.GetAll(null).Count);
+            }
+        }
+
+        /// <summary>
+        /// A chart template saved with a line and an alert line and applied (read back from its file) brings both back at
+        /// their price, drawn, with nothing logged.
+        /// </summary>
+        [Fact]
+        public void AnAppliedChartTemplateBringsBackItsLines()
+        {
+            Program.LoadTheme();
+            using (var feed = new FeedChart())
+            {
+                void RemoveAll() => feed.Chart.Drawings.GetAll(null).ForEach(feed.Chart.Drawings.Remove);
+                RemoveAll();
+                double price = Draw(feed, DrawingType.HorizontalLine);
+                Draw(feed, DrawingType.AlertHorizontalLine);
+                PanelTemplates.Save(feed.Panel.PluginInfo.Name, "lines", feed.Panel.SettingsToDuplicate);
+                RemoveAll();
+                using (var empty = feed.Frame())
+                {
+                    string logged = NativeControlStub.Logged(() => typeof(Plugin).GetMethod("ApplyTemplateClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(feed.Panel, new object[] { new NativeMenuItem { Text = "lines" } }));
+                    File.Delete(Path.Combine(FilesHelper.PathTemplatesFolder, feed.Panel.PluginInfo.Name + ".xml"));
+
+                    Assert.Equal(string.Empty, logged);
+                    Assert.Equal(new[] { price, price }, feed.Chart.Drawings.GetAll(null).Select(d => ((DataCacheTool)d).Points[0][1]));
+                    int y = ClickPoint(feed, 0).Y;
+                    using (var after = feed.Frame())
+                        Assert.True(Enumerable.Range(0, after.Width).Count(x => after.GetPixel(x, y) != empty.GetPixel(x, y)) > after.Width / 2);
+                }
             }
         }
 
