@@ -110,8 +110,11 @@ namespace TradingPlatform.Start
         /// parent, by name in the list that holds it (the first of a name counting), has its
         /// delegate called on showing (changed null, before the editors are made, so no value goes
         /// back) for each parent found, and after a change, which has gone back by then, for the
-        /// changed setting; one whose delegate answers true is shown again, its editor filled in anew
-        /// (Update) and its texts put back (a colour pair's pickers blank theirs as they are filled in).
+        /// changed setting; one whose delegate answers true has its editor filled in anew (Update), and
+        /// each whose delegate ran has its texts put back, whatever it answers: a colour pair's pickers
+        /// blank theirs as they are filled in, and some delegates fill the editor in themselves and
+        /// answer false (ClusterChartRenderer.ChangeRelationOfCluser, the histogram's trade and delta
+        /// colours).
         /// A value that a relation changes (the chart's right margin on a switch of its unit) raises
         /// its editor's change, so it goes back, or waits for Apply, as an edit does.
         /// </summary>
@@ -123,18 +126,18 @@ namespace TradingPlatform.Start
                     Dictionary<SettingItem, IEnumerable<object>> parents = dependent.Relation.Dependencies
                         .Select(d => (parent: list.FirstOrDefault(i => i.Name == d.Key), values: d.Value)).Where(p => p.parent != null).ToDictionary(p => p.parent, p => p.values);
                     foreach (SettingItem parent in parents.Keys.Where(p => changed == null || p == changed).ToList())
+                    {
                         if (dependent.Relation.RelationDelegate(new SettingItemRelationParameters(parent, dependent, parents, changed == null)))
-                        {
                             dependent.Update();
-                            this.reshown.Add(dependent);
-                        }
+                        this.reshown.Add(dependent);
+                    }
                 }
             this.Follow(this.controllers);
         }
 
         /// <summary>
         /// Each editor, and those inside groups, shown and enabled as its setting is (inside a
-        /// disabled group, disabled); one whose setting a relation showed again has its texts again.
+        /// disabled group, disabled); one whose setting's relation ran has its texts again.
         /// </summary>
         private void Follow(IEnumerable<SettingItemViewController> editors, bool enabled = true)
         {

@@ -324,8 +324,10 @@ namespace TradingPlatform.Tests.Views
 
         /// <summary>
         /// The volume analysis screen runs the settings' relations on each change: in the imbalance view
-        /// the limit of its zones hides once its zones are unticked, the histogram background's delta colours
-        /// stay hidden there, and the delta colours that the delta colouring shows have their captions back.
+        /// the limit of its zones shows, and hides once its zones are unticked; the histogram background's
+        /// delta colours show with their captions in the double and single views (their relation fills
+        /// them in itself and answers false) and hide in the imbalance view; and the delta colours that
+        /// the delta colouring shows have their captions back.
         /// </summary>
         [Fact]
         public void TheVolumeAnalysisSettingsFollowTheirRelationsOnEachChange()
@@ -342,15 +344,20 @@ namespace TradingPlatform.Tests.Views
                         page.Click(page.Elements.SkipWhile(e => e.Text != selector).First(e => e.Kind == ElementKind.Button).Id);
                         application.Opened.Last().Parameters.Values.OfType<List<ComboItem>>().Single().Single(i => (int)i.Value == value).Action();
                     }
+                    bool LimitShown() => page.Elements.First(e => e.Text == "Limit visible Imbalance Zones").Visible;
+                    bool HistogramDeltaShows(string text) => page.Elements.Any(e => e.Visible && e.Text == text && e.ParentId == page.Elements.First(p => p.Text == "PositiveColor").ParentId);
                     Pick("ViewTypeText", (int)ClusterChartRendererDataSourceMode.ImbalanceView);
+                    Assert.True(LimitShown());
                     page.Check(page.Elements.SkipWhile(e => e.Text != "Show Imbalance Zones").First(e => e.Kind == ElementKind.Check).Id, false);
-                    bool limitShown = page.Elements.First(e => e.Text == "Limit visible Imbalance Zones").Visible;
+                    Assert.False(LimitShown());
                     Pick("BackgroundText", (int)ClusterChartRendererBackGround.Histogram);
-                    bool histogramDeltaShown = page.Elements.Any(e => e.Visible && e.Text == "PositiveColor");
+                    Pick("ViewTypeText", (int)ClusterChartRendererDataSourceMode.Double);
+                    Assert.True(HistogramDeltaShows("Positive"));
+                    Pick("ViewTypeText", (int)ClusterChartRendererDataSourceMode.Single);
+                    Assert.True(HistogramDeltaShows("Positive"));
+                    Pick("ViewTypeText", (int)ClusterChartRendererDataSourceMode.ImbalanceView);
+                    Assert.False(HistogramDeltaShows("PositiveColor"));
                     Pick("BackgroundText", (int)ClusterChartRendererBackGround.ColoringByDelta);
-
-                    Assert.False(limitShown);
-                    Assert.False(histogramDeltaShown);
                     Assert.Contains(page.Elements, e => e.Visible && e.Text == "BuyColorLabel");
                 }
                 finally
