@@ -28,8 +28,10 @@ namespace TradingPlatform.Tests.Views
             foreach (double[] trade in new[] { new[] { 3, 4506.0 }, new[] { 1, 4505.25 }, new[] { 8, 4506.5 } })
                 table.AddItem(new ObjectItem<double[]>(columns, trade));
             table.OnResize();
-            // The header is laid out by the table's first frame.
-            Assert.True(NativeControlStub.WaitFor(() => table.HitTest(Center(table, 1)).ColumnIndex == 1));
+            // The header is laid out by the table's first frame after the resize. A frame drawn before the resize (the table
+            // still 0 wide) places the columns too but gives the header no room: the header's centre then hits column 1 in
+            // the rows' zone, where a click sorts nothing.
+            Assert.True(NativeControlStub.WaitFor(() => table.HitTest(Center(table, 1)) is { Zone: TableZone.Header, ColumnIndex: 1 }));
 
             native.Click(Center(table, 1));
             Assert.True(NativeControlStub.WaitFor(() => table.GetItems<double[]>().Select(t => t[1]).SequenceEqual(new[] { 4505.25, 4506.0, 4506.5 })), State(table));
