@@ -312,6 +312,27 @@ namespace TradingPlatform.Tests.Chart
             }
         }
 
+        /// <summary>
+        /// A press takes an extended line on its ray past its second point, as it is drawn there, and not 20 px beside it.
+        /// </summary>
+        [Fact]
+        public void APressTakesALineOnItsRay()
+        {
+            using (var feed = new FeedChart())
+            {
+                Draw(feed, DrawingType.ExtendedLine);
+                var line = (DataCacheTool)feed.Chart.Drawings.GetAll(null).Last();
+                feed.Frame().Dispose();
+                Point a = ScreenPoint(feed, line, 0), b = ScreenPoint(feed, line, 1);
+                // Half the line's length past b; the line is steep, so beside it is to the right.
+                var ray = new Point(b.X + (b.X - a.X) / 2, b.Y + (b.Y - a.Y) / 2);
+                feed.Native.Click(new Point(ray.X + 20, ray.Y));
+                Assert.Empty(feed.Chart.AllWindowsSelectedTools);
+                feed.Native.Click(new Point(ray.X + 2, ray.Y));
+                Assert.Single(feed.Chart.AllWindowsSelectedTools);
+            }
+        }
+
         /// <summary>Draws a tool of the kind with a click for each of its points; gives the price of the first click.</summary>
         internal static double Draw(FeedChart feed, DrawingType type, Action afterFirstClick = null)
         {

@@ -526,13 +526,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         #region Hit tests
 
         /// <summary>
-        /// Whether (x, y) lies on the drawing: on one of its points or on the lines between them.
+        /// Whether (x, y) lies on the drawing: on one of its points or on the lines between them, and
+        /// for a drawing of two points on the rays its ray type draws (a line's, LineToolView).
         /// </summary>
         public virtual bool IsSelectCheck(int x, int y, Rectangle screenRect)
         {
             if (this.FindSelectedPoint(x, y) != -1)
                 return true;
 
+            if (this.screenPoints.Length == 2)
+                return this.IsSelectedLineWithRay(new Point(this.screenPoints[0][0], this.screenPoints[0][1]), new Point(this.screenPoints[1][0], this.screenPoints[1][1]), screenRect, x, y);
             for (int i = 1; i < this.screenPoints.Length; i++)
             {
                 if (ChartMath.CalcDistanceSqrFromPointToSection(this.screenPoints[i - 1], this.screenPoints[i], x, y) <= this.HitTestSize)
