@@ -189,8 +189,10 @@ namespace TradingPlatform.Start
         }
 
         /// <summary>
-        /// The action, after a Yes where it asks first; the page then shows what it made (or the
-        /// first alert of the name it hands back). An action whose ManualChangesApplyingType is
+        /// The action, after a Yes where it asks first; the page then shows the alert it made (by its
+        /// ID: the name it hands back is one HTML-encoding short of the name its owner then shows, as
+        /// setting the alerts encodes every name once more), else the first alert of the name it hands
+        /// back (Delete). An action whose ManualChangesApplyingType is
         /// Immediately (Clone, Delete) applies the changes waiting for Apply first, so a clone copies
         /// the alert as the page has it; a Deferred one (Add alert) leaves them waiting.
         /// </summary>
@@ -200,8 +202,10 @@ namespace TradingPlatform.Start
             {
                 if (action.ManualChangesApplyingType == ManualChangesApplyingType.Immediately)
                     this.Apply();
+                var shown = this.settings.SelectMany(WithInner).Select(i => i.Value).OfType<AlertData>().Select(alert => alert.ID).ToList();
                 string named = action.Execute();
-                this.Reshow((this.customizable.Settings.SelectMany(WithInner).FirstOrDefault(i => i.Value is AlertData && (i.VisualGroup as SettingItemVisualGroup)?.Name == named)?.Value as AlertData)?.ID);
+                var alerts = this.customizable.Settings.SelectMany(WithInner).Where(i => i.Value is AlertData).ToList();
+                this.Reshow(((alerts.FirstOrDefault(i => !shown.Contains(((AlertData)i.Value).ID)) ?? alerts.FirstOrDefault(i => (i.VisualGroup as SettingItemVisualGroup)?.Name == named))?.Value as AlertData)?.ID);
             }
             if (action.NeedActionConfirmation)
                 Application.Instance.Notifications.ShowConfirmation(action.ConfirmationText, result =>

@@ -75,6 +75,25 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
+        /// An alert named "A&amp;B" and applied: its Clone opens the clone, whose name its owner shows
+        /// encoded once more than the name Clone hands back.
+        /// </summary>
+        [Fact]
+        public void CloneOpensTheCloneOfAnAlertWhoseNameIsEncoded()
+        {
+            WithScreen(Plugin.TIMES_SALES, new string[0], (page, pick, panel) =>
+            {
+                page.Click(page.Elements.Single(e => e.Text == "Add alert").Id);
+                string name = page.Elements.Single(e => e.Kind == ElementKind.Edit && e.Value == "Action 1").Id;
+                page.Edit(name, "A&B");
+                page.Click("settings_apply");
+                page.Click(page.Elements.Single(e => e.Text == "Clone").Id);
+
+                Assert.EndsWith(" - clone", page.Elements.Single(e => e.Id == name).Value);
+            });
+        }
+
+        /// <summary>
         /// Each kind the action's list offers can be picked: its editor shows without a fault, and the
         /// table's alert then holds an action of that kind once applied.
         /// </summary>
