@@ -284,7 +284,7 @@ namespace TradingPlatform.Tests.Chart
 
         /// <summary>
         /// A press takes a line of width 1 (a horizontal line, a trend line's handle) within a few pixels of it, and
-        /// not 20 px beside it.
+        /// not 20 px beside it; a drag moves the line as far as the mouse goes.
         /// </summary>
         [Fact]
         public void APressTakesALineOnlyAFewPixelsBesideIt()
@@ -305,6 +305,10 @@ namespace TradingPlatform.Tests.Chart
 
                 feed.Native.Click(new Point(a.X + 60, a.Y + 2));
                 Assert.Single(feed.Chart.AllWindowsSelectedTools);
+                // Dragged, it goes as far as the mouse from the press, the way before the drag starts too.
+                var level = (DataCacheTool)feed.Chart.Drawings.GetAll(null).Last();
+                feed.Native.Click(new Point(a.X + 60, a.Y + 2), new Point(a.X + 60, a.Y + 32));
+                Assert.InRange(ScreenPoint(feed, level, 0).Y, a.Y + 29, a.Y + 31);
                 double price = line.Points[1][1];
                 feed.Native.Click(new Point(b.X + 3, b.Y + 3));
                 feed.Native.Click(new Point(b.X + 3, b.Y + 3), new Point(b.X, b.Y + 40));

@@ -664,13 +664,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
         /// <summary>
-        /// The drag starts: the screen points at its start are kept, the drawing moves relative to them.
+        /// The drag starts: the screen points at its start are kept, the drawing moves relative to them
+        /// by the distance from the press (PrevX, PrevY), so the way the mouse went before the drag
+        /// started counts too.
         /// </summary>
         public virtual void ProcessMoveStart(double x, double y)
         {
             this.movement.Moving = true;
-            this.movement.PrevX = (int)Math.Round(x);
-            this.movement.PrevY = (int)Math.Round(y);
             this.movement.PrevScreenPoints = new double[this.screenPoints.Length][];
             for (int i = 0; i < this.screenPoints.Length; i++)
                 this.movement.PrevScreenPoints[i] = new double[] { this.screenPoints[i][0], this.screenPoints[i][1] };
@@ -678,7 +678,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         /// <summary>
         /// The mouse moved to (x, y) while dragging: the pressed point goes there, or the whole
-        /// drawing moves by the distance from the start of the drag.
+        /// drawing moves by the distance from the press.
         /// </summary>
         public virtual void ProcessNewPosition(ChartWindow window, double x, double y, ChartCashItemSeries cashItemSeries)
         {
