@@ -169,12 +169,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             FibonacciLevelOptions[] levelsOptions = (dataCacheTool as FibonacciFansDataCacheTool).levelsOptions;
             foreach (FibonacciLevelOptions fibonacciFansLevelOptions in levelsOptions)
             {
-                if (fibonacciFansLevelOptions != null)
+                // A level not drawn yet (a disabled one loaded from a template) has no screenPoints
+                // and is skipped.
+                if (fibonacciFansLevelOptions?.screenPoints != null)
                 {
                     Point point = new Point(screenPoints[0][0], screenPoints[0][1]);
-                    // Rebuilds the same far endpoint used in drawing. This relies on screenPoints
-                    // having been filled by an earlier draw, and disabled levels keep their last
-                    // stored value.
+                    // Rebuilds the same far endpoint used in drawing; disabled levels keep their
+                    // last stored value.
                     Point point2 = new Point(screenPoints[1][0] + 20 * (screenPoints[1][0] - screenPoints[0][0]), fibonacciFansLevelOptions.screenPoints[0]);
                     if (IsSelectedLineWithRay(point, point2, screenRect, x, y))
                     {

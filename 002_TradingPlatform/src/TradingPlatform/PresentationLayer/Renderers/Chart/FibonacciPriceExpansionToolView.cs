@@ -263,9 +263,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             foreach (FibonacciLevelOptions fibLevelOption in (dataCacheTool as FibonacciPriceExpansionDataCacheTool).levelsOptions)
             {
-                // Reads screenPoints without a null check. Index 1 is the Y of the horizontal
-                // level line.
-                if (IsSelectedLineWithRay(new Point(fibLevelOption.screenPoints[0], fibLevelOption.screenPoints[1]), new Point(fibLevelOption.screenPoints[2], fibLevelOption.screenPoints[1]), screenRect, x, y) == true)
+                // A level never drawn on screen has null screenPoints and is skipped. Index 1 is
+                // the Y of the horizontal level line.
+                if (fibLevelOption.screenPoints != null && IsSelectedLineWithRay(new Point(fibLevelOption.screenPoints[0], fibLevelOption.screenPoints[1]), new Point(fibLevelOption.screenPoints[2], fibLevelOption.screenPoints[1]), screenRect, x, y) == true)
                     return true;
             }
 
