@@ -15,7 +15,8 @@ namespace TradingPlatform.BusinessLayer
     /// Values of the kinds settings hold (numbers, text, dates, enums, colours, fonts, colour
     /// pairs, select items, line options, lists of settings, objects that write themselves to XML,
     /// other serializable objects by their fields: periods, ranges, colouring levels; a drawing's
-    /// points as rows of numbers and its time frames by their names; a symbol or account by its
+    /// points as rows of numbers, its time frames by their names and its Fibonacci levels by their
+    /// properties (their lines by colour, style and width); a symbol or account by its
     /// id and its connection's, found again among the connections'; not other collections, nor
     /// delegates and others that serialize themselves) are kept; others are left out.
     /// </summary>
@@ -97,6 +98,14 @@ namespace TradingPlatform.BusinessLayer
                 case LineOptions line:
                     return new XElement("LineOptions", new XAttribute("Color", ColorText(line.Color)), new XAttribute("LineStyle", line.LineStyle),
                         new XAttribute("Width", line.Width), new XAttribute("Enabled", line.Enabled));
+                case ColorStyleWidth line:
+                    return new XElement(nameof(ColorStyleWidth), new XAttribute("Color", ColorText(line.Color)), new XAttribute("Style", line.Style), new XAttribute("Width", line.Width));
+                case List<FibonacciLevelOptions> levels:
+                    return new XElement("FibonacciLevels", levels.Select(WriteValue));
+                case FibonacciLevelOptions level:
+                    return new XElement("FibonacciLevel", new XAttribute("Type", level.GetType().AssemblyQualifiedName),
+                        level.GetType().GetProperties().Select(p => (p.Name, Value: WriteValue(p.GetValue(level))))
+                            .Where(p => p.Value != null).Select(p => new XElement("Property", new XAttribute("Name", p.Name), p.Value)));
                 case Enum e:
                     return new XElement("Enum", new XAttribute("Type", e.GetType().AssemblyQualifiedName), e.ToString());
                 case DateTime time:
@@ -178,6 +187,23 @@ namespace TradingPlatform.BusinessLayer
                         Width = (int)value.Attribute("Width"),
                         Enabled = (bool)value.Attribute("Enabled"),
                     };
+                    return true;
+                case nameof(ColorStyleWidth):
+                    result = new ColorStyleWidth(ColorOf((string)value.Attribute("Color")), (LineStyle)Enum.Parse(typeof(LineStyle), (string)value.Attribute("Style")), (int)value.Attribute("Width"));
+                    return true;
+                case "FibonacciLevels":
+                    result = value.Elements().Select(l => TryReadValue(l, info, out object level) ? (FibonacciLevelOptions)level : null).ToList();
+                    return true;
+                case "FibonacciLevel":
+                    var levelType = Type.GetType((string)value.Attribute("Type"), false);
+                    if (levelType == null)
+                        return false;
+                    result = Activator.CreateInstance(levelType);
+                    foreach (var property in value.Elements("Property"))
+                    {
+                        if (levelType.GetProperty((string)property.Attribute("Name")) is PropertyInfo propertyInfo && TryReadValue(property.Elements().First(), info, out object propertyValue))
+                            propertyInfo.SetValue(result, propertyValue);
+                    }
                     return true;
                 case "Enum":
                     var enumType = Type.GetType((string)value.Attribute("Type"), false);

@@ -228,8 +228,9 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>
-        /// A chart template saved with a line and an alert line and applied (read back from its file) brings both back at
-        /// their price, drawn, with nothing logged.
+        /// A chart template saved with a line, an alert line, a Fibonacci retracement, fans and price expansion (a level of each
+        /// disabled, one with its own caption colour) and applied (read back from its file) brings all back at their price,
+        /// drawn, the Fibonacci drawings with their levels, with nothing logged, also when the mouse moves beside them.
         /// </summary>
         [Fact]
         public void AnAppliedChartTemplateBringsBackItsLines()
@@ -241,15 +242,30 @@ namespace TradingPlatform.Tests.Chart
                 RemoveAll();
                 double price = Draw(feed, DrawingType.HorizontalLine);
                 Draw(feed, DrawingType.AlertHorizontalLine);
+                Draw(feed, DrawingType.FibonacciRetracement);
+                Draw(feed, DrawingType.FibonacciFans);
+                Draw(feed, DrawingType.FiboPriceExpansion);
+                string Levels() => string.Join("; ", feed.Chart.Drawings.GetAll(null).OfType<BaseFibonacciDataCacheTool>().SelectMany(f => f.levelsOptions)
+                    .Select(l => $"{l.Level} {l.IsEnabled} {l.UseCustom} {l.Line.Color.ToArgb()} {l.Line.Style} {l.Line.Width} {l.CaptionFont} {l.CaptionFontColor.ToArgb()}"));
+                var fibonacci = feed.Chart.Drawings.GetAll(null).OfType<BaseFibonacciDataCacheTool>().ToList();
+                fibonacci.ForEach(f => f.levelsOptions[1].IsEnabled = false);
+                fibonacci[0].levelsOptions[2].CaptionFontColor = Color.Red;
+                string levels = Levels();
                 PanelTemplates.Save(feed.Panel.PluginInfo.Name, "lines", feed.Panel.SettingsToDuplicate);
                 RemoveAll();
                 using (var empty = feed.Frame())
                 {
-                    string logged = NativeControlStub.Logged(() => typeof(Plugin).GetMethod("ApplyTemplateClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(feed.Panel, new object[] { new NativeMenuItem { Text = "lines" } }));
+                    string logged = NativeControlStub.Logged(() =>
+                    {
+                        typeof(Plugin).GetMethod("ApplyTemplateClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(feed.Panel, new object[] { new NativeMenuItem { Text = "lines" } });
+                        // The mouse left of the drawings, which hit-test each level, the disabled ones never drawn.
+                        feed.Native.Move(new Point(ClickPoint(feed, 0).X - 50, ClickPoint(feed, 0).Y));
+                    });
                     File.Delete(Path.Combine(FilesHelper.PathTemplatesFolder, feed.Panel.PluginInfo.Name + ".xml"));
 
                     Assert.Equal(string.Empty, logged);
-                    Assert.Equal(new[] { price, price }, feed.Chart.Drawings.GetAll(null).Select(d => ((DataCacheTool)d).Points[0][1]));
+                    Assert.Equal(new[] { price, price, price, price, price }, feed.Chart.Drawings.GetAll(null).Select(d => ((DataCacheTool)d).Points[0][1]));
+                    Assert.Equal(levels, Levels());
                     int y = ClickPoint(feed, 0).Y;
                     using (var after = feed.Frame())
                         Assert.True(Enumerable.Range(0, after.Width).Count(x => after.GetPixel(x, y) != empty.GetPixel(x, y)) > after.Width / 2);
