@@ -283,6 +283,69 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>
+        /// A line is on its chart alone; its menu's Availability entry All, then ticked, shows it on a second chart of its
+        /// symbol, and OnlyThis takes it back. With the chart's default All a new line shows there at once, and its copy,
+        /// pasted after the line moved, lands where the line was at the copy.
+        /// </summary>
+        [Fact]
+        public void AvailabilityShowsALineOnTheSymbolsChartsAndACopyKeepsItsPlace()
+        {
+            using (var feed = new FeedChart())
+            {
+                var chart = feed.Chart;
+                var panel = NativeWindowStub.Open(Plugin.CHART);
+                var second = (PlatformChart)typeof(ChartPanel).GetField("chart", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+                bool OnSecond(DataCacheTool tool) => second.ToolsRenderer.AllTools.Any(view => view.dataCacheTool == tool);
+                Point On(DataCacheTool tool) => new Point(ScreenPoint(feed, tool, 0).X + 60, ScreenPoint(feed, tool, 0).Y);
+                DataCacheTool Drawn()
+                {
+                    var before = chart.Drawings.GetAll(null);
+                    Draw(feed, DrawingType.HorizontalLine);
+                    return (DataCacheTool)chart.Drawings.GetAll(null).Except(before).Single();
+                }
+                List<NativeMenuItem> Availability(DataCacheTool tool)
+                {
+                    feed.Frame().Dispose();
+                    feed.Native.Click(On(tool), button: NativeMouseButtons.Right);
+                    var menu = ((OpeningApplication)Application.Instance).Opened.Last().Parameters.GetValue<NativeContextMenu>(PluginArgNames.sender);
+                    return menu.Items.Single(item => item.Text == "Availability.Key").Items;
+                }
+
+                var line = Drawn();
+                Assert.False(OnSecond(line));
+                Assert.Equal(new[] { ("All", false), ("OnlyThis", true) }, Availability(line).Select(item => (item.Text, item.Checked)));
+                Availability(line)[0].Action(null);
+                Assert.True(OnSecond(line) && Availability(line)[0].Checked);
+                Availability(line)[1].Action(null);
+                Assert.False(OnSecond(line));
+                chart.Drawings.Remove(line);
+
+                chart.DefaultDrawingAvailability = DrawingAvailability.All;
+                var shared = Drawn();
+                try
+                {
+                    Assert.True(OnSecond(shared));
+                    double price = shared.Points[0][1];
+                    feed.Frame().Dispose();
+                    feed.Native.Click(On(shared));
+                    chart.CommandProcessor.ExecuteCommand(new CopySelectedDrawingsChartCommand(chart));
+                    feed.Native.Click(On(shared), new Point(On(shared).X, On(shared).Y + 30));
+                    var before = chart.Drawings.GetAll(null);
+                    chart.CommandProcessor.ExecuteCommand(new PasteSelectedDrawingsChartCommand(chart));
+
+                    Assert.NotEqual(price, shared.Points[0][1]);
+                    Assert.Equal(new[] { price }, chart.Drawings.GetAll(null).Except(before).Select(drawing => ((DataCacheTool)drawing).Points[0][1]));
+                }
+                finally
+                {
+                    // The symbol's charts share it beyond this test's charts.
+                    chart.Drawings.Remove(shared);
+                    panel.Window.Close();
+                }
+            }
+        }
+
+        /// <summary>
         /// A press takes a line of width 1 (a horizontal line, a trend line's handle) within a few pixels of it, and
         /// not 20 px beside it; a drag moves the line as far as the mouse goes.
         /// </summary>

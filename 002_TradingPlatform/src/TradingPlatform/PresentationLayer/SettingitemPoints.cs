@@ -1,16 +1,19 @@
 using System;
+using System.Linq;
 using TradingPlatform.BusinessLayer;
 
 namespace TradingPlatform.PresentationLayer
 {
     /// <summary>
-    /// The anchor points of a drawing as a setting: each point is its time (ticks) and price. The
-    /// editor shows the first PointsInitialized of them and rounds prices with FindVariableTick.
+    /// The anchor points of a drawing as a setting: each point is its time (ticks) and price, as
+    /// they were when the setting was made (a copy: a copied drawing keeps them while the drawing
+    /// moves). The editor shows the first PointsInitialized of them and rounds prices with
+    /// FindVariableTick.
     /// </summary>
     public class SettingitemPoints : SettingItem
     {
         public SettingitemPoints(string name, double[][] value, int sortIndex = 0)
-            : base(name, value, sortIndex)
+            : base(name, value?.Select(point => (double[])point.Clone()).ToArray(), sortIndex)
         {
         }
 

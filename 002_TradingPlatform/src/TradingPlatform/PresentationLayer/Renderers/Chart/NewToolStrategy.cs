@@ -52,6 +52,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             this.placedPoints = 0;
             if (this.CurrentTool != null)
                 this.CurrentTool.PointsInitialized = 0;
+            // A new drawing is shown where the chart's default says (this chart alone or all its symbol's charts),
+            // where the drawing may be shown on all of them.
+            if (this.CurrentTool?.SupportGlobalAvailability == true)
+                this.CurrentTool.Availability = this.chart.DefaultDrawingAvailability;
         }
 
         public bool ProcessPosition(ChartMouseNativeEventArgs e)

@@ -25,7 +25,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             var tool = this.ToolView?.dataCacheTool;
             if (tool == null)
                 return;
-            this.UpdateSetting(StringTable.AvailabilityKey(), (int)(this.State ? DrawingAvailability.Global : DrawingAvailability.Local));
+            // As the menu's Availability entries do: the drawing moves between the chart's own drawings and those of
+            // all its symbol's charts, undone by Ctrl+Z.
+            this.Renderer.Chart.CommandProcessor.ExecuteCommand(new SetDrawingsAvailabilityChartCommand(this.Renderer.Chart, this.State ? DrawingAvailability.Global : DrawingAvailability.Local));
         }
     }
 }
