@@ -195,7 +195,7 @@ namespace HtmlPage
             switch (kind)
             {
                 case ElementKind.Check:
-                    var check = new CheckBox { AutoSize = true };
+                    var check = new CheckBox { AutoSize = true, UseMnemonic = false };
                     check.CheckedChanged += (s, e) =>
                     {
                         if (!this.syncing)
@@ -225,7 +225,7 @@ namespace HtmlPage
                     };
                     return edit;
                 case ElementKind.Button:
-                    var button = new Button { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink };
+                    var button = new Button { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, UseMnemonic = false };
                     button.Click += (s, e) =>
                     {
                         // A clicked element takes the keyboard, as in a browser (the hotkey editor
@@ -235,7 +235,7 @@ namespace HtmlPage
                     };
                     return button;
                 default:
-                    return new Label { AutoSize = true };
+                    return new Label { AutoSize = true, UseMnemonic = false };
             }
         }
 
