@@ -177,7 +177,7 @@ namespace TradingPlatform.Start
         {
             string id = "visualGroup_" + this.groupsShown.Count;
             page.InsertTemplate("Setting.VisualGroup", id, parentId);
-            page.UpdateHtml(id + ".name", HtmlAction.SetInnerHtml, group.Name);
+            page.UpdateHtml(id + ".name", HtmlAction.SetInnerHtml, System.Net.WebUtility.HtmlEncode(group.Name));
             if (alert != null)
                 page.AddEventHandler(id + ".name", HtmlEvent.Click, (e, a) => this.Reshow(alert));
             foreach (var action in new[] { group.FirstActionInfo, group.SecondActionInfo }.OfType<GroupActionInfo>().Select((action, i) => (action, id: id + ".action" + i)))
@@ -190,8 +190,7 @@ namespace TradingPlatform.Start
 
         /// <summary>
         /// The action, after a Yes where it asks first; the page then shows the alert it made (by its
-        /// ID: the name it hands back is one HTML-encoding short of the name its owner then shows, as
-        /// setting the alerts encodes every name once more), else the first alert of the name it hands
+        /// ID: two alerts may share a name), else the first alert of the name it hands
         /// back (Delete). An action whose ManualChangesApplyingType is
         /// Immediately (Clone, Delete) applies the changes waiting for Apply first, so a clone copies
         /// the alert as the page has it; a Deferred one (Add alert) leaves them waiting.

@@ -75,11 +75,11 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
-        /// An alert named "A&amp;B" and applied: its Clone opens the clone, whose name its owner shows
-        /// encoded once more than the name Clone hands back.
+        /// An alert named "A&amp;B", applied, and applied again with a message "Tom's &amp; Co", shows its
+        /// name as typed; its Clone opens the clone, whose name and message show as typed.
         /// </summary>
         [Fact]
-        public void CloneOpensTheCloneOfAnAlertWhoseNameIsEncoded()
+        public void AnAlertsNameAndMessageStayAsTypedThroughApplyAndClone()
         {
             WithScreen(Plugin.TIMES_SALES, new string[0], (page, pick, panel) =>
             {
@@ -87,9 +87,16 @@ namespace TradingPlatform.Tests.Views
                 string name = page.Elements.Single(e => e.Kind == ElementKind.Edit && e.Value == "Action 1").Id;
                 page.Edit(name, "A&B");
                 page.Click("settings_apply");
+                page.Click(page.Elements.Single(e => e.Text == "Actions_Container_Add").Id);
+                pick(".actionType.Value", "Message");
+                Func<PageElement> text = () => page.Elements.Single(e => e.Id.EndsWith(j.ll.걎검() + ".Value"));
+                page.Edit(text().Id, "Tom's & Co");
+                page.Click("settings_apply");
+                Assert.Equal("A&B", page.Elements.Single(e => e.Id == name).Value);
                 page.Click(page.Elements.Single(e => e.Text == "Clone").Id);
 
-                Assert.EndsWith(" - clone", page.Elements.Single(e => e.Id == name).Value);
+                Assert.Equal("A&B - clone", page.Elements.Single(e => e.Id == name).Value);
+                Assert.Equal("Tom's & Co", text().Value);
             });
         }
 

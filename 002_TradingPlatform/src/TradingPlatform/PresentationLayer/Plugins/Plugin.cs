@@ -3204,6 +3204,7 @@ public abstract class Plugin : IPlugin, IDisposable, ILocalizable, IPluginEvents
                         {
                             alertItems.Add(new SettingItemAlert(alert.Name, alert)
                             {
+                                Text = WebUtility.HtmlEncode(alert.Name),
                                 VisualGroup = new SettingItemVisualGroup(loc._(alert.Name), 0, alertsGroup)
                                 {
                                     FirstActionInfo = new GroupActionInfo(CloneAlertAction)

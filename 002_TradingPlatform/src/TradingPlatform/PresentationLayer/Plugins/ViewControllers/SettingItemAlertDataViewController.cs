@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.DataBinding;
 using TradingPlatform.BusinessLayer.Utils;
@@ -117,9 +116,7 @@ public class SettingItemAlertDataViewController : SettingItemViewController
         confirmTradingCheckBox.Populate();
         confirmTradingCheckBox.Checked = alertData.NeedConfirmTrading;
         nameTextBox.Populate();
-        // The stored name is HTML-decoded for editing, while the edit handler writes the raw text
-        // back.
-        nameTextBox.Text = WebUtility.HtmlDecode(alertData.Name);
+        nameTextBox.Text = alertData.Name;
         descriptionLabel.Populate();
         UpdateEnabledCheckBox();
     }

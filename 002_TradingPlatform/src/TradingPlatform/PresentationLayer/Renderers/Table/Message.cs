@@ -81,7 +81,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             get
             {
                 var settings = base.Settings;
-                settings.Add(new SettingItemString(Strings.Message, this.text));
+                settings.Add(new SettingItemString(Strings.Message, WebUtility.HtmlDecode(this.text)));
                 return settings;
             }
             set
@@ -89,8 +89,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 base.Settings = value;
 
                 var holder = new SettingsHolder(value);
-                // Goes through the setter, so loaded text is encoded again; text saved encoded
-                // comes back with its entities escaped a second time.
+                // Goes through the setter, so the text handed back decoded is stored encoded once.
                 this.Text = holder[Strings.Message].Value.ToString();
             }
         }

@@ -277,7 +277,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 var outAlertData = new AlertData //tmp object for serialization
                 {
                     Columns = GetColumnsCatalogData(),
-                    Name = alert.Name,
+                    Name = System.Net.WebUtility.HtmlDecode(alert.Name),
                     Groups = new List<ConditionGroup>(),
                     IsColoringAlert = alert.IsColoringAlert,
                     NeedConfirmTrading = alert.NeedConfirmTrading,

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Net;
 using System.Text;
 using System.Threading.Tasks;
 using TradingPlatform.BusinessLayer;
@@ -848,13 +847,13 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.TableFilterC
          messageTextBox.ValueChanged += MessageValueChanged;
       }
       /// <summary>
-      /// The stored message is HTML-decoded for editing but saved back as typed, without encoding.
+      /// The message is shown and saved back as typed.
       /// </summary>
       protected override void OnPopulate()
       {
          base.OnPopulate();
          messageTextBox.Initialize();
-         messageTextBox.Text = WebUtility.HtmlDecode(settingsHolder[j.ll.걧()].Value.ToString());
+         messageTextBox.Text = settingsHolder[j.ll.걧()].Value.ToString();
       }
       protected override void UpdateEnability()
       {
