@@ -42,7 +42,8 @@ namespace TradingPlatform.Start
 
         public string Status
         {
-            set => this.status.Text = value;
+            // An "&" is shown as it is, not taken as a mnemonic prefix.
+            set => this.status.Text = value?.Replace("&", "&&");
         }
 
         /// <summary>

@@ -59,13 +59,15 @@ namespace TradingPlatform.Start
         }
 
         /// <summary>
-        /// An alert (a chart's alert line crossed, ...) is shown as a notification; it comes on the
+        /// An alert (a chart's alert line crossed, ...) is shown as a notification, its title and text
+        /// as HTML shows them (a table alert hands them on HTML-encoded); it comes on the
         /// thread of the quote that raised it. One that hands an action (a table alert's order where
         /// the alert asks to confirm trading) asks Yes/No first (Confirmation).
         /// </summary>
         private void OnAlert(string message, string symbolName, string connectionName, Action action, string title) =>
             this.mainWindow.BeginInvoke((Action)(() =>
             {
+                (message, title) = (System.Net.WebUtility.HtmlDecode(message), System.Net.WebUtility.HtmlDecode(title));
                 if (action == null)
                 {
                     // Like a timer's tick, a posted call runs past the factory's filter: the status
