@@ -1,3 +1,4 @@
+using System;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
@@ -20,17 +21,18 @@ namespace TradingPlatform.Start
         {
             this.tradingToolbar = new ToolBarRenderer(this.Window.CreateRenderingControl("ChartTradingToolbar"));
             var mouseTrading = new MouseTradingChartCommand(this.chart);
-            ToolBarRendererButtonItem mouseTradingButton = this.AddTradingButton(mouseTrading);
+            ToolBarRendererButtonItem mouseTradingButton = this.AddTradingButton(() => new MouseTradingChartCommand(this.chart));
             this.chart.MouseTradingEnabledChanged += () => mouseTradingButton.Active = mouseTrading.IsActive;
-            this.AddTradingButton(new CreationDrawingChartCommand(this.chart, DrawingType.AlertHorizontalLine));
+            this.AddTradingButton(() => new CreationDrawingChartCommand(this.chart, DrawingType.AlertHorizontalLine));
             this.chart.ShowTradingToolbarRequested += this.UpdateLayout;
             this.BeforeDispose += _ => this.tradingToolbar.Dispose();
         }
 
-        private ToolBarRendererButtonItem AddTradingButton(IChartCommand command)
+        /// <summary>A click runs a new command: the processor disposes a command that it has run or cancelled.</summary>
+        private ToolBarRendererButtonItem AddTradingButton(Func<IChartCommand> command)
         {
-            var button = new ToolBarRendererButtonItem { Text = command.VisualName, ContentType = ToolBarRendererButtonItemContentType.Text };
-            button.OnMouseClick += _ => this.chart.CommandProcessor.ExecuteCommand(command);
+            var button = new ToolBarRendererButtonItem { Text = command().VisualName, ContentType = ToolBarRendererButtonItemContentType.Text };
+            button.OnMouseClick += _ => this.chart.CommandProcessor.ExecuteCommand(command());
             this.tradingToolbar.AddItem(button);
             return button;
         }

@@ -7,7 +7,7 @@ using TradingPlatform.BusinessLayer.Native;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.View.TradingTools.Controls;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
-using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Trading;
+using TradingPlatform.PresentationLayer.Renderers.Toolbar;
 using TradingPlatform.Start;
 using TradingPlatform.Start.Shell;
 using TradingPlatform.Tests.Views;
@@ -19,8 +19,8 @@ namespace TradingPlatform.Tests.Chart
     public class ChartTradingTests
     {
         /// <summary>
-        /// Mouse trading switched on by its command, then a left click on the chart: a buy order of the
-        /// order entry's quantity at the price under the point (a stop, the feed giving no quotes to be below).
+        /// Mouse trading switched on, off and on again by its button under the chart, then a left click on the chart:
+        /// a buy order of the order entry's quantity at the price under the point (a stop, the feed giving no quotes to be below).
         /// </summary>
         [Fact]
         public void MouseTradingClickPlacesABuyOrderAtTheClickedPrice()
@@ -28,7 +28,9 @@ namespace TradingPlatform.Tests.Chart
             using (var feed = new FeedChart())
             {
                 var chart = feed.Chart;
-                chart.CommandProcessor.ExecuteCommand(new MouseTradingChartCommand(chart));
+                var button = ((ToolBarRenderer)typeof(ChartPanel).GetField("tradingToolbar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(feed.Panel)).Items[0];
+                var click = (System.Action<ToolBarRendererBaseItem>)typeof(ToolBarRendererBaseItem).GetField(nameof(button.OnMouseClick), BindingFlags.Instance | BindingFlags.NonPublic).GetValue(button);
+                Assert.Equal(string.Empty, NativeControlStub.Logged(() => { click(button); click(button); click(button); }));
                 var window = chart.MainWindow;
                 int x = window.ClientRectangle.Left + window.ClientRectangle.Width / 2, y = window.ClientRectangle.Top + window.ClientRectangle.Height / 3;
                 double price = chart.Instrument.RoundPriceToTickSize(window.PointsConverter.GetDataY(y));
