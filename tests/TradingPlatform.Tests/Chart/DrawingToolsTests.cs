@@ -51,9 +51,9 @@ namespace TradingPlatform.Tests.Chart
                 double price = Draw(feed, DrawingType.FibonacciArcs);
 
                 chart.ProcessKeyDown(new NativeKeyEventArgs(NativeKey.Z, NativeModifierKeys.Control));
-                Assert.True(NativeControlStub.WaitFor(() => chart.Drawings.GetAll(null).Count == before));
+                Assert.True(NativeControlStub.WaitFor(() => DrawingsOf(chart).Count == before));
                 chart.ProcessKeyDown(new NativeKeyEventArgs(NativeKey.Y, NativeModifierKeys.Control));
-                Assert.True(NativeControlStub.WaitFor(() => chart.Drawings.GetAll(null).Count == before + 1));
+                Assert.True(NativeControlStub.WaitFor(() => DrawingsOf(chart).Count == before + 1));
 
                 Assert.Equal(price, ((DataCacheTool)chart.Drawings.GetAll(null).Last()).Points[0][1]);
             }
@@ -300,8 +300,10 @@ namespace TradingPlatform.Tests.Chart
 
         /// <summary>
         /// A line is on its chart alone; its menu's Availability entry All, then ticked, shows it on a second chart of its
-        /// symbol, and OnlyThis takes it back. With the chart's default All a new line shows there at once, and its copy,
-        /// pasted after the line moved, lands where the line was at the copy.
+        /// symbol, and OnlyThis takes it back. With the chart's default All a new line shows there at once, and Ctrl+Z
+        /// takes that line, not the chart's own one. A copy, pasted after the line moved, lands where the line was at the
+        /// copy, on this chart alone (OnlyThis ticked), and deleted it is not in the chart's settings. Ctrl+Z of All on the
+        /// chart's own line takes it back off the second chart.
         /// </summary>
         [Fact]
         public void AvailabilityShowsALineOnTheSymbolsChartsAndACopyKeepsItsPlace()
@@ -334,9 +336,14 @@ namespace TradingPlatform.Tests.Chart
                 Assert.True(OnSecond(line) && Availability(line)[0].Checked);
                 Availability(line)[1].Action(null);
                 Assert.False(OnSecond(line));
-                chart.Drawings.Remove(line);
+                // Out of the way of the lines drawn next.
+                feed.Frame().Dispose();
+                feed.Native.Click(On(line), new Point(On(line).X, On(line).Y - 40));
 
                 chart.DefaultDrawingAvailability = DrawingAvailability.All;
+                Drawn();
+                chart.CommandProcessor.Undo();
+                Assert.Equal(new[] { line }, chart.Drawings.GetAll(null));
                 var shared = Drawn();
                 try
                 {
@@ -350,12 +357,24 @@ namespace TradingPlatform.Tests.Chart
                     chart.CommandProcessor.ExecuteCommand(new PasteSelectedDrawingsChartCommand(chart));
 
                     Assert.NotEqual(price, shared.Points[0][1]);
-                    Assert.Equal(new[] { price }, chart.Drawings.GetAll(null).Except(before).Select(drawing => ((DataCacheTool)drawing).Points[0][1]));
+                    var copy = (DataCacheTool)chart.Drawings.GetAll(null).Except(before).Single();
+                    Assert.Equal(price, copy.Points[0][1]);
+                    feed.Frame().Dispose();
+                    feed.Native.Click(On(copy));
+                    Assert.Equal(new[] { false, true }, Availability(copy).Select(item => item.Checked));
+                    chart.Drawings.Remove(copy);
+                    var settings = new SettingsHolder((IList<SettingItem>)new SettingsHolder(feed.Panel.SettingsToDuplicate).GetValueOrDefault("Settings").Value);
+                    Assert.DoesNotContain(Resources._drawing + copy.Id, ((List<SettingItem>)settings.GetValueOrDefault(Resources.Drawings).Value).Select(item => item.Name));
+
+                    Availability(line)[0].Action(null);
+                    chart.CommandProcessor.Undo();
+                    Assert.False(OnSecond(line));
                 }
                 finally
                 {
-                    // The symbol's charts share it beyond this test's charts.
+                    // The symbol's charts share them beyond this test's charts.
                     chart.Drawings.Remove(shared);
+                    chart.Drawings.Remove(line);
                     panel.Window.Close();
                 }
             }
@@ -413,6 +432,21 @@ namespace TradingPlatform.Tests.Chart
                 Assert.Empty(feed.Chart.AllWindowsSelectedTools);
                 feed.Native.Click(new Point(ray.X + 2, ray.Y));
                 Assert.Single(feed.Chart.AllWindowsSelectedTools);
+            }
+        }
+
+        /// <summary>The chart's drawings, read again where Ctrl+Z or Ctrl+Y, which run on a worker thread, changed them meanwhile.</summary>
+        private static List<IDrawing> DrawingsOf(PlatformChart chart)
+        {
+            while (true)
+            {
+                try
+                {
+                    return chart.Drawings.GetAll(null);
+                }
+                catch (InvalidOperationException)
+                {
+                }
             }
         }
 

@@ -93,6 +93,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 return;
             }
 
+            // The drawing keeps its id in the cache it joins, so the commands that find it by id find it again.
+            int idNumber = newTool.IdNumber;
+            string id = newTool.Id;
             switch (availability)
             {
                 // Any value other than AllCharts lands here, so the drawing always ends up
@@ -118,11 +121,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     GlobalCache.Add(newTool);
                     break;
             }
+            newTool.IdNumber = idNumber;
+            newTool.Id = id;
         }
 
         public IDrawing FindById(string drawingId)
         {
-            // A local drawing wins over a shared one with the same id.
+            // Ids are unique across both caches (ToolsCache numbers from one sequence).
             return _instanceCache.FindById(drawingId) ?? GlobalCache.FindById(drawingId);
         }
 

@@ -104,8 +104,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             this.CurrentTool = null;
             this.ToolWindow = null;
             this.placedPoints = 0;
-            // Added through the chart's command processor, so that undo removes it again.
-            this.chart?.CommandProcessor.ExecuteCommand(new AddDrawingChartCommand(this.chart.Drawings, tool));
+            // Added through the chart's command processor to the collection of its scope, as a clone is, so that undo
+            // removes it again.
+            this.chart?.CommandProcessor.ExecuteCommand(new AddDrawingChartCommand(tool.GetRelatedCollection(this.chart), tool));
             this.ToolCreated?.Invoke(tool);
             if (stayInDrawingMode)
                 this.Reset(type);

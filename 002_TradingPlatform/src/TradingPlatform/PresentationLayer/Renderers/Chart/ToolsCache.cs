@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Chart;
 using TradingPlatform.PresentationLayer.Plugins;
@@ -16,6 +17,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         private readonly List<DataCacheTool> m_list;
 
         private readonly object m_sync;
+
+        private static int lastIdNumber = -1;
 
         public event Action<DrawingEventArgs> Added;
 
@@ -39,8 +42,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 throw new ArgumentException(Resources._this_drawing_is_not_a_DataCacheTool);
             }
-            // The number is taken before the lock, so two concurrent Adds can both get the same
-            // free number.
+            // The number is the next of the sequence that every cache shares.
             dataCacheTool.IdNumber = GetNextIdNumber();
             lock (m_sync)
             {
@@ -102,28 +104,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
         /// <summary>
-        /// Returns the smallest unused number, so freed numbers are reused: with ids {0, 1, 3} the
-        /// result is 2. Each call is quadratic in the tool count.
+        /// Numbers come from one sequence for every cache, a chart's own and the one its symbol's charts share, and are
+        /// not reused, so no two drawings that a chart shows share an id.
         /// </summary>
-        private int GetNextIdNumber()
+        private static int GetNextIdNumber()
         {
-            if (m_list.Count == 0)
-            {
-                return 0;
-            }
-            int[] ids = new int[m_list.Count];
-            for (var i = 0; i < m_list.Count; i++)
-            {
-                ids[i] = m_list[i].IdNumber;
-            }
-            for (int k = 0; k < int.MaxValue; k++)
-            {
-                if (!ids.Contains(k))
-                {
-                    return k;
-                }
-            }
-            return -1;
+            return Interlocked.Increment(ref lastIdNumber);
         }
 
         private void DataCacheTool_SelectionChanged(DataCacheTool drawing, long cursorPosition, DrawingSelectionState state)
@@ -205,6 +191,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     // applied.
                     var drawing = DataCacheTool.Create((DrawingType)(instrumentSettings.GetItemByName(Resources.Type).Value));
                     drawing.Settings = instrumentSettings;
+                    // A loaded drawing (a paste, a template's, a duplicate's) is its chart's own, whatever it was saved with.
+                    drawing.Availability = DrawingAvailability.ThisChart;
                     result.Add(drawing);
                 }
                 catch (Exception ex)
