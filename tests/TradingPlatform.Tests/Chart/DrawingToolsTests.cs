@@ -60,6 +60,31 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>
+        /// A drag undone with the line's adding is redone on the line that Ctrl+Y rebuilt, which keeps the line's id.
+        /// </summary>
+        [Fact]
+        public void ADragRedoneAfterItsLinesAddingMovesTheLineAgain()
+        {
+            using (var feed = new FeedChart())
+            {
+                var chart = feed.Chart;
+                DataCacheTool Line() => (DataCacheTool)chart.Drawings.GetAll(null).Last();
+                Draw(feed, DrawingType.HorizontalLine);
+                feed.Frame().Dispose();
+                var at = new Point(ScreenPoint(feed, Line(), 0).X + 60, ScreenPoint(feed, Line(), 0).Y);
+                feed.Native.Click(at, new Point(at.X, at.Y + 30));
+                double moved = Line().Points[0][1];
+
+                chart.CommandProcessor.Undo();
+                chart.CommandProcessor.Undo();
+                chart.CommandProcessor.Redo();
+                chart.CommandProcessor.Redo();
+
+                Assert.Equal(moved, Line().Points[0][1]);
+            }
+        }
+
+        /// <summary>
         /// Delete removes the selected drawings and Ctrl+Z brings them back (rebuilt from the kind their tools report).
         /// </summary>
         [Fact]
@@ -366,9 +391,14 @@ namespace TradingPlatform.Tests.Chart
                     var settings = new SettingsHolder((IList<SettingItem>)new SettingsHolder(feed.Panel.SettingsToDuplicate).GetValueOrDefault("Settings").Value);
                     Assert.DoesNotContain(Resources._drawing + copy.Id, ((List<SettingItem>)settings.GetValueOrDefault(Resources.Drawings).Value).Select(item => item.Name));
 
+                    // All, then the drawing toolbar's delete, undone: the line rebuilt keeps its id, and Ctrl+Z of All finds it.
                     Availability(line)[0].Action(null);
+                    chart.CommandProcessor.ExecuteCommand(new RemoveDrawingChartCommand(line.GetRelatedCollection(chart), line));
+                    chart.CommandProcessor.Undo();
+                    line = (DataCacheTool)chart.Drawings.FindById(line.Id);
                     chart.CommandProcessor.Undo();
                     Assert.False(OnSecond(line));
+                    Assert.Same(line, chart.Drawings.FindById(line.Id));
                 }
                 finally
                 {

@@ -16,6 +16,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings
         private readonly DrawingType drawingType;
         private readonly IList<SettingItem> settings;
         private string idEquals;
+        private int idNumber;
 
         public AddDrawingChartCommand(IChartDrawingsCollection drawingsCollection, IDrawing drawing)
         {
@@ -38,10 +39,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings
         public void Execute()
         {
             this.drawingsCollection.Add(this.drawing);
-            // The id is recorded after adding so undo can find the drawing again even after redo
-            // replaced the instance.
-            if (this.drawing is DataCacheTool cacheTool)
+            // The id is recorded after the first adding so undo can find the drawing again even
+            // after redo replaced the instance, which takes this id back.
+            if (this.idEquals == null && this.drawing is DataCacheTool cacheTool)
+            {
                 this.idEquals = cacheTool.Id;
+                this.idNumber = cacheTool.IdNumber;
+            }
         }
 
         public bool CanUndo()
@@ -75,10 +79,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings
             this.drawing.Settings = this.settings;
 
             Execute();
-            // The id is restored after adding, so the recreated drawing answers to the same id
-            // that later undo looks up.
+            // The id and its number are restored after adding, so the recreated drawing answers to
+            // the same id that later undo and the commands before it look up.
             if (this.idEquals != null && this.drawing is DataCacheTool cacheTool)
+            {
+                cacheTool.IdNumber = this.idNumber;
                 cacheTool.Id = idEquals;
+            }
         }
 
         public void Dispose()

@@ -14,6 +14,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings
         private IDrawing drawing;
 
         private readonly string idEquals;
+        private readonly int idNumber;
         private readonly DrawingType drawingType;
         private readonly IList<SettingItem> settings;
 
@@ -28,6 +29,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings
             // Captured now because the drawing reference is replaced on undo and cleared on
             // dispose.
             this.idEquals = drawing.Id;
+            this.idNumber = (drawing as DataCacheTool)?.IdNumber ?? 0;
             this.drawingType = drawing.Type;
             this.settings = this.drawing.Settings;
         }
@@ -58,10 +60,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings
 
             this.drawingsCollection.Add(this.drawing);
 
-            // The id is reapplied after adding so a later redo finds the recreated drawing by the
-            // same id.
+            // The id and its number are reapplied after adding so a later redo, and the commands
+            // before this one, find the recreated drawing by the same id.
             if (!string.IsNullOrEmpty(this.idEquals) && this.drawing is DataCacheTool cacheTool)
+            {
+                cacheTool.IdNumber = this.idNumber;
                 cacheTool.Id = this.idEquals;
+            }
         }
 
         public bool CanRedo()
