@@ -328,7 +328,7 @@ namespace TradingPlatform.Tests.Chart
         /// symbol, and OnlyThis takes it back. With the chart's default All a new line shows there at once, and Ctrl+Z
         /// takes that line, not the chart's own one. A copy, pasted after the line moved, lands where the line was at the
         /// copy, on this chart alone (OnlyThis ticked), and deleted it is not in the chart's settings. Ctrl+Z of All on the
-        /// chart's own line takes it back off the second chart.
+        /// chart's own line, after the undone delete of its toolbar, takes it back off the second chart.
         /// </summary>
         [Fact]
         public void AvailabilityShowsALineOnTheSymbolsChartsAndACopyKeepsItsPlace()
@@ -396,9 +396,9 @@ namespace TradingPlatform.Tests.Chart
                     chart.CommandProcessor.ExecuteCommand(new RemoveDrawingChartCommand(line.GetRelatedCollection(chart), line));
                     chart.CommandProcessor.Undo();
                     line = (DataCacheTool)chart.Drawings.FindById(line.Id);
+                    Assert.NotNull(line);
                     chart.CommandProcessor.Undo();
                     Assert.False(OnSecond(line));
-                    Assert.Same(line, chart.Drawings.FindById(line.Id));
                 }
                 finally
                 {

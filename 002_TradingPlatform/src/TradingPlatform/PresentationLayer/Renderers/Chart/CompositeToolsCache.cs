@@ -95,7 +95,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             // The drawing keeps its id in the cache it joins, so the commands that find it by id find it again.
             int idNumber = newTool.IdNumber;
-            string id = newTool.Id;
             switch (availability)
             {
                 // Any value other than AllCharts lands here, so the drawing always ends up
@@ -122,7 +121,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     break;
             }
             newTool.IdNumber = idNumber;
-            newTool.Id = id;
         }
 
         public IDrawing FindById(string drawingId)
