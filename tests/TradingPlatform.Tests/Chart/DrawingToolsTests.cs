@@ -324,7 +324,8 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>
-        /// A line is on its chart alone; its menu's Availability entry All, then ticked, shows it on a second chart of its
+        /// A line set to All, with its All and its adding undone and redone, is on both charts once, and Ctrl+Z takes it
+        /// off both. A line is on its chart alone; its menu's Availability entry All, then ticked, shows it on a second chart of its
         /// symbol, and OnlyThis takes it back. With the chart's default All a new line shows there at once, and Ctrl+Z
         /// takes that line, not the chart's own one. A copy, pasted after the line moved, lands where the line was at the
         /// copy, on this chart alone (OnlyThis ticked), and deleted it is not in the chart's settings. Ctrl+Z of All on the
@@ -354,24 +355,39 @@ namespace TradingPlatform.Tests.Chart
                     return menu.Items.Single(item => item.Text == "Availability.Key").Items;
                 }
 
-                var line = Drawn();
-                Assert.False(OnSecond(line));
-                Assert.Equal(new[] { ("All", false), ("OnlyThis", true) }, Availability(line).Select(item => (item.Text, item.Checked)));
-                Availability(line)[0].Action(null);
-                Assert.True(OnSecond(line) && Availability(line)[0].Checked);
-                Availability(line)[1].Action(null);
-                Assert.False(OnSecond(line));
-                // Out of the way of the lines drawn next.
-                feed.Frame().Dispose();
-                feed.Native.Click(On(line), new Point(On(line).X, On(line).Y - 40));
-
-                chart.DefaultDrawingAvailability = DrawingAvailability.All;
-                Drawn();
-                chart.CommandProcessor.Undo();
-                Assert.Equal(new[] { line }, chart.Drawings.GetAll(null));
-                var shared = Drawn();
                 try
                 {
+                    // All, Ctrl+Z twice and Ctrl+Y twice: the line that Ctrl+Y of its adding rebuilt takes back its number, and
+                    // Ctrl+Y of All moves that line, once; Ctrl+Z until the history is spent leaves no line on either chart.
+                    var line = Drawn();
+                    Availability(line)[0].Action(null);
+                    chart.CommandProcessor.Undo();
+                    chart.CommandProcessor.Undo();
+                    chart.CommandProcessor.Redo();
+                    chart.CommandProcessor.Redo();
+                    var redone = (DataCacheTool)chart.Drawings.GetAll(null).Single();
+                    Assert.True(redone.Id == line.Id && OnSecond(redone));
+                    while (chart.CommandProcessor.CanUndo())
+                        chart.CommandProcessor.Undo();
+                    Assert.Empty(chart.Drawings.GetAll(null));
+                    Assert.Empty(second.ToolsRenderer.AllTools);
+
+                    line = Drawn();
+                    Assert.False(OnSecond(line));
+                    Assert.Equal(new[] { ("All", false), ("OnlyThis", true) }, Availability(line).Select(item => (item.Text, item.Checked)));
+                    Availability(line)[0].Action(null);
+                    Assert.True(OnSecond(line) && Availability(line)[0].Checked);
+                    Availability(line)[1].Action(null);
+                    Assert.False(OnSecond(line));
+                    // Out of the way of the lines drawn next.
+                    feed.Frame().Dispose();
+                    feed.Native.Click(On(line), new Point(On(line).X, On(line).Y - 40));
+
+                    chart.DefaultDrawingAvailability = DrawingAvailability.All;
+                    Drawn();
+                    chart.CommandProcessor.Undo();
+                    Assert.Equal(new[] { line }, chart.Drawings.GetAll(null));
+                    var shared = Drawn();
                     Assert.True(OnSecond(shared));
                     double price = shared.Points[0][1];
                     feed.Frame().Dispose();
@@ -397,14 +413,15 @@ namespace TradingPlatform.Tests.Chart
                     chart.CommandProcessor.Undo();
                     line = (DataCacheTool)chart.Drawings.FindById(line.Id);
                     Assert.NotNull(line);
+                    Assert.NotSame(shared, line);
                     chart.CommandProcessor.Undo();
                     Assert.False(OnSecond(line));
                 }
                 finally
                 {
                     // The symbol's charts share them beyond this test's charts.
-                    chart.Drawings.Remove(shared);
-                    chart.Drawings.Remove(line);
+                    foreach (var drawing in chart.Drawings.GetAll(null))
+                        chart.Drawings.Remove(drawing);
                     panel.Window.Close();
                 }
             }

@@ -70,15 +70,7 @@ public class SetDrawingsAvailabilityChartCommand : IChartCommand, ICheckable, IU
         if (this.drawingIds == null)
             return;
 
-        // Drawings that can no longer be found by id are dropped, so undo and redo only touch the
-        // ones still on the chart.
-        this.undoDrawings =
-            this.drawingIds
-                .Select(id => this.chart.ToolsRenderer.AllTools.FirstOrDefault(t => t.dataCacheTool.IdNumber == id))
-                .Where(t => t != null)
-                .Select(t => t.dataCacheTool)
-                .OfType<IDrawing>()
-                .ToArray();
+        this.undoDrawings = this.FindDrawings();
 
         // Undo always applies the opposite of the requested availability, not whatever value each
         // drawing had before Execute.
@@ -91,13 +83,23 @@ public class SetDrawingsAvailabilityChartCommand : IChartCommand, ICheckable, IU
     /// <inheritdoc />
     public void Redo()
     {
-        // Redo reuses the drawings resolved by the last Undo, so it does nothing until Undo has
-        // run.
+        // Redo does nothing until Undo has run. It finds the drawings again, as Undo does: a redo of
+        // a drawing's adding in between rebuilds it as a new drawing with the same id.
         if (this.undoDrawings == null)
             return;
 
-        this.Execute(this.undoDrawings, this.availability);
+        this.Execute(this.FindDrawings(), this.availability);
     }
+
+    private IDrawing[] FindDrawings() =>
+        // Drawings that can no longer be found by id are dropped, so undo and redo only touch the
+        // ones still on the chart.
+        this.drawingIds
+            .Select(id => this.chart.ToolsRenderer.AllTools.FirstOrDefault(t => t.dataCacheTool.IdNumber == id))
+            .Where(t => t != null)
+            .Select(t => t.dataCacheTool)
+            .OfType<IDrawing>()
+            .ToArray();
 
     /// <inheritdoc />
     public void Dispose()
