@@ -467,6 +467,9 @@ internal class LiveScalperGroupColumnVolumeHistogram : ScalperGroupColumnNonzero
 
                 if (histogramBrush != null)
                     gr.FillRectangle(histogramBrush, histogramRect);
+
+                if (!filtered && HistogramPresentation != ScalperGroupColumnVolumeHistogram.HistogramPresentation.FastView)
+                    histogramBrush?.Dispose();
             }
 
             // Per-order segments split the bar in proportion to each order's size. Positions
