@@ -25,7 +25,7 @@ class VolumeInformationElement : BasePeriodInformationElement {
         for (int i = barIndexes.From; i <= barIndexes.To; i++)
         {
             var barData = parameters.Series.CashItem.historicalData[i, SeekOriginHistory.Begin];
-            volumeSum += barData[PriceType.Sum];
+            volumeSum += barData[PriceType.Volume];
         }
 
         return parameters.ValueFormatter.FormatValue(volumeSum);
