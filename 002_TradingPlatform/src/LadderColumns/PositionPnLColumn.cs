@@ -14,8 +14,8 @@ using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
 
     /// <summary>
     /// Draws, for each ladder row, the profit or loss the matching open position would have if
-    /// closed at that row's price. It draws only when the account or the symbol uses hedging
-    /// netting, so one tracked position is enough.
+    /// closed at that row's price. It draws only when neither the account nor the symbol uses
+    /// hedging netting, so one tracked position is enough.
     /// </summary>
     internal class PositionPnLColumn : ScalperColumnBase
     {
@@ -52,10 +52,10 @@ using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
         public override string ColumnId => Strings.PnLColumnId();
 
         /// <summary>
-        /// True when either the account or the symbol is hedging; every drawing and position lookup
+        /// True when neither the account nor the symbol is hedging; every drawing and position lookup
         /// is gated on this.
         /// </summary>
-        internal bool IsOnePositionMode => isAccountHedging || isSymbolHedging;
+        internal bool IsOnePositionMode => !isAccountHedging && !isSymbolHedging;
 
         private ColorResource InProfitFontStyle
         {
@@ -412,7 +412,7 @@ using TradingPlatform.PresentationLayer.Plugins.Model.Columns;
         }
 
         /// <summary>
-        /// Needs both account and symbol plus hedging mode. Otherwise the current position is left
+        /// Needs both account and symbol plus one-position mode. Otherwise the current position is left
         /// untouched.
         /// </summary>
         private void UpdateCurrentPosition()
