@@ -29,6 +29,7 @@ namespace SettingItems {
         protected override void OnInitialize() {
             base.OnInitialize();
             this.button.Initialize();
+            this.label.Initialize();
         }
         protected override void OnPopulate() {
             base.OnPopulate();
