@@ -24,9 +24,9 @@ namespace SettingLists {
             this.ClearEntries();
             foreach (var item in (this.settingItemList.Value as IList<BusinessLayer.SettingItem>)) {
                 var symbolItem = item as BusinessLayer.SettingItemSymbol;
-                // Children that are not symbol settings, or whose value is not a Symbol, get no
-                // row but stay in the list.
-                if (symbolItem != null && symbolItem.Value is BusinessLayer.Symbol) {
+                // Children that are not symbol settings, or whose value is neither empty nor a
+                // Symbol, get no row but stay in the list.
+                if (symbolItem != null && (symbolItem.Value == null || symbolItem.Value is BusinessLayer.Symbol)) {
                     var entry = new SettingItems.SymbolListEntryViewController(this.BindedObject, symbolItem, this.itemsElementId);
                     this.AddEntry(entry);
                 }
@@ -50,8 +50,7 @@ namespace SettingLists {
             var entry = new SettingItems.SymbolListEntryViewController(this.BindedObject, symbolItem, this.itemsElementId);
             this.AddEntry(entry);
             this.UpdateCaptionVisibility();
-            // The new entry has a null value, so it gets no row on the next populate and is not
-            // rebuilt by it.
+            // The new entry has a null value; the next populate still rebuilds its row.
             this.OnValueChanged(null);
         }
         protected override void OnEntryRemoveClick(ViewControllers.ViewController sender, EventArgs e) {
