@@ -233,6 +233,7 @@ namespace TradeMarkers
             else
             {
                 barIndex = (int)cashItemSeries.FindIntervalExactly((long)dataCacheTool.Points[0][0]);
+                hasScreenPoints = false;
                 if (barIndex != -1)
                 {
                     double num = double.MaxValue;
