@@ -8,7 +8,7 @@ namespace TradingPlatform.BusinessLayer
     /// <summary>An order type that the stand-in connection's server takes.</summary>
     public class OrderType
     {
-        internal const string Market = "Main.Market";
+        public const string Market = "Main.Market";
         public const string Limit = "Main.Limit";
         internal const string Stop = "Main.Stop";
         internal const string StopLimit = "Main.StopLimit";

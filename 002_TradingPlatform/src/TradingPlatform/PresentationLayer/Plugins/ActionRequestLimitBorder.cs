@@ -4,7 +4,7 @@ using TradingPlatform.PresentationLayer.Renderers.Table;
 namespace TradingPlatform.PresentationLayer.Plugins
 {
     /// <summary>
-    /// Places a Day limit order of requestQuantity on the default account of the current symbol.
+    /// Places a Day market order of requestQuantity on the default account of the current symbol.
     /// </summary>
     class ActionRequestLimitBorder : TradingTableAlertAction
     {
@@ -47,7 +47,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
                     Account = account,
                     Symbol = symbol,
                     Quantity = requestQuantity,
-                    OrderTypeId = OrderType.Limit,
+                    OrderTypeId = OrderType.Market,
                     TimeInForce = TimeInForce.Day,
                     Side = Side
                 };
