@@ -31,21 +31,21 @@ public class FormattedValueProvider : IFormattedValueProvider, ICustomizable
 
 	private static readonly IReadOnlyDictionary<int, string> RoundingForamtMapper = new Dictionary<int, string>
 	{
-		[1] = "D1",
-		[2] = "D2",
-		[3] = "D3",
-		[4] = "D4",
-		[5] = "D5",
-		[6] = "D6",
-		[7] = "D7",
-		[8] = "D8",
-		[9] = "D9",
-		[10] = "D10",
-		[11] = "D11",
-		[12] = "D12",
-		[13] = "D13",
-		[14] = "D14",
-		[15] = "D15"
+		[1] = "F1",
+		[2] = "F2",
+		[3] = "F3",
+		[4] = "F4",
+		[5] = "F5",
+		[6] = "F6",
+		[7] = "F7",
+		[8] = "F8",
+		[9] = "F9",
+		[10] = "F10",
+		[11] = "F11",
+		[12] = "F12",
+		[13] = "F13",
+		[14] = "F14",
+		[15] = "F15"
 	};
 
 	public int RoundPrecision { get; private set; }
