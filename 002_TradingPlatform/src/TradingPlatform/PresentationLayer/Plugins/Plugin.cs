@@ -1192,9 +1192,9 @@ public abstract class Plugin : IPlugin, IDisposable, ILocalizable, IPluginEvents
                     var connection = account.Connection;
                     if (connection != null && connection.State == ConnectionState.Connected)
                     {
-                        // Once the account's connection is connected, the account becomes the
-                        // first account of that connection.
-                        account = account.Connection.BusinessObjects.Accounts.FirstOrDefault();
+                        // Once the account's connection is connected, the account is resolved
+                        // again from that connection's accounts by its ID.
+                        account = account.Connection.BusinessObjects.Accounts.FirstOrDefault(a => a.Id == account.Id) ?? account;
                     }
                 }
             }
