@@ -162,10 +162,10 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.
         }
         public override bool CheckMouseDown(Point point)
         {
-            // The value fields capture the mouse on hover position alone, even when hidden.
-            // Buttons and the label use their own visibility-aware checks. Evaluation stops at the
-            // first hit.
-            IsMouseCaptured = slTypeController.CheckMouseDown(point) || typeController.CheckMouseDown(point) || cancelController.CheckIsMouseIn(point) || qtyController.CheckIsMouseIn(point) || executionController.CheckIsMouseIn(point) || close.CheckMouseDown(point) || priceController.CheckMouseDown(point);
+            // The value fields capture the mouse on hover position alone. The value fields and the
+            // buttons take it only while visible, as a hidden one keeps its last rectangle; the
+            // label checks its own visibility. Evaluation stops at the first hit.
+            IsMouseCaptured = (slTypeController.IsVisible && slTypeController.CheckMouseDown(point)) || typeController.CheckMouseDown(point) || (cancelController.IsVisible && cancelController.CheckIsMouseIn(point)) || (qtyController.IsVisible && qtyController.CheckIsMouseIn(point)) || (executionController.IsVisible && executionController.CheckIsMouseIn(point)) || (close.IsVisible && close.CheckMouseDown(point)) || priceController.CheckMouseDown(point);
             return IsMouseCaptured;
         }
         public override void ProcessMouseUp()
