@@ -478,16 +478,17 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
                         { SettingNames.MAX_COLOR, new List<object>() { } }
                     }, parameters =>
                     {
-                        // The dependent item's visibility follows the HighlightMaxValue property
-                        // as it stands on this object, not the live checkbox state. Exceptions are
-                        // logged and swallowed, and the callback always returns false.
+                        // The dependent item's visibility follows the live checkbox state of the
+                        // MAX_COLOR item, or the HighlightMaxValue property when that item is not
+                        // the changed one. Exceptions are logged and swallowed, and the callback
+                        // always returns false.
                         bool ret = false;
 
                         try
                         {
                             SettingItemRelationParameters r = parameters as SettingItemRelationParameters;
 
-                            r.DependentItem.Visible = HighlightMaxValue;
+                            r.DependentItem.Visible = r.ChangedItem is SettingItemPairColor maxColorItem ? maxColorItem.Checked : HighlightMaxValue;
                             r.DependentItem.Update();
                         }
                         catch (Exception exception)
