@@ -2930,9 +2930,11 @@ public abstract class Plugin : IPlugin, IDisposable, ILocalizable, IPluginEvents
             var assembly = GetType().GetTypeInfo().Assembly;
 
             // Try to get the image stream from manifest resources
+            // The bitmap is copied, as one read from a stream needs the stream for its whole life.
             using (var stream = assembly.GetManifestResourceStream($"{assembly.GetName().Name}.{Resources.RESOURCES_FOLDER_NAME}.{name}"))
+            using (var original = new Bitmap(stream))
             {
-                return new Bitmap(stream);
+                return new Bitmap(original);
             }
         }
         catch (Exception ex)

@@ -225,7 +225,8 @@ public static partial class Resources
                 // FileShare.ReadWrite lets the file be opened while another process holds it open
                 // for writing.
                 using var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                return new Bitmap(stream);
+                using var original = new Bitmap(stream);
+                return new Bitmap(original);
             }
         }
         catch (Exception exception)

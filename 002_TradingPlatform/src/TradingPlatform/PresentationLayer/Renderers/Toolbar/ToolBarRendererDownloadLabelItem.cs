@@ -23,7 +23,9 @@ internal class ToolBarRendererDownloadLabelItem : ToolBarRendererBaseItem
             // The resource name is built from the assembly name, so renaming the assembly or
             // moving the image changes the lookup.
             using var stream = assembly.GetManifestResourceStream(assembly.GetName().Name + ".img.cdownloadlabel.png");
-            labelImage = new Bitmap(stream);
+            // Copied, as a bitmap read from a stream needs the stream for its whole life.
+            using var original = new Bitmap(stream);
+            labelImage = new Bitmap(original);
         }
         catch { }
     }
