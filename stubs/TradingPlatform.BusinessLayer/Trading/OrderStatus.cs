@@ -5,6 +5,7 @@ namespace TradingPlatform.BusinessLayer
     {
         Filled,
         Cancelled,
-        Rejected
+        Rejected,
+        Opened
     }
 }

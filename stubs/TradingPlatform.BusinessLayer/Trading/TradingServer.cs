@@ -52,6 +52,7 @@ namespace TradingPlatform.BusinessLayer
                 this.orders.Add(order);
             }
             Core.Instance.RaiseOrderAdded(order);
+            Core.Instance.RaiseOrderHistoryAdded(new OrderHistory(order, OrderStatus.Opened));
             return TradingOperationResult.CreateSuccess(order.Id);
         }
 

@@ -433,9 +433,9 @@ namespace TradingPlatform.PresentationLayer.Plugins
                     var cancellationTokenSource = new CancellationTokenSource();
                     Action<OrderHistory> onOrderCompleted = order =>
                     {
-                        // Only the final outcomes Filled and Rejected complete the wait. Other
-                        // history entries are ignored.
-                        if (order.Status == OrderStatus.Filled || order.Status == OrderStatus.Rejected)
+                        // Only Opened, Filled and Rejected complete the wait. Other history
+                        // entries are ignored.
+                        if (order.Status == OrderStatus.Opened || order.Status == OrderStatus.Filled || order.Status == OrderStatus.Rejected)
                         {
                             taskCompletionSource.TrySetResult(order);
                         }
@@ -475,8 +475,8 @@ namespace TradingPlatform.PresentationLayer.Plugins
                         // IsCancellationRequested check that follows only catches a timeout that
                         // lands after the result was already set.
                         ct.Register(() => taskCompletionSource.TrySetCanceled());
-                        // This blocks the pool thread until the new stop fills, is rejected, or
-                        // times out.
+                        // This blocks the pool thread until the new stop opens, fills, is
+                        // rejected, or times out.
                         var history = taskCompletionSource.Task.Result;
 
                         if (ct.IsCancellationRequested)
@@ -487,8 +487,8 @@ namespace TradingPlatform.PresentationLayer.Plugins
                             return;
                         }
 
-                        // The old orders are cancelled only after the new stop reports Filled. A
-                        // reject or a failed placement leaves the existing orders untouched.
+                        // The old orders are cancelled only after the new stop reports Opened or
+                        // Filled. A reject or a failed placement leaves the existing orders untouched.
                         foreach (var order in ordersForBreakEven)
                         {
                             Core.Instance.CancelOrder(new CancelOrderRequestParameters()
