@@ -95,6 +95,7 @@ public class ConditionSetViewController : TemplateViewController
         // Clears the groups container first so that populating again does not leave duplicate
         // group markup behind.
         BindedObject.UpdateHtml(ElementId + j.ll.걮것(), HtmlAction.SetInnerHtml, string.Empty);
+        groupControllers.Clear();
         collapserButton.Populate();
         foreach (ConditionGroup item in alertData.Groups)
         {
@@ -197,6 +198,12 @@ public class ConditionSetViewController : TemplateViewController
 
     private void AddGroup()
     {
+        if (groupControllers.Count >= MaxGroupsCount)
+        {
+            this.UpdateAddButtonEnability();
+            return;
+        }
+
         // Expands the list so a newly added group is visible.
         IsCollapsed = false;
         ConditionGroup conditionGroup = new ConditionGroup();
@@ -206,7 +213,7 @@ public class ConditionSetViewController : TemplateViewController
             Column = alertData.Columns.First()
         });
         this.AddGroupController(conditionGroup);
-        // Added to the model even when AddGroupController hit the limit and created no controller.
+        // Only reached below the limit, so AddGroupController has created a controller for it.
         alertData.Groups.Add(conditionGroup);
         OnValueChanged();
         this.UpdateEmptyContent(false);
