@@ -50,8 +50,10 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.Converters
 				{
 					convertedValue = Array.Empty<SelectItem>().ToList();
 				}
+
+				return true;
 			}
-			// The ComboItem branch fills convertedValue but still falls through to return false.
+			// Neither collection type matched, so the conversion reports false.
 			return false;
 		}
 	}
