@@ -48,6 +48,8 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.Converters
 				{
 					convertedValue = Array.Empty<string>();
 				}
+
+				return true;
 			}
 
 			return false;
