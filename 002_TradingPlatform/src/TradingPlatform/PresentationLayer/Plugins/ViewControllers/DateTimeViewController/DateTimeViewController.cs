@@ -44,8 +44,12 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.DateTimeView
                 // change. Other handlers rely on this to discard unfinished edits. A null date
                 // sets the mask to DateTime's default, but the text is cleared.
                 this.SetValue(ref this.selectedDate, value, null, nameof(SelectedDate));
-                this.mask.SetDate(this.selectedDate.GetValueOrDefault());
-                this.Update(this.selectedDate);
+                if (this.mask != null)
+                {
+                    this.mask.SetDate(this.selectedDate.GetValueOrDefault());
+                    this.Update(this.selectedDate);
+                }
+
                 this.OnValueChanged(null);
             }
         }
@@ -132,6 +136,12 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.DateTimeView
             // The mask is built with the current UI culture. Parsing and the AM/PM checks use
             // DefaultThreadCurrentUICulture, which can differ from it.
             this.mask = new DateAndTimeMask(this.Format, CultureInfo.CurrentUICulture.DateTimeFormat);
+            // A date given before the mask existed is taken now; without one the mask keeps its
+            // own start date.
+            if (this.selectedDate.HasValue)
+            {
+                this.mask.SetDate(this.selectedDate.Value);
+            }
         }
 
         protected override void OnPopulate()
@@ -269,9 +279,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.DateTimeView
             if (cell.Status == UnitState.Uncorrect)
             {
                 // Appends the character just before the caret, taken from the raw input value, to
-                // the cell text. This assumes start is at least 1; with start 0 the index is -1
-                // and the lookup throws.
-                cell.Value += eventArgs.value.ToString()[start - 1];
+                // the cell text. With the caret at position zero nothing is appended.
+                if (start > 0)
+                {
+                    cell.Value += eventArgs.value.ToString()[start - 1];
+                }
                 // The whole mask text is reparsed with the default thread UI culture. A parse that
                 // succeeds becomes both the last correct value and the bound value. A parse that
                 // fails rolls the display back to the last correct value.
