@@ -308,9 +308,8 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.ExpressionCo
             set
             {
                 this._expandButton.Visible = value;
-                // This toggles the hidden class on the whole block root, not only on the button,
-                // so setting this to false hides the entire block.
-                this.BindedObject.UpdateHtml(this.ElementId, value ? HtmlAction.RemoveClass : HtmlAction.AddClass, HIDDEN_CLASS);
+                // This toggles the hidden class on the button element only.
+                this.BindedObject.UpdateHtml(this.ElementId + DOM_ELEMENTS.EXPAND_BUTTON, value ? HtmlAction.RemoveClass : HtmlAction.AddClass, HIDDEN_CLASS);
             }
         }
 
@@ -847,8 +846,10 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.ExpressionCo
             this.ClearAddedExpressionLists();
 
             // Rebuilds one list view per list in the container, and the container comes from the
-            // builder. A null container would throw here. The setter and OnPopulate both call this
-            // method, and neither checks for null first.
+            // builder. A null container leaves no list views.
+            if (this.ExpressionContainerBuilder.ExpressionContainer == null)
+                return;
+
             foreach (IExpressionList expressionList in this.ExpressionContainerBuilder.ExpressionContainer.ExpressionLists)
             {
                 ExpressionListBuilder listBuilder = this.ExpressionContainerBuilder.CreateListItem(expressionList);
