@@ -117,12 +117,12 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 
         private void OpenConnectionContextmenu()
         {
-            // The label is inverted against the state: "Connect" is offered while connected or
-            // connecting, "Disconnect" otherwise. Whatever the label, the item only raises
+            // The label follows the state: "Disconnect" is offered while connected or
+            // connecting, "Connect" otherwise. Whatever the label, the item only raises
             // ConnectionRequested.
             string actionText = (ConnectionInfo.ConnectionState == ConnectionState.Connected || ConnectionInfo.ConnectionState == ConnectionState.Connecting)
-                ? loc._("Connect")
-                : loc._("Disconnect");
+                ? loc._("Disconnect")
+                : loc._("Connect");
 
             var contextMenu = new NativeContextMenu()
             {
@@ -280,9 +280,9 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             {
                 case ConnectionState.Connected:
                     {
-                        // The Connected state gets the "disconnected" class here. The CSS is keyed
+                        // The Connected state gets the "active" class here. The CSS is keyed
                         // to these class names, so renaming one means changing the markup too.
-                        BindedObject.UpdateHtml(_connectionElementId, HtmlAction.AddClass, _DisconnectedKey);
+                        BindedObject.UpdateHtml(_connectionElementId, HtmlAction.AddClass, _ActiveKey);
                         BindedObject.UpdateHtml(ElementId + "_inner", HtmlAction.RemoveClass, _ConnectingKey);
                         break;
                     }
@@ -318,7 +318,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
                                 OnDisconnectedWithError();
                             else
                             {
-                                BindedObject.UpdateHtml(_connectionElementId, HtmlAction.AddClass, _ConnectingKey);
+                                BindedObject.UpdateHtml(_connectionElementId, HtmlAction.AddClass, _DisconnectedKey);
                                 BindedObject.UpdateHtml(ElementId + "_inner", HtmlAction.AddClass, _ConnectingKey);
                             }
                         }
