@@ -120,12 +120,13 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.FibonacciLev
 		}
 
 		/// <summary>
-		/// Any change rebuilds the font in pixel units from the selected family and size. A null
-		/// selection would throw here.
+		/// Any change rebuilds the font in pixel units from the selected family and size. With no
+		/// selection, the current family name is kept.
 		/// </summary>
 		private void OnValuesChanged(ViewController viewController)
 		{
-			this.Font = new Font(this.fontComboBox.SelectedItem.Value.ToString(), (float)this.sizeNumeric.Value, GraphicsUnit.Pixel);
+			string familyName = (this.fontComboBox.SelectedItem != null) ? this.fontComboBox.SelectedItem.Value.ToString() : this.Font.FontFamily.Name;
+			this.Font = new Font(familyName, (float)this.sizeNumeric.Value, GraphicsUnit.Pixel);
 			this.Color = this.colorPicker.Color;
 			base.OnValueChanged(null);
 		}
