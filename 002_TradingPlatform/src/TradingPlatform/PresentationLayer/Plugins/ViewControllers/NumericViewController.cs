@@ -204,8 +204,6 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             this.BindedObject.AddEventHandler(this.ValueId, HtmlEvent.Paste, this.OnValuePaste, true);
             this.BindedObject.AddEventHandler(this.labelWrapperId, HtmlEvent.MouseDown, this.OnArrowMouseDwn, true);
             this.BindedObject.AddEventHandler(this._decimalsId, HtmlEvent.MouseDown, this.OnArrowMouseUp, true);
-            this.BindedObject.AddEventHandler(this.labelWrapperId, HtmlEvent.MouseUp, this.OnArrowMouseDwn, true);
-            this.BindedObject.AddEventHandler(this._decimalsId, HtmlEvent.MouseUp, this.OnArrowMouseUp, true);
             this.BindedObject.AddEventHandler(this.ValueId, HtmlEvent.Focus, ValueId_Focus, true);
         }
 
@@ -218,8 +216,6 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             this.BindedObject.RemoveEventHandler(this.ValueId, HtmlEvent.Paste, this.OnValuePaste);
             this.BindedObject.RemoveEventHandler(this.labelWrapperId, HtmlEvent.MouseDown, this.OnArrowMouseDwn);
             this.BindedObject.RemoveEventHandler(this._decimalsId, HtmlEvent.MouseDown, this.OnArrowMouseUp);
-            this.BindedObject.RemoveEventHandler(this.labelWrapperId, HtmlEvent.MouseUp, this.OnArrowMouseDwn);
-            this.BindedObject.RemoveEventHandler(this._decimalsId, HtmlEvent.MouseUp, this.OnArrowMouseUp);
             this.BindedObject.RemoveEventHandler(this.ValueId, HtmlEvent.Focus, ValueId_Focus);
         }
         
@@ -241,7 +237,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         public override void SetError(string errorText)
         {
             base.SetError(errorText);
-            BindedObject.UpdateHtml(this._errorTextId, (errorText == string.Empty) ? HtmlAction.Show : HtmlAction.Hide, cls.m_flexTransition_flexEl_flexElHide);
+            BindedObject.UpdateHtml(this._errorTextId, (errorText == string.Empty) ? HtmlAction.Hide : HtmlAction.Show, cls.m_flexTransition_flexEl_flexElHide);
         }
         #endregion
 
@@ -334,11 +330,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             if (!(args is int key))
                 return;
 
-            if (key < 0)
+            if (key == kUpArrow)
             {
                 this.ArrowUp();
             }
-            else
+            else if (key == kDownArrow)
             {
                 this.ArrowDown();
             }
