@@ -115,7 +115,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 
             // A default DateTime (0001-01-01) counts as unset, so the picker opens on the current
             // time instead of year one.
-            if (settingItemDateTime is null || (DateTime)settingItemDateTime.Value == default(DateTime))
+            if (settingItemDateTime is null || settingItemDateTime.Value is null || (DateTime)settingItemDateTime.Value == default(DateTime))
                 dateTimeViewController.SelectedDate = Core.Instance.TimeUtils.ConvertFromUTCToSelectedTimeZone(Core.Instance.TimeUtils.DateTimeUtcNow);
             else
                 dateTimeViewController.SelectedDate = Core.Instance.TimeUtils.ConvertFromUTCToSelectedTimeZone((DateTime)settingItemDateTime.Value);
@@ -151,7 +151,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 
                 if (source is SettingItemDateTime dateTimePicker)
                 {
-                    convertedValue = Core.Instance.TimeUtils.ConvertFromUTCToSelectedTimeZone((DateTime)dateTimePicker.Value);
+                    convertedValue = dateTimePicker.Value is DateTime utcValue ? Core.Instance.TimeUtils.ConvertFromUTCToSelectedTimeZone(utcValue) : null;
                     return true;
                 }
 
