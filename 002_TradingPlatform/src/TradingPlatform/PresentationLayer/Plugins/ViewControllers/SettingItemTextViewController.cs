@@ -52,5 +52,14 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
                 ? SettingItem.Text
                 : SettingItem.Value.ToString();
         }
+
+        public override void Localize()
+        {
+            base.Localize();
+            // The label binding puts the localized caption back; a value, where there is one, is
+            // shown in its place again.
+            if (!string.IsNullOrEmpty(SettingItem.Value?.ToString()))
+                labelViewController.Text = SettingItem.Value.ToString();
+        }
     }
 }
