@@ -228,6 +228,7 @@ public sealed class SymbolLookupViewController : LookupViewController
 			if (!token.IsCancellationRequested)
 			{
 				SelectedSymbol = symbol;
+				UpdateSymbolView(SelectedSymbol);
 			}
 		}, token);
 	}
