@@ -435,6 +435,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
 			colorPicker.Populate();
 			// The setting value is cast directly to Color.
 			colorPicker.Color = (Color)((SettingItem)colorSettingItem).Value;
+			if (!colorPicker.Color.IsEmpty)
+			{
+				lastColor = colorPicker.Color;
+			}
+
 			checkBox.Visible = colorSettingItem.WithCheckBox;
 			checkBox.Checked = colorSettingItem.Checked;
 			allowColorCheckBox.Visible = colorSettingItem.AllowDisableColor;
