@@ -593,10 +593,10 @@ namespace TradingPlatform.PresentationLayer.Plugins
         /// <returns>Index of found item.</returns>
         private static int GetFirstVisibleIndex(long rightValue, HistoricalData historicalData, SeekOriginHistory origin, int fromIndex, int tillIndex)
         {
-            // Each call halves the span until at most three items remain, which are then resolved
+            // Each call halves the span until at most two items remain, which are then resolved
             // directly. This relies on TicksLeft rising with the index.
             int difference = tillIndex - fromIndex;
-            if (difference > 2)
+            if (difference > 1)
             {
                 int middle = fromIndex + difference / 2;
                 // A middle item after the target sends the search left, keeping middle as the
