@@ -24,8 +24,7 @@ namespace TradingPlatform.PresentationLayer.Plugins___ClassBuilder
             private CheckBoxViewController _colorEnabled2;
             /// <summary>
             /// Last colour picked while the picker was enabled, restored when its per-colour check
-            /// box is ticked again. Until a colour is picked it is the default Color, so
-            /// re-enabling first restores an empty colour.
+            /// box is ticked again. Until a colour is picked it holds the stored colour.
             /// </summary>
             private Color _lastColor1;
             private Color _lastColor2;
@@ -36,6 +35,8 @@ namespace TradingPlatform.PresentationLayer.Plugins___ClassBuilder
                 // any other type throws here.
                 _pairColor = (PairColor)SettingItem.Value;
                 _settingItemPairColor = (SettingItemPairColor)SettingItem;
+                _lastColor1 = _pairColor.Color1;
+                _lastColor2 = _pairColor.Color2;
 
                 _checkBox = new CheckBoxViewController(bindedObject, ElementId + Resources.SIPCCheckBox);
                 _colorPicker1 = new ColorPickerViewController(bindedObject, ElementId + Resources.SIPCColorPicker1);
@@ -93,8 +94,7 @@ namespace TradingPlatform.PresentationLayer.Plugins___ClassBuilder
                 else
                     _colorPicker1.AddClass(Resources.SIPCColorPickerFullWidthClass);
 
-                // Unlike the first check box, the second is not populated here and its picker gets
-                // no width class.
+                // Unlike the first picker, the second gets no width class.
                 _colorEnabled2.Visible = _settingItemPairColor.AllowDisableColor2;
                 if (_settingItemPairColor.AllowDisableColor2)
                 {
@@ -102,6 +102,7 @@ namespace TradingPlatform.PresentationLayer.Plugins___ClassBuilder
                     _colorPicker2.Enabled = _colorEnabled2.Checked;
                 }
                 BindedObject.UpdateHtml(ElementId + Resources.SIPCEnabledContainer2, HtmlAction.SetVisible, _settingItemPairColor.AllowDisableColor2 ? Resources.Visible : Resources.Hidden);
+                _colorEnabled2.Populate();
             }
 
             protected override void SubscribeEvents()
