@@ -383,6 +383,7 @@ public class AlertHorizontalLineDataCacheTool : HorizontalLineDataCacheTool
                     {
                         // Reads the newest bar's value of series i.
                         double indicatorPrice = indicatorRenderer.Indicator.GetValue(0, i);
+                        crossType = AlertCrossType.None;
                         double previousPrice = double.NaN;
                         if (_indicatorPreviousValues.TryGetValue(indicatorRenderer.Indicator, out var indicatorValues))
                         {
@@ -429,11 +430,15 @@ public class AlertHorizontalLineDataCacheTool : HorizontalLineDataCacheTool
                         {
                             alertText = "Alert on indicator price " + symbol.FormatPrice(indicatorPrice) + " has been triggered";
                             alertName = "Alert on Indicator " + indicatorRenderer.Indicator.Name;
-                            // Stops at the first crossing series of this indicator; the remaining
-                            // series of this indicator miss their update this call, so they
+                            // Stops at the first crossing series; the remaining series and
+                            // indicators miss their update this call, so they
                             // compare against an older value next time.
                             break;
                         }
+                    }
+                    if (crossResult)
+                    {
+                        break;
                     }
                 }
             }
