@@ -59,7 +59,7 @@ public class AlertsToolsCache
 			{
 				HistoryType.Bid => quote2.Bid, 
 				HistoryType.Ask => quote2.Ask, 
-				HistoryType.Midpoint => quote2.Bid, 
+				HistoryType.Midpoint => (quote2.Bid + quote2.Ask) / 2.0, 
 				HistoryType.BidAsk => quote2.Bid, 
 				_ => 0.0, 
 			};
