@@ -52,6 +52,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			this.windowsContainer.scrollerRenderer.Series = newSeries;
 			this.windowsContainer.timeScaleRenderer.Series = newSeries;
 
+			// A preview that had a series (disposed below) takes the new one; one without stays so.
+			if (prevChartSeries != null)
+				this.PreviewRenderer.priceRenderer.Series = newSeries;
+
 			foreach (ChartWindow window in this.windowsContainer.Windows)
 				window.PointsConverter = new CashItemPointsCoverter(window, newSeries);
 
