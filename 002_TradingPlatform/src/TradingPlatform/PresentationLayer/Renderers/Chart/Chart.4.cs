@@ -264,9 +264,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     generalSettings.Add(drawingsCollection.SaveDrawings(Drawings.GetAll().Where(x => x.IsSavingAllowed)));
                 }
 
-                // Unlike the VWAP item above, this line reads VolumeAnalysisRenderersSet without a
-                // null check.
-                generalSettings.Add(new SettingItemGroup(Str.VolumeAnalysis, this.VolumeAnalysisRenderersSet.Settings, 0) { VisibilityMode = VisibilityMode.HiddenInSettingsUI });
+                // Like the VWAP item above, this group is added only when a volume-analysis set
+                // exists.
+                if (this.VolumeAnalysisRenderersSet != null)
+                    generalSettings.Add(new SettingItemGroup(Str.VolumeAnalysis, this.VolumeAnalysisRenderersSet.Settings, 0) { VisibilityMode = VisibilityMode.HiddenInSettingsUI });
                 generalSettings.AddRange(this.Model.Settings);
 
                 // The current alignment is stored in a separate SelectItem with the label "Mode".
