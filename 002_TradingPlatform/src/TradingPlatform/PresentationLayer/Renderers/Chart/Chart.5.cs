@@ -284,7 +284,7 @@ public partial class Chart : ChartBase, ICustomizable, IScrollableChart, ICrossh
 
             // When a volume analysis calculation exists for the cached data, it is stopped unless
             // something else still uses it.
-            if (indicator is IVolumeAnalysisIndicator && cashItem.historicalData.VolumeAnalysisCalculationProgress != null)
+            if (indicator is IVolumeAnalysisIndicator && cashItem?.historicalData?.VolumeAnalysisCalculationProgress != null)
                 VolumeAnalysisRenderersSet.StopCalculationIfUnused();
 
             // Detaching from historical data and optional disposal of the indicator run on a
