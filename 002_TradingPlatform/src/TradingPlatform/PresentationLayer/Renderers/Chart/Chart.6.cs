@@ -252,8 +252,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 for (int j = 0; j < wnd.IndicatorStorageRenderer.Indicators.Count; j++)
                 {
                     var ir = wnd.IndicatorStorageRenderer.Indicators[j];
-                    // Assumes every stored renderer has a non-null Indicator here.
-                    if (ir.Indicator.Key == sender.Key)
+                    // Renderers without an Indicator do not match and are skipped.
+                    if (ir?.Indicator != null && ir.Indicator.Key == sender.Key)
                     {
                         plateRenderer = ir;
                         break;
@@ -596,7 +596,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 if (ensureVisibleType == EnsureVisibleType.LeftBorderWithOfsset)
                 {
                     // Offset needs to be chart_width * 20 %
-                    iToEnsureVisible = (int)(iToEnsureVisible + this.MainWindow.im * 0.2);
+                    iToEnsureVisible = (int)(iToEnsureVisible + this.MainWindow.im - this.MainWindow.im * 0.2);
                 }
 
                 int intCenterI = iToEnsureVisible;
