@@ -728,7 +728,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                         // The item is enabled or disabled only when the checkbox differs from its
                         // current state, which avoids restarting a load that is already running.
-                        if (color.WithCheckBox && color.Checked != item.IsSelected)
+                        if (color.WithCheckBox && !VolumeAnalysisUtils.DeltaGroup.Contains(Field) && color.Checked != item.IsSelected)
                         {
                             SetItemEnabled(item, color.Checked);
                         }
@@ -746,9 +746,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         item.HistogramSettings.PositiveColor = color.Color1;
                         item.HistogramSettings.NegativeColor = color.Color2;
 
-                        // The pair entry carries the same checkbox; if both entries are present,
-                        // the one checked later wins.
-                        if (checkced.WithCheckBox && checkced.Checked != item.IsSelected)
+                        // The pair entry carries the same checkbox; only the entry shown for the
+                        // current field applies its checkbox.
+                        if (checkced.WithCheckBox && VolumeAnalysisUtils.DeltaGroup.Contains(Field) && checkced.Checked != item.IsSelected)
                         {
                             SetItemEnabled(item, checkced.Checked);
                         }
