@@ -360,18 +360,18 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 var block = default(ChartCashItemSeriesDataBlock);
 
                 var forIndex = 0;
-                // The next position continues from the last block's start index.
+                // The next position continues after the last mapped position.
                 if (dataBlocks.Count > 0)
-                    forIndex = dataBlocks[dataBlocks.Count - 1].LeftIndex + 1;
+                    forIndex = indexList.Count;
 
                 var index = cashItem.historicalData.Count - 1;
                 var item = cashItem[cashItem.historicalData.Count - 1];
                 var prevItem = GetIndexPrevIndex();
                 var curleft = item.TicksLeft;
                 var curright = item.TicksRight;
-                // This takes the right edge of the new item, not of prevItem, so the gap test
-                // below compares an item with itself.
-                var prevright = prevItem != null ? item.TicksRight : 0;
+                // This takes the right edge of prevItem, so the gap test below compares the new
+                // item with the bar before it.
+                var prevright = prevItem != null ? prevItem.TicksRight : 0;
 
                 if (settings.ShowEmptyBars)
                 {
@@ -470,7 +470,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
         /// <summary>
-        /// Latest bar, scanning from the end, whose left time falls in the From..To range (upper
+        /// Latest bar before the newest one, scanning from the end, whose left time falls in the From..To range (upper
         /// bound only in Custom mode).
         /// </summary>
         private IHistoryItem GetIndexPrevIndex()
@@ -480,7 +480,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 return null;
             var fTime = From.Ticks;
             var tTime = To.Ticks;
-            for (int i = hdCount - 1; i >= 0; i--)
+            for (int i = hdCount - 2; i >= 0; i--)
             {
                 IHistoryItem item = cashItem[i];
                 long curleft = item.TicksLeft;
@@ -658,7 +658,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                             // background cache fills.
                             if (volumeAnalysisDat != null && VolumeAnalysisForcedAggregationLevel > 1 && stack.VolumeAnalysisRenderersSet.ClusterVisible)
                             {
-                                if (cachedVolumeInfo.TryGetValue(minTime, out var cachedMatching))
+                                ChartCashItemSeries_CachedVolumeRangeInfo cachedMatching;
+                                bool hasCached;
+                                lock (cachedVolumeInfo)
+                                    hasCached = cachedVolumeInfo.TryGetValue(minTime, out cachedMatching);
+                                if (hasCached)
                                 {
                                     volumeAnalysisDat = cachedMatching.GetAggregatedData(VolumeAnalysisForcedAggregationLevel);
                                 }
@@ -1300,10 +1304,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     if (i > 0 && cashItem.historicalData[i - 1, SeekOriginHistory.Begin].VolumeAnalysisData == null)
                         continue;
 
-                    if (!cachedVolumeInfo.ContainsKey(item.TicksLeft))
-                        cachedVolumeInfo[item.TicksLeft] = new ChartCashItemSeries_CachedVolumeRangeInfo(
-                            item.VolumeAnalysisData,
-                            tickSie);
+                    lock (cachedVolumeInfo)
+                    {
+                        if (!cachedVolumeInfo.ContainsKey(item.TicksLeft))
+                            cachedVolumeInfo[item.TicksLeft] = new ChartCashItemSeries_CachedVolumeRangeInfo(
+                                item.VolumeAnalysisData,
+                                tickSie);
+                    }
                 }
             }
         }
@@ -1324,15 +1331,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // count only adds to the cache.
                 if (lastTickSize != tickSie
                     || lastCustomStep != customStep)
-                    cachedVolumeInfo.Clear();
+                    lock (cachedVolumeInfo)
+                        cachedVolumeInfo.Clear();
                 NeedRecalculateVolumeAnalysis = false;
                 // Any running cache build is cancelled before a new one starts.
                 recalcClusterDataTask?.Cancel();
                 recalcClusterDataTask = new CancellationTokenSource();
                 if (stack.VolumeAnalysisRenderersSet.ClusterVisible)
                 {
-                    // The cache is built in the background and read by CacheScreenData without
-                    // locking.
+                    // The cache is built in the background and read by CacheScreenData under a
+                    // lock on the cache.
                     Task.Run(() => CashItem_CachedVolumeAnalysisInfo(recalcClusterDataTask.Token));
                 }
 
