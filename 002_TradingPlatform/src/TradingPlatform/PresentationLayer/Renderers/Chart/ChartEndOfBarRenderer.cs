@@ -658,6 +658,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             if (_mainChart != null)
                 _mainChart.OnReplaceCacheItemSeries -= new Action<ChartCashItemSeries>(CashSeriesReplaced);
 
+            _activated = false;
+            if (_HistoricalDataRange != null)
+                _HistoricalDataRange.NewHistoryItem -= new HistoryEventHandler(_historicalData_NewHistoryItem);
+            _HistoricalDataRange = null;
+
             base.Dispose();
         }
 
