@@ -77,6 +77,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
         private List<ChartEventTradingRendererItem> _items = new List<ChartEventTradingRendererItem>();
+        private readonly object _itemsLock = new object();
 
         private Color _borderColor;
         private Color _borderHoverColor;
@@ -191,7 +192,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
 
             // Loading runs off the UI thread. The token captured above lets a newer reload stop
-            // this one, but items a stale load already added are only cleared by the next Reset.
+            // this one; a stale load adds nothing after the Reset above.
             Task.Factory.StartNew(() => LoadStrikes(token));
         }
 
@@ -259,31 +260,41 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         Call = callStrike,
                     };
 
-                    if (putStrike != null)
+                    // Cancellation is checked under the lock that Reset takes, so a load superseded
+                    // by a reload never subscribes or adds anything after that Reset.
+                    lock (_itemsLock)
                     {
-                        putStrike.NewDayBar += OnSymbolUpdated;
-                        putStrike.NewLast += OnSymbolUpdated;
-                        putStrike.NewQuote += OnSymbolUpdated;
-                    }
-                    if (callStrike != null)
-                    {
-                        callStrike.NewDayBar += OnSymbolUpdated;
-                        callStrike.NewLast += OnSymbolUpdated;
-                        callStrike.NewQuote += OnSymbolUpdated;
-                    }
+                        if (token.IsCancellationRequested)
+                            return;
 
-                    // The lambdas capture callStrike and putStrike by value for this iteration.
-                    // The account is read at click time, so closing uses whichever account the
-                    // chart has then.
-                    zone.YesZone.ClickAction = () => Trade(callStrike);
-                    zone.NoZone.ClickAction = () => Trade(putStrike);
-                    zone.YesCloseZone.ClickAction = () => ClosePosition(callStrike, _chart.Model.Account);
-                    zone.NoCloseZone.ClickAction = () => ClosePosition(putStrike, _chart.Model.Account);
+                        if (putStrike != null)
+                        {
+                            putStrike.NewDayBar += OnSymbolUpdated;
+                            putStrike.NewLast += OnSymbolUpdated;
+                            putStrike.NewQuote += OnSymbolUpdated;
+                        }
+                        if (callStrike != null)
+                        {
+                            callStrike.NewDayBar += OnSymbolUpdated;
+                            callStrike.NewLast += OnSymbolUpdated;
+                            callStrike.NewQuote += OnSymbolUpdated;
+                        }
 
-                    _items.Add(zone);
+                        // The lambdas capture callStrike and putStrike by value for this iteration.
+                        // The account is read at click time, so closing uses whichever account the
+                        // chart has then.
+                        zone.YesZone.ClickAction = () => Trade(callStrike);
+                        zone.NoZone.ClickAction = () => Trade(putStrike);
+                        zone.YesCloseZone.ClickAction = () => ClosePosition(callStrike, _chart.Model.Account);
+                        zone.NoCloseZone.ClickAction = () => ClosePosition(putStrike, _chart.Model.Account);
+
+                        // The list is replaced rather than changed, so readers on other threads
+                        // keep a consistent snapshot.
+                        _items = new List<ChartEventTradingRendererItem>(_items) { zone };
+                    }
 
                     // Cancellation is checked after each add, so a superseded load stops early.
-                    // Items it already added stay in the shared list.
+                    // Items added before the cancellation are removed by the Reset that follows it.
                     if (token.IsCancellationRequested)
                         return;
                 }
@@ -345,6 +356,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// <param name="symbol"></param>
         private void Trade(Symbol symbol)
         {
+            // A strike without this side has nothing to buy.
+            if (symbol == null)
+                return;
+
             var marketOrderType = symbol.GetAlowedOrderTypes(OrderTypeUsage.Order).FirstOrDefault(x => x.Behavior == OrderTypeBehavior.Market);
             // If the symbol allows no market order type, the click is ignored without any message.
             if (marketOrderType == null)
@@ -360,9 +375,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 Application.Instance.Notifications.ShowError("Too large quantity is selected, try to decrease order quantity");
                 return;
             }
-            // Floating-point modulo. For example, 0.3 % 0.1 is not exactly 0, so a step that
-            // cannot be stored exactly in binary may reject quantities that look valid.
-            if (OrderQuantity % symbol.LotStep != 0)
+            // Decimal modulo, so a step such as 0.1 accepts exact multiples like 0.3. A zero step
+            // is rejected.
+            if (symbol.LotStep == 0 || (decimal)OrderQuantity % (decimal)symbol.LotStep != 0)
             {
                 Application.Instance.Notifications.ShowError($"Incorrect order quantity is selected, typically quantity step is {symbol.LotStep}");
                 return;
@@ -423,22 +438,25 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         private void Reset()
         {
-            foreach (var item in _items)
+            lock (_itemsLock)
             {
-                if (item.Put != null)
+                foreach (var item in _items)
                 {
-                    item.Put.NewDayBar -= OnSymbolUpdated;
-                    item.Put.NewLast -= OnSymbolUpdated;
-                    item.Put.NewQuote -= OnSymbolUpdated;
+                    if (item.Put != null)
+                    {
+                        item.Put.NewDayBar -= OnSymbolUpdated;
+                        item.Put.NewLast -= OnSymbolUpdated;
+                        item.Put.NewQuote -= OnSymbolUpdated;
+                    }
+                    if (item.Call != null)
+                    {
+                        item.Call.NewDayBar -= OnSymbolUpdated;
+                        item.Call.NewLast -= OnSymbolUpdated;
+                        item.Call.NewQuote -= OnSymbolUpdated;
+                    }
                 }
-                if (item.Call != null)
-                {
-                    item.Call.NewDayBar -= OnSymbolUpdated;
-                    item.Call.NewLast -= OnSymbolUpdated;
-                    item.Call.NewQuote -= OnSymbolUpdated;
-                }
+                _items = new List<ChartEventTradingRendererItem>();
             }
-            _items.Clear();
         }
         /// <summary>
         /// Any quote, trade or day-bar update of a strike just asks the chart to redraw. Prices are
@@ -487,9 +505,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                 gr.SetClip(rc);
 
-                for (int i = 0; i < _items.Count; i++)
+                // One snapshot for the whole pass: a reload replaces the list meanwhile.
+                var items = _items;
+                for (int i = 0; i < items.Count; i++)
                 {
-                    var item = _items[i];
+                    var item = items[i];
 
                     int buttonSize = 8;
 
@@ -631,7 +651,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                             gr.FillRectangle(_secondaryBackBrush, item.YesQuoteZone.Rectangle);
 
                             string yesQuoteTitle;
-                            if (Double.IsNaN(item.Call.Ask))
+                            if (item.Call == null || Double.IsNaN(item.Call.Ask))
                             {
                                 yesQuoteTitle = _(0.ToString(), null, currentstrikes_facedown_data_missed);
                             }
@@ -668,13 +688,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                             gr.FillRectangle(_secondaryBackBrush, item.NoQuoteZone.Rectangle);
 
                             string noQuoteTitle;
-                            if (Double.IsNaN(item.Put.Ask))
+                            if (item.Put == null || Double.IsNaN(item.Put.Ask))
                             {
                                 noQuoteTitle = _(0.ToString(), null, currentstrikes_facedown_data_missed);
                             }
                             else
                             {
-                                noQuoteTitle = item.Call.FormatPrice(item.Put.Ask) + "\n" + (item.Put.QuotingCurrency ?? item.Put.Underlier.QuotingCurrency).Name;
+                                noQuoteTitle = item.Put.FormatPrice(item.Put.Ask) + "\n" + (item.Put.QuotingCurrency ?? item.Put.Underlier.QuotingCurrency).Name;
                             }
                             gr.DrawString(noQuoteTitle, _font, _sellBrush, item.NoQuoteZone.Rectangle, Utils.StringFormatCenterCenter);
 
