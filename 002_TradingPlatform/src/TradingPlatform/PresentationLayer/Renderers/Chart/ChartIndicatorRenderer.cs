@@ -727,7 +727,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     double y = window.PointsConverter.GetScreenY(indiValue);
 
                     if (double.IsNaN(y))
+                    {
+                        x -= window.XScale;
                         continue;
+                    }
 
                     PointF point = new((float)(x + dw), (float)y);
                     if (points.Count == 0)
