@@ -690,6 +690,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     ProccessDrawAndEndLine(gr, window, points, points2, period, rects, bears, dotSize);
                     points.Clear();
                     rects.Clear();
+                    bears.Clear();
                 }
 
                 double close = charScreenDataList[i].Close;
@@ -1469,6 +1470,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             var minY = (float)window.PointsConverter.GetScreenY(min);
             var maxY = (float)window.PointsConverter.GetScreenY(max);
 
+            // A gradient needs two distinct end points, so the previous brush is kept when both
+            // ends map to the same Y.
+            if (minY == maxY)
+                return;
+
             // A new brush is created on every draw so that the gradient end points follow the
             // current vertical scale. The previous end colours are carried over.
             barsForestBrush = new LinearGradientBrush(new PointF(0, minY),
@@ -1476,8 +1482,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 barsForestBrush.LinearColors[0], barsForestBrush.LinearColors[1]);
 
             // The stop is the baseline's fraction of the way between the two screen Ys. Example:
-            // ends at 400 and 100 with a baseline at 250 give (250-400)/(100-400) = 0.5. When both
-            // ends map to the same Y the divisor is zero.
+            // ends at 400 and 100 with a baseline at 250 give (250-400)/(100-400) = 0.5. The
+            // divisor is nonzero, because equal ends return early above.
             barsForestColorBlend.Positions[1] = (eventPointY - minY) / (maxY - minY);
             barsForestBrush.InterpolationColors = barsForestColorBlend;
             barsForestPen.Brush = barsForestBrush;
@@ -1705,7 +1711,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         if (upDownColorSetting is SettingItemPairColor upDownColorPairedItem)
                         {
                             BarsUpColorBrush = new SolidBrush(((PairColor)upDownColorPairedItem.Value).Color1);
-                            BarsDownColorBrush.Color = ((PairColor)upDownColorPairedItem.Value).Color2;
+                            BarsDownColorBrush = new SolidBrush(((PairColor)upDownColorPairedItem.Value).Color2);
                         }
                     }
 
