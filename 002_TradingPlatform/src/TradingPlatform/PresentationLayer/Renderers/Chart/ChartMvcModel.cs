@@ -734,12 +734,12 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
                 var containerId = property.GetValue<string>();
                 var container = BusinessLayer.Core.Instance.CustomSessions[containerId];
                 // An unknown or removed container id switches back to automatic mode and takes
-                // sessions from the symbol. This dereferences Symbol, so a null Symbol throws
-                // here.
+                // sessions from the symbol. A null Symbol leaves the container null, so the
+                // getter falls back to the default container.
                 if (container == null)
                 {
                     ChangeSessionAutomatically = true;
-                    container = this.Symbol.FindSessionsContainer();
+                    container = this.Symbol?.FindSessionsContainer();
 
                 }
                 else
