@@ -32,15 +32,15 @@ public class ChartNumberHorizontalDiscreteScaleRenderer : ChartNumberHorizontalS
         // 0.1 gives 10 labels.
         double step = CalcStep(1.0, 0.0, right, left);
         int num = (int)(1.0 / step);
-        // If the series has no more points than labels fit (or only twice as many), every value is
+        // If no more values lie in range than labels fit (or only twice as many), every value is
         // kept.
-        int num2 = Series.Count / num;
+        int num2 = list.Count / num;
         if (num2 <= 1)
         {
             return list;
         }
 
-        List<double> list2 = new(Series.Count / num2);
+        List<double> list2 = new(list.Count / num2);
         for (int i = 0; i < list.Count; i += num2)
         {
             list2.Add(list[i]);
