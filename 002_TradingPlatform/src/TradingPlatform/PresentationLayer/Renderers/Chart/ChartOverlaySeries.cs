@@ -94,7 +94,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     // master bars.
                     while (ticksLeft < tFromX)
                     {
-                        if (newIndex >= cashItem.historicalData.Count)
+                        if (newIndex + 1 >= cashItem.historicalData.Count)
                             break;
 
                         ticksLeft = cashItem[++newIndex].TicksLeft;
