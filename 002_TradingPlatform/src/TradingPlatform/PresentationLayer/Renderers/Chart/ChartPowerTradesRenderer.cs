@@ -444,7 +444,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 }
             }
 
-            areas.Add(data);
+            lock (areas)
+            {
+                areas.Add(data);
+            }
+
             onNewAreaAdded?.Invoke(data);
         }
 
@@ -480,7 +484,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// </summary>
         private void ClearPowerTradesAreas()
         {
-            areas.Clear();
+            lock (areas)
+            {
+                areas.Clear();
+            }
+
             IsLoadedSuccessfully = false;
 
             onClearAll?.Invoke();
@@ -503,7 +511,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // Recomputed on every draw. With overlapping zones, the last one under the mouse wins.
             hoveredArea = null;
 
-            foreach (var area in areas)
+            PowerTradesArea[] areasSnapshot;
+
+            lock (areas)
+            {
+                areasSnapshot = areas.ToArray();
+            }
+
+            foreach (var area in areasSnapshot)
             {
                 if (area == null)
                 {
@@ -701,7 +716,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 return;
             }
 
-            foreach (var area in areas)
+            PowerTradesArea[] areasSnapshot;
+
+            lock (areas)
+            {
+                areasSnapshot = areas.ToArray();
+            }
+
+            foreach (var area in areasSnapshot)
             {
                 if (area == null)
                 {
