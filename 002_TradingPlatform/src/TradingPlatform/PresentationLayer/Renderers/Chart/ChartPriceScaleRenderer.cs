@@ -348,7 +348,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     this.MaxC = this.Rectangle.Y + this.Rectangle.Height;
                     this.MinC = this.Rectangle.Y;
 
-                    double priceScaleStep = CalcStep(maxV, minV, this.MaxC, this.MinC, priceF2w, (decimal?)this.SymbolTickSize);
+                    double priceScaleStep = CalcStep(maxV, minV, this.MaxC, this.MinC, priceF2w, double.IsNaN(this.SymbolTickSize) ? (decimal?)null : (decimal?)this.SymbolTickSize);
                     double minTick = this.MinimalSymbolTickSize;
                     var dataType = this.WindowType switch
                     {
