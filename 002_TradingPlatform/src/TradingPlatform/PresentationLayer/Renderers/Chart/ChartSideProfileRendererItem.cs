@@ -153,8 +153,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			: base(id, new DateTimeRange(), isSelected, settings)
 		{
 			// The base constructor has already called UpdateIndex while this field was still null,
-			// so the first range is empty until UpdateIndex runs again.
+			// so UpdateIndex runs again once the chart is assigned.
 			this._chart = chart;
+			this.UpdateIndex();
 		}
 	}
 }
