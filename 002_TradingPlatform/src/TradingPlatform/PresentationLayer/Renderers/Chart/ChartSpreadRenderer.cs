@@ -463,9 +463,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     {
                         // Screen Y grows downward, so the rectangle starts at the smaller Y. For
                         // example, bid at y = 100 and ask at y = 130 fill 30 pixels from y = 100.
-                        // Which brush is used depends on which side is lower.
+                        // Both sides use the same see-through spread brush.
                         if (ypBottomAbs > ypTopAbs)
-                            gr.FillRectangle(this.spreadAreaBrush, rect.Left + 1, (int)ypTopAbs, rect.Width - 1, (int)(ypBottomAbs - ypTopAbs));
+                            gr.FillRectangle(this.spreadAreaLinesBrush, rect.Left + 1, (int)ypTopAbs, rect.Width - 1, (int)(ypBottomAbs - ypTopAbs));
                         else
                             gr.FillRectangle(this.spreadAreaLinesBrush, rect.Left + 1, (int)ypBottomAbs, rect.Width - 1, (int)(ypTopAbs - ypBottomAbs));
                     }
