@@ -509,8 +509,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 this.historyItemsUpdatesEnabled = true;
                 if (!cancel.IsCancellationRequested)
                 {
-                    this.dictMovingAverages.Clear();
-                    this.dictMovingAverages = res;
+                    Volatile.Write(ref this.dictMovingAverages, res);
                 }
             });
         }
