@@ -544,9 +544,11 @@ public class ChartWindowsContainerBase : IDisposable
             if (!this.Windows[i].IsMainWindow)
             {
                 this.Windows[i].GetWindowHeaderRectangle(out var r, out var r1, out var r2);
-                // A double click on the collapse button is claimed but changes nothing here.
+                // A double click on the collapse button toggles collapse and is claimed.
                 if (r1.Contains(e.Location))
                 {
+                    this.Windows[i].Collapsed = !this.Windows[i].Collapsed;
+                    this.LayoutWindows();
                     return true;
                 }
 
