@@ -121,9 +121,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                (Utils.ChartMouseWheelActionCTRL == ChartMouseWheelAction.Zoom && _modifierKeys.ModifierKeys == NativeModifierKeys.Control) ||
                (Utils.ChartMouseWheelActionShift == ChartMouseWheelAction.Zoom && _modifierKeys.ModifierKeys == NativeModifierKeys.Shift))
             {
-                // A standard wheel notch is 120; a delta of 1 to 119 divides to 0 and zooms out,
-                // as does any negative delta.
-                if (e.Delta / 120 > 0)
+                // A standard wheel notch is 120; any positive delta zooms in, and a zero or
+                // negative delta zooms out.
+                if (e.Delta > 0)
                     _commandProcessor?.ExecuteCommand(new ZoomInChartCommand(_chart, false, false));
                 else
                     _commandProcessor?.ExecuteCommand(new ZoomOutChartCommand(_chart, false, false));
@@ -137,7 +137,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 // The third command argument is true here, which is what separates zoom-to-cursor
                 // from plain zoom.
-                if (e.Delta / 120 > 0)
+                if (e.Delta > 0)
                     _commandProcessor?.ExecuteCommand(new ZoomInChartCommand(_chart, false, true));
                 else
                     _commandProcessor?.ExecuteCommand(new ZoomOutChartCommand(_chart, false, true));
