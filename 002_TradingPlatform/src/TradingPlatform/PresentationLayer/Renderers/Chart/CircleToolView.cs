@@ -135,8 +135,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 				// The step divides about one full turn into AdditionalPointsCount samples; e.g. 36
 				// gives about 0.174 radians each.
 				double step = 6.28 / (double)this.dataCacheTool.AdditionalPointsCount;
-				for (angle = 0.0; angle < 6.28; angle += step)
+				for (int k = 0; k < this.dataCacheTool.AdditionalPointsCount; k++)
 				{
+					angle = step * (double)k;
 					// Rotation is always zero here, so this reduces to radius times cosine and
 					// sine.
 					double offsetX = x * Math.Cos(angle) * Math.Cos(rotation) - y * Math.Sin(angle) * Math.Sin(rotation);
