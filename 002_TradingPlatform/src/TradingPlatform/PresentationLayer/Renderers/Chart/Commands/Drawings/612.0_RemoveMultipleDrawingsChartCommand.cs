@@ -47,7 +47,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Drawings
             ToolView[] deletingTools;
             if (this.removeAll)
             {
-                deletingTools = this.chart.ToolsRenderer.AllTools.ToArray();
+                deletingTools = this.chart.ToolsRenderer.AllTools.Where(a => a != null).ToArray();
             }
             else
             {
