@@ -33,7 +33,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
         /// <value>
         ///   <c>true</c> if visible; otherwise, <c>false</c>.
         /// </value>
-        public bool Visible => chart?.QuickOERenderer != null && (chart is not TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow.DomSurfaceChart);
+        public bool Visible => chart?.SymbolDescOnChartRenderer != null && (chart is not TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow.DomSurfaceChart);
 
         /// <summary>
         /// Gets a value indicating whether this <see cref="IChartCommand" /> is enabled.
@@ -41,7 +41,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
         /// <value>
         ///   <c>true</c> if enabled; otherwise, <c>false</c>.
         /// </value>
-        public bool Enabled => chart?.QuickOERenderer != null;
+        public bool Enabled => chart?.SymbolDescOnChartRenderer != null;
 
         /// <summary>
         /// Gets the visual name.
@@ -56,8 +56,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
         /// </summary>
         public void Execute()
         {
-            // Throws when SymbolDescOnChartRenderer is null, even while the command shows as
-            // enabled.
+            // Throws when SymbolDescOnChartRenderer is null; the command is then shown as
+            // disabled.
             chart.SymbolDescOnChartRenderer.Visible = !chart.SymbolDescOnChartRenderer.Visible;
         }
 
