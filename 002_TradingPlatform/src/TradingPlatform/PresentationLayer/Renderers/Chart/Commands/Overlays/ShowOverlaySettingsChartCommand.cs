@@ -26,7 +26,7 @@ public class ShowOverlaySettingsChartCommand : IChartCommand, IDisposable
 		ChartOverlay overlay = _overlay;
 		PluginParameters parameters = new PluginParameters(j.ll.걉(), _overlay).Add(j.ll.걼겓(), new Action(delegate
 		{
-			overlay.Chart.AddOverlaySymbol(_overlay, true, false);
+			overlay.Chart.AddOverlaySymbol(overlay, true, false);
 		})).Add(j.ll.건결(), true);
 		ChartOverlay chartOverlay = _overlay;
 		long? chartId = chartOverlay?.Chart?.ChartID;
