@@ -14,7 +14,7 @@ public class MouseTradingChartCommand : ILongRunningChartCommand, IChartCommand,
 
 	private readonly bool? _value;
 
-	public bool IsActive => _chart?.EvnorixChartTradingToolsRenderer.QuickOEMode ?? false;
+	public bool IsActive => _chart?.EvnorixChartTradingToolsRenderer?.QuickOEMode ?? false;
 
 	public bool Visible => _chart != null;
 
