@@ -41,6 +41,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// Min points count
         /// </summary>
         public override int MinPointsCount => 2;
+
+        /// <summary>
+        /// The two corners opposite the anchors, which the view derives
+        /// </summary>
+        public override int AdditionalPointsCount => 2;
         #endregion
 
         public CustomProfileDataCacheTool() : base()
@@ -63,8 +68,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // accent colour of the theme.
             FillColor = Color.FromArgb(ColorAlpha, Color);
             RayType = DrawingRayType.NoRay;
-            // Four points are set up although Min and MaxPointsCount are 2; the user still places
-            // exactly two anchors to mark the range.
+            // Four points are set up: the user places the two anchors of Min and MaxPointsCount to
+            // mark the range, and the other two corners are additional points the view derives.
             InitPoints(4);
         }
 
