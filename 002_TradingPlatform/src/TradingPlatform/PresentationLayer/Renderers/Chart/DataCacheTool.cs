@@ -1135,7 +1135,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 Dictionary<string, SettingItem> settingsHolder = new SettingsHolder(value);
                 if (settingsHolder.TryGetValue(StringTable.IdKey(), out SettingItem idItem))
                 {
-                    this.idNumber = (int)idItem.Value;
+                    this.IdNumber = (int)idItem.Value;
                 }
                 if (settingsHolder.TryGetValue(StringTable.IsBackgroundKey(), out SettingItem isBackground))
                 {
