@@ -35,10 +35,10 @@ public class EllipseDataCacheTool : FillableDataCacheTool
             var x = selectorPoint2Coords[0] - selectorPoint1Coords[0];
             var y = selectorPoint2Coords[1] - selectorPoint1Coords[1];
             // Places point 2 on the perpendicular to the axis through its midpoint, at a distance
-            // that gives the requested scale. A vertical axis (x = 0) or a zero scale divides by
+            // that gives the requested scale. A zero scale divides by
             // zero.
-            var currentY = Math.Sqrt((x * x + y * y) / (4 * value * value * (1 + (y * y) / (x * x))));
-            var currentX = -y * currentY / x;
+            var currentY = x == 0 ? 0 : Math.Sqrt((x * x + y * y) / (4 * value * value * (1 + (y * y) / (x * x))));
+            var currentX = x == 0 ? -y / (2 * Math.Abs(value)) : -y * currentY / x;
             Points[2][0] = currentX + (Points[0][0] + Points[1][0]) / 2;
             Points[2][1] = currentY + (Points[0][1] + Points[1][1]) / 2;
         }
