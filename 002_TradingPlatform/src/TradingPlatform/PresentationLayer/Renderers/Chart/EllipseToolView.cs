@@ -195,7 +195,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // written from PointLevel onwards.
                 pts[2] = xx;
                 pts[3] = xy;
-                for (int i = 0; i < points.Count && pts.Length > (3 + i); i++)
+                for (int i = 0; i < points.Count && pts.Length > (dataCacheTool.PointLevel + i); i++)
                 {
                     pts[dataCacheTool.PointLevel + i] = points[i];
                 }
