@@ -94,7 +94,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 {
                     gr.DrawLine(pen, points[0], points[0]);
                 }
-                else
+                else if (points.Length > 1)
                 {
                     gr.DrawLines(pen, points);
                 }
