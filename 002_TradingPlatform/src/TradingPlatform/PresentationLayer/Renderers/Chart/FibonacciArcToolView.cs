@@ -500,11 +500,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // b takes its sign from whether anchor 1 is below anchor 0, so the first half of
                 // each circle's samples always lies on the side of anchor 0.
                 double b = this.prevRadius * (this.screenPoints[1][1] > this.screenPoints[0][1] ? -1 : 1) * tool.levelsOptions[i].Level / 100;
-                // A zero level or coincident anchors give a zero radius, so no samples are emitted
-                // for that level.
+                // A zero level or coincident anchors give a zero radius. The samples for that level
+                // then all sit on anchor 1, so every level keeps the same number of samples.
                 if (a == 0 || b == 0)
                 {
-                    continue;
+                    a = 0;
+                    b = 0;
                 }
 
                 ang1 = 0;
