@@ -45,11 +45,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     continue;
                 }
                 BaseFibonacciDataCacheTool.FibLineStyle fibLineStyle = fibonacciFansDataCacheTool.GetFibLineStyle(selected, levelsOptions, i);
-                // Screen Y where the level's ray crosses the second anchor's X. The factor is (90
-                // - Level)/100, so level 90 lands on the first anchor's Y and level -10 on the
+                // Screen Y where the level's ray crosses the second anchor's X. The factor is (100
+                // - Level)/100, so level 100 lands on the first anchor's Y and level 0 on the
                 // second's.
-                double num = (double)screenPoints[0][1] + (double)(screenPoints[1][1] - screenPoints[0][1]) * (90.0 - fibonacciFansLevelOptions.Level) / 100.0;
-                double num2 = points[0][1] + (points[1][1] - points[0][1]) * (90.0 - fibonacciFansLevelOptions.Level) / 100.0;
+                double num = (double)screenPoints[0][1] + (double)(screenPoints[1][1] - screenPoints[0][1]) * (100.0 - fibonacciFansLevelOptions.Level) / 100.0;
+                double num2 = points[0][1] + (points[1][1] - points[0][1]) * (100.0 - fibonacciFansLevelOptions.Level) / 100.0;
                 // Far price of the ray, 21 times the level's offset from the first anchor,
                 // matching the far X of 20 extra spans used below.
                 double num3 = num2 + (num2 - points[0][1]) * 20.0;
