@@ -55,8 +55,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
           TradingPlatform.PresentationLayer.Renderers.Chart.ChartWindow ww,
           ChartRendererDrawingAdvancedParams param)
         {
-            // The series is cached here so DrawSpiral can convert points for relative or log price
-            // scales.
+            // The series is cached here for the current main price renderer.
             this.series = param.MainPriceRenderer.Series as ChartCashItemSeries;
             this.DrawSpiral(gr, ww, false);
             base.Draw(gr, ww, param);
@@ -78,7 +77,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 // The spiral is recomputed from the current screen anchors on every draw rather
                 // than taken from stored data points.
-                List<double[]> list = this.CalculateSpiralPoints(ww, this.series);
+                List<double[]> list = this.CalculateSpiralPoints(ww, null);
                 List<Point> points = new List<Point>();
                 for (int i = 0; i < list.Count; ++i)
                 {
@@ -95,7 +94,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 {
                     if (selected)
                         gr.DrawCurve(this.dataCacheTool.PenHalo, points.ToArray());
-                    gr.DrawCurve(penHighligth, points.ToArray());
+                    gr.DrawCurve(pen, points.ToArray());
                 }
             }
 
