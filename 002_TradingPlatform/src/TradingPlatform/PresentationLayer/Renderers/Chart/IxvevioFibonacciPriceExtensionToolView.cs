@@ -78,17 +78,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             int startX = Math.Min(screenPoints[0][0], screenPoints[1][0]);
             int endX = Math.Max(screenPoints[0][0], screenPoints[1][0]);
 
-            // Visibility is tested on y1 but the line is drawn at y2; both horizontal lines use
-            // the extension price.
+            // The first line is drawn at the base price y1, the second at the extension price y2.
             if (y1 > clientRect.Y && y1 < clientRect.Y + clientRect.Height)
-                DrawLineWithRay(gr, ww, leftBorder, (int)y2, rightBorder, (int)y2, DrawingRayType.NoRay, pen, pen, false, dataCacheTool.PenHalo);
+                DrawLineWithRay(gr, ww, leftBorder, y1, rightBorder, y1, DrawingRayType.NoRay, pen, pen, false, dataCacheTool.PenHalo);
 
             if (y2 > clientRect.Y && y2 < clientRect.Y + clientRect.Height)
                 DrawLineWithRay(gr, ww, endX, (int)y2, rightBorder, (int)y2, DrawingRayType.NoRay, pen, pen, false, dataCacheTool.PenHalo);
 
             // The box starts at the right anchor, is as wide as the anchor span, and spans from
-            // the extension price down by |y2 - y1|. It assumes y2 is above y1.
-            Rectangle rectangle = new Rectangle(endX, (int)y2, endX - startX, (int)Math.Abs((int)y2 - y1));
+            // the upper of the two levels down by |y2 - y1|.
+            Rectangle rectangle = new Rectangle(endX, Math.Min((int)y2, y1), endX - startX, (int)Math.Abs((int)y2 - y1));
 
             // An empty back colour skips the fill and draws only the border.
             if (!backBrush.Color.IsEmpty)
