@@ -81,11 +81,15 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
                     {
                         durationText = this.openGapText;
                     }
+                    else if (i + 1 < data.Count)
+                    {
+                        // The next bar is on screen, so the duration is the time to it.
+                        durationText = this.gapDurationText + j.ll.걪() + ChartUtils.ToTimeSpanString(TimeSpan.FromTicks(data[i + 1].Time - data[i].Time), TimeSpanFormat.All);
+                    }
                     else
                     {
-                        // This branch is reached only when data[i + 1] exists, because an i at the
-                        // end of the list matches the open-gap case above.
-                        durationText = this.gapDurationText + j.ll.걪() + ChartUtils.ToTimeSpanString(TimeSpan.FromTicks(data[i + 1].Time - data[i].Time), TimeSpanFormat.All);
+                        // The next bar is not on screen, so only the label is drawn.
+                        durationText = this.gapDurationText;
                     }
                     gr.DrawString(durationText, this.font, this.textBrush, gapRect, this.stringFormat);
 
