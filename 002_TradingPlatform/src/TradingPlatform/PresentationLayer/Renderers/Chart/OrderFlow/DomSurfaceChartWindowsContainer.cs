@@ -28,7 +28,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
                 // layout passes.
                 Rectangle.Width += widthMarketDepth;
 
-                marketDepthDataRenderer.Rectangle.X = this.Rectangle.Width - widthMarketDepth;
+                marketDepthDataRenderer.Rectangle.X = this.Rectangle.X + this.Rectangle.Width - widthMarketDepth;
                 marketDepthDataRenderer.Rectangle.Y = this.Rectangle.Top;
                 marketDepthDataRenderer.Rectangle.Width = widthMarketDepth;
                 marketDepthDataRenderer.Rectangle.Height = this.Rectangle.Height;
