@@ -229,11 +229,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
                 this.AskItems = dom.Asks.Select(a => new DomSurfaceHistoryItemBidAskItem(a)).ToArray();
                 this.BidItems = dom.Bids.Select(a => new DomSurfaceHistoryItemBidAskItem(a)).ToArray();
 
-                // Fires once, on the transition from no book to a book. It throws if no handler is
-                // attached.
+                // Fires once, on the transition from no book to a book.
                 if (!hadLevel2 && this.HasLevel2Data)
                 {
-                    this.Level2DataInitialized();
+                    this.Level2DataInitialized?.Invoke();
                 }
             }
 
@@ -299,9 +298,16 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
 
             {
                 DomSurfaceHistoryItem item = (DomSurfaceHistoryItem)this[0, TradingPlatform.BusinessLayer.SeekOriginHistory.End];
-                // The marker goes through the asynchronous processor, so the copy below may be
-                // taken before it is added.
-                this.PushItem(item.TicksLeft + 1000, item.Bid, item.Ask, 0, 0, AggressorFlag.None, true);
+                // The marker is added directly, so the copy below includes it.
+                DomSurfaceHistoryItem gapItem = new DomSurfaceHistoryItem();
+                gapItem.TicksLeft = item.TicksLeft + 1000;
+                gapItem.Bid = item.Bid;
+                gapItem.Ask = item.Ask;
+                gapItem.Aggressor = AggressorFlag.None;
+                gapItem.Bids = this.BidItems;
+                gapItem.Asks = this.AskItems;
+                gapItem.Gap = true;
+                this.AddNewItem(gapItem, false);
             }
 
             var data = new List<IHistoryItem>();
