@@ -22,7 +22,7 @@ public class PointsCoverter : IPointsConverter
     {
         Rectangle r = ww.ClientRectangle;
         // Rounded to 7 digits so near-integer indices are not truncated to the previous bar.
-        double fi1 = Math.Round((x - r.X) / ww.XScale - ww.i1, 7);
+        double fi1 = Math.Round((x - r.X) / ww.XScale + ww.i1, 7);
         int i = (int)fi1;
         // Outside the series, it returns 0 rather than a sentinel.
         if (i < 0 || i >= series.Count)
