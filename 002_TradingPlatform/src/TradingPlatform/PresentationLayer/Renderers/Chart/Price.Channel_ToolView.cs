@@ -293,7 +293,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
             double pointXScreen = this.screenPoints[2][0];
             double pointYScreen = this.screenPoints[2][1];
-            if (isHover)
+            if (isHover && deltaXScreen != 0)
             {
                 // v1 and v2 are the intercepts of lines with the main slope through points 0 and
                 // 2. Their difference is the vertical channel width kept in channelOffset.
@@ -311,7 +311,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 pointXScreen = (pt1.X + pt2.X) / 2;
                 // A zero offset is taken as not yet measured, so it is measured from the current
                 // point 2.
-                if (this.channelOffset == 0)
+                if (this.channelOffset == 0 && deltaXScreen != 0)
                 {
                     double v1 = pt1.Y - (deltaYScreen / deltaXScreen) * pt1.X;
                     double v2 = pt3.Y - (deltaYScreen / deltaXScreen) * pt3.X;
