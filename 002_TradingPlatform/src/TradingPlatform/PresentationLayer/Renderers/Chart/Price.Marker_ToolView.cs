@@ -57,7 +57,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 this.InitializeSymbolInformation(ww, param);
             }
 
-            this.UpdatePriceText(ww, param);
+            if (toolInstance.Price == this.beVal)
+            {
+                this.UpdatePriceText(ww, param);
+            }
 
             // When Price was changed outside the view, the point is moved to that price before
             // drawing.
