@@ -55,6 +55,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public const string PaidVAIndicators = "PaidVAIndicators";
         public const string PlateRenderer = "PlateRenderer";
         public const string PlateRenderers = "PlateRenderers";
+        public const string Price = "Price";
         public const string PriceLabel = "PriceLabel";
         public const string PriceLabelStyle = "PriceLabelStyle";
         public const string PriceRange = "PriceRange";

@@ -173,7 +173,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         new()
                         {
                             new(Constants.Percent, (int)LabelViewType.Percent), 
-                            new(Constants.Short, (int)LabelViewType.Price),
+                            new(Constants.Price, (int)LabelViewType.Price),
                             new(Constants.Ticks, (int)LabelViewType.Ticks),
                         },
                         sortIndex: 80)
