@@ -31,7 +31,7 @@ public class SeriesChartWindowContainer : ChartWindowDockableContainer
 
             scrollerRenderer.Rectangle.X = zoomButtonsWidth;
             scrollerRenderer.Rectangle.Y = rect.Height - 20;
-            scrollerRenderer.Rectangle.Width = rect.Width - 2;
+            scrollerRenderer.Rectangle.Width = rect.Width - zoomButtonsWidth - 2;
             scrollerRenderer.Rectangle.Height = 20;
 
             zoomRenderer.Rectangle.X = 0;
