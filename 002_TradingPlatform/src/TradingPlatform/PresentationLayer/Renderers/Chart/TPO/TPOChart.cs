@@ -295,11 +295,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
 		{
 			this.ProcessMouseMove();
 
-			// With fixed ratio the scale drag pans, and otherwise it zooms. This is re-applied on
-			// every mouse move because the setting can change at any time.
+			// With fixed ratio the scale drag changes the TPO step, and otherwise it zooms. This is
+			// re-applied on every mouse move because the setting can change at any time.
 			if (this.TPOChartSettings.FixedRatio)
 			{
-				this.MainWindow.PriceScaleRenderer.DefaultScaleMovingType = ChartPriceScaleRendererScaleMovingType.Pan;
+				this.MainWindow.PriceScaleRenderer.DefaultScaleMovingType = ChartPriceScaleRendererScaleMovingType.Custom;
 			}
 			else
 			{
