@@ -708,6 +708,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
                                 item.POCRay = items[i].POCray;
                             }
                         }
+                        else if (Profiles.FirstOrDefault(a => a.LeftIndex == index) is TPOChartItem existing)
+                        {
+                            existing.Splitted = items[i].Splitted;
+                            existing.POCRay = items[i].POCray;
+                        }
                     }
                 }
 
