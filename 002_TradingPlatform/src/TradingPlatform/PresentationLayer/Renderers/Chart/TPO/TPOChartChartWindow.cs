@@ -94,7 +94,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
                 var prefferedSelectedModelMSPixCount = ClientRectangle.Height;
                 var deltaForVal = 0;
                 int indForRange = 0;
-                while (true)
+                while (indForRange < SupportedZoomLevels.Count)
                 {
                     // Pixel height of the range at this zoom level. Example: a range of 10 with
                     // TickSize 0.25 and CustomStep 2 gives 20 rows. With a height of 400, levels
