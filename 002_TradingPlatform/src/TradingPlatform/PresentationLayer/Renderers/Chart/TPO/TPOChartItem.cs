@@ -151,7 +151,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
         /// This subtraction is done in decimal to avoid binary rounding error between step-aligned
         /// prices.
         /// </summary>
-        public double IB_Range => (double)((decimal)this.IBUpperPrice - (decimal)this.IBDownPrice);
+        public double IB_Range => this.IBUpperPrice < this.IBDownPrice ? 0 : (double)((decimal)this.IBUpperPrice - (decimal)this.IBDownPrice);
 
         public int TPO
         {
@@ -234,7 +234,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
             // This is computed before the bar loop, because calculateBar needs the open-of-profile
             // price for its migrating POC lookup.
             double openProfilePrice = (double)CoreMath.RoundToIncrement(data[openBarIndex, SeekOriginHistory.Begin][PriceType.Open], priceStep);
-            long leftIndexTicksLeft = data[this.LeftIndex, SeekOriginHistory.Begin].TicksLeft;
+            long leftIndexTicksLeft = data[openBarIndex, SeekOriginHistory.Begin].TicksLeft;
 
             for (int i = leftIndex; i <= rightIndex; i++)
             {
@@ -255,7 +255,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
                 // When the last bar is only updated, its letter position is stepped back and its
                 // letters are removed from the top of each row. calculateBar can then add them
                 // again without counting that bar twice.
-                this.letterIndex = TPOChartLetter.MoveBarCount(false, this.letterIndex);
+                if (sessionsContainer == null || sessionsContainer.ContainsDate(data[index, SeekOriginHistory.Begin].TicksLeft))
+                    this.letterIndex = TPOChartLetter.MoveBarCount(false, this.letterIndex);
                 foreach (var letterKVP in this.Profiles)
                 {
                     var lastLetter = letterKVP.Value.LastOrDefault();
@@ -276,7 +277,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
             var (openBarIndex, closeBarIndex) = this.CalculateOpenCloseProfileIndex(data, sessionsContainer);
             double priceStep = customStep * data.Symbol.TickSize;
             double openProfilePrice = (double)CoreMath.RoundToIncrement(data[openBarIndex, SeekOriginHistory.Begin][PriceType.Open], priceStep);
-            long leftIndexTicksLeft = data[this.LeftIndex, SeekOriginHistory.Begin].TicksLeft;
+            long leftIndexTicksLeft = data[openBarIndex, SeekOriginHistory.Begin].TicksLeft;
             this.calculateBar(data[index, SeekOriginHistory.Begin], data.Symbol, index, customStep, sessionsContainer,
                               openBarIndex, closeBarIndex, initialBalanceRange, openProfilePrice, leftIndexTicksLeft);
 
@@ -421,7 +422,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
             this.letterIndex = TPOChartLetter.MoveBarCount(true, this.letterIndex);
 
             // The initial balance covers bars that start less than initialBalanceRange ticks after
-            // the first bar of the span. It is built from the rounded high and low.
+            // the first session bar of the span. It is built from the rounded high and low.
             if (bar.TicksLeft - firstBarTicksLeft < initialBalanceRange)
             {
                 if ((double)high > this.IBUpperPrice)
@@ -583,6 +584,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
             int rf = 0;
             double prevHigh = 0;
             double prevLow = 0;
+            bool hasPrev = false;
             // The rotation factor adds 1 for each higher high or higher low and subtracts 1 for
             // each lower one, compared with the previous session bar. For example, a bar with a
             // higher high and a lower low scores 0.
@@ -593,10 +595,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
                     var high = data[i, SeekOriginHistory.Begin][PriceType.High];
                     var low = data[i, SeekOriginHistory.Begin][PriceType.Low];
 
-                    // The first bar of the span only sets the reference point. This check uses
-                    // LeftIndex, so if that bar is outside the sessions, the first counted bar is
-                    // compared against the starting values of 0.
-                    if (i != this.LeftIndex)
+                    // The first session bar of the span only sets the reference point.
+                    if (hasPrev)
                     {
                         if (high > prevHigh)
                             rf++;
@@ -612,6 +612,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
 
                     prevHigh = high;
                     prevLow = low;
+                    hasPrev = true;
                 }
             }
             this.RF = rf;
