@@ -290,7 +290,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
 						// Brush is null when the value is NaN, missing from the min/max range, or
 						// flat. The plain cell background then shows.
 						if (value.Brush != null)
+						{
 						    gr.FillRectangle(value.Brush, drawRect.X, drawRect.Y, drawRect.Width, drawRect.Height);
+						    value.Brush.Dispose();
+						}
 
 						// Text is drawn only when the cell is wider than 20 pixels and the grid
 						// only when it is wider than 4, so narrow profiles don't become clutter.
@@ -492,10 +495,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
 				return value;
 
 			// Brightness runs from 0 to the color's own alpha. A positive value gets alpha in
-			// proportion to its distance from min. A non-positive value gets alpha in proportion
-			// to its distance from max, so the largest negative delta is the most opaque. Example:
+			// proportion to its distance from min. With negative highlighting, a non-positive value
+			// gets alpha in proportion to its distance from max, so the largest negative delta is
+			// the most opaque. Example:
 			// min 0, max 200, v 150, alpha 127 gives 127 * 0.75 = 95.25, rounded to 95.
-			int colorNum = v > 0 ? (int)Math.Round(color.A * ((v - min) / (max - min)), 0) : (int)Math.Round(color.A * (1 - (v - min) / (max - min)), 0);
+			int colorNum = v > 0 || !ColumnsSettings[type].UseNegativeHightLight ? (int)Math.Round(color.A * ((v - min) / (max - min)), 0) : (int)Math.Round(color.A * (1 - (v - min) / (max - min)), 0);
 
 			if (colorNum > 255)
 				colorNum = 255;
