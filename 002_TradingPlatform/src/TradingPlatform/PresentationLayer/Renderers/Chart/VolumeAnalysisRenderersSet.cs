@@ -660,6 +660,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
 		private HistoricalData historicalData;
 
+		private bool calculationAborted;
+
 		private TradingPlatform.BusinessLayer.IVolumeAnalysisCalculationProgress CalculationProgress => historicalData?.VolumeAnalysisCalculationProgress;
 
 		/// <summary>
@@ -1038,8 +1040,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			}
 			// A symbol change only hands the new instrument to the cluster renderer. A custom tick
 			// size reloads at once; a custom session reloads only once a main series item is
-			// loaded. The calculation restarts only when the cumulative delta resets each session.
-			ReloadAll(false, GeneralSettings.CumulativeDeltaReset == CumulativeDeltaReset.EachSession);
+			// loaded. The calculation restarts on a custom tick size change, or when the cumulative
+			// delta resets each session.
+			ReloadAll(false, item.ItemType == ModelDataType.CustomTickSize || GeneralSettings.CumulativeDeltaReset == CumulativeDeltaReset.EachSession);
 		}
 
 		private void GeneralSettings_ReloadRequired()
@@ -1089,9 +1092,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			// stop being needed.
 			bool priceLevelsMissing = calculatePriceLevels && CalculationProgress != null && !CalculationProgress.CalculationParameters.CalculatePriceLevels;
 			// An existing calculation is reused unless a reload is forced, a recalculation is
-			// asked for, or price levels are missing, so turning on a second consumer never
-			// restarts it.
-			if (CalculationProgress == null || forceReload || recalculate || priceLevelsMissing)
+			// asked for, price levels are missing, or it was aborted, so turning on a second
+			// consumer never restarts it.
+			if (CalculationProgress == null || calculationAborted || forceReload || recalculate || priceLevelsMissing)
 			{
 				// The old progress object is unsubscribed and disposed before the new calculation
 				// replaces it, so only one set of handlers stays attached.
@@ -1108,6 +1111,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 					TimeZone = chart.Model.CurrentTimeZone,
 					CalculatePriceLevels = calculatePriceLevels
 				});
+				calculationAborted = false;
 				// Handlers attach to the progress object now held by historicalData, which the
 				// call above may have replaced; listeners of StartLoadingVolumeInfo are told only
 				// when that object exists.
@@ -1237,6 +1241,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 				CalculationProgress.ProgressChanged -= CalculationProgress_ProgressChanged;
 				CalculationProgress.AbortLoading();
 				((IDisposable)CalculationProgress).Dispose();
+				calculationAborted = true;
 			}
 		}
 
