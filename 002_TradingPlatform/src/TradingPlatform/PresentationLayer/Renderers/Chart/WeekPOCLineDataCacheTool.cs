@@ -279,19 +279,19 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             DateTime from = this.Range.From;
 
             var t = Core.Instance.TimeUtils.DateTimeUtcNow;
-            DateTime nextWeek = new DateTime(t.Year, t.Month, t.Day, 0, 0, 0, DateTimeKind.Utc).AddDays(1);
+            DateTime nextWeek = from.AddDays(7);
 
             long offset = sessionsContainer.GetSessionOffset(timeZone, ignoreActualOffset: false, adoptOffsetOnChartTimeZone: true);
             // The range start is a UTC week boundary; adding the session offset moves it to where
             // the chart's trading day begins.
             from = from.AddTicks(offset);
             // A negative offset shifts the week start back into the previous day; once now passes
-            // midnight plus that offset, the shifted start is moved forward one day so the day
-            // windows line up with the sessions. Example: offset of minus 2 hours and now at 23:00
-            // means now is past the shifted midnight, so from gains one day.
+            // the next week boundary plus that offset, the shifted start is moved forward one week
+            // so the day windows line up with the sessions. Example: offset of minus 2 hours and now
+            // at 23:00 on Sunday means the next trading week has begun, so from gains seven days.
             if (offset < 0 && t >= (nextWeek.AddTicks(offset)))
             {
-                from = from.AddDays(1);
+                from = from.AddDays(7);
             }
 
             // Each current-week day covers one day from the adjusted week start, Monday at offset
