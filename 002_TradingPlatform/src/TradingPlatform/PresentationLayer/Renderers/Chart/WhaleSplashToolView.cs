@@ -211,9 +211,9 @@ public class WhaleSplashToolView : RectangleToolView
     {
         if (dataCacheTool is WhaleSplashDataCacheTool whaleSplashDataCacheTool && chart != null)
         {
-            // The strategy is not null-checked here. Unlike the TPA view, stopping happens with no
+            // A missing strategy is treated as stopped. Unlike the TPA view, stopping happens with no
             // confirmation.
-            if (whaleSplashDataCacheTool.whaleSplashStrategy.State == StrategyState.NotSaved || whaleSplashDataCacheTool.whaleSplashStrategy.State == StrategyState.Stopped)
+            if (whaleSplashDataCacheTool.whaleSplashStrategy == null || whaleSplashDataCacheTool.whaleSplashStrategy.State == StrategyState.NotSaved || whaleSplashDataCacheTool.whaleSplashStrategy.State == StrategyState.Stopped)
             {
                 ApplyStrategySettings();
                 whaleSplashDataCacheTool.RunStrategy();
@@ -227,7 +227,7 @@ public class WhaleSplashToolView : RectangleToolView
 
     private void OnOpenStrategyClick(UIButton button)
     {
-        if (dataCacheTool is WhaleSplashDataCacheTool whaleSplashDataCacheTool && chart != null)
+        if (dataCacheTool is WhaleSplashDataCacheTool whaleSplashDataCacheTool && whaleSplashDataCacheTool.whaleSplashStrategy != null && chart != null)
         {
             Application.Instance.SendCommand(new ApplicationCommandOpenPlugin
             {
