@@ -137,7 +137,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // StringFormatY live side by side in it.
             this.scaleSettings = new ChartNumberScaleRendererSettings();
             this.xscale = this.TimeRendererFactory(this.scaleSettings);
-            this.xscale.Docking = DockStyle.None;
+            this.xscale.Docking = DockStyle.Bottom;
             this.xscale.Size = new Size(0, 25); 
 
             this.yscale = new ChartNumberVerticalScaleRenderer(this.scaleSettings);
