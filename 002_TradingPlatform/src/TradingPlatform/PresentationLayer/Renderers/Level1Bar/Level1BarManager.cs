@@ -248,18 +248,18 @@ namespace TradingPlatform.PresentationLayer.Renderers.Level1Bar
         private string GetBid()
         {
             // A NaN or default value shows as blank rather than as zero.
-            if (this.Symbol == null || this.Symbol.Last.IsNanOrDefault())
+            if (this.Symbol == null || this.Symbol.Bid.IsNanOrDefault())
                 return string.Empty;
 
-            return this.Symbol.FormatPrice(this.Symbol.Last);
+            return this.Symbol.FormatPrice(this.Symbol.Bid);
         }
 
         private string GetBidAsk()
         {
-            if (this.Symbol == null || this.Symbol.LastDateTime == default)
+            if (this.Symbol == null || this.Symbol.Ask.IsNanOrDefault())
                 return string.Empty;
 
-            return Core.Instance.TimeUtils.ConvertFromUTCToSelectedTimeZone(this.Symbol.LastDateTime).ToString();
+            return this.Symbol.FormatPrice(this.Symbol.Ask);
         }
 
         private string GetSpread()
