@@ -360,6 +360,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
                 if (columns[i].Visible)
                     sumKoef += columns[i].WidthRatio;
 
+            // With no visible column to the right, there is nowhere to pass the difference, so
+            // the column keeps its previous ratio.
+            if (sumKoef <= 0)
+            {
+                a.WidthRatio += curChangeKoef;
+                return;
+            }
+
             for (var i = index; i < columns.Count; i++)
                 columns[i].WidthRatio += curChangeKoef * (columns[i].WidthRatio / sumKoef);
 
