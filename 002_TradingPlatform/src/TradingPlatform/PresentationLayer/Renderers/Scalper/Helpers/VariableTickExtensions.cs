@@ -73,9 +73,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Helpers
       else
       {
         // Otherwise value moves to the border and the ticks used to reach it are subtracted; that
-        // count uses divideNormallyForForex false.
+        // count uses the same tick size as the move.
         decimal d = (decimal) (type == VariableTickMovemementType.Right ? vt.RightBorder : vt.LeftBorder);
-        decimal num1 = Math.Abs(d - value) / symbol.GetTickSize((decimal) vt.TickSize, pp, false);
+        decimal num1 = Math.Abs(d - value) / symbol.GetTickSize((decimal) vt.TickSize, pp, divideNormallyForForex);
         delta -= num1;
         value = d;
       }
