@@ -1913,7 +1913,7 @@ public class DOMDataModelBase : Level2ModelBase
                 if (sessionsContainer == null)
                 {
                     _useSymbolSessionsContainer = true;
-                    sessionsContainer = Symbol.FindSessionsContainer();
+                    sessionsContainer = Symbol?.FindSessionsContainer();
                 }
                 else
                 {
