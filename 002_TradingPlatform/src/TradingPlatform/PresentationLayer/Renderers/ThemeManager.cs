@@ -185,21 +185,30 @@ namespace TradingPlatform.PresentationLayer.Renderers
         }
 
         private Action onTimerTick;
+        private readonly object timerTickLock = new object();
 
         public event Action ThemeChanged;
         /// <summary>
-        /// The first subscription creates the timer and later subscriptions reuse it.
+        /// The first subscription creates the timer and later subscriptions reuse it. Handlers may
+        /// unsubscribe from a timer tick (a pool thread) while others subscribe on the UI thread,
+        /// so both are done under a lock.
         /// </summary>
         public event Action AnimationTimerTick
         {
             add
             {
-                StartTimer();
-                onTimerTick += value;
+                lock (timerTickLock)
+                {
+                    StartTimer();
+                    onTimerTick += value;
+                }
             }
             remove
             {
-                onTimerTick -= value;
+                lock (timerTickLock)
+                {
+                    onTimerTick -= value;
+                }
             }
         }
 

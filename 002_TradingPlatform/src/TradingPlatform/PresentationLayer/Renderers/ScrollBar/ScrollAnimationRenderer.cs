@@ -27,6 +27,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.ScrollBar
         private int targetTransparencyHide;
         private int targetTransparecyShow;
         private readonly Action redrawDelegate;
+        // Guards the state check and the timer subscription together: the timer ticks on pool
+        // threads, so a tick that finds no animation must not unsubscribe after a show or hide
+        // on another thread has just started one.
+        private readonly object sync = new object();
 
         public ScrollAnimationRenderer(Action redrawDelegate)
         {
@@ -35,26 +39,45 @@ namespace TradingPlatform.PresentationLayer.Renderers.ScrollBar
             targetTransparecyShow = TRANSPARENCY_FULLY_VISIBLE;
             this.redrawDelegate = redrawDelegate;
 
-            // The handler is subscribed here and never unsubscribed in this class, so the shared
-            // timer keeps this instance reachable.
+            // The handler is subscribed here and while an animation runs, and is removed on the
+            // first tick with no animation, so the shared timer does not keep this instance reachable.
             ThemeManager.Instance.AnimationTimerTick += AnimateScrollBar;
         }
 
 
         public void AnimateScrollHide(int value = TRANSPARENCY_FULLY_TRANSPARENT)
         {
-            targetTransparencyHide = value;
-            state = State.HIDE;
+            lock (sync)
+            {
+                targetTransparencyHide = value;
+                state = State.HIDE;
+                ThemeManager.Instance.AnimationTimerTick -= AnimateScrollBar;
+                ThemeManager.Instance.AnimationTimerTick += AnimateScrollBar;
+            }
         }
 
         public void AnimateScrollShow(int value = TRANSPARENCY_FULLY_VISIBLE)
         {
-            targetTransparecyShow = value;
-            state = State.VISIBLE;
+            lock (sync)
+            {
+                targetTransparecyShow = value;
+                state = State.VISIBLE;
+                ThemeManager.Instance.AnimationTimerTick -= AnimateScrollBar;
+                ThemeManager.Instance.AnimationTimerTick += AnimateScrollBar;
+            }
         }
 
         private void AnimateScrollBar()
         {
+            lock (sync)
+            {
+                if (state == State.NO_ANIMATION)
+                {
+                    ThemeManager.Instance.AnimationTimerTick -= AnimateScrollBar;
+                    return;
+                }
+            }
+
             if (state == State.VISIBLE)
             {
                 // From 0 to 255: 50, 100, 150, 200, then 250 + 50 passes the target, so the last
