@@ -223,7 +223,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 				try
 				{
 					SettingsHolder settingsHolder = new SettingsHolder(value);
-					Name = settingsHolder[global::j.ll.걹()].Value.ToString();
+					name = settingsHolder[global::j.ll.걹()].Value.ToString();
 					// Name and Enabled must be present; the other flags are optional and keep
 					// their current values when missing.
 					Enabled = (bool)settingsHolder[global::j.ll.겺()].Value;
