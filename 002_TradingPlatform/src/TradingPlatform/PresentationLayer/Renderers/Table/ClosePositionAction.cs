@@ -41,7 +41,7 @@ public class ClosePositionAction : TableAlertAction
     }
 
     /// <summary>
-    /// Hidden from property grids. The getter returns only the position id, while the setter still
+    /// Hidden from property grids. The getter returns the base items plus the position id, and the setter
     /// passes the list to the base for Enabled.
     /// </summary>
     [Browsable(false)]
@@ -49,7 +49,7 @@ public class ClosePositionAction : TableAlertAction
     {
         get
         {
-            return new List<SettingItem>
+            return new List<SettingItem>(base.Settings)
             {
                 new SettingItemString(loc._("Position id"), _positionId, 0)
             };
