@@ -329,9 +329,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 				this.RefreshAllRowCells();
 				var columnsTotal = this.Columns.Count;
 
-				// Definitions are only ever extended here; the shrink branch inside can never run,
-				// because its condition contradicts this one.
-				if (this.ColumnDefinitions.Length < columnsTotal)
+				// Definitions are extended or trimmed here so that they match the column count.
+				if (this.ColumnDefinitions.Length != columnsTotal)
 				{
 					if (this.ColumnDefinitions.Length > columnsTotal)
 					{
