@@ -1044,7 +1044,8 @@ public partial class Table
         }
 
         if (ReadOnly)
-            graphics.FillRectangle(new SolidBrush(ThemeManager.Instance.CurrentTheme.AccentColor), ClientRectangle);
+            graphics.DrawRectangle(new Pen(ThemeManager.Instance.CurrentTheme.AccentColor), ClientRectangle.X, ClientRectangle.Y,
+                ClientRectangle.Width - 1, ClientRectangle.Height - 1);
 
         if (isVerticalScrollVisible && visibleRowsCount > 0)
         {
