@@ -675,8 +675,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                     }
                                     break;
 
-                                // The cell text is lowercased but ConditionObject.value is used as
-                                // is, so a condition value with capitals never matches. An empty
+                                // The cell text and ConditionObject.value are both lowercased
+                                // before the search. An empty
                                 // or null cell fails. Contains is a culture-insensitive ordinal
                                 // search, unlike the lowercasing.
                                 case TableConditionType.Contains:
@@ -687,7 +687,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                         {
                                             stringCellValue = stringCellValue.ToLower();
                                         }
-                                        if (string.IsNullOrEmpty(stringCellValue) || !stringCellValue.Contains(condition.ConditionObject.value))
+                                        if (string.IsNullOrEmpty(stringCellValue) || !stringCellValue.Contains(condition.ConditionObject.value?.ToLower()))
                                         {
                                             checkResult = false;
                                         }
@@ -708,7 +708,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                         {
                                             stringCellValue = stringCellValue.ToLower();
                                         }
-                                        if (!string.IsNullOrEmpty(stringCellValue) && stringCellValue.Contains(condition.ConditionObject.value))
+                                        if (!string.IsNullOrEmpty(stringCellValue) && stringCellValue.Contains(condition.ConditionObject.value?.ToLower()))
                                         {
                                             checkResult = false;
                                         }
