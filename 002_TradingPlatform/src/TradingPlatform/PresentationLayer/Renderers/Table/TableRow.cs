@@ -352,7 +352,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
             for (int t = 0; t < columnsToUpdate.Length; t++)
             {
                 int columnIndex = columnsToUpdate[t];
-                if (columnIndex >= table.columns.Count)
+                if (columnIndex >= table.columns.Count || columnIndex >= cells.Count)
                     continue;
 
                 // The old value is captured before it is overwritten so movement colouring can
