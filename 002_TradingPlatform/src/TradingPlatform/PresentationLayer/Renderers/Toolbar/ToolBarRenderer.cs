@@ -249,10 +249,9 @@ public class ToolBarRenderer : Renderer
                                 currentPos += item.ClientRectangle.Width + item.Padding;
                             }
 
-                            // The overflow is measured against the whole width minus padding, not
-                            // against rightMargin, so the space taken by right items is not
-                            // counted.
-                            int widthRequired = (int)(currentPos - (cr.Width - Padding.Right));
+                            // The overflow is measured against the smaller of the padded width
+                            // and rightMargin, so the space taken by right items is counted.
+                            int widthRequired = (int)(currentPos - Math.Min(cr.Width - Padding.Right, rightMargin));
                             NotFitedPixels = widthRequired > 0 ? widthRequired : 0;
 
                             // Everything shifts back by the scroll offset; the offset was clamped
@@ -327,7 +326,7 @@ public class ToolBarRenderer : Renderer
 
                 if (topPos < bottomMargin)
                 {
-                    var clientRect = new Rectangle(0, 0, cr.Width, bottomMargin - topPos);
+                    var clientRect = new Rectangle(0, topPos, cr.Width, bottomMargin - topPos);
 
                     gr.SetClip(clientRect);
 
@@ -347,7 +346,7 @@ public class ToolBarRenderer : Renderer
                             }
 
                             // The overflow is measured against the smaller of the padded height
-                            // and bottomMargin, so space taken by bottom items counts here, unlike
+                            // and bottomMargin, so space taken by bottom items counts here, as in
                             // the horizontal case.
                             int widthRequired = (int)(currentPos - Math.Min(cr.Height - Padding.Bottom, bottomMargin));
                             NotFitedPixels = widthRequired > 0 ? widthRequired : 0;
