@@ -47,6 +47,10 @@ internal class ToolBarRendererBadgeItem : ToolBarRendererBaseItem
     public override void OnThemeChanged()
     {
         base.OnThemeChanged();
+        fillBrush?.Dispose();
+        borderPen?.Dispose();
+        textBrush?.Dispose();
+        font?.Dispose();
         fillBrush = new SolidBrush(TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentTextColor);
         borderPen = new Pen(TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.AccentTextColor);
         // Text uses the background colour so it contrasts with the accent-coloured fill.

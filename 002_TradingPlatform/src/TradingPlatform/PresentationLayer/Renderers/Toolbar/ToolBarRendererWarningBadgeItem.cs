@@ -11,8 +11,11 @@ internal class ToolBarRendererWarningBadgeItem : ToolBarRendererBadgeItem
     public override void OnThemeChanged()
     {
         // Base call first, then the fill and border are overwritten; swapping the order would
-        // leave the accent colours in place.
+        // leave the accent colours in place. The accent brush and pen the base has just made are
+        // disposed before they are replaced.
         base.OnThemeChanged();
+        fillBrush?.Dispose();
+        borderPen?.Dispose();
         fillBrush = new SolidBrush(TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.WarningColor);
         borderPen = new Pen(TradingPlatform.PresentationLayer.Renderers.ThemeManager.Instance.CurrentTheme.WarningColor);
     }
