@@ -434,7 +434,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Toolbar
                     color = ThemeManager.Instance.CurrentTheme.Link5Color;
                     break;
             }
-            textLabel.ForeColor = color;
+            if (textLabel != null)
+            {
+                textLabel.ForeColor = color;
+            }
             parentToolbar?.BGisDirty();
         }
         private ToolBarRendererBaseItem GetItemAt(int x, int y)
