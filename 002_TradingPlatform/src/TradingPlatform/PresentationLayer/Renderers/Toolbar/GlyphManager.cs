@@ -9,6 +9,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Toolbar
 
         public string GlyphMaximize => "\u25A1";
         public string GlyphClose => "\u2715";
+        public string Glyph7bitMinimize => "\u2012";
         public string Glyph7bitMaximize => "\u25A1";
         public string Glyph7bitRestore => "\u2750";
         public string Glyph7bitQuickSettings => "\u2699";

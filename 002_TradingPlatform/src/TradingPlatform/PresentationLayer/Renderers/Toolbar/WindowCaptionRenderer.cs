@@ -281,7 +281,7 @@ public class WindowCaptionRenderer : ToolBarRenderer
 
         items.Add(_minimize = new ToolBarRendererImageButtonItem
         {
-            Glyph = GlyphManager.Instance.GlyphClose,
+            Glyph = GlyphManager.Instance.Glyph7bitMinimize,
             Mode = ToolBarRendererImageButtonItemMode.Glyph,
             HorizontalAligment = ToolBarRendererBaseItemHorizontalAligment.Right,
             Padding = 4
