@@ -1957,8 +1957,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Tree
         }
 
         /// <summary>
-        /// Children are handled before their parent. Only entries stored as true are applied, as
-        /// collapse with a refresh.
+        /// Children are handled before their parent. Only entries stored as true are applied with a
+        /// refresh, as expand in Expanded mode and as collapse otherwise.
         /// </summary>
         public void UpdateCollapsedNodes(TreeNode node)
         {
@@ -1969,7 +1969,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Tree
 
             if (node.NodeId != null && NodeCollapsedState.ContainsKey(node.NodeId) && NodeCollapsedState[node.NodeId])
             {
-                SetNodeCollapseStateRecursive((TNode)(object)node, NodeCollapsedState[node.NodeId], true);
+                SetNodeCollapseStateRecursive((TNode)(object)node, NodeState != NodeStateEnum.Expanded, true);
             }
         }
 
