@@ -61,10 +61,36 @@ namespace TradingPlatform.PresentationLayer.Renderers.Tree
             foreach (var item in items)
             {
                 item.ParentNode = parentNode;
+                item.Drawable = Drawable;
 
                 if (item.Tag != null)
                     _cachedNodes[item.Tag.GetHashCode()] = item;
             }
+        }
+
+        public new bool Remove(T item)
+        {
+            var removed = base.Remove(item);
+            if (removed)
+                UncacheNode(item);
+            return removed;
+        }
+
+        public new void RemoveAt(int index)
+        {
+            var item = this[index];
+            base.RemoveAt(index);
+            UncacheNode(item);
+        }
+
+        private void UncacheNode(T item)
+        {
+            if (item == null || item.Tag == null)
+                return;
+
+            var key = item.Tag.GetHashCode();
+            if (_cachedNodes.TryGetValue(key, out T cached) && cached == item)
+                _cachedNodes.Remove(key);
         }
 
         /// <summary>
