@@ -214,7 +214,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Tree
                 return 0;
             }
 
-            return A.ToString().CompareTo(B.ToString());
+            return string.Compare(A.ToString(), B.ToString());
         }
     }
 
