@@ -124,7 +124,7 @@ internal class BinaryExpressionItem : ICustomizable
     {
         var mainSettings = ExOperandHelper.ExpressionFactory.GetMainSettings(operand);
         var changed = false;
-        foreach (var mainItem in mainSettings)
+        foreach (var mainItem in mainSettings ?? Enumerable.Empty<SettingItem>())
         {
             if (changedSettings.Any(item => item.Name.Equals(mainItem.Name)))
                 changed = true;
