@@ -133,7 +133,7 @@ namespace 걤
             // An area passes the threshold when the level is checked and its cumulative volume is
             // at least Level1.Value. With Value 50, a cumulative of 50 gets the level colour and
             // 49 gets the default.
-            bool flag = Level1.IsChecked && Level1.Value <= area.Data.Cumulative;
+            bool flag = Level1.IsChecked && area.Data != null && Level1.Value <= area.Data.Cumulative;
             if (flag)
             {
                 return (level1Pen, level1Brush);
