@@ -191,7 +191,8 @@ namespace 걤
             bounds.Height = ((int)ValueFont.Size) + 10;
 
             //30 - ширина панели с кнопками покупки продажи
-            bounds.Width = Math.Min(chart.GetRenderer<ChartTradingToolsRenderer>().TradingZoneVisible ? clientRectangle.Width - 30 : clientRectangle.Width, width) - 4;
+            var tradingTools = chart.GetRenderer<ChartTradingToolsRenderer>();
+            bounds.Width = Math.Min(tradingTools != null && tradingTools.TradingZoneVisible ? clientRectangle.Width - 30 : clientRectangle.Width, width) - 4;
 
             Bounds = bounds;
         }
