@@ -120,19 +120,18 @@ namespace 겱
         }
 
         /// <summary>
-        /// The first line reads Long with net PnL when it exists. Otherwise it reads Short and
-        /// falls back to gross PnL. In tick mode, gross ticks are shown. The list holds quantity,
+        /// The first line reads Long or Short by the position side, with net PnL when it exists.
+        /// Otherwise it falls back to gross PnL. In tick mode, gross ticks are shown. The list holds quantity,
         /// the PnL text and the entry price, in that order.
         /// </summary>
         public override List<string> DescriptionText()
         {
             PnLItem pnl = Position.NetPnL;
-            string strName = longsTitle + " ";
+            string strName = (Position.Side == Side.Buy ? longsTitle : shortsTitle) + " ";
 
             // If gross PnL is also null, the PnL text stays empty in PnL mode.
             if (pnl == null)
             {
-                strName = shortsTitle + " ";
                 pnl = Position.GrossPnL;
             }
 
