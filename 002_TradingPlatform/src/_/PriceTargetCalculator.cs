@@ -48,8 +48,8 @@ namespace 걼
 			UpArea.SetTarget(lines.UpperLineStart, lines.MiddleLineEnd);
 			DownArea.SetTarget(lines.MiddleLineStart, new PointF(lines.MiddleLineEnd.X, lines.LowerLineStart.Y));
 			// The bar range comes from the middle line's screen X. The end is clamped to the last
-			// bar of the series, but the start is not clamped.
-			int startBar = (int)Math.Round((double)this.window.PointsConverter.GetBarIndexByScreenX(lines.MiddleLineStart.X));
+			// bar of the series, and the start is clamped to the first bar.
+			int startBar = Math.Max(0, (int)Math.Round((double)this.window.PointsConverter.GetBarIndexByScreenX(lines.MiddleLineStart.X)));
 			int endBar = (int)Math.Round((double)this.window.PointsConverter.GetBarIndexByScreenX(lines.MiddleLineEnd.X));
 			bool flag = endBar > this.drawingParams.MainPriceRenderer.Series.Count - 1;
 			if (flag)
