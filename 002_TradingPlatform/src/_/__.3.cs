@@ -479,6 +479,8 @@ namespace 걼
 						column.Visible = !column.Visible;
 
 						menuItem.Checked = column.Visible;
+
+						this.columnsVisibilitySet?.Invoke();
 					}
 				};
 
