@@ -1763,15 +1763,14 @@ namespace 겱
 		}
 
 		/// <summary>
-		/// This handler is attached to the per-price menu entry, and it re-adds the tagged price
-		/// through 걼 rather than removing it. Because the set ignores duplicates, this has no
-		/// effect when the price is already marked.
+		/// This handler is attached to the per-price menu entry, and it removes the tagged price
+		/// from the marked set. Nothing changes when the price is not marked.
 		/// </summary>
 		private void ERemoveAtPriceMarked(NativeMenuItem item)
 		{
 			if(item.Tag is double d)
 			{
-				걼(d);
+				markedPrices.Remove(d);
 			}
 		}
 
