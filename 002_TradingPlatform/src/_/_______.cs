@@ -184,7 +184,7 @@ namespace 겱
             context.tool = this;
             if (base.AllowClose)
             {
-                // PendingModify is cleared only when the modify succeeds. A declined or failed
+                // PendingModify is cleared when the modify succeeds or the user declines. A failed
                 // request leaves it set.
                 base.PendingModify = true;
                 if (this.ParentOrder != null)
@@ -619,6 +619,7 @@ namespace 겱
             {
                 if (result != MessageBoxResult.Yes)
                 {
+                    this.tool.PendingModify = false;
                     return;
                 }
                 // The modify is sent off the UI thread. The delegate is created once and then
