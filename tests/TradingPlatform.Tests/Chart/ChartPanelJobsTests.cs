@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -142,6 +143,56 @@ namespace TradingPlatform.Tests.Chart
 
                 Assert.Equal(Period.MIN1, feed.Chart.Model.Aggregation.Period);
                 File.Delete(Path.Combine(FilesHelper.PathTemplatesFolder, "ChartTemplateTestPanel.xml"));
+            }
+        }
+
+        /// <summary>
+        /// A double click on the collapse button of a window under the chart collapses the window.
+        /// </summary>
+        [Fact]
+        public void ADoubleClickOnAWindowsCollapseButtonCollapsesIt()
+        {
+            using (var feed = new FeedChart())
+            {
+                ChartWindow window = feed.Chart.AddWindow();
+                feed.Chart.OnResize();
+                feed.Frame().Dispose();
+                window.GetWindowHeaderRectangle(out _, out Rectangle button, out _);
+
+                feed.Native.Click(new Point(button.X + button.Width / 2, button.Y + button.Height / 2), clicks: 2);
+
+                Assert.True(window.Collapsed);
+            }
+        }
+
+        /// <summary>
+        /// An overlay whose last bar falls in a minute the chart has no bar for (the chart's symbol had no trade
+        /// then) is still shown: its bars are lined up with the chart's.
+        /// </summary>
+        [Fact]
+        public void AnOverlayEndingInAMinuteTheChartHasNoBarForIsShown()
+        {
+            var from = DateTime.UtcNow.AddHours(-2);
+            from = new DateTime(from.Year, from.Month, from.Day, from.Hour, from.Minute, 0, DateTimeKind.Utc);
+            using (var feed = new FeedChart(from, skippedMinute: 5))
+            {
+                string file = Path.GetTempFileName();
+                File.WriteAllLines(file, new[] { "# symbol=OVERLAYFEED tick=0.25 account=OverlayDemo balance=100000" }
+                    .Concat(Enumerable.Range(0, 6).Select(i => $"{from.AddMinutes(i):yyyy-MM-ddTHH:mm:ssZ},buy,100.00,1")));
+                var connection = Core.Instance.Connections.Connect(file);
+                try
+                {
+                    var overlay = new ChartOverlay(feed.Chart) { Symbol = Core.Instance.Symbols.First(s => s.Name == "OVERLAYFEED") };
+
+                    overlay.Reload(false, CancellationToken.None);
+
+                    Assert.True(NativeControlStub.WaitFor(() => overlay.MainPriceRenderer.Series is ChartOverlaySeries, 10));
+                }
+                finally
+                {
+                    Core.Instance.Connections.RemoveConnection(connection);
+                    File.Delete(file);
+                }
             }
         }
     }

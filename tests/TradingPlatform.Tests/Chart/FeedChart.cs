@@ -16,7 +16,8 @@ namespace TradingPlatform.Tests.Chart
 {
     /// <summary>
     /// The chart of the start's chart panel, opened on a feed of ten minute bars around 200 (from two hours ago
-    /// unless another start is given), with its history loaded.
+    /// unless another start is given; a skipped minute, counted from the start, has no trade and so no bar), with
+    /// its history loaded.
     /// </summary>
     internal sealed class FeedChart : IDisposable
     {
@@ -28,13 +29,13 @@ namespace TradingPlatform.Tests.Chart
         public readonly NativeControlStub Native;
         public readonly PlatformChart Chart;
 
-        public FeedChart(DateTime? from = null)
+        public FeedChart(DateTime? from = null, int skippedMinute = -1)
         {
             var minute = from ?? DateTime.UtcNow.AddHours(-2);
             minute = new DateTime(minute.Year, minute.Month, minute.Day, minute.Hour, minute.Minute, 0, DateTimeKind.Utc);
             string At(int minutes) => minute.AddMinutes(minutes).ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
             File.WriteAllLines(this.feed, new[] { "# symbol=FEEDCHART tick=0.25 account=FeedDemo balance=100000" }
-                .Concat(Enumerable.Range(0, 10).Select(i => $"{At(i)},buy,{200 + (i % 3) * 2}.00,1")));
+                .Concat(Enumerable.Range(0, 10).Where(i => i != skippedMinute).Select(i => $"{At(i)},buy,{200 + (i % 3) * 2}.00,1")));
             this.connection = Core.Instance.Connections.Connect(this.feed);
             Resources.Initialize();
             this.host = this.instance.GetValue(null);
@@ -43,7 +44,8 @@ namespace TradingPlatform.Tests.Chart
             this.Panel = NativeWindowStub.Open(Plugin.CHART);
             this.Chart = (PlatformChart)typeof(ChartPanel).GetField("chart", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this.Panel);
             this.Native = (NativeControlStub)typeof(Renderer).GetProperty("NativeControl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this.Chart);
-            NativeControlStub.WaitFor(() => (this.Chart.MainCashItemSeries?.CashItem?.historicalData?.Count ?? 0) >= 10, 20);
+            int bars = skippedMinute >= 0 && skippedMinute < 10 ? 9 : 10;
+            NativeControlStub.WaitFor(() => (this.Chart.MainCashItemSeries?.CashItem?.historicalData?.Count ?? 0) >= bars, 20);
             this.Chart.OnResize();
             // One frame, as the chart's drawing thread paints it: the windows' scales are worked out.
             this.Frame().Dispose();
