@@ -10,6 +10,7 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Overlays;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Views;
 using Xunit;
@@ -193,6 +194,26 @@ namespace TradingPlatform.Tests.Chart
                     Core.Instance.Connections.RemoveConnection(connection);
                     File.Delete(file);
                 }
+            }
+        }
+
+        /// <summary>
+        /// An overlay's settings screen, opened from the overlay's menu, applies its settings to that overlay: the
+        /// command that opened it has ended by then.
+        /// </summary>
+        [Fact]
+        public void AnOverlaysSettingsScreenAppliesToItsOverlay()
+        {
+            using (var feed = new FeedChart())
+            {
+                var application = OpeningApplication.Install();
+                var overlay = new ChartOverlay(feed.Chart) { Symbol = feed.Chart.Model.Symbol };
+                feed.Chart.CommandProcessor.ExecuteCommand(new ShowOverlaySettingsChartCommand(overlay));
+                Action applied = application.Opened.Single().Parameters.Values.OfType<Action>().Single();
+
+                applied();
+
+                Assert.Contains(overlay, feed.Chart.Overlays);
             }
         }
     }
