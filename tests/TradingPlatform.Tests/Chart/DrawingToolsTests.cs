@@ -175,6 +175,46 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>
+        /// A custom profile is placed with its two anchors: the second click ends it, at the price clicked, also when
+        /// the chart draws it between the clicks.
+        /// </summary>
+        [Fact]
+        public void ACustomProfileIsPlacedWithTwoClicks()
+        {
+            Program.LoadTheme();
+            using (var feed = new FeedChart())
+            {
+                var chart = feed.Chart;
+                double price = chart.MainWindow.PointsConverter.GetDataY(ClickPoint(feed, 1).Y);
+                chart.CommandProcessor.ExecuteCommand(new CreationDrawingChartCommand(chart, DrawingType.CustomProfile));
+                feed.Native.Click(ClickPoint(feed, 0));
+                feed.Frame().Dispose();
+                feed.Native.Click(ClickPoint(feed, 1));
+
+                Assert.Null(chart.NewToolStrategy.CurrentTool);
+                Assert.Equal(price, ((DataCacheTool)chart.Drawings.GetAll(null).Last()).Points[1][1]);
+            }
+        }
+
+        /// <summary>
+        /// The Fibonacci fans' 100 level runs level with the first point: its ray ends at that point's height.
+        /// </summary>
+        [Fact]
+        public void TheFibonacciFansLevel100IsLevelWithTheFirstPoint()
+        {
+            Program.LoadTheme();
+            using (var feed = new FeedChart())
+            {
+                Draw(feed, DrawingType.FibonacciFans);
+                var fans = (FibonacciFansDataCacheTool)feed.Chart.Drawings.GetAll(null).Last();
+                feed.Frame().Dispose();
+
+                int y = ScreenPoint(feed, fans, 0).Y;
+                Assert.InRange(fans.levelsOptions.Single(level => level.Level == 100).screenPoints[0], y - 1, y + 1);
+            }
+        }
+
+        /// <summary>
         /// A selected circle has handles on the points placed, and its edge's handle resizes it; its outline has none
         /// (a handle's fill would hide the outline there), and a drag from its outline moves the whole circle.
         /// </summary>
