@@ -81,6 +81,30 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>
+        /// A cluster shown and hidden again while its volumes are still being worked out (the history's
+        /// lock held, so the work waits), then shown again, gets its volumes: it stops loading.
+        /// </summary>
+        [Fact]
+        public void AClusterHiddenWhileLoadingAndShownAgainGetsItsVolumes()
+        {
+            using (var feed = new FeedChart())
+            {
+                VolumeAnalysisRenderersSet set = feed.Chart.VolumeAnalysisRenderersSet;
+                HistoricalData data = feed.Chart.MainCashItemSeries.CashItem.historicalData;
+                object history = typeof(HistoricalData).GetProperty("SyncRoot", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(data);
+                lock (history)
+                {
+                    set.ClusterVisible = true;
+                    set.ClusterVisible = false;
+                }
+
+                set.ClusterVisible = true;
+
+                Assert.True(NativeControlStub.WaitFor(() => !set.ClusterIsLoading, 10));
+            }
+        }
+
+        /// <summary>
         /// The chart's settings applied as they are (Panel Settings' Apply) leave its VWAP hidden: another
         /// renderer's "Visible" in the chart's list does not switch it on.
         /// </summary>
