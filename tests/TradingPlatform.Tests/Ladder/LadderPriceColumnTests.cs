@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.BusinessLayer.Native;
+using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers;
 using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
 using TradingPlatform.PresentationLayer.Renderers.Scalper.Controls;
@@ -81,6 +82,28 @@ namespace TradingPlatform.Tests.Ladder
                 Assert.Equal(new[] { Rows(model)[4].Price }, marks.ToArray());
 
                 native.Click(Row(price, model, 4));
+                Assert.Empty(marks);
+            });
+        }
+
+        /// <summary>
+        /// A price marked with Shift+click: the entry of the price column's context menu for the price under the
+        /// mouse takes that mark off.
+        /// </summary>
+        [Fact]
+        public void ThePriceColumnsMenuEntryForTheMarkedPriceTakesItsMarkOff()
+        {
+            WithPriceColumn((dom, native, model, price) =>
+            {
+                var column = Field(price, typeof(PriceColumnRenderer), "column");
+                var marks = (HashSet<double>)column.GetType().GetField("markedPrices", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(column);
+                native.ModifierKeys = NativeModifierKeys.Shift;
+                native.Click(Row(price, model, 4));
+                Assert.Single(marks);
+
+                NativeMenuItem entry = price.GenerateContextMenu().First().Items.First();
+                entry.Action(entry);
+
                 Assert.Empty(marks);
             });
         }
