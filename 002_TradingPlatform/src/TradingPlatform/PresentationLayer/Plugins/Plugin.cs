@@ -1192,9 +1192,9 @@ public abstract class Plugin : IPlugin, IDisposable, ILocalizable, IPluginEvents
                     var connection = account.Connection;
                     if (connection != null && connection.State == ConnectionState.Connected)
                     {
-                        // Once the account's connection is connected, the account becomes the
-                        // first account of that connection.
-                        account = account.Connection.BusinessObjects.Accounts.FirstOrDefault();
+                        // Once the account's connection is connected, the account is resolved
+                        // again from that connection's accounts by its ID.
+                        account = account.Connection.BusinessObjects.Accounts.FirstOrDefault(a => a.Id == account.Id) ?? account;
                     }
                 }
             }
@@ -2930,9 +2930,11 @@ public abstract class Plugin : IPlugin, IDisposable, ILocalizable, IPluginEvents
             var assembly = GetType().GetTypeInfo().Assembly;
 
             // Try to get the image stream from manifest resources
+            // The bitmap is copied, as one read from a stream needs the stream for its whole life.
             using (var stream = assembly.GetManifestResourceStream($"{assembly.GetName().Name}.{Resources.RESOURCES_FOLDER_NAME}.{name}"))
+            using (var original = new Bitmap(stream))
             {
-                return new Bitmap(stream);
+                return new Bitmap(original);
             }
         }
         catch (Exception ex)
