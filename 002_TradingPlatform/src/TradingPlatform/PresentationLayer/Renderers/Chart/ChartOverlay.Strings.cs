@@ -1,8 +1,7 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart
 {
     /// <summary>
-    /// The overlay's settings texts and their localization context; each value is its own name
-    /// (PLAN.md "Missing resources").
+    /// The overlay's settings texts and their localization context; each value is its own name.
     /// </summary>
     public partial class ChartOverlay
     {

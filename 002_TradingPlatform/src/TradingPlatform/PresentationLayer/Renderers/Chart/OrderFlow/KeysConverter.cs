@@ -5,8 +5,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
 
     /// <summary>
     /// Names shared by the DOM surface renderer: its column groups' setting keys (their values are
-    /// their own names, see PLAN.md "Missing resources"), the text font's family, and the short
-    /// whole-number text drawn in the imbalance column.
+    /// their own names), the text font's family, and the short whole-number text drawn in the
+    /// imbalance column.
     /// </summary>
     public static class KeysConverter
     {
