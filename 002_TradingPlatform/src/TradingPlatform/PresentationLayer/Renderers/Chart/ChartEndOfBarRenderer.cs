@@ -127,10 +127,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         /// Creates new instance of <see cref="ChartEndOfBarRenderer"/> according to specified chart and chart panel context.
         /// </summary>
         /// <param name="chart">Reference to chart for which created command.</param>
-        /// <param name="сhartPanelContext">Interface that allows get/set chart panel parameters.</param>
-        public ChartEndOfBarRenderer(Chart chart, IGetOrderParameters сhartPanelContext)
+        /// <param name="chartPanelContext">Interface that allows get/set chart panel parameters.</param>
+        public ChartEndOfBarRenderer(Chart chart, IGetOrderParameters chartPanelContext)
         {
-            _chartPanelContext = сhartPanelContext;
+            _chartPanelContext = chartPanelContext;
             _mainChart = chart;
             _mainChart.OnReplaceCacheItemSeries += new Action<ChartCashItemSeries>(CashSeriesReplaced);
             minimizeZone.BoundingClick = new Action(MinimizeClicked);

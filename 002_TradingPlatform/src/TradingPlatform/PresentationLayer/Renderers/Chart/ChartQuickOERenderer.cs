@@ -194,9 +194,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			}
 		}
 
-		public ChartQuickOERenderer(TradingPlatform.PresentationLayer.Renderers.Chart.Chart chart, IGetOrderParameters сhartPanelContext)
+		public ChartQuickOERenderer(TradingPlatform.PresentationLayer.Renderers.Chart.Chart chart, IGetOrderParameters chartPanelContext)
 		{
-			this.kernel = сhartPanelContext;
+			this.kernel = chartPanelContext;
 			this.chart = chart;
 			this.BuyButton.Action = delegate
 			{
