@@ -10,58 +10,58 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart;
 public partial class ChartMvcModel
 {
     // History ranges, shortest first; the last one is the longest.
-    private const string string_101 = "1 hour";
-    private const string string_102 = "3 hours";
-    private const string string_103 = "6 hours";
-    private const string string_104 = "12 hours";
-    private const string string_105 = "1 day";
-    private const string string_106 = "3 days";
-    private const string string_107 = "5 days";
-    private const string string_108 = "10 days";
-    private const string string_109 = "20 days";
-    private const string string_110 = "1 month";
-    private const string string_111 = "3 months";
-    private const string string_112 = "6 months";
-    private const string string_113 = "1 year";
-    private const string string_114 = "3 years";
-    private const string string_115 = "5 years";
-    private const string string_116 = "10 years";
-    private const string string_117 = "20 years";
-    private const string string_100 = "50 years";
+    private const string HistoryRange1Hour = "1 hour";
+    private const string HistoryRange3Hours = "3 hours";
+    private const string HistoryRange6Hours = "6 hours";
+    private const string HistoryRange12Hours = "12 hours";
+    private const string HistoryRange1Day = "1 day";
+    private const string HistoryRange3Days = "3 days";
+    private const string HistoryRange5Days = "5 days";
+    private const string HistoryRange10Days = "10 days";
+    private const string HistoryRange20Days = "20 days";
+    private const string HistoryRange1Month = "1 month";
+    private const string HistoryRange3Months = "3 months";
+    private const string HistoryRange6Months = "6 months";
+    private const string HistoryRange1Year = "1 year";
+    private const string HistoryRange3Years = "3 years";
+    private const string HistoryRange5Years = "5 years";
+    private const string HistoryRange10Years = "10 years";
+    private const string HistoryRange20Years = "20 years";
+    private const string HistoryRange50Years = "50 years";
 
     // Aggregation names.
-    private const string string_118 = "Time";
-    private const string string_119 = "Heiken Ashi";
-    private const string string_120 = "Renko";
-    private const string string_122 = "Volume";
-    private const string string_123 = VolumeHistoryAggregation.WorkType;
-    private const string string_81 = "Range bars";
-    private const string string_82 = "Kagi";
-    private const string string_83 = "Points & Figures";
+    private const string TimeAggregationName = "Time";
+    private const string HeikenAshiAggregationName = "Heiken Ashi";
+    private const string RenkoAggregationName = "Renko";
+    private const string VolumeAggregationName = "Volume";
+    private const string TickAggregationName = VolumeHistoryAggregation.WorkType;
+    private const string RangeBarsAggregationName = "Range bars";
+    private const string KagiAggregationName = "Kagi";
+    private const string PointsAndFiguresAggregationName = "Points & Figures";
 
     private const string string_127 = nameof(string_127);
 
     // Settings.
-    private const string string_128 = "Data";
-    private const string string_129 = "chart.settings";
-    private const string string_130 = "ChartDrawingType";
-    private const string string_131 = "Aggregation";
-    private const string string_133 = "Range";
-    private const string string_136 = "UseCustomTickSize";
-    private const string string_137 = "CustomTickSize";
-    private const string string_139 = "Custom tick size";
-    private const string string_140 = "Use custom tick size";
-    private const string string_141 = "Chart model settings could not be read";
-    private const string string_145 = "Application time zone";
-    private const string string_146 = "Time zone";
-    private const string string_147 = "TimeZone";
-    private const string string_148 = "SessionsContainer";
-    private const string string_149 = "Show all sessions";
-    private const string string_150 = "ShowAllSessions";
-    private const string string_151 = "Sessions";
-    private const string string_152 = "Automatic";
-    private const string string_154 = "To";
-    private const string string_155 = "From";
-    private const string string_156 = "Chart model settings could not be applied";
+    private const string DataGroupText = "Data";
+    private const string SettingsLocalizationGroup = "chart.settings";
+    private const string ChartDrawingTypeSettingName = "ChartDrawingType";
+    private const string AggregationSettingName = "Aggregation";
+    private const string RangeSettingName = "Range";
+    private const string UseCustomTickSizeSettingName = "UseCustomTickSize";
+    private const string CustomTickSizeSettingName = "CustomTickSize";
+    private const string CustomTickSizeText = "Custom tick size";
+    private const string UseCustomTickSizeText = "Use custom tick size";
+    private const string SettingsReadFailedMessage = "Chart model settings could not be read";
+    private const string ApplicationTimeZoneText = "Application time zone";
+    private const string TimeZoneText = "Time zone";
+    private const string TimeZoneSettingName = "TimeZone";
+    private const string SessionsContainerSettingName = "SessionsContainer";
+    private const string ShowAllSessionsText = "Show all sessions";
+    private const string ShowAllSessionsSettingName = "ShowAllSessions";
+    private const string SessionsText = "Sessions";
+    private const string AutomaticSessionsText = "Automatic";
+    private const string ToSettingName = "To";
+    private const string FromSettingName = "From";
+    private const string SettingsApplyFailedMessage = "Chart model settings could not be applied";
 }
 

@@ -14,24 +14,24 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
 {
     private static readonly Dictionary<string, DateTimeRange> AllowedRanges = new()
     {
-        [loc.key(string_101)] = new DateTimeRange(Period.HOUR1, DateTimeRangeType.Today),
-        [loc.key(string_102)] = new DateTimeRange(Period.HOUR3, DateTimeRangeType.Today),
-        [loc.key(string_103)] = new DateTimeRange(Period.HOUR6, DateTimeRangeType.Today),
-        [loc.key(string_104)] = new DateTimeRange(Period.HOUR12, DateTimeRangeType.Today),
-        [loc.key(string_105)] = new DateTimeRange(Period.DAY1, DateTimeRangeType.Today),
-        [loc.key(string_106)] = new DateTimeRange(new Period(BasePeriod.Day, 3), DateTimeRangeType.Today),
-        [loc.key(string_107)] = new DateTimeRange(new Period(BasePeriod.Day, 5), DateTimeRangeType.Today),
-        [loc.key(string_108)] = new DateTimeRange(new Period(BasePeriod.Day, 10), DateTimeRangeType.Today),
-        [loc.key(string_109)] = new DateTimeRange(new Period(BasePeriod.Day, 20), DateTimeRangeType.Today),
-        [loc.key(string_110)] = new DateTimeRange(Period.MONTH1, DateTimeRangeType.Today),
-        [loc.key(string_111)] = new DateTimeRange(new Period(BasePeriod.Month, 3), DateTimeRangeType.Today),
-        [loc.key(string_112)] = new DateTimeRange(new Period(BasePeriod.Month, 6), DateTimeRangeType.Today),
-        [loc.key(string_113)] = new DateTimeRange(Period.YEAR1, DateTimeRangeType.Today),
-        [loc.key(string_114)] = new DateTimeRange(new Period(BasePeriod.Year, 3), DateTimeRangeType.Today),
-        [loc.key(string_115)] = new DateTimeRange(new Period(BasePeriod.Year, 5), DateTimeRangeType.Today),
-        [loc.key(string_116)] = new DateTimeRange(new Period(BasePeriod.Year, 10), DateTimeRangeType.Today),
-        [loc.key(string_117)] = new DateTimeRange(new Period(BasePeriod.Year, 20), DateTimeRangeType.Today),
-        [loc.key(string_100)] = new DateTimeRange(new Period(BasePeriod.Year, 50), DateTimeRangeType.Today)
+        [loc.key(HistoryRange1Hour)] = new DateTimeRange(Period.HOUR1, DateTimeRangeType.Today),
+        [loc.key(HistoryRange3Hours)] = new DateTimeRange(Period.HOUR3, DateTimeRangeType.Today),
+        [loc.key(HistoryRange6Hours)] = new DateTimeRange(Period.HOUR6, DateTimeRangeType.Today),
+        [loc.key(HistoryRange12Hours)] = new DateTimeRange(Period.HOUR12, DateTimeRangeType.Today),
+        [loc.key(HistoryRange1Day)] = new DateTimeRange(Period.DAY1, DateTimeRangeType.Today),
+        [loc.key(HistoryRange3Days)] = new DateTimeRange(new Period(BasePeriod.Day, 3), DateTimeRangeType.Today),
+        [loc.key(HistoryRange5Days)] = new DateTimeRange(new Period(BasePeriod.Day, 5), DateTimeRangeType.Today),
+        [loc.key(HistoryRange10Days)] = new DateTimeRange(new Period(BasePeriod.Day, 10), DateTimeRangeType.Today),
+        [loc.key(HistoryRange20Days)] = new DateTimeRange(new Period(BasePeriod.Day, 20), DateTimeRangeType.Today),
+        [loc.key(HistoryRange1Month)] = new DateTimeRange(Period.MONTH1, DateTimeRangeType.Today),
+        [loc.key(HistoryRange3Months)] = new DateTimeRange(new Period(BasePeriod.Month, 3), DateTimeRangeType.Today),
+        [loc.key(HistoryRange6Months)] = new DateTimeRange(new Period(BasePeriod.Month, 6), DateTimeRangeType.Today),
+        [loc.key(HistoryRange1Year)] = new DateTimeRange(Period.YEAR1, DateTimeRangeType.Today),
+        [loc.key(HistoryRange3Years)] = new DateTimeRange(new Period(BasePeriod.Year, 3), DateTimeRangeType.Today),
+        [loc.key(HistoryRange5Years)] = new DateTimeRange(new Period(BasePeriod.Year, 5), DateTimeRangeType.Today),
+        [loc.key(HistoryRange10Years)] = new DateTimeRange(new Period(BasePeriod.Year, 10), DateTimeRangeType.Today),
+        [loc.key(HistoryRange20Years)] = new DateTimeRange(new Period(BasePeriod.Year, 20), DateTimeRangeType.Today),
+        [loc.key(HistoryRange50Years)] = new DateTimeRange(new Period(BasePeriod.Year, 50), DateTimeRangeType.Today)
     };
 
     private TimeZone currentTimeZone;
@@ -306,7 +306,7 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
                 {
                     // A one-tick tick aggregation draws raw ticks, so it asks for BidAsk history
                     // unless the symbol only has Mark history. ShowOnChart applies the same rule.
-                    bool isOne = this.Aggregation.Name == string_123 && (this.Aggregation as HistoryAggregationTick).TicksCount == 1;
+                    bool isOne = this.Aggregation.Name == TickAggregationName && (this.Aggregation as HistoryAggregationTick).TicksCount == 1;
 
                     var historyType = this.Symbol.HistoryType;
 
@@ -391,9 +391,9 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
 
         switch (this.Aggregation.Name)
         {
-            case string_118:
-            case string_119:
-            case string_120:
+            case TimeAggregationName:
+            case HeikenAshiAggregationName:
+            case RenkoAggregationName:
                 list.Add(ChartDrawingType.Candle);
                 list.Add(ChartDrawingType.Bar);
                 list.Add(ChartDrawingType.Line);
@@ -403,7 +403,7 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
                     list.Add(ChartDrawingType.Mitano);
 
                 break;
-            case string_122:
+            case VolumeAggregationName:
 
                 list.Add(ChartDrawingType.Candle);
                 list.Add(ChartDrawingType.Bar);
@@ -414,7 +414,7 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
                     list.Add(ChartDrawingType.Mitano);
 
                 break;
-            case string_123:
+            case TickAggregationName:
                 if ((Aggregation as HistoryAggregationTick).TicksCount == 1)
                 {
                     list.Add(ChartDrawingType.Line);
@@ -430,7 +430,7 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
                     list.Add(ChartDrawingType.Mitano);
 
                 break;
-            case string_81:
+            case RangeBarsAggregationName:
                 list.Add(ChartDrawingType.Candle);
                 list.Add(ChartDrawingType.Bar);
                 list.Add(ChartDrawingType.Line);
@@ -438,11 +438,11 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
                 list.Add(ChartDrawingType.Area);
 
                 break;
-            case string_82:
+            case KagiAggregationName:
                 list.Add(ChartDrawingType.Kagi);
 
                 break;
-            case string_83:
+            case PointsAndFiguresAggregationName:
                 list.Add(ChartDrawingType.PointsAndFigures);
 
                 break;
@@ -542,7 +542,7 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
     {
         get
         {
-            var groupSeparator = new SettingItemSeparatorGroup(loc._(string_128, group: string_129), 20);
+            var groupSeparator = new SettingItemSeparatorGroup(loc._(DataGroupText, group: SettingsLocalizationGroup), 20);
             List<SettingItem> result = new();
             // Any failure while building items is logged, and the items built so far are still
             // returned, so a partial list is possible.
@@ -550,7 +550,7 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
             {
                 //Chart Type
                 result.Add(
-                    new SettingItemInteger(string_130, (int)this.ChartDrawingType)
+                    new SettingItemInteger(ChartDrawingTypeSettingName, (int)this.ChartDrawingType)
                     {
                         VisibilityMode = VisibilityMode.All
                     });
@@ -561,31 +561,31 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
                     new SettingItemGroup(this.Aggregation.Name, this.Aggregation.Settings)
                 };
                 result.Add(
-                    new SettingItemGroup(string_131, aggregationSettings)
+                    new SettingItemGroup(AggregationSettingName, aggregationSettings)
                     {
                         VisibilityMode = VisibilityMode.All
                     });
 
                 //Range
                 result.Add(
-                    new SettingItemRangeSelector(string_133, Range)
+                    new SettingItemRangeSelector(RangeSettingName, Range)
                     {
                         VisibilityMode = VisibilityMode.All
                     });
 
                 // Visibility of the custom tick size field is tied to the boolean item with the
                 // same name.
-                var condition = new SettingItemRelationVisibility(string_136, true);
+                var condition = new SettingItemRelationVisibility(UseCustomTickSizeSettingName, true);
                 result.Add(
-                   new SettingItemBoolean(string_136, UseCustomTickSize)
+                   new SettingItemBoolean(UseCustomTickSizeSettingName, UseCustomTickSize)
                    {
-                       Text = loc._(string_140, group: string_129),
+                       Text = loc._(UseCustomTickSizeText, group: SettingsLocalizationGroup),
                    });
                 //Custom TickSize
                 result.Add(
-                    new SettingItemDouble(string_137, customTickSize)
+                    new SettingItemDouble(CustomTickSizeSettingName, customTickSize)
                     {
-                        Text = loc._(string_139, group: string_129),
+                        Text = loc._(CustomTickSizeText, group: SettingsLocalizationGroup),
                         DecimalPlaces = 8,
                         Increment = 0.00000001,
                         Minimum = 0.00000001,
@@ -599,7 +599,7 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
 
                 // The empty-valued first item stands for following the application's selected time
                 // zone.
-                timeZoneItems.Add(new SelectItem(string_145, string.Empty));
+                timeZoneItems.Add(new SelectItem(ApplicationTimeZoneText, string.Empty));
 
                 var timeZoneItemList = TimeZoneInfo.GetSystemTimeZones().Select(tz => new TradingPlatform.BusinessLayer.TimeZone(TimeZoneType.System, tz)).Select(tz => new SelectItem(TradingPlatform.BusinessLayer.TimeZone.ShortName(tz) + TradingPlatform.BusinessLayer.TimeZone.Cities(tz), tz.TimeZoneInfo.ToSerializedString())).ToList();
                 timeZoneItems.AddRange(timeZoneItemList);
@@ -608,9 +608,9 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
                 // default. If currentTimeZone is default, the right-hand side reads TimeZoneInfo
                 // from a default value.
                 result.Add(
-                    new SettingItemSelectorLocalized(string_147, timeZoneItems.FirstOrDefault(x => currentTimeZone == default(TradingPlatform.BusinessLayer.TimeZone) && x.Value.ToString() == string.Empty || x.Value.ToString() == currentTimeZone.TimeZoneInfo.ToSerializedString()), timeZoneItems)
+                    new SettingItemSelectorLocalized(TimeZoneSettingName, timeZoneItems.FirstOrDefault(x => currentTimeZone == default(TradingPlatform.BusinessLayer.TimeZone) && x.Value.ToString() == string.Empty || x.Value.ToString() == currentTimeZone.TimeZoneInfo.ToSerializedString()), timeZoneItems)
                     {
-                        Text = loc._(string_146, group: string_129),
+                        Text = loc._(TimeZoneText, group: SettingsLocalizationGroup),
                     }
                     );
 
@@ -619,15 +619,15 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
 
                 //ShowAllSessions
                 result.Add(
-                    new SettingItemBoolean(string_150, ShowAllSessions, 100)
+                    new SettingItemBoolean(ShowAllSessionsSettingName, ShowAllSessions, 100)
                     {
-                        Text = loc._(string_149, group: string_129),
+                        Text = loc._(ShowAllSessionsText, group: SettingsLocalizationGroup),
                         ApplyingType = SettingItemApplyingType.Chart,
                     });
                 #region CustomSessionsContainer
                 // The null-valued first item means sessions are picked automatically from the
                 // symbol.
-                var firstItem = new SelectItem(string_152, null);
+                var firstItem = new SelectItem(AutomaticSessionsText, null);
                 var sessionsContainerItems = new List<SelectItem>
                 {
                     firstItem
@@ -642,9 +642,9 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
                     : sessionsContainerItems.FirstOrDefault(x => x.Value as string == sessionsContainerId) ?? sessionsContainerItems.First();
 
                 result.Add(
-                    new SettingItemSelectorLocalized(string_148, sessionsContainerItem, sessionsContainerItems, 110)
+                    new SettingItemSelectorLocalized(SessionsContainerSettingName, sessionsContainerItem, sessionsContainerItems, 110)
                     {
-                        Text = loc._(string_151, group: string_129),
+                        Text = loc._(SessionsText, group: SettingsLocalizationGroup),
                         ApplyingType = SettingItemApplyingType.Chart,
                     });
 
@@ -652,7 +652,7 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
             }
             catch (Exception e)
             {
-                Core.Instance.Loggers.Log(e, string_141);
+                Core.Instance.Loggers.Log(e, SettingsReadFailedMessage);
             }
 
             return result;
@@ -663,7 +663,7 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
 
             // The aggregation is applied before the style so that the saved style is checked
             // against the styles of the restored aggregation.
-            if (settings.TryGetValue(string_131, out var property))
+            if (settings.TryGetValue(AggregationSettingName, out var property))
             {
                 if (property is SettingItemGroup group)
                 {
@@ -682,18 +682,18 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
                 }
             }
 
-            if (settings.TryGetValue(string_130, out property))
+            if (settings.TryGetValue(ChartDrawingTypeSettingName, out property))
                 this.ChartDrawingType = (ChartDrawingType)(int)property.Value;
            
             // An explicit range item is applied first. A from/to pair, if present as well,
             // replaces it with the closest allowed range.
-            if (settings.TryGetValue(string_133, out property))
+            if (settings.TryGetValue(RangeSettingName, out property))
             {
                 if (property.Value is DateTimeRange range)
                     SetRange(range);
             }
 
-            if (settings.TryGetValue(string_155, out var property1) && settings.TryGetValue(string_154, out var property2))
+            if (settings.TryGetValue(FromSettingName, out var property1) && settings.TryGetValue(ToSettingName, out var property2))
             {
                 var from = (DateTime)((SettingItemDateTime)property1).Value;
                 var to = (DateTime)((SettingItemDateTime)property2).Value;
@@ -712,7 +712,7 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
 
             try
             {
-                if (settings.TryGetValue(string_147, out property) && property.Value != null)
+                if (settings.TryGetValue(TimeZoneSettingName, out property) && property.Value != null)
                 {
                     var selectedTimeZone = ((SelectItem)property.Value).Value.ToString();
 
@@ -727,9 +727,9 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
             }
             catch (Exception e)
             {
-                Core.Instance.Loggers.Log(e, string_156);
+                Core.Instance.Loggers.Log(e, SettingsApplyFailedMessage);
             }
-            if (settings.TryGetValue(string_148, out property))
+            if (settings.TryGetValue(SessionsContainerSettingName, out property))
             {
                 var containerId = property.GetValue<string>();
                 var container = BusinessLayer.Core.Instance.CustomSessions[containerId];
@@ -749,12 +749,12 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
                 SessionsContainer = container;
             }
 
-            if (settings.TryGetValue(string_136, out property))
+            if (settings.TryGetValue(UseCustomTickSizeSettingName, out property))
             {
                 UseCustomTickSize = (bool)property.Value;
             }
 
-            if (settings.TryGetValue(string_150, out property))
+            if (settings.TryGetValue(ShowAllSessionsSettingName, out property))
             {
                 this.ShowAllSessions = (bool)property.Value;
             }
@@ -762,7 +762,7 @@ public partial class ChartMvcModel : MvcModelBase<ModelDataType>, ICustomizable
 
             // The tick size is applied last. Its setter also recomputes the precision and raises
             // CustomTickSize again.
-            if (settings.TryGetValue(string_137, out property))
+            if (settings.TryGetValue(CustomTickSizeSettingName, out property))
                 this.CustomTickSize = (double)property.Value;
         }
     }
