@@ -71,7 +71,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 startPoint = new Point(screenPoints[0][0], screenPoints[0][1]);
                 endPoint = new Point(screenPoints[1][0], screenPoints[1][1]);
-                TradingPlatformAngledLine.Angle = (int)CalculateAngle(startPoint, endPoint);
+                TradingPlatformAngledLine.Angle = CalculateAngle(startPoint, endPoint);
                 double deltaX = endPoint.X - startPoint.X;
                 double deltaY = endPoint.Y - startPoint.Y;
                 TradingPlatformAngledLine.Distance = (int)Math.Sqrt(Math.Pow(deltaX, 2) + Math.Pow(deltaY, 2));
@@ -111,7 +111,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 // While the end point is being dragged, only the angle and length change and the
                 // start point stays put.
-                TradingPlatformAngledLine.Angle = (int)CalculateAngle(startPoint, new PointF((float)x, (float)y));
+                TradingPlatformAngledLine.Angle = CalculateAngle(startPoint, new PointF((float)x, (float)y));
                 double deltaX = x - startPoint.X;
                 double deltaY = y - startPoint.Y;
                 TradingPlatformAngledLine.Distance = (int)Math.Sqrt(Math.Pow(deltaX, 2) + Math.Pow(deltaY, 2));

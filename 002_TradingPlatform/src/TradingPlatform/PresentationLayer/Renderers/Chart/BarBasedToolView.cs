@@ -25,8 +25,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // for this frame.
             try
             {
-                gr.DrawLine(dataCacheTool.PenRay, (float)screenPoints[0][0], gr.ClipBounds.Top, (float)screenPoints[0][0], gr.ClipBounds.Bottom);
-                gr.DrawLine(dataCacheTool.PenRay, (float)screenPoints[1][0], gr.ClipBounds.Top, (float)screenPoints[1][0], gr.ClipBounds.Bottom);
+                gr.DrawLine(dataCacheTool.PenRay, screenPoints[0][0], gr.ClipBounds.Top, screenPoints[0][0], gr.ClipBounds.Bottom);
+                gr.DrawLine(dataCacheTool.PenRay, screenPoints[1][0], gr.ClipBounds.Top, screenPoints[1][0], gr.ClipBounds.Bottom);
                 base.Draw(gr, ww, param);
             }
             catch { };

@@ -61,7 +61,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             if (options != null && options[index] != null && options[index].UseCustom)
             {
-                Pen linePen = new Pen(highlight ? GetLighterColor(options[index].Line.Color) : options[index].Line.Color, (float)options[index].Line.Width);
+                Pen linePen = new Pen(highlight ? GetLighterColor(options[index].Line.Color) : options[index].Line.Color, options[index].Line.Width);
                 // The ray keeps the base line color even when highlighted; only the main line is
                 // lightened.
                 Pen rayPen = Utils.ProcessPen(options[index].Line.Color, options[index].Line.Width, this.StyleRay);

@@ -196,7 +196,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // and tick 0.5 give a Y scale of 10 pixels per price unit.
                 var newValue = MainWindow.XScale / (QuadraticScalingSize * Model.Symbol.TickSize);
 
-                switch ((ChartCashItemSeriesDataType)(cashItemSeriesSettings?.DataType ?? 0))
+                switch (cashItemSeriesSettings?.DataType ?? 0)
                 {
                     // With relative data the axis holds converted values, so the scale is put back
                     // through the converter before it is compared and applied.

@@ -30,7 +30,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 					Application.Instance.SendCommand(new ApplicationCommandOpenPlugin
 					{
 						Name = "RolloverDialog",
-						Parameters = new PluginParameters("onRollover", (Action<RolloverPriceAdjustment, int>)delegate(RolloverPriceAdjustment priceAdjustment, int contractsNum)
+						Parameters = new PluginParameters("onRollover", delegate (RolloverPriceAdjustment priceAdjustment, int contractsNum)
 						{
 							// The symbol is fetched again by id at the moment the dialog confirms,
 							// so the command gets the connection's current instance.

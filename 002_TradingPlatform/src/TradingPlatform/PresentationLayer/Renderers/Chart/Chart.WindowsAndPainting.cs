@@ -480,7 +480,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         {
                             // A vertical gradient, at 90 degrees, is used only when the two colors
                             // differ.
-                            brush = new LinearGradientBrush(res, clr1, clr2, (float)90);
+                            brush = new LinearGradientBrush(res, clr1, clr2, 90);
                         }
                         else
                         {
@@ -919,7 +919,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // LoadingNow stays true for the whole reload. The finally block always clears it,
                 // even on cancel or error.
                 this.LoadingNow = true;
-                this.progressInfo = parameters.ProgressInfo as HistoryRequestParametersProgressInfo;
+                this.progressInfo = parameters.ProgressInfo;
                 this.cashItem.Reload(parameters);
 
                 // A cancelled request stops before the cash item is replaced. The finally block

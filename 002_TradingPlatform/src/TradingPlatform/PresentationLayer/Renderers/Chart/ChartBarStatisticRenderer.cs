@@ -725,14 +725,14 @@ public class ChartBarStatisticRenderer : VolumeAnalysisBaseRenderer, IChartDocka
 
             if (value.GetItemByName(FillColorVolume) is SettingItemColor volumeItem)
             {
-                fillColorVolume = (Color)volumeItem.Value;
+                fillColorVolume = volumeItem.Value;
                 SetHighlightColorByFieldGroup(VolumeAnalysisResultItemFieldTypeGroup.Volume, fillColorVolume);
             }
 
 
             if (value.GetItemByName(FillColorTrades) is SettingItemColor tradesItem)
             {
-                fillColorTrades = (Color)tradesItem.Value;
+                fillColorTrades = tradesItem.Value;
                 SetHighlightColorByFieldGroup(VolumeAnalysisResultItemFieldTypeGroup.Trade, fillColorTrades);
             }
 

@@ -160,7 +160,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 hoverWindowXValue = ChartCrossHairSynchronizer.Instance.Time;
                 hoverWindowYValue = ChartCrossHairSynchronizer.Instance.Price;
                 cursorPosition.Y = (int)window.PointsConverter.GetScreenY(ChartCrossHairSynchronizer.Instance.Price);
-                cursorPosition.X = (int)window.PointsConverter.GetScreenX((double)ChartCrossHairSynchronizer.Instance.Time);
+                cursorPosition.X = (int)window.PointsConverter.GetScreenX(ChartCrossHairSynchronizer.Instance.Time);
             }
             else if (!param.EvnorixChart.MouseIn)
             {
@@ -221,8 +221,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             get
             {
                 IList<SettingItem> settingItemGroupItems = base.Settings;
-                var settingItemSeparatorGroup = new TradingPlatform.BusinessLayer.SettingItemSeparatorGroup(TradingPlatform.BusinessLayer.loc._("UNREADABLE_SEPARATOR_TEXT", (string) null, "UNREADABLE_LOC_CONTEXT"), 10);
-            IList<SettingItem> list1 = (IList<SettingItem>)settingItemGroupItems;
+                var settingItemSeparatorGroup = new TradingPlatform.BusinessLayer.SettingItemSeparatorGroup(TradingPlatform.BusinessLayer.loc._("UNREADABLE_SEPARATOR_TEXT", null, "UNREADABLE_LOC_CONTEXT"), 10);
+            IList<SettingItem> list1 = settingItemGroupItems;
             // Only the price line options are exported. The time line is rebuilt from them when
             // the settings are set.
             SettingItemLineOptions local1 = new SettingItemLineOptions("UNREADABLE_LINE_KEY", new LineOptions()
@@ -234,24 +234,24 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }, 10)
             {
                 SeparatorGroup = settingItemSeparatorGroup,
-                Text = loc._("UNREADABLE_LINE_TEXT", (string) null, "UNREADABLE_LOC_CONTEXT")
+                Text = loc._("UNREADABLE_LINE_TEXT", null, "UNREADABLE_LOC_CONTEXT")
             };
-            list1.Add((SettingItem)local1);
-            settingItemGroupItems.Add((SettingItem)new SettingItemColor("UNREADABLE_COLOR_KEY", (System.Drawing.Color)this._actualLastPriceBrush.Color, 20)
+            list1.Add(local1);
+            settingItemGroupItems.Add(new SettingItemColor("UNREADABLE_COLOR_KEY", this._actualLastPriceBrush.Color, 20)
             {
                 SortIndex = 20,
-                Text = loc._("UNREADABLE_COLOR_TEXT", (string) null, "UNREADABLE_LOC_CONTEXT"),
+                Text = loc._("UNREADABLE_COLOR_TEXT", null, "UNREADABLE_LOC_CONTEXT"),
                 SeparatorGroup = settingItemSeparatorGroup
             });
-                settingItemGroupItems.Add((SettingItem)new SettingItemBoolean("UNREADABLE_SYNC_KEY", ChartCrossHairSynchronizer.Instance.Enabled, 0)
+                settingItemGroupItems.Add(new SettingItemBoolean("UNREADABLE_SYNC_KEY", ChartCrossHairSynchronizer.Instance.Enabled, 0)
                 {
                     SortIndex = 20,
-                    Text = loc._("UNREADABLE_SYNC_TEXT", (string) null, "UNREADABLE_LOC_CONTEXT"),
+                    Text = loc._("UNREADABLE_SYNC_TEXT", null, "UNREADABLE_LOC_CONTEXT"),
                     SeparatorGroup = settingItemSeparatorGroup
                 });
-                return (IList<SettingItem>)new List<SettingItem>()
+                return new List<SettingItem>()
                 {
-                    (SettingItem) new SettingItemGroup("UNREADABLE_GROUP_KEY", settingItemGroupItems, 0)
+                    new SettingItemGroup("UNREADABLE_GROUP_KEY", settingItemGroupItems, 0)
                 };
             }
             set
@@ -262,7 +262,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     return;
                 // Setting keys are looked up inside the group, so a list without the group key
                 // changes nothing.
-                Dictionary<string, SettingItem> dictionary = (Dictionary<string, SettingItem>)new SettingsHolder((IList<SettingItem>)settingItem.Value);
+                Dictionary<string, SettingItem> dictionary = new SettingsHolder((IList<SettingItem>)settingItem.Value);
                 if (dictionary.TryGetValue("UNREADABLE_LINE_KEY", out settingItem))
                 {
                     LineOptions lineOptions = (LineOptions)settingItem.Value;
@@ -308,11 +308,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // The plate is filled twice: first with the opaque theme background, then with the
             // semi-transparent track colour over it. The result has the tint without showing the
             // chart through it.
-            gr.Draw3DBorder(lastPriceRect, 4, (byte)0, ThemeManager.Instance.CurrentTheme.SecondaryBackColor, ThemeManager.Instance.CurrentTheme.SecondaryBackColor, ThemeManager.Instance.CurrentTheme.PrimaryBackColor, this._penActualPrice, false, (StringFormat)null, (Font)null, false, false);
-            gr.Draw3DBorder(lastPriceRect, 4, (byte)0, this.TrackPriceColor, this.TrackPriceColor, ThemeManager.Instance.CurrentTheme.PrimaryBackColor, this._penActualPrice, false, (StringFormat)null, (Font)null, false, false);
+            gr.Draw3DBorder(lastPriceRect, 4, 0, ThemeManager.Instance.CurrentTheme.SecondaryBackColor, ThemeManager.Instance.CurrentTheme.SecondaryBackColor, ThemeManager.Instance.CurrentTheme.PrimaryBackColor, this._penActualPrice, false, null, null, false, false);
+            gr.Draw3DBorder(lastPriceRect, 4, 0, this.TrackPriceColor, this.TrackPriceColor, ThemeManager.Instance.CurrentTheme.PrimaryBackColor, this._penActualPrice, false, null, null, false, false);
             // Moves the text down one pixel to centre it visually inside the border.
             ++lastPriceRect.Y;
-            gr.DrawString(formattedValue, this.chart.priceScaleRendererSettings.PlateFont, (System.Drawing.Brush)this._actualPriceBrush, (RectangleF)lastPriceRect, Utils.StringFormatCenterCenter);
+            gr.DrawString(formattedValue, this.chart.priceScaleRendererSettings.PlateFont, this._actualPriceBrush, (RectangleF)lastPriceRect, Utils.StringFormatCenterCenter);
         }
 
         protected void DrawTimePlate(Graphics gr, Rectangle clientRect, int x, string timeFormated)
@@ -333,11 +333,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 rect.X = clientRect.Right - rect.Width;
             if (rect.Left < clientRect.Left || rect.Right > clientRect.Right)
                 return;
-            gr.FillRectangle((System.Drawing.Brush)new SolidBrush(ThemeManager.Instance.CurrentTheme.SecondaryBackColor), rect);
-            gr.FillRectangle((System.Drawing.Brush)new SolidBrush(this.TrackTimeColor), rect);
+            gr.FillRectangle(new SolidBrush(ThemeManager.Instance.CurrentTheme.SecondaryBackColor), rect);
+            gr.FillRectangle(new SolidBrush(this.TrackTimeColor), rect);
             ++rect.Y;
             Rectangle layoutRectangle = rect;
-            gr.DrawString(timeFormated, this.chart.timeScaleRendererSettings.PlateFont, (System.Drawing.Brush)this._actualLastPriceBrush, (RectangleF)layoutRectangle, Utils.StringFormatCenterCenter);
+            gr.DrawString(timeFormated, this.chart.timeScaleRendererSettings.PlateFont, this._actualLastPriceBrush, (RectangleF)layoutRectangle, Utils.StringFormatCenterCenter);
         }
 
         protected void DrawVLine(Graphics gr, ChartWindowsContainerBase windowsContainer, Rectangle clientRect, int x)
@@ -372,7 +372,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             this._timeLine.Color = this.TrackTimeColor;
             this._penActualLastPrice.Color = this.TrackTimeColor;
-            this._timeLine.Width = (float)this.TrackTimeWidth;
+            this._timeLine.Width = this.TrackTimeWidth;
             Utils.ProcessPen(this._timeLine, this.TrackTimeStyle);
         }
 
@@ -384,7 +384,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             this._priceLine.Color = this.TrackPriceColor;
             this._penActualLastPrice.Color = this.TrackPriceColor;
-            this._priceLine.Width = (float)this.TrackPriceWidth;
+            this._priceLine.Width = this.TrackPriceWidth;
             Utils.ProcessPen(this._priceLine, this.TrackPriceStyle);
         }
 

@@ -8,7 +8,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 	{
                public bool SuspendRefreshChart {
 get {
-                       return (bool)this.suspendRefreshChart;
+                       return this.suspendRefreshChart;
                }
 
                set {

@@ -36,7 +36,7 @@ public class ChartNumberHorizontalScaleRenderer : ChartNumberScaleRenderer
         // The label spacing is 3.5 times the widest of the two end labels, so labels should not
         // collide.
         width = Math.Max(TextRenderer.MeasureText(FormatValue(minV), settings.PriceScaleFont).Width, TextRenderer.MeasureText(FormatValue(maxV), settings.PriceScaleFont).Width);
-        double num = CalcStep(maxV, minV, right, left, (int)((double)width * 3.5));
+        double num = CalcStep(maxV, minV, right, left, (int)(width * 3.5));
         double num2 = CalcStart(num, minV);
         List<double> list = new List<double>();
         // Decimal is used for the loop so repeated addition of steps like 0.1 does not drift;
@@ -82,7 +82,7 @@ public class ChartNumberHorizontalScaleRenderer : ChartNumberScaleRenderer
             {
                 num++;
                 double pointX = GetPointX(window, min, max, item);
-                if (pointX <= (double)rectangle.Left || pointX >= (double)rectangle.Right)
+                if (pointX <= rectangle.Left || pointX >= rectangle.Right)
                 {
                     continue;
                 }
@@ -94,9 +94,9 @@ public class ChartNumberHorizontalScaleRenderer : ChartNumberScaleRenderer
                 // A label is drawn only if it starts right of the previous label's end, so
                 // overlapping labels are skipped; forceDrawingOfLabels drops the window-bounds
                 // check but not the overlap check.
-                if (num2 < num3 && ((num3 >= (double)(clientRectangle.Left - window.PaddingLeft) && num3 + (double)width <= (double)(clientRectangle.Right + width)) || forceDrawingOfLabels))
+                if (num2 < num3 && ((num3 >= clientRectangle.Left - window.PaddingLeft && num3 + (double)width <= (double)(clientRectangle.Right + width)) || forceDrawingOfLabels))
                 {
-                    gr.DrawString(text, settings.PriceScaleFont, settings.scaleTextBrush, (float)num3, (float)(rectangle.Y + 4));
+                    gr.DrawString(text, settings.PriceScaleFont, settings.scaleTextBrush, (float)num3, rectangle.Y + 4);
                     num2 = pointX + (double)width;
                     flag = true;
                 }
@@ -110,7 +110,7 @@ public class ChartNumberHorizontalScaleRenderer : ChartNumberScaleRenderer
                         gr.DrawLine(settings.scaleGridPen, (float)pointX, clientRectangle.Y, (float)pointX, clientRectangle.Y + clientRectangle.Height);
                     }
 
-                    gr.DrawLine(settings.scaleAxisPen, (float)pointX, (float)rectangle.Y, (float)pointX, (float)rectangle.Y + 3f);
+                    gr.DrawLine(settings.scaleAxisPen, (float)pointX, rectangle.Y, (float)pointX, rectangle.Y + 3f);
                 }
             }
         }
@@ -160,7 +160,7 @@ public class ChartNumberHorizontalScaleRenderer : ChartNumberScaleRenderer
         {
             // Dragging right zooms by minus the moved fraction of the scale width; for example 40
             // pixels on a 400-pixel scale gives -0.1.
-            Window.ZoomX(-(double)(e.Location.X - lastMouseLocation.X) / (double)Rectangle.Width);
+            Window.ZoomX(-(double)(e.Location.X - lastMouseLocation.X) / Rectangle.Width);
             e.NeedRedraw = true;
         }
 
@@ -174,7 +174,7 @@ public class ChartNumberHorizontalScaleRenderer : ChartNumberScaleRenderer
     {
         if (Window != null && Rectangle.Contains(e.Location))
         {
-            Window.ZoomX((double)(-e.Delta) / (double)Rectangle.Width);
+            Window.ZoomX(-e.Delta / (double)Rectangle.Width);
             return true;
         }
 

@@ -87,7 +87,7 @@ public class ChartNumberScaleRenderer : ChartBaseScaleRenderer, IChartDockableRe
         double[] fixedSteps = FixedSteps;
         // Ideal step is the data change over itemheight pixels; for example 38 pixels over a
         // 380-pixel span of range 100 gives 10.
-        double num2 = (double)itemheight * (maxV - minV) / (maxC - minC);
+        double num2 = itemheight * (maxV - minV) / (maxC - minC);
         if (num2 > fixedSteps[0])
         {
             num = fixedSteps[0];

@@ -50,7 +50,7 @@ public class ChartNumberVerticalScaleRenderer : ChartNumberScaleRenderer
         for (int i = 0; i < array.Length; i++)
         {
             // Decimal keeps values like 0.1 multiples exact for display.
-            array[i] = (double)((decimal)num9 + (decimal)i * (decimal)step);
+            array[i] = (double)((decimal)num9 + i * (decimal)step);
         }
 
         return array;
@@ -80,12 +80,12 @@ public class ChartNumberVerticalScaleRenderer : ChartNumberScaleRenderer
         foreach (double item in this.GetStepValues(window))
         {
             float num2 = (float)window.PointsConverter.GetScreenY(item);
-            if (num2 > (float)rectangle.Y && num2 < (float)(rectangle.Y + rectangle.Height))
+            if (num2 > rectangle.Y && num2 < rectangle.Y + rectangle.Height)
             {
                 DrawLines(gr, rectangle, rectangle2, num2);
             }
 
-            if (!(num2 > (float)rectangle.Top) || !(num2 < (float)rectangle.Bottom))
+            if (!(num2 > rectangle.Top) || !(num2 < rectangle.Bottom))
             {
                 continue;
             }
@@ -94,9 +94,9 @@ public class ChartNumberVerticalScaleRenderer : ChartNumberScaleRenderer
             int num3 = (int)gr.MeasureString(text, settings.PriceScaleFont).Width;
             // Centres text on the tick by moving up half the font size plus one pixel.
             float num4 = num2 - num / 2 - 1f;
-            if (num4 >= (float)rectangle.Top && num4 <= (float)rectangle.Bottom)
+            if (num4 >= rectangle.Top && num4 <= rectangle.Bottom)
             {
-                gr.DrawString(text, settings.PriceScaleFont, settings.scaleTextBrush, (float)(rectangle.X + rectangle.Width - 4 - num3), num4);
+                gr.DrawString(text, settings.PriceScaleFont, settings.scaleTextBrush, rectangle.X + rectangle.Width - 4 - num3, num4);
             }
         }
     }
@@ -161,7 +161,7 @@ public class ChartNumberVerticalScaleRenderer : ChartNumberScaleRenderer
         {
             // Dragging down zooms by the moved fraction of the scale height; the sign is opposite
             // to the horizontal scale.
-            Window.ZoomY((double)(e.Location.Y - lastMouseLocation.Y) / (double)Rectangle.Height);
+            Window.ZoomY((e.Location.Y - lastMouseLocation.Y) / (double)Rectangle.Height);
             e.NeedRedraw = true;
         }
 
@@ -175,7 +175,7 @@ public class ChartNumberVerticalScaleRenderer : ChartNumberScaleRenderer
         {
             // Wheel zoom uses half the delta, so the vertical scale zooms at half the rate of the
             // horizontal one.
-            Window.ZoomY(-(e.Delta / 2.0) / (double)Rectangle.Height);
+            Window.ZoomY(-(e.Delta / 2.0) / Rectangle.Height);
             return true;
         }
 

@@ -68,7 +68,7 @@ public class ChartOverlayStorageRenderer : ChartBaseRenderer
 			}
 			// A marker is drawn only for an allowed overlay with markers on and a symbol, and only
 			// if it shares the main scale or is the chart's active overlay.
-			if (OverlaysWindows[i].Overlay.Allowed && OverlaysWindows[i].Overlay.ShowMarker && chartRendererDrawingAdvancedParams.Symbol != null && ((object)OverlaysWindows[i].Overlay == OverlaysWindows[i].Overlay.Chart.ActiveOverlay || !OverlaysWindows[i].Overlay.SeparateScale))
+			if (OverlaysWindows[i].Overlay.Allowed && OverlaysWindows[i].Overlay.ShowMarker && chartRendererDrawingAdvancedParams.Symbol != null && (OverlaysWindows[i].Overlay == OverlaysWindows[i].Overlay.Chart.ActiveOverlay || !OverlaysWindows[i].Overlay.SeparateScale))
 			{
 				ChartHistoryType chartHistoryType = OverlaysWindows[i].Overlay.HistoryType;
 				// Default defers to the symbol's own history type.
@@ -87,7 +87,7 @@ public class ChartOverlayStorageRenderer : ChartBaseRenderer
 				};
 				string text = chartRendererDrawingAdvancedParams.Symbol.FormatPrice(num);
 				ChartCashItemSeries obj = OverlaysWindows[i].Overlay.MainPriceRenderer.Series as ChartCashItemSeries;
-				ChartCashItemSeriesDataType? chartCashItemSeriesDataType = ((obj != null) ? new ChartCashItemSeriesDataType?(obj.settings.DataType) : ((ChartCashItemSeriesDataType?)null));
+				ChartCashItemSeriesDataType? chartCashItemSeriesDataType = ((obj != null) ? new ChartCashItemSeriesDataType?(obj.settings.DataType) : null);
 				ChartCashItemSeriesDataType? chartCashItemSeriesDataType2 = chartCashItemSeriesDataType;
 				if (chartCashItemSeriesDataType2.HasValue)
 				{

@@ -14,7 +14,7 @@ public class ChartPriceAutoScaleRenderer : ChartBaseRenderer
         // leaves the scale unchanged, and an empty series gives a negative scale.
         if (Series != null && Series.Count != 1)
         {
-            window.XScale = (double)window.Rectangle.Width / (double)(Series.Count - 1);
+            window.XScale = window.Rectangle.Width / (double)(Series.Count - 1);
         }
     }
 }

@@ -14,7 +14,7 @@ public class ChartPriceAutoScaleShiftedRenderer : ChartPriceAutoScaleRenderer
         {
             // Count gaps instead of Count - 1 leave one step of room at the right; only for series
             // used in auto scale.
-            window.XScale = (double)window.Rectangle.Width / (double)Series.Count;
+            window.XScale = window.Rectangle.Width / (double)Series.Count;
         }
     }
 }

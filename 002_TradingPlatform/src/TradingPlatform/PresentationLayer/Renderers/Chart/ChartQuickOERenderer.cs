@@ -283,9 +283,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 				this.OrderTypeButton.Bounds = new Rectangle(this.QuantityButton.Bounds.Right + 5, this.ContainerButton.Bounds.Bottom + 5, width2, 16);
 				this.PriceButton.Bounds = new Rectangle(this.OrderTypeButton.Bounds.Right + 5, this.ContainerButton.Bounds.Bottom + 5, width3, 16);
 				this.TimeInForceButton.Bounds = new Rectangle(this.PriceButton.Bounds.Right + 5, this.ContainerButton.Bounds.Bottom + 5, width4, 16);
-				gr.DrawRoundedRectangle(this.ContainerButton.Bounds, 8, (string)null, this.bg, ThemeManager.Instance.CurrentTheme.PrimaryTextColor, (Pen)null, false, (StringFormat)null, (Font)null, RectangleEdgeFilter.All, Point.Empty, 0, 0);
-				gr.DrawRoundedRectangle(this.SellButton.Bounds, 7, (string)null, this.SellButton.IsHover ? redBrush : this.background, this.SellButton.IsHover ? ThemeManager.Instance.CurrentTheme.SellColor : ThemeManager.Instance.CurrentTheme.PrimaryTextColor, (Pen)null, false, (StringFormat)null, (Font)null, RectangleEdgeFilter.All, Point.Empty, 0, 0);
-				gr.DrawRoundedRectangle(this.BuyButton.Bounds, 7, (string)null, this.BuyButton.IsHover ? greenBrush : this.background, this.SellButton.IsHover ? ThemeManager.Instance.CurrentTheme.BuyColor : ThemeManager.Instance.CurrentTheme.PrimaryTextColor, (Pen)null, false, (StringFormat)null, (Font)null, RectangleEdgeFilter.All, Point.Empty, 0, 0);
+				gr.DrawRoundedRectangle(this.ContainerButton.Bounds, 8, null, this.bg, ThemeManager.Instance.CurrentTheme.PrimaryTextColor, null, false, null, null, RectangleEdgeFilter.All, Point.Empty, 0, 0);
+				gr.DrawRoundedRectangle(this.SellButton.Bounds, 7, null, this.SellButton.IsHover ? redBrush : this.background, this.SellButton.IsHover ? ThemeManager.Instance.CurrentTheme.SellColor : ThemeManager.Instance.CurrentTheme.PrimaryTextColor, null, false, null, null, RectangleEdgeFilter.All, Point.Empty, 0, 0);
+				gr.DrawRoundedRectangle(this.BuyButton.Bounds, 7, null, this.BuyButton.IsHover ? greenBrush : this.background, this.SellButton.IsHover ? ThemeManager.Instance.CurrentTheme.BuyColor : ThemeManager.Instance.CurrentTheme.PrimaryTextColor, null, false, null, null, RectangleEdgeFilter.All, Point.Empty, 0, 0);
 				if (this.AllowTrading)
 				{
 					gr.DrawRoundedRectangle(this.QuantityButton.Bounds, 5, quantityAsString, this.QuantityButton.IsHover ? panelboughtSelectedButtonBrush : this.background, this.QuantityButton.IsHover ? ThemeManager.Instance.CurrentTheme.ActiveTextColor : ThemeManager.Instance.CurrentTheme.SecondaryTextColor, new Pen(ThemeManager.Instance.CurrentTheme.SecondaryBorderColor), false, Utils.StringFormatCenterCenter, regular9F, RectangleEdgeFilter.All, Point.Empty, 0, 0);
@@ -535,7 +535,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			if (this.Visible && this.ContainerButton.Bounds.Contains(e.Location))
 			{
 				NativeMenuItem item = new ShowQuickOrderEntryChartCommand(this.chart).ToNativeMenuItem(this.chart.CommandProcessor, NativeMenuClickType.Close, null);
-				item.Text = loc._("Hide quick order entry", (string)null, "Chart plugin");
+				item.Text = loc._("Hide quick order entry", null, "Chart plugin");
 				return new NativeContextMenu(new NativeMenuItem[0])
 				{
 					Items = new List<NativeMenuItem> { item }
@@ -553,11 +553,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			get
 			{
 				IList<SettingItem> list = base.Settings;
-				list.Add((SettingItem)new SettingItemInteger("X Coordinate", (int)this.overriddenX)
+				list.Add(new SettingItemInteger("X Coordinate", this.overriddenX)
 				{
 					VisibilityMode = VisibilityMode.Hidden
 				});
-				list.Add((SettingItem)new SettingItemInteger("Y Coordinate", (int)this.overridenY)
+				list.Add(new SettingItemInteger("Y Coordinate", this.overridenY)
 				{
 					VisibilityMode = VisibilityMode.Hidden
 				});
@@ -584,8 +584,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		public override void Localize()
 		{
 			base.Localize();
-			this.ask = loc._("ASK", (string)null, "Chart plugin");
-			this.bid = loc._("BID", (string)null, "Chart plugin");
+			this.ask = loc._("ASK", null, "Chart plugin");
+			this.bid = loc._("BID", null, "Chart plugin");
 		}
 
 		/// <summary>
@@ -601,7 +601,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			}
 			try
 			{
-				_ = Core.Instance.Connections[((BusinessObject)this.instrument).ConnectionId]?.BusinessObjects?.OrderTypes;
+				_ = Core.Instance.Connections[this.instrument.ConnectionId]?.BusinessObjects?.OrderTypes;
 				OrderType orderType = this.SelectedOrderType;
 				if (orderType == null)
 				{
@@ -610,7 +610,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 				// The request starts from the kernel's current parameters for this order type. The
 				// panel's side, type, quantity and TIF are then written over them.
 				PlaceOrderRequestParameters placeOrderRequestParameters = kernel.CurrentPlaceOrderParameters(orderType);
-				((TradingRequestParameters)placeOrderRequestParameters).SendingSource = "";
+				placeOrderRequestParameters.SendingSource = "";
 				placeOrderRequestParameters.Side = side;
 				placeOrderRequestParameters.OrderTypeId = orderType.Id;
 				placeOrderRequestParameters.Quantity = Quantity;
@@ -648,7 +648,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 						// An account on a different connection from the symbol disables trading.
 						// The exception is a symbol from "AggregatedHistory", which is accepted
 						// with any account.
-						if (this.Instrument != null && this.Account != null && ((BusinessObject)this.Instrument).ConnectionId != ((BusinessObject)this.Account).ConnectionId && ((BusinessObject)this.Instrument).ConnectionId != "AggregatedHistory")
+						if (this.Instrument != null && this.Account != null && this.Instrument.ConnectionId != this.Account.ConnectionId && this.Instrument.ConnectionId != "AggregatedHistory")
 						{
 							flag = false;
 						}
@@ -800,12 +800,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			((SettingItemNumber<double>)(object)settingItemDouble).Maximum = (double)((decimal)this.Instrument.MaxLot * num);
 			((SettingItemNumber<double>)(object)settingItemDouble).Increment = (double)(Chart.DisplayQuantityInLots ? ((decimal)this.Instrument.LotStep) : ((decimal)this.Instrument.NotionalValueStep));
 			settingItemDouble.DecimalPlaces = CoreMath.GetValuePrecision((decimal)((SettingItemNumber<double>)(object)settingItemDouble).Increment);
-			((SettingItem)settingItemDouble).Value = (double)(decimal)(this.Quantity * (double)num);
-			Application.Instance.SendCommand((ApplicationCommand)new ApplicationCommandOpenPlugin
+			settingItemDouble.Value = (double)(decimal)(this.Quantity * (double)num);
+			Application.Instance.SendCommand(new ApplicationCommandOpenPlugin
 			{
 				Name = "EditBoxPlugin",
-				Parameters = new PluginParameters().Add("Size", (object)new Size(110, 30)).Add("Position", (object)screenPoint).Add("Selector", (object)settingItemDouble)
-					.Add("Action", (object)new Action<object>(this.UpdateQuantity))
+				Parameters = new PluginParameters().Add("Size", new Size(110, 30)).Add("Position", screenPoint).Add("Selector", settingItemDouble)
+					.Add("Action", new Action<object>(this.UpdateQuantity))
 			});
 		}
 
@@ -832,10 +832,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 				MenuType = ContextMenuType.Text,
 				Items = list
 			};
-			Application.Instance.SendCommand((ApplicationCommand)new ApplicationCommandOpenPlugin
+			Application.Instance.SendCommand(new ApplicationCommandOpenPlugin
 			{
 				Name = "SelectorPlugin",
-				Parameters = new PluginParameters("Selector", (object)nativeContextMenu).Add("Position", (object)nativeContextMenu.Position)
+				Parameters = new PluginParameters("Selector", nativeContextMenu).Add("Position", nativeContextMenu.Position)
 			});
 		}
 
@@ -864,12 +864,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			((SettingItemNumber<double>)(object)settingItemDouble).Maximum = 2147483647.0;
 			((SettingItemNumber<double>)(object)settingItemDouble).Increment = (double)tickSize;
 			settingItemDouble.DecimalPlaces = precision;
-			((SettingItem)settingItemDouble).Value = this.Price;
-			Application.Instance.SendCommand((ApplicationCommand)new ApplicationCommandOpenPlugin
+			settingItemDouble.Value = this.Price;
+			Application.Instance.SendCommand(new ApplicationCommandOpenPlugin
 			{
 				Name = "EditBoxPlugin",
-				Parameters = new PluginParameters().Add("Size", (object)new Size(110, 30)).Add("Position", (object)screenPoint).Add("Selector", (object)settingItemDouble)
-					.Add("Action", (object)new Action<object>(this.UpdatePrice))
+				Parameters = new PluginParameters().Add("Size", new Size(110, 30)).Add("Position", screenPoint).Add("Selector", settingItemDouble)
+					.Add("Action", new Action<object>(this.UpdatePrice))
 			});
 		}
 
@@ -904,10 +904,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 				MenuType = ContextMenuType.Text,
 				Items = list
 			};
-			Application.Instance.SendCommand((ApplicationCommand)new ApplicationCommandOpenPlugin
+			Application.Instance.SendCommand(new ApplicationCommandOpenPlugin
 			{
 				Name = "SelectorPlugin",
-				Parameters = new PluginParameters("Selector", (object)nativeContextMenu).Add("Position", (object)nativeContextMenu.Position)
+				Parameters = new PluginParameters("Selector", nativeContextMenu).Add("Position", nativeContextMenu.Position)
 			});
 		}
 

@@ -61,7 +61,7 @@ public class ChartScrollerRenderer : ChartBaseRenderer
 		{
 			if (Series != null && Series.Count != 0 && chart.MainWindow.im <= Series.Count + chart.BarsToRight + chart.BarsToLeft)
 			{
-				return (double)(insideRect.Width - 1) / (double)((long)Series.Count + (long)chart.BarsToRight + (long)chart.BarsToLeft);
+				return (insideRect.Width - 1) / (double)(Series.Count + (long)chart.BarsToRight + chart.BarsToLeft);
 			}
 			return 1.0;
 		}
@@ -229,7 +229,7 @@ public class ChartScrollerRenderer : ChartBaseRenderer
 	protected virtual double Calci1(int x)
 	{
 		// Maps a track x to a bar index, minus the left padding bars.
-		return (int)((double)(x - insideRect.Left) / ScaleKoef) - chart.BarsToLeft;
+		return (int)((x - insideRect.Left) / ScaleKoef) - chart.BarsToLeft;
 	}
 
 	protected virtual double CalcShiftByArrow(bool leftArrowClick)

@@ -1014,7 +1014,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                                 }
                             }
                         },
-                        new NativeMenuSeparator() as NativeMenuItem,
+                        new NativeMenuSeparator(),
                     }
                 };
 

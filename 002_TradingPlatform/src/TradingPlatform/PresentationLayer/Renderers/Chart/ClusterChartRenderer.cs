@@ -291,7 +291,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
         private void UpdateGridPen()
         {
-            gridPen = new Pen(gridColor, (float)gridWidth);
+            gridPen = new Pen(gridColor, gridWidth);
             Utils.ProcessPen(gridPen, gridStyle);
         }
 
@@ -880,7 +880,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                             // go into each row.
                             if (Math.Abs(prevY - curY) >= 5 || priceAsKey == lastPrice)
                             {
-                                var brush1 = GetClusterVolumeBackGroundBrush(barCacheItem, (IVolumeAnalysisItem)histogramBarCacheItem, price, BackGround, true, imbalanceZone, prevPrice)?.Get(false);
+                                var brush1 = GetClusterVolumeBackGroundBrush(barCacheItem, histogramBarCacheItem, price, BackGround, true, imbalanceZone, prevPrice)?.Get(false);
                                 if (brush1 != null)
                                 {
                                     // Merged rows have a fixed height: TextPadding minus 1, so 4
@@ -906,7 +906,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                                     }
                                 }
 
-                                var brush2 = GetClusterVolumeBackGroundBrush(barCacheItem, (IVolumeAnalysisItem)histogramBarCacheItem, price, BackGround, false, imbalanceZone, prevPrice)?.Get(false);
+                                var brush2 = GetClusterVolumeBackGroundBrush(barCacheItem, histogramBarCacheItem, price, BackGround, false, imbalanceZone, prevPrice)?.Get(false);
                                 if (brush2 != null)
                                 {
                                     Rectangle rectangle = new Rectangle((int)x + scX / 2 + 2, curY, scX / 2 - 1, TextPadding);
@@ -1021,7 +1021,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                                 histogramBarCacheItem.Add(vItem);
                                 if (Math.Abs(prevY - curY) >= 5 || priceAsKey == lastPrice)
                                 {
-                                    var brush1 = GetClusterVolumeBackGroundBrush(barCacheItem, (IVolumeAnalysisItem)histogramBarCacheItem, price, BackGround, true, imbalanceZone, prevPrice)?.Get(false);
+                                    var brush1 = GetClusterVolumeBackGroundBrush(barCacheItem, histogramBarCacheItem, price, BackGround, true, imbalanceZone, prevPrice)?.Get(false);
                                     if (brush1 != null)
                                     {
                                         Rectangle rectangle = new Rectangle((int)x + 2, curY, scX - 2, TextPadding);
@@ -1115,7 +1115,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // The zone starts 6 px past the bar width after its left time. A start that is off
             // screen is pulled to 50 px left of the window, so the rectangle stays within
             // reasonable drawing coordinates.
-            int leftX = (int)(window.PointsConverter.GetScreenX((double)imbalanceZone.LeftTime, null) + d + 6);
+            int leftX = (int)(window.PointsConverter.GetScreenX(imbalanceZone.LeftTime, null) + d + 6);
             if (window.ClientRectangle.Left > leftX)
             {
                 leftX = window.ClientRectangle.Left - 50;
@@ -1123,7 +1123,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             // A RightTime of long.MaxValue marks an open zone, which runs 50 px past the right
             // edge.
             int rightX = (imbalanceZone.RightTime != long.MaxValue ?
-                (int)window.PointsConverter.GetScreenX((double)imbalanceZone.RightTime, null) + 5 : window.ClientRectangle.Right + 50);
+                (int)window.PointsConverter.GetScreenX(imbalanceZone.RightTime, null) + 5 : window.ClientRectangle.Right + 50);
 
             int w = rightX - leftX;
             int h = fmaxY - fminY;

@@ -25,7 +25,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 		{
 			// A click inside the selected text area is treated as picking point 1, the text
 			// anchor.
-			bool flag = this.SelectedArea.Contains((float)x, (float)y);
+			bool flag = this.SelectedArea.Contains(x, y);
 			int result;
 			if (flag)
 			{

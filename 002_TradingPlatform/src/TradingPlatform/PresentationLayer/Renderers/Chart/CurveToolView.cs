@@ -67,7 +67,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 					{
 						// The squared distance to each segment is compared straight with
 						// HitTestSize.
-						bool flag2 = ChartMath.CalcDistanceSqrFromPointToSection(this.lastCurvePoints[i - 1], this.lastCurvePoints[i], x, y) <= (double)this.dataCacheTool.HitTestSize;
+						bool flag2 = ChartMath.CalcDistanceSqrFromPointToSection(this.lastCurvePoints[i - 1], this.lastCurvePoints[i], x, y) <= this.dataCacheTool.HitTestSize;
 						if (flag2)
 						{
 							return true;

@@ -166,7 +166,7 @@ internal class CustomVwapDataCacheTool : DataCacheTool
 				Text = loc._(j.ll.걉겤(), null, "Chart"),
 				Format = DatePickerFormat.DateTime,
 				ApplyingType = SettingItemApplyingType.Manual,
-				Relation = new SettingItemRelationVisibility(j.ll.걉걗(), (object)new SelectItem(j.ll.걁(), 1))
+				Relation = new SettingItemRelationVisibility(j.ll.걉걗(), new SelectItem(j.ll.걁(), 1))
 			});
 			settings.AddRange(VWAPSettings.GetVwapStandardDeviationsSettingsItem());
 			settings.AddRange(VWAPSettings.GetMPDSettingsItem());

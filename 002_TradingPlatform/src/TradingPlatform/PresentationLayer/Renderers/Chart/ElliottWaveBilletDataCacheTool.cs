@@ -151,7 +151,7 @@ internal class ElliottWaveBilletDataCacheTool : DataCacheTool
 			}
 			if (value.GetItemByName(j.ll.걉걨()) is SettingItemFont settingItemFont)
 			{
-				Font = (Font)settingItemFont.Value;
+				Font = settingItemFont.Value;
 			}
 			// With no colour pair present the setter stops here, after format and font are already
 			// applied.

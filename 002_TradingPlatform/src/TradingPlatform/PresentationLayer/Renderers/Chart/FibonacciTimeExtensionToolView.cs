@@ -45,12 +45,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     BaseFibonacciDataCacheTool.FibLineStyle fibLineStyle = dataCacheTool.GetFibLineStyle(selected, levelsOptions, index);
                     // Level is a percentage; for example, a start X of 100, a length of 50 and a
                     // level of 161.8 give X = 180.
-                    int num1 = (int)((double)this.StartScreenPointX + (double)length * fibLevel.Level * 0.01);
+                    int num1 = (int)(this.StartScreenPointX + length * fibLevel.Level * 0.01);
                     // Levels outside the visible area are neither drawn nor given new hit-test
                     // coordinates, so they keep their previous screenPoints.
                     if (num1 > clientRectangle.X && num1 < clientRectangle.Right)
                     {
-                        DrawLineWithRay(gr, ww, num1, clientRectangle.Y + 2, num1, clientRectangle.Bottom - 1, DrawingRayType.NoRay, fibLineStyle.LinePen, (Pen)null, selected, this.dataCacheTool.PenHalo);
+                        DrawLineWithRay(gr, ww, num1, clientRectangle.Y + 2, num1, clientRectangle.Bottom - 1, DrawingRayType.NoRay, fibLineStyle.LinePen, null, selected, this.dataCacheTool.PenHalo);
                         fibLevel.screenPoints = new int[4]
                         {
                           num1,
@@ -114,7 +114,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             foreach (FibonacciLevelOptions fibLevel in levelsOptions)
             {
                 // Hit testing compares a squared distance with HitTestSize.
-                if (fibLevel.screenPoints != null && ChartMath.CalcDistanceSqrFromPointToLine(new int[2] { fibLevel.screenPoints[0], fibLevel.screenPoints[1] }, new int[2] { fibLevel.screenPoints[2], fibLevel.screenPoints[3] }, x, y) <= (double)this.dataCacheTool.HitTestSize)
+                if (fibLevel.screenPoints != null && ChartMath.CalcDistanceSqrFromPointToLine(new int[2] { fibLevel.screenPoints[0], fibLevel.screenPoints[1] }, new int[2] { fibLevel.screenPoints[2], fibLevel.screenPoints[3] }, x, y) <= this.dataCacheTool.HitTestSize)
                 {
                     return true;
                 }

@@ -43,7 +43,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
           numArray[2],
           numArray[3]
                 }, x, y);
-                if (num <= (double)this.dataCacheTool.HitTestSize)
+                if (num <= this.dataCacheTool.HitTestSize)
                     return true;
             }
 
@@ -65,14 +65,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             while (num2 + num1 <= ww.i1)
             {
                 // X is measured back from the right edge by the bar distance to i1.
-                int num4 = (int)((double)clientRectangle.Right - ((double)ww.i1 - (double)(num2 + num1) + 2.0) * ww.XScale);
+                int num4 = (int)(clientRectangle.Right - (ww.i1 - (double)(num2 + num1) + 2.0) * ww.XScale);
                 if (num4 > clientRectangle.X && num4 < clientRectangle.Right)
                 {
                     int num5 = clientRectangle.Y + 2;
                     int num6 = clientRectangle.Bottom - 1;
                     if (num6 > num5)
                     {
-                        DrawLineWithRay(gr, ww, num4, num5, num4, num6, DrawingRayType.NoRay, pen, (Pen)null, selected, this.dataCacheTool.PenHalo);
+                        DrawLineWithRay(gr, ww, num4, num5, num4, num6, DrawingRayType.NoRay, pen, null, selected, this.dataCacheTool.PenHalo);
                         this.lineCoordinates.Add(new int[4]
                         {
               num4,

@@ -73,7 +73,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         string label = this.percents[index].ToString((j.ll.겇겠()));
                         // Percents are fractions of the box height; for example, 0.5 of a box 200
                         // px tall gives a line 100 px below the first corner's Y.
-                        int levelY = (int)((double)this.cornerPoints[0].Y + (double)this.verticalLength * this.percents[index]);
+                        int levelY = (int)(this.cornerPoints[0].Y + this.verticalLength * this.percents[index]);
                         this.levelPoints[index] = new Point(this.cornerPoints[0].X, levelY);
                         // levelPoints is laid out in four blocks of percents.Length: left ends,
                         // right ends, top ends and bottom ends.
@@ -83,7 +83,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         this.billetRects[index] = this.DrawBilletWithText(gr, label, this.dataCacheTool.Font, leftLocation, new Color());
                         Point rightLocation = this.GetBilletLocation(GannBoxToolView.BilletSide.Right, textSize, levelY, this.billetOffset);
                         this.billetRects[this.percents.Length + index] = this.DrawBilletWithText(gr, label, this.dataCacheTool.Font, rightLocation, new Color());
-                        int levelX = (int)((double)this.cornerPoints[0].X + (double)(this.cornerPoints[1].X - this.cornerPoints[0].X) * this.percents[index]);
+                        int levelX = (int)(this.cornerPoints[0].X + (this.cornerPoints[1].X - this.cornerPoints[0].X) * this.percents[index]);
                         this.levelPoints[2 * this.percents.Length + index] = new Point(levelX, this.cornerPoints[0].Y);
                         this.levelPoints[3 * this.percents.Length + index] = new Point(levelX, this.cornerPoints[1].Y);
                         DrawingUtils.DrawClipped(gr, this.dataCacheTool.Pen, this.levelPoints[2 * this.percents.Length + index], this.levelPoints[3 * this.percents.Length + index], ww.ClientRectangle);

@@ -55,7 +55,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 						double[] array2 = new double[3];
 						// X is a 1-based count of the bars actually present, not the bar index, so
 						// gaps in the series do not stretch the fit.
-						array2[0] = (double)(num3 + 1);
+						array2[0] = num3 + 1;
 						int priceType = (int)regressionChanelDataCacheTool.PriceType;
 						ChartCashItemSeriesDataType chartCashItemSeriesDataType = dataType;
 						ChartCashItemSeriesDataType chartCashItemSeriesDataType2 = chartCashItemSeriesDataType;
@@ -82,7 +82,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 						long startDate = 0L;
 						long endTime = 0L;
 						chartCashItemSeries.GetTime(i, ref startDate, ref endTime);
-						array2[2] = (double)startDate;
+						array2[2] = startDate;
 						list.Add(array2);
 						num3++;
 					}

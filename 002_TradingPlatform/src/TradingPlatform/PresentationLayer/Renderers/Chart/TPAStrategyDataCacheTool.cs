@@ -266,7 +266,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             this.Logs = logs.Reverse<StrategyLoggerEvent>().Take(10).Reverse<StrategyLoggerEvent>().ToList();
             this.tpaStrategy.NewLog += this.OnStrategyNewLog;
             this.tpaStrategy.SettingsChanged += this.OnStrategySettingsChanged;
-            ((BusinessLayer.ExecutionEntity)(this.tpaStrategy)).OnDispose += this.OnStrategyDisposed;
+            this.tpaStrategy.OnDispose += this.OnStrategyDisposed;
             // The first sync is done straight away, so the drawing shows the strategy's current
             // levels before any change event arrives.
             this.UpdateSettingsFromStrategy();
@@ -286,7 +286,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // Replaces the settings with only the symbol and then reads everything back, so
                 // all other values come from the strategy's own handling of the new list.
                 settingItems.Add(new SettingItemSymbol(j.ll.겪(), this.Symbol, 0));
-                ((BusinessLayer.ExecutionEntity)(this.tpaStrategy)).Settings = settingItems;
+                this.tpaStrategy.Settings = settingItems;
             }
             finally
             {
@@ -339,11 +339,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             }
             try
             {
-                IList<SettingItem> settings = ((BusinessLayer.ExecutionEntity)(this.tpaStrategy)).Settings;
-                SettingItemSelectorLocalized item = ((BusinessLayer.ExecutionEntity)(this.tpaStrategy)).Settings.GetItemByName(j.ll.걉갽()) as SettingItemSelectorLocalized;
+                IList<SettingItem> settings = this.tpaStrategy.Settings;
+                SettingItemSelectorLocalized item = this.tpaStrategy.Settings.GetItemByName(j.ll.걉갽()) as SettingItemSelectorLocalized;
                 if ((item != null))
                 {
-                    this.ModeValue = ((int)(((SelectItem)(((SettingItem)(item)).Value)).Value));
+                    this.ModeValue = ((int)(((SelectItem)(item.Value)).Value));
                 }
                 // This runs even when the selector item is missing, so the mode then falls back to
                 // the last stored ModeValue.
@@ -353,22 +353,22 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 {
                     // Both anchor points share the entry price, so the two-point drawing always
                     // stays level at the entry.
-                    this.Points[0][1] = ((double)(((SettingItem)(item3)).Value));
-                    this.Points[1][1] = ((double)(((SettingItem)(item3)).Value));
+                    this.Points[0][1] = ((double)(item3.Value));
+                    this.Points[1][1] = ((double)(item3.Value));
                 }
                 SettingItemDouble item7 = settings.GetItemByName(j.ll.겇걽()) as SettingItemDouble;
                 // The two anchor times are only taken when positive. A zero or unset time leaves
                 // the drawn point where it is.
                 if (((item7 != null) 
-                            && (((double)(((SettingItem)(item7)).Value)) > 0)))
+                            && (((double)(item7.Value)) > 0)))
                 {
-                    this.Points[0][0] = ((double)(((SettingItem)(item7)).Value));
+                    this.Points[0][0] = ((double)(item7.Value));
                 }
                 SettingItemDouble item8 = settings.GetItemByName(j.ll.겇겭()) as SettingItemDouble;
                 if (((item8 != null) 
-                            && (((double)(((SettingItem)(item8)).Value)) > 0)))
+                            && (((double)(item8.Value)) > 0)))
                 {
-                    this.Points[1][0] = ((double)(((SettingItem)(item8)).Value));
+                    this.Points[1][0] = ((double)(item8.Value));
                 }
                 SettingItemDouble item9 = settings.GetItemByName(j.ll.겍것()) as SettingItemDouble;
                 if ((item9 != null))
@@ -378,19 +378,19 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     // ApplyCurrentPricesToPoints uses the same mapping.
                     this.Points[((this.SelectedMode == PriceTargetsDataCacheTool.PriceTargetsMode.Long) 
                                 ? 2 
-                                : 3)][1] = ((double)(((SettingItem)(item9)).Value));
+                                : 3)][1] = ((double)(item9.Value));
                 }
                 SettingItemDouble item10 = settings.GetItemByName(j.ll.겍겳()) as SettingItemDouble;
                 if ((item10 != null))
                 {
                     this.Points[((this.SelectedMode == PriceTargetsDataCacheTool.PriceTargetsMode.Long) 
                                 ? 3 
-                                : 2)][1] = ((double)(((SettingItem)(item10)).Value));
+                                : 2)][1] = ((double)(item10.Value));
                 }
                 SettingItemDouble item13 = settings.GetItemByName(j.ll.겍겶()) as SettingItemDouble;
                 if ((item13 != null))
                 {
-                    this.BTCPercentage = ((double)(((SettingItem)(item13)).Value));
+                    this.BTCPercentage = ((double)(item13.Value));
                 }
             }
             catch
@@ -430,7 +430,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 this.tpaStrategy.NewLog -= this.OnStrategyNewLog;
                 this.tpaStrategy.SettingsChanged -= this.OnStrategySettingsChanged;
-                ((BusinessLayer.ExecutionEntity)(this.tpaStrategy)).OnDispose -= this.OnStrategyDisposed;
+                this.tpaStrategy.OnDispose -= this.OnStrategyDisposed;
             }
             base.Dispose();
         }
@@ -449,7 +449,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     settingItems.Add(new SettingItemInteger(j.ll.걉갽(), modeValue, 0));
                     settingItems.Add(new SettingItemDouble(j.ll.겙(), enterPrice, 0));
                     bool isLong = (this.SelectedMode == PriceTargetsDataCacheTool.PriceTargetsMode.Long);
-                    SettingItemDouble settingItem = ((BusinessLayer.ExecutionEntity)(this.tpaStrategy)).Settings.GetItemByName(j.ll.겍겓()) as SettingItemDouble;
+                    SettingItemDouble settingItem = this.tpaStrategy.Settings.GetItemByName(j.ll.겍겓()) as SettingItemDouble;
                     if ((settingItem != null))
                     {
                         // Percentage offset from the entry, placed below the entry for Long and
@@ -460,7 +460,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                                     : (enterPrice + ((enterPrice * ((double)(settingItem.Value))) / 100)));
                         settingItems.Add(new SettingItemDouble(j.ll.겍겢(), tp1Price, 0));
                     }
-                    SettingItemDouble tp2Point = ((BusinessLayer.ExecutionEntity)(this.tpaStrategy)).Settings.GetItemByName(j.ll.겍걽()) as SettingItemDouble;
+                    SettingItemDouble tp2Point = this.tpaStrategy.Settings.GetItemByName(j.ll.겍걽()) as SettingItemDouble;
                     if ((tp2Point != null))
                     {
                         double tp2Price = (isLong 
@@ -468,7 +468,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                                     : (enterPrice + ((enterPrice * ((double)(tp2Point.Value))) / 100)));
                         settingItems.Add(new SettingItemDouble(j.ll.겍걍(), tp2Price, 0));
                     }
-                    SettingItemDouble slEnterP = ((BusinessLayer.ExecutionEntity)(this.tpaStrategy)).Settings.GetItemByName(j.ll.겍걆()) as SettingItemDouble;
+                    SettingItemDouble slEnterP = this.tpaStrategy.Settings.GetItemByName(j.ll.겍걆()) as SettingItemDouble;
                     if ((slEnterP != null))
                     {
                         // Mirror of the offsets above: this level goes above the entry for Long
@@ -479,7 +479,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                                     : (enterPrice - ((enterPrice * ((double)(slEnterP.Value))) / 100)));
                         settingItems.Add(new SettingItemDouble(j.ll.겍겉(), minSlPrice, 0));
                     }
-                    SettingItemDouble minSlPercentP = ((BusinessLayer.ExecutionEntity)(this.tpaStrategy)).Settings.GetItemByName(j.ll.겍겮()) as SettingItemDouble;
+                    SettingItemDouble minSlPercentP = this.tpaStrategy.Settings.GetItemByName(j.ll.겍겮()) as SettingItemDouble;
                     if ((minSlPercentP != null))
                     {
                         // A fraction of the entry-to-target distance rather than of the entry
@@ -519,7 +519,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     // this assignment is ignored by OnStrategySettingsChanged; the finally block
                     // always clears it, even when building or assigning the list throws.
                     this.isApplyingSettings = true;
-                    ((BusinessLayer.ExecutionEntity)(this.tpaStrategy)).Settings = settingItems;
+                    this.tpaStrategy.Settings = settingItems;
                 }
                 catch (Exception ex)
                 {
@@ -539,13 +539,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // Unlike OnStrategySettingsChanged, a missing item here throws inside the try, and
                 // the exception is logged with the remaining points left unchanged.
                 double enterP =
-                    ((double)(((BusinessLayer.ExecutionEntity)(this.tpaStrategy)).Settings.GetItemByName(j.ll.겙()).Value));
+                    ((double)(this.tpaStrategy.Settings.GetItemByName(j.ll.겙()).Value));
 
                 double tp1Point =
-                    ((double)(((BusinessLayer.ExecutionEntity)(this.tpaStrategy)).Settings.GetItemByName(j.ll.겍것()).Value));
+                    ((double)(this.tpaStrategy.Settings.GetItemByName(j.ll.겍것()).Value));
 
                 double tp3Point =
-                    ((double)(((BusinessLayer.ExecutionEntity)(this.tpaStrategy)).Settings.GetItemByName(j.ll.겍겳()).Value));
+                    ((double)(this.tpaStrategy.Settings.GetItemByName(j.ll.겍겳()).Value));
 
                 this.Points[0][1] = enterP;
                 this.Points[1][1] = enterP;
@@ -572,7 +572,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     IList<SettingItem> settingItems = new List<SettingItem>();
                     settingItems.Add(new SettingItemBoolean(j.ll.겍겝(), true, 0));
                     this.isApplyingSettings = true;
-                    ((BusinessLayer.ExecutionEntity)(this.tpaStrategy)).Settings = settingItems;
+                    this.tpaStrategy.Settings = settingItems;
                 }
                 catch (Exception ex)
                 {
@@ -642,7 +642,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         
         private bool IsOwnStrategy(StrategyInfo info)
         {
-            return (((ScriptInfo)(info)).Name == this.StrategyName);
+            return (info.Name == this.StrategyName);
         }
         
         private void StopAndDeleteStrategy()

@@ -451,7 +451,7 @@ public class TPAStrategyToolView : PriceTargetsToolView
         openStrategyButton.ProcessMouseMove(e);
         logsButton.ProcessMouseMove(e);
         collapseButton.ProcessMouseMove(e);
-        ((UIButton)percentageLabel).ProcessMouseMove(e);
+        percentageLabel.ProcessMouseMove(e);
         modeLabel.ProcessMouseMove(e);
     }
 
@@ -484,7 +484,7 @@ public class TPAStrategyToolView : PriceTargetsToolView
         openStrategyButton.ProcessMouseClick(e);
         if (StrategyIsStopped)
         {
-            ((UIButton)percentageLabel).ProcessMouseClick(e);
+            percentageLabel.ProcessMouseClick(e);
             modeLabel.ProcessMouseClick(e);
         }
         logsButton.ProcessMouseClick(e);
@@ -499,7 +499,7 @@ public class TPAStrategyToolView : PriceTargetsToolView
         }
         // Input is ignored while suppressed, or when the tool's symbol is missing or differs from
         // the chart's instrument, so overlays for other instruments never react.
-        return (object)dataCacheTool?.Symbol == null || !dataCacheTool.Symbol.Equals(chart.Instrument);
+        return dataCacheTool?.Symbol == null || !dataCacheTool.Symbol.Equals(chart.Instrument);
     }
 
     protected override void MoveScreenPoints(ChartWindow ww, int pointNo, double newX, double newY, ChartCashItemSeries cashItemSeries = null, bool callFireUpdate = true, bool callUpdateAdditionalPoints = true)

@@ -103,8 +103,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 // must match Mirror and Standard in that order.
                 settingItem.Add(new SettingItemSelectorLocalized("Delta Visual Mode", new SelectItem("", (int)this.DeltaVisualMode), new List<SelectItem>()
                 {
-          new SelectItem(loc._(EnumExtensions.GetDescription((Enum) TimeHistogramRendererDeltaVisualMode.Mirror)), 0),
-          new SelectItem(loc._(EnumExtensions.GetDescription((Enum) TimeHistogramRendererDeltaVisualMode.Standard)), 1)
+          new SelectItem(loc._(EnumExtensions.GetDescription(TimeHistogramRendererDeltaVisualMode.Mirror)), 0),
+          new SelectItem(loc._(EnumExtensions.GetDescription(TimeHistogramRendererDeltaVisualMode.Standard)), 1)
                 }, 0)
                 {
                     Text = loc._("Delta Visual Mode"),

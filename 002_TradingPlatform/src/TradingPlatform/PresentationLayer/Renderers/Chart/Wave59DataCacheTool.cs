@@ -62,7 +62,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 				base.Settings = value;
 
 				if (value.GetItemByName(TextDataCacheTool.p_font) is SettingItemFont font)
-					Font = (Font)font.Value;
+					Font = font.Value;
 
 				// First colour is the font colour, second the billet colour.
 				if (value.GetItemByName(@"PairColor") is SettingItemPairColor pairColor)

@@ -64,7 +64,7 @@ internal class XABCD_m_PatternDataCacheTool : FillableDataCacheTool
 			base.Settings = value;
 			if (value.GetItemByName(j.ll.걉걨()) is SettingItemFont settingItemFont)
 			{
-				Font = (Font)settingItemFont.Value;
+				Font = settingItemFont.Value;
 			}
 			if (value.GetItemByName(j.ll.걉겢()) is SettingItemPairColor settingItemPairColor)
 			{

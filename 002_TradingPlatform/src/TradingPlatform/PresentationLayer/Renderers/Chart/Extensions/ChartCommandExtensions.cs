@@ -15,7 +15,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Extensions
         {
             var nativeMenuItem = new NativeMenuItem
             {
-                Text = loc._(text ?? command.VisualName, (string)null, ""),
+                Text = loc._(text ?? command.VisualName, null, ""),
                 Visible = command.Visible,
                 Enabled = command.Enabled,
                 Action = item => commandProcessor.ExecuteCommand(command),

@@ -66,8 +66,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Infos {
 
         #region ILocalizable methods
         public virtual void Localize() {
-            this.LocatizedLongLabel = TradingPlatform.BusinessLayer.loc.@_(this.LongName, (string)null, j.ll.겛걸());
-            this.LocalizedShortLabel = TradingPlatform.BusinessLayer.loc.@_(this.ShortName, (string)null, j.ll.겛걸());
+            this.LocatizedLongLabel = TradingPlatform.BusinessLayer.loc.@_(this.LongName, null, j.ll.겛걸());
+            this.LocalizedShortLabel = TradingPlatform.BusinessLayer.loc.@_(this.ShortName, null, j.ll.겛걸());
         }
 
         #endregion //ILocalizable methods

@@ -127,7 +127,7 @@ public class DOMSurfaceRenderer : ChartBaseRenderer
             // filled rectangles.
             int levelHeight = (int)((double)currentSymbolTickSize * window.YScale);
             levelHeight = Math.Max(1, levelHeight);
-            int halfLevelHeight = (int)((double)levelHeight / 2.0);
+            int halfLevelHeight = (int)(levelHeight / 2.0);
             TradesOrderFlowLevel2ColoringMode level2ColoringMode = OrderFlowRendererSettings.Level2ColoringMode;
             // One tick is added on each side so that levels partly visible at the top and bottom
             // edges are still drawn.
@@ -351,7 +351,7 @@ public class DOMSurfaceRenderer : ChartBaseRenderer
         int contrast = Math.Max(OrderFlowRendererSettings.DOMLevelsContrast, 1);
         // Contrast is clamped to at least 1, so the threshold stays below 1. For example, contrast
         // 30 gives a threshold of 0.7.
-        double contrastThreshold = (double)(100 - contrast) / 100.0;
+        double contrastThreshold = (100 - contrast) / 100.0;
         for (int i = 0; i < levels.Length; i++)
         {
             DomSurfaceHistoryItemBidAskItem domSurfaceHistoryItemBidAskItem = levels[i];
@@ -450,7 +450,7 @@ public class DOMSurfaceRenderer : ChartBaseRenderer
                 // ratio of 0.25 gives a divider of 6 - 2 = 4, so alpha 63 becomes 15.
                 double divider = ratio / contrastThreshold * 4.0;
                 divider = 5.0 - divider + 1.0;
-                alpha = (int)((double)alpha / divider);
+                alpha = (int)(alpha / divider);
                 alpha = Math.Max(1, alpha);
             }
             if (coloringMode == TradesOrderFlowLevel2ColoringMode.Bichrome)
@@ -468,7 +468,7 @@ public class DOMSurfaceRenderer : ChartBaseRenderer
                 // Graded mode maps size linearly onto the heatmap palette, clamped to [0,1] and
                 // scaled by (Length - 1). With min 10, max 110, size 60 and 20 colours, the ratio
                 // is 0.5 and the index is 9.
-                int colorIndex = (int)(Math.Max(0.0, Math.Min(1.0, (size - minSize) / (maxSize - minSize))) * (double)(heatmapBrushes.Length - 1));
+                int colorIndex = (int)(Math.Max(0.0, Math.Min(1.0, (size - minSize) / (maxSize - minSize))) * (heatmapBrushes.Length - 1));
                 level.Brush = heatmapBrushes[colorIndex];
                 level.Pen = heatmapPens[colorIndex];
             }
@@ -536,7 +536,7 @@ public class DOMSurfaceRenderer : ChartBaseRenderer
         Pen[] pens = new Pen[count];
         // Heatmap opacity follows contrast, capped at 180 out of 255. For example, contrast 50
         // gives round(127.5), which is 128.
-        int alpha = (int)Math.Round((double)Math.Max(OrderFlowRendererSettings.DOMLevelsContrast, 1) / 100.0 * 255.0);
+        int alpha = (int)Math.Round(Math.Max(OrderFlowRendererSettings.DOMLevelsContrast, 1) / 100.0 * 255.0);
         if (alpha > 180)
         {
             alpha = 180;

@@ -359,7 +359,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
                     {
                         // Each press moves the price range by one twentieth of its height without
                         // zooming. For example, the range 100 to 120 becomes 101 to 121 on Up.
-                        double offs = Math.Abs((MainWindow.FmaxFloatY - MainWindow.FminFloatY) / ((double)20));
+                        double offs = Math.Abs((MainWindow.FmaxFloatY - MainWindow.FminFloatY) / 20);
                         MainWindow.FmaxFloatY += keyData.Key == NativeKey.Up ? offs : -offs;
                         MainWindow.FminFloatY += keyData.Key == NativeKey.Up ? offs : -offs;
 

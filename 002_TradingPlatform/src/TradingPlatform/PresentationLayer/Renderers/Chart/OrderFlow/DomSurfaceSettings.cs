@@ -845,13 +845,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
                 // other kind. Unlike the null checks above, this also guards against a wrong item
                 // type.
                 if (value.GetItemByName(BridgeMessages.LocalStrings.LS272) is SettingItemColor lastLineColorSetting)
-                    LastLineColor.Color = (Color) lastLineColorSetting.Value;
+                    LastLineColor.Color = lastLineColorSetting.Value;
 
                 if (value.GetItemByName(BridgeMessages.LocalStrings.LS228) is SettingItemColor bidLineColorSetting)
-                    BidLineColor.Color = (Color) bidLineColorSetting.Value;
+                    BidLineColor.Color = bidLineColorSetting.Value;
 
                 if (value.GetItemByName(BridgeMessages.LocalStrings.LS230) is SettingItemColor askLineColorSetting)
-                    AskLineColor.Color = (Color) askLineColorSetting.Value;
+                    AskLineColor.Color = askLineColorSetting.Value;
 
                 var domLevelCount = value.GetItemByName(BridgeMessages.LocalStrings.LS232);
                 if (domLevelCount != null)
@@ -928,28 +928,28 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
                 }
 
                 if (value.GetItemByName(BridgeMessages.LocalStrings.LS254) is SettingItemColor monochromeColorItem)
-                    MonochromeColor.Color = (Color) monochromeColorItem.Value;
+                    MonochromeColor.Color = monochromeColorItem.Value;
 
                 if (value.GetItemByName(BridgeMessages.LocalStrings.LS256) is SettingItemColor bichromeBuyColorItem)
-                    BichromeBuyColor.Color = (Color) bichromeBuyColorItem.Value;
+                    BichromeBuyColor.Color = bichromeBuyColorItem.Value;
 
                 if (value.GetItemByName(BridgeMessages.LocalStrings.LS257) is SettingItemColor bichromeSellColorItem)
-                    BichromeSellColor.Color = (Color) bichromeSellColorItem.Value;
+                    BichromeSellColor.Color = bichromeSellColorItem.Value;
 
                 if (value.GetItemByName(BridgeMessages.LocalStrings.LS258) is SettingItemColor heatmapColorItem1)
-                    HeatmapColor1 = (Color) heatmapColorItem1.Value;
+                    HeatmapColor1 = heatmapColorItem1.Value;
 
                 if (value.GetItemByName(BridgeMessages.LocalStrings.LS260) is SettingItemColor heatmapColorItem2)
-                    HeatmapColor2 = (Color) heatmapColorItem2.Value;
+                    HeatmapColor2 = heatmapColorItem2.Value;
 
                 if (value.GetItemByName(BridgeMessages.LocalStrings.LS262) is SettingItemColor heatmapColorItem3)
-                    HeatmapColor3 = (Color) heatmapColorItem3.Value;
+                    HeatmapColor3 = heatmapColorItem3.Value;
 
                 if (value.GetItemByName(BridgeMessages.LocalStrings.LS264) is SettingItemColor heatmapColorItem4)
-                    HeatmapColor4 = (Color) heatmapColorItem4.Value;
+                    HeatmapColor4 = heatmapColorItem4.Value;
 
                 if (value.GetItemByName(BridgeMessages.LocalStrings.LS266) is SettingItemColor heatmapColorItem5)
-                    HeatmapColor5 = (Color) heatmapColorItem5.Value;
+                    HeatmapColor5 = heatmapColorItem5.Value;
             }
         }
     }

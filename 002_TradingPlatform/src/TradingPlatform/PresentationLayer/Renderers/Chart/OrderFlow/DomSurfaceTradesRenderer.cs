@@ -126,7 +126,7 @@ public class DomSurfaceTradesRenderer : ChartBaseRenderer
 					// so the line reaches the live price even before a trade prints.
 					if (list.Count == 0)
 					{
-						list.Add(new PointF((float)num5, (int)pointsConverter.GetScreenY(chartRendererDrawingAdvancedParams.Symbol.Last)));
+						list.Add(new PointF(num5, (int)pointsConverter.GetScreenY(chartRendererDrawingAdvancedParams.Symbol.Last)));
 					}
 					if (domSurfaceHistoryItem2.Last > 0.0)
 					{
@@ -134,9 +134,9 @@ public class DomSurfaceTradesRenderer : ChartBaseRenderer
 						// horizontal runs joined by vertical jumps, not diagonals.
 						if (num6 != -1)
 						{
-							list.Add(new PointF((float)num6, (int)pointsConverter.GetScreenY(domSurfaceHistoryItem2.Last)));
+							list.Add(new PointF(num6, (int)pointsConverter.GetScreenY(domSurfaceHistoryItem2.Last)));
 						}
-						list.Add(new PointF((float)num5, (int)pointsConverter.GetScreenY(domSurfaceHistoryItem2.Last)));
+						list.Add(new PointF(num5, (int)pointsConverter.GetScreenY(domSurfaceHistoryItem2.Last)));
 						num6 = num5;
 					}
 					if (domSurfaceHistoryItem2 != null && num6 == -1)
@@ -150,7 +150,7 @@ public class DomSurfaceTradesRenderer : ChartBaseRenderer
 				if (list.Count > 0)
 				{
 					PointF pointF = list.Last();
-					list.Add(new PointF((float)num5, pointF.Y));
+					list.Add(new PointF(num5, pointF.Y));
 				}
 				if (list.Count > 1)
 				{
@@ -176,7 +176,7 @@ public class DomSurfaceTradesRenderer : ChartBaseRenderer
 				}
 				// Proportional size, for example LastSize 30 with base 120 and TradeMarkerSize 20
 				// gives round(30 / 120 * 20) = 5.
-				int num9 = (int)Math.Round(domSurfaceHistoryItem3.LastSize / TradesOrderFlowRendererSettings.CustomTradeSize * (double)TradesOrderFlowRendererSettings.TradeMarkerSize);
+				int num9 = (int)Math.Round(domSurfaceHistoryItem3.LastSize / TradesOrderFlowRendererSettings.CustomTradeSize * TradesOrderFlowRendererSettings.TradeMarkerSize);
 				if (TradesOrderFlowRendererSettings.TradeMarkerSizeType == TradesMarkerSizeType.Fixed)
 				{
 					num9 = TradesOrderFlowRendererSettings.TradeMarkerFixedSize / 2;

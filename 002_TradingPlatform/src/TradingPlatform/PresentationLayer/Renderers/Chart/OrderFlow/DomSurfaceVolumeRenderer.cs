@@ -190,9 +190,9 @@ public class DomSurfaceVolumeRenderer : ChartBaseRenderer
 			gr.SetClip(clientRectangle);
 			// Band height as a share of the window, for example a 400 pixel window at 20 percent
 			// gives 80 pixels.
-			float num13 = (float)clientRectangle.Height * (float)VolumeHeightPercent / 100f;
+			float num13 = clientRectangle.Height * (float)VolumeHeightPercent / 100f;
 			int num14 = clientRectangle.Right + num2;
-			Rectangle rect = new Rectangle(clientRectangle.Left, (int)Math.Round((double)((float)clientRectangle.Bottom - num13)) + 1, clientRectangle.Width, (int)Math.Round(num13) + 1);
+			Rectangle rect = new Rectangle(clientRectangle.Left, (int)Math.Round((double)(clientRectangle.Bottom - num13)) + 1, clientRectangle.Width, (int)Math.Round(num13) + 1);
 			// Gradient runs from transparent at the top of the band to opaque at the bottom, so
 			// the bars stay readable over the heatmap.
 			LinearGradientBrush linearGradientBrush = new LinearGradientBrush(rect, Color.FromArgb(0, ThemeManager.Instance.CurrentTheme.SecondaryBackColor), Color.FromArgb(255, ThemeManager.Instance.CurrentTheme.SecondaryBackColor), LinearGradientMode.Vertical);
@@ -266,7 +266,7 @@ public class DomSurfaceVolumeRenderer : ChartBaseRenderer
 								// Split point between buy on top and sell below, for example
 								// height 40 with buy 30 and sell 10 puts the split 30 pixels below
 								// the top.
-								int num20 = (int)Math.Round((double)num18 + (double)num17 * num5 / (num5 + num6));
+								int num20 = (int)Math.Round(num18 + num17 * num5 / (num5 + num6));
 								rect2.Height = num20 - num18;
 								rect2.Y = clientRectangle.Bottom - num17;
 								if (num3 > 1)
@@ -327,7 +327,7 @@ public class DomSurfaceVolumeRenderer : ChartBaseRenderer
 					{
 						// Mirror splits the band at its middle: buy grows up from that line and
 						// sell grows down.
-						int num21 = (int)((double)clientRectangle.Bottom - (double)num13 / 2.0);
+						int num21 = (int)(clientRectangle.Bottom - (double)num13 / 2.0);
 						int num22 = (int)Math.Max(1.0, num5 * (double)num13 / 2.0 / num9);
 						int num23 = (int)Math.Max(1.0, num6 * (double)num13 / 2.0 / num10);
 						if (num6 > 0.0)

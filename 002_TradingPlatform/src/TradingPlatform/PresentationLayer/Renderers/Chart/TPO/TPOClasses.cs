@@ -73,8 +73,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.TPO
                     DeltaByBarMinMax.Min = Math.Min(Math.Abs(bar.Total.Delta), DeltaByBarMinMax.Min);
                     DeltaByBarMinMax.Max = Math.Max(Math.Abs(bar.Total.Delta), DeltaByBarMinMax.Max);
 
-                    TradesByBarMinMax.Min = Math.Min((double)Math.Abs(bar.Total.Trades), TradesByBarMinMax.Min);
-                    TradesByBarMinMax.Max = Math.Max((double)Math.Abs(bar.Total.Trades), TradesByBarMinMax.Max);
+                    TradesByBarMinMax.Min = Math.Min(Math.Abs(bar.Total.Trades), TradesByBarMinMax.Min);
+                    TradesByBarMinMax.Max = Math.Max(Math.Abs(bar.Total.Trades), TradesByBarMinMax.Max);
 
                     TotalVolume += bar.Total.Volume;
                     TotalDelta += bar.Total.Delta;

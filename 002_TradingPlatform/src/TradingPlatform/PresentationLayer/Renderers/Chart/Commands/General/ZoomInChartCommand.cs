@@ -62,7 +62,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General
                         // Shifts so the hovered bar returns under the cursor. For example, i1 =
                         // 100, cursor now over bar 40 and hovered bar 35 gives 100 - (40 - 35) =
                         // 95.
-                        barIndex = barIndex - ((int)movedBarIndex - (int)bChart.HoverBarIndexValue);
+                        barIndex = barIndex - (movedBarIndex - (int)bChart.HoverBarIndexValue);
                         bChart.CheckAndSeti1(barIndex);
                         return;
                     }

@@ -61,7 +61,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General
                         int movedBarIndex = (int)bChart.MainWindow.PointsConverter.GetBarIndexByScreenX(bChart.lastMouseMoveArgs.X);
                         // Keeps the hovered bar under the cursor. For example, i1 = 80, cursor
                         // over bar 60 and hovered bar 64 gives 80 - (60 - 64) = 84.
-                        barIndex = barIndex - ((int)movedBarIndex - (int)bChart.HoverBarIndexValue);
+                        barIndex = barIndex - (movedBarIndex - (int)bChart.HoverBarIndexValue);
                         bChart.CheckAndSeti1(barIndex);
                         return;
                     }
