@@ -36,13 +36,13 @@ namespace TradingPlatform.PresentationLayer.Plugins
             this.table = new TradingPlatform.PresentationLayer.Renderers.Table.Table(this.Window.CreateRenderingControl("TableRenderingControl"), this.Window.ClipboardManager);
             this.table.Initialize(this.AssociatedTableItem, null);
             this.table.ContextMenuReady += new Action<NativeContextMenu>(this.ShowContextMenu);
-            this.table.OnSettingsContextMenuClick += (Action)(() =>
+            this.table.OnSettingsContextMenuClick += () =>
           {
                 if (!this.PluginInfo.AllowSettings)
                     return;
                 this.ShowPanelSettings("Table");
-            });
-            this.table.SelectionChanged += (EventHandler)((sender, args) =>
+            };
+            this.table.SelectionChanged += (sender, args) =>
           {
                 if (!this.AllowSymbolLinking)
                     return;
@@ -52,10 +52,10 @@ namespace TradingPlatform.PresentationLayer.Plugins
                 if (firstOrDefault == null)
                     return;
                 this.SymbolLinking_Out(firstOrDefault.CurrentSymbol);
-          });
+          };
             this.table.OnDoDragDrop += new Action<object[]>(this.Table_OnDoDragDrop);
             this.table.TableFilterMenuReady += new Action<TableFilterMenu>(this.ShowFilterMenu);
-            this.CustomPluginTitle = (IPluginTitle)new TablePluginTitle(this.table);
+            this.CustomPluginTitle = new TablePluginTitle(this.table);
             this.table?.Localize(this.PluginInfo.FolderName);
         }
 
@@ -101,7 +101,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
                 IList<SettingItem> settings = base.Settings;
                 // Table settings are nested under one group named "Settings"; the setter below
                 // reads back the same key, so both names must stay in step.
-                settings.Add((SettingItem)new SettingItemGroup("Settings", this.table.Settings, 0));
+                settings.Add(new SettingItemGroup("Settings", this.table.Settings, 0));
                 return settings;
             }
             set
@@ -137,7 +137,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
             if (this.table != null)
             {
                 this.table.Dispose();
-                this.table = (TradingPlatform.PresentationLayer.Renderers.Table.Table)null;
+                this.table = null;
             }
             base.Dispose();
         }
@@ -154,12 +154,12 @@ namespace TradingPlatform.PresentationLayer.Plugins
             {
                 if (itemsByPath.VisibilityMode != VisibilityMode.HiddenAlways)
                 {
-                    SettingItemVisualGroup visualGroup = new SettingItemVisualGroup(loc._(itemsByPath.Text, null, "panel.table"), itemsByPath.SortIndex, (ISettingsGroup)parentGroup2);
+                    SettingItemVisualGroup visualGroup = new SettingItemVisualGroup(loc._(itemsByPath.Text, null, "panel.table"), itemsByPath.SortIndex, parentGroup2);
                     IList<SettingItem> collection = itemsByPath.Value as IList<SettingItem>;
                     if (collection != null)
                     {
                         foreach (SettingItem settingItem in (IEnumerable<SettingItem>)collection)
-                            settingItem.VisualGroup = (ISettingsGroup)visualGroup;
+                            settingItem.VisualGroup = visualGroup;
                     }
                 }
             }
@@ -176,7 +176,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
             {
                 // Only enabled alerts count, and only when at least one of their actions runs in
                 // the background.
-                if (alert.Enabled && alert.actions.Any<ActionBase>((Func<ActionBase, bool>)(a => a is IBackgroundAction)))
+                if (alert.Enabled && alert.actions.Any<ActionBase>(a => a is IBackgroundAction))
                     return true;
             }
             return false;
@@ -187,12 +187,12 @@ namespace TradingPlatform.PresentationLayer.Plugins
             List<string> stringList1 = new List<string>();
             if (this.table != null)
             {
-                foreach (TableItem tableItem in this.table.GetTableItems<TableItem>((Predicate<TableItem>)null))
+                foreach (TableItem tableItem in this.table.GetTableItems<TableItem>(null))
                 {
                     // Each row adds the connections its symbol depends on plus the connection of
                     // its account; rows with neither add nothing.
                     if (tableItem.CurrentSymbol != null)
-                        stringList1.AddRange((IEnumerable<string>)tableItem.CurrentSymbol.GetConnectionStateDependency().DependentConnectionsIds);
+                        stringList1.AddRange(tableItem.CurrentSymbol.GetConnectionStateDependency().DependentConnectionsIds);
                     if (tableItem.CurrentAccount != null)
                         stringList1.Add(tableItem.CurrentAccount.ConnectionId);
                 }
@@ -203,7 +203,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
             if (stringList1.Count == 0)
                 return connectionStateDependency1;
             if (connectionStateDependency1.DependentConnectionsIds != null)
-                stringList1.AddRange((IEnumerable<string>)connectionStateDependency1.DependentConnectionsIds);
+                stringList1.AddRange(connectionStateDependency1.DependentConnectionsIds);
             // Otherwise every collected connection, rows and base together with duplicates
             // removed, is required; for example rows on connections A and B plus a base A give A
             // and B, both needed.

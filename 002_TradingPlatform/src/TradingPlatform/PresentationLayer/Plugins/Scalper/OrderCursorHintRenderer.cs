@@ -80,12 +80,12 @@ namespace TradingPlatform.PresentationLayer.Plugins.Scalper
             if (!double.IsNaN(this.priceProvider.MouseOnPrice))
             {
                 OrderType orderType = this.orderTypeProvider.OrderType;
-                if ((object) orderType != null)
+                if (orderType != null)
                 {
                     PlaceOrderRequestParameters orderRequestParameters = this.orderParameters.CurrentPlaceOrderParameters(orderType);
                     // When no order type, parameters or symbol are available the previous text is
                     // kept, not cleared.
-                    if (((object) orderRequestParameters != null) && ((object) orderRequestParameters.Symbol != null))
+                    if ((orderRequestParameters != null) && (orderRequestParameters.Symbol != null))
                     {
                         this.hintText = global::ScalperTools.OrderTool.GetOrderTypeText(orderType.Behavior) + j.ll.걳겠() + orderRequestParameters.Symbol.FormatQuantity(orderRequestParameters.Quantity, ScalperRendererBase.DisplayQuantityInLots, ScalperRendererBase.AbbreviateVolumes);
                     }

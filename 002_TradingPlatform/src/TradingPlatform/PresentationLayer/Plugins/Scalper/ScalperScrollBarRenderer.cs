@@ -47,8 +47,8 @@ namespace TradingPlatform.PresentationLayer.Plugins.Scalper
                 }
                 else
                 {
-                    double itemHeight = height / ((double) itemsCount);
-                    double thumbHeight = ((double) visibleCount) * itemHeight;
+                    double itemHeight = height / itemsCount;
+                    double thumbHeight = visibleCount * itemHeight;
                     if (thumbHeight < 17.0)
                     {
                         this.scrollRectangle.Height = 0x11;
@@ -56,7 +56,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Scalper
                         // and the per-item step is recomputed so the enlarged thumb still reaches
                         // the bottom: height 200, 1000 items, 50 visible gives a 10 px thumb,
                         // clamped to 17, step (200-17+10)/1000 = 0.193.
-                        itemHeight = (height - ((double) this.scrollRectangle.Height) + thumbHeight) / ((double) itemsCount);
+                        itemHeight = (height - this.scrollRectangle.Height + thumbHeight) / itemsCount;
                     }
                     else
                     {
@@ -64,7 +64,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Scalper
                         // its proportional size.
                         this.scrollRectangle.Height = ((int) thumbHeight) + 1;
                     }
-                    this.scrollRectangle.Y = base.Rectangle.Y + ((int) (((double) levelTop) * itemHeight));
+                    this.scrollRectangle.Y = base.Rectangle.Y + ((int) (levelTop * itemHeight));
                 }
                 ScrollBarStyle.DrawThumb(gr, this.scrollRectangle, ScrollBarStyle.ThumbState.Normal, true, this.scrollAnimation.CurrentScrollTransparency);
             }
@@ -106,7 +106,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Scalper
             {
                 return base.ProcessMouseMove(e);
             }
-            double itemHeight = ((double) base.Rectangle.Height) / ((double) itemsCount);
+            double itemHeight = base.Rectangle.Height / ((double) itemsCount);
             if (itemHeight == 0.0)
             {
                 return base.ProcessMouseMove(e);
@@ -116,14 +116,14 @@ namespace TradingPlatform.PresentationLayer.Plugins.Scalper
             int offset = (int) ((e.Y - this.dragStartY) / itemHeight);
             if (offset > 0)
             {
-                ((Level2ModelBase) this.dataModel).ScrollDown(offset);
+                this.dataModel.ScrollDown(offset);
                 // The anchor is reset to the thumb's new top rather than the mouse position, so
                 // further movement is measured from where the ladder actually landed.
                 this.dragStartY = base.Rectangle.Top + ((int) (this.dataModel.LevelTop * itemHeight));
             }
             else if (offset < 0)
             {
-                ((Level2ModelBase) this.dataModel).ScrollUp(-offset);
+                this.dataModel.ScrollUp(-offset);
                 // Upward drags anchor one row lower than downward ones.
                 this.dragStartY = base.Rectangle.Top + ((int) ((this.dataModel.LevelTop + 1) * itemHeight));
             }

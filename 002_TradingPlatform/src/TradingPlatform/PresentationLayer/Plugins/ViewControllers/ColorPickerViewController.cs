@@ -153,7 +153,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             IHtmlBindable bindedObject = BindedObject;
             // Alpha is scaled to the range 0 to 1: A = 255 gives 1, A = 51 gives 0.2, A = 0 gives
             // 0.
-            string alpha = ((decimal)Color.A / 255m).ToString(numberFormat);
+            string alpha = (Color.A / 255m).ToString(numberFormat);
             // The channels are written in R, G, B, alpha order between fixed prefix, separator and
             // suffix strings.
             string rgba = $"{j.ll.겕걾()}{Color.R}{j.ll.겕겛()}{Color.G}{j.ll.겕겛()}{Color.B}{j.ll.겕겛()}{alpha}{j.ll.걤걦()}";

@@ -49,7 +49,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         public override void Localize()
         {
             base.Localize();
-            accountLookup.Label = (string)loc._(SettingItem.Text);
+            accountLookup.Label = loc._(SettingItem.Text);
         }
 
         public override void Dispose()

@@ -105,7 +105,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         {
             foreach (SettingItemTimeInTradeViewController row in rows)
             {
-                if (row.TimeInTradeItem.Equals((object)a) && row.TimeInTradeItem.IsChecked != a.IsChecked)
+                if (row.TimeInTradeItem.Equals(a) && row.TimeInTradeItem.IsChecked != a.IsChecked)
                     row.SetIsChecked(a.IsChecked);
             }
         }
@@ -118,7 +118,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             // A null item produces no row and returns null, so callers that chain Populate need a
             // non-null item.
             if (value == null)
-                return (SettingItemTimeInTradeViewController)null;
+                return null;
             SettingItemTimeInTradeViewController viewController = new SettingItemTimeInTradeViewController(this.BindedObject, value, this.ElementId + "timeInTradeItems");
             viewController.StateChanged += new Action<SettingItemTimeInTradeViewController>(this.Reminder_StateChanged);
             viewController.ValueChanged += new ViewControllerValueChangedHandler(this.Reminder_ValueChanged);
@@ -142,18 +142,18 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         private void UpdateValue()
         {
             // With no rows the value becomes an empty array, never null.
-            IEnumerable<TimeInTradeItem> timeInTradeItems = this.rows.Count > 0 ? this.rows.Select<SettingItemTimeInTradeViewController, TimeInTradeItem>((Func<SettingItemTimeInTradeViewController, TimeInTradeItem>)(x => new TimeInTradeItem(x.TimeInTradeItem))) : (IEnumerable<TimeInTradeItem>)new List<TimeInTradeItem>();
+            IEnumerable<TimeInTradeItem> timeInTradeItems = this.rows.Count > 0 ? this.rows.Select<SettingItemTimeInTradeViewController, TimeInTradeItem>(x => new TimeInTradeItem(x.TimeInTradeItem)) : new List<TimeInTradeItem>();
             // The previous container's callback is cleared so only the current container can drive
             // settingsChanged.
             if (this.TimeInTrade != null)
-                this.TimeInTrade.OnItemEnabilityChanged = (Action<TimeInTradeItem>)null;
+                this.TimeInTrade.OnItemEnabilityChanged = null;
             this.TimeInTrade = new TimeInTradeContainer()
             {
                 TimeInTradeItems = timeInTradeItems.ToArray<TimeInTradeItem>(),
                 OnItemEnabilityChanged = new Action<TimeInTradeItem>(this.settingsChanged)
             };
-            this.SettingItem.Value = (object)this.TimeInTrade;
-            this.OnValueChanged((ViewController)this);
+            this.SettingItem.Value = this.TimeInTrade;
+            this.OnValueChanged(this);
         }
     }
 }

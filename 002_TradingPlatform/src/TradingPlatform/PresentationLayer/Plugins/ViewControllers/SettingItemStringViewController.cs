@@ -59,7 +59,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             base.OnInitialize();
             this.textBox.Initialize();
             if (!string.IsNullOrEmpty(this.placeholder))
-                BindedObject.UpdateHtml(ElementId + ".Value", HtmlAction.SetAttributePlaceHolder, (string)loc._(this.placeholder));
+                BindedObject.UpdateHtml(ElementId + ".Value", HtmlAction.SetAttributePlaceHolder, loc._(this.placeholder));
         }
 
         /// <inheritdoc />

@@ -57,15 +57,15 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
       {
         // The combo values 0, 1 and 2 are compared with the int cast of PLDirection, so they must
         // match that enum's numeric values.
-        new ComboItem("All Orders P/L", (IComparable) 0),
-        new ComboItem("Long Orders P/L", (IComparable) 1),
-        new ComboItem("Short Orders P/L", (IComparable) 2)
+        new ComboItem("All Orders P/L", 0),
+        new ComboItem("Long Orders P/L", 1),
+        new ComboItem("Short Orders P/L", 2)
       };
-            this.dropBox.SetValue((IComparable)(int)this.TimeInTradeItem.PLDirection);
+            this.dropBox.SetValue((int)this.TimeInTradeItem.PLDirection);
             this.numericViewController?.Initialize();
             // The duration is stored in whole seconds: increment 1, minimum 1 and no decimal
             // places; for example 90 shows as 90.
-            this.numericViewController.Value = (Decimal)this.TimeInTradeItem.TimeInSeconds;
+            this.numericViewController.Value = this.TimeInTradeItem.TimeInSeconds;
             this.numericViewController.Increment = Decimal.One;
             this.numericViewController.Minimum = Decimal.One;
             this.numericViewController.DecimalPlaces = 0;
@@ -129,7 +129,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             // Changing direction, duration or symbol sets NeedTimeResetToNow; toggling the
             // checkbox does not.
             this.TimeInTradeItem.NeedTimeResetToNow = true;
-            this.OnValueChanged((ViewController)this);
+            this.OnValueChanged(this);
         }
 
         private void ButtonViewController_Click(object sender, EventArgs e)
@@ -147,7 +147,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
                 return;
             this.TimeInTradeItem.NeedTimeResetToNow = true;
             this.TimeInTradeItem.TimeInSeconds = num;
-            this.OnValueChanged((ViewController)this);
+            this.OnValueChanged(this);
         }
 
         private void SymbolLookup_ValueChanged(ViewController sender)
@@ -156,13 +156,13 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
                 return;
             this.TimeInTradeItem.NeedTimeResetToNow = true;
             this.TimeInTradeItem.Symbol = this.symbolLookup.SelectedSymbol;
-            this.OnValueChanged((ViewController)this);
+            this.OnValueChanged(this);
         }
 
         private void CheckBox_ValueChanged(ViewController sender)
         {
             this.TimeInTradeItem.IsChecked = this.checkBox.Checked;
-            this.OnValueChanged((ViewController)this);
+            this.OnValueChanged(this);
         }
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
                 child.Populate();
                 // The tag links the checkbox back to its entry so the change handler can update
                 // IsFavorite.
-                child.Tag = (object)stz;
+                child.Tag = stz;
                 child.Label = TradingPlatform.BusinessLayer.TimeZone.ShortName(tz);
                 child.Comment = TradingPlatform.BusinessLayer.TimeZone.Cities(tz);
                 child.Checked = stz.IsFavorite;

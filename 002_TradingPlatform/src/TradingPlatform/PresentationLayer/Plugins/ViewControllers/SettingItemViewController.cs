@@ -41,7 +41,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
     {
       // A controller is always initialized and bound before it is returned; a null result is
       // returned only when a factory yields null.
-      SettingItemViewController itemViewController = (SettingItemViewController)null;
+      SettingItemViewController itemViewController = null;
       if (customFactory != null)
         itemViewController = customFactory(bindedObject, settingItem, parentId);
       if (itemViewController == null)
@@ -193,11 +193,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         itemViewController = viewController;
       }
       if (itemViewController == null)
-        return (SettingItemViewController) null;
+        return null;
       itemViewController.Initialize();
       // The binding context is set after Initialize, so bindings made in BindContext see the
       // setting item.
-      itemViewController.BindingContext = (IBindableEntity) settingItem;
+      itemViewController.BindingContext = settingItem;
       return itemViewController;
     }
 
@@ -219,14 +219,14 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
     protected override void BindContext()
     {
       base.BindContext();
-      this.Bind((IBindableEntity) this, "cssClass").ApplyValue();
-      this.Bind((IBindableEntity) this, "tooltip").ApplyValue();
+      this.Bind(this, "cssClass").ApplyValue();
+      this.Bind(this, "tooltip").ApplyValue();
       if (this._enabledToggle == null)
         return;
       // The toggle's visibility and its label are bound to the toggle's properties; the label is
       // localized through the converter.
-      this.Bind((IBindableEntity) this._enabledToggle, SettingItemCloningPeriodViewController.visible, "cssClass").ApplyValue();
-      this.LabelBinding = this.Bind((IBindableEntity) this._enabledToggle, "Label", "Value").WithConvertor((IBindingValueConverter) new StringToLocalizedStringConverter()).ApplyValue();
+      this.Bind(this._enabledToggle, SettingItemCloningPeriodViewController.visible, "cssClass").ApplyValue();
+      this.LabelBinding = this.Bind(this._enabledToggle, "Label", "Value").WithConvertor(new StringToLocalizedStringConverter()).ApplyValue();
     }
 
     protected override void OnInitialize()
@@ -268,16 +268,16 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
     /// A null sender is passed when the toggle changes, as in other handlers whose change is
     /// already stored.
     /// </summary>
-    private void _enabledToggle_ValueChanged(ViewController sender) => this.OnValueChanged((ViewController) null);
+    private void _enabledToggle_ValueChanged(ViewController sender) => this.OnValueChanged(null);
 
     public override void Localize()
     {
       base.Localize();
-      this.BindedObject.UpdateHtml(this.ElementId + SettingItemStringViewController.SettingLabel, HtmlAction.SetInnerHtml, (string) loc._(this.SettingItem.Text));
+      this.BindedObject.UpdateHtml(this.ElementId + SettingItemStringViewController.SettingLabel, HtmlAction.SetInnerHtml, loc._(this.SettingItem.Text));
       // The tooltip is set only when there is a description; otherwise the previous tooltip is
       // kept.
       if (this.SettingItem?.Description != null)
-        this.Tooltip = (string) loc._(this.SettingItem.Description);
+        this.Tooltip = loc._(this.SettingItem.Description);
       // The label binding is applied again so the toggle label uses the current language.
       this.LabelBinding?.ApplyValue();
     }
@@ -288,7 +288,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
       this._enabledToggle?.Dispose();
       // SettingItem is cleared after base.Dispose, because base disposal may still unsubscribe
       // from the setting item's Updated event.
-      this.SettingItem = (SettingItem) null;
+      this.SettingItem = null;
     }
 
     protected override void UpdateVisibility()

@@ -101,7 +101,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         /// <summary>
         /// For example, a 200 px wide slider with 4 steps gives 50 px per step.
         /// </summary>
-        private decimal PixelsPerStep => (decimal)sliderBounds.Width / (decimal)StepsCount;
+        private decimal PixelsPerStep => sliderBounds.Width / (decimal)StepsCount;
 
         protected override string MainElementId => sliderElementId;
 
@@ -225,11 +225,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
             {
                 // Only the first member of the event object is read, as the pointer position in
                 // pixels.
-                int position = (int)(object)expandoObject.ToArray().First().Value;
+                int position = (int)expandoObject.ToArray().First().Value;
                 Rectangle bounds = Bounds;
                 // A position left of the slider counts as step 0. For example, with X = 100 and 50
                 // px per step, a position of 170 gives round(70 / 50) = 1.
-                decimal step = Math.Round((decimal)(Math.Max(position, bounds.X) - bounds.X) / PixelsPerStep);
+                decimal step = Math.Round((Math.Max(position, bounds.X) - bounds.X) / PixelsPerStep);
                 CurrentStep = (ulong)step;
             }
         }
@@ -238,7 +238,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         {
             // For example, step 1 of 3 gives round(33.33) = 33, used as the left offset in
             // percent.
-            int num = (int)Math.Round((decimal)CurrentStep / (decimal)StepsCount * 100m);
+            int num = (int)Math.Round(CurrentStep / (decimal)StepsCount * 100m);
             base.BindedObject.UpdateHtml(plateElementId, HtmlAction.SetAttributeStyleLeft, $"{num}%");
             UpdateDotToolTip(num);
         }

@@ -12,7 +12,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         {
             if (value is string key)
             {
-                convertedValue = (string)loc._(key);
+                convertedValue = loc._(key);
                 return true;
             }
 

@@ -401,11 +401,11 @@ namespace TradingPlatform.PresentationLayer.Plugins.Chart.Plates
 			TPlate plate = Plates.FirstOrDefault((TPlate x) => x.clientRectangle.Contains(e.Location));
 			// Moving onto a different plate, or off all plates, clears the old plate's hover and
 			// its buttons' hover first.
-			if ((object)plate != hoveredPlate)
+			if (plate != hoveredPlate)
 			{
 				ClearHover();
 			}
-			if ((object)plate != null)
+			if (plate != null)
 			{
 				plate.Hover = true;
 				hoveredPlate = plate;
@@ -416,7 +416,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Chart.Plates
 			{
 				isHiddenCountLabelHovered = hiddenCountLabelRectangle.Contains(e.Location);
 			}
-			return (object)plate != null;
+			return plate != null;
 		}
 
 		/// <summary>

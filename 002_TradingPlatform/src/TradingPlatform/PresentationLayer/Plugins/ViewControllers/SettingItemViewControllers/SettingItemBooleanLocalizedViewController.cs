@@ -50,7 +50,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
         boxViewController.Initialize();
         boxViewController.Populate();
         // The item is kept in Tag so the shared handler knows which setting a click belongs to.
-        boxViewController.Tag = (object) settingItemBoolean;
+        boxViewController.Tag = settingItemBoolean;
         boxViewController.Label = settingItemBoolean.Text;
         boxViewController.Checked = (bool) settingItemBoolean.Value;
         boxViewController.ValueChanged += OnCheckBoxValueChanged;
@@ -63,7 +63,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
       if (!(sender.Tag is SettingItemBoolean tag))
         return;
       // The item value is written before change notification, so listeners read the updated state.
-      tag.Value = (object) ((CheckBoxViewController) sender).Checked;
+      tag.Value = ((CheckBoxViewController)sender).Checked;
       OnValueChanged(null);
     }
 

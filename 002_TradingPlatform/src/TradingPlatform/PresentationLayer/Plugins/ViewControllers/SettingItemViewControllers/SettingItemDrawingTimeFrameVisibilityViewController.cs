@@ -70,14 +70,14 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
       // The picker opens just below the add button, one pixel left and three pixels under its
       // bottom edge.
       Rectangle bounds = addButton.Bounds;
-      Application.Instance.SendCommand((ApplicationCommand) new ApplicationCommandOpenPlugin()
+      Application.Instance.SendCommand(new ApplicationCommandOpenPlugin()
       {
         Name = j.ll.걎겤(),
-        Parameters = new PluginParameters(j.ll.걉(), (object) new TimeFrameParameters()
+        Parameters = new PluginParameters(j.ll.걉(), new TimeFrameParameters()
         {
           OnSelectedValueCallback = OnTimeFrameSelected,
           Aggregation = timeFrameConfig?.DefaultAggregation
-        }).Add(j.ll.겵(), (object) new Point(bounds.X - 1, bounds.Bottom + 3)).Add(j.ll.걮(), (object) NativeWindowDefaultPositionType.ManualWithCorrectingScreenBorders)
+        }).Add(j.ll.겵(), new Point(bounds.X - 1, bounds.Bottom + 3)).Add(j.ll.걮(), NativeWindowDefaultPositionType.ManualWithCorrectingScreenBorders)
       });
     }
 
@@ -96,7 +96,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
 
     private void ApplyConfig()
     {
-      SettingItem.Value = (object) timeFrameConfig;
+      SettingItem.Value = timeFrameConfig;
       OnValueChanged(null);
     }
 
@@ -104,18 +104,18 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
     {
       // Duplicates are detected by comparing the aggregation's string form against TFList; a
       // duplicate shows a message instead of being added.
-      if (timeFrameConfig.TFList.Contains(((object) aggregation).ToString()))
+      if (timeFrameConfig.TFList.Contains(aggregation.ToString()))
       {
-        Application.Instance.SendCommand((ApplicationCommand) new ApplicationCommandOpenPlugin()
+        Application.Instance.SendCommand(new ApplicationCommandOpenPlugin()
         {
           Name = j.ll.걮겡(),
-          Parameters = new PluginParameters().Add(j.ll.겵(), (object) addButton.Bounds.Location).Add(j.ll.겛(), loc._(j.ll.걎걛(), (string) null, j.ll.걎걅()))
+          Parameters = new PluginParameters().Add(j.ll.겵(), addButton.Bounds.Location).Add(j.ll.겛(), loc._(j.ll.걎걛(), null, j.ll.걎걅()))
         });
       }
       else
       {
         // The row is added and the config updated before ApplyConfig notifies listeners.
-        this.AddTimeFrameItem(((object) aggregation).ToString());
+        this.AddTimeFrameItem(aggregation.ToString());
         timeFrameConfig.AddTF(aggregation);
         ApplyConfig();
       }

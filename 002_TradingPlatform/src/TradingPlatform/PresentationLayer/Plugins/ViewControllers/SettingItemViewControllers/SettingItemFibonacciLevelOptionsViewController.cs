@@ -44,7 +44,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
     {
       base.OnInitialize();
       addLevelButton.Initialize();
-      addLevelButton.Tooltip = loc._(j.ll.걎갿(), (string) null, j.ll.걮겷());
+      addLevelButton.Tooltip = loc._(j.ll.걎갿(), null, j.ll.걮겷());
     }
 
     protected override void SubscribeEvents()
@@ -81,7 +81,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
       // The level and its controller are dropped together so indexes and data stay aligned.
       levels.Remove(controller.FibonacciLevel);
       levelControllers.Remove(controller);
-      SettingItem.Value = (object) levels;
+      SettingItem.Value = levels;
       OnValueChanged(null);
     }
 
@@ -91,7 +91,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers.SettingItemV
       // The controller is created before the level joins the list; both end at the same position.
       this.AddLevelController(newFibonacciLevel);
       levels.Add(newFibonacciLevel);
-      SettingItem.Value = (object) levels;
+      SettingItem.Value = levels;
       OnValueChanged(null);
     }
 

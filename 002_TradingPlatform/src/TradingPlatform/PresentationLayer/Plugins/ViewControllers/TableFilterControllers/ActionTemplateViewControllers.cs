@@ -317,7 +317,7 @@ namespace
             {
                // A copy is stored so later edits in the order form do not change the saved
                // request.
-               CurrentOrderRequest = (OrderRequestParameters)orderRequest.Clone();
+               CurrentOrderRequest = orderRequest.Clone();
             }
             UpdateLabel();
             OnValueChanged(this);

@@ -312,7 +312,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Utils
                         }
 
                         // The bar is centred on the price's Y and snapped to a whole pixel.
-                        histogramRect.Y = (float)(int)Math.Round(item_y - (h / 2));
+                        histogramRect.Y = (int)Math.Round(item_y - (h / 2));
 
                         labelRect.Y = histogramRect.Y;
                         histogramRect.Width = w;

@@ -28,7 +28,7 @@ namespace TradingPlatform.PresentationLayer.Plugins.Renderers.Chart.Chart.Tools.
         return;
       // Grows the area by PADDING on every side, e.g. 40x16 becomes 50x26.
       rectangle.Inflate(5, 5);
-      global::걼.걼걽.겅(gr, rectangle, 3, string.Empty, brush, Color.Empty, (Pen) null);
+      global::걼.걼걽.겅(gr, rectangle, 3, string.Empty, brush, Color.Empty, null);
       gr.FillRectangle(brush, rectangle);
     }
   }
