@@ -65,7 +65,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.AccountPerformanceChart
             // Windows are laid out before the scroller is swapped for xscale and before the scales
             // are attached, so this first layout runs with no price scale renderers.
             this.windowsContainer.LayoutWindows();
-            ((SeriesChartWindowContainer)this.windowsContainer).scrollerRenderer = this.xscale;
+            this.windowsContainer.scrollerRenderer = this.xscale;
 
             // SetSerie must run before the scales are built, because each scale's scaler is made
             // from DiagramSeries.

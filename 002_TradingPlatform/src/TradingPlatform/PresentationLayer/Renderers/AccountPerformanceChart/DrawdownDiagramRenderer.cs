@@ -50,7 +50,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.AccountPerformanceChart
             try
             {
                 // get points
-                PointF[] points = GetPoints((ChartWindow)window);
+                PointF[] points = GetPoints(window);
                 // calculate y
                 int zeroY = (int)Math.Round(window.PointsConverter.GetScreenY(0));
                 // average drawdown line

@@ -34,7 +34,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.AccountPerformanceChart
             SolidBrush redBrush = new SolidBrush(ThemeManager.Instance.CurrentTheme.SellColor);
             try
             {
-                PointF[] points = GetPoints((ChartWindow)window);
+                PointF[] points = GetPoints(window);
                 int zeroY = (int)Math.Round(window.PointsConverter.GetScreenY(0));
                 // Geometry matches DrawdownDiagramRenderer. Example: XScale 10 gives over 5, width
                 // 7 and half width round(3.5) = 4, since Math.Round rounds halves to even.
@@ -51,8 +51,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.AccountPerformanceChart
                 {
                     PointF pt = points[i];
                     if (pt.Y > zeroY)
-                        gr.FillRectangle(redBrush, pt.X + over - halfDiagramWidth, zeroY, (int)diagramWidth, pt.Y - zeroY);
-                    else if (pt.Y < zeroY) gr.FillRectangle(greenBrush, pt.X + over - halfDiagramWidth, pt.Y, (int)diagramWidth, zeroY - pt.Y);
+                        gr.FillRectangle(redBrush, pt.X + over - halfDiagramWidth, zeroY, diagramWidth, pt.Y - zeroY);
+                    else if (pt.Y < zeroY) gr.FillRectangle(greenBrush, pt.X + over - halfDiagramWidth, pt.Y, diagramWidth, zeroY - pt.Y);
                 }
             }
             finally

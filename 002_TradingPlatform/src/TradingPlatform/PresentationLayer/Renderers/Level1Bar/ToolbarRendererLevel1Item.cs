@@ -127,14 +127,14 @@ namespace TradingPlatform.PresentationLayer.Renderers.Level1Bar
 
     public void Localize()
     {
-      this.HeaderLocalized = loc._(this.HeaderText, (string) null, ll.걳겈());
+      this.HeaderLocalized = loc._(this.HeaderText, null, ll.걳겈());
     }
 
     public override void OnThemeChanged()
     {
       base.OnThemeChanged();
-      this.HeaderFontBrush = (Brush) new SolidBrush(ThemeManager.Instance.CurrentTheme.SecondaryTextColor);
-      this.ValueFontBrush = (Brush) new SolidBrush(ThemeManager.Instance.CurrentTheme.PrimaryTextColor);
+      this.HeaderFontBrush = new SolidBrush(ThemeManager.Instance.CurrentTheme.SecondaryTextColor);
+      this.ValueFontBrush = new SolidBrush(ThemeManager.Instance.CurrentTheme.PrimaryTextColor);
     }
   }
 }

@@ -31,7 +31,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 		{
 			// A clone gets its own copy of the request, so editing one alert's order never changes
 			// another's.
-			orderRequestParameters = ((OrderRequestParameters)a.orderRequestParameters).Clone() as PlaceOrderRequestParameters;
+			orderRequestParameters = a.orderRequestParameters.Clone() as PlaceOrderRequestParameters;
 		}
 
 		protected override void Execute(Symbol a)
@@ -65,7 +65,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
 				SettingItemOrderRequestParameters settingItemOrderRequestParameters = value.GetItemByName(j.ll.겵걗()) as SettingItemOrderRequestParameters;
 				if (settingItemOrderRequestParameters != null)
 				{
-					PlaceOrderRequestParameters placeOrderRequestParameters = ((SettingItem)settingItemOrderRequestParameters).Value as PlaceOrderRequestParameters;
+					PlaceOrderRequestParameters placeOrderRequestParameters = settingItemOrderRequestParameters.Value as PlaceOrderRequestParameters;
 					if (placeOrderRequestParameters != null)
 					{
 						orderRequestParameters = placeOrderRequestParameters;

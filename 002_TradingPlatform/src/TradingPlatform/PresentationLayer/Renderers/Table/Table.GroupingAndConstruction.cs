@@ -889,7 +889,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         // When the rows below the scroll offset no longer fill the new size, the offset is pulled
         // back, allowing for the vertical scrollbar width.
         if (scrollOffset > 0 && RowsTotalHeight - scrollOffset < Width)
-          scrollOffset -= (int)(Width - (isVerticalScrollVisible ? ScrollBarWidth : 0) - (RowsTotalHeight - scrollOffset));
+          scrollOffset -= Width - (isVerticalScrollVisible ? ScrollBarWidth : 0) - (RowsTotalHeight - scrollOffset);
       }
       catch
       {

@@ -475,7 +475,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                 // Only unhidden text-sorted columns collect distinct values. Date-time columns get
                 // the comparing type in place of a value table, so callers must check the entry
                 // type.
-                if ((int)columns[i].SortRule == (int)AdvancedDataGridViewTextBoxColumnSortRule.Text && !columns[i].Hidden)
+                if (columns[i].SortRule == (int)AdvancedDataGridViewTextBoxColumnSortRule.Text && !columns[i].Hidden)
                     sortableCols.Add(i, true);
                 else if (ColumnDefinitions[i].ColumnType == TableComparingType.DateTime)
                     retVal[i] = TableComparingType.DateTime;
@@ -674,7 +674,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                         // queued Resort runs set it again and get picked up on a later tick
                         // instead of being lost.
                         needResort = false;
-                        ((BufferedProcessor<Action>)BufferedProcessorSort).Push(Resort);
+                        BufferedProcessorSort.Push(Resort);
                     }
                 }
             }

@@ -253,10 +253,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         }
 
         private static decimal? ToDecimal(object value) =>
-            value != null && decimal.TryParse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out var number) ? number : (decimal?)null;
+            value != null && decimal.TryParse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out var number) ? number : null;
 
         private static DateTime? ToDate(object value) =>
-            value != null && DateTime.TryParse(value.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date : (DateTime?)null;
+            value != null && DateTime.TryParse(value.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date : null;
         #endregion
 
         #region Totals

@@ -104,7 +104,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.LadderView.Model
                 // Tick_HeightPixel is only read here, so changing it later does not update
                 // TickOnScalperCount until Height is set again; a value of 0 gives an infinite
                 // quotient.
-                TickOnScalperCount = (int)Math.Ceiling((double)((double)height / (double)Tick_HeightPixel));
+                TickOnScalperCount = (int)Math.Ceiling((double)(height / (double)Tick_HeightPixel));
             }
         }
 

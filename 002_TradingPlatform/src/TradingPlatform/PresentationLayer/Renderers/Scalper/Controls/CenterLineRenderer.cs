@@ -80,7 +80,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
                 if (value == null)
                     return;
                 if (value.GetItemByName(ColorSettingName) is SettingItemColor color)
-                    this.customColor = (Color)color.Value;
+                    this.customColor = color.Value;
                 if (value.GetItemByName(WidthSettingName) is SettingItemInteger width)
                     this.lineWidth = (int)width.Value;
             }

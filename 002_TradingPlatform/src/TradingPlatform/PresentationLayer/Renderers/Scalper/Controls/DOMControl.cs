@@ -1271,7 +1271,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Controls
             this.Renderers.Add(_volumeAnalysisDeltaColumnRenderer = new VolumeAnalysisRenderer(GeneralSettings, model, NativeControl)
             {
                 Name = "Volume Analysis Profile",
-                FieldType = (VolumeAnalysisField)0,
+                FieldType = 0,
                 UniqueID = 2,
                 Visible = false
             });

@@ -34,7 +34,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.RowFormatters
       set
       {
         this.priceFontColor = value;
-        this.priceFontBrush = (Brush) new SolidBrush(this.priceFontColor);
+        this.priceFontBrush = new SolidBrush(this.priceFontColor);
       }
     }
 
@@ -70,10 +70,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.RowFormatters
           int y = this.Rectangle.Y + index * this.model.Tick_HeightPixel;
           Rectangle rect = new Rectangle(this.Rectangle.X, y, this.Rectangle.Width, this.model.Tick_HeightPixel);
           SolidBrush solidBrush = new SolidBrush(mdDataItem.BackColor);
-          gr.FillRectangle((Brush) solidBrush, rect);
+          gr.FillRectangle(solidBrush, rect);
           if (this.GeneralSettings.GridType == GridType.Horizontal)
             gr.DrawLine(mdDataItem.separatorPen, rect.X, rect.Bottom - 1, rect.Right, rect.Bottom - 1);
-          Brush brush = (Brush) new SolidBrush(mdDataItem.FontColor);
+          Brush brush = new SolidBrush(mdDataItem.FontColor);
           string str = this.model.Symbol.FormatPrice(mdDataItem.Price);
           gr.DrawString(str, this.GeneralSettings.MainTextFont, brush, (RectangleF) rect, this.priceFormat);
         }
@@ -98,7 +98,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.RowFormatters
     {
       base.Localize();
       // The header text depends on which side the column shows.
-      this.HeaderText = this.dataType == ScalperDataItemType.Ask ? loc._(ll.걹겝(), (string) null, ll.걹걲()) : loc._(ll.걹걚(), (string) null, ll.걹걲());
+      this.HeaderText = this.dataType == ScalperDataItemType.Ask ? loc._(ll.걹겝(), null, ll.걹걲()) : loc._(ll.걹걚(), null, ll.걹걲());
     }
   }
 }

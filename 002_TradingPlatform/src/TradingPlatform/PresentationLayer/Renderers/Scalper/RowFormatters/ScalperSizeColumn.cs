@@ -38,7 +38,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.RowFormatters
       set
       {
         this.priceFontColor = value;
-        this.priceFontBrush = (Brush) new SolidBrush(this.priceFontColor);
+        this.priceFontBrush = new SolidBrush(this.priceFontColor);
       }
     }
 
@@ -96,10 +96,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.RowFormatters
           int y = this.Rectangle.Y + index * this.model.Tick_HeightPixel;
           Rectangle rect = new Rectangle(this.Rectangle.X, y, this.Rectangle.Width, this.model.Tick_HeightPixel);
           SolidBrush solidBrush = new SolidBrush(mdDataItem.BackColor);
-          gr.FillRectangle((Brush) solidBrush, rect);
+          gr.FillRectangle(solidBrush, rect);
           if (this.GeneralSettings.GridType == GridType.Horizontal)
             gr.DrawLine(mdDataItem.separatorPen, rect.X, rect.Bottom - 1, rect.Right, rect.Bottom - 1);
-          Brush brush = (Brush) new SolidBrush(mdDataItem.FontColor);
+          Brush brush = new SolidBrush(mdDataItem.FontColor);
           // Sizes are shown in lots or units according to the shared DisplayQuantityInLots
           // setting.
           string str = this.GeneralSettings.FormattedValueProvider.FormatQuantity(mdDataItem.Size, this.model.Symbol, ScalperRendererBase.DisplayQuantityInLots);
@@ -143,7 +143,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.RowFormatters
     {
       base.Localize();
       // The header text depends on which side the column shows.
-      this.HeaderText = this.dataType == ScalperDataItemType.Ask ? loc._(ll.걹걖(), (string) null, ll.걹걈()) : loc._(ll.걹걀(), (string) null, ll.걹걈());
+      this.HeaderText = this.dataType == ScalperDataItemType.Ask ? loc._(ll.걹걖(), null, ll.걹걈()) : loc._(ll.걹걀(), null, ll.걹걈());
     }
   }
 }

@@ -132,7 +132,7 @@ protected virtual void DrawCloseButton(Graphics graphics)
 	SolidBrush brush = (this.IsHover ? this.CloseHoverBrush : this.CloseBrush);
 	// Drawn 5 pixels left of the button rect and centered vertically by the symbol font height,
 	// plus 1 pixel.
-	graphics.DrawString(FusionStrings.CloseSymbol(), this.SymbolFont, brush, (float)(this.CloseButtonRect.Left - 5), (float)(this.CloseButtonRect.Y + (this.CloseButtonRect.Height - this.SymbolFont.Height) / 2 + 1));
+	graphics.DrawString(FusionStrings.CloseSymbol(), this.SymbolFont, brush, this.CloseButtonRect.Left - 5, this.CloseButtonRect.Y + (this.CloseButtonRect.Height - this.SymbolFont.Height) / 2 + 1);
 }
 public virtual void Reset()
 {
@@ -183,13 +183,13 @@ public override void OnThemeChanged()
 	// weaker; e.g. alpha 120 gives 145 and 170, alpha 255 gives 230 and 205.
 	if (backColor.A < 200)
 	{
-		hoverColor = Color.FromArgb(Math.Min(255, (int)backColor.A + 25), backColor);
-		borderColor = Color.FromArgb(Math.Min(255, (int)backColor.A + 50), backColor);
+		hoverColor = Color.FromArgb(Math.Min(255, backColor.A + 25), backColor);
+		borderColor = Color.FromArgb(Math.Min(255, backColor.A + 50), backColor);
 	}
 	else
 	{
-		hoverColor = Color.FromArgb(Math.Max(0, (int)backColor.A - 25), backColor);
-		borderColor = Color.FromArgb(Math.Max(0, (int)backColor.A - 50), backColor);
+		hoverColor = Color.FromArgb(Math.Max(0, backColor.A - 25), backColor);
+		borderColor = Color.FromArgb(Math.Max(0, backColor.A - 50), backColor);
 	}
 	this.HoverBrush = new SolidBrush(hoverColor);
 	this.BorderPen = new Pen(borderColor)

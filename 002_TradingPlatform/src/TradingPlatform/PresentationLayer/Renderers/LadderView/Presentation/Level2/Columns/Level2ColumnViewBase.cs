@@ -93,7 +93,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.LadderView.Presentation.Le
             {
                 base.Settings = value;
                 if (this.AllowCustomizeForeColor && value?.GetItemByName(Strings.Scalper.CustomForeColorSettingName()) is SettingItemColor color)
-                    this.ForeColor = (Color)color.Value;
+                    this.ForeColor = color.Value;
             }
         }
     }
