@@ -185,7 +185,7 @@ namespace ClusterCustomColoringImplementation
                 // settings saved under earlier naming still load.
                 if ((value.GetItemByName(Id + CommonNames.VALUE_ID) ?? value.GetItemByName(CommonNames.VALUE_ID) ?? value.GetItemByName(CommonNames.VALUE_ID_OLD)) is SettingItemColor color)
                 {
-                    DefaultTextColor = (Color)color.Value;
+                    DefaultTextColor = color.Value;
                 }
 
                 if ((value.GetItemByName(Id + CommonNames.BACKGROUND_COLOR) ?? value.GetItemByName(CommonNames.BACKGROUND_COLOR) ?? value.GetItemByName(CommonNames.BACKGROUND_COLOR_OLD))?.Value is PairColor pairColor)

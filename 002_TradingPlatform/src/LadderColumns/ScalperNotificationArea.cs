@@ -172,7 +172,7 @@ using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
                     string text = loc._(Strings.CutDigitsText(), null, Strings.NotificationLocalizationGroup());
                     string text2 = Strings.LabelSeparator();
                     // Shows the digit count, or the "off" text when the count is zero.
-                    object obj2 = ((dOMDataModelBase.CutDigitsCount != 0) ? ((object)dOMDataModelBase.CutDigitsCount) : loc._(Strings.CutDigitsOffText(), null, Strings.NotificationLocalizationGroup()));
+                    object obj2 = ((dOMDataModelBase.CutDigitsCount != 0) ? dOMDataModelBase.CutDigitsCount : loc._(Strings.CutDigitsOffText(), null, Strings.NotificationLocalizationGroup()));
                     string @string;
                     if (obj2 == null)
                     {

@@ -29,7 +29,7 @@ namespace PolylineTools
 				PointF[] points = new PointF[this.screenPoints.Length];
 				for (int i = 0; i < this.screenPoints.Length; i++)
 				{
-					points[i] = new PointF((float)this.screenPoints[i][0], (float)this.screenPoints[i][1]);
+					points[i] = new PointF(this.screenPoints[i][0], this.screenPoints[i][1]);
 				}
 				Rectangle rectangle = ww.Rectangle;
 				// Cap and join settings are written back to the shared tool pen once, only when

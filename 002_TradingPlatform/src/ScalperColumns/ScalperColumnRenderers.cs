@@ -449,12 +449,12 @@ namespace ScalperColumns
                         layoutRectangle.X = (flag3 ? (Rectangle.X + Rectangle.Width / 2 - sizeF.Width - sizeF2.Width / 2f) : (Rectangle.X + Rectangle.Width / 2 - num2 / 2f));
                         break;
                     case StringAlignment.Far:
-                        layoutRectangle.X = (float)Rectangle.Right - num2;
+                        layoutRectangle.X = Rectangle.Right - num2;
                         break;
                 }
                 // Text wider than the column would start left of it; clamping keeps the first
                 // character inside, and the later width trimming cuts the overflow on the right.
-                if (layoutRectangle.X < (float)Rectangle.X)
+                if (layoutRectangle.X < Rectangle.X)
                 {
                     layoutRectangle.X = (Format ? Rectangle.X : (Rectangle.X + 2));
                 }
@@ -462,16 +462,16 @@ namespace ScalperColumns
                 {
                     // Once the running X is past the right edge, nothing more fits, so the rest of
                     // the row is skipped, including the ColumnWidth update below.
-                    if (layoutRectangle.X > (float)Rectangle.Right)
+                    if (layoutRectangle.X > Rectangle.Right)
                     {
                         continue;
                     }
                     layoutRectangle.Width = sizeF.Width;
-                    if (layoutRectangle.Right > (float)Rectangle.Right)
+                    if (layoutRectangle.Right > Rectangle.Right)
                     {
                         // A negative amount that shrinks the rectangle to end exactly at the
                         // column's right edge, so the far-aligned format trims with an ellipsis.
-                        float num3 = (float)Rectangle.Right - layoutRectangle.Right;
+                        float num3 = Rectangle.Right - layoutRectangle.Right;
                         layoutRectangle.Width += num3;
                     }
                     gr.DrawString(text, font, item2, layoutRectangle, _textColumnsStringFormat);
@@ -482,28 +482,28 @@ namespace ScalperColumns
                     // must be drawn in this order. If a part is hidden, Width is still 0 from the
                     // row reset, so the next part starts at the computed X.
                     layoutRectangle.X += layoutRectangle.Width;
-                    if (layoutRectangle.X > (float)Rectangle.Right)
+                    if (layoutRectangle.X > Rectangle.Right)
                     {
                         continue;
                     }
                     layoutRectangle.Width = sizeF2.Width;
-                    if (layoutRectangle.Right > (float)Rectangle.Right)
+                    if (layoutRectangle.Right > Rectangle.Right)
                     {
-                        layoutRectangle.Width += (float)Rectangle.Right - layoutRectangle.Right;
+                        layoutRectangle.Width += Rectangle.Right - layoutRectangle.Right;
                     }
                     gr.DrawString(Macro.SCALPER_COLUMN_SEPARATOR(), font, textBrush, layoutRectangle, _textColumnsStringFormat);
                 }
                 if (flag4)
                 {
                     layoutRectangle.X += layoutRectangle.Width;
-                    if (layoutRectangle.X > (float)Rectangle.Right)
+                    if (layoutRectangle.X > Rectangle.Right)
                     {
                         continue;
                     }
                     layoutRectangle.Width = sizeF3.Width;
-                    if (layoutRectangle.Right > (float)Rectangle.Right)
+                    if (layoutRectangle.Right > Rectangle.Right)
                     {
-                        layoutRectangle.Width += (float)Rectangle.Right - layoutRectangle.Right;
+                        layoutRectangle.Width += Rectangle.Right - layoutRectangle.Right;
                     }
                     gr.DrawString(text2, font, item4, layoutRectangle, _textColumnsStringFormat);
                 }

@@ -33,7 +33,7 @@ namespace ScalperDrawings
             System.Drawing.Font font = this.customFont ?? this.GeneralSettings.MainTextFont;
             // The whole column is painted once before the markers, so highlight fills drawn later
             // sit on top of it.
-            gr.FillRectangle((System.Drawing.Brush)this.backBrush, this.Rectangle);
+            gr.FillRectangle(this.backBrush, this.Rectangle);
             for (int index = 0; index < this.drawings.Count; ++index)
             {
                 ScalperColumnBase drawingBase = this.drawings[index];
@@ -52,7 +52,7 @@ namespace ScalperDrawings
                             // column, so each marker's text and highlight span the full column
                             // height.
                             System.Drawing.Rectangle roundingRectangle = new System.Drawing.Rectangle(drawingRectangle.X, this.Rectangle.Y, drawingRectangle.Width, this.Rectangle.Height);
-                            System.Drawing.Brush brush1 = (System.Drawing.Brush)this.foreBrush;
+                            System.Drawing.Brush brush1 = this.foreBrush;
                             System.Drawing.Brush backgroundBrush = null;
                             double totalValue = totalVolumeDrawing.TotalValue;
                             // A NaN total never matches either threshold and is drawn in the
@@ -64,13 +64,13 @@ namespace ScalperDrawings
                                 // threshold.
                                 if (totalValue >= totalVolumeDrawing.TotalFilterValue)
                                 {
-                                    brush1 = (System.Drawing.Brush)totalVolumeDrawing.TotalFilterTextBrush;
-                                    backgroundBrush = (System.Drawing.Brush)totalVolumeDrawing.TotalFilterBackBrush;
+                                    brush1 = totalVolumeDrawing.TotalFilterTextBrush;
+                                    backgroundBrush = totalVolumeDrawing.TotalFilterBackBrush;
                                 }
                                 else if (totalValue < totalVolumeDrawing.TotalFilterLessValue)
                                 {
-                                    brush1 = (System.Drawing.Brush)totalVolumeDrawing.TotalFilterLessTextBrush;
-                                    backgroundBrush = (System.Drawing.Brush)totalVolumeDrawing.TotalFilterLessBackBrush;
+                                    brush1 = totalVolumeDrawing.TotalFilterLessTextBrush;
+                                    backgroundBrush = totalVolumeDrawing.TotalFilterLessBackBrush;
                                 }
                             }
                             // The background is only filled when a threshold matched. Otherwise
@@ -111,26 +111,26 @@ namespace ScalperDrawings
                 // The font and colour items are shown only while the Visible item is true.
                 SettingItemRelationVisibility relationVisibility = new SettingItemRelationVisibility(nameof(Visible), new object[1]
                 {
-                    (object) true
+                    true
                 });
                 SettingItemSeparatorGroup separatorGroup = new SettingItemSeparatorGroup(string.Empty, 27);
-                settings.Add((SettingItem)new SettingItemBoolean(nameof(Visible), this.Visible, 10)
+                settings.Add(new SettingItemBoolean(nameof(Visible), this.Visible, 10)
                 {
                     Text = loc._("Visible", null, EncodedStrings.LocalizationGroup()),
                     SeparatorGroup = separatorGroup
                 });
-                settings.Add((SettingItem)new SettingItemFont("피겇겘겆겱겵겾겳겲겪겮겯겸겿겵겴겪경겾", this.customFont, 0)
+                settings.Add(new SettingItemFont("피겇겘겆겱겵겾겳겲겪겮겯겸겿겵겴겪경겾", this.customFont, 0)
                 {
                     Text = loc._("Font", null, EncodedStrings.LocalizationGroup()),
-                    Relation = (SettingItemRelation)relationVisibility,
+                    Relation = relationVisibility,
                     SortIndex = 15,
                     UseGeneral = true,
                     SeparatorGroup = separatorGroup
                 });
-                settings.Add((SettingItem)new SettingItemPairColor("겊겸겼결겶겷겭겟결겨겴기겖겔겊겔겤겳겴겴겸겔겺겤겜겾겳", new PairColor(this.ForeColor, this.BackColor, loc._("Text", null, EncodedStrings.LocalizationGroup()), loc._("Back", null, EncodedStrings.LocalizationGroup())), 0)
+                settings.Add(new SettingItemPairColor("겊겸겼결겶겷겭겟결겨겴기겖겔겊겔겤겳겴겴겸겔겺겤겜겾겳", new PairColor(this.ForeColor, this.BackColor, loc._("Text", null, EncodedStrings.LocalizationGroup()), loc._("Back", null, EncodedStrings.LocalizationGroup())), 0)
                 {
                     Text = loc._("Colors", null, EncodedStrings.LocalizationGroup()),
-                    Relation = (SettingItemRelation)relationVisibility,
+                    Relation = relationVisibility,
                     SortIndex = 20,
                     SeparatorGroup = separatorGroup
                 });

@@ -205,8 +205,8 @@ internal class OrderTool : ScalperTrading.TradingToolBase
 				return other;
 			}
 			ScalperToolGroups.OrderGroupTool orderGroupTool = new ScalperToolGroups.OrderGroupTool(Scalper);
-			((ScalperCore.ScalperTool)orderGroupTool).Combine(other);
-			((ScalperCore.ScalperTool)orderGroupTool).Combine(this);
+			orderGroupTool.Combine(other);
+			orderGroupTool.Combine(this);
 			orderGroupTool.OnThemeChanged();
 			return orderGroupTool;
 		}

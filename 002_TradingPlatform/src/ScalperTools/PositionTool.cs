@@ -146,8 +146,8 @@ internal class PositionTool : ScalperTrading.TradingToolBase
 				return other;
 			}
 			ScalperGroups.PositionGroupTool positionGroupTool = new ScalperGroups.PositionGroupTool(Scalper);
-			((ScalperCore.ScalperTool)positionGroupTool).Combine(other);
-			((ScalperCore.ScalperTool)positionGroupTool).Combine(this);
+			positionGroupTool.Combine(other);
+			positionGroupTool.Combine(this);
 			return positionGroupTool;
 		}
 		return base.Combine(other);

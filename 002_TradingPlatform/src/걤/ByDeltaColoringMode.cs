@@ -99,13 +99,13 @@ namespace 걤
                 {
                     // A single setting under this second name overrides the down colour set from
                     // the pair just above, because it is applied afterwards.
-                    DownColor = (Color)settingItemColor.Value;
+                    DownColor = settingItemColor.Value;
                 }
                 SettingItem itemByName3 = SettingItemExtensions.GetItemByName(value, j.ll.겨겮());
                 SettingItemColor settingItemColor2 = itemByName3 as SettingItemColor;
                 if (settingItemColor2 != null)
                 {
-                    HighlightColor = (Color)settingItemColor2.Value;
+                    HighlightColor = settingItemColor2.Value;
                 }
             }
         }

@@ -72,13 +72,13 @@ namespace 걤
                 SettingItemColor settingItemColor = itemByName as SettingItemColor;
                 if (settingItemColor != null)
                 {
-                    DefaultColor = (Color)settingItemColor.Value;
+                    DefaultColor = settingItemColor.Value;
                 }
                 SettingItem itemByName2 = SettingItemExtensions.GetItemByName(value, j.ll.겛겭());
                 SettingItemColor settingItemColor2 = itemByName2 as SettingItemColor;
                 if (settingItemColor2 != null)
                 {
-                    HighlightColor = (Color)settingItemColor2.Value;
+                    HighlightColor = settingItemColor2.Value;
                 }
             }
         }

@@ -530,7 +530,7 @@ namespace 걤
 
         private void OnCustomHotkeyTemplateViewControllerAdded(CustomHotkeyItemViewController controller)
         {
-            ((HotkeyViewController)controller).Clicked += OnHotkeyActivated;
+            controller.Clicked += OnHotkeyActivated;
             controller.ActionClicked += OnHotkeyClearRequested;
             // Here the row's Changed event ends editing of the active row.
             controller.Changed += DeactivateActiveHotkey;
@@ -539,7 +539,7 @@ namespace 걤
 
         private void OnCustomHotkeyTemplateViewControllerRemoved(CustomHotkeyItemViewController controller)
         {
-            ((HotkeyViewController)controller).Clicked -= OnHotkeyActivated;
+            controller.Clicked -= OnHotkeyActivated;
             controller.ActionClicked -= OnHotkeyClearRequested;
             controller.Changed -= DeactivateActiveHotkey;
             // Handlers are removed before the row leaves the list so a removed custom row raises

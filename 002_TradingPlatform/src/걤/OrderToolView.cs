@@ -592,7 +592,7 @@ namespace 걤
 					// the preview keeps its spacing while the order is dragged.
 					decimal d = global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(this.sourceObject.Symbol, price, (decimal)this.stopLossTool.Price - (decimal)price, false, double.NaN);
 					double num4 = this.movingPrice;
-					this.stopLossTool.movingPrice = (double)global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetNextTickPrice(this.sourceObject.Symbol, this.sourceObject.Symbol.RoundPriceToTickSize(num4), d * (decimal)Math.Sign(this.stopLossTool.Price - price), false, double.NaN);
+					this.stopLossTool.movingPrice = (double)global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetNextTickPrice(this.sourceObject.Symbol, this.sourceObject.Symbol.RoundPriceToTickSize(num4), d * Math.Sign(this.stopLossTool.Price - price), false, double.NaN);
 					switch (chartCashItemSeriesDataType)
 					{
 					case ChartCashItemSeriesDataType.Absolute:
@@ -614,7 +614,7 @@ namespace 걤
 					double price2 = this.Price;
 					decimal d2 = global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetTickCount(this.sourceObject.Symbol, price2, (decimal)this.takeProfitTool.Price - (decimal)price2, false, double.NaN);
 					double num5 = this.movingPrice;
-					this.takeProfitTool.movingPrice = (double)global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetNextTickPrice(this.sourceObject.Symbol, this.sourceObject.Symbol.RoundPriceToTickSize(num5), d2 * (decimal)Math.Sign(this.takeProfitTool.Price - price2), false, double.NaN);
+					this.takeProfitTool.movingPrice = (double)global::TradingPlatform.PresentationLayer.Renderers.Scalper.Model.PriceHelper.GetNextTickPrice(this.sourceObject.Symbol, this.sourceObject.Symbol.RoundPriceToTickSize(num5), d2 * Math.Sign(this.takeProfitTool.Price - price2), false, double.NaN);
 					switch (chartCashItemSeriesDataType)
 					{
 					case ChartCashItemSeriesDataType.Absolute:

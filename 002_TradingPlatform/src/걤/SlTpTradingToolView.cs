@@ -316,7 +316,7 @@ namespace 걤
 			{
 				// The collapsed state is inherited from the owning parent-order or position tool,
 				// so the pair expands and collapses together.
-				tradingToolViewBase = myRenderer.겅(((ITradingObject)order).Id, typeof(OrderToolView));
+				tradingToolViewBase = myRenderer.겅(order.Id, typeof(OrderToolView));
 			}
 			else if (this.slTpOrder != null && !string.IsNullOrEmpty(slTpOrder.PositionId))
 			{
@@ -458,7 +458,7 @@ namespace 걤
 						}
 						if (parentOrder != null)
 						{
-							TradingToolViewBase tradingToolViewBase = myRenderer.겅(((ITradingObject)parentOrder).Id, typeof(OrderToolView));
+							TradingToolViewBase tradingToolViewBase = myRenderer.겅(parentOrder.Id, typeof(OrderToolView));
 							if (tradingToolViewBase != null)
 							{
 								if (isSl)
@@ -490,7 +490,7 @@ namespace 걤
 				}
 				else if (parentOrder != null)
 				{
-					TradingToolViewBase tradingToolViewBase3 = myRenderer.겅(((ITradingObject)parentOrder).Id, typeof(OrderToolView));
+					TradingToolViewBase tradingToolViewBase3 = myRenderer.겅(parentOrder.Id, typeof(OrderToolView));
 					if (isSl)
 					{
 						tradingToolViewBase3.DrawSlLine = false;

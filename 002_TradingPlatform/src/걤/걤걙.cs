@@ -436,7 +436,7 @@ namespace 걤
 			float width = (widthDifference * (this.profileDataCacheTool.WidthPercent / 100f)) - 5;
 			// For the right position the histogram is pushed to the right edge: 200 - 95 - 5 = 100
 			// px offset.
-			float deltaX = (int)this.profileDataCacheTool.HistogramSettings.Position == (int)HistogramPosition.Right ? widthDifference - width - 5 : 0;
+			float deltaX = this.profileDataCacheTool.HistogramSettings.Position == (int)HistogramPosition.Right ? widthDifference - width - 5 : 0;
 
 			// Half a tick in pixels is padded above and below, so the top and bottom price levels
 			// are drawn in full.
@@ -559,7 +559,7 @@ namespace 걤
 
 			this.fieldSelector.겅(e);
 			this.valueAreaButton.겅(e);
-			((걼겞)this.stepSelector).겅(e);
+			this.stepSelector.겅(e);
 			this.pocRayButton.겅(e);
 		}
 
@@ -585,7 +585,7 @@ namespace 걤
 
 			this.fieldSelector.걼(e);
 			this.valueAreaButton.걼(e);
-			((걼겞)this.stepSelector).걼(e);
+			this.stepSelector.걼(e);
 			this.pocRayButton.걼(e);
 		}
 

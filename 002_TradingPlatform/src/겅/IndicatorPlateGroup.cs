@@ -41,13 +41,13 @@ namespace 겅
 
             var templatesItem = new NativeMenuItem
             {
-                Text = loc._(j.ll.걼걦(), (string)null, j.ll.걼격()),
+                Text = loc._(j.ll.걼걦(), null, j.ll.걼격()),
                 Items = new List<NativeMenuItem>
                 {
                     new SetAsDefaultChartCommand(hoveredPlate.Renderer).ToNativeMenuItem(chart.CommandProcessor, NativeMenuClickType.Close),
                     new NativeMenuItem
                     {
-                        Text = loc._(j.ll.걼걛(), (string)null, j.ll.걼격()),
+                        Text = loc._(j.ll.걼걛(), null, j.ll.걼격()),
                         Tag = hoveredPlate.Renderer,
                         Action = item =>
                         {
@@ -76,7 +76,7 @@ namespace 겅
                     {
                         new NativeMenuItem
                         {
-                            Text = loc._(j.ll.걼걅(), (string)null, j.ll.걼격()),
+                            Text = loc._(j.ll.걼걅(), null, j.ll.걼격()),
                             Tag = hoveredPlate.Renderer,
                             Action = item =>
                             {
@@ -87,19 +87,19 @@ namespace 겅
                                     // C# gives a foreach variable a fresh copy on each pass, so
                                     // each lambda keeps its own template and not the last one in
                                     // the list.
-                                    global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.ApplyTemplate((TradingPlatform.BusinessLayer.Chart.IChartObjectTemplate)template, (ICustomizable)renderer);
+                                    global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.ApplyTemplate(template, renderer);
                                 }
                             }
                         },
                         new NativeMenuItem
                         {
-                            Text = loc._(j.ll.겨(), (string)null, j.ll.걼격()),
-                            Action = item => global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.RenameTemplate((TradingPlatform.BusinessLayer.Chart.IChartObjectTemplate)template)
+                            Text = loc._(j.ll.겨(), null, j.ll.걼격()),
+                            Action = item => global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.RenameTemplate(template)
                         },
                         new NativeMenuItem
                         {
-                            Text = loc._(j.ll.걼겑(), (string)null, j.ll.걼격()),
-                            Action = item => global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.RemoveTemplate((TradingPlatform.BusinessLayer.Chart.IChartObjectTemplate)template)
+                            Text = loc._(j.ll.걼겑(), null, j.ll.걼격()),
+                            Action = item => global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.RemoveTemplate(template)
                         }
                     }
                 });

@@ -323,7 +323,7 @@ namespace 겱
         PnL pnL = Core.Instance.CalculatePnL(requestParameters);
         string str = ((int) num2).ToString() + j.ll.걩결();
         if (this.ErrorMode)
-          this.slPreviewController.Description = loc._(j.ll.갾겥(), (string) null, j.ll.걪걒());
+          this.slPreviewController.Description = loc._(j.ll.갾겥(), null, j.ll.걪걒());
         else
           this.slPreviewController.Description = str;
         this.slPreviewController.Price = this.Position.Symbol.FormatPrice(this.CurrentSLPrice);
@@ -371,7 +371,7 @@ namespace 겱
         PnL pnL = Core.Instance.CalculatePnL(requestParameters);
         string str = ((int) num2).ToString() + j.ll.걩결();
         if (this.ErrorMode)
-          this.tpPreviewController.Description = loc._(j.ll.갾겥(), (string) null, j.ll.걪걒());
+          this.tpPreviewController.Description = loc._(j.ll.갾겥(), null, j.ll.걪걒());
         else
           this.tpPreviewController.Description = str;
         this.tpPreviewController.Price = this.Position.Symbol.FormatPrice(this.CurrentTPPrice);

@@ -226,7 +226,7 @@ namespace 겱
 
 			this.ShowPOC = true;
 			this.ShowValueArea = true;
-			this.ValueAreaPercent = (double)70;
+			this.ValueAreaPercent = 70;
 
 			this.ShowLTS = false;
 			this.LTSContentAligment = NativeAlignment.Center;
@@ -478,15 +478,15 @@ namespace 겱
 			get
 			{
 				var settingstype = base.Settings;
-				settingstype.Add(new SettingItemBooleanSwitcher(j.ll.걉겹() + this.UniqueID.ToString(), this.Visible, 0) { Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.견(), (string)null, j.ll.걹걉()), SortIndex = 10 });
+				settingstype.Add(new SettingItemBooleanSwitcher(j.ll.걉겹() + this.UniqueID.ToString(), this.Visible, 0) { Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.견(), null, j.ll.걹걉()), SortIndex = 10 });
 
 				SettingItemSeparatorGroup cSep = new SettingItemSeparatorGroup(string.Empty, 200);
-				settingstype.Add(new SettingItemSelectorLocalized(j.ll.걼겼(), new SelectItem(j.ll.걁(), (int)this.FieldType), VolumeAnalysisUtils.GetLocalizedVAFieldTypes(this.Level2Model != null && this.Level2Model.Symbol != null ? this.Level2Model.Symbol.VolumeType : SymbolVolumeType.REGULAR, false, false, true, false), 0) { Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걼걈(), (string)null, j.ll.걹걉()), SortIndex = 50, SeparatorGroup = cSep });
+				settingstype.Add(new SettingItemSelectorLocalized(j.ll.걼겼(), new SelectItem(j.ll.걁(), (int)this.FieldType), VolumeAnalysisUtils.GetLocalizedVAFieldTypes(this.Level2Model != null && this.Level2Model.Symbol != null ? this.Level2Model.Symbol.VolumeType : SymbolVolumeType.REGULAR, false, false, true, false), 0) { Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걼걈(), null, j.ll.걹걉()), SortIndex = 50, SeparatorGroup = cSep });
 
 				var periodsItems = GetPeriods().Select(item => new SelectItem(item.Key, item.Value)).ToList();
-				periodsItems.Add(new SelectItem(TradingPlatform.BusinessLayer.loc.@_(j.ll.걹겇(), (string)null, j.ll.걹걉()), new DateTimeRange(DateTime.MinValue, DateTime.MaxValue)));
+				periodsItems.Add(new SelectItem(TradingPlatform.BusinessLayer.loc.@_(j.ll.걹겇(), null, j.ll.걹걉()), new DateTimeRange(DateTime.MinValue, DateTime.MaxValue)));
 
-				settingstype.Add(new SettingItemSelectorLocalized(j.ll.걹건(), new SelectItem(j.ll.걁(), this.ShowOnlyCurrentSession ? new DateTimeRange(DateTime.MinValue, DateTime.MaxValue) : this.Range), periodsItems, 0) { Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걼걒(), (string)null, j.ll.걹걉()), SortIndex = 60, ApplyingType = SettingItemApplyingType.Manual, SeparatorGroup = cSep });
+				settingstype.Add(new SettingItemSelectorLocalized(j.ll.걹건(), new SelectItem(j.ll.걁(), this.ShowOnlyCurrentSession ? new DateTimeRange(DateTime.MinValue, DateTime.MaxValue) : this.Range), periodsItems, 0) { Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걼걒(), null, j.ll.걹걉()), SortIndex = 60, ApplyingType = SettingItemApplyingType.Manual, SeparatorGroup = cSep });
 				settingstype.Add(new SettingItemRangeSelector(j.ll.걼걒(), this.Range, 0) { VisibilityMode = VisibilityMode.Manual });
 
 				var alignments = new List<SelectItem>()
@@ -495,7 +495,7 @@ namespace 겱
 					new SelectItem(j.ll.겇겂(), 1)
 				};
 
-				settingstype.Add(new SettingItemSelectorLocalized(j.ll.겍걿(), new SelectItem(j.ll.걁(), (int)this.Alignment), alignments, 0) { Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.겍걿(), (string)null, j.ll.걹걉()), SortIndex = 70, SeparatorGroup = cSep });
+				settingstype.Add(new SettingItemSelectorLocalized(j.ll.겍걿(), new SelectItem(j.ll.걁(), (int)this.Alignment), alignments, 0) { Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.겍걿(), null, j.ll.걹걉()), SortIndex = 70, SeparatorGroup = cSep });
 				var seesionitems = new List<SelectItem>() { new SelectItem(j.ll.걹겛(), null) };
 				seesionitems.AddRange(Core.Instance.CustomSessions.Select(item => new SelectItem(item.Name, item.Id)));
 
@@ -507,12 +507,12 @@ namespace 겱
 				SettingItemSeparatorGroup cSep1 = new SettingItemSeparatorGroup(string.Empty, 300);
 				settingstype.Add(new SettingItemPairColor(j.ll.걹걳(), new PairColor(this.colorResVolumeBuyFore.Color, this.colorResVolumeBuyDarkback.Color, loc.@_(j.ll.걧(), null, j.ll.걹걉()), loc.@_(j.ll.것(), null, j.ll.걹걉())), 80) { Text = loc.@_(j.ll.걼겥(), null, j.ll.걹걉()), SeparatorGroup = cSep1 });
 				settingstype.Add(new SettingItemPairColor(j.ll.걹겋(), new PairColor(this.colorResVolumeSellFore.Color, this.colorResVolumeSellDarkback.Color, loc.@_(j.ll.걧(), null, j.ll.걹걉()), loc.@_(j.ll.것(), null, j.ll.걹걉())), 90) { Text = loc.@_(j.ll.걹걢(), null, j.ll.걹걉()), SeparatorGroup = cSep1 });
-				settingstype.Add(new SettingItemPairColor(j.ll.걹겍(), new PairColor(this.colorReadingsDeltaPositiveFore.Color, this.colorReadingsDeltaPositiveDarkback.Color, loc.@_(j.ll.걧(), null, j.ll.걹걉()), loc.@_(j.ll.것(), null, j.ll.걹걉())), 100) { Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걹겨(), (string)null, j.ll.걹걉()), SeparatorGroup = cSep1 });
+				settingstype.Add(new SettingItemPairColor(j.ll.걹겍(), new PairColor(this.colorReadingsDeltaPositiveFore.Color, this.colorReadingsDeltaPositiveDarkback.Color, loc.@_(j.ll.걧(), null, j.ll.걹걉()), loc.@_(j.ll.것(), null, j.ll.걹걉())), 100) { Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걹겨(), null, j.ll.걹걉()), SeparatorGroup = cSep1 });
 				settingstype.Add(new SettingItemPairColor(j.ll.걹걬(), new PairColor(this.colorReadingsDeltaNegativeFore.Color, this.colorReadingsDeltaNegativeDarkback.Color, loc.@_(j.ll.걧(), null, j.ll.걹걉()), loc.@_(j.ll.것(), null, j.ll.걹걉())), 110) { Text = loc.@_(j.ll.걹걮(), null, j.ll.걹걉()), SeparatorGroup = cSep1 });
 
 				SettingItemSeparatorGroup cSep2 = new SettingItemSeparatorGroup(string.Empty, 400);
 				settingstype.Add(new SettingItemPairColor(j.ll.걹겵(), new PairColor(this.colorResPOC.Color, this.colorResPOCBackground.Color, loc.@_(j.ll.걧(), null, j.ll.걹걉()), loc.@_(j.ll.것(), null, j.ll.걹걉())), 10) { Text = loc.@_(j.ll.걉걹(), null, j.ll.걹걉()), SeparatorGroup = cSep2, WithCheckBox = true, Checked = this.ShowPOC });
-				settingstype.Add(new SettingItemBoolean(j.ll.걳겱(), ShowValueArea, 20) { Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걹걥(), (string)null, j.ll.걹걉()), SeparatorGroup = cSep2 });
+				settingstype.Add(new SettingItemBoolean(j.ll.걳겱(), ShowValueArea, 20) { Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걹걥(), null, j.ll.걹걉()), SeparatorGroup = cSep2 });
 				settingstype.Add(new SettingItemDouble(j.ll.걹갾(), ValueAreaPercent, 30) { Text =loc.@_(j.ll.겕걄(), null, j.ll.걹걉()), SeparatorGroup = cSep2, Relation = new SettingItemRelationVisibility(j.ll.걳겱(), true) });
 
 				SettingItemSeparatorGroup cSep3 = new SettingItemSeparatorGroup(string.Empty, 500);
@@ -917,7 +917,7 @@ namespace 겱
 
 			NativeMenuItem visilibilityMI = new NativeMenuItem()
 			{
-				Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걼걈(), (string)null, j.ll.걹걉()),
+				Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걼걈(), null, j.ll.걹걉()),
 				Items = new List<NativeMenuItem>(),
 			};
 
@@ -945,14 +945,14 @@ namespace 겱
 			//Period menu
 			var periodSettingsMI = new NativeMenuItem()
 			{
-				Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걼걒(), (string)null, j.ll.걹걉()),
+				Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걼걒(), null, j.ll.걹걉()),
 				Items = new List<NativeMenuItem>(),
 			};
 
 			foreach (var item in GetPeriods())
 				periodSettingsMI.Items.Add(new NativeMenuItem()
 				{
-					Text = loc.@_(item.Key, (string)null, j.ll.걹걉()),
+					Text = loc.@_(item.Key, null, j.ll.걹걉()),
 					IsCheckable = true,
 					Checked = this.Range == item.Value && !this.ShowOnlyCurrentSession,
 					Action = item1 =>
@@ -966,7 +966,7 @@ namespace 겱
 
 			periodSettingsMI.Items.Add(new NativeMenuItem()
 			{
-				Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걹겇(), (string)null, j.ll.걹걉()),
+				Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걹겇(), null, j.ll.걹걉()),
 				IsCheckable = true,
 				Checked = this.ShowOnlyCurrentSession,
 				Action = this.VolumeAnalysisMenuItem_SessionChanged
@@ -975,7 +975,7 @@ namespace 겱
 			volumeAnalysisMenuItem.Add(periodSettingsMI);
 			volumeAnalysisMenuItem.Add(new NativeMenuItem()
 			{
-				Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걹걭(), (string)null, j.ll.걹걉()),
+				Text = TradingPlatform.BusinessLayer.loc.@_(j.ll.걹걭(), null, j.ll.걹걉()),
 				Action = this.ResetReload_SessionChanged
 			});
 

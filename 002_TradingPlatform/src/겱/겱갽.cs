@@ -41,12 +41,12 @@ namespace 겱
 			{
 				new NativeMenuItem
 				{
-					Text = loc._(ll.걭걫(), (string)null, ll.걹겂()),
+					Text = loc._(ll.걭걫(), null, ll.걹겂()),
 					Action = OnHighlightLevelTypeClick
 				},
 				new NativeMenuItem
 				{
-					Text = loc._(ll.걹게(), (string)null, ll.걹겂()),
+					Text = loc._(ll.걹게(), null, ll.걹겂()),
 					Action = OnHighlightAllLevelsClick
 				}
 			});

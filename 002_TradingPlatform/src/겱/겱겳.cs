@@ -284,60 +284,60 @@ namespace 겱
 				// 2.
 				settings.Add(new SettingItemSelectorLocalized(ll.걭겹(), new SelectItem(ll.걁(), (int)ColoringMode), new System.Collections.Generic.List<SelectItem> { selectItem, selectItem2, selectItem3 }, 20)
 				{
-					Text = loc._(ll.겠(), (string)null, ll.걭걉()),
+					Text = loc._(ll.겠(), null, ll.걭걉()),
 					SeparatorGroup = settingItemSeparatorGroup
 				});
-				settings.Add(new SettingItemPairColor(ll.걭겇(), new PairColor(levelTextColor.Color, levelBackColor.Color, loc._(ll.걧(), (string)null, ll.걭걉()), loc._(ll.것(), (string)null, ll.걭걉())), 30)
+				settings.Add(new SettingItemPairColor(ll.걭겇(), new PairColor(levelTextColor.Color, levelBackColor.Color, loc._(ll.걧(), null, ll.걭걉()), loc._(ll.것(), null, ll.걭걉())), 30)
 				{
-					Text = loc._(ll.걭건(), (string)null, ll.걭걉()),
+					Text = loc._(ll.걭건(), null, ll.걭걉()),
 					SeparatorGroup = settingItemSeparatorGroup,
 					Relation = new SettingItemRelationVisibility(ll.걭겹(), new SelectItem[] { selectItem2, selectItem3 })
 				});
 				SettingItemSeparatorGroup separatorGroup = new SettingItemSeparatorGroup(string.Empty, 300);
 				// The highlight color items below are visible only while the highlight switch is
 				// true.
-				SettingItemRelationVisibility settingItemRelationVisibility = new SettingItemRelationVisibility(ll.걭겛(), (object)true);
+				SettingItemRelationVisibility settingItemRelationVisibility = new SettingItemRelationVisibility(ll.걭겛(), true);
 				settings.Add(new SettingItemBooleanSwitcher(ll.걭겛(), HighlightLastTrade, 30)
 				{
-					Text = loc._(ll.걭겕(), (string)null, ll.걭걉()),
+					Text = loc._(ll.걭겕(), null, ll.걭걉()),
 					SeparatorGroup = separatorGroup
 				});
-				settings.Add(new SettingItemPairColor(ll.걭걳(), new PairColor(neutralTextColor.Color, neutralBackColor.Color, loc._(ll.걧(), (string)null, ll.걭걉()), loc._(ll.것(), (string)null, ll.걭걉())), 40)
+				settings.Add(new SettingItemPairColor(ll.걭걳(), new PairColor(neutralTextColor.Color, neutralBackColor.Color, loc._(ll.걧(), null, ll.걭걉()), loc._(ll.것(), null, ll.걭걉())), 40)
 				{
-					Text = loc._(ll.걭겋(), (string)null, ll.걭걉()),
+					Text = loc._(ll.걭겋(), null, ll.걭걉()),
 					SeparatorGroup = separatorGroup,
 					Relation = settingItemRelationVisibility
 				});
 				settings.Add(new SettingItemColor(ll.걭걢(), neutralBorderColor.Color, 50)
 				{
-					ColorText = loc._(ll.걤걃(), (string)null, ll.걭걉()),
-					Text = loc._(ll.걭겍(), (string)null, ll.걭걉()),
+					ColorText = loc._(ll.걤걃(), null, ll.걭걉()),
+					Text = loc._(ll.걭겍(), null, ll.걭걉()),
 					SeparatorGroup = separatorGroup,
 					Relation = settingItemRelationVisibility
 				});
-				settings.Add(new SettingItemPairColor(ll.걭겨(), new PairColor(upTextColor.Color, upBackColor.Color, loc._(ll.걧(), (string)null, ll.걭걉()), loc._(ll.것(), (string)null, ll.걭걉())), 60)
+				settings.Add(new SettingItemPairColor(ll.걭겨(), new PairColor(upTextColor.Color, upBackColor.Color, loc._(ll.걧(), null, ll.걭걉()), loc._(ll.것(), null, ll.걭걉())), 60)
 				{
-					Text = loc._(ll.걭걬(), (string)null, ll.걭걉()),
+					Text = loc._(ll.걭걬(), null, ll.걭걉()),
 					SeparatorGroup = separatorGroup,
 					Relation = settingItemRelationVisibility
 				});
 				settings.Add(new SettingItemColor(ll.걭걮(), upBorderColor.Color, 70)
 				{
-					ColorText = loc._(ll.걤걃(), (string)null, ll.걭걉()),
-					Text = loc._(ll.걭겵(), (string)null, ll.걭걉()),
+					ColorText = loc._(ll.걤걃(), null, ll.걭걉()),
+					Text = loc._(ll.걭겵(), null, ll.걭걉()),
 					SeparatorGroup = separatorGroup,
 					Relation = settingItemRelationVisibility
 				});
-				settings.Add(new SettingItemPairColor(ll.걭걥(), new PairColor(downTextColor.Color, downBackColor.Color, loc._(ll.걧(), (string)null, ll.걭걉()), loc._(ll.것(), (string)null, ll.걭걉())), 80)
+				settings.Add(new SettingItemPairColor(ll.걭걥(), new PairColor(downTextColor.Color, downBackColor.Color, loc._(ll.걧(), null, ll.걭걉()), loc._(ll.것(), null, ll.걭걉())), 80)
 				{
-					Text = loc._(ll.걭갾(), (string)null, ll.걭걉()),
+					Text = loc._(ll.걭갾(), null, ll.걭걉()),
 					SeparatorGroup = separatorGroup,
 					Relation = settingItemRelationVisibility
 				});
 				settings.Add(new SettingItemColor(ll.걭걎(), downBorderColor.Color, 90)
 				{
-					ColorText = loc._(ll.걤걃(), (string)null, ll.걭걉()),
-					Text = loc._(ll.걭걌(), (string)null, ll.걭걉()),
+					ColorText = loc._(ll.걤걃(), null, ll.걭걉()),
+					Text = loc._(ll.걭걌(), null, ll.걭걉()),
 					SeparatorGroup = separatorGroup,
 					Relation = settingItemRelationVisibility
 				});

@@ -128,7 +128,7 @@ namespace Platform.Renderers.LadderView.Model
 		/// </summary>
 		public override void RecalculateItems()
 		{
-			if (double.IsNaN((double)this.LevelTop))
+			if (double.IsNaN(this.LevelTop))
 			{
 				return;
 			}
