@@ -65,7 +65,7 @@ namespace TradingPlatform.Start
         /// the alert asks to confirm trading) asks Yes/No first (Confirmation).
         /// </summary>
         private void OnAlert(string message, string symbolName, string connectionName, Action action, string title) =>
-            this.mainWindow.BeginInvoke((Action)(() =>
+            this.mainWindow.BeginInvoke(() =>
             {
                 (message, title) = (System.Net.WebUtility.HtmlDecode(message), System.Net.WebUtility.HtmlDecode(title));
                 if (action == null)
@@ -77,7 +77,7 @@ namespace TradingPlatform.Start
                 }
                 else
                     this.ShowMessageBox(Confirmation($"{message} ({symbolName})", action));
-            }));
+            });
 
         /// <summary>
         /// The Yes/No question an alert's action waits for: Yes runs it, No drops it.

@@ -135,7 +135,7 @@ namespace TradingPlatform.Start
         {
             // Windows are made on the UI thread, whichever thread the command comes from.
             if (this.mainWindow?.InvokeRequired == true)
-                return (Plugin)this.mainWindow.Invoke((Func<Plugin>)(() => this.Open(command)));
+                return (Plugin)this.mainWindow.Invoke(() => this.Open(command));
             if (command.Parameters?.GetValue<NativeContextMenu>(PluginArgNames.sender, null) is NativeContextMenu menu)
             {
                 this.factory.DisplayContextMenu(menu);

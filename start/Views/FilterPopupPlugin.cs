@@ -68,24 +68,24 @@ namespace TradingPlatform.Start
                 case TableNumberFilterMenu numbers:
                     Field(page, "filter_from", loc._("From (at least)"), numbers.MoreEqualThan?.ToString(CultureInfo.InvariantCulture), controllers, text =>
                     {
-                        numbers.MoreEqualThan = decimal.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal from) ? from : (decimal?)null;
+                        numbers.MoreEqualThan = decimal.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal from) ? from : null;
                         numbers.ValueChanged?.Invoke();
                     });
                     Field(page, "filter_to", loc._("To (less than)"), numbers.LessThan?.ToString(CultureInfo.InvariantCulture), controllers, text =>
                     {
-                        numbers.LessThan = decimal.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal to) ? to : (decimal?)null;
+                        numbers.LessThan = decimal.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal to) ? to : null;
                         numbers.ValueChanged?.Invoke();
                     });
                     break;
                 case TableDateFilterMenu dates:
                     Field(page, "filter_start", loc._("From"), dates.StartDate?.ToString(CultureInfo.InvariantCulture), controllers, text =>
                     {
-                        dates.StartDate = DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime start) ? start : (DateTime?)null;
+                        dates.StartDate = DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime start) ? start : null;
                         dates.ValueChanged?.Invoke();
                     });
                     Field(page, "filter_end", loc._("To"), dates.EndDate?.ToString(CultureInfo.InvariantCulture), controllers, text =>
                     {
-                        dates.EndDate = DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime end) ? end : (DateTime?)null;
+                        dates.EndDate = DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime end) ? end : null;
                         dates.ValueChanged?.Invoke();
                     });
                     break;

@@ -71,13 +71,13 @@ namespace HtmlPage
                 this.dirty = true;
             }
             if (this.IsHandleCreated && !this.IsDisposed)
-                this.BeginInvoke((Action)this.Sync);
+                this.BeginInvoke(this.Sync);
         }
 
         protected override void OnHandleCreated(EventArgs e)
         {
             base.OnHandleCreated(e);
-            this.BeginInvoke((Action)this.Sync);
+            this.BeginInvoke(this.Sync);
         }
 
         protected override void OnScroll(ScrollEventArgs se)

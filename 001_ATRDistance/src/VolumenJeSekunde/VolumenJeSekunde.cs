@@ -135,13 +135,13 @@ namespace VolumenJeSekunde
 			if (this.indiTestausgaben)
 			{
 				graphics.DrawString("HighVolZone: " + this.HighVolZone.ToString(),
-				new System.Drawing.Font("Arial", 9), System.Drawing.Brushes.AliceBlue, (float)20, (float)170);
+				new System.Drawing.Font("Arial", 9), System.Drawing.Brushes.AliceBlue, 20, 170);
 				
 				graphics.DrawString("VolumenSekundeKerzeAskBidDelta: " + this.VolumenSekundeKerzeAskBidDelta.ToString(),
-				new System.Drawing.Font("Arial", 9), System.Drawing.Brushes.AliceBlue, (float)20, (float)190);
+				new System.Drawing.Font("Arial", 9), System.Drawing.Brushes.AliceBlue, 20, 190);
 
 				graphics.DrawString("currentPeriod Sekunden: " + this.currentPeriod.Duration.TotalSeconds.ToString(),
-				new System.Drawing.Font("Arial", 9), System.Drawing.Brushes.AliceBlue, (float)20, (float)220);
+				new System.Drawing.Font("Arial", 9), System.Drawing.Brushes.AliceBlue, 20, 220);
 			}
 			
 			base.OnPaintChart(args);
@@ -185,7 +185,7 @@ namespace VolumenJeSekunde
 						if (this.indiDurchschnittUnterKerze)
 						{
 							graphics.DrawString("⌀" + Math.Round(avgVolPerSecond, 0).ToString(),
-							font, System.Drawing.Brushes.LightGray, (float)coordinateX, (float)coordinateY, stringFormat);
+							font, System.Drawing.Brushes.LightGray, coordinateX, coordinateY, stringFormat);
 						}
 					}
 				}
@@ -194,7 +194,7 @@ namespace VolumenJeSekunde
 			// Drawn under the last bar handled by the loop. If none was, it is drawn near the
 			// origin.
 			graphics.DrawString(">" + Math.Round(this.VolumenSekundeKerze).ToString() + "<",
-				font, this.goColor, (float)coordinateX, (float)(coordinateY + 20), stringFormat);
+				font, this.goColor, coordinateX, coordinateY + 20, stringFormat);
 
 			var boxForeColor = Brushes.IndianRed;
 			if (this.HighVolZone)
@@ -211,7 +211,7 @@ namespace VolumenJeSekunde
 			else boxForeColor = Brushes.IndianRed;
 
 			graphics.DrawString("min:" + Math.Round(this.DruchschnittVolumenSekunde * ReagiertAbFaktor).ToString(),
-			font, boxForeColor, (float)coordinateX, (float)(coordinateY + 40), stringFormat);
+			font, boxForeColor, coordinateX, coordinateY + 40, stringFormat);
 		}
 
 		protected override void OnUpdate(UpdateArgs args)
@@ -234,7 +234,7 @@ namespace VolumenJeSekunde
 			// Average volume per second over the PeriodCustom completed bars before the current
 			// one. Example: 10 one-minute bars summing 6000 give 6000 / 10 / 60 = 10; with
 			// ReagiertAbFaktor 15 the trigger level is 150.
-			double DruchschnittVolumenSekundeTemp = VolSumme / (int)PeriodCustom / currentPeriod.Duration.TotalSeconds;
+			double DruchschnittVolumenSekundeTemp = VolSumme / PeriodCustom / currentPeriod.Duration.TotalSeconds;
 			DruchschnittVolumenSekunde = DruchschnittVolumenSekundeTemp;
 			VolumenJetzt = Volume(0);
 			VolumenJetztAsk = Ask(0);

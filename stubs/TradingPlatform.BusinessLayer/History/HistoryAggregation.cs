@@ -181,7 +181,7 @@ namespace TradingPlatform.BusinessLayer
         {
             if (this.FromQuotes)
                 return null;
-            var bar = this.Add(trade.Time, trade.Price, trade.Size, trade.Side == AggressorFlag.Buy ? true : trade.Side == AggressorFlag.Sell ? false : (bool?)null, live);
+            var bar = this.Add(trade.Time, trade.Price, trade.Size, trade.Side == AggressorFlag.Buy ? true : trade.Side == AggressorFlag.Sell ? false : null, live);
             if (bar.TradeCount == 0)
                 bar.FirstTrade = index;
             bar.TradeCount = index - bar.FirstTrade + 1;

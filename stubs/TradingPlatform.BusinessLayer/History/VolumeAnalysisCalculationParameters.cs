@@ -60,7 +60,7 @@ namespace TradingPlatform.BusinessLayer
                         return false;
                     goto default;
                 default:
-                    return trade.Side == AggressorFlag.Buy ? true : trade.Side == AggressorFlag.Sell ? false : (bool?)null;
+                    return trade.Side == AggressorFlag.Buy ? true : trade.Side == AggressorFlag.Sell ? false : null;
             }
         }
     }

@@ -31,7 +31,7 @@ namespace TradingPlatform.BusinessLayer
         /// A choice among texts: each text is an item whose value is the text itself.
         /// </summary>
         public SettingItemSelector(string name, string value, IEnumerable<string> items, int sortIndex = 0)
-            : this(name, (object)value, items?.Select(text => new SelectItem(text, text)), sortIndex)
+            : this(name, value, items?.Select(text => new SelectItem(text, text)), sortIndex)
         {
         }
 
