@@ -1000,8 +1000,7 @@ public abstract class Plugin : IPlugin, IDisposable, ILocalizable, IPluginEvents
     {
         get
         {
-            IList<SettingItem> settings = new SettingsHolder(Settings).Values.ToList();
-            return settings;
+            return new SettingsHolder(Settings).Values.ToList();
         }
     }
 

@@ -58,9 +58,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             var screenRectangle = window.ClientRectangle;
             // Inverse of the index formula above: bar i1 ends at the right edge, each earlier bar
             // one XScale further left.
-            var result = screenRectangle.X + screenRectangle.Width - (window.i1 - index + 1) * window.XScale;
-
-            return result;
+            return screenRectangle.X + screenRectangle.Width - (window.i1 - index + 1) * window.XScale;
         }
 
         public double GetScreenY(double dataX)
@@ -69,8 +67,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 return 0;
             }
-            var result = window.ClientRectangle.Bottom - (dataX - window.FminFloatY) * window.YScale;
-            return result;
+            return window.ClientRectangle.Bottom - (dataX - window.FminFloatY) * window.YScale;
         }
 
         /// <summary>
@@ -83,15 +80,13 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 return 0;
             }
-            var result = bottom - (dataX - window.FminFloatY) * window.YScale;
-            return result;
+            return bottom - (dataX - window.FminFloatY) * window.YScale;
         }
 
         public double GetBarIndexByScreenX(double screenX)
         {
             var screenRectangle = window.ClientRectangle;
-            var currentIntervalIndex = window.i1 - (screenRectangle.X + screenRectangle.Width - screenX) / window.XScale + 1;
-            return currentIntervalIndex;
+            return window.i1 - (screenRectangle.X + screenRectangle.Width - screenX) / window.XScale + 1;
         }
 
         /// <summary>
@@ -110,8 +105,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public double GetScreenX(int barIndex)
         {
             var screenRectangle = window.ClientRectangle;
-            var result = screenRectangle.X + screenRectangle.Width - (window.i1 - barIndex + 1) * window.XScale;
-            return result;
+            return screenRectangle.X + screenRectangle.Width - (window.i1 - barIndex + 1) * window.XScale;
         }
 
         public DateTime GetTime(double x)

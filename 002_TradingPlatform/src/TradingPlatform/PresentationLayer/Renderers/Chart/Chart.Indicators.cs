@@ -566,8 +566,7 @@ public partial class Chart : ChartBase, ICustomizable, IScrollableChart, ICrossh
             res.Add(overlay);
         }
 
-        var result = new SettingItemGroup(Constants.ChartOverlays, res) { VisibilityMode = VisibilityMode.Hidden };
-        return result;
+        return new SettingItemGroup(Constants.ChartOverlays, res) { VisibilityMode = VisibilityMode.Hidden };
     }
 
     /// <summary>

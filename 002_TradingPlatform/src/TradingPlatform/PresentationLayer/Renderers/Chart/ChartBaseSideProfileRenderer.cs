@@ -98,8 +98,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             get
             {
-                var any = Items.Any(x => x.Task != null && x.Task.Progress.State != VolumeAnalysisCalculationState.Finished);
-                return any;
+                return Items.Any(x => x.Task != null && x.Task.Progress.State != VolumeAnalysisCalculationState.Finished);
             }
         }
 

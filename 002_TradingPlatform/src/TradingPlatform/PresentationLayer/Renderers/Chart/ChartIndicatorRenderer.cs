@@ -1078,8 +1078,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         {
             get
             {
-                var result = global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.GetTemplates(this);
-                return result;
+                return global::ChartTemplates.Managers.IndicatorTemplatesManager.Instance.GetTemplates(this);
             }
         }
 

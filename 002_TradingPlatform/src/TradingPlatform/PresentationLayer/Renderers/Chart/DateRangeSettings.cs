@@ -92,8 +92,7 @@ public class DateRangeSettings
     {
         get
         {
-            ArrayList list = new();
-            return list;
+            return new ArrayList();
         }
     }
 
