@@ -26,7 +26,7 @@ namespace 걤
             {
                 upColor = value;
                 upPen = new Pen(value);
-                upBrush = new SolidBrush(Color.FromArgb(76, value));
+                upBrush = new SolidBrush(Color.FromArgb(FillAlpha, value));
             }
         }
 
@@ -37,7 +37,7 @@ namespace 걤
             {
                 downColor = value;
                 downPen = new Pen(value);
-                downBrush = new SolidBrush(Color.FromArgb(76, value));
+                downBrush = new SolidBrush(Color.FromArgb(FillAlpha, value));
             }
         }
 
@@ -48,7 +48,7 @@ namespace 걤
             {
                 highlightColor = value;
                 highlightPen = new Pen(value);
-                highlightBrush = new SolidBrush(Color.FromArgb(76, value));
+                highlightBrush = new SolidBrush(Color.FromArgb(FillAlpha, value));
             }
         }
 

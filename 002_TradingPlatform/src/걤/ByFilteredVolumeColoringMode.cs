@@ -33,7 +33,7 @@ namespace 걤
             {
                 defaultColor = value;
                 defaultPen = new Pen(value);
-                defaultBrush = new SolidBrush(Color.FromArgb(76, value));
+                defaultBrush = new SolidBrush(Color.FromArgb(FillAlpha, value));
             }
         }
 
@@ -44,7 +44,7 @@ namespace 걤
             {
                 highlightColor = value;
                 highlightPen = new Pen(value);
-                highlightBrush = new SolidBrush(Color.FromArgb(76, value));
+                highlightBrush = new SolidBrush(Color.FromArgb(FillAlpha, value));
             }
         }
 
@@ -57,7 +57,7 @@ namespace 걤
             {
                 level1 = value;
                 level1Pen = new Pen(value.LeftColor);
-                level1Brush = new SolidBrush(Color.FromArgb(76, value.LeftColor));
+                level1Brush = new SolidBrush(Color.FromArgb(FillAlpha, value.LeftColor));
             }
         }
 

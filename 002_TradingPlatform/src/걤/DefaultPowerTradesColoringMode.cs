@@ -31,7 +31,7 @@ namespace 걤
             {
                 defaultColor = value;
                 defaultPen = new Pen(value);
-                defaultBrush = new SolidBrush(Color.FromArgb(76, value));
+                defaultBrush = new SolidBrush(Color.FromArgb(FillAlpha, value));
             }
         }
 
@@ -42,7 +42,7 @@ namespace 걤
             {
                 highlightColor = value;
                 highlightPen = new Pen(value);
-                highlightBrush = new SolidBrush(Color.FromArgb(76, value));
+                highlightBrush = new SolidBrush(Color.FromArgb(FillAlpha, value));
             }
         }
 

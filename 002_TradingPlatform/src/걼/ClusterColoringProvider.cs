@@ -31,11 +31,11 @@ namespace 걼
             this.backBrush = new MultiModeBrush(Color.Empty, 2);
             this.colorModifiers = new List<BaseClusterCustomColoring>(2);
 
-            // Both modifiers share precision 9, the same value as DefaultNumericPrecision.
-            this.defaultColorModifier = new ClusterLevelColoringModifier(걢겡.걼검) { NumericPrecision = 9 };
+            // Both modifiers take the default numeric precision.
+            this.defaultColorModifier = new ClusterLevelColoringModifier(걢겡.걼검) { NumericPrecision = DefaultNumericPrecision };
             this.colorModifiers.Add(this.defaultColorModifier);
 
-            this.deltaColorModifier = new DeltaClusterLevelColoringModifier(걢겡.걼걄) { NumericPrecision = 9 };
+            this.deltaColorModifier = new DeltaClusterLevelColoringModifier(걢겡.걼걄) { NumericPrecision = DefaultNumericPrecision };
             this.colorModifiers.Add(this.deltaColorModifier);
 
             // Set after both modifiers are in the list, so the level type setter passes the

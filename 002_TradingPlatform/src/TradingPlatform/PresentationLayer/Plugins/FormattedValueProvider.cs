@@ -207,25 +207,25 @@ public class FormattedValueProvider : IFormattedValueProvider, ICustomizable
 	private static string Abbreviate(double value, int precission, bool includeTrailingZeros = false)
 	{
 		char c;
-		if (Math.Abs(value) >= 1000000000000.0)
+		if (Math.Abs(value) >= TrillionValue)
 		{
-			value /= 1000000000000.0;
-			c = 'T';
+			value /= TrillionValue;
+			c = TrillionChar;
 		}
-		else if (Math.Abs(value) >= 1000000000.0)
+		else if (Math.Abs(value) >= BillionValue)
 		{
-			value /= 1000000000.0;
-			c = 'B';
+			value /= BillionValue;
+			c = BillionChar;
 		}
-		else if (Math.Abs(value) >= 1000000.0)
+		else if (Math.Abs(value) >= MillionValue)
 		{
-			value /= 1000000.0;
-			c = 'M';
+			value /= MillionValue;
+			c = MillionChar;
 		}
 		else
 		{
-			value /= 1000.0;
-			c = 'k';
+			value /= KiloValue;
+			c = KiloChar;
 		}
 		return new StringBuilder().Append(FormatRounded(value, precission, includeTrailingZeros)).Append(' ', 2).Append(c)
 			.ToString();

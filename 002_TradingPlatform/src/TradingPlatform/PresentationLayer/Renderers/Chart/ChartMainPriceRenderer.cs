@@ -1212,7 +1212,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                     if (lasMouseLocation.X <= centerX + barWidth)
                     {
                         Rectangle rect = new Rectangle(centerX, Math.Min(screenOpenY, screenCloseY), barWidth, Math.Abs(screenOpenY - screenCloseY));
-                        gr.FillRectangle(ProcessPen(window, linePen, 51).Brush, rect);
+                        gr.FillRectangle(ProcessPen(window, linePen, barAppearanceSolidColorBrushTransparency).Brush, rect);
                     }
 
                 int middleX = (int)(x + xScale / 2f);

@@ -43,7 +43,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         public GannFanToolView(DataCacheTool dcTool)
           : base(dcTool)
         {
-            this.BilletsCount = 7;
+            this.BilletsCount = MaxBilletCount;
             this._drawStringFormat.LineAlignment = StringAlignment.Far;
             this._drawStringFormat.Alignment = StringAlignment.Far;
             this._drawStringFormat.FormatFlags = StringFormatFlags.NoWrap;

@@ -18,7 +18,7 @@ internal class XABCD_m_PatternDataCacheTool : FillableDataCacheTool
 
 	public XABCD_m_PatternDataCacheTool()
 	{
-		InitPoints(4);
+		InitPoints(PointsCount);
 		pointNames = new Dictionary<int, string>
 		{
 			{ 0, j.ll.걉겴() },
@@ -28,9 +28,9 @@ internal class XABCD_m_PatternDataCacheTool : FillableDataCacheTool
 		};
 	}
 
-	public override int MinPointsCount => 4;
+	public override int MinPointsCount => PointsCount;
 
-	public override int MaxPointsCount => 4;
+	public override int MaxPointsCount => PointsCount;
 
 	internal string GetPointName(int index)
 	{
