@@ -35,8 +35,8 @@ namespace PolylineTools
 				// Cap and join settings are written back to the shared tool pen once, only when
 				// the start cap is not yet round, so later draws keep the rounded ends without
 				// resetting them.
-				bool flag = this.dataCacheTool.Pen.StartCap != LineCap.Round;
-				if (flag)
+				bool capsNotRound = this.dataCacheTool.Pen.StartCap != LineCap.Round;
+				if (capsNotRound)
 				{
 					// The miter limit scales with pen width, e.g. a 4 px pen gets a limit of 4.5.
 					this.dataCacheTool.Pen.MiterLimit = this.dataCacheTool.Pen.Width * 1.125f;

@@ -118,8 +118,8 @@ namespace 걤
                 return (highlightPen, highlightBrush);
             }
             // Areas with no data fall through to the down style; zero delta counts as up.
-            bool flag = area.Data != null && area.Data.Delta >= 0.0;
-            if (flag)
+            bool isUp = area.Data != null && area.Data.Delta >= 0.0;
+            if (isUp)
             {
                 return (upPen, upBrush);
             }

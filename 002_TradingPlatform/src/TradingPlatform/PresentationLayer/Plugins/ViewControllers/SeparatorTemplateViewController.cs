@@ -74,9 +74,9 @@ public class SeparatorTemplateViewController : TemplateViewController
     private void UpdateText()
     {
         // A null or empty caption hides the text container and skips localization.
-        bool flag = !string.IsNullOrEmpty(Text);
-        BindedObject.UpdateHtml(textContainerId, HtmlAction.SetVisible, flag.ToString());
-        if (flag)
+        bool hasText = !string.IsNullOrEmpty(Text);
+        BindedObject.UpdateHtml(textContainerId, HtmlAction.SetVisible, hasText.ToString());
+        if (hasText)
         {
             // Text is used as the localization key, so the same key is rendered again in the
             // current language on Localize.

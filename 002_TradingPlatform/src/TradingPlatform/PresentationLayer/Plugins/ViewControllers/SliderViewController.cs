@@ -238,9 +238,9 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         {
             // For example, step 1 of 3 gives round(33.33) = 33, used as the left offset in
             // percent.
-            int num = (int)Math.Round(CurrentStep / (decimal)StepsCount * 100m);
-            base.BindedObject.UpdateHtml(plateElementId, HtmlAction.SetAttributeStyleLeft, $"{num}%");
-            UpdateDotToolTip(num);
+            int leftPercent = (int)Math.Round(CurrentStep / (decimal)StepsCount * 100m);
+            base.BindedObject.UpdateHtml(plateElementId, HtmlAction.SetAttributeStyleLeft, $"{leftPercent}%");
+            UpdateDotToolTip(leftPercent);
         }
 
         protected virtual void UpdateDotToolTip(decimal value)

@@ -64,12 +64,12 @@ namespace TradingPlatform.PresentationLayer.Plugins.VolumeAnalysis
             /// </summary>
             internal void InitializePeriods(IList<Interval<DateTime>> sessions)
             {
-                int num = 0;
+                int index = 0;
                 foreach (Interval<DateTime> session in sessions)
                 {
-                    PeriodStatistics period = new PeriodStatistics(num, session);
+                    PeriodStatistics period = new PeriodStatistics(index, session);
                     periods.Add(period);
-                    num = periods.Count;
+                    index = periods.Count;
                     currentPeriod = period;
                 }
             }

@@ -22,10 +22,10 @@ public class ChartCumulativeScaleRenderer : ChartNumberHorizontalScaleRenderer
     /// </summary>
     protected override double CalcStep(double maxV, double minV, double maxC, double minC, int itemheight = 38, decimal? minChange = null)
     {
-        var num = base.CalcStep(maxV, minV, maxC, minC, 50);
-        if (!(num < 1.0))
+        var step = base.CalcStep(maxV, minV, maxC, minC, 50);
+        if (!(step < 1.0))
         {
-            return num;
+            return step;
         }
 
         return 1.0;

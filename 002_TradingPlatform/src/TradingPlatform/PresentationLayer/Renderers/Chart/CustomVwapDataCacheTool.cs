@@ -176,7 +176,7 @@ internal class CustomVwapDataCacheTool : DataCacheTool
 		{
 			// Set only by manual edits of mode or range, so a programmatic reload of the same
 			// settings raises no change event.
-			bool flag = false;
+			bool changedManually = false;
 			SettingsHolder settingsHolder = new SettingsHolder(value);
 			// A true anchored flag forces Anchored first; a mode selector read next can still
 			// override it.
@@ -188,7 +188,7 @@ internal class CustomVwapDataCacheTool : DataCacheTool
 			{
 				if (value2.WasChangedManually)
 				{
-					flag = true;
+					changedManually = true;
 				}
 				Mode = (CustomVWAPMode)(int)value3;
 			}
@@ -199,7 +199,7 @@ internal class CustomVwapDataCacheTool : DataCacheTool
 				LeftRange = dateTime;
 				if (value2.WasChangedManually)
 				{
-					flag = true;
+					changedManually = true;
 				}
 			}
 			if (settingsHolder.TryGetValue(j.ll.걉겏(), out value2) && value2.Value is DateTime { } dateTime2 && dateTime2 != RightRange)
@@ -207,7 +207,7 @@ internal class CustomVwapDataCacheTool : DataCacheTool
 				RightRange = dateTime2;
 				if (value2.WasChangedManually)
 				{
-					flag = true;
+					changedManually = true;
 				}
 			}
 			// Base and renderer settings are applied after the mode and ranges, so they see the
@@ -220,7 +220,7 @@ internal class CustomVwapDataCacheTool : DataCacheTool
 			{
 				Availability = DrawingAvailability.None;
 			}
-			if (flag)
+			if (changedManually)
 			{
 				RaiseRequiredSettingsChanged();
 			}

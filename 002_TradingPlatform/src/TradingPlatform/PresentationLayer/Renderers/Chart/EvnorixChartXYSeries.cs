@@ -76,12 +76,12 @@ public class EvnorixChartXYSeries : ChartBaseSeries, IChartLegendSeries, IChartL
 			return null;
 		}
 		EvnorixXYSeriesData result = null;
-		int num = 0;
+		int index = 0;
 		// The data must be sorted by x in rising order.
-		while (num < data.Count && !(data[num].x >= value))
+		while (index < data.Count && !(data[index].x >= value))
 		{
-			result = data[num];
-			num++;
+			result = data[index];
+			index++;
 		}
 		return result;
 	}

@@ -114,9 +114,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         DrawLineWithRay(gr, ww, miX, scrPrice, maX, scrPrice, sb, fibLineStyle.LinePen, fibLineStyle.RayPen, isSelected, dataCacheTool.PenHalo);
                     }
 
-                    int num = Math.Min(screenPoints[0][0], screenPoints[1][0]);
+                    int startX = Math.Min(screenPoints[0][0], screenPoints[1][0]);
                     // Clamps the line start into [ded.X, maX].
-                    num = (num > ded.X ? num : ((ded.X < maX) ? ded.X : maX));
+                    startX = (startX > ded.X ? startX : ((ded.X < maX) ? ded.X : maX));
                     // Labels are drawn only in the non-selected pass, and only when anchors 0 and
                     // 1 differ in Y.
                     if (!isSelected && screenPoints[0][1] != screenPoints[1][1])
@@ -124,7 +124,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         string s2 = dataCacheTool.Symbol.FormatPrice(price);
                         // Any ray type other than value 0 keeps the label even when the start lies
                         // past the right edge.
-                        if (num < ded.Right || sb != 0)
+                        if (startX < ded.Right || sb != 0)
                         {
 
                             string text;

@@ -101,15 +101,15 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         DrawLineWithRay(gr, ww, miX, scrPrice, maX, scrPrice, sb, fibLineStyle.LinePen, fibLineStyle.RayPen, isSelected, dataCacheTool.PenHalo);
                     }
 
-                    int num = Math.Min(screenPoints[0][0], screenPoints[1][0]);
+                    int startX = Math.Min(screenPoints[0][0], screenPoints[1][0]);
                     // Clamps the label's reference X into [ded.X, maX].
-                    num = (num > ded.X ? num : ((ded.X < maX) ? ded.X : maX));
+                    startX = (startX > ded.X ? startX : ((ded.X < maX) ? ded.X : maX));
                     // Labels are drawn only in the non-selected pass, and only when the two
                     // anchors differ in Y.
                     if (!isSelected && screenPoints[0][1] != screenPoints[1][1])
                     {
                         string s2 = dataCacheTool.Symbol.FormatPrice(price);
-                        if (num < ded.Right || sb != 0)
+                        if (startX < ded.Right || sb != 0)
                         {
 
                             string text;

@@ -32,11 +32,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 			// both return an empty string.
 			if (index < 1) return string.Empty;
 
-			var num = Points[index][1] - Points[index - 1][1];
-			if (num == 0d) return string.Empty;
+			var previousLeg = Points[index][1] - Points[index - 1][1];
+			if (previousLeg == 0d) return string.Empty;
 
 			// Reads Points[index + 1], so index must be at most 5 of the seven points.
-			return (Math.Abs(Points[index + 1][1] - Points[index][1]) / Math.Abs(num)).ToString(@"0.###");
+			return (Math.Abs(Points[index + 1][1] - Points[index][1]) / Math.Abs(previousLeg)).ToString(@"0.###");
 		}
 
 		public override IList<SettingItem> Settings

@@ -53,9 +53,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Scalper.Helpers
 
     public static double Truncate(double value, int digits)
     {
-      double num = Math.Pow(10.0, digits);
+      double factor = Math.Pow(10.0, digits);
       // Truncates toward zero: with 1 digit, 1.99 gives 1.9 and -1.99 gives -1.9.
-      return Math.Truncate(value * num) / num;
+      return Math.Truncate(value * factor) / factor;
     }
   }
 }
