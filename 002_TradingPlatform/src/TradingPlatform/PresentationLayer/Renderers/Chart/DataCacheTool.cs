@@ -267,8 +267,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             this.PenHalo = new Pen(Color.Empty);
             // Round caps on the halo give its wide stroke rounded ends.
             this.PenHalo.SetLineCap(LineCap.Round, LineCap.Round, DashCap.Round);
-            int num = 38;
-            this.ColorAlpha = num;
+            this.ColorAlpha = 38;
             this.Font = Fonts.TableDefault;
             this.ThemeChanged(true);
             this.Style = LineStyle.Solid;
