@@ -184,7 +184,7 @@ namespace TradingPlatform.PresentationLayer.Plugins
 
         public override ConnectionDependency GetConnectionStateDependency()
         {
-            List<string> stringList1 = new List<string>();
+            List<string> connectionIds = new List<string>();
             if (this.table != null)
             {
                 foreach (TableItem tableItem in this.table.GetTableItems<TableItem>(null))
@@ -192,25 +192,25 @@ namespace TradingPlatform.PresentationLayer.Plugins
                     // Each row adds the connections its symbol depends on plus the connection of
                     // its account; rows with neither add nothing.
                     if (tableItem.CurrentSymbol != null)
-                        stringList1.AddRange(tableItem.CurrentSymbol.GetConnectionStateDependency().DependentConnectionsIds);
+                        connectionIds.AddRange(tableItem.CurrentSymbol.GetConnectionStateDependency().DependentConnectionsIds);
                     if (tableItem.CurrentAccount != null)
-                        stringList1.Add(tableItem.CurrentAccount.ConnectionId);
+                        connectionIds.Add(tableItem.CurrentAccount.ConnectionId);
                 }
             }
-            ConnectionDependency connectionStateDependency1 = base.GetConnectionStateDependency();
+            ConnectionDependency baseDependency = base.GetConnectionStateDependency();
             // With no row dependencies the base result is returned unchanged, keeping its own
             // behavior.
-            if (stringList1.Count == 0)
-                return connectionStateDependency1;
-            if (connectionStateDependency1.DependentConnectionsIds != null)
-                stringList1.AddRange(connectionStateDependency1.DependentConnectionsIds);
+            if (connectionIds.Count == 0)
+                return baseDependency;
+            if (baseDependency.DependentConnectionsIds != null)
+                connectionIds.AddRange(baseDependency.DependentConnectionsIds);
             // Otherwise every collected connection, rows and base together with duplicates
             // removed, is required; for example rows on connections A and B plus a base A give A
             // and B, both needed.
             return new ConnectionDependency()
             {
                 Behavior = ConnectionDependencyBehavior.RequiredAll,
-                DependentConnectionsIds = stringList1.Distinct<string>().ToArray<string>()
+                DependentConnectionsIds = connectionIds.Distinct<string>().ToArray<string>()
             };
         }
     }

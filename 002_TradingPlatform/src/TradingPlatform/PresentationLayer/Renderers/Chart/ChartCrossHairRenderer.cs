@@ -225,7 +225,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             IList<SettingItem> list1 = settingItemGroupItems;
             // Only the price line options are exported. The time line is rebuilt from them when
             // the settings are set.
-            SettingItemLineOptions local1 = new SettingItemLineOptions("UNREADABLE_LINE_KEY", new LineOptions()
+            SettingItemLineOptions priceLineOptions = new SettingItemLineOptions("UNREADABLE_LINE_KEY", new LineOptions()
             {
                 Color = this.TrackPriceColor,
                 LineStyle = this.TrackPriceStyle,
@@ -236,7 +236,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 SeparatorGroup = settingItemSeparatorGroup,
                 Text = loc._("UNREADABLE_LINE_TEXT", null, "UNREADABLE_LOC_CONTEXT")
             };
-            list1.Add(local1);
+            list1.Add(priceLineOptions);
             settingItemGroupItems.Add(new SettingItemColor("UNREADABLE_COLOR_KEY", this._actualLastPriceBrush.Color, 20)
             {
                 SortIndex = 20,

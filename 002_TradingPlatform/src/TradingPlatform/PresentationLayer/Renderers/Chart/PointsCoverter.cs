@@ -30,9 +30,9 @@ public class PointsCoverter : IPointsConverter
         if (fi1 == i || i == series.Count - 1)
             return series.GetValue(i, 0);
 
-        double arg0 = series.GetValue(i, 0);
-        double arg1 = series.GetValue(i + 1, 0);
-        return arg0 + (arg1 - arg0) * (fi1 - i);
+        double current = series.GetValue(i, 0);
+        double next = series.GetValue(i + 1, 0);
+        return current + (next - current) * (fi1 - i);
     }
 
     public virtual double GetDataY(double y)
@@ -98,23 +98,23 @@ public class PointsCoverter : IPointsConverter
         double prev = 0;
         for (int i = 0; i < count - 1; i++)
         {
-            double arg0;
+            double current;
             if (i == 0)
-                arg0 = series.GetValue(i, 0);
+                current = series.GetValue(i, 0);
             else
-                arg0 = prev;
+                current = prev;
 
-            if (value == arg0)
+            if (value == current)
                 return i;
 
             prev = series.GetValue(i + 1, 0);
-            double arg1 = prev;
+            double next = prev;
 
-            if (value == arg1)
+            if (value == next)
                 return i + 1;
 
-            if ((arg0 < value) && (value < arg1))
-                return i + (value - arg0) / (arg1 - arg0);
+            if ((current < value) && (value < next))
+                return i + (value - current) / (next - current);
         }
 
         if ((count == 1) && (value == series.GetValue(0, 0)))

@@ -24,9 +24,9 @@ public class PointsCoverterI1IsRight : PointsCoverter
         if (fi1 == i || i == series.Count - 1)
             return series.GetValue(i, 0);
 
-        double arg0 = series.GetValue(i, 0);
-        double arg1 = series.GetValue(i + 1, 0);
-        return arg0 + (arg1 - arg0) * (fi1 - i);
+        double current = series.GetValue(i, 0);
+        double next = series.GetValue(i + 1, 0);
+        return current + (next - current) * (fi1 - i);
     }
 
     public override double GetScreenX(double dataX, PointConverterSettings settings = null)
