@@ -222,7 +222,6 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 IList<SettingItem> settingItemGroupItems = base.Settings;
                 var settingItemSeparatorGroup = new TradingPlatform.BusinessLayer.SettingItemSeparatorGroup(TradingPlatform.BusinessLayer.loc._("UNREADABLE_SEPARATOR_TEXT", null, "UNREADABLE_LOC_CONTEXT"), 10);
-            IList<SettingItem> list1 = settingItemGroupItems;
             // Only the price line options are exported. The time line is rebuilt from them when
             // the settings are set.
             SettingItemLineOptions priceLineOptions = new SettingItemLineOptions("UNREADABLE_LINE_KEY", new LineOptions()
@@ -236,7 +235,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 SeparatorGroup = settingItemSeparatorGroup,
                 Text = loc._("UNREADABLE_LINE_TEXT", null, "UNREADABLE_LOC_CONTEXT")
             };
-            list1.Add(priceLineOptions);
+            settingItemGroupItems.Add(priceLineOptions);
             settingItemGroupItems.Add(new SettingItemColor("UNREADABLE_COLOR_KEY", this._actualLastPriceBrush.Color, 20)
             {
                 SortIndex = 20,
