@@ -805,10 +805,10 @@ namespace 걤
 			this.ResetMouse();
 		}
 
-		internal override void PreProcessMouseDown(ChartMouseNativeEventArgs 걏)
+		internal override void PreProcessMouseDown(ChartMouseNativeEventArgs e)
 		{
-			base.PreProcessMouseDown(걏);
-			base.tradingObjectController.CheckMouseDown(걏.Location);
+			base.PreProcessMouseDown(e);
+			base.tradingObjectController.CheckMouseDown(e.Location);
 		}
 
 		public override void ProcessClick()
@@ -892,7 +892,7 @@ namespace 걤
 			}
 		}
 
-		internal override NativeCursors GetNativeCursor(ChartMouseNativeEventArgs 걏)
+		internal override NativeCursors GetNativeCursor(ChartMouseNativeEventArgs e)
 		{
 			if (base.tradingObjectController.IsBodyHovered && this.AllowModify)
 			{
@@ -909,7 +909,7 @@ namespace 걤
 			return NativeCursors.None;
 		}
 
-		internal override string ProcessGetMouseCursorToolTip(ChartMouseNativeEventArgs 걏)
+		internal override string ProcessGetMouseCursorToolTip(ChartMouseNativeEventArgs e)
 		{
 			string text = string.Empty;
 			if (((OrderToolSelection)(object)selection).CurrentHover == ToolSelectionType.Info)
@@ -925,7 +925,7 @@ namespace 걤
 			{
 				return text;
 			}
-			return base.ProcessGetMouseCursorToolTip(걏);
+			return base.ProcessGetMouseCursorToolTip(e);
 		}
 
 		public override void Dispose()

@@ -58,7 +58,7 @@ namespace 겱
 
 		private readonly bool displayAllLevels;
 
-		public abstract double GetCumulativeVolume(double 걙);
+		public abstract double GetCumulativeVolume(double price);
 
 		public abstract RecentCumulativeLevelType LevelType { get; }
 

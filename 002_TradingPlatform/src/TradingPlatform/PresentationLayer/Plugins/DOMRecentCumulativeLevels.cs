@@ -58,11 +58,11 @@ namespace TradingPlatform.PresentationLayer.Plugins
             /// <summary>
             /// Prices with no entry in the recent cumulative cache show zero volume.
             /// </summary>
-            public override double GetCumulativeVolume(double a)
+            public override double GetCumulativeVolume(double price)
             {
                 PersonalRecentCumulativeSnapshot v;
 
-                if (ScalperModel.RecentCumulativeLevelsCache.TryGetLevel(a, out v))
+                if (ScalperModel.RecentCumulativeLevelsCache.TryGetLevel(price, out v))
                 {
                     return v.Ask.Cumulative;
                 }
@@ -127,11 +127,11 @@ namespace TradingPlatform.PresentationLayer.Plugins
             /// <summary>
             /// Prices with no entry in the cache show zero volume.
             /// </summary>
-            public override double GetCumulativeVolume(double a)
+            public override double GetCumulativeVolume(double price)
             {
                 PersonalRecentCumulativeSnapshot v;
 
-                if (ScalperModel.RecentCumulativeLevelsCache.TryGetLevel(a, out v))
+                if (ScalperModel.RecentCumulativeLevelsCache.TryGetLevel(price, out v))
                 {
                     return v.Bid.Cumulative;
                 }
