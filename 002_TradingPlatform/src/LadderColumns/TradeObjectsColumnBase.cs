@@ -107,6 +107,7 @@ namespace LadderColumns
             this.orderParameters = orderParameters;
             this.editor = editor;
             this.mousePrice = double.NaN;
+            this.mouseDownPrice = double.NaN;
             this.tradeObjectsByPrice = new ConcurrentDictionary<double, TradeObject>();
             this.tradeObjectsById = new ConcurrentDictionary<string, TradeObject>();
             this.pricesById = new ConcurrentDictionary<string, double>();

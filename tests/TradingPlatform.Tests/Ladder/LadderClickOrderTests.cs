@@ -162,7 +162,7 @@ namespace TradingPlatform.Tests.Ladder
         /// <summary>
         /// A click on the bid size cell of the price, once the ladder shows it.
         /// </summary>
-        private static void ClickBid(NativeControlStub native, SizeColumnRenderer bidColumn, Level2ModelBase model, double price) => native.Click(BidAt(bidColumn, model, price));
+        internal static void ClickBid(NativeControlStub native, SizeColumnRenderer bidColumn, Level2ModelBase model, double price) => native.Click(BidAt(bidColumn, model, price));
 
         /// <summary>
         /// The middle of the bid size cell of the price, once the ladder shows it.
