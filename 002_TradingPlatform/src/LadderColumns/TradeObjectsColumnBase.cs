@@ -1247,9 +1247,9 @@ namespace LadderColumns
                 }
 
                 // In lot mode, remaining quantity is multiplied by the lot size, e.g. 3 × 100 =
-                // 300. Only orders accepted by IsSupported are counted, with no account or symbol
-                // filter applied here.
-                double num = Core.Instance.GetOrdersAndLocalOrders().Where(this.IsSupportedOrder).Sum((IOrder o) => ScalperRendererBase.DisplayQuantityInLots ? (o.RemainingQuantity * o.Symbol.LotSize) : o.RemainingQuantity);
+                // 300. Only the column's own orders (its symbol and account) accepted by
+                // IsSupported are counted.
+                double num = Core.Instance.GetOrdersAndLocalOrders().Where(this.IsOwnOrder).Where(this.IsSupportedOrder).Sum((IOrder o) => ScalperRendererBase.DisplayQuantityInLots ? (o.RemainingQuantity * o.Symbol.LotSize) : o.RemainingQuantity);
                 this.TotalQuantity = num;
                 this.TotalQuantityText = Model.Symbol.FormatQuantity(num, ScalperRendererBase.DisplayQuantityInLots, ScalperRendererBase.AbbreviateVolumes);
             }

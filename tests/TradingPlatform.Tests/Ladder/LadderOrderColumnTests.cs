@@ -45,6 +45,37 @@ namespace TradingPlatform.Tests.Ladder
             });
         }
 
+        /// <summary>
+        /// The column's total counts the remaining quantity of the orders of its own symbol and account,
+        /// not those of another feed's symbol and account.
+        /// </summary>
+        [Fact]
+        public void TotalCountsOnlyTheOrdersOfTheColumnsSymbolAndAccount()
+        {
+            WithOrderColumn((native, bidColumn, model, column, symbol) =>
+            {
+                string feed = Path.GetTempFileName();
+                File.WriteAllLines(feed, new[] { "# symbol=LADOTHER tick=0.25 account=LadOtherDemo balance=100000 replay=2026-12-07T14:30:02Z", "2026-12-07T14:30:00Z,buy,50.00,1" });
+                var connection = Core.Instance.Connections.Connect(feed);
+                try
+                {
+                    Symbol other = Core.Instance.Symbols.First(s => s.Name == "LADOTHER");
+                    Core.Instance.PlaceOrder(new PlaceOrderRequestParameters { Symbol = other, Account = Core.Instance.Accounts.First(a => a.Name == "LadOtherDemo"), Side = Side.Buy, OrderTypeId = other.GetAlowedOrderTypes(OrderTypeUsage.Order).First(t => t.Behavior == OrderTypeBehavior.Limit).Id, Price = 40, Quantity = 3 });
+                    ClickBid(native, bidColumn, model, 99.75);
+
+                    for (int i = 0; i < 11; i++)
+                        column.TickAsync();
+
+                    Assert.Equal(Core.Instance.Orders.Single(o => o.Symbol == symbol).RemainingQuantity, column.TotalQuantity);
+                }
+                finally
+                {
+                    Core.Instance.Connections.RemoveConnection(connection);
+                    File.Delete(feed);
+                }
+            });
+        }
+
         private static ScalperMouseNativeEventArgs Mouse(NativeMouseButtons button, TradeObjectsColumnBase column, DOMDataModelBase model, double price) =>
             new ScalperMouseNativeEventArgs(new NativeMouseEventArgs(button, 1, column.Rectangle.X + 5, model.PriceToPixel(column.Rectangle.Top, price) + 2, 0));
 
