@@ -1185,10 +1185,10 @@ namespace LadderColumns
                 case ScalperGroupCancellationMode.First:
                 case ScalperGroupCancellationMode.Last:
                     {
-                        // If any update time is unique, orders are ordered by volume; if every
-                        // time is shared, they are ordered by time. Only the first order after
+                        // If any update time is unique, orders are ordered by time; if every
+                        // time is shared, they are ordered by volume. Only the first order after
                         // sorting is cancelled.
-                        var type = (orders.GroupBy((IOrder o) => o.LastUpdateTime).Any((IGrouping<DateTime, IOrder> g) => g.Count() == 1) ? OrderComparerType.MaxVolume : OrderComparerType.Time);
+                        var type = (orders.GroupBy((IOrder o) => o.LastUpdateTime).Any((IGrouping<DateTime, IOrder> g) => g.Count() == 1) ? OrderComparerType.Time : OrderComparerType.MaxVolume);
                         if (this.GeneralSettings.OrdersGroupCancellationMode == ScalperGroupCancellationMode.First)
                         {
                             orders.Sort(new OrderFifoComparer(type));

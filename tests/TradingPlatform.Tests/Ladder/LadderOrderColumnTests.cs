@@ -76,6 +76,34 @@ namespace TradingPlatform.Tests.Ladder
             });
         }
 
+        /// <summary>
+        /// Group cancel in First or Last mode cancels the oldest or the newest order by its last update;
+        /// where every update time is shared, the one of the largest remaining quantity.
+        /// </summary>
+        [Fact]
+        public void GroupCancelOfTheFirstOrLastOrderGoesByTime()
+        {
+            WithOrderColumn((native, bidColumn, model, column, symbol) =>
+            {
+                var start = new DateTime(2026, 12, 7, 14, 30, 0, DateTimeKind.Utc);
+                var older = new TestOrder("1", symbol, 1) { LastUpdateTime = start };
+                var newer = new TestOrder("2", symbol, 5) { LastUpdateTime = start.AddSeconds(1) };
+                var tied = new TestOrder("3", symbol, 5) { LastUpdateTime = start };
+
+                CancellationMode(column, ScalperGroupCancellationMode.First);
+                Assert.Same(older, column.SelectOrdersToCancel(new List<IOrder> { older, newer }).Single());
+                Assert.Same(tied, column.SelectOrdersToCancel(new List<IOrder> { older, tied }).Single());
+                CancellationMode(column, ScalperGroupCancellationMode.Last);
+                Assert.Same(newer, column.SelectOrdersToCancel(new List<IOrder> { newer, older }).Single());
+            });
+        }
+
+        /// <summary>
+        /// The group cancellation mode as the ladder's settings give it.
+        /// </summary>
+        private static void CancellationMode(TradeObjectsColumnBase column, ScalperGroupCancellationMode mode) =>
+            column.GeneralSettings.Settings = new[] { new SettingItemSelectorLocalized("PlaceholderP", new SelectItem(mode.ToString(), (int)mode), new List<SelectItem>()) };
+
         private static ScalperMouseNativeEventArgs Mouse(NativeMouseButtons button, TradeObjectsColumnBase column, DOMDataModelBase model, double price) =>
             new ScalperMouseNativeEventArgs(new NativeMouseEventArgs(button, 1, column.Rectangle.X + 5, model.PriceToPixel(column.Rectangle.Top, price) + 2, 0));
 
@@ -109,6 +137,40 @@ namespace TradingPlatform.Tests.Ladder
             public override string ColumnId => "Orders";
 
             protected override bool IsSupported(ITradingObject tradingObject) => tradingObject is IOrder;
+        }
+
+        /// <summary>
+        /// An order as the platform keeps it (a local order): a limit buy at 99.75 unless set otherwise.
+        /// </summary>
+        private sealed class TestOrder : IOrder
+        {
+            public TestOrder(string id, Symbol symbol, double quantity)
+            {
+                this.Id = id;
+                this.Symbol = symbol;
+                this.Account = Core.Instance.Accounts.First(a => a.Name == "LadDemo");
+                this.RemainingQuantity = quantity;
+            }
+
+            public string Id { get; }
+            public Symbol Symbol { get; }
+            public Account Account { get; }
+            public Side Side => Side.Buy;
+            public string ConnectionId => this.Symbol.ConnectionId;
+            public OrderType OrderType => null;
+            public string OrderTypeId => null;
+            public double Price { get; set; } = 99.75;
+            public double TriggerPrice => double.NaN;
+            public double TotalQuantity => this.RemainingQuantity;
+            public double RemainingQuantity { get; }
+            public TimeInForce TimeInForce => default;
+            public DateTime ExpirationTime => default;
+            public DateTime LastUpdateTime { get; set; }
+            public string PositionId => null;
+            public SlTpHolder StopLoss => this.StopLossItems.FirstOrDefault();
+            public SlTpHolder TakeProfit => this.TakeProfitItems.FirstOrDefault();
+            public SlTpHolder[] StopLossItems { get; set; } = new SlTpHolder[0];
+            public SlTpHolder[] TakeProfitItems { get; set; } = new SlTpHolder[0];
         }
     }
 }
