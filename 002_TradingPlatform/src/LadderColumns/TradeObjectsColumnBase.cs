@@ -147,9 +147,9 @@ namespace LadderColumns
         {
             if (startIndex == 0)
             {
-                (LinkedColumn ?? this).RemoveSlTpByKey(order.Id + Texts.IdSeparator() + (stopLoss ? Texts.StopLossTag() : Texts.TakeProfitTag()), parent);
+                (LinkedColumn ?? this).RemoveSlTpByKey(order.Id + (stopLoss ? Texts.StopLossKeySuffix() : Texts.TakeProfitKeySuffix()), parent);
             }
-            for (var i = Math.Max(startIndex, 1); (LinkedColumn ?? this).RemoveSlTpByKey($"{order.Id}{Texts.IdSeparator()}{(stopLoss ? Texts.StopLossTag() : Texts.TakeProfitTag())}{i}", parent); i++)
+            for (var i = Math.Max(startIndex, 1); (LinkedColumn ?? this).RemoveSlTpByKey($"{order.Id}{(stopLoss ? Texts.StopLossKeySuffix() : Texts.TakeProfitKeySuffix())}{i}", parent); i++)
             {
             }
         }
@@ -281,9 +281,8 @@ namespace LadderColumns
                         (LinkedColumn ?? this).AddSlTp(order, tradeObject, num, true, i);
                     }
 
-                    // Only items from index Length+1 upward are removed here. The item at index
-                    // Length itself is never removed by this call.
-                    this.RemoveStaleSlTp(order, tradeObject, true, order.StopLossItems.Length + 1);
+                    // Items from index Length upward are no longer on the order and are removed.
+                    this.RemoveStaleSlTp(order, tradeObject, true, order.StopLossItems.Length);
                 }
                 else
                 {
@@ -308,7 +307,7 @@ namespace LadderColumns
                         (LinkedColumn ?? this).AddSlTp(order, tradeObject, num2, false, j);
                     }
 
-                    this.RemoveStaleSlTp(order, tradeObject, false, order.TakeProfitItems.Length + 1);
+                    this.RemoveStaleSlTp(order, tradeObject, false, order.TakeProfitItems.Length);
                 }
                 else
                 {

@@ -99,10 +99,49 @@ namespace TradingPlatform.Tests.Ladder
         }
 
         /// <summary>
+        /// An order whose stop losses and take profits stand in the linked column, updated with one stop
+        /// loss fewer and no take profit: the linked column keeps only the stop loss left.
+        /// </summary>
+        [Fact]
+        public void AnUpdatedOrderLeavesNoStaleStopLossOrTakeProfitInTheLinkedColumn()
+        {
+            WithOrderColumn((native, bidColumn, model, column, symbol) =>
+            {
+                var linked = new OrderColumn(column.GeneralSettings, model);
+                try
+                {
+                    column.LinkedColumn = linked;
+                    var order = new TestOrder("SLTP1", symbol, 1) { Price = 100 };
+                    order.StopLossItems = new[] { SlTpHolder.CreateSL(99, PriceMeasurement.Absolute), SlTpHolder.CreateSL(98.5, PriceMeasurement.Absolute) };
+                    order.TakeProfitItems = new[] { SlTpHolder.CreateTP(101, PriceMeasurement.Absolute) };
+                    AddOrder(column, order);
+                    Assert.Equal(new[] { 98.5, 99, 101 }, linked.GetTradeObjectsPrices().OrderBy(p => p));
+
+                    order.StopLossItems = new[] { order.StopLossItems[0] };
+                    order.TakeProfitItems = new SlTpHolder[0];
+                    AddOrder(column, order);
+
+                    Assert.Equal(new[] { 99.0 }, linked.GetTradeObjectsPrices());
+                    Assert.Equal(new[] { 100.0 }, column.GetTradeObjectsPrices());
+                }
+                finally
+                {
+                    linked.Dispose();
+                }
+            });
+        }
+
+        /// <summary>
         /// The group cancellation mode as the ladder's settings give it.
         /// </summary>
         private static void CancellationMode(TradeObjectsColumnBase column, ScalperGroupCancellationMode mode) =>
             column.GeneralSettings.Settings = new[] { new SettingItemSelectorLocalized("PlaceholderP", new SelectItem(mode.ToString(), (int)mode), new List<SelectItem>()) };
+
+        /// <summary>
+        /// An order added or updated as the column's order events hand it on.
+        /// </summary>
+        private static void AddOrder(TradeObjectsColumnBase column, IOrder order) =>
+            typeof(TradeObjectsColumnBase).GetMethod("AddOrder", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(column, new object[] { order });
 
         private static ScalperMouseNativeEventArgs Mouse(NativeMouseButtons button, TradeObjectsColumnBase column, DOMDataModelBase model, double price) =>
             new ScalperMouseNativeEventArgs(new NativeMouseEventArgs(button, 1, column.Rectangle.X + 5, model.PriceToPixel(column.Rectangle.Top, price) + 2, 0));
