@@ -866,7 +866,7 @@ namespace ScalperTools
 
         /// <summary>
         /// Attaching to an occupied side delegates to that side's tool, whose return value replaces
-        /// it. For the left side the tool is then attached once more to the result.
+        /// it. Where the left side's tool gives nothing back, a new order group takes the tool.
         /// </summary>
         public override ScalperTool Attach(ScalperTool tool)
 
@@ -920,9 +920,9 @@ namespace ScalperTools
 
                     leftTool = new OrderGroupTool(Context);
 
-                }
+                    this.leftTool.Attach(tool);
 
-                this.leftTool.Attach(tool);
+                }
 
             }
 

@@ -132,6 +132,33 @@ namespace TradingPlatform.Tests.Ladder
         }
 
         /// <summary>
+        /// A split cell of the scalper attaches a marker to its left side once: a group of markers of no
+        /// order or position put on the empty side, then one more marker, holds the three markers.
+        /// </summary>
+        [Fact]
+        public void ASplitCellAttachesAMarkerToItsLeftSideOnce()
+        {
+            Program.LoadTheme();
+            var group = new ScalperCore.MixedGroupTool(null);
+            group.Combine(new Marker());
+            group.Combine(new Marker());
+            var split = new SplitTool(null);
+
+            split.Attach(group);
+            split.Attach(new Marker());
+
+            Assert.Equal(3, group.Items.Count);
+        }
+
+        private sealed class Marker : ScalperCore.ScalperTool
+        {
+            public Marker()
+                : base(null)
+            {
+            }
+        }
+
+        /// <summary>
         /// The group cancellation mode as the ladder's settings give it.
         /// </summary>
         private static void CancellationMode(TradeObjectsColumnBase column, ScalperGroupCancellationMode mode) =>
