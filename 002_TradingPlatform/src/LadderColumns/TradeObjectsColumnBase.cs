@@ -107,6 +107,7 @@ namespace LadderColumns
             this.orderParameters = orderParameters;
             this.editor = editor;
             this.mousePrice = double.NaN;
+            this.mouseDownPrice = double.NaN;
             this.tradeObjectsByPrice = new ConcurrentDictionary<double, TradeObject>();
             this.tradeObjectsById = new ConcurrentDictionary<string, TradeObject>();
             this.pricesById = new ConcurrentDictionary<string, double>();
@@ -146,9 +147,9 @@ namespace LadderColumns
         {
             if (startIndex == 0)
             {
-                (LinkedColumn ?? this).RemoveSlTpByKey(order.Id + Texts.IdSeparator() + (stopLoss ? Texts.StopLossTag() : Texts.TakeProfitTag()), parent);
+                (LinkedColumn ?? this).RemoveSlTpByKey(order.Id + (stopLoss ? Texts.StopLossKeySuffix() : Texts.TakeProfitKeySuffix()), parent);
             }
-            for (var i = Math.Max(startIndex, 1); (LinkedColumn ?? this).RemoveSlTpByKey($"{order.Id}{Texts.IdSeparator()}{(stopLoss ? Texts.StopLossTag() : Texts.TakeProfitTag())}{i}", parent); i++)
+            for (var i = Math.Max(startIndex, 1); (LinkedColumn ?? this).RemoveSlTpByKey($"{order.Id}{(stopLoss ? Texts.StopLossKeySuffix() : Texts.TakeProfitKeySuffix())}{i}", parent); i++)
             {
             }
         }
@@ -280,9 +281,8 @@ namespace LadderColumns
                         (LinkedColumn ?? this).AddSlTp(order, tradeObject, num, true, i);
                     }
 
-                    // Only items from index Length+1 upward are removed here. The item at index
-                    // Length itself is never removed by this call.
-                    this.RemoveStaleSlTp(order, tradeObject, true, order.StopLossItems.Length + 1);
+                    // Items from index Length upward are no longer on the order and are removed.
+                    this.RemoveStaleSlTp(order, tradeObject, true, order.StopLossItems.Length);
                 }
                 else
                 {
@@ -307,7 +307,7 @@ namespace LadderColumns
                         (LinkedColumn ?? this).AddSlTp(order, tradeObject, num2, false, j);
                     }
 
-                    this.RemoveStaleSlTp(order, tradeObject, false, order.TakeProfitItems.Length + 1);
+                    this.RemoveStaleSlTp(order, tradeObject, false, order.TakeProfitItems.Length);
                 }
                 else
                 {
@@ -1184,10 +1184,10 @@ namespace LadderColumns
                 case ScalperGroupCancellationMode.First:
                 case ScalperGroupCancellationMode.Last:
                     {
-                        // If any update time is unique, orders are ordered by volume; if every
-                        // time is shared, they are ordered by time. Only the first order after
+                        // If any update time is unique, orders are ordered by time; if every
+                        // time is shared, they are ordered by volume. Only the first order after
                         // sorting is cancelled.
-                        var type = (orders.GroupBy((IOrder o) => o.LastUpdateTime).Any((IGrouping<DateTime, IOrder> g) => g.Count() == 1) ? OrderComparerType.MaxVolume : OrderComparerType.Time);
+                        var type = (orders.GroupBy((IOrder o) => o.LastUpdateTime).Any((IGrouping<DateTime, IOrder> g) => g.Count() == 1) ? OrderComparerType.Time : OrderComparerType.MaxVolume);
                         if (this.GeneralSettings.OrdersGroupCancellationMode == ScalperGroupCancellationMode.First)
                         {
                             orders.Sort(new OrderFifoComparer(type));
@@ -1246,9 +1246,9 @@ namespace LadderColumns
                 }
 
                 // In lot mode, remaining quantity is multiplied by the lot size, e.g. 3 × 100 =
-                // 300. Only orders accepted by IsSupported are counted, with no account or symbol
-                // filter applied here.
-                double num = Core.Instance.GetOrdersAndLocalOrders().Where(this.IsSupportedOrder).Sum((IOrder o) => ScalperRendererBase.DisplayQuantityInLots ? (o.RemainingQuantity * o.Symbol.LotSize) : o.RemainingQuantity);
+                // 300. Only the column's own orders (its symbol and account) accepted by
+                // IsSupported are counted.
+                double num = Core.Instance.GetOrdersAndLocalOrders().Where(this.IsOwnOrder).Where(this.IsSupportedOrder).Sum((IOrder o) => ScalperRendererBase.DisplayQuantityInLots ? (o.RemainingQuantity * o.Symbol.LotSize) : o.RemainingQuantity);
                 this.TotalQuantity = num;
                 this.TotalQuantityText = Model.Symbol.FormatQuantity(num, ScalperRendererBase.DisplayQuantityInLots, ScalperRendererBase.AbbreviateVolumes);
             }
