@@ -252,8 +252,8 @@ namespace 겱
 
 			Font drawFont = this.Font == null ? this.GeneralSettings.MainTextFont : this.Font;
 
-			// Starts at double.MinValue so that a profile with only negative values still yields a
-			// real maximum. If there are no price levels it stays at MinValue, but then the row
+			// The largest size of a value, so that a profile of negative values (a delta) scales
+			// its bars too. If there are no price levels it stays at MinValue, but then the row
 			// loop finds no level to draw.
 			double maxPrice = double.MinValue;
 
@@ -261,7 +261,7 @@ namespace 겱
 			{
 				double currentPriceVolume = price.Value.GetValue(this.FieldType);
 
-				maxPrice = Math.Max(maxPrice, currentPriceVolume);
+				maxPrice = Math.Max(maxPrice, Math.Abs(currentPriceVolume));
 			}
 
 			VolumeAnalysisResultItemFieldTypeGroup typeGroup = VolumeAnalysisUtils.GetGroup(this.FieldType);
@@ -288,13 +288,11 @@ namespace 겱
 				// grows and never shrinks.
 				this.contentWidth = Math.Max(this.contentWidth, (int)valueToPrint + 6);
 
-				// The bar length is the absolute value scaled against the largest value in the
-				// profile. Example: 40 against a maximum of 200 in a 100 pixel column gives 20
-				// pixels. Negative values use their absolute size, but the maximum is taken from
-				// the signed values.
-				int lengthInPixels = (int)(Math.Abs(priceVolume) / vaMaxVolume * this.Rectangle.Width);
-				// Clamped so that a bar never runs past the column, since the maximum is signed
-				// and an absolute value can exceed it.
+				// The bar length is the absolute value scaled against the largest absolute value in
+				// the profile. Example: 40 against a maximum of 200 in a 100 pixel column gives 20
+				// pixels. A profile of zeros has no bars.
+				int lengthInPixels = vaMaxVolume > 0 ? (int)(Math.Abs(priceVolume) / vaMaxVolume * this.Rectangle.Width) : 0;
+				// Clamped so that a bar never runs past the column.
 				lengthInPixels = Math.Min(lengthInPixels, this.Rectangle.Width);
 
 				// The point of control is matched by exact price equality with the price stored in
@@ -316,10 +314,9 @@ namespace 겱
 					double vBid = priceItem.GetValue(VolumeAnalysisField.GBid);
 
 					// Splits the bar into an ask part and a bid part in proportion to the ask
-					// volume over the delta value. Example: ask 30, delta 10, bar length 50 gives
-					// 30 * 50 / 10 = 150 pixels, so the ask part can run past the bar and the bid
-					// part can get a negative width.
-					int lengthInPixelsDelta = (int)Math.Floor(vAsk * lengthInPixels / priceVolume);
+					// volume's share of ask and bid. Example: ask 30, bid 20, bar length 50 gives
+					// 30 * 50 / 50 = 30 pixels of ask and 20 of bid.
+					int lengthInPixelsDelta = (int)Math.Floor(vAsk * lengthInPixels / (vAsk + vBid));
 
 					Brush wordBrushBid = this.GetDOMColors(typeGroup, -vBid, drawPOC, drawInRange).VolumeBrush;
 					Brush wordBrushAsk = this.GetDOMColors(typeGroup, vAsk, drawPOC, drawInRange).VolumeBrush;
@@ -341,8 +338,7 @@ namespace 겱
 						reqArea2 = new Rectangle(this.Rectangle.Right - lengthInPixels + lengthInPixelsDelta, currentYPos, lengthInPixels - lengthInPixelsDelta, this.Level2Model.Tick_HeightPixel);
 					}
 
-					// A part with zero or negative width is skipped, since the split above can
-					// give either.
+					// A part with zero width (no ask or no bid volume) is skipped.
 					if (reqArea1.Width > 0)
 						gr.FillRectangle(wordBrushAsk, reqArea1);
 

@@ -1,0 +1,107 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using TradingPlatform.BusinessLayer;
+using TradingPlatform.PresentationLayer.Plugins;
+using TradingPlatform.PresentationLayer.Renderers;
+using TradingPlatform.PresentationLayer.Renderers.LadderView.Model;
+using TradingPlatform.PresentationLayer.Renderers.Scalper;
+using TradingPlatform.PresentationLayer.Renderers.Scalper.Controls;
+using TradingPlatform.PresentationLayer.Renderers.Scalper.Model;
+using TradingPlatform.Start;
+using TradingPlatform.Tests.Views;
+using Xunit;
+using static TradingPlatform.Tests.Ladder.LadderClickOrderTests;
+
+namespace TradingPlatform.Tests.Ladder
+{
+    /// <summary>
+    /// The ladder's volume analysis column (겱.VolumeAnalysisScalperColumn): the profile of the symbol's
+    /// trades drawn as a bar per price.
+    /// </summary>
+    public class LadderVolumeColumnTests
+    {
+        /// <summary>
+        /// Every price sold more than it bought (4 sold at 99.50; 1 bought and 3 sold at 99.75): the delta
+        /// profile's bars are scaled by the largest delta's size, the column's width at 99.50 and half of
+        /// it at 99.75; delta split into its bought and sold parts keeps the bar of 99.75 as long, and
+        /// inside the column.
+        /// </summary>
+        [Fact]
+        public void DeltaBarsOfNegativeDeltasAreScaledByTheLargestAndSplitWithinTheBar()
+        {
+            WithDeltaColumn((column, model) =>
+            {
+                var r = column.Rectangle;
+                var rows = Rows(model);
+                foreach (var field in new[] { VolumeAnalysisField.DeltaProfile, VolumeAnalysisField.GDelta })
+                {
+                    column.FieldType = field;
+                    using (var bitmap = new Bitmap(r.Right + 10, r.Bottom + 1))
+                    {
+                        using (var gr = Graphics.FromImage(bitmap))
+                            column.Draw(gr);
+                        Func<double, int, Color> pixel = (price, x) => bitmap.GetPixel(r.X + x, r.Y + rows.FindIndex(it => it.Price == price) * model.Tick_HeightPixel + 1);
+                        Color blank = bitmap.GetPixel(r.Right + 5, r.Y + 1);
+
+                        Assert.NotEqual(blank, pixel(99.50, 76));
+                        Assert.NotEqual(blank, pixel(99.75, 36));
+                        Assert.Equal(blank, pixel(99.75, 44));
+                        Assert.Equal(blank, pixel(99.75, -10));
+                    }
+                }
+            });
+        }
+
+        /// <summary>
+        /// A volume column (80 pixels wide from x 30, bars from the left) on a ladder of a feed whose
+        /// trades are 1 bought and 3 sold at 99.75 and 4 sold at 99.50, its profile calculated.
+        /// </summary>
+        private static void WithDeltaColumn(Action<겱.VolumeAnalysisScalperColumn, Level2ModelBase> test)
+        {
+            string feed = Path.GetTempFileName();
+            File.WriteAllLines(feed, new[]
+            {
+                "# symbol=VOLTEST tick=0.25 account=VolDemo balance=100000 replay=2026-12-07T14:30:02Z",
+                "2026-12-07T14:29:00Z,buy,99.75,1",
+                "2026-12-07T14:29:10Z,sell,99.75,3",
+                "2026-12-07T14:29:20Z,sell,99.50,4",
+                "2026-12-07T14:30:01Z,ask,100.00,2",
+                "2026-12-07T14:30:01Z,bid,99.75,4"
+            });
+            Resources.Initialize();
+            Program.LoadTheme();
+            var connection = Core.Instance.Connections.Connect(feed);
+            var native = new NativeControlStub { Size = new Size(400, 400) };
+            Symbol symbol = Core.Instance.Symbols.First(s => s.Name == "VOLTEST");
+            Account account = Core.Instance.Accounts.First(a => a.Name == "VolDemo");
+            var dom = new DOMControl(native, new OrderContext(Plugin.LADDER_VIEW, () => symbol, () => account), null, new FormattedValueProvider());
+            try
+            {
+                dom.Initialize();
+                dom.OnThemeChanged();
+                dom.Symbol = symbol;
+                dom.Account = account;
+                dom.Populate();
+                dom.OnResize();
+                var model = (Level2ModelBase)Field(dom, typeof(ScalperControlBase), "model");
+                NativeControlStub.WaitFor(() => Rows(model).Any(it => it.Price == 99.50));
+                var column = new 겱.VolumeAnalysisScalperColumn(new ScalperGeneralSettings(), model, null);
+                column.OnThemeChanged();
+                column.Rectangle = new Rectangle(30, 0, 80, Rows(model).Count * model.Tick_HeightPixel);
+                column.TryReload();
+                column.TickAsync();
+                Assert.True(NativeControlStub.WaitFor(() => column.VolumeAnalysisResult?.PriceLevels.Count == 2));
+                test(column, model);
+                column.Dispose();
+            }
+            finally
+            {
+                dom.Dispose();
+                Core.Instance.Connections.RemoveConnection(connection);
+                File.Delete(feed);
+            }
+        }
+    }
+}
