@@ -825,6 +825,8 @@ namespace 겱
 			// Takes one tick off the end so that the upper bound falls inside the range.
 			DateTime to = this.range.To.AddTicks(-1);
 
+			if (this.Level2Model == null || this.Level2Model.Symbol == null)
+				return;
 			if (!this.ShowOnlyCurrentSession)
 			{
 				Period period = this.range.Period;
@@ -855,8 +857,6 @@ namespace 겱
 			else if (this.range.From == this.range.To)
 				return;
 
-			if (this.Level2Model == null || this.Level2Model.Symbol == null)
-				return;
 			ISessionsContainer sessionsContainer = this.InnerSessionContainer ?? (this.Level2Model as v).SessionsContainer;
 
 			this.VolumeAnalysisTask = Core.Instance.VolumeAnalysis.CalculateProfile(new VolumeAnalysisCalculationRequest()
@@ -925,7 +925,7 @@ namespace 겱
 
 				visilibilityMI.Items.Add(new NativeMenuItem()
 				{
-					Text = VolumeAnalysisUtils.GetLocalized(type, this.Level2Model.Symbol.VolumeType),
+					Text = VolumeAnalysisUtils.GetLocalized(type, this.Level2Model == null || this.Level2Model.Symbol == null ? SymbolVolumeType.REGULAR : this.Level2Model.Symbol.VolumeType),
 					IsCheckable = true,
 					Checked = this.FieldType == type,
 					Action = item =>

@@ -23,6 +23,30 @@ namespace TradingPlatform.Tests.Ladder
     public class LadderVolumeColumnTests
     {
         /// <summary>
+        /// Before the ladder has a symbol, and on a column made before its model, the column's context
+        /// menu is built and a reload asked of it runs without a fault (it has nothing to calculate yet).
+        /// </summary>
+        [Fact]
+        public void MenuAndReloadWorkBeforeTheLadderHasASymbol()
+        {
+            Resources.Initialize();
+            Program.LoadTheme();
+            var model = new DOMDataModelBase(null);
+            var column = new 겱.VolumeAnalysisScalperColumn(new ScalperGeneralSettings(), model, null);
+            Assert.Null(model.Symbol);
+
+            Assert.NotEmpty(column.GetCurrentMenuItems());
+            column.TryReload(true);
+            column.TickAsync();
+            Assert.Null(column.VolumeAnalysisResult);
+
+            var unset = new 겱.VolumeAnalysisScalperColumn(new ScalperGeneralSettings(), null, null);
+            unset.TryReload(true);
+            unset.TickAsync();
+            Assert.NotEmpty(unset.GetCurrentMenuItems());
+        }
+
+        /// <summary>
         /// Every price sold more than it bought (4 sold at 99.50; 1 bought and 3 sold at 99.75): the delta
         /// profile's bars are scaled by the largest delta's size, the column's width at 99.50 and half of
         /// it at 99.75; delta split into its bought and sold parts keeps the bar of 99.75 as long, and
