@@ -340,11 +340,11 @@ namespace 겱
 				return;
 			}
 
-			// PendingModify is cleared only when the removal request fails; declining the
-			// confirmation leaves it set.
-			this.PendingModify = true;
+			// PendingModify is set only while a removal request is asked for or awaited; declining
+			// the confirmation or a failed request clears it.
 			if (this.ParentOrder != null)
 			{
+				this.PendingModify = true;
 				var modParams = new ModifyOrderRequestParameters(this.ParentOrder)
 				{
 					TakeProfit = null
@@ -355,6 +355,7 @@ namespace 겱
 					{
 						if (t != MessageBoxResult.Yes)
 						{
+							this.PendingModify = false;
 							return;
 						}
 						Task.Run(
