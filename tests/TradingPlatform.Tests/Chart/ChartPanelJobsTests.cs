@@ -10,7 +10,10 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Price_scale;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.View;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Overlays;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Extensions;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Views;
 using Xunit;
@@ -238,6 +241,53 @@ namespace TradingPlatform.Tests.Chart
                 applied();
 
                 Assert.Contains(overlay, feed.Chart.Overlays);
+            }
+        }
+
+        /// <summary>
+        /// The View menu's day high/low item is checked while the lines show, Ctrl+Z hides them again and
+        /// Ctrl+Y shows them; the chart's settings applied as they are (a duplicate, a template) keep them shown.
+        /// </summary>
+        [Fact]
+        public void TheDayHighLowItemIsCheckedUndoneAndKeptBySettings()
+        {
+            using (var feed = new FeedChart())
+            {
+                ChartDayHighLowRenderer renderer = feed.Chart.DayHighLowRenderer;
+                feed.Chart.CommandProcessor.ExecuteCommand(new ShowDayHighLowChartCommand(feed.Chart));
+                Assert.True(renderer.Visible);
+                NativeMenuItem item = new ShowDayHighLowChartCommand(feed.Chart).ToNativeMenuItem(feed.Chart.CommandProcessor);
+                Assert.True(item.IsCheckable && item.Checked);
+
+                feed.Chart.CommandProcessor.Undo();
+                Assert.False(renderer.Visible);
+                feed.Chart.CommandProcessor.Redo();
+                Assert.True(renderer.Visible);
+
+                feed.Chart.Settings = feed.Chart.Settings;
+                Assert.True(renderer.Visible);
+            }
+        }
+
+        /// <summary>
+        /// The price scale menu's Fit drawings item is checked while drawings count in the auto scale, and
+        /// Ctrl+Z takes the switch back.
+        /// </summary>
+        [Fact]
+        public void TheFitDrawingsItemIsCheckedAndUndone()
+        {
+            using (var feed = new FeedChart())
+            {
+                ChartToolRenderer tools = feed.Chart.MainWindow.GetRenderer<ChartToolRenderer>();
+                bool before = tools.UseInAutoScale;
+                feed.Chart.CommandProcessor.ExecuteCommand(new FitDrawingsChartCommand(feed.Chart.MainWindow));
+                NativeMenuItem item = new FitDrawingsChartCommand(feed.Chart.MainWindow).ToNativeMenuItem(feed.Chart.CommandProcessor);
+                Assert.True(item.IsCheckable);
+                Assert.Equal(!before, item.Checked);
+
+                feed.Chart.CommandProcessor.Undo();
+
+                Assert.Equal(before, tools.UseInAutoScale);
             }
         }
     }

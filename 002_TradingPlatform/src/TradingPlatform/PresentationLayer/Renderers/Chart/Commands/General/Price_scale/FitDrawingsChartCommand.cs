@@ -5,7 +5,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Pri
     /// <summary>
     /// Command for show \ hide use drawings in auto scale.
     /// </summary>
-    public class FitDrawingsChartCommand : IChartCommand
+    public class FitDrawingsChartCommand : IChartCommand, ICheckable, IUndoRedo
     {
         /// <summary>
         /// Kept so that Enabled can read the window's scale behavior.

@@ -5,7 +5,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
     /// <summary>
     /// Command for show \ hide <see cref="ChartDayHighLowRenderer"/> object.
     /// </summary>
-    public class ShowDayHighLowChartCommand : IChartCommand
+    public class ShowDayHighLowChartCommand : IChartCommand, ICheckable, IUndoRedo
     {
         /// <summary>
         /// Held for the command's lifetime; only the chart constructor sets it, and Dispose clears
