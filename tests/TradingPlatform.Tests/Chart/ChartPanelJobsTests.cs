@@ -246,7 +246,8 @@ namespace TradingPlatform.Tests.Chart
 
         /// <summary>
         /// The View menu's day high/low item is checked while the lines show, Ctrl+Z hides them again and
-        /// Ctrl+Y shows them; the chart's settings applied as they are (a duplicate, a template) keep them shown.
+        /// Ctrl+Y shows them; the chart's settings applied as they are (a duplicate, a template) keep them and
+        /// the previous close line shown.
         /// </summary>
         [Fact]
         public void TheDayHighLowItemIsCheckedUndoneAndKeptBySettings()
@@ -254,6 +255,7 @@ namespace TradingPlatform.Tests.Chart
             using (var feed = new FeedChart())
             {
                 ChartDayHighLowRenderer renderer = feed.Chart.DayHighLowRenderer;
+                feed.Chart.CommandProcessor.ExecuteCommand(new ShowPreviousCloseLineChartCommand(feed.Chart));
                 feed.Chart.CommandProcessor.ExecuteCommand(new ShowDayHighLowChartCommand(feed.Chart));
                 Assert.True(renderer.Visible);
                 NativeMenuItem item = new ShowDayHighLowChartCommand(feed.Chart).ToNativeMenuItem(feed.Chart.CommandProcessor);
@@ -265,7 +267,7 @@ namespace TradingPlatform.Tests.Chart
                 Assert.True(renderer.Visible);
 
                 feed.Chart.Settings = feed.Chart.Settings;
-                Assert.True(renderer.Visible);
+                Assert.True(renderer.Visible && renderer.PrevCloseVisible);
             }
         }
 

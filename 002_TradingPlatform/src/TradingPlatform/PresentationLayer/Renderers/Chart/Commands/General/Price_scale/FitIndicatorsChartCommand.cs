@@ -5,7 +5,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Pri
     /// <summary>
     /// Command for show \ hide use indicators in auto scale.
     /// </summary>
-    public class FitIndicatorsChartCommand : IChartCommand
+    public class FitIndicatorsChartCommand : IChartCommand, ICheckable, IUndoRedo
     {
         /// <summary>
         /// The only field. The window and chart are reached through it on every access.

@@ -5,7 +5,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Pri
     /// <summary>
     /// Command for show \ hide use orders in auto scale.
     /// </summary>
-    public class FitOrdersChartCommand : IChartCommand
+    public class FitOrdersChartCommand : IChartCommand, ICheckable, IUndoRedo
     {
         /// <summary>
         /// The only field; the trading-tools renderer is reached through the chart each time.

@@ -3,7 +3,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Pri
     /// <summary>
     /// Command for show \ hide use VWAP in auto scale.
     /// </summary>
-    public class FitVwapChartCommand : IChartCommand
+    public class FitVwapChartCommand : IChartCommand, ICheckable, IUndoRedo
     {
         /// <summary>
         /// The VWAP flag is read through the chart's volume analysis set each time.

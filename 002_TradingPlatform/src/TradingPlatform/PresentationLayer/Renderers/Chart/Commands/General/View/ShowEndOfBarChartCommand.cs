@@ -3,7 +3,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
     /// <summary>
     /// Command for show \ hide <see cref="ChartEndofBarRenderer"/> object.
     /// </summary>
-    public class ShowEndOfBarChartCommand : IChartCommand
+    public class ShowEndOfBarChartCommand : IChartCommand, ICheckable, IUndoRedo
     {
         /// <summary>
         /// The renderer is read through the chart on every access, so a renderer the chart swaps in

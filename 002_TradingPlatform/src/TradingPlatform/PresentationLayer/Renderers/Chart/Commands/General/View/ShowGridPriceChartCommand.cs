@@ -3,7 +3,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
     /// <summary>
     /// Command for show \ hide <see cref="ChartPriceScaleRenderer"/> object. Responsible for show \ hide grid on price scale.
     /// </summary>
-    public class ShowGridPriceChartCommand : IChartCommand
+    public class ShowGridPriceChartCommand : IChartCommand, ICheckable, IUndoRedo
     {
         /// <summary>
         /// The grid flag lives in the chart's price-scale settings, not on a renderer object.

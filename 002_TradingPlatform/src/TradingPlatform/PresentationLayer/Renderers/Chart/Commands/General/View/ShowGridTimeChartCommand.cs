@@ -3,7 +3,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
     /// <summary>
     /// Command for show \ hide <see cref="ChartTimeScaleRenderer"/> object. Responsible for show \ hide grid on time scale.
     /// </summary>
-    public class ShowGridTimeChartCommand : IChartCommand
+    public class ShowGridTimeChartCommand : IChartCommand, ICheckable, IUndoRedo
     {
         /// <summary>
         /// Same pattern as the price grid, but it works on the time-scale settings.

@@ -5,7 +5,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
     /// <summary>
     /// Command for show \ hide <see cref="InfoWindowRenderer"/> object.
     /// </summary>
-    public class ShowInfoWindowChartCommand : IChartCommand
+    public class ShowInfoWindowChartCommand : IChartCommand, ICheckable
     {
         private Chart chart;
         private InfoWindowRenderer infoWindowRenderer;

@@ -3,7 +3,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
     /// <summary>
     /// Command for show \ hide previous close line.
     /// </summary>
-    public class ShowPreviousCloseLineChartCommand : IChartCommand
+    public class ShowPreviousCloseLineChartCommand : IChartCommand, ICheckable, IUndoRedo
     {
         /// <summary>
         /// The flag lives on the chart's DayHighLowRenderer and is read again on each access.

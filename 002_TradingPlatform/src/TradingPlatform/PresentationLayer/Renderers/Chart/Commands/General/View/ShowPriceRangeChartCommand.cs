@@ -5,7 +5,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
     /// <summary>
     /// Command for show \ hide price limits on <see cref="ChartDayHighLowRenderer"/> object.
     /// </summary>
-    public class ShowPriceRangeChartCommand : IChartCommand
+    public class ShowPriceRangeChartCommand : IChartCommand, ICheckable, IUndoRedo
     {
         /// <summary>
         /// Unlike the other commands here, the renderer is looked up once in the constructor and

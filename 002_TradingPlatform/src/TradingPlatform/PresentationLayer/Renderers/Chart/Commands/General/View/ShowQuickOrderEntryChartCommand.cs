@@ -3,7 +3,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
     /// <summary>
     /// Command for show \ hide <see cref="ChartQuickOERenderer"/> object.
     /// </summary>
-    public class ShowQuickOrderEntryChartCommand : IChartCommand
+    public class ShowQuickOrderEntryChartCommand : IChartCommand, ICheckable, IUndoRedo
     {
         /// <summary>
         /// The renderer is read through the chart on every access.

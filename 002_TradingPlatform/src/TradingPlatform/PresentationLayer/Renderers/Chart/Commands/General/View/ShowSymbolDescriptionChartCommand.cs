@@ -3,7 +3,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
     /// <summary>
     /// Command for show \ hide <see cref="ChartSymbolDescOnChartRenderer"/> object.
     /// </summary>
-    public class ShowSymbolDescriptionChartCommand : IChartCommand
+    public class ShowSymbolDescriptionChartCommand : IChartCommand, ICheckable, IUndoRedo
     {
         /// <summary>
         /// The renderer is read through the chart on every access.

@@ -5,7 +5,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
     /// <summary>
     /// Command for show \ hide <see cref="ChartTimeToNextBarRenderer"/> object.
     /// </summary>
-    public class ShowTimeToNextBarChartCommand : IChartCommand
+    public class ShowTimeToNextBarChartCommand : IChartCommand, ICheckable, IUndoRedo
     {
         /// <summary>
         /// Null when the command is built from the renderer constructor, which also makes CanUndo

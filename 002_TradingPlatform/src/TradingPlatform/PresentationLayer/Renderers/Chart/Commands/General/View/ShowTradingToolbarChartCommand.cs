@@ -3,7 +3,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
     /// <summary>
     /// Command for show \ hide trading toolbar <see cref="Chart"/>.
     /// </summary>
-    public class ShowTradingToolbarChartCommand : IChartCommand
+    public class ShowTradingToolbarChartCommand : IChartCommand, ICheckable, IUndoRedo
     {
         /// <summary>
         /// The trading row state is owned by the chart.

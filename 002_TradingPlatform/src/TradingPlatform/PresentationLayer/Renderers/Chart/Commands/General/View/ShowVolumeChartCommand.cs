@@ -3,7 +3,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Vie
     /// <summary>
     /// Command for show \ hide <see cref="ChartVolumeBarsRenderer"/> object.
     /// </summary>
-    public class ShowVolumeChartCommand : IChartCommand
+    public class ShowVolumeChartCommand : IChartCommand, ICheckable, IUndoRedo
     {
         /// <summary>
         /// The volume renderer is read through the chart on every access.
