@@ -292,5 +292,25 @@ namespace TradingPlatform.Tests.Chart
                 Assert.Equal(before, tools.UseInAutoScale);
             }
         }
+
+        /// <summary>
+        /// The bars' high-low wick colours edited in the chart's style settings and handed back with the rest of
+        /// the list are taken: the bid/ask line colours beside them, the same pens as they were, do not undo them.
+        /// </summary>
+        [Fact]
+        public void EditedWickColoursAreKeptBesideTheBidAskColours()
+        {
+            using (var feed = new FeedChart())
+            {
+                ChartMainPriceRenderer renderer = feed.Chart.mainPriceRenderer;
+                IList<SettingItem> settings = renderer.Settings;
+                SettingItem wicks = ((IList<SettingItem>)settings.Single().Value).Single(i => i.Name == Str.wick_High_LowColorSettingItem);
+                wicks.Value = new PairColor(Color.Gold, Color.Purple, "", "");
+
+                renderer.Settings = settings;
+
+                Assert.Equal(new[] { Color.Gold.ToArgb(), Color.Purple.ToArgb() }, new[] { renderer.wickUpBorderColorPen.Color.ToArgb(), renderer.wickDownBorderColorPen.Color.ToArgb() });
+            }
+        }
     }
 }

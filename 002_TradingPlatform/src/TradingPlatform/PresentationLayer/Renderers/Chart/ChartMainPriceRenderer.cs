@@ -1734,6 +1734,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                         }
                     }
 
+                    // The bid/ask pair below shows the same pens; it is applied only where it differs from them as
+                    // they were, so the old pair handed back beside an edited wick pair does not undo the edit.
+                    int wickUpArgb = wickUpBorderColorPen.Color.ToArgb(), wickDownArgb = wickDownBorderColorPen.Color.ToArgb();
                     if (barDrawingSettings.TryGetValue(Str.wick_High_LowColorSettingItem, out SettingItem wickColorSettingsItem))
                     {
                         if (wickColorSettingsItem is SettingItemPairColor wickColorPairedItem)
@@ -1761,7 +1764,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
 
                     if (barDrawingSettings.TryGetValue(Str.tickBidAskPriceColorSettingsItem, out SettingItem wickColorSettingsItemSetting2))
                     {
-                        if (wickColorSettingsItemSetting2 is SettingItemPairColor wickColorSettingsItemPariedItem)
+                        if (wickColorSettingsItemSetting2 is SettingItemPairColor wickColorSettingsItemPariedItem && (((PairColor)wickColorSettingsItemPariedItem.Value).Color1.ToArgb() != wickUpArgb || ((PairColor)wickColorSettingsItemPariedItem.Value).Color2.ToArgb() != wickDownArgb))
                         {
                             wickUpBorderColorPen.Color = ((PairColor)wickColorSettingsItemPariedItem.Value).Color1;
                             wickDownBorderColorPen.Color = ((PairColor)wickColorSettingsItemPariedItem.Value).Color2;
