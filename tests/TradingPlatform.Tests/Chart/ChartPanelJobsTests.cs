@@ -272,17 +272,18 @@ namespace TradingPlatform.Tests.Chart
         }
 
         /// <summary>
-        /// The price scale menu's Fit drawings item is checked while drawings count in the auto scale, and
-        /// Ctrl+Z takes the switch back.
+        /// The price scale menu's Fit drawings item switches whether the drawings count in the auto scale (the
+        /// orders' switch stays), is checked while they do, and Ctrl+Z takes the switch back.
         /// </summary>
         [Fact]
         public void TheFitDrawingsItemIsCheckedAndUndone()
         {
             using (var feed = new FeedChart())
             {
-                ChartToolRenderer tools = feed.Chart.MainWindow.GetRenderer<ChartToolRenderer>();
-                bool before = tools.UseInAutoScale;
+                ChartToolRenderer tools = feed.Chart.ToolsRenderer;
+                bool before = tools.UseInAutoScale, orders = feed.Chart.EvnorixChartTradingToolsRenderer.UseInAutoScale;
                 feed.Chart.CommandProcessor.ExecuteCommand(new FitDrawingsChartCommand(feed.Chart.MainWindow));
+                Assert.Equal(new[] { !before, orders }, new[] { tools.UseInAutoScale, feed.Chart.EvnorixChartTradingToolsRenderer.UseInAutoScale });
                 NativeMenuItem item = new FitDrawingsChartCommand(feed.Chart.MainWindow).ToNativeMenuItem(feed.Chart.CommandProcessor);
                 Assert.True(item.IsCheckable);
                 Assert.Equal(!before, item.Checked);

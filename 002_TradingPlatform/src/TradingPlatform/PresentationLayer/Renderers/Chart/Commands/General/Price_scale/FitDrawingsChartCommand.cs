@@ -1,6 +1,7 @@
 namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Price_scale
 {
     using System;
+    using System.Linq;
 
     /// <summary>
     /// Command for show \ hide use drawings in auto scale.
@@ -35,8 +36,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Pri
         {
             // A null window fails at construction time instead of later inside a getter.
             this.window = window ?? throw new ArgumentNullException(strings.DisplayWindow);
-            // Looked up once. A renderer added to the window later is not seen by this command.
-            chartToolRenderer = window.GetRenderer<ChartToolRenderer>();
+            // Looked up once. A renderer added to the window later is not seen by this command. The
+            // main window's trading tools renderer, a ChartToolRenderer too, stands before the drawings'.
+            chartToolRenderer = window.Renderers.OfType<ChartToolRenderer>().FirstOrDefault(r => r is not ChartTradingToolsRenderer);
         }
 
         /// <summary>
