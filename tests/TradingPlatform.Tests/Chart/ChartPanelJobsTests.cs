@@ -10,7 +10,10 @@ using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
 using TradingPlatform.PresentationLayer.Renderers.Chart;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.Price_scale;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.General.View;
 using TradingPlatform.PresentationLayer.Renderers.Chart.Commands.Overlays;
+using TradingPlatform.PresentationLayer.Renderers.Chart.Extensions;
 using TradingPlatform.Start;
 using TradingPlatform.Tests.Views;
 using Xunit;
@@ -238,6 +241,76 @@ namespace TradingPlatform.Tests.Chart
                 applied();
 
                 Assert.Contains(overlay, feed.Chart.Overlays);
+            }
+        }
+
+        /// <summary>
+        /// The View menu's day high/low item is checked while the lines show, Ctrl+Z hides them again and
+        /// Ctrl+Y shows them; the chart's settings applied as they are (a duplicate, a template) keep them and
+        /// the previous close line shown.
+        /// </summary>
+        [Fact]
+        public void TheDayHighLowItemIsCheckedUndoneAndKeptBySettings()
+        {
+            using (var feed = new FeedChart())
+            {
+                ChartDayHighLowRenderer renderer = feed.Chart.DayHighLowRenderer;
+                feed.Chart.CommandProcessor.ExecuteCommand(new ShowPreviousCloseLineChartCommand(feed.Chart));
+                feed.Chart.CommandProcessor.ExecuteCommand(new ShowDayHighLowChartCommand(feed.Chart));
+                Assert.True(renderer.Visible);
+                NativeMenuItem item = new ShowDayHighLowChartCommand(feed.Chart).ToNativeMenuItem(feed.Chart.CommandProcessor);
+                Assert.True(item.IsCheckable && item.Checked);
+
+                feed.Chart.CommandProcessor.Undo();
+                Assert.False(renderer.Visible);
+                feed.Chart.CommandProcessor.Redo();
+                Assert.True(renderer.Visible);
+
+                feed.Chart.Settings = feed.Chart.Settings;
+                Assert.True(renderer.Visible && renderer.PrevCloseVisible);
+            }
+        }
+
+        /// <summary>
+        /// The price scale menu's Fit drawings item switches whether the drawings count in the auto scale (the
+        /// orders' switch stays), is checked while they do, and Ctrl+Z takes the switch back.
+        /// </summary>
+        [Fact]
+        public void TheFitDrawingsItemIsCheckedAndUndone()
+        {
+            using (var feed = new FeedChart())
+            {
+                ChartToolRenderer tools = feed.Chart.ToolsRenderer;
+                bool before = tools.UseInAutoScale, orders = feed.Chart.EvnorixChartTradingToolsRenderer.UseInAutoScale;
+                feed.Chart.CommandProcessor.ExecuteCommand(new FitDrawingsChartCommand(feed.Chart.MainWindow));
+                Assert.Equal(new[] { !before, orders }, new[] { tools.UseInAutoScale, feed.Chart.EvnorixChartTradingToolsRenderer.UseInAutoScale });
+                NativeMenuItem item = new FitDrawingsChartCommand(feed.Chart.MainWindow).ToNativeMenuItem(feed.Chart.CommandProcessor);
+                Assert.True(item.IsCheckable);
+                Assert.Equal(!before, item.Checked);
+
+                feed.Chart.CommandProcessor.Undo();
+
+                Assert.Equal(before, tools.UseInAutoScale);
+            }
+        }
+
+        /// <summary>
+        /// The bars' high-low wick colours edited in the chart's style settings and handed back with the rest of
+        /// the list are taken: the bid/ask line colours beside them, the same pens as they were, do not undo them.
+        /// </summary>
+        [Fact]
+        public void EditedWickColoursAreKeptBesideTheBidAskColours()
+        {
+            using (var feed = new FeedChart())
+            {
+                ChartMainPriceRenderer renderer = feed.Chart.mainPriceRenderer;
+                IList<SettingItem> settings = renderer.Settings;
+                SettingItem wicks = ((IList<SettingItem>)settings.Single().Value).Single(i => i.Name == Str.wick_High_LowColorSettingItem);
+                wicks.Value = new PairColor(Color.Gold, Color.Purple, "", "");
+
+                renderer.Settings = settings;
+
+                Assert.Equal(new[] { Color.Gold.ToArgb(), Color.Purple.ToArgb() }, new[] { renderer.wickUpBorderColorPen.Color.ToArgb(), renderer.wickDownBorderColorPen.Color.ToArgb() });
             }
         }
     }
