@@ -59,8 +59,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
         /// <summary>
-        /// Trade fields use the trade levels; of the delta group only Delta itself uses the delta
-        /// levels, while cumulative delta and others fall through to the base choice.
+        /// Trade fields use the trade levels; of the delta group Delta and cumulative delta, whose
+        /// settings show the delta levels, use them, while the others fall through to the base choice.
         /// </summary>
         protected override ClusterCustomColoringImplementation.BaseClusterCustomColoring GetColorModifierByField(VolumeAnalysisField _apField)
         {
@@ -69,7 +69,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
                 case VolumeAnalysisResultItemFieldTypeGroup.Trade:
                     return this.tradeColoringLevels;
                 case VolumeAnalysisResultItemFieldTypeGroup.Delta:
-                    if (_apField == VolumeAnalysisField.Delta)
+                    if (_apField == VolumeAnalysisField.Delta || _apField == VolumeAnalysisField.CumulativeDelta)
                         return this.deltaColoringLevels;
                     break;
             }
