@@ -159,9 +159,9 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
         }
 
         /// <summary>
-        /// Largest value of the field over the visible bars, used as the full-height reference. For
-        /// the DeltaH fields it takes the absolute value, so a strongly negative delta can set the
-        /// scale. If no visible bar has analysis data, the result stays double.MinValue.
+        /// Largest value of the field over the visible bars, used as the full-height reference. It
+        /// takes the absolute value, as the bars do, so a strongly negative value of a signed field
+        /// can set the scale. If no visible bar has analysis data, the result stays double.MinValue.
         /// </summary>
         private double Get(ChartCashItemSeriesCacheScreenDataStorage chartBars, VolumeAnalysisField field)
         {
@@ -170,9 +170,7 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart
             {
                 if (chartBars[i].volumeAnalysisData != null)
                 {
-                    double current = Get(chartBars[i], field);
-                    if (field == VolumeAnalysisField.DeltaH1 || field == VolumeAnalysisField.DeltaH2 || field == VolumeAnalysisField.DeltaH3)
-                        current = Math.Abs(current);
+                    double current = Math.Abs(Get(chartBars[i], field));
                     result = Math.Max(result, current);
                 }
             }
