@@ -505,7 +505,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
                 else
                     this.currentAggregatedItem.Aggressor = this.lastAggregatedAggressor;
 
-                this.currentAggregatedItem.VolumeAnalysisData = item.VolumeAnalysisData;
+                // The group sums into data of its own: combined into the raw item's data, the
+                // item would change and each re-aggregation would count its group again.
+                this.currentAggregatedItem.VolumeAnalysisData = item.VolumeAnalysisData == null ? null : new VolumeAnalysisData();
+                this.currentAggregatedItem.VolumeAnalysisData?.Combine(item.VolumeAnalysisData);
 
                 if (force)
                 {
@@ -545,12 +548,12 @@ namespace TradingPlatform.PresentationLayer.Renderers.Chart.OrderFlow
 
             if (this.currentAggregatedItem.VolumeAnalysisData == null)
             {
-                this.currentAggregatedItem.VolumeAnalysisData = item.VolumeAnalysisData;
+                this.currentAggregatedItem.VolumeAnalysisData = item.VolumeAnalysisData == null ? null : new VolumeAnalysisData();
+                this.currentAggregatedItem.VolumeAnalysisData?.Combine(item.VolumeAnalysisData);
             }
             else if (this.currentAggregatedItem.VolumeAnalysisData != null && item.VolumeAnalysisData != null)
             {
-                // Combine mutates the data of the first raw item of the group, which is shared
-                // with that item by reference.
+                // Combine adds to the group's own data; the raw items' data stay as they are.
                 this.currentAggregatedItem.VolumeAnalysisData.Combine(item.VolumeAnalysisData);
             }
 
