@@ -43,6 +43,35 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
+        /// An alert whose condition is a price crossing 100 upwards colours the row of a price that
+        /// rises from 99 to 101.
+        /// </summary>
+        [Fact]
+        public void ACrossUpAlertColoursARowWhosePriceRisesThroughItsValue()
+        {
+            Resources.Initialize();
+            var columns = new[] { ObjectColumn<double[]>.Of("Price", TableComparingType.Double, t => t[0]) };
+            using var table = new Table(new NativeControlStub(), null);
+            table.Initialize(new ObjectItem<double[]>(columns), null);
+            List<ColumnBaseInformation> catalog = table.GetAletrsData().Single(a => a.FilterAlert).Columns;
+            var coloring = FillAction.ColoringRowDefaultSettings.ToList();
+            coloring.Add(new SettingItemInteger(ConditionItem.ACTION_CODE, (int)TableAlertActionCodes.ColoringRow));
+            var condition = new ConditionItem { Column = catalog.Single(), ConditionType = TableConditionType.CrossUp, ConditionValue = 100d };
+            table.SetAlertsData(new List<AlertData>
+            {
+                new AlertData { Name = "cross", Enabled = true, Columns = catalog, Groups = { new ConditionGroup { ConditionItems = { condition } } }, Actions = { new ActionWrapper { Items = coloring } } }
+            });
+            var price = new[] { 99d };
+            var item = new ObjectItem<double[]>(columns, price);
+            table.AddItem(item);
+
+            price[0] = 101;
+            item.QuickTableRow.FillRowByItem(item);
+
+            Assert.True(NativeControlStub.WaitFor(() => item.QuickTableRow.BackColor.ToArgb() == Blue.ToArgb()));
+        }
+
+        /// <summary>
         /// A condition added to a positions panel's alert starts on the table's first column, the
         /// text column Symbol, without a fault, and offers the comparisons of text.
         /// </summary>

@@ -505,10 +505,10 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                     break;
 
                                 // The three threshold conditions compare the current value with
-                                // the one stored on the previous check. CrossUp here means the
-                                // value went from at or above the threshold to strictly below it,
-                                // and CrossDown the reverse. For example, with threshold 100, prev
-                                // 101 and current 99 is CrossUp. Flat passes when neither crossing
+                                // the one stored on the previous check. CrossUp means the value
+                                // went from at or below the threshold to strictly above it, and
+                                // CrossDown the reverse. For example, with threshold 100, prev 99
+                                // and current 101 is CrossUp. Flat passes when neither crossing
                                 // happened.
                                 case TableConditionType.Flat:
                                 case TableConditionType.CrossUp:
@@ -556,8 +556,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                                 continue;
                                             }
 
-                                            var crossDoubleUp = currentDoubleValue < conditionDoubleValue && prevDoubleColValue >= conditionDoubleValue;
-                                            var crossDoubleDown = currentDoubleValue > conditionDoubleValue && prevDoubleColValue <= conditionDoubleValue;
+                                            var crossDoubleUp = currentDoubleValue > conditionDoubleValue && prevDoubleColValue <= conditionDoubleValue;
+                                            var crossDoubleDown = currentDoubleValue < conditionDoubleValue && prevDoubleColValue >= conditionDoubleValue;
 
                                             if (condition.type == TableConditionType.CrossUp && !crossDoubleUp)
                                             {
@@ -607,8 +607,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                                 continue;
                                             }
 
-                                            var crossIntUp = (currentIntValue < conditionIntValue && prevIntValue >= conditionIntValue);
-                                            var crossIntDown = (currentIntValue > conditionIntValue && prevIntValue <= conditionIntValue);
+                                            var crossIntUp = (currentIntValue > conditionIntValue && prevIntValue <= conditionIntValue);
+                                            var crossIntDown = (currentIntValue < conditionIntValue && prevIntValue >= conditionIntValue);
 
                                             if (condition.type == TableConditionType.CrossUp && !crossIntUp)
                                             {
@@ -652,8 +652,8 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
                                                 continue;
                                             }
 
-                                            var crossLongUp = (currentLongValue < conditionLongValue && prevLongValue >= conditionLongValue);
-                                            var crossLongDown = (currentLongValue > conditionLongValue && prevLongValue <= conditionLongValue);
+                                            var crossLongUp = (currentLongValue > conditionLongValue && prevLongValue <= conditionLongValue);
+                                            var crossLongDown = (currentLongValue < conditionLongValue && prevLongValue >= conditionLongValue);
 
                                             if (condition.type == TableConditionType.CrossUp && !crossLongUp)
                                             {
