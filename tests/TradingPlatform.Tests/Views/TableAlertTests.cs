@@ -72,6 +72,32 @@ namespace TradingPlatform.Tests.Views
         }
 
         /// <summary>
+        /// An alert's condition group of ten rows, populated a second time, counts its rows once: a row
+        /// added then leaves its add button enabled, as the cap is twenty rows.
+        /// </summary>
+        [Fact]
+        public void AConditionGroupPopulatedAgainCountsItsRowsOnce()
+        {
+            Resources.Initialize();
+            using var table = new Table(new NativeControlStub(), null);
+            table.Initialize(new ObjectItem<double[]>(new[] { ObjectColumn<double[]>.Of("Price", TableComparingType.Double, t => t[0]) }), null);
+            List<ColumnBaseInformation> catalog = table.GetAletrsData().Single(a => a.FilterAlert).Columns;
+            var conditionGroup = new ConditionGroup();
+            conditionGroup.ConditionItems.AddRange(Enumerable.Range(0, 10).Select(i => new ConditionItem { Column = catalog[0] }));
+            var page = new PageModel();
+            var group = new ConditionGroupViewController(page, conditionGroup, catalog, null);
+            group.Initialize();
+            group.Populate();
+            group.Populate();
+            string add = page.Elements.Single(e => e.Kind == ElementKind.Button && e.Id.StartsWith(group.ElementId + "add")).Id;
+
+            page.Click(add);
+
+            Assert.Equal(11, conditionGroup.ConditionItems.Count);
+            Assert.False(page.Elements.Single(e => e.Id == add).Disabled);
+        }
+
+        /// <summary>
         /// A condition added to a positions panel's alert starts on the table's first column, the
         /// text column Symbol, without a fault, and offers the comparisons of text.
         /// </summary>

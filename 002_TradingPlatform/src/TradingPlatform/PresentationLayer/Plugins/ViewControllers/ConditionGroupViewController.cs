@@ -92,9 +92,10 @@ namespace TradingPlatform.PresentationLayer.Plugins.ViewControllers
         {
             base.OnPopulate();
 
-            // The container is emptied before every row is rebuilt from the model. Without this, a
-            // repeated populate would show each row twice.
+            // The container and the row controllers are emptied before every row is rebuilt from the
+            // model. Without this, a repeated populate would count each row twice.
             BindedObject.UpdateHtml(ElementId + CONDITION_ITEMS, HtmlAction.SetInnerHtml, string.Empty);
+            this.conditionItemViewControllers.Clear();
 
             this.buttonViewController.Populate();
             
