@@ -41,6 +41,28 @@ namespace TradingPlatform.Tests.Views
             table.Dispose();
         }
 
+        /// <summary>
+        /// A table whose item gives no definition for one of its columns is made with both columns and
+        /// localized, as a table panel does, and takes a row.
+        /// </summary>
+        [Fact]
+        public void ATableIsMadeWithAColumnItsItemGivesNoDefinitionFor()
+        {
+            Resources.Initialize();
+            var columns = new[]
+            {
+                ObjectColumn<double[]>.Of("Price", TableComparingType.Double, t => t[0]),
+                new ObjectColumn<double[]> { Value = t => t[1], Text = t => t[1].ToString() },
+            };
+            using var table = new Table(new NativeControlStub(), null);
+            table.Initialize(new ObjectItem<double[]>(columns), null);
+            table.Localize();
+            table.AddItem(new ObjectItem<double[]>(columns, new[] { 4506.0, 3 }));
+
+            Assert.Equal(2, table.columns.Count);
+            Assert.Single(table.RowsArray);
+        }
+
         private static string State(Table table) =>
             $"sorted by {table.SortIndex}, ascending {table.Asc}, header {table.columns[1].HeaderDisplayRect}, rows "
             + string.Join("; ", table.GetItems<double[]>().Select(t => string.Join(" ", t)));

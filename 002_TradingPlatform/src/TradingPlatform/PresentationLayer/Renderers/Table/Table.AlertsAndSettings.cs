@@ -97,10 +97,11 @@ namespace TradingPlatform.PresentationLayer.Renderers.Table
         {
             for (int i = 0; i < Columns.Count; i++)
             {
-                if (!columns[i].IsCustom)
+                if (!columns[i].IsCustom && AssociatedItem.GetColumnDefinition(i) != null)
                 {
-                    // Custom columns keep their own header text. Only built-in columns are
-                    // translated, using their definition's header key and tooltip.
+                    // Custom columns, and columns their item gives no definition for, keep their own
+                    // header text. Only built-in columns are translated, using their definition's
+                    // header key and tooltip.
                     Columns[i].LocalizedHeaderText = loc._(AssociatedItem.GetColumnDefinition(i).HeaderKey, pluginFolderName, ThisAssemblyReflect.NameFrom());
 
                     if (AssociatedItem.GetColumnDefinition(i).HeaderToolTip != null)
