@@ -184,11 +184,11 @@ namespace 겱
             context.tool = this;
             if (base.AllowClose)
             {
-                // PendingModify is cleared when the modify succeeds or the user declines. A failed
-                // request leaves it set.
-                base.PendingModify = true;
+                // PendingModify is set only while a removal request is asked for or awaited. It is
+                // cleared when the modify succeeds or the user declines; a failed request leaves it set.
                 if (this.ParentOrder != null)
                 {
+                    base.PendingModify = true;
                     context.request = new ModifyOrderRequestParameters(this.ParentOrder)
                     {
                         StopLoss = null
