@@ -187,14 +187,14 @@ namespace TradingPlatform.Tests.Ladder
         /// <summary>
         /// A ladder (DOMControl) on a feed of a few levels around 100 (tick 0.25), set up as the start's ladder panel
         /// sets it up (the session's high 100.50), with two trades to replay (at 100.25, then down through the
-        /// bids at 99.50); gives the control, its native control, the symbol, the bid size column and the model.
+        /// bids at 99.50), or on the feed lines given; gives the control, its native control, the symbol, the bid size
+        /// column and the model.
         /// </summary>
-        internal static void WithLadder(Action<DOMControl, NativeControlStub, Symbol, SizeColumnRenderer, Level2ModelBase> test)
+        internal static void WithLadder(Action<DOMControl, NativeControlStub, Symbol, SizeColumnRenderer, Level2ModelBase> test, string[] lines = null)
         {
             string feed = Path.GetTempFileName();
-            File.WriteAllLines(feed, new[]
+            File.WriteAllLines(feed, new[] { "# symbol=LADTEST tick=0.25 account=LadDemo balance=100000 replay=2026-12-07T14:30:02Z" }.Concat(lines ?? new[]
             {
-                "# symbol=LADTEST tick=0.25 account=LadDemo balance=100000 replay=2026-12-07T14:30:02Z",
                 "2026-12-07T14:29:00Z,buy,100.50,1",
                 "2026-12-07T14:30:00Z,buy,100.00,1",
                 "2026-12-07T14:30:01Z,ask,100.25,2",
@@ -202,7 +202,7 @@ namespace TradingPlatform.Tests.Ladder
                 "2026-12-07T14:30:01Z,bid,99.75,6",
                 "2026-12-07T14:30:02.2Z,buy,100.25,1",
                 "2026-12-07T14:30:02.4Z,sell,99.50,1"
-            });
+            }));
             Resources.Initialize();
             Program.LoadTheme();
             var connection = Core.Instance.Connections.Connect(feed);

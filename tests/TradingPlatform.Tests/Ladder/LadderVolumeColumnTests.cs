@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using TradingPlatform.BusinessLayer;
 using TradingPlatform.PresentationLayer.Plugins;
@@ -84,32 +83,8 @@ namespace TradingPlatform.Tests.Ladder
         /// </summary>
         private static void WithDeltaColumn(Action<겱.VolumeAnalysisScalperColumn, Level2ModelBase> test)
         {
-            string feed = Path.GetTempFileName();
-            File.WriteAllLines(feed, new[]
+            WithLadder((dom, native, symbol, bidColumn, model) =>
             {
-                "# symbol=VOLTEST tick=0.25 account=VolDemo balance=100000 replay=2026-12-07T14:30:02Z",
-                "2026-12-07T14:29:00Z,buy,99.75,1",
-                "2026-12-07T14:29:10Z,sell,99.75,3",
-                "2026-12-07T14:29:20Z,sell,99.50,4",
-                "2026-12-07T14:30:01Z,ask,100.00,2",
-                "2026-12-07T14:30:01Z,bid,99.75,4"
-            });
-            Resources.Initialize();
-            Program.LoadTheme();
-            var connection = Core.Instance.Connections.Connect(feed);
-            var native = new NativeControlStub { Size = new Size(400, 400) };
-            Symbol symbol = Core.Instance.Symbols.First(s => s.Name == "VOLTEST");
-            Account account = Core.Instance.Accounts.First(a => a.Name == "VolDemo");
-            var dom = new DOMControl(native, new OrderContext(Plugin.LADDER_VIEW, () => symbol, () => account), null, new FormattedValueProvider());
-            try
-            {
-                dom.Initialize();
-                dom.OnThemeChanged();
-                dom.Symbol = symbol;
-                dom.Account = account;
-                dom.Populate();
-                dom.OnResize();
-                var model = (Level2ModelBase)Field(dom, typeof(ScalperControlBase), "model");
                 NativeControlStub.WaitFor(() => Rows(model).Any(it => it.Price == 99.50));
                 var column = new 겱.VolumeAnalysisScalperColumn(new ScalperGeneralSettings(), model, null);
                 column.OnThemeChanged();
@@ -119,13 +94,14 @@ namespace TradingPlatform.Tests.Ladder
                 Assert.True(NativeControlStub.WaitFor(() => column.VolumeAnalysisResult?.PriceLevels.Count == 2));
                 test(column, model);
                 column.Dispose();
-            }
-            finally
+            }, new[]
             {
-                dom.Dispose();
-                Core.Instance.Connections.RemoveConnection(connection);
-                File.Delete(feed);
-            }
+                "2026-12-07T14:29:00Z,buy,99.75,1",
+                "2026-12-07T14:29:10Z,sell,99.75,3",
+                "2026-12-07T14:29:20Z,sell,99.50,4",
+                "2026-12-07T14:30:01Z,ask,100.00,2",
+                "2026-12-07T14:30:01Z,bid,99.75,4"
+            });
         }
     }
 }
