@@ -62,7 +62,7 @@ internal class CustomVwapDataCacheTool : DataCacheTool
 		{
 			return mode;
 		}
-		// Choosing Moving resets RightRange to the current UTC time each time, so a right date set
+		// Choosing Anchored resets RightRange to the current UTC time each time, so a right date set
 		// earlier is overwritten.
 		set
 		{
@@ -104,7 +104,8 @@ internal class CustomVwapDataCacheTool : DataCacheTool
 
 	public CustomVwapDataCacheTool()
 	{
-		// Set through the property so that a later switch to Moving still refreshes RightRange.
+		// Set through the property, so RightRange starts at the current UTC time as it does on any
+		// later switch to Anchored.
 		Mode = CustomVWAPMode.Anchored;
 		VWAPSettings = new VwapRendererSettings
 		{
