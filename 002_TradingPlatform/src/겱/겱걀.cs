@@ -340,8 +340,8 @@ namespace 겱
 				return;
 			}
 
-			// PendingModify is set only while a removal request is asked for or awaited; declining
-			// the confirmation or a failed request clears it.
+			// PendingModify is set only when a removal is asked for; declining the
+			// confirmation or a failed request clears it.
 			if (this.ParentOrder != null)
 			{
 				this.PendingModify = true;

@@ -184,7 +184,7 @@ namespace 겱
             context.tool = this;
             if (base.AllowClose)
             {
-                // PendingModify is set only while a removal request is asked for or awaited. It is
+                // PendingModify is set only when a removal is asked for. It is
                 // cleared when the modify succeeds or the user declines; a failed request leaves it set.
                 if (this.ParentOrder != null)
                 {
